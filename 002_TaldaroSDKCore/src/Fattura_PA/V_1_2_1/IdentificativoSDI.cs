@@ -1,0 +1,3 @@
+namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
+{
+}

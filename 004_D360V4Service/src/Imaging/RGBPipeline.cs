@@ -1,0 +1,175 @@
+using D360V4.Core.Data;
+using D360V4.Core.Data.VR;
+using System;
+using System.Collections.Generic;
+
+namespace D360V4.Service.Imaging
+{
+    public class RGBPipeline : IPipeline
+    {
+        #region Private Fields
+
+        #region Write
+        private ushort[] ourStoredValue;
+        #endregion
+
+        #region Data Storage 
+        private D360V4.Service.Modules.ImagePixelModule ourImagePixeModule;
+        private ushort ourBitsStored;
+        private ushort ourBitsAllocated;
+        private ushort ourRows;
+        private ushort ourColumns;
+        private bool ourSignedData;
+        private ushort ourPlanarConfiguration;
+        #endregion
+
+        #region Managment
+        private List<IPipelineStage> ourStages = new List<IPipelineStage>();
+        #endregion
+
+        #endregion
+
+        #region Public Constructors
+        public RGBPipeline(Dataset theDataset)
+        {
+            this.ourImagePixeModule = new Modules.ImagePixelModule(theDataset, false);
+            this.ReadPixelData();
+            this.PrepareStoredValues(this.ourImagePixeModule.ImagePixelMacro.PixelData.Value);
+
+            this.ConfigurePipeline(theDataset);
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        public List<IPipelineStage> Stages
+        {
+            get
+            {
+                return this.ourStages;
+            }
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void ConfigurePipeline(Dataset theDataset)
+        {
+            //           RGB Images by pipeline simple
+            // Pesudo coloring  |               | VOI LUT | Presentation LUT or ICC profile  | Output space based on SOP Class and Device Configuration 
+            // Palette Color     | Modality LUT |    N/A  |     N/A                          | Output space based on SOP Class and Device Configuration
+            // RGB               |    N/A       |    N/A  |     N/A                           | Output space based on SOP Class and Device Configuration
+        }
+
+        public PipelineData Render()
+        {
+            PipelineData output = new PipelineData(PipelineDataTypes.PCS_VALUES, (ushort[])this.ourStoredValue.Clone(), new System.Drawing.Size(this.ourColumns, this.ourRows));
+
+            foreach (IPipelineStage stage in this.ourStages)
+            {
+                output = stage.Render(output);
+            }
+
+            return output;
+        }
+        #region Pixels values loading
+
+        #region Configure pipeline
+
+        private void ReadPixelData()
+        {
+            this.ourRows = this.ourImagePixeModule.ImagePixelMacro.Rows.ToUShort();
+            this.ourColumns = this.ourImagePixeModule.ImagePixelMacro.Columns.ToUShort();
+            this.ourBitsStored = this.ourImagePixeModule.ImagePixelMacro.BitsStored.ToUShort();
+            this.ourBitsAllocated = this.ourImagePixeModule.ImagePixelMacro.BitsAllocated.ToUShort();
+            this.ourSignedData = this.ourImagePixeModule.ImagePixelMacro.PixelRepresentation.ToUShort() == (ushort)1;
+            this.ourPlanarConfiguration = this.ourImagePixeModule.ImagePixelMacro.PlanarConfiguration.ToUShort();
+        }
+        #endregion
+
+        #region from storeds to Sample values 
+
+
+        private void PrepareStoredValues(byte[] thePixelData)
+        {
+            int numberOfPixels = this.ourColumns * this.ourRows;
+            this.ourStoredValue = new ushort[numberOfPixels * 3];
+
+            if (this.ourPlanarConfiguration == 0)
+            {
+
+                for (int i = 0; i < this.ourStoredValue.Length; i++)
+                {
+                    this.ourStoredValue[i] = this.GetStoredValue(thePixelData, i);
+                }
+            }
+            else
+            {
+                int theCellOffset = 0;
+
+                for (int i = 0; i < 3; i++)
+                {
+                    for (int j = 0; j < numberOfPixels; j++)
+                    {
+                        this.ourStoredValue[j * 3 + i] = this.GetStoredValue(thePixelData, theCellOffset);
+                        theCellOffset++;
+                    }
+                }
+            }
+        }
+
+        private ushort GetStoredValue(byte[] thePixelData, int theCellOffset)
+        {
+            ushort output;
+
+            if (this.ourBitsAllocated <= 8)
+            {
+                ushort lUnsignedAndMaskedValue = thePixelData[theCellOffset];
+
+                lUnsignedAndMaskedValue = (ushort)(lUnsignedAndMaskedValue & (ushort)(Math.Pow(2, this.ourBitsStored) - 1));
+
+
+                if (this.ourSignedData == true)
+                {
+                    output = lUnsignedAndMaskedValue;
+                }
+                else
+                {
+                    output = lUnsignedAndMaskedValue;
+                }
+            }
+            else if (this.ourBitsAllocated <= 16)
+            {
+                ushort lUnsignedAndMaskedValue = (ushort)(System.BitConverter.ToInt16(new byte[2] { thePixelData[theCellOffset * 2], thePixelData[theCellOffset * 2 + 1] }, 0));
+
+                lUnsignedAndMaskedValue = (ushort)(lUnsignedAndMaskedValue & (ushort)(Math.Pow(2, this.ourBitsStored) - 1));
+
+
+                if (this.ourSignedData == true)
+                {
+                    // then we add the offset 
+                    output = (ushort)(lUnsignedAndMaskedValue - Int16.MinValue);
+                }
+                else
+                {
+                    output = lUnsignedAndMaskedValue;
+                }
+            }
+            else
+            {
+                // 32 bits pixel value storage soup 
+                throw new NotImplementedException();
+            }
+
+            return output;
+        }
+        #endregion 
+
+
+        #endregion
+
+        #endregion
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using Beltevan.SDK.Core.Platform.Data;
+
+namespace Beltevan.SDK.Core.Modules.AGE.Queries
+{
+    /// <summary>
+    /// Reports the adhesions to the programme parts of one appointment. The single input is the
+    /// appointment id.
+    /// </summary>
+    [ModelNumber("TELNEREX-PRJ-ERP-AGE-QRY-REPORTADESIONIAPPUNTAMENTO")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Seleziona tutte le Adesioni relative alle Parti di un determinato Appuntamento")]
+    public class REPORTADESIONIAPPUNTAMENTO : SqlQueryBase
+    {
+        //
+        // *** Parameters ***
+        // 
+        [ParameterBinding(caption: "Id Appuntamento"), PartNumber("UN8396ID")]
+        public SqlParameter INPUT_ID_APPUNTAMENTO = new SqlParameter("@ID_APPUNTAMENTO", DBNull.Value) { Direction = ParameterDirection.Input };
+
+
+        //
+        // *** QueryText ***
+        // 
+        public override string QueryText
+        {
+            get
+            {
+                // Fixed literal query text. Callers depend on the column names it produces, so
+                // renaming a column breaks them.
+                return "U0VMRUNUICANCiAgU1VCMS5BREVTSU9ORV9QQVJURV9JRCwNCiAgU1VCMS5QUk9HUkFNTUFfSUQsDQogIFNVQjEuUEFSVEVfSUQsDQogIFNVQjEuSVNDUklaSU9ORV9JRCwNCiAgU1VCMS5DQVBUSU9OX0NPTE9OTkENCiAgDQpGUk9NICgNCgkgU0VMRUNUICANCgkgICBNRExfQUdFX0FEUEEuSURfX19fX19fUkdEIEFTIEFERVNJT05FX1BBUlRFX0lELA0KCSAgIE1ETF9BR0VfUFJPRy5JRF9fX19fX19SR0QgQVMgUFJPR1JBTU1BX0lELA0KCSAgIE1ETF9BR0VfUFJQQS5JRF9fX19fX19SR0QgQVMgUEFSVEVfSUQsDQoJICAgTURMX0FHRV9BUElTLklEX19fX19fX1JHRCBBUyBJU0NSSVpJT05FX0lELA0KCSAgIENPQUxFU0NFKE1ETF9BR0VfUFJPRy5DT0RJQ0VfX19UWEMsIE1ETF9BR0VfUFJPRy5USVRPTE9fX19UWEcpIA0KCQkgKyAnXycgKyBDT0FMRVNDRShNRExfQUdFX1BSUEEuQ09ESUNFX19fVFhDLCBNRExfQUdFX1BSUEEuVElUT0xPX19fVFhHKSBBUyBDQVBUSU9OX0NPTE9OTkENCiAgDQoJIEZST00NCgkgICBNRExfQUdFX0FEUEENCgkgSU5ORVIgSk9JTg0KCSAgIE1ETF9BR0VfQVBJUyBPTiBNRExfQUdFX0FEUEEuSURBUElTX19fVUlEID0gTURMX0FHRV9BUElTLklEX19fX19fX1JHRA0KCSBJTk5FUiBKT0lODQoJICAgTURMX0FHRV9QUlBBIE9OIE1ETF9BR0VfQURQQS5JRFBSUEFfX19VSUQgPSBNRExfQUdFX1BSUEEuSURfX19fX19fUkdEDQoJIElOTkVSIEpPSU4NCgkgICBNRExfQUdFX1BST0cgT04gTURMX0FHRV9QUlBBLklEUFJPR1JfX1VJRCA9IE1ETF9BR0VfUFJPRy5JRF9fX19fX19SR0QNCgkgSU5ORVIgSk9JTg0KCSAgIE1ETF9BR0VfQVBQVSBPTiBNRExfQUdFX0FQUFUuSURfX19fX19fUkdEID0gTURMX0FHRV9QUk9HLklEQVBQVU5UX1VJRA0KCSBXSEVSRQ0KCSAgIE5PVCBNRExfQUdFX0FQSVMuREFUQVZSRkNfRFRDIElTIE5VTEwNCgkgICBBTkQNCgkgICBNRExfQUdFX0FQUFUuSURfX19fX19fUkdEID0gQElEX0FQUFVOVEFNRU5UTw0KKSBBUyBTVUIx";
+            }
+        } // QueryText
+    } // REPORTADESIONIAPPUNTAMENTO
+} // Beltevan.SDK.Core.Modules.AGE.Queries

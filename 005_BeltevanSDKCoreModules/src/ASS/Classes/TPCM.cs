@@ -1,0 +1,72 @@
+using System;
+using System.Data.SqlClient;
+
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+
+using Beltevan.SDK.Core.Modules.ASS.Result;
+
+namespace Beltevan.SDK.Core.Modules.ASS.Classes
+{
+    /// <summary>
+    /// Lookup type bound to MDL_ASS_TPCM: a name plus a creation date stamped by the database.
+    /// </summary>
+    [ TableBinding ( "MDL_ASS_TPCM" )]
+    [ ModelNumber ( "MSTMDL-PRJ-ERP-ASS-TPCM" )]
+    public class TPCM : BoundEntity
+    {
+
+        /// <summary>
+        /// The database fills it in with GETDATE() when no value is given.
+        /// </summary>
+        [FieldBinding ( "REGDATA__DTR", "GETDATE()", PrimaryKey: false, ReadOnly: false, "Data Creazione Record" )]
+        [ PartNumber ( "BN9356YD" ) ]
+        [ FieldRuleDate ( "DTR", UNIVOC: true ) ]
+        public Nullable<DateTime> REGDATA_DTR;
+
+      
+        [ FieldBinding ( "NOME_____TXG", null, true, true, "Nome" ) ]
+        [ PartNumber ( "CN0356YD" ) ]
+        [ FieldRuleString ( "TXG", true, null ) ]
+        public String NOME_TXG;
+
+
+
+        #region External Properties
+
+        #endregion
+
+        #region Parent Handlers
+       
+        #endregion
+
+        #region Core Methods
+
+        /// <summary>
+        /// Summary is the name alone. A null name gives a null summary and still returns true.
+        /// </summary>
+        public override bool GetSummary ( SqlTransaction theSqlTransaction, out String theSummaryText, out ErrorMessage theErrorMessage )
+        {
+            try
+            {
+                theSummaryText = NOME_TXG ;                
+                theErrorMessage = null;
+                return true;
+            }
+            catch ( Exception ex )
+            {
+                theErrorMessage = new ErrorMessage ( ex );
+                theSummaryText = null;
+                return false;
+            }
+        }
+
+
+      
+
+        #endregion
+
+
+    }
+
+}

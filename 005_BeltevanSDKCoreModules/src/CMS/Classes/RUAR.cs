@@ -1,0 +1,196 @@
+namespace Beltevan.SDK.Core.Modules.CMS.Classes
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Data;
+    using Beltevan.SDK.Core.Platform;
+    using Beltevan.SDK.Core.Platform.Data;
+    using Beltevan.SDK.Core.Modules.CMS.Classes;
+    using Beltevan.SDK.Core.Modules.CMS.Queries;
+
+    /// <summary>
+    /// Record linking a role to an area.
+    /// </summary>
+    [TableBinding("MDL_CMS_RUAR", false, true, false)]
+    [ModelNumber("MSTMDL-PRJ-ERP-CMS-RUAR")]
+    public class RUAR : BoundEntity
+    {
+
+
+        [FieldBinding("IDAREA___UID", null, false, false, "Id Area")]
+        [FieldRuleString("UID", true)]
+        [Beltevan.SDK.Core.Platform.Data.PartNumber("VN7366UD")]
+        [ParentBinding(typeof(Beltevan.SDK.Core.Modules.CMS.Classes.AREA))]
+        public string IDAREA_UID;
+
+        [FieldBinding("IDRUOLO__UID", null, false, true, "Id Ruolo")]
+        [FieldRuleString("UID", true)]
+        [Beltevan.SDK.Core.Platform.Data.PartNumber("VN8366UD")]
+        [ParentBinding(typeof(Beltevan.SDK.Core.Modules.CMS.Classes.RUOL))]
+        public string IDRUOLO_UID;
+
+         #region COMMON
+
+
+
+        /// <summary>
+        /// Builds the role choices for this record's area. It returns the roles the query gives for
+        /// the area, plus the held role if the query did not return it. The list is empty when no
+        /// area is set, and false is returned on any failure.
+        /// </summary>
+        public bool UIGetListaRuoli(
+
+            object theCustomData,
+
+            SortedList theParentKeys,
+
+            out List<KeyValuePair<object, string>> theListaRuoli,
+
+            out object theDefaultValue,
+
+            out ErrorMessage theErrorMessage)
+
+        {
+
+            try
+
+            {
+
+                theErrorMessage = null;
+
+                theDefaultValue = null;
+
+                theListaRuoli = new List<KeyValuePair<object, string>>();
+
+
+
+                Beltevan.SDK.Core.Modules.CMS.Classes.AREA _AREA = null;
+
+
+
+                // With no area linked, no query runs and the list stays empty.
+                if (this.IDAREA_UID != null)
+
+                {
+
+                    _AREA = new Beltevan.SDK.Core.Modules.CMS.Classes.AREA();
+
+                    _AREA.ID_RGD = IDAREA_UID;
+
+                    if (!_AREA.Read(out theErrorMessage))
+
+                        throw new ErrorMessageException(theErrorMessage);
+
+                }
+
+
+
+                if (_AREA != null)
+
+                {
+
+                    DataTable l_Data = null;
+
+
+
+                    if (!SqlServerDriver.ReadCustomTable(
+
+                        new Beltevan.SDK.Core.Modules.CMS.Queries.LISTRUOLIAREE() { INPUT_ID_AREA = { Value = (_AREA.ID_RGD) } },
+
+                        out l_Data,
+
+                        out theErrorMessage))
+
+                    {
+
+                        throw new ErrorMessageException(theErrorMessage);
+
+                    }
+
+
+
+                    // Records whether the held role came back from the query, so that it is never
+                    // lost from the choices.
+                    Boolean l_SelectedItemFound = false;
+
+
+
+                    foreach (DataRow l_Row in l_Data.Rows)
+
+                    {
+
+                        Beltevan.SDK.Core.Modules.CMS.Classes.RUOL l_Class = new Beltevan.SDK.Core.Modules.CMS.Classes.RUOL();
+
+                        l_Class.LoadFromDataRow(l_Row);
+
+
+
+                        theListaRuoli.Add(new KeyValuePair<object, string>(l_Class.ID_RGD, l_Class.NOME_TXG));
+
+                        // The comparison ignores case, so ids differing only in letter case count
+                        // as one role.
+                        if (IDRUOLO_UID != null && IDRUOLO_UID.ToLower() == l_Class.ID_RGD.ToLower()) l_SelectedItemFound = true;
+
+                    }
+
+
+
+                    // Keeps the existing assignment selectable even when the area query no longer
+                    // offers that role.
+                    if (IDRUOLO_UID != null && !l_SelectedItemFound)
+
+                    {
+
+                        Beltevan.SDK.Core.Modules.CMS.Classes.RUOL _newRUOL = new Beltevan.SDK.Core.Modules.CMS.Classes.RUOL();
+
+                        _newRUOL.ID_RGD = IDRUOLO_UID;
+
+
+
+                        // An unreadable held role id fails the call rather than adding an entry
+                        // without a name.
+                        if (!_newRUOL.Read(out theErrorMessage))
+
+                            throw new ErrorMessageException(theErrorMessage);
+
+
+
+                        theListaRuoli.Add(new KeyValuePair<object, string>(_newRUOL.ID_RGD, _newRUOL.NOME_TXG));
+
+                    }
+
+                }
+
+
+
+                return true;
+
+            }
+
+            catch (Exception ex)
+
+            {
+
+                // Failure nulls the out values; callers rely on the return value, not on the list.
+                theErrorMessage = new ErrorMessage(ex);
+
+                theListaRuoli = null;
+
+                theDefaultValue = null;
+
+
+
+                return false;
+
+            }
+
+        }
+
+
+
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,49 @@
+using Beltevan.SDK.Core.Platform.Data;
+
+namespace Beltevan.SDK.Core.Modules.CMS.Queries
+{
+	/// <summary>
+	/// Four inputs all default to DBNull.Value, so each one the caller leaves unset is sent as SQL
+	/// NULL.
+	/// </summary>
+	[ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-GETSOTTOSCRIZIONIVALIDE")]
+	[QueryBinding(QueryBinding.QueryTypes.Query, "Verifica se il contatto ha una Sottoscrizione per questa informativa")]
+	public class GETSOTTOSCRIZIONIVALIDE : SqlQueryBase {
+
+		//#region ISqlQueryBase Members
+		public override string QueryText {
+			get
+			{
+				// The encoded text is bound by name to @ID_INFORMATIVA, @ID_CATEG_INFORMATIVA,
+				// @PRIORITA_INFORMATIVA and @ID_CONTATTO, so adding, dropping or renaming any of
+				// the declarations below has to be mirrored there.
+				return "U0VMRUNUDQogIE1ETF9QUklfU09UVC5JRF9fX19fX19SR0QsDQogIE1ETF9QUklfU09UVC5JRElORk9fX19VSUQNCkZST00NCiAgTURMX1BSSV9TT1RUDQpMRUZUIE9VVEVSIEpPSU4gKA0KICBTRUxFQ1QgDQogICAgTURMX1BSSV9TT1RULklEX19fX19fX1JHRCwNCiAgICBNRExfUFJJX1NPVFQuSURJTkZPX19fVUlEDQogIEZST00NCglNRExfUFJJX1NPVFQNCiAgSU5ORVIgSk9JTg0KCU1ETF9QUklfSU5GTyBPTiBNRExfUFJJX1NPVFQuSURJTkZPX19fVUlEID0gTURMX1BSSV9JTkZPLklEX19fX19fX1JHRA0KICBXSEVSRQ0KICAgIE1ETF9QUklfSU5GTy5JRF9fX19fX19SR0QgPSBASURfSU5GT1JNQVRJVkENCiAgICBBTkQNCiAgICBNRExfUFJJX1NPVFQuSURDT05UQVRfVUlEID0gQElEX0NPTlRBVFRPDQogIEdST1VQIEJZDQogICAgTURMX1BSSV9TT1RULklEX19fX19fX1JHRCwNCglNRExfUFJJX1NPVFQuSURJTkZPX19fVUlEDQogICkgQVMgU1VCMSBPTiBNRExfUFJJX1NPVFQuSURJTkZPX19fVUlEID0gU1VCMS5JRElORk9fX19VSUQNCkxFRlQgT1VURVIgSk9JTiAoDQogIFNFTEVDVCANCiAgICBNRExfUFJJX1NPVFQuSURfX19fX19fUkdELA0KCU1ETF9QUklfU09UVC5JRElORk9fX19VSUQNCiAgRlJPTQ0KCU1ETF9QUklfU09UVA0KICBJTk5FUiBKT0lODQoJTURMX1BSSV9JTkZPIE9OIE1ETF9QUklfU09UVC5JRElORk9fX19VSUQgPSBNRExfUFJJX0lORk8uSURfX19fX19fUkdEDQogIFdIRVJFDQogICAgTURMX1BSSV9JTkZPLklESUNBVF9fX1VJRCA9IEBJRF9DQVRFR19JTkZPUk1BVElWQQ0KICAgIEFORA0KICAgIE1ETF9QUklfSU5GTy5QUklPUklUQV9JTkcgPj0gQFBSSU9SSVRBX0lORk9STUFUSVZBDQogICAgQU5EDQogICAgTURMX1BSSV9TT1RULklEQ09OVEFUX1VJRCA9IEBJRF9DT05UQVRUTw0KICBHUk9VUCBCWQ0KICAgIE1ETF9QUklfU09UVC5JRF9fX19fX19SR0QsDQogICAgTURMX1BSSV9TT1RULklESU5GT19fX1VJRCAgICANCiAgKSBBUyBTVUIyIE9OIE1ETF9QUklfU09UVC5JRElORk9fX19VSUQgPSBTVUIyLklESU5GT19fX1VJRA0KICBXSEVSRSANCiAgKE5PVCBTVUIxLklEX19fX19fX1JHRCBJUyBOVUxMIE9SIE5PVCBTVUIyLklEX19fX19fX1JHRCBJUyBOVUxMKQ0KICBBTkQNCiAgTURMX1BSSV9TT1RULklEQ09OVEFUX1VJRCA9IEBJRF9DT05UQVRUTw==";
+			}
+		}
+		//#endregion
+
+		//#region INPUT_ID_INFORMATIVA
+		[PartNumber("ZN2396KD")]
+		[ParameterBinding("Id Informativa")]
+		public System.Data.SqlClient.SqlParameter INPUT_ID_INFORMATIVA = new System.Data.SqlClient.SqlParameter("@ID_INFORMATIVA", System.DBNull.Value) { Direction = System.Data.ParameterDirection.Input };
+		//#endregion
+
+		//#region INPUT_ID_CATEG_INFORMATIVA
+		[PartNumber("ZN3396KD")]
+		[ParameterBinding("Id Categoria dell'informativa")]
+		public System.Data.SqlClient.SqlParameter INPUT_ID_CATEG_INFORMATIVA = new System.Data.SqlClient.SqlParameter("@ID_CATEG_INFORMATIVA", System.DBNull.Value) { Direction = System.Data.ParameterDirection.Input };
+		//#endregion
+
+		//#region INPUT_PRIORITA_INFORMATIVA
+		[PartNumber("ZN4396KD")]
+		[ParameterBinding("Priorità informativa")]
+		public System.Data.SqlClient.SqlParameter INPUT_PRIORITA_INFORMATIVA = new System.Data.SqlClient.SqlParameter("@PRIORITA_INFORMATIVA", System.DBNull.Value) { Direction = System.Data.ParameterDirection.Input };
+		//#endregion
+
+		//#region INPUT_ID_CONTATTO
+		[PartNumber("ZN5396KD")]
+		[ParameterBinding("Id Contatto")]
+		public System.Data.SqlClient.SqlParameter INPUT_ID_CONTATTO = new System.Data.SqlClient.SqlParameter("@ID_CONTATTO", System.DBNull.Value) { Direction = System.Data.ParameterDirection.Input };
+		//#endregion
+	} // class -  GETSOTTOSCRIZIONIVALIDE
+} // ns

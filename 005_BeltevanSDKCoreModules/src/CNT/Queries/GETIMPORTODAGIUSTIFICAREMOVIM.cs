@@ -1,0 +1,32 @@
+using Beltevan.SDK.Core.Platform.Data;
+using System;
+using System.Data.SqlClient;
+
+namespace Beltevan.SDK.Core.Modules.CNT.Queries
+{
+    /// <summary>
+    /// Query class for the amounts of a movement that still need to be justified.
+    /// </summary>
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETIMPORTODAGIUSTIFICAREMOVIM")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Selezione degli importi da giustificare di un movimento")]
+    public class GETIMPORTODAGIUSTIFICAREMOVIM : SqlQueryBase
+    {
+        /// <summary>
+        /// Starts as DBNull.Value. Assign the movement id before running the query.
+        /// </summary>
+        [PartNumber("UN2396LD")]
+        [ParameterBinding("Id Movimento")]
+        public SqlParameter INPUT_ID_MOVIMENTO = new SqlParameter("@ID_MOVIMENTO", System.DBNull.Value) { Direction = System.Data.ParameterDirection.Input };
+
+        /// <summary>
+        /// Constant text that is returned unchanged on every read.
+        /// </summary>
+        public override string QueryText
+        {
+            get
+            {
+                return @"U0VMRUNUICANCiAgTURMX0NOVF9NT1ZNLklEX19fX19fX1JHRCAgQVMgSUQsIA0KICBNRExfQ05UX01PVk0uSU1QT1JUT19fSU1QICBBUyBJTVBPUlRPX1RPVEFMRSwgDQogIEFCUyhNRExfQ05UX01PVk0uSU1QT1JUT19fSU1QKSAtIA0KICAgIE1ETF9DTlRfTU9WTS5TUEVTRV9fX19JTVAgLSANCiAgICBDT0FMRVNDRShBQlMoU1VCMy5JTVBPUlRPX19JTVApLCAwKSAtIA0KCUNPQUxFU0NFKEFCUyhNRExfQ05UX01PVk1fR0lSTy5JTVBPUlRPX19JTVApIC0NCglNRExfQ05UX01PVk1fR0lSTy5TUEVTRV9fX19JTVAsIDApIA0KICAgICAgICAgICAgICAgICAgICAgICAgICAgICBBUyBJTVBPUlRPX0RBR0lVU1RJRklDQVJFDQpGUk9NDQogIE1ETF9DTlRfTU9WTQ0KTEVGVCBPVVRFUiBKT0lOICAgDQogIE1ETF9DTlRfVE1PViBPTiBNRExfQ05UX1RNT1YuSURfX19fX19fUkdEID0gTURMX0NOVF9NT1ZNLlRNT1ZJRF9fX1VJRA0KTEVGVCBPVVRFUiBKT0lOICgNCglTRUxFQ1QNCgkgIE1ETF9DTlRfSU5DQS5JRE1PVklNRV9VSUQsDQoJICBTVU0oTURMX0NOVF9JTkNBLklNUE9SVE9fX0lNUCkgQVMgSU1QT1JUT19fSU1QDQoJRlJPTQ0KCSAgTURMX0NOVF9JTkNBDQoJR1JPVVAgQlkNCgkgIElETU9WSU1FX1VJRA0KICApIEFTIFNVQjMgT04gTURMX0NOVF9NT1ZNLklEX19fX19fX1JHRCA9IFNVQjMuSURNT1ZJTUVfVUlEDQpMRUZUIE9VVEVSIEpPSU4NCiAgTURMX0NOVF9NT1ZNIE1ETF9DTlRfTU9WTV9HSVJPIE9OIE1ETF9DTlRfTU9WTS5JRE1WR0lST19VSUQgPSBNRExfQ05UX01PVk1fR0lSTy5JRF9fX19fX19SR0QNCldIRVJFDQogIE1ETF9DTlRfTU9WTS5JRF9fX19fX19SR0QgPSBASURfTU9WSU1FTlRP";
+            }
+        }
+    }
+}

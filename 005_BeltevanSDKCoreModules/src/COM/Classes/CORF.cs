@@ -1,0 +1,37 @@
+using System.Data.SqlClient;
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Beltevan.SDK.Core.Platform.Licences;
+using Beltevan.SDK.Core.Utils;
+using Beltevan.SDK.Core.Modules.COM.Queries;
+using Beltevan.SDK.Core.Modules.SEG.Queries;
+using Beltevan.SDK.Core.Modules.COM.Queries.Bases;
+
+namespace Beltevan.SDK.Core.Modules.COM.Classes
+{
+    /// <summary>
+    /// Rappresenta un Contatto di un Ordine.
+    /// </summary>
+    [TableBinding("MDL_COM_CORF", false, true, false)]
+    [ModelNumber("MSTMDL-PRJ-ERP-COM-CORF")]
+    public class CORF : Beltevan.SDK.Core.Platform.Data.BoundEntity
+    {
+        /// <summary>
+        /// Id Ordine.
+        /// </summary>
+        [ParentBinding(typeof(Beltevan.SDK.Core.Modules.COM.Classes.CORD))]
+        [PartNumber("WN0396ED")]
+        [FieldBinding("IDCORD___UID", "Id Ordine della Commessa")]
+        [FieldRuleString("UID", true)]
+        public string IDCORD_UID;
+
+        /// <summary>
+        /// Id Contatto.
+        /// </summary>
+        [ParentBinding(typeof(Beltevan.SDK.Core.Modules.SEG.Classes.CONT))]
+        [PartNumber("WN1396ED")]
+        [FieldBinding("IDCONT___UID", "Id Contatto", false, true)]
+        [FieldRuleString("UID", true)]
+        public string IDCONT_UID;
+    }
+}

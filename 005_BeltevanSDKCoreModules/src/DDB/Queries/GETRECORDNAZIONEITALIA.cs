@@ -1,0 +1,36 @@
+using Beltevan.SDK.Core.Platform.Data;
+using System.Data.SqlClient;
+
+namespace Beltevan.SDK.Core.Modules.DDB.Queries
+{
+    /// <summary>
+    /// Takes no parameters, so the result depends only on the table contents.
+    /// </summary>
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Verifica della Nazione Italia")]
+    [ModelNumber("TELNEREX-PRJ-ERP-DDB-QRY-GETRECORDNAZIONEITALIA")]
+    public class GETRECORDNAZIONEITALIA : SqlQueryBase
+    {
+        public override string QueryText
+        {
+            get
+            {
+                // The first literal is not empty, so the null branch is never taken. Every middle
+                // literal passes through Substring(0, 0), which adds an empty string. Only the
+                // final literal ends up in the returned text, so editing any of the others changes
+                // nothing.
+                return "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9IENJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Length == 0 ? null :
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9IEpJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9IBJ0lUJw0KICBBTkQNCiAgTURMX0REQl9OQVpJLkFUVElWT19fX1NORyA9IDE=".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9IENJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx".Substring(0, 0) +
+                        "U0VMRUNUDQogIE1ETF9EREJfTkFaSS4qDQpGUk9NDQogIE1ETF9EREJfTkFaSQ0KV0hFUkUNCiAgTURMX0REQl9OQVpJLkNPRElDRV9fX1RYQyA9ICdJVCcNCiAgQU5EDQogIE1ETF9EREJfTkFaSS5BVFRJVk9fX19TTkcgPSAx";
+            }
+        }
+    }
+}

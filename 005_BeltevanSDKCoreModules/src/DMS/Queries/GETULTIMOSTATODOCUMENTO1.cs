@@ -1,0 +1,31 @@
+using Beltevan.SDK.Core.Platform.Data;
+using System;
+using System.Data.SqlClient;
+
+
+namespace Beltevan.SDK.Core.Modules.DMS.Queries
+{
+	[ModelNumber("TELNEREX-PRJ-ERP-DMS-QRY-GETULTIMOSTATODOCUMENTO1"), // WEKA VERSION: 1.10.0.0
+	 QueryBinding(QueryBinding.QueryTypes.Query,"Selezione ultimo stato del documento")]
+	public class GETULTIMOSTATODOCUMENTO1 : SqlQueryBase
+	{
+		public override string QueryText
+		{
+			get
+			{
+                // This text has no plain commented copy alongside it, so there is no duplicate to
+                // keep in sync.
+                return "U0VMRUNUIFRPUCAxDQogIFNZU19ETVNfU1REQy5JRF9fX19fX19SR0QgQVMgSURfU1RBVE9fRE9DVU1FTlRPLA0KICBTWVNfRE1TX1NUQ0wuSURfX19fX19fUkdEIEFTIElEX1NUQVRPX0NMQVNTRSwNCiAgU1lTX0RNU19TVENMLlRFUk1JTkFMX1NORyBBUyBTVEFUT19URVJNSU5BTEVfU1RBVE9fQ0xBU1NFLA0KICBTWVNfRE1TX1NUQ0wuUE9aWk9fX19fU05HIEFTIFNUQVRPX1BPWlpPX1NUQVRPX0NMQVNTRSwNCiAgU1lTX0RNU19TVFRPLk5PTUVfX19fX1RYRyBBUyBOT01FX1NUQVRPX0dFTkVSSUNPDQogIA0KRlJPTQ0KICBTWVNfRE1TX1NUREMNCklOTkVSIEpPSU4NCiAgU1lTX0RNU19HU0RDIE9OIFNZU19ETVNfR1NEQy5JRF9fX19fX19SR0QgPSBTWVNfRE1TX1NUREMuSURET0NVTV9fVUlEDQpJTk5FUiBKT0lODQogIFNZU19ETVNfU1RDTCBPTiBTWVNfRE1TX1NUQ0wuSURfX19fX19fUkdEID0gU1lTX0RNU19TVERDLklEU1RBQ0xBX1VJRA0KSU5ORVIgSk9JTg0KICBTWVNfRE1TX1NUVE8gT04gU1lTX0RNU19TVFRPLklEX19fX19fX1JHRCA9IFNZU19ETVNfU1RDTC5JRFNUQUdFTl9VSUQNCldIRVJFDQogIFNZU19ETVNfR1NEQy5JRF9fX19fX19SR0QgPSBASURfRE9DVU1FTlRPDQpPUkRFUiBCWQ0KICBTWVNfRE1TX1NUREMuUkVHREFUQV9fRFRSIERFU0M=";
+			}
+		}
+		
+		/// <summary>
+		/// Defaults to DBNull.Value. Callers must assign Value, or the query is executed with a
+		/// NULL document id.
+		/// </summary>
+		[ParameterBinding("Id documento"), // WEKA VERSION: 1.7.0.0
+		PartNumber("LN9396ND")]
+		public System.Data.SqlClient.SqlParameter INPUT_ID_DOCUMENTO = new System.Data.SqlClient.SqlParameter("@ID_DOCUMENTO", System.DBNull.Value) { Direction = System.Data.ParameterDirection.Input };
+		
+	}
+}

@@ -1,0 +1,40 @@
+using System.Data.SqlClient;
+using Beltevan.SDK.Core.ActiveQuery.Client;
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Beltevan.SDK.Core.Platform.Messaging;
+using Beltevan.SDK.Core.Platform.Security;
+using Beltevan.SDK.Core.Platform.UI;
+using Beltevan.SDK.Core.Modules;
+using Beltevan.SDK.Core.Modules.AMS.Classes;
+using Beltevan.SDK.Core.Modules.PIANIF.Classes;
+using Beltevan.SDK.Core.Modules.PXM.Classes;
+using Beltevan.SDK.Core.Modules.DMS.Classes;
+using Beltevan.SDK.Core.Modules.UIC.Classes;
+
+namespace Beltevan.SDK.Core.Modules.RIL.Classes
+{
+    /// <summary>
+    /// Link row between a report and one of its conditions; it is deleted together with its report.
+    /// </summary>
+    [TableBinding("MDL_RIL_RRCO", false, false)]
+    [ModelNumber("MSTMDL-PRJ-ERP-RIL-RRCO")]
+    public class RRCO : BoundEntity
+    {
+
+        [FieldBinding("IDRCON___UID", false, false, "Id Condizione del Report"),
+        FieldRuleString("UID", true),
+        ParentBinding(typeof(RCON)),
+        PartNumber("GN5376ID")]
+        public string IDRCON_UID;
+
+        /// <summary>
+        /// Rows are matched to their report by this column when the report is deleted.
+        /// </summary>
+        [FieldBinding("IDRREP___UID", false, false, "Id Report della Rilevazione"),
+        FieldRuleString("UID", true),
+        ParentBinding(typeof(RREP)),
+        PartNumber("GN6376ID")]
+        public string IDRREP_UID;
+    }
+}

@@ -1,0 +1,264 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Beltevan.SDK.Core.Platform.UI;
+using Beltevan.SDK.Core.Modules.SEC.Classes;
+using Beltevan.SDK.Core.Modules.SEG.Queries;
+
+namespace Beltevan.SDK.Core.Modules.SEG.Classes
+{
+	/// <summary>
+	///Rappresenta l'Entity, appartenente al Modulo <i>Dati Personali</i> (<b>SEG</b>), che incapsula il legame tra un'Azienda Capogruppo e un'altra Azienda
+	///</summary>
+	[TableBinding(theTableName: "MDL_SEG_HOLD")]
+	[ModelNumber(theModelNumber: "MSTMDL-PRJ-ERP-SEG-HOLD")]
+	public class HOLD : BoundEntity
+	{
+		/// <summary>
+		///Identificativo del contatto dell'Azienda Capogruppo
+		///</summary>
+		[FieldBinding(theFieldName: "IDAZHOLD_UID", theFieldCaption: "Id Azienda Holding o Capogruppo", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: true)]
+		[ParentBinding(theParentType: typeof(CONT))]
+		[PartNumber(theCode: "IN1376ND")]
+		public string IDAZHOLD_UID;
+		
+		/// <summary>
+		///Identificativo del contatto dell'Azienda Partecipata
+		///</summary>
+		[FieldBinding(theFieldName: "IDAZPART_UID", theFieldCaption: "Id Azienda Partecipata o Controllata", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: true)]
+		[ParentBinding(theParentType: typeof(CONT))]
+		[PartNumber(theCode: "IN2376ND")]
+		public string IDAZPART_UID;
+		
+		/// <summary>
+		///Quota di partecipazione dell'Azienda Capogruppo nell'Azienda Partecipata
+		///</summary>
+		[FieldBinding(theFieldName: "QUOTA____ALI", theFieldCaption: "Quota di partecipazione", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldRuleNumeric("ALI", 0d)]
+		[PartNumber(theCode: "IN3376ND")]
+		public decimal QUOTA_ALI = 0.000000m;
+		
+		/// <summary>
+		///Indicazione se il controllo dell'Azienda Partecipata è predominante o meno da parte dell'Azienda Capogruppo
+		///</summary>
+		[FieldBinding(theFieldName: "CONTROL__SNG", theFieldCaption: "Controllo predominante dell'Azienda Capogruppo", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldRuleBoolean("SNG", false)]
+		[PartNumber(theCode: "IN4376ND")]
+		public bool CONTROL_SNG;
+		
+		/// <summary>
+		///Note aggiuntive alla correlazione tra un'Azienda Capogruppo e l'Azienda Partecipata riportata in formato libero e di lunghezza non predeterminata
+		///</summary>
+		[FieldBinding(theFieldName: "NOTE_____TXX", theFieldCaption: "Note", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldRuleString(theUsage: "TXX", theEmptyIsAllowed: false)]
+		[PartNumber(theCode: "IN5376ND")]
+		public string NOTE_TXX;
+		
+		/// <summary>
+		///Validazione Post-Assegnamento di Campi dell'Entity
+		///</summary>
+		/// <param name='theSqlTransaction'>Eventuale transazione SQL in uso</param>
+		/// <param name='theErrorMessage'>Dettagli aggiuntivi relativi all'errore</param>
+		protected override bool OnAfterValidate(SqlTransaction theSqlTransaction, out ErrorMessage theErrorMessage)
+		{
+			try
+			{
+				// Both contacts are read inside the same transaction so validation sees rows that
+				// the current save has not yet committed.
+				CONT xAziendaHolding = new CONT();
+				xAziendaHolding.ID_RGD = IDAZHOLD_UID;
+				if (!xAziendaHolding.Read(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+
+				CONT xAziendaPartecipa = new CONT();
+				xAziendaPartecipa.ID_RGD = IDAZPART_UID;
+				if (!xAziendaPartecipa.Read(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+
+				// A contact of type "P" is rejected on either side, so only companies can take
+				// part in a holding link.
+				if (xAziendaHolding.TIPO_TXC == "P")
+				{
+					theErrorMessage = new ErrorMessage(theMessage: "Attenzione! E' stata indicata una Persona e non un'Azienda come 'Holding'.");
+					return false;
+				}
+
+				if (xAziendaPartecipa.TIPO_TXC == "P")
+				{
+					theErrorMessage = new ErrorMessage(theMessage: "Attenzione! E' stata indicata una Persona e non un'Azienda come 'Partecipata'.");
+					return false;
+				}
+
+				// IDs are compared without regard to case, so the same company written in a
+				// different case still counts as the same company on both sides.
+				if (xAziendaHolding.ID_RGD.ToLower() == xAziendaPartecipa.ID_RGD.ToLower())
+				{
+					theErrorMessage = new ErrorMessage(theMessage: "Attenzione! E' stata indicata la stessa Azienda sia come 'Holding' che come 'Partecipata'.");
+					return false;
+				}
+
+				return true;
+			}
+			catch (Exception xException)
+			{
+				theErrorMessage = new ErrorMessage(theException: xException);
+				return false;
+			}
+		}
+
+
+		/// <summary>
+		///Evento verificatosi in seguito alla creazione dell'Entity su DB
+		///</summary>
+		/// <param name='theSqlTransaction'>Informazioni sulla transazione SQL</param>
+		/// <param name='theErrorMessage'>Informazioni sull'errore eventualmente scaturito</param>
+		/// <param name='theNeedReload'>Necessita di ricaricare l'Entity o no?</param>
+		protected override bool OnAfterCreate(SqlTransaction theSqlTransaction, ref bool theNeedReload, out ErrorMessage theErrorMessage)
+		{
+			try
+			{
+				ErrorMessage xErrorMessage;
+
+				// The control types are recalculated after the row is written, so the counting
+				// queries already include the new link.
+				if (!VerificaTipiControllo(theSqlTransaction: theSqlTransaction, theErrorMessage: out xErrorMessage)) throw new ErrorMessageException(theErrorMessage: xErrorMessage);
+
+				return base.OnAfterCreate(theSqlTransaction: theSqlTransaction, theNeedReload: ref theNeedReload, theErrorMessage: out theErrorMessage);
+			}
+			catch (Exception xException)
+			{
+				theErrorMessage = new ErrorMessage(theException: xException);
+				return false;
+			}
+		}
+
+
+		/// <summary>
+		///Evento verificatosi in seguito all'aggiornamento dell'Entity su DB
+		///</summary>
+		/// <param name='theSqlTransaction'>Informazioni sulla transazione SQL</param>
+		/// <param name='theErrorMessage'>Informazioni sull'errore eventualmente scaturito</param>
+		/// <param name='theNeedReload'>Necessita di ricaricare l'Entity o no?</param>
+		protected override bool OnAfterUpdate(SqlTransaction theSqlTransaction, ref bool theNeedReload, out ErrorMessage theErrorMessage)
+		{
+			try
+			{
+				ErrorMessage xErrorMessage;
+
+				// A change of holding or subsidiary on update is recalculated only for the
+				// companies now set on the row; this method is never called for the companies it
+				// had before.
+				if (!VerificaTipiControllo(theSqlTransaction: theSqlTransaction, theErrorMessage: out xErrorMessage)) throw new ErrorMessageException(theErrorMessage: xErrorMessage);
+
+				return base.OnAfterUpdate(theSqlTransaction: theSqlTransaction, theNeedReload: ref theNeedReload, theErrorMessage: out theErrorMessage);
+			}
+			catch (Exception xException)
+			{
+				theErrorMessage = new ErrorMessage(theException: xException);
+				return false;
+			}
+		}
+
+
+		/// <summary>
+		///Evento verificatosi in seguito alla cancellazione dell'Entity su DB
+		///</summary>
+		/// <param name='theSqlTransaction'>Informazioni sulla transazione SQL</param>
+		/// <param name='theErrorMessage'>Informazioni sull'errore eventualmente scaturito</param>
+		protected override bool OnAfterDelete(SqlTransaction theSqlTransaction, out ErrorMessage theErrorMessage)
+		{
+			try
+			{
+				ErrorMessage xErrorMessage;
+
+				// After a delete the remaining links are counted again, so a company left with no
+				// links gets the type its new count gives.
+				if (!VerificaTipiControllo(theSqlTransaction: theSqlTransaction, theErrorMessage: out xErrorMessage)) throw new ErrorMessageException(theErrorMessage: xErrorMessage);
+
+				return base.OnAfterDelete(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage);
+			}
+			catch (Exception xException)
+			{
+				theErrorMessage = new ErrorMessage(theException: xException);
+				return false;
+			}
+		}
+
+
+		/// <summary>
+		///Verifica il Tipo di Holding e il Tipo di Partecipata dell'entità
+		///</summary>
+		/// <param name='theSqlTransaction'>Informazioni sulla transazione SQL</param>
+		/// <param name='theErrorMessage'>Informazioni sull'errore eventualmente scaturito</param>
+		private bool VerificaTipiControllo(SqlTransaction theSqlTransaction, out ErrorMessage theErrorMessage)
+		{
+			try
+			{
+				CONT xAziendaHolding = new CONT();
+				xAziendaHolding.ID_RGD = this.IDAZHOLD_UID;
+				if (!xAziendaHolding.Read(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+
+				CONT xAziendaPartecipa = new CONT();
+				xAziendaPartecipa.ID_RGD = this.IDAZPART_UID;
+				if (!xAziendaPartecipa.Read(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+
+
+				// The holding query is expected to return one row with a count in its first
+				// column. A count of 0 gives "H", a count above 0 gives "G", and a null count
+				// clears the type. For example, a count of 2 gives "G".
+				DataTable xHoldDataTable = new DataTable();
+				if (!SqlServerDriver.ReadCustomTable(theQuery: new GETTIPOCONTROLLOHOLDINGBYID { INPUT_ID_AZIENDA_HOLDING = { Value = xAziendaHolding.ID_RGD } }, theSqlTransaction: theSqlTransaction, theDataTable: out xHoldDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+
+				// If the query returns no row, or more than one, the holding's type is left as it
+				// is.
+				if (xHoldDataTable.Rows.Count == 1)
+				{
+					int? xConteggio = (xHoldDataTable.Rows[index: 0][columnIndex: 0] != DBNull.Value ? (int?)Convert.ToInt32(value: xHoldDataTable.Rows[index: 0][columnIndex: 0]) : null);
+					string xCalcolatoTIPOHOLD_TXC = null;
+
+					if (xConteggio != null && xConteggio == 0) xCalcolatoTIPOHOLD_TXC = "H";
+					if (xConteggio != null && xConteggio > 0) xCalcolatoTIPOHOLD_TXC = "G";
+
+					// The contact is only written when the computed type differs from the stored
+					// one, which avoids a needless update of the company.
+					if (xAziendaHolding.TIPOHOLD_TXC != xCalcolatoTIPOHOLD_TXC)
+					{
+						xAziendaHolding.TIPOHOLD_TXC = xCalcolatoTIPOHOLD_TXC;
+						if (xAziendaHolding.Update(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+					}
+				}
+
+
+				// Same rule on the subsidiary side: a count of 0 gives "P", a count above 0 gives
+				// "C", and a null count clears the type.
+				DataTable xDataTable = new DataTable();
+				if (!SqlServerDriver.ReadCustomTable(theQuery: new GETTIPOCONTROLLOPARTECIPATBYID { INPUT_ID_AZIENDA_PARTECIPA = { Value = xAziendaPartecipa.ID_RGD } }, theSqlTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+
+				if (xDataTable.Rows.Count == 1)
+				{
+					int? xConteggio = (xDataTable.Rows[index: 0][columnIndex: 0] != DBNull.Value ? (int?)Convert.ToInt32(value: xDataTable.Rows[index: 0][columnIndex: 0]) : null);
+					string xCalcolatoTIPOPART_TXC = null;
+
+					if (xConteggio != null && xConteggio == 0) xCalcolatoTIPOPART_TXC = "P";
+					if (xConteggio != null && xConteggio > 0) xCalcolatoTIPOPART_TXC = "C";
+
+					if (xAziendaPartecipa.TIPOPART_TXC != xCalcolatoTIPOPART_TXC)
+					{
+						xAziendaPartecipa.TIPOPART_TXC = xCalcolatoTIPOPART_TXC;
+						if (xAziendaPartecipa.Update(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+					}
+				}
+
+
+				return true;
+			}
+			catch (Exception xException)
+			{
+				theErrorMessage = new ErrorMessage(theException: xException);
+				return false;
+			}
+		}
+	}
+}

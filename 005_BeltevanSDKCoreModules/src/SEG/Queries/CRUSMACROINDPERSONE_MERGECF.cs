@@ -1,0 +1,21 @@
+namespace Beltevan.SDK.Core.Modules.SEG.Queries;
+/// <summary>
+/// Seleziona i Contatti di tipo Persona che hanno lo stesso Codice Fiscale
+/// </summary>
+[Beltevan.SDK.Core.Platform.Data.ModelNumber("TELNEREX-PRJ-ERP-SEG-QRY-CRUSMACROINDPERSONE_MERGECF")]
+[Beltevan.SDK.Core.Platform.Data.QueryBinding(Beltevan.SDK.Core.Platform.Data.QueryBinding.QueryTypes.Query, "Seleziona i Contatti di tipo Persona che hanno lo stesso Codice Fiscale")]
+public class CRUSMACROINDPERSONE_MERGECF : Beltevan.SDK.Core.Platform.Data.SqlQueryBase
+{
+	/// <summary>
+	/// The adopted SQL query text.
+	/// </summary>
+	public override System.String QueryText
+	{
+		// It returns a fixed literal each time it is read.
+		get
+		{
+			// Encoded query text with no parameters. Re-encode the whole string on any change.
+			return "U0VMRUNUIA0KICBNRExfU0VHX0NPTlQuSURfX19fX19fUkdEDQpGUk9NDQogIE1ETF9TRUdfQ09OVA0KSU5ORVIgSk9JTiAoDQoJU0VMRUNUIA0KCSAgTURMX1NFR19DT05ULkNPREZJU0NfX0NGUw0KDQoJRlJPTSANCgkgIE1ETF9TRUdfQ09OVA0KCVdIRVJFDQoJICBNRExfU0VHX0NPTlQuREFUT0JMSU9fRFRDIElTIE5VTEwNCgkgIEFORA0KCSAgTURMX1NFR19DT05ULlRJUE9fX19fX1RYQyA9ICdQJw0KCSAgQU5EDQoJICAoTk9UIE1ETF9TRUdfQ09OVC5DT0RGSVNDX19DRlMgSVMgTlVMTCBBTkQgTURMX1NFR19DT05ULkNPREZJU0NfX0NGUyA8PiAnJykNCglHUk9VUCBCWQ0KCSAgTURMX1NFR19DT05ULkNPREZJU0NfX0NGUw0KCUhBVklORyBDT1VOVCgqKSA+IDENCiAgKVNVQjEgT04gU1VCMS5DT0RGSVNDX19DRlMgPSBNRExfU0VHX0NPTlQuQ09ERklTQ19fQ0ZTDQpXSEVSRQ0KCU1ETF9TRUdfQ09OVC5EQVRPQkxJT19EVEMgSVMgTlVMTA0KCUFORA0KCU1ETF9TRUdfQ09OVC5USVBPX19fX19UWEMgPSAnUCcNCiAgICBBTkQNCgkoTk9UIE1ETF9TRUdfQ09OVC5DT0RGSVNDX19DRlMgSVMgTlVMTCBBTkQgTURMX1NFR19DT05ULkNPREZJU0NfX0NGUyA8PiAnJyk=";
+		}
+	}
+}

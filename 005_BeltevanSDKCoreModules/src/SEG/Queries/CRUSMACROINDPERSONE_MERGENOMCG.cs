@@ -1,0 +1,22 @@
+using System.Data.SqlClient;
+using Beltevan.SDK.Core.Platform.Data;
+
+namespace Beltevan.SDK.Core.Modules.SEG.Queries {
+	/// <summary >
+	/// <para xml:lang="it">
+	/// Seleziona i Contatti di tipo Persona che hanno lo stesso Nome e Cognome
+	/// </para >
+	/// </summary >
+	[ModelNumber("TELNEREX-PRJ-ERP-SEG-QRY-CRUSMACROINDPERSONE_MERGENOMCG"), QueryBinding(QueryBinding.QueryTypes.Query, "Seleziona i Contatti di tipo Persona che hanno lo stesso Nome e Cognome")]
+	public class CRUSMACROINDPERSONE_MERGENOMCG : SqlQueryBase {
+		/// <summary>
+		/// The query text is stored Base64-encoded, so editing the SQL means replacing the whole
+		/// encoded literal.
+		/// </summary>
+		public override string QueryText {
+			get {
+				return "U0VMRUNUIA0KICBNRExfU0VHX0NPTlQuSURfX19fX19fUkdEDQoNCkZST00NCiAgTURMX1NFR19DT05UDQpJTk5FUiBKT0lOICgNCglTRUxFQ1QgDQoJICBNRExfU0VHX0NPTlQuUEVSU0NPR05fQ09HLA0KCSAgTURMX1NFR19DT05ULlBFUlNOT01FX05PTQ0KDQoJRlJPTSANCgkgIE1ETF9TRUdfQ09OVA0KCVdIRVJFDQoJICBNRExfU0VHX0NPTlQuREFUT0JMSU9fRFRDIElTIE5VTEwNCgkgIEFORA0KCSAgTURMX1NFR19DT05ULlRJUE9fX19fX1RYQyA9ICdQJw0KCUdST1VQIEJZDQoJICBNRExfU0VHX0NPTlQuUEVSU0NPR05fQ09HLA0KCSAgTURMX1NFR19DT05ULlBFUlNOT01FX05PTQ0KCUhBVklORyBDT1VOVCgqKSA+IDENCiAgKVNVQjEgT04gU1VCMS5QRVJTQ09HTl9DT0cgPSBNRExfU0VHX0NPTlQuUEVSU0NPR05fQ09HDQogICAgICAgQU5EIFNVQjEuUEVSU05PTUVfTk9NID0gTURMX1NFR19DT05ULlBFUlNOT01FX05PTQ0KV0hFUkUNCglNRExfU0VHX0NPTlQuREFUT0JMSU9fRFRDIElTIE5VTEwNCglBTkQNCglNRExfU0VHX0NPTlQuVElQT19fX19fVFhDID0gJ1An";
+			}
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Beltevan.SDK.Web.Platform.Portal;
+
+namespace Beltevan.SDK.Web.Platform.Portal.CMS
+{
+    /// <summary>
+    /// CMS module: portal assemblies first, then CMS ones; it adds no menu override.
+    /// </summary>
+    [ERPData("", "", "CMS", true)]
+    public class BoundApplication : Beltevan.SDK.Core.Platform.Data.BoundApplication
+    {
+        protected override bool OnManageCustomAssemblies(out Core.Platform.ErrorMessage theErrorMessage)
+        {
+            // The Cms step runs only if the Portal step succeeds.
+            if (ManageCustomAssembly(CustomAssemblyTypes.Portal, out theErrorMessage) == false)
+            {
+                return false;
+            }
+
+            if (ManageCustomAssembly(CustomAssemblyTypes.Cms, out theErrorMessage) == false)
+            {
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

@@ -46,7 +46,7 @@ namespace Taldaro.Logger.Core
                         // Default is CommonApplicationData\<entry exe file name>\log, e.g.
                         // ...\ProgramData\App.exe\log.
                         ourLogFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                        ourLogFolder = Path.Combine(ourLogFolder, Path.GetFileName(Assembly.GetEntryAssembly().Location));
+                        ourLogFolder = Path.Combine(ourLogFolder, Path.GetFileName(Assembly.GetEntryAssembly()?.Location ?? AppDomain.CurrentDomain.FriendlyName));
                         ourLogFolder = Path.Combine(ourLogFolder, "log");
                     }
                 }
@@ -195,7 +195,7 @@ namespace Taldaro.Logger.Core
                 // Every new file starts with a four-line header naming the entry assembly and
                 // creation time.
                 ActiveLogStreamWriter.WriteLine("This file contains the application events of:");
-                ActiveLogStreamWriter.WriteLine(Path.GetFileName(Assembly.GetEntryAssembly().GetName().Name));
+                ActiveLogStreamWriter.WriteLine(Path.GetFileName(Assembly.GetEntryAssembly()?.GetName().Name ?? AppDomain.CurrentDomain.FriendlyName));
                 ActiveLogStreamWriter.WriteLine("Log file created on " + DateTime.Now.ToString());
                 ActiveLogStreamWriter.WriteLine("-------------------------------------------------------");
 

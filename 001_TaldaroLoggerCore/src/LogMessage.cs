@@ -17,6 +17,9 @@ namespace Taldaro.Logger.Core
         public string[] Parameters;
         public string CallPointID;
 
+        // The level's own name: LogLevels also holds aliases of the same values, so ToString() may pick an alias.
+        private static readonly string[] ourLevelNames = { "None", "Error", "Warning", "Normal", "Verbose", "Debug" };
+
         /// <summary>
         /// Clears this instance.
         /// </summary>
@@ -39,7 +42,7 @@ namespace Taldaro.Logger.Core
             aBuilder.Append(this.Date.ToString("yy-MM-dd") + " " + this.Date.ToString("HH:mm:ss") + " " + this.Date.ToString("fff") + " ");
             // Fixed-width columns: level padded to 8, thread id right-aligned in 5, call point
             // padded to 38.
-            aBuilder.Append(this.LogLevel.ToString().PadRight(8, ' '));
+            aBuilder.Append(ourLevelNames[(int)this.LogLevel].PadRight(8, ' '));
             aBuilder.Append(this.ThreadID.ToString().PadLeft(5, ' ') + " ");
             // CallPointID must be non-null or this line throws.
             aBuilder.Append(this.CallPointID.PadRight(38, ' ') + " # ");

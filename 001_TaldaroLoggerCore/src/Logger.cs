@@ -220,7 +220,7 @@ namespace Taldaro.Logger.Core
         /// <param name="theEventCode">The event code.</param>
         /// <param name="theModule">The module.</param>
         /// <param name="theMessage">The message.</param>
-        public static void LogEvent(LogLevels theLogLevel, string theCallPointID, int theEventCode, string theModule, string theMessage, string[] theParameters)
+        public static void LogEvent(LogLevels theLogLevel, string theCallPointID, int theEventCode, string theModule, string theMessage, params string[] theParameters)
         {
             if (ourMessagesQueue == null)
             {
@@ -258,7 +258,7 @@ namespace Taldaro.Logger.Core
         /// <param name="theEventCode">The event code.</param>
         /// <param name="theModule">The module.</param>
         /// <param name="theDumpMessage">The dump message.</param>
-        public static void LogEvent(LogLevels theLogLevel, string theCallPointID, int theEventCode, string theModule, List<string> theDumpMessage, string[] theParameters)
+        public static void LogEvent(LogLevels theLogLevel, string theCallPointID, int theEventCode, string theModule, List<string> theDumpMessage, params string[] theParameters)
         {
             if (ourMessagesQueue == null)
             {

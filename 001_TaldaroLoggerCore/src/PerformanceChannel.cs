@@ -196,6 +196,10 @@ namespace Taldaro.Logger.Core
             /// Counter Type: PERF_COUNTER_LARGE_DELTA
             /// </summary>
             CounterDelta64 = 0x00400500,
+            /// <summary>A running total (the raw count of items).</summary>
+            Cumulative = NumberOfItems64,
+            /// <summary>Bytes transferred per second.</summary>
+            Bytes_sec = RateOfCountsPerSecond64,
         }
 
         /// <summary>

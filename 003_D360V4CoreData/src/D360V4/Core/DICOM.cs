@@ -632,10 +632,16 @@ namespace D360V4.Core
         public enum MediaStorageApplicationProfiles
         {
             /// <summary>
-            /// This is the only member, so its implicit value is 0, which is also the default of an
-            /// uninitialised field of this type.
+            /// General Purpose CD-R interchange; its implicit value is 0, which is also the default
+            /// of an uninitialised field of this type.
             /// </summary>
-            STD_GEN
+            STD_GEN,
+
+            /// <summary>General Purpose DVD interchange with JPEG (STD-GEN-DVD-JPEG).</summary>
+            STD_GEN_DVD_JPEG,
+
+            /// <summary>Name callers use for the general purpose DVD profile, STD_GEN_DVD_JPEG.</summary>
+            GeneralPurposeDVDMedia = STD_GEN_DVD_JPEG
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace D360V4.Service
 		internal void SetAssociationId(Int32 theId)
 		{
 			ourAssociationId = theId;
-			Logger.LogEvent(LogLevels.Informational, "{696BE331-1CFA-4a5f-9899-2E4931A7F6C5}", (String)LogCodes.METHOD_DESCRIPTION,
+			Logger.LogEvent(LogLevels.Informational, "{696BE331-1CFA-4a5f-9899-2E4931A7F6C5}", LogCodes.METHOD_DESCRIPTION,
 				ourLogModule, "New " + ourRole.ToString() + " association has been initialized with ID " + theId.ToString(),
 				new String[] {"theAssociationId=" + theId.ToString()});
 		}
@@ -61,7 +61,7 @@ namespace D360V4.Service
 		{
 			// Subclasses stop their own work in OnTerminate before the log entry is written.
 			OnTerminate();
-			Logger.LogEvent(LogLevels.Informational, "{028DFDC7-C77A-49d2-AD98-3DD232E421FD}", (String)LogCodes.METHOD_DESCRIPTION,
+			Logger.LogEvent(LogLevels.Informational, "{028DFDC7-C77A-49d2-AD98-3DD232E421FD}", LogCodes.METHOD_DESCRIPTION,
 				ourLogModule, ourRole.ToString() + " association with ID " + ourAssociationId.ToString() + " has been terminated",
 				new String[] {"theAssociationId=" + ourAssociationId.ToString()});
 		}

@@ -2,7 +2,6 @@ using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 using D360V4.Service.TCPIP;
 using D360V4.Service.UpperLayer;
 using D360V4.Service.UpperLayer.PDU.Items;
-using D360V4.Service.UpperLayer.PDU.Items.SOPClassExtendedNegotiationSubItem;
 
 namespace D360V4.Service
 {

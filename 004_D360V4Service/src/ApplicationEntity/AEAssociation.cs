@@ -10,9 +10,9 @@ namespace D360V4.Service.ApplicationEntity
 
     using D360V4.Core;
     using D360V4.Core.Data;
-    using D360V4.Core.DICOM;
-    using D360V4.Core.Events;
-    using D360V4.Core.Exceptions;
+    using static D360V4.Core.DICOM;
+    using Parameters = D360V4.Service.UpperLayer.Parameters;
+    using StatusTypes = D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 
     using D360V4.Service.TCPIP;
     using D360V4.Service.UpperLayer;
@@ -76,10 +76,10 @@ namespace D360V4.Service.ApplicationEntity
             {
                 AssociationStatuses aStatus = AssociationStatuses.Inactive;
 
-                // The requestor branch reads the Acceptor side of the associate service and the
-                // acceptor branch reads the Requestor side, so each role looks at the primitives
-                // held for it on that side.
-                if (Role == AssociationRoles.Requestor)
+                // The acceptor branch reads the Acceptor side of the associate service and the
+                // requestor branch reads the Requestor side: the service holds only the side of
+                // its own role.
+                if (Role == AssociationRoles.Acceptor)
                 {
                     if (ourAssociationService.AssociateService.Acceptor.Indication != null)
                         aStatus = AssociationStatuses.Requesting;

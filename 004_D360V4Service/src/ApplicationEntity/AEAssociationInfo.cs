@@ -28,9 +28,9 @@ namespace D360V4.Service.ApplicationEntity
         }
 
         /// <summary>
-        /// BLANK is the status until the constructor replaces it.
+        /// Inactive is the status until the constructor replaces it.
         /// </summary>
-        private AEAssociation.AssociationStatuses _Status = D360V4.Service.ApplicationEntity.AEAssociation.AssociationStatuses.BLANK;
+        private AEAssociation.AssociationStatuses _Status = D360V4.Service.ApplicationEntity.AEAssociation.AssociationStatuses.Inactive;
         public AEAssociation.AssociationStatuses Status
         {
             get { return this._Status; }

@@ -4,16 +4,14 @@ using D360V4.Service.ApplicationEntity.DIMSE;
 using D360V4.Service.UpperLayer.Parameters;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
-using D360V4.Core.DICOM;
+using static D360V4.Core.DICOM;
 using D360V4.Service.TCPIP;
-using D360V4.Core.Tag;
 using D360V4.Service.UpperLayer.PDU.Items;
 using D360V4.Service.UpperLayer.PDU;
-using D360V4.Service.ApplicationEntity.AEEventEntries;
 using D360V4.Service.MediaStorage;
 using System.IO;
-using D360V4.Core.UID;
 using D360V4.Service.ApplicationEntity.Implementation;
+using StatusTypes = D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 
 namespace D360V4.Service.ApplicationEntity
 {

@@ -2,18 +2,13 @@ using Taldaro.Logger.Core;
 
 using D360V4.Core;
 using D360V4.Core.Data;
-using D360V4.Service.ApplicationEntity.DIMSE.Implementation;
-using D360V4.Service.ApplicationEntity.DIMSE.Messages.C_STORE;
-using D360V4.Service.ApplicationEntity.DIMSE.Messages.C_STORE.Requests;
-using D360V4.Service.ApplicationEntity.DIMSE.ServiceClasses;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 using D360V4.Service.ApplicationEntity.Implementation;
-using D360V4.Service.ApplicationEntity.ServiceStack;
-using D360V4.Service.ApplicationEntity.UpperLayer.Impl;
 using D360V4.Service.MediaStorage;
 using D360V4.Service.TCPIP;
 using D360V4.Service.UpperLayer;
 using D360V4.Service.UpperLayer.Parameters;
+using static D360V4.Service.ServiceStack;
 
 using System;
 using System.Collections.Generic;
@@ -213,7 +208,7 @@ namespace D360V4.Service.ApplicationEntity
                 // failure propagates to the down connector, and nothing is added to the pool.
                 this.ourAEDownConnector_GetDataService(theAssociationId, out uLDataService);
                 this.ourAEDownConnector_GetAssociationService(theAssociationId, out uLAssociationService);
-                AEAssociation aEAssociation = new AEAssociation(AssociationRoles.Acceptor, this.ourAEAssociationConnector, uLAssociationService, uLDataService, this.ourAET, uLAssociationService.AssociateService.Acceptor.Indication.CallingAET);
+                AEAssociation aEAssociation = new AEAssociation(AssociationRoles.Acceptor, (IAEServiceConnector)this.ourAEAssociationConnector, uLAssociationService, uLDataService, this.ourAET, uLAssociationService.AssociateService.Acceptor.Indication.CallingAET);
                 // The association is pooled before Start, so events it raises on start can be
                 // resolved by id.
                 this.ourAEAssociationPool.Add(aEAssociation, theAssociationId);
@@ -508,7 +503,7 @@ namespace D360V4.Service.ApplicationEntity
                     ULAssociationService uLAssociationService = null;
                     this.ourAEDownConnector_GetDataService(theAssociationId, out uLDataService);
                     this.ourAEDownConnector_GetAssociationService(theAssociationId, out uLAssociationService);
-                    AEAssociation aEAssociation = new AEAssociation(AssociationRoles.Requestor, this.ourAEAssociationConnector, uLAssociationService, uLDataService, this.ourAET, theRemoteAET);
+                    AEAssociation aEAssociation = new AEAssociation(AssociationRoles.Requestor, (IAEServiceConnector)this.ourAEAssociationConnector, uLAssociationService, uLDataService, this.ourAET, theRemoteAET);
                     // Registration must come before Start and Establish. Events from the
                     // association are routed by id, and OUTGetEstablishedAssociation reads the new
                     // association back from the pool by that same id.

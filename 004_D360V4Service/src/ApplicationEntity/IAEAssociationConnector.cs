@@ -4,7 +4,6 @@ using D360V4.Service.ApplicationEntity.Implementation;
 using D360V4.Service.MediaStorage;
 using D360V4.Service.TCPIP;
 using D360V4.Service.UpperLayer.Parameters;
-using D360V4.Service.UpperLayer.PDU.Items.SOPClassExtendedNegotiationSubItem;
 using System.Collections.Generic;
 using System.IO;
 

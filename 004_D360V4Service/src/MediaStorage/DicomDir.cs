@@ -9,7 +9,7 @@ using D360V4.Core;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Core.Data.IO;
-using D360V4.Core.DICOM;
+using static D360V4.Core.DICOM;
 using D360V4.Service.Modules;
 
 using Taldaro.Logger;

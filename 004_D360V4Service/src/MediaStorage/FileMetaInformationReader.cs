@@ -45,13 +45,13 @@ public FileMetaInformation ReadFileMetaInformtion()
 		DataElement groupLengthDataElement = new DataElementReader(
 			ActiveStream, 
 			DataElementStructures.ExplicitVR, 
-			DataElementEncodings.LittleEndianByteOrdering).ReadDataElement(true);
+			DataElementEncodings.LittleEndian).ReadDataElement(true);
 		
 		// READ THE REMAINING GROUP 0x0002 DATASET
 		Dataset fileMetaInformationDataset = new DatasetReader(
 			ActiveStream, 
 			DataElementStructures.ExplicitVR, 
-			DataElementEncodings.LittleEndianByteOrdering).ReadDataset((uint)(object)groupLengthDataElement.Value, true);
+			DataElementEncodings.LittleEndian).ReadDataset((uint)(object)groupLengthDataElement.Value, true);
 		
 		// INSERT THE GROUP LENGTH DATAELEMENT
 		fileMetaInformationDataset.DataElements.Insert(0, groupLengthDataElement);

@@ -53,7 +53,7 @@ public void WriteFileMetaInformation(FileMetaInformation theFileMetaInformation)
 	DatasetWriter fileMetaInformationDatasetWriter = new DatasetWriter(
 			this.ActiveStream, 
 			DataElementStructures.ExplicitVR, 
-			DataElementEncodings.LittleEndianByteOrdering);
+			DataElementEncodings.LittleEndian);
 	fileMetaInformationDatasetWriter.WriteDataset(fileMetaInformationDataset);
 }
 ////////////////////////////////////////////////////////////////////////////////////////////////////////////////////

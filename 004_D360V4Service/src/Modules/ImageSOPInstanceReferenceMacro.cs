@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
-using D360V4.Core.Utilities;
 
 namespace D360V4.Service.Modules
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
-using D360V4.Core.Utilities;
 namespace D360V4.Service.Modules
 {
     /// <summary>

@@ -1,10 +1,7 @@
-using D360V4.Core.Data.Enums;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 using D360V4.Service.TCPIP;
-using D360V4.Service.Threading;
 using D360V4.Service.UpperLayer.PDU;
 using D360V4.Service.UpperLayer.PDU.Items;
-using D360V4.Service.UpperLayer.PDU.Items.SOPClassExtendedNegotiationSubItem;
 
 
 namespace D360V4.Service.UpperLayer

@@ -83,11 +83,11 @@ namespace D360V4.Service.UpperLayer
                 InitializeAssociationService(this.ourCalledPresentationAddress, theMaxPDUSize);
                 InitializeDataService();
                 InitializeStateMachine();
-                // In the Requestor role a transport connection already exists when Start runs. The
+                // In the Acceptor role a transport connection already exists when Start runs. The
                 // state machine is told about it first, and then the exchanger starts reading from
-                // that stream. In the other role no exchanger exists yet, and it is created in the
+                // that stream. In the Requestor role no exchanger exists yet, and it is created in the
                 // A-ASSOCIATE request handler once the connection has been made.
-                if (Role == AssociationRoles.Requestor)
+                if (Role == AssociationRoles.Acceptor)
                 {
                     ourStateMachine.NotifyEvent(ULStateMachine.Events.TRANSPORT_CONNECTION_INDICATION, null, null);
                     TCPIP.TCPIPNetworkStream myStream = null;

@@ -5,8 +5,6 @@ using D360V4.Core;
 using D360V4.Service.TCPIP;
 using D360V4.Service.UpperLayer.PDU;
 using D360V4.Service.UpperLayer.PDU.Items;
-using D360V4.Service.UpperLayer.StateMachine;
-using D360V4.Service.UpperLayer.StateMachine.Action;
 
 namespace D360V4.Service.UpperLayer
 {

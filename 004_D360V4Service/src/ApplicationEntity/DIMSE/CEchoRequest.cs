@@ -97,7 +97,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             dataSet.AddDataElement(new DataElement(new DataElementTag(CEchoRequest.TAG_DataSetType), this.DataSetType));
             // Must stay the last element added. The group length is measured over the elements
             // already in the data set, so anything added after it would not be counted.
-            dataSet.AddDataElement(new DataElement(new DataElementTag(CEchoRequest.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(dataSet.GetLength(DataElementStructures.EXPLICIT))));
+            dataSet.AddDataElement(new DataElement(new DataElementTag(CEchoRequest.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(dataSet.GetLength(DataElementStructures.ExplicitVR))));
 
             return dataSet;
         }

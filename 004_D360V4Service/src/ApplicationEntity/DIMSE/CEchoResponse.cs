@@ -128,7 +128,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             }
             // Added last so the length covers every element before it, including the copied status
             // elements.
-            dataSet.AddDataElement(new DataElement(new DataElementTag(CEchoResponse.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(dataSet.GetLength(DataElementStructures.EXPLICIT))));
+            dataSet.AddDataElement(new DataElement(new DataElementTag(CEchoResponse.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(dataSet.GetLength(DataElementStructures.ExplicitVR))));
 
             return dataSet;
         }

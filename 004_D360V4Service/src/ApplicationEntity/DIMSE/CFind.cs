@@ -7,11 +7,7 @@ using D360V4.Core.Data.IO;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 using D360V4.Service.UpperLayer.PDU.Items;
 using System.IO;
-using D360V4.Service.ApplicationEntity.DIMSE.DataSetTypes;
 using D360V4.Core.Data.VR;
-using D360V4.Service.StorageServiceClasses.Factories;
-using D360V4.Service.StorageServiceClasses.DataTransferObjectClasses.BaseClasses;
-using D360V4.Service.StorageServiceClasses.DataTransferObjectClasses;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {

@@ -153,7 +153,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             ds.AddDataElement(new DataElement(new DataElementTag(TAG_DataSetType), DataSetType));
             // Added last so the length counts all elements added before it, encoded in host byte
             // order.
-            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength())));
+            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength(DataElementStructures.ImplicitVR))));
             return ds;
         }
         #endregion

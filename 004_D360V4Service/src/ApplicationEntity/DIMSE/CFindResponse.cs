@@ -203,7 +203,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             }
 
             // Must remain the final element added, so the length includes everything above it.
-            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength())));
+            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength(DataElementStructures.ImplicitVR))));
             return ds;
         }
         #endregion

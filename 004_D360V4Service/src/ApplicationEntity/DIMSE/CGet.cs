@@ -150,7 +150,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                     // start.
                     aDataStream.Position = 0;
 
-                    if (!SendPDUs(aDataStream))
+                    if (!SendPDUs(aDataStream, null))
                     {
                         return false;
                     }
@@ -502,7 +502,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
                         // Failures from SendPDUs are not reported to the caller here. The acceptor
                         // loop goes on to its next response either way.
-                        SendPDUs(aDataStream);
+                        SendPDUs(aDataStream, null);
                     }
                 }
             }

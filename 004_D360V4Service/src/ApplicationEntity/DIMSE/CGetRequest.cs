@@ -96,7 +96,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
             // This must be added last. The length covers every element added before it, in
             // explicit form, and not itself. BitConverter writes the count in host byte order.
-            aResult.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(aResult.GetLength(DataElementStructures.Explicit))));
+            aResult.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(aResult.GetLength(DataElementStructures.ExplicitVR))));
             return aResult;
         }
         #endregion

@@ -226,7 +226,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
             // This must be added last. It is the byte count of all elements above in explicit
             // form, excluding itself.
-            aResult.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(aResult.GetLength(DataElementStructures.Explicit))));
+            aResult.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(aResult.GetLength(DataElementStructures.ExplicitVR))));
             return aResult;
         }
         #endregion

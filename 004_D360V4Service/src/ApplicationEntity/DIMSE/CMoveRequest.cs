@@ -172,7 +172,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
             // The group length must be added last, because it measures everything added before it.
             // It is encoded with BitConverter, so it takes the host byte order.
-            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength())));
+            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength(DataElementStructures.ImplicitVR))));
             return ds;
         }
         #endregion       

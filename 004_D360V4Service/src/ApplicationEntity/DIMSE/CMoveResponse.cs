@@ -272,7 +272,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
             // Added last so the length covers every element added before it, including the
             // counters.
-            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength())));
+            ds.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(ds.GetLength(DataElementStructures.ImplicitVR))));
             return ds;
         }
         #endregion

@@ -11,7 +11,6 @@ using D360V4.Service.Modules;
 using D360V4.Service.MediaStorage;
 using D360V4.Service.UpperLayer.PDU.Items;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
-using D360V4.Service.ApplicationEntity.DIMSE.CommandModules;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {

@@ -2,6 +2,7 @@ using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using System;
 using System.Text;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -53,7 +54,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         }
         public US CommandField
         {
-            get { return new US((ushort)CommandFieldTypes.C_STORE_RSP); }
+            get { return new US((ushort)MessageCommand.DIMSEOperationTypes.C_STORE_RSP); }
         }
         public US MessageIDBeingRespondeTo
         {
@@ -169,7 +170,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_Status), ourStatus));
 
             //always present, must be last
-            aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, System.BitConverter.GetBytes(aDataset.GetLength(DataElementStructures.ImplicitVRLittleEndian))));
+            aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, System.BitConverter.GetBytes(aDataset.GetLength(DataElementStructures.ImplicitVR))));
             return aDataset;
         }
         #endregion

@@ -7,10 +7,8 @@ using Taldaro.Logger.Core;
 
 using D360V4.Service.ApplicationEntity;
 using D360V4.Service.ApplicationEntity.DIMSE;
-using D360V4.Service.UpperLayer.SocketListener;
 using D360V4.Service.UpperLayer.PDU.Items;
 using D360V4.Core.Data;
-using D360V4.Core.Exceptions;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE {

@@ -2,6 +2,7 @@ using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using System;
 using System.Text;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -45,7 +46,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         }
         public US CommandField
         {
-            get { return new US((ushort)CommandFieldTypes.N_ACTION_RQ); }
+            get { return new US((ushort)MessageCommand.DIMSEOperationTypes.N_ACTION_RQ); }
         }
         public US MessageID
         {
@@ -139,7 +140,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_ActionTypeID), ourActionTypeID));
 
             //always present, must be last
-            aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, System.BitConverter.GetBytes(aDataset.GetLength(DataElementStructures.ImplicitVRLittleEndian))));
+            aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, System.BitConverter.GetBytes(aDataset.GetLength(DataElementStructures.ImplicitVR))));
             return aDataset;
         }
         #endregion

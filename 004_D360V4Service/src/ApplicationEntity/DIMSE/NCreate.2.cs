@@ -7,10 +7,8 @@ using Taldaro.Logger.Core;
 
 using D360V4.Service.ApplicationEntity;
 using D360V4.Service.ApplicationEntity.DIMSE;
-using D360V4.Service.UpperLayer.SocketListener;
 using D360V4.Service.UpperLayer.PDU.Items;
 using D360V4.Core.Data;
-using D360V4.Core.Exceptions;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE {
 	internal partial class NCreate : DIMSEServiceBase2 {
@@ -146,6 +144,10 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 			ourRequestorConfirmation.Data = GetDatasetFromMessageData(theMessageData, thePresentationContextId);
 		}
 
+		private void ManageIndicationData(MessageData theMessageData, byte thePresentationContextId) {
+			ourAcceptorIndication.Data = GetDatasetFromMessageData(theMessageData, thePresentationContextId);
+		}
+
 		internal override void ManageDataIndication(MessageData theData, byte thePresentationContextId) {
 			try {
 				Logger.LogEvent(LogLevels.logDEBUG, "{DBC4F62F-4977-414a-A81B-EA8F6B24A2A7}", LogCodes.METHOD_DESCRIPTION, LogModules.N_CREATE, "...", null);
@@ -155,7 +157,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 				if ((ourRequestorRequest != null) && (ourRequestorConfirmation != null)) {
 					ManageConfirmationData(theData, thePresentationContextId);
 				} else if (ourAcceptorIndication != null) {
-					ManageIndicationData(theData);
+					ManageIndicationData(theData, thePresentationContextId);
 				} else {
 					// Data with no matching exchange is logged and dropped without signalling.
 					throw new InvalidOperationException();

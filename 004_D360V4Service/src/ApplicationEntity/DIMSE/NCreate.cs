@@ -1,4 +1,5 @@
 using D360V4.Core.Data;
+using VR = D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 using System;
 
@@ -126,7 +127,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             result.AddDataElement(new DataElement(
                 new DataElementTag(TAG_CommandGroupLength),
                 VR.ValueRepresentations.UL,
-                BitConverter.GetBytes(result.GetLength(DataElementStructures.ExplicitLittleEndianDataElementStructure))));
+                BitConverter.GetBytes(result.GetLength(DataElementStructures.ExplicitVR))));
             return result;
         }
     }
@@ -354,7 +355,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             result.AddDataElement(new DataElement(
                 new DataElementTag(TAG_CommandGroupLength),
                 VR.ValueRepresentations.UL,
-                BitConverter.GetBytes(result.GetLength(DataElementStructures.ExplicitLittleEndianDataElementStructure))));
+                BitConverter.GetBytes(result.GetLength(DataElementStructures.ExplicitVR))));
             return result;
         }
     }

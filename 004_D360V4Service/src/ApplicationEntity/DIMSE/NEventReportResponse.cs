@@ -189,7 +189,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             }
             // This must stay the final addition. It sums the explicit-form lengths of every
             // element above and not itself.
-            aResult.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(aResult.GetLength(DataElementStructures.Explicit))));
+            aResult.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(aResult.GetLength(DataElementStructures.ExplicitVR))));
             return aResult;
         }
         #endregion

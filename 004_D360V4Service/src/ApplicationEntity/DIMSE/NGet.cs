@@ -7,10 +7,8 @@ using Taldaro.Logger.Core;
 
 using D360V4.Service.ApplicationEntity;
 using D360V4.Service.ApplicationEntity.DIMSE;
-using D360V4.Service.UpperLayer.SocketListener;
 using D360V4.Service.UpperLayer.PDU.Items;
 using D360V4.Core.Data;
-using D360V4.Core.Exceptions;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE {
 	internal partial class NGet : DIMSEServiceBase2 {
@@ -129,6 +127,11 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 			ourRequestorConfirmation.Data = GetDatasetFromMessageData(theMessageData, thePresentationContextId);
 		}
 
+		private void ManageIndicationData(MessageData theMessageData, byte thePresentationContextId) {
+			// An N-GET request carries no data set, so data for an acceptor indication is refused.
+			throw new InvalidOperationException();
+		}
+
 		internal override void ManageDataIndication(MessageData theData, byte thePresentationContextId) {
 			try {
 				Logger.LogEvent(LogLevels.logDEBUG, "{E07C0159-57C0-44ce-9838-53576468CF08}", LogCodes.METHOD_DESCRIPTION, LogModules.N_GET, "...", null);
@@ -138,7 +141,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 				if ((ourRequestorRequest != null) && (ourRequestorConfirmation != null)) {
 					ManageConfirmationData(theData, thePresentationContextId);
 				} else if (ourAcceptorIndication != null) {
-					ManageIndicationData(theData);
+					ManageIndicationData(theData, thePresentationContextId);
 				} else {
 					// With no exchange in progress the data is logged as an error and no signal is
 					// raised.

@@ -267,6 +267,13 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         thePresentationContextId);
     }
 
+    private void ManageIndicationData(MessageData theMessageData, byte thePresentationContextId)
+    {
+      this.ourAcceptorIndication.Data = this.GetDatasetFromMessageData(
+        theMessageData,
+        thePresentationContextId);
+    }
+
     /// <summary>
     /// Routes an incoming dataset to the requestor confirmation or the acceptor indication. Data
     /// that arrives before either primitive exists throws and is only logged.
@@ -290,7 +297,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         }
         else if (this.ourAcceptorIndication != null)
         {
-          this.ManageIndicationData(theData);
+          this.ManageIndicationData(theData, thePresentationContextId);
         }
         else
         {

@@ -160,7 +160,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             // The group length is measured after every other element is in the dataset, so it
             // covers exactly those bytes in implicit little endian. Adding any element after this
             // line would leave the length stale.
-            myDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.Unknown, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.ImplicitLittleEndian))));
+            myDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UN, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.ImplicitVR))));
 
             return myDataset;
         }

@@ -273,7 +273,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
             // This must stay the last element added, so the length counts everything above,
             // including the status elements.
-            myDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.Unknown, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.ImplicitLittleEndian))));
+            myDataset.AddDataElement(new DataElement(new DataElementTag(TAG_CommandGroupLength), ValueRepresentations.UN, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.ImplicitVR))));
 
             return myDataset;
         }

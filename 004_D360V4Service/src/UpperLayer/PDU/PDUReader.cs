@@ -150,7 +150,7 @@ namespace D360V4.Service.UpperLayer.PDU
 
         private ushort ReadProtocolVersion()
         {
-            ushort protocolVersion = Utility.GetUInt16FromBytes(this.ourStream.Read(2), DataElementEncodings.ILE);
+            ushort protocolVersion = Utility.GetUInt16FromBytes(this.ourStream.Read(2), DataElementEncodings.BigEndian);
 
             if (protocolVersion != 1)
             {
@@ -377,7 +377,7 @@ namespace D360V4.Service.UpperLayer.PDU
 
         private uint ReadMaximumLengthReceived(ushort theLength)
         {
-            return Utility.GetUInt32FromBytes(this.ourStream.Read(theLength), DataElementEncodings.ILE);
+            return Utility.GetUInt32FromBytes(this.ourStream.Read(theLength), DataElementEncodings.BigEndian);
         }
 
         public ImplementationClassUIDSubItem ReadImplementationClassUIDSubItem()
@@ -692,7 +692,7 @@ namespace D360V4.Service.UpperLayer.PDU
 
             if (presentationDataValueType == PresentationDataValueTypes.Command)
             {
-                Dataset dataset = new DatasetReader(this.ourStream, DataElementStructures.ExplicitVR, DataElementEncodings.IVLE).ReadDataset(theLength - 2, true);
+                Dataset dataset = new DatasetReader(this.ourStream, DataElementStructures.ImplicitVR, DataElementEncodings.LittleEndian).ReadDataset(theLength - 2, true);
 
                 pduValue = new MessageCommand(isLastFragment, dataset);
             }
@@ -734,12 +734,12 @@ namespace D360V4.Service.UpperLayer.PDU
         //------------------------------------------------------------------------
         private uint ReadLength32()
         {
-            return Utility.GetUInt32FromBytes(this.ourStream.Read(4), DataElementEncodings.ILE);
+            return Utility.GetUInt32FromBytes(this.ourStream.Read(4), DataElementEncodings.BigEndian);
         }
 
         private ushort ReadLength16()
         {
-            return Utility.GetUInt16FromBytes(this.ourStream.Read(2), DataElementEncodings.ILE);
+            return Utility.GetUInt16FromBytes(this.ourStream.Read(2), DataElementEncodings.BigEndian);
         }
 
         private void ReadUntestedReservedBytes(int theLength)

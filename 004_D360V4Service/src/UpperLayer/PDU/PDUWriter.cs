@@ -67,7 +67,7 @@ namespace D360V4.Service.UpperLayer.PDU
             ourStream.WriteByte((byte)theAAssociateRJ.PDUType);
             ourStream.WriteByte(0x00);
             byte[] lengthBytes = new byte[4];
-            lengthBytes = Utility.GetBytesFromUInt32(theAAssociateRJ.Length,DataElementEncodings.EVRBE);
+            lengthBytes = Utility.GetBytesFromUInt32(theAAssociateRJ.Length,DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
             // Four bytes follow the length: one zero byte, then result, source and reason, each
             // cast to a single byte.
@@ -82,11 +82,11 @@ namespace D360V4.Service.UpperLayer.PDU
             ourStream.WriteByte((byte)theAAssociateRQ.PDUType);
             ourStream.WriteByte(0x00);
             byte[] lengthBytes = new byte[4];
-            lengthBytes = Utility.GetBytesFromUInt32(theAAssociateRQ.Length, DataElementEncodings.EVRBE);
+            lengthBytes = Utility.GetBytesFromUInt32(theAAssociateRQ.Length, DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
             byte[] protocolVersionBytes = new byte[2];
             // Two-byte big-endian protocol version, followed by two zero bytes.
-            protocolVersionBytes = Utility.GetBytesFromUInt16(theAAssociateRQ.ProtocolVersion, DataElementEncodings.EVRBE);
+            protocolVersionBytes = Utility.GetBytesFromUInt16(theAAssociateRQ.ProtocolVersion, DataElementEncodings.BigEndian);
             ourStream.Write(protocolVersionBytes);
             ourStream.WriteByte(0x00);
             ourStream.WriteByte(0x00);
@@ -107,10 +107,10 @@ namespace D360V4.Service.UpperLayer.PDU
         {
             ourStream.WriteByte((byte)theAAssociateAC.PDUType);
             ourStream.WriteByte(0x00);
-            byte[] lengthBytes = Utility.GetBytesFromUInt32(theAAssociateAC.Length, DataElementEncodings.EVRBE);
+            byte[] lengthBytes = Utility.GetBytesFromUInt32(theAAssociateAC.Length, DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
             byte[] protocolVersionBytes = new byte[2];
-            protocolVersionBytes = Utility.GetBytesFromUInt16(theAAssociateAC.ProtocolVersion, DataElementEncodings.EVRBE);
+            protocolVersionBytes = Utility.GetBytesFromUInt16(theAAssociateAC.ProtocolVersion, DataElementEncodings.BigEndian);
             ourStream.Write(protocolVersionBytes);
             ourStream.WriteByte(0x00);
             ourStream.WriteByte(0x00);
@@ -133,11 +133,11 @@ namespace D360V4.Service.UpperLayer.PDU
             try{
             ourStream.WriteByte((byte)thePDataTF.PDUType);
             ourStream.WriteByte(0x00);
-            byte[] lengthBytes = Utility.GetBytesFromUInt32(thePDataTF.Length, DataElementEncodings.EVRBE);
+            byte[] lengthBytes = Utility.GetBytesFromUInt32(thePDataTF.Length, DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
 
             foreach (PresentationDataValueItem pdataItem in thePDataTF.Items){
-                byte[] PDataLengthBytes = Utility.GetBytesFromUInt32(pdataItem.Length, DataElementEncodings.EVRBE);
+                byte[] PDataLengthBytes = Utility.GetBytesFromUInt32(pdataItem.Length, DataElementEncodings.BigEndian);
                 ourStream.Write(PDataLengthBytes);
                 ourStream.WriteByte(pdataItem.PresentationContextId);
                 // Bit 0 marks a command and bit 1 marks the last fragment, so data that is not
@@ -169,7 +169,7 @@ namespace D360V4.Service.UpperLayer.PDU
                     // Command sets are always encoded with the Command structure and IVRLE, no
                     // matter which transfer syntax the context uses. MessageCommand2's OuterLength
                     // of 1 plus GetLength(Command) depends on that same structure.
-                    DatasetWriter dw = new DatasetWriter(ourStream,DataElementStructures.Command,DataElementEncodings.IVRLE);
+                    DatasetWriter dw = new DatasetWriter(ourStream,DataElementStructures.ImplicitVR,DataElementEncodings.LittleEndian);
                     dw.WriteDataset(((IMessageCommand)pdataItem.PresentationDataValue).GetDataset());
                     break;
                     default:
@@ -190,7 +190,7 @@ namespace D360V4.Service.UpperLayer.PDU
             ourStream.WriteByte((byte)theAReleaseRP.PDUType);
             ourStream.WriteByte(0x00);
             byte[] lengthBytes = new byte[4];
-            lengthBytes = Utility.GetBytesFromUInt32(theAReleaseRP.Length,DataElementEncodings.EVRBE);
+            lengthBytes = Utility.GetBytesFromUInt32(theAReleaseRP.Length,DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
             ourStream.WriteByte(0x00);
             ourStream.WriteByte(0x00);
@@ -203,7 +203,7 @@ namespace D360V4.Service.UpperLayer.PDU
             ourStream.WriteByte((byte)theAReleaseRQ.PDUType);
             ourStream.WriteByte(0x00);
             byte[] lengthBytes = new byte[4];
-            lengthBytes = Utility.GetBytesFromUInt32(theAReleaseRQ.Length,DataElementEncodings.EVRBE);
+            lengthBytes = Utility.GetBytesFromUInt32(theAReleaseRQ.Length,DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
             ourStream.WriteByte(0x00);
             ourStream.WriteByte(0x00);
@@ -227,7 +227,7 @@ namespace D360V4.Service.UpperLayer.PDU
                     var aclAC = (ApplicationContextItem)pduItem;
                     ourStream.WriteByte((byte)pduItem.PDUAItemType);
                     ourStream.WriteByte(0x00);
-                    lengthBytes = Utility.GetBytesFromUInt16(aclAC.Length,DataElementEncodings.EVRBE);
+                    lengthBytes = Utility.GetBytesFromUInt16(aclAC.Length,DataElementEncodings.BigEndian);
                     ourStream.Write(lengthBytes);
                     ourStream.Write(Utility.GetBytesFromString(aclAC.ApplicationContextName));
                     break;
@@ -235,7 +235,7 @@ namespace D360V4.Service.UpperLayer.PDU
                     var aclACPC = (ACPresentationContextItem)pduItem;
                     ourStream.WriteByte((byte)pduItem.PDUAItemType);
                     ourStream.WriteByte(0x00);
-                    lengthBytes = Utility.GetBytesFromUInt16(aclACPC.Length,DataElementEncodings.EVRBE);
+                    lengthBytes = Utility.GetBytesFromUInt16(aclACPC.Length,DataElementEncodings.BigEndian);
                     ourStream.Write(lengthBytes);
                     ourStream.WriteByte(aclACPC.PresentationContextId);
                     ourStream.WriteByte(0x00);
@@ -250,7 +250,7 @@ namespace D360V4.Service.UpperLayer.PDU
                             var tssItem = (TransferSyntaxSubItem)subItem;
                             ourStream.WriteByte((byte)subItem.PDUAItemType);
                             ourStream.WriteByte(0x00);
-                            lengthBytes = Utility.GetBytesFromUInt16(tssItem.Length, DataElementEncodings.EVRBE);
+                            lengthBytes = Utility.GetBytesFromUInt16(tssItem.Length, DataElementEncodings.BigEndian);
                             ourStream.Write(lengthBytes);
                             ourStream.Write(Utility.GetBytesFromString(tssItem.TransferSyntaxName));
                             break;
@@ -262,7 +262,7 @@ namespace D360V4.Service.UpperLayer.PDU
                     var rqPC =(RQPresentationContextItem)pduItem;
                     ourStream.WriteByte((byte)pduItem.PDUAItemType);
                     ourStream.WriteByte(0x00);
-                    lengthBytes = Utility.GetBytesFromUInt16(rqPC.Length,DataElementEncodings.EVRBE);
+                    lengthBytes = Utility.GetBytesFromUInt16(rqPC.Length,DataElementEncodings.BigEndian);
                     ourStream.Write(lengthBytes);
                     ourStream.WriteByte(rqPC.PresentationContextId);
                     ourStream.WriteByte(0x00);
@@ -275,7 +275,7 @@ namespace D360V4.Service.UpperLayer.PDU
                             var RQSSItem = (AbstractSyntaxSubItem) RQsubItem;
                             ourStream.WriteByte((byte)RQsubItem.PDUAItemType);
                             ourStream.WriteByte(0x00);
-                            lengthBytes = Utility.GetBytesFromUInt16(RQSSItem.Length, DataElementEncodings.EVRBE);
+                            lengthBytes = Utility.GetBytesFromUInt16(RQSSItem.Length, DataElementEncodings.BigEndian);
                             ourStream.Write(lengthBytes);
                             ourStream.Write(Utility.GetBytesFromString(RQSSItem.AbstractSyntaxName));
                             break;
@@ -283,7 +283,7 @@ namespace D360V4.Service.UpperLayer.PDU
                             var RQTSItem = (TransferSyntaxSubItem)RQsubItem;
                             ourStream.WriteByte((byte)RQsubItem.PDUAItemType);
                             ourStream.WriteByte(0x00);
-                            lengthBytes = Utility.GetBytesFromUInt16(RQTSItem.Length, DataElementEncodings.EVRBE);
+                            lengthBytes = Utility.GetBytesFromUInt16(RQTSItem.Length, DataElementEncodings.BigEndian);
                             ourStream.Write(lengthBytes);
                             ourStream.Write(Utility.GetBytesFromString(RQTSItem.TransferSyntaxName));
                             break;
@@ -295,7 +295,7 @@ namespace D360V4.Service.UpperLayer.PDU
                     var uiItems = (UserInfoItem)pduItem;
                     ourStream.WriteByte((byte)pduItem.PDUAItemType);
                     ourStream.WriteByte(0x00);
-                    lengthBytes = Utility.GetBytesFromUInt16(pduItem.Length,DataElementEncodings.EVRBE);
+                    lengthBytes = Utility.GetBytesFromUInt16(pduItem.Length,DataElementEncodings.BigEndian);
                     ourStream.Write(lengthBytes);
 
                     foreach(IPDUAItem uiSubItem in uiItems.Items){
@@ -305,11 +305,11 @@ namespace D360V4.Service.UpperLayer.PDU
                             var uiMSItem = (MaximumLengthSubItem)uiSubItem;
                             ourStream.WriteByte((byte)uiSubItem.PDUAItemType);
                             ourStream.WriteByte(0x00);
-                            lengthBytes = Utility.GetBytesFromUInt16(uiSubItem.Length,DataElementEncodings.EVRBE);
+                            lengthBytes = Utility.GetBytesFromUInt16(uiSubItem.Length,DataElementEncodings.BigEndian);
                             ourStream.Write(lengthBytes);
                             // The maximum length is written as four bytes, so this sub-item's
                             // Length is expected to be 4.
-                            byte[] maxLengthBytes = Utility.GetBytesFromUInt32(uiMSItem.MaximumLengthReceived,DataElementEncodings.EVRBE);
+                            byte[] maxLengthBytes = Utility.GetBytesFromUInt32(uiMSItem.MaximumLengthReceived,DataElementEncodings.BigEndian);
                             ourStream.Write(maxLengthBytes);
                             break;
 
@@ -317,7 +317,7 @@ namespace D360V4.Service.UpperLayer.PDU
                             var uiICSItem = (ImplementationClassUIDSubItem) uiSubItem;
                             ourStream.WriteByte((byte)uiSubItem.PDUAItemType);
                             ourStream.WriteByte(0x00);
-                            lengthBytes = Utility.GetBytesFromUInt16(uiSubItem.Length,DataElementEncodings.EVRBE);
+                            lengthBytes = Utility.GetBytesFromUInt16(uiSubItem.Length,DataElementEncodings.BigEndian);
                             ourStream.Write(lengthBytes);
                             byte[] impClassBytes = Utility.GetBytesFromString(uiICSItem.ImplementationClassUID);
                             ourStream.Write(impClassBytes);
@@ -327,7 +327,7 @@ namespace D360V4.Service.UpperLayer.PDU
                             var uiIVNSItem = (ImplementationVersionNameSubItem) uiSubItem;
                             ourStream.WriteByte((byte)uiSubItem.PDUAItemType);
                             ourStream.WriteByte(0x00);
-                            lengthBytes = Utility.GetBytesFromUInt16(uiSubItem.Length,DataElementEncodings.EVRBE);
+                            lengthBytes = Utility.GetBytesFromUInt16(uiSubItem.Length,DataElementEncodings.BigEndian);
                             ourStream.Write(lengthBytes);
                             byte[] impVersionBytes = Utility.GetBytesFromString(uiIVNSItem.ImplementationVersionName);
                             ourStream.Write(impVersionBytes);
@@ -345,7 +345,7 @@ namespace D360V4.Service.UpperLayer.PDU
             ourStream.WriteByte((byte)theAAbortRQ.PDUType);
             ourStream.WriteByte(0x00);
             byte[] lengthBytes = new byte[4];
-            lengthBytes = Utility.GetBytesFromUInt32(theAAbortRQ.Length,DataElementEncodings.EVRBE);
+            lengthBytes = Utility.GetBytesFromUInt32(theAAbortRQ.Length,DataElementEncodings.BigEndian);
             ourStream.Write(lengthBytes);
             ourStream.WriteByte(0x00);
             ourStream.WriteByte(0x00);

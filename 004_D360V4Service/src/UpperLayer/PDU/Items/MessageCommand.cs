@@ -421,7 +421,7 @@ namespace D360V4.Service.UpperLayer.PDU.Items
 
             Length += 1; // 1 byte for propery bit
 
-            Length += GetDataset().GetLength(DataElementStructures.ExcludeSelf);
+            Length += GetDataset().GetLength(DataElementStructures.ImplicitVR);
 
             return Length;
         }
@@ -514,7 +514,7 @@ namespace D360V4.Service.UpperLayer.PDU.Items
             // The group length element goes in last but is inserted at index 0. Its value is the
             // byte length of every other element already added, so it can only be computed once
             // they are all present. It is itself excluded from that count.
-            Dataset.DataElements.Insert(0, new D360V4.Core.Data.DataElement(new D360V4.Core.Data.DataElementTag("0000,0000"), D360V4.Core.Data.VR.ValueRepresentations.UL, System.BitConverter.GetBytes(Dataset.GetLength(DataElementStructures.ExcludeSelf))));
+            Dataset.DataElements.Insert(0, new D360V4.Core.Data.DataElement(new D360V4.Core.Data.DataElementTag("0000,0000"), D360V4.Core.Data.VR.ValueRepresentations.UL, System.BitConverter.GetBytes(Dataset.GetLength(DataElementStructures.ImplicitVR))));
 
             return Dataset;
         }

@@ -39,7 +39,7 @@ namespace D360V4.Service.UpperLayer.PDU.Items
             // One byte for the control header, plus the dataset encoded with the Command
             // structure; for example, a 100-byte set gives 101.
             theOuterLength += 1;
-            theOuterLength += ourDataset.GetLength(DataElementStructures.Command);
+            theOuterLength += ourDataset.GetLength(DataElementStructures.ImplicitVR);
 
             return theOuterLength;
         }

@@ -87,7 +87,7 @@ namespace D360V4.Service.UpperLayer.PDU.Items
       }
       else
       {
-        myLength += ((Messages.MessageData.MessageData)PresentationDataValue).OuterLength ;
+        myLength += ((MessageData)PresentationDataValue).OuterLength ;
       }
       return myLength ;
     }

@@ -4,19 +4,19 @@ using System.IO;
 
 using Taldaro.Logger.Core;
 
-using VELREFEN.Core;
-using VELREFEN.Core.Data;
-using VELREFEN.Core.Data.IO;
-using VELREFEN.Core.Data.VR;
-using VR = VELREFEN.Core.Data.VR;
+using D360V4.Core;
+using D360V4.Core.Data;
+using D360V4.Core.Data.IO;
+using D360V4.Core.Data.VR;
+using VR = D360V4.Core.Data.VR;
 
-using VELREFEN.Service.ApplicationEntity;
-using VELREFEN.Service.ApplicationEntity.DIMSE.StatusTypes;
-using VELREFEN.Service.UpperLayer;
-using VELREFEN.Service.UpperLayer.PDU;
-using VELREFEN.Service.UpperLayer.PDU.Items;
+using D360V4.Service.ApplicationEntity;
+using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer;
+using D360V4.Service.UpperLayer.PDU;
+using D360V4.Service.UpperLayer.PDU.Items;
 
-namespace VELREFEN.Service.ApplicationEntity.DIMSE
+namespace D360V4.Service.ApplicationEntity.DIMSE
 {
     internal class NEventReportRequest
     {
@@ -166,7 +166,7 @@ namespace VELREFEN.Service.ApplicationEntity.DIMSE
             }
             // The group length covers every element added above, so it must be computed last;
             // adding a command element after this line would leave the length stale.
-            myDataset.AddDataElement(new DataElement(new DataElementTag(NEventReportRequest.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.LongExplicit))));
+            myDataset.AddDataElement(new DataElement(new DataElementTag(NEventReportRequest.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.ExplicitVR))));
             return myDataset;
         }
     }

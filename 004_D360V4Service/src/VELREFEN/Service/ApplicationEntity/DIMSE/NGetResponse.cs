@@ -1,12 +1,12 @@
 using System;
 
-using VELREFEN.Core.Data;
-using VELREFEN.Core.Data.VR;
-using VR = VELREFEN.Core.Data.VR;
+using D360V4.Core.Data;
+using D360V4.Core.Data.VR;
+using VR = D360V4.Core.Data.VR;
 
-using VELREFEN.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
 
-namespace VELREFEN.Service.ApplicationEntity.DIMSE
+namespace D360V4.Service.ApplicationEntity.DIMSE
 {
     internal class NGetResponse
     {
@@ -211,7 +211,7 @@ namespace VELREFEN.Service.ApplicationEntity.DIMSE
             }
             // Computed last so the group length covers every element added above, including the
             // status elements.
-            myDataset.AddDataElement(new DataElement(new DataElementTag(NGetResponse.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.LongExplicit))));
+            myDataset.AddDataElement(new DataElement(new DataElementTag(NGetResponse.TAG_CommandGroupLength), ValueRepresentations.UL, BitConverter.GetBytes(myDataset.GetLength(DataElementStructures.ExplicitVR))));
             return myDataset;
         }
     }

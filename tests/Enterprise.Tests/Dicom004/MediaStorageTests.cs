@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using D360V4.Core.Data;
+using D360V4.Core.Data.IO;
+using D360V4.Core.Data.VR;
+using D360V4.Service.MediaStorage;
+using Taldaro.Licence.Core;
+using Xunit;
+
+namespace Enterprise.Tests.Dicom004
+{
+    public class MediaStorageTests
+    {
+        private const string SC = "1.2.840.10008.5.1.4.1.1.7";
+        private const string ELE = "1.2.840.10008.1.2.1";
+
+        public MediaStorageTests()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+        }
+
+        private static DataElement Element(string theTag, IVR theValue)
+        {
+            return new DataElement(new DataElementTag(theTag), theValue);
+        }
+
+        /// <summary>Reads back what the writers put in the stream: the file meta information, then the dataset.</summary>
+        private static Dataset ReadBack(MemoryStream theStream, out FileMetaInformation theMeta)
+        {
+            theStream.Position = 0;
+            GenericStream aStream = new GenericStream(theStream);
+            theMeta = new FileMetaInformationReader(aStream).ReadFileMetaInformtion();
+            return new DatasetReader(aStream, DataElementStructures.ExplicitVR, DataElementEncodings.LittleEndian).ReadDataset(theStream.Length - theStream.Position, false);
+        }
+
+        [Fact]
+        public void DicomFileIsRefusedByTheLicenceAndItsReaderAndWritersRoundTrip()
+        {
+            FileMetaInformation aMeta = new FileMetaInformation(SC, "1.2.3.4", ELE, "D360SCU");
+            Dataset aDataset = new Dataset();
+            aDataset.AddDataElement(Element("0008,0016", new UI(SC)));
+            aDataset.AddDataElement(Element("0010,0010", new PN("Rossi^Mario")));
+            Assert.Throws<LicenceException>(() => new DicomFile(aMeta, aDataset));
+
+            MemoryStream aFile = new MemoryStream();
+            new FileMetaInformationWriter(new GenericStream(aFile)).WriteFileMetaInformation(aMeta);
+            new DatasetWriter(new GenericStream(aFile), DataElementStructures.ExplicitVR, DataElementEncodings.LittleEndian).WriteDataset(aDataset);
+            aFile.Position = 0;
+            // The file reader reads the whole file, then the DicomFile it builds asks the licence.
+            Assert.Throws<LicenceException>(() => DicomFile.LoadFile(aFile, false));
+
+            FileMetaInformation aReadMeta;
+            Dataset aRead = ReadBack(aFile, out aReadMeta);
+            Assert.Equal("1.2.3.4", aReadMeta.MediaStorageSOPInstanceUID.ToString());
+            Assert.Equal(ELE, aReadMeta.TransferSyntaxUID.ToString());
+            Assert.Equal("Rossi^Mario", aRead.GetDataElementPNValue(new DataElementTag("0010,0010")).ToString().Trim());
+        }
+
+        [Fact]
+        public void DicomDirIsRefusedByTheLicenceAndItsWritersRoundTrip()
+        {
+            Assert.Throws<LicenceException>(() => DicomDir.ScanFolder(Path.GetTempPath(), D360V4.Core.DICOM.MediaStorageApplicationProfiles.STD_GEN, true));
+
+            Dataset aPatient = new Dataset();
+            aPatient.AddDataElement(Element("0004,1400", new UL(0)));
+            aPatient.AddDataElement(Element("0004,1410", new US(0xFFFF)));
+            aPatient.AddDataElement(Element("0004,1420", new UL(0)));
+            aPatient.AddDataElement(Element("0004,1430", new CS("PATIENT")));
+            aPatient.AddDataElement(Element("0010,0020", new LO("P01")));
+            Dataset aStudy = new Dataset();
+            aStudy.AddDataElement(Element("0004,1400", new UL(0)));
+            aStudy.AddDataElement(Element("0004,1410", new US(0xFFFF)));
+            aStudy.AddDataElement(Element("0004,1420", new UL(0)));
+            aStudy.AddDataElement(Element("0004,1430", new CS("STUDY")));
+            aStudy.AddDataElement(Element("0020,000D", new UI("1.2.3")));
+            Dataset aDir = new Dataset();
+            aDir.AddDataElement(Element("0004,1130", new CS("SET1")));
+            aDir.AddDataElement(Element("0004,1200", new UL(0)));
+            aDir.AddDataElement(Element("0004,1202", new UL(0)));
+            aDir.AddDataElement(Element("0004,1212", new US(0)));
+            aDir.AddDataElement(new DataElement(new DataElementTag("0004,1220"), new List<SequenceItem> { new SequenceItem(aPatient), new SequenceItem(aStudy) }));
+
+            // What DicomDir.Save writes, in its order.
+            MemoryStream aFile = new MemoryStream();
+            new FileMetaInformationWriter(new GenericStream(aFile)).WriteFileMetaInformation(new FileMetaInformation("1.2.840.10008.1.3.10", "1.2.3.9", ELE, null));
+            new FilesetIdentificationWriter(new GenericStream(aFile)).WriteFilesetIdentification(new FilesetIdentification(aDir));
+            new DirectoryInformationWriter(new GenericStream(aFile)).WriteDirectoryInformation(new DirectoryInformation(aDir));
+
+            FileMetaInformation aMeta;
+            Dataset aRead = ReadBack(aFile, out aMeta);
+            Assert.Equal("SET1", new FilesetIdentification(aRead).FilesetID.ToString().Trim());
+            DirectoryInformation aDirectory = new DirectoryInformation(aRead);
+            Assert.Equal(new[] { "PATIENT", "STUDY" }, aDirectory.DirectoryRecordSequence.ConvertAll(r => r.DirectoryRecordType.ToString().Trim()));
+            Assert.Equal("P01", aDirectory.DirectoryRecordSequence[0].RecordSelectionKeys.GetDataElementLOValue(new DataElementTag("0010,0020")).ToString().Trim());
+            // The root offsets and the patient's lower-level offset are patched to the records' places in the file.
+            uint aPatientOffset = aDirectory.OffsetOfTheFirstDirectoryRecordOfTheRootDirectoryEntity.ToUInt();
+            Assert.True(aPatientOffset > 132);
+            Assert.Equal(aPatientOffset, aDirectory.OffsetOfTheLastDirectoryRecordOfTheRootDirectoryEntity.ToUInt());
+            // The patient item takes 70 bytes (8 of item header, 62 of elements), so the study record starts right after.
+            Assert.Equal(aPatientOffset + 70, aDirectory.DirectoryRecordSequence[0].OffsetOfReferencedLowerLevelDirectoryEntity.ToUInt());
+        }
+    }
+}

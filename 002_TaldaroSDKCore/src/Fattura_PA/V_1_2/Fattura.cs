@@ -2506,7 +2506,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 									if (theDatoDettaglioPagamento.Name == "BIC") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.BIC = theDatoDettaglioPagamento.InnerText; } }
 									if (theDatoDettaglioPagamento.Name == "ScontoPagamentoAnticipato") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.ScontoPagamentoAnticipato = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText.ToString().Replace(".", ",")); } }
 									if (theDatoDettaglioPagamento.Name == "DataLimitePagamentoAnticipato") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.DataLimitePagamentoAnticipato = Convert.ToDateTime(theDatoDettaglioPagamento.InnerText); } }
-									if (theDatoDettaglioPagamento.Name == "PenalitàPagamentiRitardati") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText.ToString().Replace(".", ",")); } }
+									if (theDatoDettaglioPagamento.Name == "PenalitaPagamentiRitardati") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText.ToString().Replace(".", ",")); } }
 									if (theDatoDettaglioPagamento.Name == "DataDecorrenzaPenale") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.DataDecorrenzaPenale = Convert.ToDateTime(theDatoDettaglioPagamento.InnerText); } }
 									if (theDatoDettaglioPagamento.Name == "CodicePagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CodicePagamento = theDatoDettaglioPagamento.InnerText; } }
 								}
@@ -2749,7 +2749,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 							{ theValidationError = theValidationError + "Giorni Termini Pagamento: Non è possibile definire un Termine di Giorni per il Pagamento diverso da Zero per i pagamenti a vista (Contanti)." + Environment.NewLine; }
 							
 							// campo data scadenza pagamento obbligatorio nel caso di pagamenti a rate
-							if (theDatiPagamento.CondizionePagamento == DatiPagamento.CondizioniPagamento.PagamentoACuote && theDatiPagamento.DettagliPagamento.DataScadenzaPagamento == null)
+							if (theDatiPagamento.CondizionePagamento == DatiPagamento.CondizioniPagamento.PagamentoRate && theDatiPagamento.DettagliPagamento.DataScadenzaPagamento == null)
 							{ theValidationError = theValidationError + "Data Scadenza Pagamento: E' obbligatorio definire una Data di Scadenza per il Pagamento a Rate." + Environment.NewLine; }
 
 							// CodiceUfficioPostale

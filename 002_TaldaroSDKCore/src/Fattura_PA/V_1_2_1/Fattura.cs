@@ -278,7 +278,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 XmlNode theRegimeFiscale = theXmlDocument.CreateElement("RegimeFiscale");
                 // `RegimeFiscale.Value` throws when RegimeFiscale is null. The method then returns
                 // false after checkpoint 85 or an earlier one.
-                theRegimeFiscale.InnerText = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiRegimeFiscale(this.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale.Value);
+                theRegimeFiscale.InnerText = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiRegimeFiscale(this.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale.Value);
                 theDatiAnagrafici.AppendChild(theRegimeFiscale);
 
                 checkpoint = 90;
@@ -690,7 +690,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 theDatiGeneraliFatturaBody.AppendChild(theDatiGeneraliDocumento);
 
                 XmlNode theTipoDocumento = theXmlDocument.CreateElement("TipoDocumento");
-                theTipoDocumento.InnerText = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiTipoDocumento(this.DatiGenerali.DatiGeneraliDocumento.TipoDocumento);
+                theTipoDocumento.InnerText = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiTipoDocumento(this.DatiGenerali.DatiGeneraliDocumento.TipoDocumento);
                 theDatiGeneraliDocumento.AppendChild(theTipoDocumento);
 
                 checkpoint = 241;
@@ -1131,7 +1131,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                     if (dettaglioLinea.Natura != null)
                     {
                         XmlNode theNatura = theXmlDocument.CreateElement("Natura");
-                        theNatura.InnerText = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiNatura(dettaglioLinea.Natura);
+                        theNatura.InnerText = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiNatura(dettaglioLinea.Natura);
                         theDettaglioLinee.AppendChild(theNatura);
 
                         checkpoint = 434;
@@ -1217,7 +1217,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                     checkpoint = 472;
                     if (datiRiepilogo.Natura != null)
                     {
-                        theNatura.InnerText = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiNatura(datiRiepilogo.Natura);
+                        theNatura.InnerText = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiNatura(datiRiepilogo.Natura);
                         theDatiRiepilogo.AppendChild(theNatura);
                     }
 
@@ -1303,7 +1303,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                             XmlNode theModalitaPagamento = theXmlDocument.CreateElement("ModalitaPagamento");
                             // `ModalitaPagamento.Value` throws when it is null. The method then
                             // fails after checkpoint 514 or 513.
-                            theModalitaPagamento.InnerText = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiModalitaPagamenti(datiPagamento.DettagliPagamento.ModalitaPagamento.Value);
+                            theModalitaPagamento.InnerText = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiModalitaPagamenti(datiPagamento.DettagliPagamento.ModalitaPagamento.Value);
                             theDettaglioPagamento.AppendChild(theModalitaPagamento);
 
                             checkpoint = 515;
@@ -1319,7 +1319,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 // GiorniTerminiPagamento is written only after a reference date.
                                 // It is always written for cash, even as 0, and otherwise only
                                 // when not zero.
-                                if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Contanti
+                                if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Contanti
                                     || datiPagamento.DettagliPagamento.GiorniTerminiPagamento != 0)
                                 {
                                     XmlNode theGiorniTerminiPagamento = theXmlDocument.CreateElement("GiorniTerminiPagamento");
@@ -1347,7 +1347,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                             checkpoint = 522;
                             // CodiceUfficioPostale is written only for DomiciliazionePostale. For
                             // other modes it is dropped even when set.
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazionePostale
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale
                                 && datiPagamento.DettagliPagamento.CodiceUfficioPostale != null)
                             {
                                 XmlNode theCodiceUfficioPostale = theXmlDocument.CreateElement("CodiceUfficioPostale");
@@ -1358,7 +1358,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                             checkpoint = 530;
                             // The quietanzante fields are written only for
                             // ContantiPressoTesoreria, so they are ignored for every other mode.
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.ContantiPressoTesoreria
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria
                                 && datiPagamento.DettagliPagamento.CognomeQuietanzante != null)
                             {
                                 XmlNode theCognomeQuietanzante = theXmlDocument.CreateElement("CognomeQuietanzante");
@@ -1368,7 +1368,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 checkpoint = 531;
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.ContantiPressoTesoreria
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria
                                 && datiPagamento.DettagliPagamento.NomeQuietanzante != null)
                             {
                                 XmlNode theNomeQuietanzante = theXmlDocument.CreateElement("NomeQuietanzante");
@@ -1378,7 +1378,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 checkpoint = 532;
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.ContantiPressoTesoreria
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria
                                 && datiPagamento.DettagliPagamento.CFQuietanzante != null)
                             {
                                 XmlNode theCFQuietanzante = theXmlDocument.CreateElement("CFQuietanzante");
@@ -1389,7 +1389,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 checkpoint = 533;
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.ContantiPressoTesoreria
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria
                                 && datiPagamento.DettagliPagamento.TitoloQuietanzante != null)
                             {
                                 XmlNode theTitoloQuietanzante = theXmlDocument.CreateElement("TitoloQuietanzante");
@@ -1403,18 +1403,18 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                             // IstitutoFinanziario, IBAN, ABI, CAB and BIC are written only for
                             // these bank-based modes, in that schema order. For any other mode
                             // they are dropped.
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Bonifico ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.BollettinoBancario ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RID ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDutenze ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDveloce ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Riba ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazionePostale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebit ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitB2B
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B
                                 )
                             {
                                 if (datiPagamento.DettagliPagamento.IstitutoFinanziario != null)
@@ -1427,18 +1427,18 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 }
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Bonifico ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.BollettinoBancario ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RID ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDutenze ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDveloce ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Riba ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazionePostale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebit ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitB2B
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B
                                 )
                             {
                                 if (datiPagamento.DettagliPagamento.IBAN != null)
@@ -1451,18 +1451,18 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 }
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Bonifico ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.BollettinoBancario ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RID ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDutenze ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDveloce ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Riba ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazionePostale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebit ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitB2B
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B
                                 )
                             {
                                 if (datiPagamento.DettagliPagamento.ABI != null)
@@ -1475,18 +1475,18 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 }
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Bonifico ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.BollettinoBancario ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RID ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDutenze ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDveloce ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Riba ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazionePostale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebit ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitB2B
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B
                                 )
                             {
                                 if (datiPagamento.DettagliPagamento.CAB != null)
@@ -1499,18 +1499,18 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 }
                             }
 
-                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Bonifico ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.BollettinoBancario ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RID ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDutenze ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.RIDveloce ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.Riba ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.DomiciliazionePostale ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebit ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
-                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ModalitaPagamenti.SEPADirectDebitB2B
+                            if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE ||
+                                datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B
                                 )
                             {
                                 if (datiPagamento.DettagliPagamento.BIC != null)
@@ -2062,7 +2062,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 }
 
                 checkpoint = 255;
-                this.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiStringaRegimeFiscale(theRegimeFiscaleCedente.InnerText);
+                this.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiStringaRegimeFiscale(theRegimeFiscaleCedente.InnerText);
 
                 checkpoint = 260;
                 this.CedentePrestatore.Sede.Indirizzo = theIndirizzoSedeCedente.InnerText;
@@ -2798,7 +2798,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 }
 
                 checkpoint = 600;
-                this.DatiGenerali.DatiGeneraliDocumento.TipoDocumento = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiStringaTipoDocumento(theTipoDocumentoXML.InnerText);
+                this.DatiGenerali.DatiGeneraliDocumento.TipoDocumento = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiStringaTipoDocumento(theTipoDocumentoXML.InnerText);
                 this.DatiGenerali.DatiGeneraliDocumento.Divisa = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiGeneraliDocumento.ConvertiStringaDivisa(theDivisaXML.InnerText);
                 this.DatiGenerali.DatiGeneraliDocumento.Data = Convert.ToDateTime(theDataXML.InnerText);
                 this.DatiGenerali.DatiGeneraliDocumento.Numero = theNumeroXML.InnerText;
@@ -3056,7 +3056,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 
                             if (theDatoCassaPrevidenziale.Name == "Natura")
                             {
-                                datiCassaPrevidenziale.Natura = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiStringaNatura(theDatoCassaPrevidenziale.InnerText);
+                                datiCassaPrevidenziale.Natura = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiStringaNatura(theDatoCassaPrevidenziale.InnerText);
                             }
 
                             if (theDatoCassaPrevidenziale.Name == "RiferimentoAmministrazione")
@@ -3517,7 +3517,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (dettaglioLineaCella.InnerText != null && dettaglioLineaCella.InnerText != "")
                             {
-                                dettaglioLinea.Natura = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiStringaNatura(dettaglioLineaCella.InnerText);
+                                dettaglioLinea.Natura = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiStringaNatura(dettaglioLineaCella.InnerText);
                             }
                         }
 
@@ -3647,7 +3647,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (datoRiepilogoCella.InnerText != null && datoRiepilogoCella.InnerText != "")
                             {
-                                datiRiepilogo.Natura = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiStringaNatura(datoRiepilogoCella.InnerText);
+                                datiRiepilogo.Natura = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiStringaNatura(datoRiepilogoCella.InnerText);
                             }
                         }
 
@@ -3818,7 +3818,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                     if (theDatiDettaglioPagamentoXML.Name == "ModalitaPagamento")
                                     {
                                         if (theDatiDettaglioPagamentoXML.InnerText != null && theDatiDettaglioPagamentoXML.InnerText != "")
-                                            datiPagamentoObject.DettagliPagamento.ModalitaPagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Documento.ConvertiStringaModalitaPagamenti(theDatiDettaglioPagamentoXML.InnerText);
+                                            datiPagamentoObject.DettagliPagamento.ModalitaPagamento = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiStringaModalitaPagamenti(theDatiDettaglioPagamentoXML.InnerText);
                                     }
 
                                     if (theDatiDettaglioPagamentoXML.Name == "DataRiferimentoTerminiPagamento")
@@ -3917,9 +3917,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                             datiPagamentoObject.DettagliPagamento.DataLimitePagamentoAnticipato = Convert.ToDateTime(theDatiDettaglioPagamentoXML.InnerText);
                                     }
 
-                                    // This name contains an accent, so it matches only an element
-                                    // spelled exactly that way.
-                                    if (theDatiDettaglioPagamentoXML.Name == "PenalitàPagamentiRitardati")
+                                    if (theDatiDettaglioPagamentoXML.Name == "PenalitaPagamentiRitardati")
                                     {
                                         if (theDatiDettaglioPagamentoXML.InnerText != null && theDatiDettaglioPagamentoXML.InnerText != "")
                                             datiPagamentoObject.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText.ToString().Replace(".", ","));
@@ -4409,7 +4407,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                 }
                             }
 
-                            if (datiPagamento.CondizionePagamento == Documento.CondizioniPagamenti.PagamentoRateale)
+                            if (datiPagamento.CondizionePagamento == DatiPagamento.CondizioniPagamento.PagamentoRate)
                             {
                                 if (datiPagamento.DettagliPagamento.DataScadenzaPagamento == null)
                                 {

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Reflection;
 using System.IO;
-using Taldaro.SDK.Core.Filesystem;
 
 namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
 {

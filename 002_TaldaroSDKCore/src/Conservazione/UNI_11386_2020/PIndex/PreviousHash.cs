@@ -78,11 +78,11 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
             {
                 theErrorMessage = null;
 
-                theXmlNode = theXmlDocument.CreateElement("sincro", "PreviousHash", "http://www.uni.com/U3011/sincro/");
-                XmlAttribute myFunctionAttribute = theXmlDocument.CreateAttribute("sincro", "function", "http://www.uni.com/U3011/sincro/");
+                theXmlNode = theXmlDocument.CreateElement("sincro", "PreviousHash", "http://www.uni.com/U3011/sincro-v2/");
+                XmlAttribute myFunctionAttribute = theXmlDocument.CreateAttribute("sincro", "function", "http://www.uni.com/U3011/sincro-v2/");
                 myFunctionAttribute.Value = Function;
                 theXmlNode.Attributes.Append(myFunctionAttribute);
-                XmlAttribute myCanonicalXMLAttribute = theXmlDocument.CreateAttribute("sincro", "canonicalXML", "http://www.uni.com/U3011/sincro/");
+                XmlAttribute myCanonicalXMLAttribute = theXmlDocument.CreateAttribute("sincro", "canonicalXML", "http://www.uni.com/U3011/sincro-v2/");
                 // A null CanonicalXML omits the attribute, which keeps the three states from
                 // reading apart: true, false and not specified.
                 if (CanonicalXML != null)
@@ -91,7 +91,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                     else if (CanonicalXML == false) { myCanonicalXMLAttribute.Value = "false"; }
                     theXmlNode.Attributes.Append(myCanonicalXMLAttribute);
                 }
-                XmlAttribute myRelatedPIndexAttribute = theXmlDocument.CreateAttribute("sincro", "relatedPIndex", "http://www.uni.com/U3011/sincro/");
+                XmlAttribute myRelatedPIndexAttribute = theXmlDocument.CreateAttribute("sincro", "relatedPIndex", "http://www.uni.com/U3011/sincro-v2/");
                 myRelatedPIndexAttribute.Value = RelatedPIndex;
                 theXmlNode.Attributes.Append(myRelatedPIndexAttribute);
 

@@ -5,16 +5,11 @@ using System.Data;
 using System.Data.SqlClient;
 using System.ServiceModel;
 using D360V4.Core;
-using D360V4.Core.Interfaces;
-using D360V4.Core.Types;
 using Beltevan.SDK.Core.Modules.ACQ.Queries;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Queries;
-using Beltevan.SDK.Core.Modules.SYS.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Optics;
-using Beltevan.SDK.Core.Platform.Rules;
 
 namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 {

@@ -5,7 +5,6 @@ using System.ServiceModel;
 using Beltevan.SDK.Core.Modules.ACQ.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 {

@@ -311,7 +311,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 						{
 							recordSecurity.OWNER_OWN = this.IDUSRICH_UID;
 
-							if (recordSecurity.UpdateRaw(theSqlTransaction, out errMsg) != RecordStatus.OK)
+							if (recordSecurity.UpdateRaw(theSqlTransaction, out errMsg) != BoundEntity.UpdateResult.Success)
 							{
 								throw new ErrorMessageException(errMsg);
 							}

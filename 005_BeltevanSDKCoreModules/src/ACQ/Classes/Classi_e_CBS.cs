@@ -1,8 +1,4 @@
-using Beltevan.SDK.Core.Modules.MGM.Classes;
-using Beltevan.SDK.Core.Modules.PLT.Classes;
-using Beltevan.SDK.Core.Modules.RTF.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Authentication;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Collections;

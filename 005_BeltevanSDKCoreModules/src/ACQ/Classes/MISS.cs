@@ -754,7 +754,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 if (theMasterRecord.OWNER_OWN.ToLower() != IDRESPON_UID.ToLower())
                 {
                     theMasterRecord.OWNER_OWN = IDRESPON_UID;
-                    if (theMasterRecord.Update(theSqlTransaction, out theErrorMessage) != TransactionResults.Committed)
+                    if (theMasterRecord.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theNeedReload = true;
@@ -985,7 +985,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             // On a caller's transaction nothing is rolled back here. Rows already
                             // updated stay written inside that transaction until the caller
                             // decides.
-                            if (theRipartizioneInPerc.Update(localTransaction, out theErrorMessage) != TransactionResults.Committed)
+                            if (theRipartizioneInPerc.Update(localTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 // se la transazione non è null, quindi è condivisa e non posso annullarla perché magari stanno facendo altre update
                                 // semplicemente lancio errore
@@ -1016,7 +1016,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 
                             theRipartizioneFissa.IMPORTO_IMP = importoFissoPiuDelta;
 
-                            if (theRipartizioneFissa.Update(localTransaction, out theErrorMessage) != TransactionResults.Committed)
+                            if (theRipartizioneFissa.Update(localTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 // se la transazione non è null, quindi è condivisa e non posso annullarla perché magari stanno facendo altre update
                                 // semplicemente lancio errore

@@ -18,7 +18,6 @@ using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Licence;
 using EBD = Beltevan.SDK.Core.Platform.Data.BoundEntity;
 using Beltevan.SDK.Core.Modules.ACQ.Queries;
 
@@ -347,7 +346,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         // still BOZZA, so lines already in another state keep it.
                         if ( theCurrentNativeStatusCode.ToUpper ( ) == "ANNUL" || ( thePreviousNativeStatusCode.ToUpper ( ) == "BOZZA" && aDettaglio.GetNativeStatusCode ( ).ToUpper ( ) == "BOZZA" ) )
                         {
-                            if ( aDettaglio.SetNativeStatus ( theCurrentNativeStatusCode.ToUpper ( ) , theSqlTransaction , null , null , out theErrorMessage ) != StatusModificationOutputData.SuccessfulModification )
+                            if ( aDettaglio.SetNativeStatus ( theCurrentNativeStatusCode.ToUpper ( ) , theSqlTransaction , null , null , out theErrorMessage ) != BoundEntity.SetNativeStatusResult.Success )
                             {
                                 throw new ErrorMessageException ( theErrorMessage );
                             }
@@ -457,7 +456,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 if ( aRECO.OWNER_OWN.ToLower ( ) != IDUSERRC_UID.ToLower ( ) )
                 {
                     aRECO.OWNER_OWN = IDUSERRC_UID;
-                    if ( aRECO.Update ( theSqlTransaction , out theErrorMessage ) != StatusModificationOutputData.SuccessfulModification )
+                    if ( aRECO.Update ( theSqlTransaction , out theErrorMessage ) != BoundEntity.UpdateResult.Success )
                     {
                         throw new ErrorMessageException ( theErrorMessage );
                     }
@@ -612,7 +611,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 aFPCC.IMPORTO_IMP += aArrotondamento;
                             }
 
-                            if ( aFPCC.Update ( aTransaction , out theErrorMessage ) != StatusModificationOutputData.SuccessfulModification )
+                            if ( aFPCC.Update ( aTransaction , out theErrorMessage ) != BoundEntity.UpdateResult.Success )
                             {
                                 throw new ErrorMessageException ( theErrorMessage );
                             }
@@ -757,7 +756,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             OwnerEntity = this
                         };
 
-                        if ( aNewRecord.Create ( aTransaction , out theErrorMessage ) != StatusModificationOutputData.SuccessfulModification )
+                        if ( aNewRecord.Create ( aTransaction , out theErrorMessage ) != BoundEntity.CreateResult.Success )
                         {
                             throw new ErrorMessageException ( theErrorMessage );
                         }
@@ -1102,7 +1101,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     // UpdateRaw is used to store the link. Unlike Update, it is not shown passing
                     // through this class's OnBeforeUpdate and OnAfterUpdate hooks, which include
                     // the owner sync.
-                    if ( this.UpdateRaw ( aTransaction , out theErrorMessage ) != StatusModificationOutputData.SuccessfulModification )
+                    if ( this.UpdateRaw ( aTransaction , out theErrorMessage ) != BoundEntity.UpdateResult.Success )
                     {
                         throw new ErrorMessageException ( theErrorMessage );
                     }

@@ -5,10 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.BusinessLayer;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UserInterface;
-using Beltevan.SDK.Core.Platform.UserInterface.Icone;
 
 namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 {
@@ -295,12 +292,12 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         if (aConteggio == aRifiutateContatore)
                         {
                             // Metti la richiesta di spesa in rifiutata
-                            if (aNTSP.SetNativeStatus("RIFIU", theSqlTransaction, null, null, out theErrorMessage) != DialogResult.None) throw new ErrorMessageException(theErrorMessage);
+                            if (aNTSP.SetNativeStatus("RIFIU", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success) throw new ErrorMessageException(theErrorMessage);
                         }
                         else
                         {
                             // Metti la richiesta di spesa in approvata
-                            if (aNTSP.SetNativeStatus("APPRV", theSqlTransaction, null, null, out theErrorMessage) != DialogResult.None) throw new ErrorMessageException(theErrorMessage);
+                            if (aNTSP.SetNativeStatus("APPRV", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success) throw new ErrorMessageException(theErrorMessage);
                         }
                     }
                 }
@@ -417,8 +414,8 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 aNTSP.IMPTOTAL_IMP = aImportoEuro;
                 aNTSP.IMPAPPR_IMP = aImportoApprovato;
 
-                // A result other than DialogResult.None is treated as failure of the update.
-                if (aNTSP.UpdateRaw(theSqlTransaction, out theErrorMessage) != DialogResult.None) throw new ErrorMessageException(theErrorMessage);
+                // A result other than Success is treated as failure of the update.
+                if (aNTSP.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
                 return true;
             }

@@ -7,23 +7,11 @@ using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Entity;
-using Beltevan.SDK.Core.Platform.System;
-using Beltevan.SDK.Core.Platform.Log;
 
 using Beltevan.SDK.Core.Modules;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
-using Beltevan.SDK.Core.Modules.FIA.Classes;
-using Beltevan.SDK.Core.Modules.FIA.Queries;
-using Beltevan.SDK.Core.Modules.FIA;
-using Beltevan.SDK.Core.Modules.FIA.Reports;
-using Beltevan.SDK.Core.Modules.DOC.Classes;
-using Beltevan.SDK.Core.Modules.DOC.Queries;
-using Beltevan.SDK.Core.Modules.DOC;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.SEG.Reports;
 using Beltevan.SDK.Core.Modules.SEG;
-using Beltevan.SDK.Core.Modules.DOMUI;
 using Beltevan.SDK.Core.Modules.ACQ.Queries;
 using Beltevan.SDK.Core.Modules.ACQ;
 

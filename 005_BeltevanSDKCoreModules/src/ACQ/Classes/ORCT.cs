@@ -1,13 +1,5 @@
-using Beltevan.SDK.Core.Framework.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
-using Beltevan.SDK.Core.Modules.CSM.Classes;
-using Beltevan.SDK.Core.Modules.RDM.Classes;
-using Beltevan.SDK.Core.Modules.RLM.Classes;
-using Beltevan.SDK.Core.Modules.RPT.Classes;
-using Beltevan.SDK.Core.Modules.UTI.Classes;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Out;
-using Beltevan.SDK.Core.Platform.Util;
 
 #pragma warning disable CS0649
 

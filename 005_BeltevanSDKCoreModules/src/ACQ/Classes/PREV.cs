@@ -6,9 +6,6 @@ using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Queries;
-using Beltevan.SDK.Core.Platform.Context;
-using Beltevan.SDK.Core.Platform.Presentation.Properties;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Modules.ACQ.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
@@ -360,10 +357,10 @@ public class PREV : BoundEntity
 		// The status from the UL field takes precedence over the one from the ARB field. Only the
 		// "APPRV" code marks the quote as approved.
 		string ourAbstractStatoId = (ourReco.IDSTTOUL_UID != null) ? ourReco.IDSTTOUL_UID : ourReco.IDSTTARB_UID;
-		STTO ourStato = null;
+		WKF.Classes.STTO ourStato = null;
 		if (ourAbstractStatoId != null)
 		{
-			ourStato = new STTO();
+			ourStato = new WKF.Classes.STTO();
 			ourStato.ID_RGD = ourAbstractStatoId;
 			if (ourStato.Read(theSqlTransaction, out theErrorMessage) == false)
 				throw new ErrorMessageException(theErrorMessage);
@@ -517,7 +514,7 @@ public class PREV : BoundEntity
 		this.IMPTOTAL_IMP = this.IMPNETTO_IMP + this.IMPIVA_IMP + this.DIFFIVA_IMP;
 			
 		//Aggiorno il preventivo
-		if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != KERNEL.RESULT_OPERATION.UPDATED)
+		if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 			throw new ErrorMessageException(theErrorMessage);
 
 		//Cerco la richiesta di acquisto
@@ -558,7 +555,7 @@ public class PREV : BoundEntity
 			this.IMPORDIN_IMP = ourImportoOrdinato;
 
 			//Aggiorno il preventivo
-			if (this.Update(theSqlTransaction, out theErrorMessage) != KERNEL.RESULT_OPERATION.UPDATED)
+			if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 				throw new ErrorMessageException(theErrorMessage);
 
 			//Cerco la richiesta di acquisto
@@ -820,7 +817,7 @@ public class PREV : BoundEntity
 			ourPPAG.IMPORTO_IMP = ourPPAG.IMPNETTO_IMP + ourPPAG.IVATOTAL_IMP;
 			ourPPAG.PREVIS_SNG = thePagamentiPrevisionali;
 			ourPPAG.IDPREV_UID = this.ID_RGD;
-			if (ourPPAG.Create(out theErrorMessage) != KERNEL.RESULT_OPERATION.CREATED)
+			if (ourPPAG.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 				throw new ErrorMessageException(theErrorMessage);
 		}
 
@@ -846,7 +843,7 @@ public class PREV : BoundEntity
 			ourPPAG.DTFINRIF_DTC = ourDTFINRIF_DTC;
 			ourPPAG.DTPAGAM_DTC = ourDTPAGAM_DTC;
 			// UpdateRaw writes the computed dates without running the update hooks.
-			if (ourPPAG.UpdateRaw(out theErrorMessage) != KERNEL.RESULT_OPERATION.UPDATED)
+			if (ourPPAG.UpdateRaw(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 				throw new ErrorMessageException(theErrorMessage);
 		}
 
@@ -961,7 +958,7 @@ public class PREV : BoundEntity
 		ourPPAG.IVATOTAL_IMP = Math.Round(((ourTotaleResiduo / 100) * ourAliquotaIva), 2);
 		ourPPAG.IMPORTO_IMP = ourTotaleResiduo + ourPPAG.IVATOTAL_IMP;
 		ourPPAG.IDPREV_UID = this.ID_RGD;
-		if (ourPPAG.Create(ourSqlTransaction, out ourErrorMessageMSTMDL) != KERNEL.RESULT_OPERATION.CREATED)
+		if (ourPPAG.Create(ourSqlTransaction, out ourErrorMessageMSTMDL) != BoundEntity.CreateResult.Success)
 			throw new ErrorMessageException(ourErrorMessageMSTMDL);
 
 		//Ricarico l'entità
@@ -1424,7 +1421,7 @@ public class PREV : BoundEntity
 		// The contract amount is net plus VAT. DIFFIVA_IMP is not included, so it can differ from
 		// IMPTOTAL_IMP.
 		ourContratto.IMPORTO_IMP = this.IMPNETTO_IMP + this.IMPIVA_IMP;
-		if (ourContratto.Create(ourSqlTransaction, out theErrorMessage) != KERNEL.RESULT_OPERATION.CREATED)
+		if (ourContratto.Create(ourSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 			throw new ErrorMessageException(theErrorMessage);
 			
 		//Prelevo i file allegati
@@ -1463,7 +1460,7 @@ public class PREV : BoundEntity
 				throw new ErrorMessageException(theErrorMessage);
 
 			ourALCN.IDFPTR_UID = ourFPTR.ID_RGD;
-			if (ourALCN.Create(ourSqlTransaction, out theErrorMessage) != KERNEL.RESULT_OPERATION.CREATED)
+			if (ourALCN.Create(ourSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 				throw new ErrorMessageException(theErrorMessage);
             
 			if (ourFPTR.Complete(ourSqlTransaction, ourALCN, out theErrorMessage) == false)
@@ -1473,7 +1470,7 @@ public class PREV : BoundEntity
 		// The quote is linked only after all attachments are copied, so a failure while copying
 		// rolls back the contract as well when this method owns the transaction.
 		this.IDCNTR_UID = ourContratto.ID_RGD;
-		if (this.Update(ourSqlTransaction, out theErrorMessage) != KERNEL.RESULT_OPERATION.UPDATED)
+		if (this.Update(ourSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 			throw new ErrorMessageException(theErrorMessage);
 
 		if (theSqlTransaction == null)

@@ -413,7 +413,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 
                     // Anything other than Updated stops the deletion, and the whole hook reports
                     // false.
-                    if (lOrrgToClear.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Updated)
+                    if (lOrrgToClear.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 

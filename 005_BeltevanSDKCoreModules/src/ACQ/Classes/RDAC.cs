@@ -16,11 +16,8 @@ using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.GES.Classes;
-using Beltevan.SDK.Core.Modules.ERP.Classes;
 using System.IO;
-using System.Net.Http;
 using System.Windows.Forms;
-using Beltevan.SDK.Core.Modules.FTR.Classes;
 
 namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 {
@@ -545,10 +542,10 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
             try
             {
                 // Logica principale
-                STTO aSTTO = null;
+                WKF.Classes.STTO aSTTO = null;
                 if (theStateId != null)
                 {
-                    aSTTO = new STTO
+                    aSTTO = new WKF.Classes.STTO
                     {
                         ID_RGD = theStateId
                     };
@@ -585,7 +582,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         }
                         if (aRECO.IDSTTOUL_UID != null)
                         {
-                            STTO aSTTOUL = new STTO();
+                            WKF.Classes.STTO aSTTOUL = new WKF.Classes.STTO();
                             aSTTOUL.ID_RGD = aRECO.IDSTTOUL_UID;
                             if (!aSTTOUL.Read(theSqlTransaction, out theErrorMessage))
                             {
@@ -658,10 +655,10 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
                 // Creazione ORDN da PREV Approvati
-                STTO aSTTO = null;
+                WKF.Classes.STTO aSTTO = null;
                 if (theStateId != null)
                 {
-                    aSTTO = new STTO
+                    aSTTO = new WKF.Classes.STTO
                     {
                         ID_RGD = theStateId
                     };

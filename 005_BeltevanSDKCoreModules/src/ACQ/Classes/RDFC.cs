@@ -1,7 +1,6 @@
 using System;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.SPAsFilters;
 
 namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 {

@@ -1,5 +1,4 @@
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.UI;
 using Taldaro.SDK.Core;
 using Beltevan.SDK.Core.Platform.Data;
 using System.Data.SqlClient;

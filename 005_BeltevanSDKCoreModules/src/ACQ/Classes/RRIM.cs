@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.UI;
 using Taldaro.SDK.Core;
 using Beltevan.SDK.Core.Platform.Data;
 using System.Data.SqlClient;
@@ -42,7 +41,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
         [FieldBinding("DTCOMPL__DTC", null, true, true, "Completato")]
         [FieldRuleDate(0, 3155378112000000000, true, false)]
         [FieldStatusBinding("Completato", "COMPL")]
-        [FieldStatusTransition("BOZZA", (int)WorkflowStatusTransitionTypes.Get, "Completa")]
+        [FieldStatusTransition("BOZZA", 10, "Completa")]
         [PartNumber("CN4396DD")]
         public DateTime? DTCOMPL_DTC;
 
@@ -227,7 +226,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     IDDOCXLS_UID = lFPTR.ID_RGD;
 
                     // --> update transition data
-                    if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.EActionResult.Success)
+                    if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -303,7 +302,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         lRIMB.IDNTSP_UID = lNTSP.ID_RGD;
 
                         // create
-                        if (lRIMB.Create(lSqlTransaction, out theErrorMessage) != EActionResult.Success)
+                        if (lRIMB.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

@@ -1,6 +1,5 @@
 using System;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.UI;
 using Taldaro.SDK.Core;
 using Beltevan.SDK.Core.Platform.Data;
 

@@ -339,7 +339,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         p2.LoadFromDataRow(dr);
                         p2.DATAVRFC_DTC = DATAVRFC_DTC;
 
-                        if (p2.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.OBJECT_UPDATED)
+                        if (p2.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -511,7 +511,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                             cngr.CONTID_UID = cont.ID_RGD;
                             cngr.GRUPID_UID = theIdGruppoCalendario;
 
-                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -539,7 +539,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                             cngr.CONTID_UID = cont.ID_RGD;
                             cngr.GRUPID_UID = theIdGruppoTipoAppuntamento;
 
-                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -597,7 +597,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                             cngr.CONTID_UID = cont.ID_RGD;
                             cngr.GRUPID_UID = theIdGruppoCalendario;
 
-                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -625,7 +625,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                             cngr.CONTID_UID = cont.ID_RGD;
                             cngr.GRUPID_UID = theIdGruppoTipoAppuntamento;
 
-                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                            if (cngr.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -681,7 +681,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         sott.IDINFO_UID = theINFO.ID_RGD;
                         sott.IDFPTR_UID = null;
 
-                        if (sott.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                        if (sott.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -748,7 +748,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                             sott.DATATERM_DTC = iscrizioniDataFine.Value.AddDays(theINFO.GGTERMIN_ING);
                         }
 
-                        if (sott.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                        if (sott.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -886,7 +886,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                         if (aggiornamentoTelefono)
                         {
-                            if (ct.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.OBJECT_UPDATED)
+                            if (ct.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -903,7 +903,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         cn.EMAIL1_EML = persEmail;
                         cn.TELEF1_TEL = persTelefono;
 
-                        if (cn.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                        if (cn.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -1026,7 +1026,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                         if (aggiornamentoTelefono)
                         {
-                            if (ct.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.OBJECT_UPDATED)
+                            if (ct.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -1044,7 +1044,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         cn.TELEF1_TEL = persTelefono;
                         cn.FAX1_FAX = persFax;
 
-                        if (cn.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OBJECT_CREATED)
+                        if (cn.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -1499,7 +1499,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 }
 
                 this.VOUCHER_FLG = fp.ID_RGD;
-                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.OBJECT_UPDATED)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -1604,7 +1604,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                 this.DATAVRFC_DTC = sd;
 
-                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.OBJECT_UPDATED)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     return false;
                 }
@@ -1643,7 +1643,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                 this.DATAANNU_DTC = sd;
 
-                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.OBJECT_UPDATED)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     return false;
                 }
@@ -1688,7 +1688,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                 this.DATAPERF_DTC = sd;
 
-                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.OBJECT_UPDATED)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     return false;
                 }
@@ -1980,7 +1980,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 m.STATO_TXC = null;
                 m.TESTO_TXX = testo;
 
-                if (m.Create(out theErrorMessage) != BoundEntity.CreateResult.OBJECT_CREATED)
+                if (m.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -2020,7 +2020,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                 m.STATO_TXC = "READY";
 
-                if (m.Update(out theErrorMessage) != BoundEntity.UpdateResult.OBJECT_UPDATED)
+                if (m.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

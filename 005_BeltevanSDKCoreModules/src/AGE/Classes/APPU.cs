@@ -22,165 +22,165 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 		[FieldBinding("IDSITO___UID", null, true, true, "Id Sito Web CMS")]
 		[FieldRuleString("UID", false, null)]
 		[ParentBinding(typeof(SITW))]
-		[PartNumberAttribute("CN4366ZD")]
+		[PartNumber("CN4366ZD")]
 		public string IDSITO_UID;
 
 		[FieldBinding("IDTAG____UID", null, true, true, "Id Tag")]
 		[FieldRuleString("UID", false, null)]
 		[ParentBinding(typeof(TAGG))]
-		[PartNumberAttribute("GN1366VD")]
+		[PartNumber("GN1366VD")]
 		public string IDTAG_UID;
 
 		[FieldBinding("IDTIPOAP_UID", null, true, true, "Id Tipo Appuntamento")]
 		[FieldRuleString("UID", false, null)]
 		[ParentBinding(typeof(TPAP))]
-		[PartNumberAttribute("FN4366VD")]
+		[PartNumber("FN4366VD")]
 		public string IDTIPOAP_UID;
 
 		[FieldBinding("IDCALEND_UID", null, false, true, "Id Calendario")]
 		[FieldRuleString("UID", true, null)]
 		[ParentBinding(typeof(CALE))]
-		[PartNumberAttribute("FN1366VD")]
+		[PartNumber("FN1366VD")]
 		public string IDCALEND_UID;
 
 		[FieldBinding("INFOECON_TXX", null, true, true, "Informazioni Economiche")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("IN2376ED")]
+		[PartNumber("IN2376ED")]
 		public string INFOECON_TXX;
 
 		[FieldBinding("NOTE_____TXX", null, true, true, "Note")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("GN8366VD")]
+		[PartNumber("GN8366VD")]
 		public string NOTE_TXX;
 
 		[FieldBinding("CODICE___TXC", null, true, true, "Codice")]
 		[FieldRuleString(0, 50, null, false, null)]
-		[PartNumberAttribute("KN5376ED")]
+		[PartNumber("KN5376ED")]
 		public string CODICE_TXC;
 
 		[FieldBinding("DESCRIZ__TXX", null, true, true, "Descrizione")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("GN0366VD")]
+		[PartNumber("GN0366VD")]
 		public string DESCRIZ_TXX;
 
 		[FieldBinding("TITOLO___TXG", null, true, true, "Titolo")]
 		[FieldRuleString("TXG", false, null)]
-		[PartNumberAttribute("FN5366VD")]
+		[PartNumber("FN5366VD")]
 		public string TITOLO_TXG;
 
 		[FieldBinding("DTFINEIS_DTC", null, true, true, "Data e Ora di Fine Iscrizione")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
-		[PartNumberAttribute("TN1366YD")]
+		[PartNumber("TN1366YD")]
 		public DateTime? DTFINEIS_DTC;
 
 		[FieldBinding("FILECAMP_FLG", null, true, true, "File Banner Campagna")]
 		[FieldRuleString("FLG", false, null)]
-		[PartNumberAttribute("IN4366VD")]
+		[PartNumber("IN4366VD")]
 		public string FILECAMP_FLG;
 
 		[FieldBinding("PUBBSITO_SNG", null, true, true, "Pubblicazione su Sito Web")]
 		[FieldRuleBoolean("SNG", false)]
-		[PartNumberAttribute("GN7366VD")]
+		[PartNumber("GN7366VD")]
 		public bool PUBBSITO_SNG;
 
 		[FieldBinding("URLVIDEO_TXG", null, true, true, "URL Video")]
 		[FieldRuleString("TXG", false, null)]
-		[PartNumberAttribute("GN3366VD")]
+		[PartNumber("GN3366VD")]
 		public string URLVIDEO_TXG;
 
 		[FieldBinding("NOTEISCR_TXX", null, true, true, "Note dell'Iscrizione")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("RN3366YD")]
+		[PartNumber("RN3366YD")]
 		public string NOTEISCR_TXX;
 
 		[FieldBinding("PROMOTOR_TXG", null, true, true, "Promotore")]
 		[FieldRuleString("TXG", false, null)]
-		[PartNumberAttribute("FN9366VD")]
+		[PartNumber("FN9366VD")]
 		public string PROMOTOR_TXG;
 
 		[FieldBinding("DTINAVVI_DTC", null, true, true, "data Inizio Avviso")]
 		[FieldRuleDate(0L, 3155378112000000000L, false, false, 0L)]
-		[PartNumberAttribute("IN3366VD")]
+		[PartNumber("IN3366VD")]
 		public DateTime? DTINAVVI_DTC;
 
 		[FieldBinding("DATAINIZ_DTC", null, true, true, "Data e Ora di Inizio")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, true, 0L)]
-		[PartNumberAttribute("FN2366VD")]
+		[PartNumber("FN2366VD")]
 		public DateTime? DATAINIZ_DTC;
 
 		[FieldBinding("FILEISCR_FLG", null, true, true, "File Banner Iscrizione")]
 		[FieldRuleString("FLG", false, null)]
-		[PartNumberAttribute("RN2366YD")]
+		[PartNumber("RN2366YD")]
 		public string FILEISCR_FLG;
 
 		[FieldBinding("SOTTOTIT_TXX", null, true, true, "Sottotitolo")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("FN6366VD")]
+		[PartNumber("FN6366VD")]
 		public string SOTTOTIT_TXX;
 
 		[FieldBinding("CITTA____CIT", null, true, true, "Città")]
 		[FieldRuleString("CIT", false, null)]
-		[PartNumberAttribute("FN7366VD")]
+		[PartNumber("FN7366VD")]
 		public string CITTA_CIT;
 
 		[FieldBinding("GIORNATE_ING", null, true, true, "Numero Giornate effettive dell'Appuntamento")]
 		[FieldRuleNumeric("ING", 0)]
-		[PartNumberAttribute("IN5376ED")]
+		[PartNumber("IN5376ED")]
 		public long GIORNATE_ING;
 
 		[FieldBinding("FILEAVVI_FLG", null, true, true, "File Banner Avviso")]
 		[FieldRuleString("FLG", false, null)]
-		[PartNumberAttribute("IN5366VD")]
+		[PartNumber("IN5366VD")]
 		public string FILEAVVI_FLG;
 
 		[FieldBinding("INDIRIZZ_TXG", null, true, true, "Indirizzo")]
 		[FieldRuleString("TXG", false, null)]
-		[PartNumberAttribute("FN8366VD")]
+		[PartNumber("FN8366VD")]
 		public string INDIRIZZ_TXG;
 
 		[FieldBinding("DTINCAMP_DTC", null, true, true, "Data Inizio Campagna")]
 		[FieldRuleDate(0L, 3155378112000000000L, false, false, 0L)]
-		[PartNumberAttribute("IN2366VD")]
+		[PartNumber("IN2366VD")]
 		public DateTime? DTINCAMP_DTC;
 
 		[FieldBinding("DTINIZIS_DTC", null, true, true, "Data e Ora di Inizio Iscrizione")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
-		[PartNumberAttribute("TN2366YD")]
+		[PartNumber("TN2366YD")]
 		public DateTime? DTINIZIS_DTC;
 
 		[FieldBinding("FILEPROG_FLG", null, true, true, "File Programma Iscrizione")]
 		[FieldRuleString("FLG", false, null)]
-		[PartNumberAttribute("CN2366ZD")]
+		[PartNumber("CN2366ZD")]
 		public string FILEPROG_FLG;
 
 		[FieldBinding("RISERVAT_SNG", null, true, true, "Riservato")]
 		[FieldRuleBoolean("SNG", false)]
-		[PartNumberAttribute("GN6366VD")]
+		[PartNumber("GN6366VD")]
 		public bool RISERVAT_SNG;
 
 		[FieldBinding("DATAFINE_DTC", null, true, true, "Data e Ora di Fine")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, true, 0L)]
-		[PartNumberAttribute("FN3366VD")]
+		[PartNumber("FN3366VD")]
 		public DateTime? DATAFINE_DTC;
 
 		[FieldBinding("URLWEB___TXG", null, true, true, "URL Web")]
 		[FieldRuleString("TXG", false, null)]
-		[PartNumberAttribute("GN4366VD")]
+		[PartNumber("GN4366VD")]
 		public string URLWEB_TXG;
 
 		[FieldBinding("DESCPUBB_TXX", null, true, true, "Descrizione per pubblicazione")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("BN8386YD")]
+		[PartNumber("BN8386YD")]
 		public string DESCPUBB_TXX;
 
 		[FieldBinding("VOUINECO_TXX", null, true, true, "Info economiche Voucher")]
 		[FieldRuleString("TXX", false, null)]
-		[PartNumberAttribute("IN6396FD")]
+		[PartNumber("IN6396FD")]
 		public string VOUINECO_TXX;
 
 		[FieldBinding("DTBOZZA__DTC", "GETDATE()", true, true, "Data di bozza")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, true, 0L)]
-		[PartNumberAttribute("PN4396HD")]
+		[PartNumber("PN4396HD")]
 		[FieldStatusBinding("In bozza", "BOZZA")]
 		[FieldStatusTransition(null, 10, "Creazione in bozza")]
 		[FieldStatusTransition("CONFE", 20, "Rimetti in bozza")]
@@ -189,7 +189,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
 		[FieldBinding("DTCONFER_DTC", null, true, true, "Data di conferma")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
-		[PartNumberAttribute("PN5396HD")]
+		[PartNumber("PN5396HD")]
 		[FieldStatusBinding("Confermato", "CONFE")]
 		[FieldStatusTransition("BOZZA", 10, "Conferma")]
 		[FieldStatusTransition("ANNUL", 20, "Rimetti in confermato")]
@@ -197,29 +197,29 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
 		[FieldBinding("DTANNULL_DTC", null, true, true, "Data di annullamento")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
-		[PartNumberAttribute("PN6396HD")]
+		[PartNumber("PN6396HD")]
 		[FieldStatusBinding("Annullato", "ANNUL")]
 		[FieldStatusTransition("CONFE", 10, "Annulla")]
 		public DateTime? DTANNULL_DTC;
 
 		[FieldBinding("CONFERMA_SNG", null, true, false, "Confermato")]
 		[FieldRuleBoolean("SNG", false)]
-		[PartNumberAttribute("DN5366ZD")]
+		[PartNumber("DN5366ZD")]
 		public bool CONFERMA_SNG;
 
 		[FieldBinding("ANNULLAT_SNG", null, true, false, "Annullato")]
 		[FieldRuleBoolean("SNG", false)]
-		[PartNumberAttribute("GN5366VD")]
+		[PartNumber("GN5366VD")]
 		public bool ANNULLAT_SNG;
 
 		[FieldBinding("TIPOPART_TXC", null, true, true, "Tipo partecipazione")]
 		[FieldRuleString(1, 1, null, true, null)]
-		[PartNumberAttribute("HN7396RD")]
+		[PartNumber("HN7396RD")]
 		public string TIPOPART_TXC;
 
 		[FieldBinding("LINKVC___TXC", null, true, true, "Link per videoconferenza")]
 		[FieldRuleString(0, 1000, null, false, null)]
-		[PartNumberAttribute("HN8396RD")]
+		[PartNumber("HN8396RD")]
 		public string LINKVC_TXC;
 
 		#region Serializable class for API appointment
@@ -1664,7 +1664,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
 				switch (theSessione.Create(out theErrorMessage))
 				{
-					case CRUDOperationResults.ExecutedSuccessfully:
+					case BoundEntity.CreateResult.Success:
 						break;
 					default:
 						throw new ErrorMessageException(theErrorMessage);
@@ -1685,7 +1685,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 						System.String theCONTATTO_PART_AZIENDA = (theNextRow["ISCRIZIONE_AZIENDA_DENOMINAZIONE"] == DBNull.Value ? null : theNextRow["ISCRIZIONE_AZIENDA_DENOMINAZIONE"].ToString());
 						System.String theCONTATTO_PART_AZIENDACITTA = (theNextRow["ISCRIZIONE_AZIENDA_CITTA"] == DBNull.Value ? null : theNextRow["ISCRIZIONE_AZIENDA_CITTA"].ToString());
 
-						INVI theInvio = new INVI();
+						EML.Classes.INVI theInvio = new EML.Classes.INVI();
 						theInvio.ID_RGD = null;
 						theInvio.DESTCOGN_COG = theCONTATTO_PART_COGNOME;
 						theInvio.DESTNOME_NOM = theCONTATTO_PART_NOME;
@@ -1706,7 +1706,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
 						switch (theInvio.Create(out theErrorMessage))
 						{
-							case CRUDOperationResults.ExecutedSuccessfully:
+							case BoundEntity.CreateResult.Success:
 								break;
 							default:
 								throw new ErrorMessageException(theErrorMessage);

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.USR.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.SEG;
 

@@ -9,9 +9,7 @@ using Microsoft.Reporting.WinForms;
 
 using Taldaro.SDK.Core;
 
-using Beltevan.SDK.Core.Platform.Reflection;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules.AGE.Queries;
 using Beltevan.SDK.Core.Modules.SEG.Classes;

@@ -6,11 +6,7 @@ using System.Data;
 
 using Taldaro.SDK.Core;
 
-using Beltevan.SDK.Core.Platform.Reflection;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.InAndOut;
-using Beltevan.SDK.Core.Platform.OData3;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Platform;
 
 

@@ -284,7 +284,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 { throw new ErrorMessageException(theErrorMessage); }
                 wAPIS.FATPREZZ_IMP = wPrezzoCalcolato;
 
-                if (wAPIS.Update(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                if (wAPIS.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 { throw new ErrorMessageException(theErrorMessage); }
 
                 #endregion
@@ -327,7 +327,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 { throw new ErrorMessageException(theErrorMessage); }
                 wAPIS.FATPREZZ_IMP = wPrezzoCalcolato;
 
-                if (wAPIS.Update(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                if (wAPIS.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 { throw new ErrorMessageException(theErrorMessage); }
 
                 return true;
@@ -358,7 +358,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 DateTime? wServerDate;
                 if (!SqlServerDriver.GetServerDate(out wServerDate, out theErrorMessage)) return false;
                 DATAVRFC_DTC = wServerDate;
-                if (Update(out theErrorMessage) != ModelNumbers.None) return false;
+                if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) return false;
 
                 return true;
             }
@@ -383,7 +383,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 DateTime? wServerDate;
                 if (!SqlServerDriver.GetServerDate(out wServerDate, out theErrorMessage)) return false;
                 DATAANNU_DTC = wServerDate;
-                if (Update(out theErrorMessage) != ModelNumbers.None) return false;
+                if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) return false;
 
                 return true;
             }
@@ -479,17 +479,17 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 Byte[] wBanner;
                 if (wAPPU.FILEISCR_FLG != null)
                 {
-                    FPTR wFPTR = new FPTR();
-                    wFPTR.ID_RGD = wAPPU.FILEISCR_FLG;
-                    if (!wFPTR.Read(out theErrorMessage)) { return false; }
+                    FPTR wBannerFPTR = new FPTR();
+                    wBannerFPTR.ID_RGD = wAPPU.FILEISCR_FLG;
+                    if (!wBannerFPTR.Read(out theErrorMessage)) { return false; }
 
-                    FILE wFILE = new FILE();
-                    wFILE.ID_RGD = wFPTR.IDFILE_UID;
-                    if (!wFILE.Read(out theErrorMessage)) { return false; }
+                    FILE wBannerFILE = new FILE();
+                    wBannerFILE.ID_RGD = wBannerFPTR.IDFILE_UID;
+                    if (!wBannerFILE.Read(out theErrorMessage)) { return false; }
 
                     using (MemoryStream wMemoryStream = new MemoryStream())
                     {
-                        if (!wFILE.Open(wMemoryStream, out theErrorMessage)) { return false; }
+                        if (!wBannerFILE.Open(wMemoryStream, out theErrorMessage)) { return false; }
 
                         Bitmap wBanner0 = (Bitmap)Bitmap.FromStream(wMemoryStream);
 
@@ -659,7 +659,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 if (!FPTR.Prepare(null, this, "VOUCHER__FLG", wFILE.ID_RGD, out wFPTR, out theErrorMessage)) { return false; }
 
                 VOUCHER_FLG = wFPTR.ID_RGD;
-                if (Update(out theErrorMessage) != ModelNumbers.None) { return false; }
+                if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) { return false; }
 
                 return true;
 
@@ -912,7 +912,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                         if (wContattoModificato)
                         {
-                            if (wCONT.Update(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                            if (wCONT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             { throw new ErrorMessageException(theErrorMessage); }
                         }
                     }
@@ -926,7 +926,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         wNewCONT.EMAIL1_EML = wEmail;
                         wNewCONT.TELEF1_TEL = wTelefono;
                         wNewCONT.FAX1_FAX = wFax;
-                        if (wNewCONT.Create(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                        if (wNewCONT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         { throw new ErrorMessageException(theErrorMessage); }
 
                         IDCONT_UID = wNewCONT.ID_RGD;
@@ -934,7 +934,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                     // Stores the resolved IDCONT_UID through a nested Update in the same
                     // transaction.
-                    if (Update(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                    if (Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     { throw new ErrorMessageException(theErrorMessage); }
                 }
 
@@ -968,7 +968,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                     //Verifica sottoscrizioni valide
                     DataTable wDataTable = new DataTable();
-                    GETSOTTOSCRIZIONIVALIDE wQuery = new GETSOTTOSCRIZIONIVALIDE()
+                    AGE.Queries.GETSOTTOSCRIZIONIVALIDE wQuery = new AGE.Queries.GETSOTTOSCRIZIONIVALIDE()
                     {
                         INPUT_ID_INFORMATIVA = { Value = theINFO.ID_RGD },
                         INPUT_ID_CATEGORIA_INFORM = { Value = theINFO.IDICAT_UID },
@@ -999,7 +999,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                             // July. A null end date with a positive day count throws here.
                             wSOTT.DATATERM_DTC = ((DateTime)wHTML2PDFTermin).AddDays(theINFO.GGTERMIN_ING);
                         }
-                        if (wSOTT.Create(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                        if (wSOTT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         { throw new ErrorMessageException(theErrorMessage); }
 
                         if (!wSOTT.CreaConsensi(theSqlTransaction, null, out theErrorMessage))
@@ -1057,7 +1057,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         }, theSqlTransaction, out wDataTable, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
                         if (wDataTable.Rows.Count == 0)
                         {
-                            if (new CNGR() { ID_RGD = null, CONTID_UID = IDCONT_UID, GRUPID_UID = theIdGruppoCalendario }.Create(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                            if (new CNGR() { ID_RGD = null, CONTID_UID = IDCONT_UID, GRUPID_UID = theIdGruppoCalendario }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             { return false; }
                         }
                     }
@@ -1075,7 +1075,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         }, theSqlTransaction, out wDataTable, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
                         if (wDataTable.Rows.Count == 0)
                         {
-                            if (new CNGR() { ID_RGD = null, CONTID_UID = IDCONT_UID, GRUPID_UID = theIdGruppoTipoAppuntamento }.Create(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                            if (new CNGR() { ID_RGD = null, CONTID_UID = IDCONT_UID, GRUPID_UID = theIdGruppoTipoAppuntamento }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             { return false; }
                         }
                     }
@@ -1109,7 +1109,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 foreach (DataRow wDataRow in wDataTable.Rows)
                 {
                     if (new CNGR()
-                    { ID_RGD = null, CONTID_UID = this.IDCONT_UID, GRUPID_UID = wDataRow[0].ToString() }.Create(theSqlTransaction, out theErrorMessage) != ModelNumbers.None)
+                    { ID_RGD = null, CONTID_UID = this.IDCONT_UID, GRUPID_UID = wDataRow[0].ToString() }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     { throw new ErrorMessageException(theErrorMessage); }
                 }
 
@@ -1195,7 +1195,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                 wMESS.TESTO_TXX = wTesto;
 
                 //Creazione messaggio
-                if (wMESS.Create(out theErrorMessage) != ModelNumbers.None) return false;
+                if (wMESS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) return false;
 
                 //Allegare file
                 if (theAllegaVoucher)
@@ -1224,7 +1224,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                 //Messaggio pronto per l'invio
                 wMESS.STATO_TXC = "READY";
-                if (wMESS.Update(out theErrorMessage) != ModelNumbers.None) { return false; }
+                if (wMESS.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) { return false; }
 
                 #endregion
 

@@ -2,11 +2,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Type.ModelTypes;
-using Beltevan.SDK.Core.Platform.Diagnostics;
-using Beltevan.SDK.XPlatform;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Data.Type;
 
 namespace Beltevan.SDK.Core.Modules.AGE.Queries
 {

@@ -3,8 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Localized;
-using Beltevan.SDK.Core.Platform.ui;
 using Beltevan.SDK.Core.Modules.APP.Queries;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 

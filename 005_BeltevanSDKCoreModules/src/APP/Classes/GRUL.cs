@@ -5,7 +5,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.APP.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.ASTBASE.CLASSES;
 
 namespace Beltevan.SDK.Core.Modules.APP.Classes
 {
@@ -17,7 +16,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
     [TableBinding("SYS_APP_GRUL", false, true)]
     public class GRUL : BoundEntity
     {
-        [FieldBinding("NOME_____TXG", null, true, true, caption: "Nome")]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [FieldRuleString("TXG", true)]
         [PartNumber("RN7376KD")]
         public string NOME_TXG;
@@ -26,7 +25,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// <summary>
         /// Combined with the hours, e.g. 2 days and 6 hours means 54 hours.
         /// </summary>
-        [FieldBinding("GIORNI___ING", null, true, true, caption: "Giorni dopo i quali effettuare il Garbage")]
+        [FieldBinding("GIORNI___ING", null, true, true, "Giorni dopo i quali effettuare il Garbage")]
         [FieldRuleNumeric("ING", 0)]
         [PartNumber("RN8376KD")]
         public long GIORNI_ING;
@@ -35,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// <summary>
         /// Kept within 0-23; anything longer must be expressed in days.
         /// </summary>
-        [FieldBinding("ORE______ING", null, true, true, caption: "Ore dopo le quali effettuare il Garbage")]
+        [FieldBinding("ORE______ING", null, true, true, "Ore dopo le quali effettuare il Garbage")]
         [FieldRuleNumeric("ING", 0)]
         [PartNumber("RN9376KD")]
         public long ORE_ING;
@@ -45,19 +44,19 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// Zero means "assign automatically" at save time; any other value must not be used by
         /// another rule.
         /// </summary>
-        [FieldBinding("LIVELLO__ING", null, true, true, caption: "Livello")]
+        [FieldBinding("LIVELLO__ING", null, true, true, "Livello")]
         [FieldRuleNumeric("ING", 0)]
         [PartNumber("SN0376KD")]
         public long LIVELLO_ING;
 
 
-        [FieldBinding("MODNUMB__TXC", null, false, true, caption: "Model Number")]
+        [FieldBinding("MODNUMB__TXC", null, false, true, "Model Number")]
         [FieldRuleString(0, 50, null, true)]
         [PartNumber("SN1376KD")]
         public string MODNUMB_TXC;
 
 
-        [FieldBinding("ATTIVA___SNG", null, true, true, caption: "Attiva")]
+        [FieldBinding("ATTIVA___SNG", null, true, true, "Attiva")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("SN2376KD")]
         public bool ATTIVA_SNG;

@@ -5,7 +5,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.APP.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.ASTBASE.CLASSES;
 
 namespace Beltevan.SDK.Core.Modules.APP.Classes
 {
@@ -44,7 +43,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
 		/// </summary>
 		[FieldBinding("DTCREAZ__DTR", "GETDATE()", false, false, "Data creazione")]
 		[FieldRuleDate("DTR", true, 0)]
-        [FieldStatusTransition(null, FieldStatusTransitionTypes.Positive, "Crea come inviata")]
+        [FieldStatusTransition(null, 10, "Crea come inviata")]
         [FieldStatusBinding("Inviata", "INVIA")]
         [PartNumber("BN3396DD")]
         public DateTime? DTCREAZ_DTR;
@@ -55,7 +54,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// </summary>
         [FieldBinding("DTRIFIU__DTC", null, true, true, "Data rifiuto")]
         [FieldRuleDate(0, 3155378112000000000, true, false, 0)]
-		[FieldStatusTransition("RECAP", FieldStatusTransitionTypes.Negative, "Rifiuta")]
+		[FieldStatusTransition("RECAP", 30, "Rifiuta")]
         [FieldStatusBinding("Rifiutata", "RIFIU")]
         [PartNumber("BN9396DD")]
         public DateTime? DTRIFIU_DTC;
@@ -66,7 +65,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// </summary>
         [FieldBinding("DTRECAP__DTC", null, true, false, "Data recapito")]
         [FieldRuleDate(0, 3155378112000000000, true, false, 0)]
-		[FieldStatusTransition("INVIA", FieldStatusTransitionTypes.Positive, "Recapita")]
+		[FieldStatusTransition("INVIA", 10, "Recapita")]
 		[FieldStatusBinding("Recapitata", "RECAP")]
         [PartNumber("CN0396DD")]
         public DateTime? DTRECAP_DTC;
@@ -77,14 +76,14 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// </summary>
         [FieldBinding("DTVISTA__DTC", null, true, true, "Data vista")]
         [FieldRuleDate(0, 3155378112000000000, true, false, 0)]
-		[FieldStatusTransition("RECAP", FieldStatusTransitionTypes.Neutral, "Prendi visione")]
+		[FieldStatusTransition("RECAP", 20, "Prendi visione")]
         [FieldStatusBinding("Vista", "VISTA")]
         [PartNumber("CN1396DD")]
         public DateTime? DTVISTA_DTC;
 
         [FieldBinding("DTACCET__DTC", null, true, true, "Data accettazione")]
         [FieldRuleDate(0, 3155378112000000000, true, false, 0)]
-		[FieldStatusTransition("RECAP", FieldStatusTransitionTypes.Positive, "Accetta")]
+		[FieldStatusTransition("RECAP", 10, "Accetta")]
         [FieldStatusBinding("Accettata", "ACCET")]
         [PartNumber("CN2396DD")]
         public DateTime? DTACCET_DTC;
@@ -119,7 +118,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                         LoadFromDataRow(aDataTable.Rows[0]);
 
 						//--> imposta l'ultima notifica dell'utente come recapitata
-						if (SetNativeStatus("RECAP", aSqlTransaction, null, null, out theErrorMessage) != FieldStatusTransitionResult.Success)
+						if (SetNativeStatus("RECAP", aSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 

@@ -5,8 +5,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.APP.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.ASTBASE.CLASSES;
-
 namespace Beltevan.SDK.Core.Modules.APP.Classes
 {
     /// <summary>
@@ -21,19 +19,19 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// Chooses which value column is read: the encrypted VALORE_TXE when set, VALORE_TXX
         /// otherwise.
         /// </summary>
-        [FieldBinding("CIFRATO__SNG", null, false, true, caption: "Cifrato")]
+        [FieldBinding("CIFRATO__SNG", null, false, true, "Cifrato")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("RN9366LD")]
         public bool CIFRATO_SNG;
 
 
-        [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, caption: "Data Creazione Record")]
+        [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
         [FieldRuleDate("DTR", true)]
         [PartNumber("RN5366LD")]
         public DateTime? REGDATA_DTR;
 
 
-        [FieldBinding("NOME_____TXG", null, false, true, caption: "Nome")]
+        [FieldBinding("NOME_____TXG", null, false, true, "Nome")]
         [FieldRuleString("TXG", true)]
         [PartNumber("RN6366LD")]
         public string NOME_TXG;
@@ -42,8 +40,8 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// <summary>
         /// Encrypted value, limited to 255 characters; used only when CIFRATO_SNG is true.
         /// </summary>
-        [FieldBinding("VALORE___TXE", null, true, true, caption: "Valore")]
-        [FieldRuleString("TXE", 0, 255, null, false)]
+        [FieldBinding("VALORE___TXE", null, true, true, "Valore")]
+        [FieldRuleString("TXE", 0, 255, null, false, null)]
         [PartNumber("RN7366LD")]
         public string VALORE_TXE;
 
@@ -51,7 +49,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// <summary>
         /// Plain value with no length limit; used only when CIFRATO_SNG is false.
         /// </summary>
-        [FieldBinding("VALORE___TXX", null, true, true, caption: "Valore")]
+        [FieldBinding("VALORE___TXX", null, true, true, "Valore")]
         [FieldRuleString("TXX", false)]
         [PartNumber("NN8366ND")]
         public string VALORE_TXX;

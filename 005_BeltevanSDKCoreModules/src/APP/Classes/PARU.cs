@@ -4,7 +4,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.APP.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.ASTBASE.CLASSES;
 
 
 namespace Beltevan.SDK.Core.Modules.APP.Classes
@@ -17,21 +16,21 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// Always overwritten on create with the session user, so a value set by the caller is
         /// ignored.
         /// </summary>
-        [FieldBinding("IDUSER___UID", null, false, false, caption: "Id Utente Creazione Record")]
+        [FieldBinding("IDUSER___UID", null, false, false, "Id Utente Creazione Record")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(USER))]
         [PartNumber("BN0366OD")]
         public string IDUSER_UID;
 
 
-        [FieldBinding("VALORE___TXX", null, true, true, caption: "Valore in chiaro")]
+        [FieldBinding("VALORE___TXX", null, true, true, "Valore in chiaro")]
         [FieldRuleString("TXX", false)]
         [PartNumber("PN5366ND")]
         public string VALORE_TXX;
 
 
-        [FieldBinding("VALORE___TXE", null, true, true, caption: "Valore cifrato")]
-        [FieldRuleString("TXE", 0, 255, null, false)]
+        [FieldBinding("VALORE___TXE", null, true, true, "Valore cifrato")]
+        [FieldRuleString("TXE", 0, 255, null, false, null)]
         [PartNumber("PN8366ND")]
         public string VALORE_TXE;
 
@@ -39,7 +38,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// <summary>
         /// Links this per-user value to its PARM parameter.
         /// </summary>
-        [FieldBinding("IDPARAME_UID", null, false, true, caption: "Id Parametro")]
+        [FieldBinding("IDPARAME_UID", null, false, true, "Id Parametro")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(PARM))]
         [PartNumber("QN5366ND")]

@@ -33,7 +33,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
         /// The encrypted value is limited to 0..255 characters. The plain value is unbounded text.
         /// </summary>
         [FieldBinding("VALORE___TXE", null, true, true, "Valore cifrato")]
-        [FieldRuleString("TXE", 0, 255, null, false)]
+        [FieldRuleString("TXE", 0, 255, null, false, null)]
         [PartNumber("QN3366ND")]
         public string VALORE_TXE;
 

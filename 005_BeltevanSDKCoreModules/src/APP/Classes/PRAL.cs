@@ -5,14 +5,11 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Localized;
-using Beltevan.SDK.Core.Platform.ui;
 using Beltevan.SDK.Core.Modules.DDB.Classes;
 using Beltevan.SDK.Core.Modules.DDB.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.EML.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.DWHBK.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 
 namespace Beltevan.SDK.Core.Modules.APP.Classes
@@ -327,7 +324,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                 myNoal.PRALID_UID = ID_RGD;
                 myNoal.RECOID_UID = theRecordId;
 
-                if (myNoal.Create(out myErrorMessage) != eErrorMessage.Ok)
+                if (myNoal.Create(out myErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(myErrorMessage);
 
                 // Creazione dell'email
@@ -485,7 +482,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                     myMess.STATO_TXC = null;
                     myMess.TESTO_TXX = myTesto;
 
-                    if (myMess.Create(out myErrorMessage) != eErrorMessage.Ok)
+                    if (myMess.Create(out myErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(myErrorMessage);
 
                     // Creazione degli allegati del modello
@@ -511,7 +508,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                     // Setting READY is the last step; a failure before this line leaves the
                     // message with a null state.
                     myMess.STATO_TXC = "READY";
-                    if (myMess.Update(out myErrorMessage) != eErrorMessage.Ok)
+                    if (myMess.Update(out myErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(myErrorMessage);
 
                 }

@@ -140,7 +140,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                             theNewWKST.VERSMAES_TXC = Assembly.GetEntryAssembly().GetName().Version.ToString();
                             theNewWKST.LASTACCE_DTG = aServerDate;
                             theNewWKST.IPADDRES_TXC = anIPAdress;
-                            if (theNewWKST.Update(out anErrorMessage) != UpdateResults.Success)
+                            if (theNewWKST.Update(out anErrorMessage) != UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(anErrorMessage);
                             }
@@ -161,7 +161,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                         }
 
                         theNewWKST.LASTACCE_DTG = aServerDate;
-                        if (theNewWKST.Create(out anErrorMessage) != CreateResults.Success)
+                        if (theNewWKST.Create(out anErrorMessage) != CreateResult.Success)
                         {
                             throw new ErrorMessageException(anErrorMessage);
                         }

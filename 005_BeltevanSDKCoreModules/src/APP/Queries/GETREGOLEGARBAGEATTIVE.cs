@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Wcf;
 
 namespace Beltevan.SDK.Core.Modules.APP.Queries
 {

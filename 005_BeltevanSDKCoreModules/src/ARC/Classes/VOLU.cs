@@ -10,9 +10,6 @@ using System.IO;
 using System.IO.Compression;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.APS.Queries;
-using Beltevan.SDK.Core.Modules.APS.Classes;
-using Beltevan.SDK.Core.Modules.SYS.Queries;
 using System.Windows.Forms;
 using Beltevan.SDK.Core.Modules.ARC.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
@@ -28,7 +25,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
     [TableBinding("ERP_ARC_VOLU", false, true, false)]
 
     // ModelNumber Version
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-ARC-VOLU")]
+    [ModelNumber("TELNEREX-PRJ-ERP-ARC-VOLU")]
     public class VOLU : BoundEntity
     {
 
@@ -41,63 +38,63 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
         // Set Of Volumi Binding
         [ParentBinding(typeof(VSET))]
         // Unica Part Number
-        [PartNumberAttribute("WN7396AD")]
+        [PartNumber("WN7396AD")]
         public string IDVSET_UID;
 
         [FieldBinding("ORDINALE_ING", null, true, true,
             "Ordinale")]
         // Rules
         [FieldRuleNumeric("ING", 0)]
-        [PartNumberAttribute("ON3396AD")]
+        [PartNumber("ON3396AD")]
         public Int64 ORDINALE_ING;
 
         [FieldBinding("PERCORSO_TXG", null, true, true,
             "Percorso")]
         // Rules
         [FieldRuleString("TXG", true)]
-        [PartNumberAttribute("ON4396AD")]
+        [PartNumber("ON4396AD")]
         public string PERCORSO_TXG;
 
         [FieldBinding("TIPO_____TXC", null, true, true,
             "Tipo")]
         // Rules
-        [FieldRuleString(1, 1, true)]
-        [PartNumberAttribute("ON5396AD")]
+        [FieldRuleString(1, 1, null, true)]
+        [PartNumber("ON5396AD")]
         public string TIPO_TXC;
 
         [FieldBinding("QUOTA____ING", null, true, true,
             "Quota")]
         // Rules
         [FieldRuleNumeric("ING", 0)]
-        [PartNumberAttribute("ON6396AD")]
+        [PartNumber("ON6396AD")]
         public Int64 QUOTA_ING;
 
         [FieldBinding("DIMENS___ING", null, true, false,
             "Dimensioni")]
         // Rules
         [FieldRuleNumeric("ING", 0)]
-        [PartNumberAttribute("ON7396AD")]
+        [PartNumber("ON7396AD")]
         public Int64 DIMENS_ING;
 
         [FieldBinding("CHIUSO___SNG", null, true, true,
             "Chiuso")]
         // Rules
         [FieldRuleBoolean("SNG", false)]
-        [PartNumberAttribute("ON8396AD")]
+        [PartNumber("ON8396AD")]
         public bool CHIUSO_SNG;
 
         [FieldBinding("STATO____TXC", null, true, true,
             "Stato")]
         // Rules
-        [FieldRuleString(1, 1, true)]
-        [PartNumberAttribute("ON9396AD")]
+        [FieldRuleString(1, 1, null, true)]
+        [PartNumber("ON9396AD")]
         public string STATO_TXC;
 
         [FieldBinding("ATTIVO___SNG", null, true, true,
             "Attivo")]
         // Rules
         [FieldRuleBoolean("SNG", false)]
-        [PartNumberAttribute("WN8396AD")]
+        [PartNumber("WN8396AD")]
         public bool ATTIVO_SNG;
 
         #endregion

@@ -12,7 +12,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
     {
 
         [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
-        [FieldRuleString(FieldRuleSize.TXG, true )]
+        [FieldRuleString("TXG", true )]
         [PartNumber("WN3396AD")]
         public string NOME_TXG;
 

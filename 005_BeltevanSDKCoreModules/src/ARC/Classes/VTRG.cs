@@ -12,13 +12,13 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
     public class VTRG : BoundEntity
     {
         [FieldBinding("IDVSET___UID", null, false, false, "Id Set di Volumi")]
-        [FieldRuleString(FieldRuleSize.UID, true)]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(VSET))]
         [PartNumber("WN6396AD")]
         public string IDVSET_UID;
 
         [FieldBinding("MODELNUM_TXG", null, false, true, "Model Number")]
-        [FieldRuleString(FieldRuleSize.TXG, true)]
+        [FieldRuleString("TXG", true)]
         [PartNumber("WN5396AD")]
         public string MODELNUM_TXG;
 

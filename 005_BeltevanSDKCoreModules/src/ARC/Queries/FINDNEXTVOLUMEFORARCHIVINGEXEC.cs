@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 
-using Beltevan.SDK.Core.Modules.ARC.Result;
 
 namespace Beltevan.SDK.Core.Modules.ARC.Queries
 {

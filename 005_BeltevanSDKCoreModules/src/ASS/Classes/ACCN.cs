@@ -15,22 +15,22 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
     /// Required parent key tying the account to its system.
     /// </summary>
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.SIST))]
-        [Platform.Data.FieldBinding("SISTEMID_UID", isShortDescription: false, isInvariant: false, label: "Id Sistema")]
-        [Platform.Data.FieldRuleString("UID", notNull: true)]
+        [Platform.Data.FieldBinding("SISTEMID_UID", "Id Sistema")]
+        [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.PartNumber("EN7356YD")]
         public string SISTEMID_UID;
 
-        [Platform.Data.FieldBinding("NOME_____TXG", isShortDescription: true, isInvariant: true, label: "Nome")]
+        [Platform.Data.FieldBinding("NOME_____TXG", "Nome")]
         [Platform.Data.FieldRuleString("TXG")]
         [Platform.Data.PartNumber("EN8356YD")]
         public string NOME_TXG;
 
-        [Platform.Data.FieldBinding("DOMINIO__TXG", isShortDescription: true, isInvariant: true, label: "Dominio")]
+        [Platform.Data.FieldBinding("DOMINIO__TXG", "Dominio")]
         [Platform.Data.FieldRuleString("TXG")]
         [Platform.Data.PartNumber("EN9356YD")]
         public string DOMINIO_TXG;
 
-        [Platform.Data.FieldBinding("USERNAME_TXG", isShortDescription: true, isInvariant: true, label: "User Name")]
+        [Platform.Data.FieldBinding("USERNAME_TXG", "User Name")]
         [Platform.Data.FieldRuleString("TXG")]
         [Platform.Data.PartNumber("FN0356YD")]
         public string USERNAME_TXG;
@@ -38,7 +38,7 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
         /// <summary>
         /// Held as an ordinary text field, bound and labelled like the others.
         /// </summary>
-        [Platform.Data.FieldBinding("PASSWORD_TXG", isShortDescription: true, isInvariant: true, label: "Password")]
+        [Platform.Data.FieldBinding("PASSWORD_TXG", "Password")]
         [Platform.Data.FieldRuleString("TXG")]
         [Platform.Data.PartNumber("FN1356YD")]
         public string PASSWORD_TXG;

@@ -4,9 +4,7 @@ using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Configuration;
 
-using Beltevan.SDK.Core.Interfaces;
 
 namespace Beltevan.SDK.Core.Modules.ASS.Classes
 {

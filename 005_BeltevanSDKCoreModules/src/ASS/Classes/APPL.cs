@@ -8,9 +8,7 @@ using System.Data;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Configuration;
 
-using Beltevan.SDK.Core.Interfaces;
 
 namespace Beltevan.SDK.Core.Modules.ASS.Classes
 {

@@ -20,33 +20,33 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
     /// they are called.
     /// </summary>
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.DISP))]
-    [Platform.Data.FieldBinding("DISPID___UID", isShortDescription: false, isInvariant: false, label: "Id Dispositivo")]
-    [Platform.Data.FieldRuleString("UID", notNull: true)]
+    [Platform.Data.FieldBinding("DISPID___UID", "Id Dispositivo")]
+    [Platform.Data.FieldRuleString("UID", true)]
     [Platform.Data.PartNumber("BN0356YD")]
     public string DISPID_UID;
 
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.COMP))]
-    [Platform.Data.FieldBinding("IDCOMPON_UID", isShortDescription: true, isInvariant: true, label: "Id Componente")]
+    [Platform.Data.FieldBinding("IDCOMPON_UID", "Id Componente")]
     [Platform.Data.FieldRuleString("UID")]
     [Platform.Data.PartNumber("FN4366ZD")]
     public string IDCOMPON_UID;
 
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.RETE))]
-    [Platform.Data.FieldBinding("IDRETE___UID", isShortDescription: true, isInvariant: true, label: "Id Rete")]
+    [Platform.Data.FieldBinding("IDRETE___UID", "Id Rete")]
     [Platform.Data.FieldRuleString("UID")]
     [Platform.Data.PartNumber("FN5366ZD")]
     public string IDRETE_UID;
 
-    [Platform.Data.FieldBinding("NOME_____TXG", isShortDescription: true, isInvariant: true, label: "Nome")]
-    [Platform.Data.FieldRuleString("TXG", notNull: true)]
+    [Platform.Data.FieldBinding("NOME_____TXG", "Nome")]
+    [Platform.Data.FieldRuleString("TXG", true)]
     [Platform.Data.PartNumber("BN1356YD")]
     public string NOME_TXG;
 
     /// <summary>
     /// At most 15 characters, enough for a dotted IPv4 address such as 192.168.100.200.
     /// </summary>
-    [Platform.Data.FieldBinding("IPIND____TXC", isShortDescription: true, isInvariant: true, label: "Indirizzo IP")]
-    [Platform.Data.FieldRuleString(max: 15)]
+    [Platform.Data.FieldBinding("IPIND____TXC", "Indirizzo IP")]
+    [Platform.Data.FieldRuleString(0, 15)]
     [Platform.Data.PartNumber("BN2356YD")]
     public string IPIND_TXC;
 
@@ -54,13 +54,13 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
     /// At most 17 characters, the length of a colon-separated MAC address such as
     /// 00:1A:2B:3C:4D:5E.
     /// </summary>
-    [Platform.Data.FieldBinding("MACADDR__TXC", isShortDescription: true, isInvariant: true, label: "MAC Address")]
-    [Platform.Data.FieldRuleString(max: 17)]
+    [Platform.Data.FieldBinding("MACADDR__TXC", "MAC Address")]
+    [Platform.Data.FieldRuleString(0, 17)]
     [Platform.Data.PartNumber("BN5356YD")]
     public string MACADDR_TXC;
 
-    [Platform.Data.FieldBinding("NOTE_____TXC", isShortDescription: true, isInvariant: true, label: "Note")]
-    [Platform.Data.FieldRuleString(max: 900)]
+    [Platform.Data.FieldBinding("NOTE_____TXC", "Note")]
+    [Platform.Data.FieldRuleString(0, 900)]
     [Platform.Data.PartNumber("BN6356YD")]
     public string NOTE_TXC;
 

@@ -3,11 +3,7 @@
 using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Forms;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.UserInterface;
-using Beltevan.SDK.Core.Platform.UserInterface.Composite;
-using Beltevan.SDK.Core.Platform.UserInterface.System.Data;
 
 #endregion
 namespace Beltevan.SDK.Core.Modules.ASS.Classes

@@ -13,14 +13,14 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
   public class SVSM : Platform.Data.BoundEntity
   {
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.SIST))]
-    [Platform.Data.FieldBinding("IDSISTEM_UID", isShortDescription: false, isInvariant: false, label: "Id Sistema")]
-    [Platform.Data.FieldRuleString("UID", notNull: true)]
+    [Platform.Data.FieldBinding("IDSISTEM_UID", "Id Sistema")]
+    [Platform.Data.FieldRuleString("UID", true)]
     [Platform.Data.PartNumber("HN0366ZD")]
     public string IDSISTEM_UID;
 
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.TPSV))]
-    [Platform.Data.FieldBinding("IDTPSV___UID", isShortDescription: false, isInvariant: true, label: "Id Tipo di Servizio")]
-    [Platform.Data.FieldRuleString("UID", notNull: true)]
+    [Platform.Data.FieldBinding("IDTPSV___UID", "Id Tipo di Servizio")]
+    [Platform.Data.FieldRuleString("UID", true)]
     [Platform.Data.PartNumber("HN1366ZD")]
     public string IDTPSV_UID;
 

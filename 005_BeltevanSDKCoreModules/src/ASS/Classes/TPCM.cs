@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 
-using Beltevan.SDK.Core.Modules.ASS.Result;
 
 namespace Beltevan.SDK.Core.Modules.ASS.Classes
 {
@@ -19,9 +18,9 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
         /// <summary>
         /// The database fills it in with GETDATE() when no value is given.
         /// </summary>
-        [FieldBinding ( "REGDATA__DTR", "GETDATE()", PrimaryKey: false, ReadOnly: false, "Data Creazione Record" )]
+        [FieldBinding ( "REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record" )]
         [ PartNumber ( "BN9356YD" ) ]
-        [ FieldRuleDate ( "DTR", UNIVOC: true ) ]
+        [ FieldRuleDate ( "DTR", true ) ]
         public Nullable<DateTime> REGDATA_DTR;
 
       

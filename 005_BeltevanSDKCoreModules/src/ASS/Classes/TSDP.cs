@@ -13,20 +13,20 @@ namespace Beltevan.SDK.Core.Modules.ASS.Classes
   [Platform.Data.ModelNumber("MSTMDL-PRJ-ERP-ASS-TSDP")]
   public class TSDP : Platform.Data.BoundEntity
   {
-    [Platform.Data.FieldBinding("IDTSTIND_UID", isShortDescription: false, isInvariant: true, label: "Id del Test da cui dipende")]
-    [Platform.Data.FieldRuleString("UID", notNull: true)]
+    [Platform.Data.FieldBinding("IDTSTIND_UID", "Id del Test da cui dipende")]
+    [Platform.Data.FieldRuleString("UID", true)]
     [Platform.Data.PartNumber("JN9366FD")]
     public string IDTSTIND_UID;
 
-    [Platform.Data.FieldBinding("CODICEDP_TXC", isShortDescription: false, isInvariant: true, label: "Codice della Dipendenza")]
-    [Platform.Data.FieldRuleString(max: 50, notNull: true)]
+    [Platform.Data.FieldBinding("CODICEDP_TXC", "Codice della Dipendenza")]
+    [Platform.Data.FieldRuleString(0, 50, null, true)]
     [Platform.Data.PartNumber("KN0366FD")]
     public string CODICEDP_TXC;
 
 
     [Platform.Data.ParentBinding(typeof(Modules.ASS.Classes.TEST))]
-    [Platform.Data.FieldBinding("IDTSTDIP_UID", isShortDescription: false, isInvariant: false, label: "Id del Test dipendente")]
-    [Platform.Data.FieldRuleString("UID", notNull: true)]
+    [Platform.Data.FieldBinding("IDTSTDIP_UID", "Id del Test dipendente")]
+    [Platform.Data.FieldRuleString("UID", true)]
     [Platform.Data.PartNumber("KN1366FD")]
     public string IDTSTDIP_UID;
 

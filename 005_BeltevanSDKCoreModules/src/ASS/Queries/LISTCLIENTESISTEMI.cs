@@ -1,6 +1,4 @@
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Sql;
-using Beltevan.SDK.Core.Platform.Data.dbTypes;
 using System.Data;
 using System.Data.SqlClient;
 using System;

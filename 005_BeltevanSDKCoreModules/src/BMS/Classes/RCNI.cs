@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Forms;
 using System.Data.SqlClient;
 using System.Data;
-using Beltevan.SDK.Core.Components.JsonForm;
-using Beltevan.SDK.Core.Repository.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.BMS.Queries;
-using Beltevan.SDK.Core.Converter3D;
 using System.Collections;
 
 

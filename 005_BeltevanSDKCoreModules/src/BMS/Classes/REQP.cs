@@ -1,11 +1,7 @@
 using System;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Forms;
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.Components.JsonForm;
-using Beltevan.SDK.Core.Repository.Queries;
-using Beltevan.SDK.Core.Converter3D;
 
 
 namespace Beltevan.SDK.Core.Modules.BMS.Classes

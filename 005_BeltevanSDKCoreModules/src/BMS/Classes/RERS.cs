@@ -19,7 +19,6 @@ using System.Xml.Serialization;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 using Beltevan.SDK.Core.Modules.BMS.Queries;
 

@@ -18,7 +18,6 @@ using System.Xml.Serialization;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 namespace Beltevan.SDK.Core.Modules.BMS.Classes
 {

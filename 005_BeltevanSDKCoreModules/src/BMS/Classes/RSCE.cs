@@ -19,7 +19,6 @@ using System.Xml.Serialization;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 using Beltevan.SDK.Core.Modules.BMS.Queries;
 
@@ -198,7 +197,7 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
 							// OnAfterCreate therefore skips creating equipment, though it still
 							// adds the default options.
 							iRSCS.IDRSCE_UID = this.ID_RGD;
-							if (iRSCS.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OK)
+							if (iRSCS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}

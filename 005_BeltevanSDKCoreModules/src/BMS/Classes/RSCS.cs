@@ -19,7 +19,6 @@ using System.Xml.Serialization;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 using Beltevan.SDK.Core.Modules.BMS.Queries;
 
@@ -200,7 +199,7 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
 							iRSCE.IDRSRV_UID = iRSRV.ID_RGD;
 							iRSCE.IDRCRE_UID = iIDAppDisponibileConfigurazione;
 							iRSCE.IDRSCS_UID = this.ID_RGD;
-							if (iRSCE.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OK)
+							if (iRSCE.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -232,7 +231,7 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
 							iRSCO.ID_RGD = null;
 							iRSCO.IDTSOP_UID = iIDOpzione;
 							iRSCO.IDRSCS_UID = this.ID_RGD;
-							if (iRSCO.Create(theSqlTransaction, out theErrorMessage) != CreateResult.OK)
+							if (iRSCO.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}

@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Helpers;
 using Beltevan.SDK.Core.Platform.Data;
 using System.Data;
 

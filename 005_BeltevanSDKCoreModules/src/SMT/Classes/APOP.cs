@@ -280,7 +280,7 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
                                     theMail.MESSORIG_UID = fullmime.ID_RGD;
                                 }
 
-                                if (theMail.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.StatusCode.Success)
+                                if (theMail.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
 
                                 // Completion needs the created mail, so it runs only after
@@ -297,14 +297,14 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
                                     // created only after the mail itself.
                                     theFPTR.IDENTITY_UID = theMail.ID_RGD;
 
-                                    if (theFPTR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.StatusCode.Success)
+                                    if (theFPTR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                 }
 
 
                                 // The "DLEGG" status is set inside the same transaction, so it is
                                 // committed together with the mail and its pointers.
-                                if (theMail.SetNativeStatus("DLEGG", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.StatusCode.Success)
+                                if (theMail.SetNativeStatus("DLEGG", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
 
                                 SqlServerDriver.CommitTransaction(theSqlTransaction);

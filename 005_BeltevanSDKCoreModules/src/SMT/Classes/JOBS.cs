@@ -1,6 +1,5 @@
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.DevMapper;
 using System;
 using System.Data;
 using System.Data.SqlClient;
@@ -24,7 +23,7 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
       /// hooks.
       /// </summary>
       [FieldBinding("IDMESSAG_UID", null, false, false, "Id Messaggio")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.UID, true, null)]
+      [FieldRuleString("UID", true, null)]
       [ParentBinding(typeof(MESS))]
       [PartNumber("CN7366SD")]
       public string IDMESSAG_UID;
@@ -37,31 +36,31 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
 
 
       [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione del Record")]
-      [FieldRuleDate(FieldRuleDate.RuleDateKind.DTR, true, 0)]
+      [FieldRuleDate("DTR", true, 0)]
       [PartNumber("CN3366SD")]
       public DateTime? REGDATA_DTR;
 
 
       [FieldBinding("IDSMTPMS_UID", null, false, false, "Id SMTP Server Master")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.UID, true, null)]
+      [FieldRuleString("UID", true, null)]
       [PartNumber("HN6366SD")]
       public string IDSMTPMS_UID;
 
 
       [FieldBinding("NUMERO___ING", null, false, false, "Numero")]
-      [FieldRuleNumeric(FieldRuleNumeric.RuleNumericKind.ING, 0)]
+      [FieldRuleNumeric("ING", 0)]
       [PartNumber("CN2366SD")]
       public long NUMERO_ING;
 
 
       [FieldBinding("RETRY____ING", null, true, false, "Retry")]
-      [FieldRuleNumeric(FieldRuleNumeric.RuleNumericKind.ING, 0)]
+      [FieldRuleNumeric("ING", 0)]
       [PartNumber("CN5366SD")]
       public long RETRY_ING;
 
 
       [FieldBinding("ERRORE___TXX", null, true, false, "Errore")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.TXX, false, null)]
+      [FieldRuleString("TXX", false, null)]
       [PartNumber("HN2366SD")]
       public string ERRORE_TXX;
 
@@ -177,7 +176,7 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
             Messaggio.STATO_TXC = this.STATO_TXC;
 
             // Effettuo il Post sulla tabella Messaggi.
-            if (Messaggio.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.UpdateOk)
+            if (Messaggio.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                throw new ErrorMessageException(theErrorMessage);
 
             return true;
@@ -208,7 +207,7 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
             Messaggio.STATO_TXC = this.STATO_TXC;
 
             // Effettuo il Post sulla tabella Messaggi.
-            if (Messaggio.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.UpdateOk)
+            if (Messaggio.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                throw new ErrorMessageException(theErrorMessage);
 
             return true;
@@ -252,7 +251,7 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
             {
                // Aggiorno lo stato del messaggio con quello del job che ho trovato.
                Messaggio.STATO_TXC = Rw["STATO____TXC"].ToString();
-               if (Messaggio.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.UpdateOk)
+               if (Messaggio.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                   throw new ErrorMessageException(theErrorMessage);
 
                // Only the first row, the nearest lower job number, is applied.

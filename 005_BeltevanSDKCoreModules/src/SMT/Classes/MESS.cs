@@ -2,7 +2,6 @@ using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.DevMapper;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,13 +24,13 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
       /// deleting a message also deletes its jobs.
       /// </summary>
       [FieldBinding("MAILDEST_EML", null, false, true, "Email del Destinatario")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.EML, true, null)]
+      [FieldRuleString("EML", true, null)]
       [PartNumber("AN9366SD")]
       public string MAILDEST_EML;
 
 
       [FieldBinding("IDENTITY_UID", null, false, false, "Id Entità collegata")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.UID, false, null)]
+      [FieldRuleString("UID", false, null)]
       [PartNumber("UN8366XD")]
       public string IDENTITY_UID;
 
@@ -47,19 +46,19 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
 
 
       [FieldBinding("HTML_____SNG", null, false, true, "HTML")]
-      [FieldRuleBoolean(FieldRuleBoolean.RuleBooleanKind.SNG, false)]
+      [FieldRuleBoolean("SNG", false)]
       [PartNumber("BN1366SD")]
       public bool HTML_SNG;
 
 
       [FieldBinding("OGGETTO__TXG", null, false, true, "Oggetto")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.TXG, true, null)]
+      [FieldRuleString("TXG", true, null)]
       [PartNumber("AN7366SD")]
       public string OGGETTO_TXG;
 
 
       [FieldBinding("MAILREPL_EML", null, false, true, "Email di ReplayTo")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.EML, false, null)]
+      [FieldRuleString("EML", false, null)]
       [PartNumber("BN2366SD")]
       public string MAILREPL_EML;
 
@@ -105,13 +104,13 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
 
 
       [FieldBinding("MAILMITT_EML", null, false, true, "Email del Mittente")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.EML, true, null)]
+      [FieldRuleString("EML", true, null)]
       [PartNumber("BN0366SD")]
       public string MAILMITT_EML;
 
 
       [FieldBinding("TESTO____TXX", null, false, true, "Testo")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.TXX, false, null)]
+      [FieldRuleString("TXX", false, null)]
       [PartNumber("AN8366SD")]
       public string TESTO_TXX;
 

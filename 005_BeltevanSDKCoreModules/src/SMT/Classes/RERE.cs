@@ -21,25 +21,25 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
       /// minutes. Ranges under one SMTP server must not overlap.
       /// </summary>
       [FieldBinding("RETRFROM_ING", null, true, true, "Inizio del numero di tentativi di Retry")]
-      [FieldRuleNumeric(FieldRuleNumeric.RuleNumericKind.ING, 0)]
+      [FieldRuleNumeric("ING", 0)]
       [PartNumber("EN1366SD")]
       public long RETRFROM_ING;
 
 
       [FieldBinding("RETRTO___ING", null, true, true, "Fine del numero di tentativi di Retry")]
-      [FieldRuleNumeric(FieldRuleNumeric.RuleNumericKind.ING, 0)]
+      [FieldRuleNumeric("ING", 0)]
       [PartNumber("EN2366SD")]
       public long RETRTO_ING;
 
 
       [FieldBinding("MINUTI___ING", null, true, true, "Durata in Minuti")]
-      [FieldRuleNumeric(FieldRuleNumeric.RuleNumericKind.ING, 0)]
+      [FieldRuleNumeric("ING", 0)]
       [PartNumber("EN3366SD")]
       public long MINUTI_ING;
 
 
       [FieldBinding("IDSMTP___UID", null, false, false, "Id SMTP Server")]
-      [FieldRuleString(FieldRuleString.RuleStringKind.UID, true, null)]
+      [FieldRuleString("UID", true, null)]
       [ParentBinding(typeof(SMTP))]
       [PartNumber("EN4366SD")]
       public string IDSMTP_UID;

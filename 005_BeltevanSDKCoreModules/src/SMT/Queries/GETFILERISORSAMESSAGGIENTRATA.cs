@@ -1,7 +1,6 @@
 namespace Beltevan.SDK.Core.Modules.SMT.Queries
 {
  using System;
- using Taldaro.SDK.Core.Services;
  using Beltevan.SDK.Core.Platform.Data;
  using System.Xml.Serialization;
  using System.Data.SqlClient;

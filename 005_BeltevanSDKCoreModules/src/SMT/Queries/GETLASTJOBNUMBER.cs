@@ -1,6 +1,5 @@
 namespace Beltevan.SDK.Core.Modules.SMT.Queries
 {
- using Taldaro.SDK.Core.Services;
  using Beltevan.SDK.Core.Platform.Data;
  using System.Xml.Serialization;
 

@@ -120,7 +120,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
 				_MODL_2.NOME_TXG = this.NOME_TXG;
 				// The second model number must be created before the part so its ID_RGD is
 				// available for IDMODREF_UID.
-				if (_MODL_2.Create(theSqlTransaction, out theErrorMessage) != stateType.noError) throw new ErrorMessageException(theErrorMessage);
+				if (_MODL_2.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 				// The part links the plan's model number (parent) to the activity's model number
 				// (reference), marked as phantom.
 				PART _PART = new PART();
@@ -132,7 +132,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
 				_PART.REFMODID_TXC = _MODL_2.MODLNUMB_TXC;
 				_PART.IDMODNUM_UID = _MODL.ID_RGD;
 				_PART.IDMODREF_UID = _MODL_2.ID_RGD;
-				if (_PART.Create(theSqlTransaction,out theErrorMessage) != stateType.noError) throw new ErrorMessageException(theErrorMessage);
+				if (_PART.Create(theSqlTransaction,out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 				// Set last, so the field points only at a model number that was actually created.
 				this.IDMODNUM_UID = _MODL_2.ID_RGD;
 				return true;
@@ -260,7 +260,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
 					// The package is read fresh first so AggiornaListino works on stored values,
 					// not a stale copy.
 					if (PackRGD.AggiornaListino(theSqlTransaction, out theErrorMessage)!= true) throw new ErrorMessageException(theErrorMessage);
-					if (PackRGD.Update(theSqlTransaction, out theErrorMessage) != stateType.noError) throw new ErrorMessageException(theErrorMessage);
+					if (PackRGD.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 				}
 				
 				return true;

@@ -121,7 +121,7 @@ public class BENE: BoundEntity
 			_MODL_2.MODLNUMB_TXC = modl_numb;
 			_MODL_2.NOME_TXG = this.NOME_TXG;
 			// Created before the part, whose IDMODREF_UID needs this new ID_RGD.
-			if (_MODL_2.Create(theSqlTransaction, out theErrorMessage) != stateType.noError) throw new ErrorMessageException(theErrorMessage);
+			if (_MODL_2.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 			// A phantom part ties the plan's model number (parent) to the benefit's model number
 			// (reference).
 			PART _PART = new PART();
@@ -133,7 +133,7 @@ public class BENE: BoundEntity
 			_PART.REFMODID_TXC = _MODL_2.MODLNUMB_TXC;
 			_PART.IDMODNUM_UID = _MODL.ID_RGD;
 			_PART.IDMODREF_UID = _MODL_2.ID_RGD;
-			if (_PART.Create(theSqlTransaction,out theErrorMessage) != stateType.noError) throw new ErrorMessageException(theErrorMessage);
+			if (_PART.Create(theSqlTransaction,out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 			// Assigned only after both creates succeed.
 			this.IDMODNUM_UID = _MODL_2.ID_RGD;
 			return true;
@@ -260,7 +260,7 @@ public class BENE: BoundEntity
 				// is saved again.
 				if (PackRGD.Read(theSqlTransaction, out theErrorMessage)!= true) throw new ErrorMessageException(theErrorMessage);
 				if (PackRGD.AggiornaListino(theSqlTransaction, out theErrorMessage)!= true) throw new ErrorMessageException(theErrorMessage);
-				if (PackRGD.Update(theSqlTransaction, out theErrorMessage) != stateType.noError) throw new ErrorMessageException(theErrorMessage);
+				if (PackRGD.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 			}
 			
 			return true;

@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Sessions.Server;
 using Beltevan.SDK.Core.Platform.Data;
 using MODL = Beltevan.SDK.Core.Modules.PDM.Classes.MODL;
 
@@ -85,7 +84,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                 laPART.REFMODID_TXC = laMODL2.MODLNUMB_TXC;
                 laPART.IDMODNUM_UID = laPACK.IDMODNUM_UID;
                 laPART.IDMODREF_UID = laMODL2.ID_RGD;
-                if (laPART.Create(theSqlTransaction, out theErrorMessage) != RecordCUDResult.Success)
+                if (laPART.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
                 // This must be set before the row is written, so the stored link points to the
                 // part just created.
@@ -200,7 +199,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 if (!laPACK.AggiornaListino(theSqlTransaction, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
-                if (laPACK.Update(theSqlTransaction, out theErrorMessage) != RecordCUDResult.Success)
+                if (laPACK.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;

@@ -340,7 +340,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                 MODL md = new MODL();
                 md.MODLNUMB_TXC = modelnumber;
                 md.NOME_TXG = this.NOME_TXG;
-                if(md.Create(theSqlTransaction, out theErrorMessage) != CreateError.NoError)
+                if(md.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -357,7 +357,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
 
                 dr.IDMODNUM_UID = mdPadre.ID_RGD;
                 dr.IDMODREF_UID = md.ID_RGD;
-                if (dr.Create(theSqlTransaction, out theErrorMessage) != CreateError.NoError)
+                if (dr.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -586,7 +586,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                     lsPaup.PREZPACK_IMP = this.PREZPACK_IMP;
                     lsPaup.COSTPACK_IMP = this.COSTPACK_IMP;
 
-                    if (lsPaup.Update(theSqlTransaction, out theErrorMessage) != UpdateError.NoError)
+                    if (lsPaup.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

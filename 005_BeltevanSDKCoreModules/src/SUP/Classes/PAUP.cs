@@ -334,7 +334,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                 par.IDMODNUM_UID = parPackage.IDMODNUM_UID;
                 par.IDMODREF_UID = parModelloSWBase.ID_RGD;
 
-                if (par.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Created)
+                if (par.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // The new part id must be assigned before the row is written, because IDPARTNM_UID

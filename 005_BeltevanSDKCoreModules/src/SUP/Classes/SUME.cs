@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Data;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.COM.Classes;
 
 namespace Beltevan.SDK.Core.Modules.SUP.Classes

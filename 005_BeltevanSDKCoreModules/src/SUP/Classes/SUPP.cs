@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using System.Data;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using Beltevan.SDK.Core.Modules.COM.Classes;
@@ -76,7 +75,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                 aMODLPhanto.MODLNUMB_TXC = this.MODLNUMB_TXC;
                 aMODLPhanto.NOME_TXG = this.NOME_TXG;
 
-                if (aMODLPhanto.Create(theSqlTransaction, out theErrorMessage) != ActionResults.OK) { throw new ErrorMessageException(theErrorMessage); }
+                if (aMODLPhanto.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 
                 PART aPART = new PART();
                 // Drops the last four characters of the model number. For example, "ABC-1234"
@@ -93,7 +92,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                 aPART.IDMODNUM_UID = aMODL.ID_RGD;
                 aPART.IDMODREF_UID = aMODLPhanto.ID_RGD;
 
-                if (aPART.Create(theSqlTransaction, out theErrorMessage) != ActionResults.OK) { throw new ErrorMessageException(theErrorMessage); }
+                if (aPART.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 // From here on the plan points at the hidden model, not the product's model.
                 // OnAfterDelete relies on this id to find what to remove.
                 this.IDMODNUM_UID = aMODLPhanto.ID_RGD;
@@ -122,7 +121,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                 // Clears the product's link to a support plan so it no longer references the
                 // deleted plan.
                 aPROD.SUPPLAMN_UID = null;
-                if (aPROD.Update(theSqlTransaction, out theErrorMessage) != ActionResults.OK) { throw new ErrorMessageException(theErrorMessage); }
+                if (aPROD.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 #endregion
 
                 #region Pulizia Modell Phanto

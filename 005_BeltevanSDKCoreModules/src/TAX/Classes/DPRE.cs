@@ -35,8 +35,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Tipo
         /// </summary>
-        [FieldBinding("IDTIPO___UID", "Tipo", LabelPriority = true)]
-        [FieldRuleString(StringRule.UID)]
+        [FieldBinding("IDTIPO___UID", "Tipo")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(TPRE))]
         [PartNumber("JN9356WD")] // Sigla empirica del campo
         public String IDTIPO_UID;
@@ -44,32 +44,32 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Data
         /// </summary>
-        [FieldBinding("DATA_____DTC", "Data", LabelPriority = true)]
-        [FieldRuleDate(DateRule.Mandatory)]
+        [FieldBinding("DATA_____DTC", "Data")]
+        [FieldRuleDate(0, 3155378112000000000, false, true, 0)]
         [PartNumber("KN1356WD")] // Sigla empirica del campo
         public DateTime? DATA_DTC;
 
         /// <summary>
         /// Etichetta: Nome
         /// </summary>
-        [FieldBinding("NOME_____TXG", "Nome", LabelPriority = true)]
-        [FieldRuleString(StringRule.Mandatory)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("KN0356WD")] // Sigla empirica del campo
         public String NOME_TXG;
 
         /// <summary>
         /// Etichetta: Documento
         /// </summary>
-        [FieldBinding("IDDOCUME_FLG", "Documento", LabelPriority = true)]
-        [FieldRuleString(StringRule.Flag)]
+        [FieldBinding("IDDOCUME_FLG", "Documento")]
+        [FieldRuleString("FLG", false)]
         [PartNumber("KN3356WD")] // Sigla empirica del campo
         public String IDDOCUME_FLG;
 
         /// <summary>
         /// Etichetta: Data sospensione
         /// </summary>
-        [FieldBinding("DATASOSP_DTC", "Data sospensione", LabelPriority = true)]
-        [FieldRuleDate(DateRule.Nullable)]
+        [FieldBinding("DATASOSP_DTC", "Data sospensione")]
+        [FieldRuleDate(0, 3155378112000000000, false, false, 0)]
         [FieldStatusBinding("Sospeso", "SOSPE")]
         [FieldStatusTransition("ATTIV", 10, "Sospendi")]
         [PartNumber("QN6396PD")] // Sigla empirica del campo
@@ -78,8 +78,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Data attivazione
         /// </summary>
-        [FieldBinding("DATAATTI_DTC", "Data attivazione", LabelPriority = true, DBValueWhenNull = "GETDATE()")]
-        [FieldRuleDate(DateRule.SqlNullable)]
+        [FieldBinding("DATAATTI_DTC", "GETDATE()", true, true, "Data attivazione")]
+        [FieldRuleDate(0, 3155378112000000000, false, false, 0)]
         [FieldStatusBinding("Attivo", "ATTIV")]
         [FieldStatusTransition("CONCL", 10, "Riattiva")]
         [FieldStatusTransition("STORN", 20, "Riattiva")]
@@ -91,8 +91,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Data prescrizione
         /// </summary>
-        [FieldBinding("DATAPRES_DTC", "Data prescrizione", LabelPriority = true)]
-        [FieldRuleDate(DateRule.Nullable)]
+        [FieldBinding("DATAPRES_DTC", "Data prescrizione")]
+        [FieldRuleDate(0, 3155378112000000000, false, false, 0)]
         [FieldStatusBinding("Prescritto", "PRESC")]
         [FieldStatusTransition("ATTIV", 10, "Prescrivi")]
         [PartNumber("QN8396PD")] // Sigla empirica del campo
@@ -101,8 +101,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Data conclusione
         /// </summary>
-        [FieldBinding("DATACONC_DTC", "Data conclusione", LabelPriority = true)]
-        [FieldRuleDate(DateRule.Nullable)]
+        [FieldBinding("DATACONC_DTC", "Data conclusione")]
+        [FieldRuleDate(0, 3155378112000000000, false, false, 0)]
         [FieldStatusBinding("Concluso", "CONCL")]
         [FieldStatusTransition("ATTIV", 10, "Concludi")]
         [PartNumber("QN9396PD")] // Sigla empirica del campo
@@ -111,8 +111,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Data storno
         /// </summary>
-        [FieldBinding("DATASTOR_DTC", "Data storno", LabelPriority = true)]
-        [FieldRuleDate(DateRule.Nullable)]
+        [FieldBinding("DATASTOR_DTC", "Data storno")]
+        [FieldRuleDate(0, 3155378112000000000, false, false, 0)]
         [FieldStatusBinding("Stornato", "STORN")]
         [FieldStatusTransition("SOSPE", 10, "Storna")]
         [FieldStatusTransition("ATTIV", 20, "Storna")]

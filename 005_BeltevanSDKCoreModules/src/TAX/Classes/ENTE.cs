@@ -34,8 +34,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Nome
         /// </summary>
-        [FieldBinding("NOME_____TXG", "Nome", LabelPriority = true)]
-        [FieldRuleString(StringRule.Mandatory)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("IN2356WD")] // Sigla empirica del campo
         public String NOME_TXG;
 

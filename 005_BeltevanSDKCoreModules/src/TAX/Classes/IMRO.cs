@@ -35,8 +35,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Id Imposta
         /// </summary>
-        [FieldBinding("IDIMPO___UID", "Id Imposta", LabelPriority = false, ReadOnly = true, FullTextSearchable = false)]
-        [FieldRuleString(StringRule.UID)]
+        [FieldBinding("IDIMPO___UID", null, true, false, "Id Imposta")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(IMPO))]
         [PartNumber("RN1376LD")] // Sigla empirica del campo
         public String IDIMPO_UID;
@@ -44,8 +44,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Id Ripartizione Altro Onere
         /// </summary>
-        [FieldBinding("IDRONE___UID", "Id Ripartizione Altro Onere", LabelPriority = false, ReadOnly = false)]
-        [FieldRuleString(StringRule.UID)]
+        [FieldBinding("IDRONE___UID", "Id Ripartizione Altro Onere")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(RONE))]
         [PartNumber("RN2376LD")] // Sigla empirica del campo
         public String IDRONE_UID;
@@ -53,8 +53,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Importo
         /// </summary>
-        [FieldBinding("IMPORTO__IMP", "Importo", LabelPriority = false)]
-        [FieldRuleNumeric(NumericRule.Mandatory)]
+        [FieldBinding("IMPORTO__IMP", "Importo")]
+        [FieldRuleNumeric("IMP", 0)]
         [PartNumber("RN3376LD")] // Sigla empirica del campo
         public Decimal IMPORTO_IMP = 0.000000M;
 

@@ -34,24 +34,24 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Attivo
         /// </summary>
-        [FieldBinding("ATTIVO___SNG", "Attivo", LabelPriority = true)]
-        [FieldRuleBoolean(BooleanRule.Mandatory)]
+        [FieldBinding("ATTIVO___SNG", "Attivo")]
+        [FieldRuleBoolean("SNG", false)]
         [PartNumber("EN2376ND")] // Sigla empirica del campo
         public Boolean ATTIVO_SNG;
 
         /// <summary>
         /// Etichetta: Codice
         /// </summary>
-        [FieldBinding("CODICE___TXC", "Codice", LabelPriority = true)]
-        [FieldRuleString(50)]
+        [FieldBinding("CODICE___TXC", "Codice")]
+        [FieldRuleString(0, 50)]
         [PartNumber("EN3376ND")] // Sigla empirica del campo
         public String CODICE_TXC;
 
         /// <summary>
         /// Etichetta: Nome
         /// </summary>
-        [FieldBinding("NOME_____TXG", "Nome", LabelPriority = true)]
-        [FieldRuleString(StringRule.Mandatory)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("EN4376ND")] // Sigla empirica del campo
         public String NOME_TXG;
 

@@ -34,8 +34,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Ente
         /// </summary>
-        [FieldBinding("IDENTE___UID", "Ente", LabelPriority = true)]
-        [FieldRuleString(StringRule.UID)]
+        [FieldBinding("IDENTE___UID", "Ente")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(ENTE))]
         [PartNumber("IN5356WD")] // Sigla empirica del campo
         public String IDENTE_UID;
@@ -43,8 +43,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Id Voce di Tributo
         /// </summary>
-        [FieldBinding("IDTVOC___UID", "Id Voce di Tributo", LabelPriority = true)]
-        [FieldRuleString(StringRule.NullableUID)]
+        [FieldBinding("IDTVOC___UID", "Id Voce di Tributo")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(TVOC))]
         [PartNumber("FN2376ND")] // Sigla empirica del campo
         public String IDTVOC_UID;
@@ -52,16 +52,16 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Nome
         /// </summary>
-        [FieldBinding("NOME_____TXG", "Nome", LabelPriority = true)]
-        [FieldRuleString(StringRule.Mandatory)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("IN6356WD")] // Sigla empirica del campo
         public String NOME_TXG;
 
         /// <summary>
         /// Etichetta: Codice
         /// </summary>
-        [FieldBinding("CODICE___TXG", "Codice", LabelPriority = true)]
-        [FieldRuleString(StringRule.Nullable)]
+        [FieldBinding("CODICE___TXG", "Codice")]
+        [FieldRuleString("TXG", false)]
         [PartNumber("LN7356WD")] // Sigla empirica del campo
         public String CODICE_TXG;
 

@@ -35,8 +35,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Id Gruppo di Voci di Tributo
         /// </summary>
-        [FieldBinding("IDTGRU___UID", "Id Gruppo di Voci di Tributo", LabelPriority = false, ReadOnly = true, FullTextSearchable = false)]
-        [FieldRuleString(StringRule.UID)]
+        [FieldBinding("IDTGRU___UID", null, true, false, "Id Gruppo di Voci di Tributo")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(TGRU))]
         [PartNumber("EN9376ND")] // Sigla empirica del campo
         public String IDTGRU_UID;
@@ -44,8 +44,8 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Id Voce di Costo
         /// </summary>
-        [FieldBinding("IDCVOC___UID", "Id Voce di Costo", LabelPriority = true)]
-        [FieldRuleString(StringRule.NullableUID)]
+        [FieldBinding("IDCVOC___UID", "Id Voce di Costo")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(CVOC))]
         [PartNumber("CN6386YD")] // Sigla empirica del campo
         public String IDCVOC_UID;
@@ -53,32 +53,32 @@ namespace Beltevan.SDK.Core.Modules.TAX.Classes
         /// <summary>
         /// Etichetta: Attivo
         /// </summary>
-        [FieldBinding("ATTIVO___SNG", "Attivo", LabelPriority = true)]
-        [FieldRuleBoolean(BooleanRule.Mandatory)]
+        [FieldBinding("ATTIVO___SNG", "Attivo")]
+        [FieldRuleBoolean("SNG", false)]
         [PartNumber("EN6376ND")] // Sigla empirica del campo
         public Boolean ATTIVO_SNG;
 
         /// <summary>
         /// Etichetta: Codice
         /// </summary>
-        [FieldBinding("CODICE___TXC", "Codice", LabelPriority = true)]
-        [FieldRuleString(50)]
+        [FieldBinding("CODICE___TXC", "Codice")]
+        [FieldRuleString(0, 50)]
         [PartNumber("EN7376ND")] // Sigla empirica del campo
         public String CODICE_TXC;
 
         /// <summary>
         /// Etichetta: Nome
         /// </summary>
-        [FieldBinding("NOME_____TXG", "Nome", LabelPriority = true)]
-        [FieldRuleString(StringRule.Mandatory)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("EN8376ND")] // Sigla empirica del campo
         public String NOME_TXG;
 
         /// <summary>
         /// Etichetta: Tipo di Base
         /// </summary>
-        [FieldBinding("TIPOBASE_TXC", "Tipo di Base", LabelPriority = false)]
-        [FieldRuleString(1, StringRule.Mandatory)]
+        [FieldBinding("TIPOBASE_TXC", "Tipo di Base")]
+        [FieldRuleString(0, 1, null, true)]
         [PartNumber("BN7386YD")] // Sigla empirica del campo
         public String TIPOBASE_TXC;
 

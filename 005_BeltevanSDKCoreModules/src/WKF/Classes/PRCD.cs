@@ -15,24 +15,15 @@ using System.Data.OleDb;
 
 
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Diagnostics;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Query;
-using Beltevan.SDK.Core.Platform.Workflow;
-using Beltevan.SDK.Core.Platform.Folder;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Modules.GES.Classes;
-using Beltevan.SDK.Core.Modules.RAS.Classes;
-using Beltevan.SDK.Core.Modules.ANG.Classes;
-using Beltevan.SDK.Core.Modules.R01.Classes;
-using Beltevan.SDK.Core.Modules.RPT.Classes;
 using System.Data.SqlTypes;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
-using Beltevan.SDK.Core.Modules.CTRV.Classes;
 using Beltevan.SDK.Core.Modules.EML.Classes;
 
 namespace Beltevan.SDK.Core.Modules.WKF.Classes
@@ -41,7 +32,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
   ///Procedimento
   ///<para>Trova le istanze delle procedure </para>
   ///</summary>
-  [TableBindingAttribute("SYS_WKF_PRCD", false, true, false)]
+  [TableBinding("SYS_WKF_PRCD", false, true, false)]
   [ModelNumber("MSTSYS-PRJ-ERP-WKF-PRCD")]
   public class PRCD : BoundEntity
   {

@@ -9,23 +9,23 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
     /// Update row for a record state; it carries its text and send date, and it may only be created
     /// while its record state is the last state of its thread.
     /// </summary>
-    [TableBinding("SYS_WKF_SRAG", parentsDeleteMode: false, isAdmin: true, isReadOnly: false)]
+    [TableBinding("SYS_WKF_SRAG", false, true, false)]
     [ModelNumber("MSTSYS-PRJ-ERP-WKF-SRAG")]
     public class SRAG : BoundEntity
     {
-        [FieldBinding("IDSREC___UID", label: "Id Stato del Record", parentKey: false, isGrid: false)]
-        [FieldRuleString("UID", isMandatory: true)]
+        [FieldBinding("IDSREC___UID", "Id Stato del Record")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(SREC))]
         [PartNumber("KN5386ZD")]
         public string IDSREC_UID;
 
-        [FieldBinding("TESTO____TXX", label: "Testo", parentKey: false, isGrid: true)]
-        [FieldRuleString("TXX", isMandatory: true)]
+        [FieldBinding("TESTO____TXX", "Testo")]
+        [FieldRuleString("TXX", true)]
         [PartNumber("KN3386ZD")]
         public string TESTO_TXX;
 
-        [FieldBinding("DATAINVI_DTC", label: "Data di Invio", parentKey: false, isGrid: false)]
-        [FieldRuleDate(DateMin: 0, DateMax: 3155378112000000000, isMandatory: true, incremental: false, IgnoreMinutesSeconds: 0)]
+        [FieldBinding("DATAINVI_DTC", "Data di Invio")]
+        [FieldRuleDate(0, 3155378112000000000, true, true, 0)]
         [PartNumber("KN4386ZD")]
         public DateTime? DATAINVI_DTC;
 

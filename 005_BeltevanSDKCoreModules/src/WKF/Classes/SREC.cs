@@ -1140,7 +1140,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                 else 
                                 if (this.IDGRUINC_UID != null)
                                 {
-                                    GRUP myGRUP = new GRUP();
+                                    Modules.SEC.Classes.GRUP myGRUP = new Modules.SEC.Classes.GRUP();
                                     myGRUP.ID_RGD = this.IDGRUINC_UID;
                                     if (!myGRUP.Read(theSqlTransaction, out theErrorMessage))
                                         throw new ErrorMessageException(theErrorMessage);

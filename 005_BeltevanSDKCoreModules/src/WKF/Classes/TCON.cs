@@ -10,36 +10,36 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
     /// Condition on an allowed transition: a SQL text with a one-character type, E or W, that is
     /// offered in the UI type list.
     /// </summary>
-    [TableBinding("SYS_WKF_TCON", parentsDeleteMode: false, isAdmin: true, isReadOnly: false)]
+    [TableBinding("SYS_WKF_TCON", false, true, false)]
     [ModelNumber("MSTSYS-PRJ-ERP-WKF-TCON")]
     public class TCON : BoundEntity
     {
-        [FieldBinding("IDTENT___UID", label: "Id Transizione ammessa per lo Stato dell'Entità", parentKey: false, isGrid: false)]
-        [FieldRuleString("UID", isMandatory: true)]
+        [FieldBinding("IDTENT___UID", "Id Transizione ammessa per lo Stato dell'Entità")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(TENT))]
         [PartNumber("SN0386XD")]
         public string IDTENT_UID;
 
-        [FieldBinding("ATTIVA___SNG", label: "Attiva", parentKey: false, isGrid: true)]
-        [FieldRuleBoolean("SNG", isMandatory: false)]
+        [FieldBinding("ATTIVA___SNG", "Attiva")]
+        [FieldRuleBoolean("SNG", false)]
         [PartNumber("RN7386XD")]
         public bool ATTIVA_SNG;
 
-        [FieldBinding("NOME_____TXG", label: "Nome", parentKey: false, isGrid: true)]
-        [FieldRuleString("TXG", isMandatory: true)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("RN8386XD")]
         public string NOME_TXG;
 
-        [FieldBinding("TXTSQL___TXX", label: "Testo SQL", parentKey: false, isGrid: true)]
-        [FieldRuleString("TXX", isMandatory: true)]
+        [FieldBinding("TXTSQL___TXX", "Testo SQL")]
+        [FieldRuleString("TXX", true)]
         [PartNumber("RN9386XD")]
         public string TXTSQL_TXX;
 
         /// <summary>
         /// Exactly one character, matching the keys returned by UIGetListaTipi.
         /// </summary>
-        [FieldBinding("TIPO_____TXC", label: "Tipo di condizione", parentKey: false, isGrid: true)]
-        [FieldRuleString(1, 1, isMandatory: true)]
+        [FieldBinding("TIPO_____TXC", "Tipo di condizione")]
+        [FieldRuleString(1, 1, null, true)]
         [PartNumber("CN1386ZD")]
         public string TIPO_TXC;
 

@@ -11,24 +11,24 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
     /// Thread of record states, holding links to the record state that created it and to its
     /// current last state; both links are optional.
     /// </summary>
-    [TableBinding("SYS_WKF_THRD", parentsDeleteMode: false, isAdmin: false, isReadOnly: false)]
+    [TableBinding("SYS_WKF_THRD")]
     [ModelNumber("MSTSYS-PRJ-ERP-WKF-THRD")]
     public class THRD : BoundEntity
     {
-        [FieldBinding("IDSRECCR_UID", label: "Id Stato del Record creatore del Thread", parentKey: false, isGrid: false)]
-        [FieldRuleString("UID", isMandatory: false)]
+        [FieldBinding("IDSRECCR_UID", "Id Stato del Record creatore del Thread")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(SREC))]
         [PartNumber("CN4376PD")]
         public string IDSRECCR_UID;
 
-        [FieldBinding("IDSRECUL_UID", label: "Id Stato del Record ultimo del Thread", parentKey: false, isGrid: false)]
-        [FieldRuleString("UID", isMandatory: false)]
+        [FieldBinding("IDSRECUL_UID", "Id Stato del Record ultimo del Thread")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(SREC))]
         [PartNumber("CN5376PD")]
         public string IDSRECUL_UID;
 
-        [FieldBinding("NOME_____TXG", label: "Nome", parentKey: false, isGrid: true)]
-        [FieldRuleString("TXG", isMandatory: true)]
+        [FieldBinding("NOME_____TXG", "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("CN3376PD")]
         public string NOME_TXG;
 

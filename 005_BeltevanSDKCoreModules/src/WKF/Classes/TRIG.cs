@@ -18,28 +18,28 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
         /// <summary>
         /// Model numbers have exactly 23 characters, as in the ModelNumber attributes here.
         /// </summary>
-        [FieldBinding("MODELNUM_TXC", label: "Model Number", parentKey: false, isGrid: true)]
-        [FieldRuleString(23, 23, isMandatory: true)]
+        [FieldBinding("MODELNUM_TXC", "Model Number")]
+        [FieldRuleString(23, 23, null, true)]
         [PartNumber("SN2376ID")]
         public string MODELNUM_TXC;
 
-        [FieldBinding("CREATE___SNG", label: "Fase di Creazione", parentKey: false, isGrid: true)]
-        [FieldRuleBoolean("SNG", isMandatory: false)]
+        [FieldBinding("CREATE___SNG", "Fase di Creazione")]
+        [FieldRuleBoolean("SNG")]
         [PartNumber("SN3376ID")]
         public bool CREATE_SNG;
 
-        [FieldBinding("UPDATE___SNG", label: "Fase di Aggiornamento", parentKey: false, isGrid: true)]
-        [FieldRuleBoolean("SNG", isMandatory: false)]
+        [FieldBinding("UPDATE___SNG", "Fase di Aggiornamento")]
+        [FieldRuleBoolean("SNG")]
         [PartNumber("SN4376ID")]
         public bool UPDATE_SNG;
 
-        [FieldBinding("DELETE___SNG", label: "Fase di Cancellazione", parentKey: false, isGrid: true)]
-        [FieldRuleBoolean("SNG", isMandatory: false)]
+        [FieldBinding("DELETE___SNG", "Fase di Cancellazione")]
+        [FieldRuleBoolean("SNG")]
         [PartNumber("SN5376ID")]
         public bool DELETE_SNG;
 
-        [FieldBinding("TXTSQL___TXX", label: "Testo SQL", parentKey: false, isGrid: true)]
-        [FieldRuleString("TXX", isMandatory: false)]
+        [FieldBinding("TXTSQL___TXX", "Testo SQL")]
+        [FieldRuleString("TXX", false)]
         [PartNumber("SN6376ID")]
         public string TXTSQL_TXX;
 

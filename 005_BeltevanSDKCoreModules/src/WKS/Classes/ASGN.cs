@@ -8,7 +8,8 @@ using System.Linq;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.APP.Classes.NOTI;
+using Beltevan.SDK.Core.Modules.APP.Classes;
+using static Beltevan.SDK.Core.Modules.APP.Classes.NOTI;
 
 namespace Beltevan.SDK.Core.Modules.WKS.Classes
 {
@@ -47,35 +48,35 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
 
         [FieldStatusTransition("ATTES", 10, "Accetta")]
         [FieldStatusTransition("SOSPE", 20, "Rimetti in Lavorazione")]
-        [FieldRuleDate(SQLEmptyDate = true)]
+        [FieldRuleDate()]
         [FieldStatusBinding("Preso in carico", "INLAV")]
         [PartNumber("JN6396CD")]
         [FieldBinding("DTPRECAR_DTC", null, true, true, "Data di Presa in carico")]
         public Nullable<DateTime> DTPRECAR_DTC;
 
         [FieldStatusTransition("ATTES", 10, "Rifiuta")]
-        [FieldRuleDate(SQLEmptyDate = true)]
+        [FieldRuleDate()]
         [FieldStatusBinding("Rifiutato", "RIFIU")]
         [PartNumber("JN7396CD")]
         [FieldBinding("DTRIFIUT_DTC", null, true, true, "Data Rifiuto")]
         public Nullable<DateTime> DTRIFIUT_DTC;
 
         [FieldStatusTransition("INLAV", 10, "Richiedi riassegnazione")]
-        [FieldRuleDate(SQLEmptyDate = true)]
+        [FieldRuleDate()]
         [FieldStatusBinding("Da riassegnare", "RIASS")]
         [PartNumber("JN8396CD")]
         [FieldBinding("DTRIASSG_DTC", null, true, true, "Data Riassegnazione")]
         public Nullable<DateTime> DTRIASSG_DTC;
 
         [FieldStatusTransition("INLAV", 10, "Completa")]
-        [FieldRuleDate(SQLEmptyDate = true)]
+        [FieldRuleDate()]
         [FieldStatusBinding("Completato", "COMPL")]
         [PartNumber("JN9396CD")]
         [FieldBinding("DTTERMIN_DTC", null, true, true, "Data Termine")]
         public Nullable<DateTime> DTTERMIN_DTC;
 
         [FieldStatusTransition("INLAV", 10, "Sospendi")]
-        [FieldRuleDate(SQLEmptyDate = true)]
+        [FieldRuleDate()]
         [FieldStatusBinding("Sospeso", "SOSPE")]
         [PartNumber("KN0396CD")]
         [FieldBinding("DTSOSPEN_DTC", null, true, true, "Data Sospensione")]
@@ -84,7 +85,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
         [FieldStatusTransition("SOSPE", 20, "Annulla")]
         [FieldStatusTransition("INLAV", 40, "Annulla")]
         [FieldStatusTransition("ATTES", 30, "Annulla")]
-        [FieldRuleDate(SQLEmptyDate = true)]
+        [FieldRuleDate()]
         [FieldStatusBinding("Annullata", "ANNUL")]
         [PartNumber("CN5396DD")]
         [FieldBinding("DTANNUL__DTC", null, true, false, "Data annullamento")]

@@ -11,66 +11,66 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
     /// <summary>
     /// Entità Disponibilità
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-WKS-DISP")]
-    [TableBindingAttribute("ERP_WKS_DISP", false, true, false)]
+    [ModelNumber("TELNEREX-PRJ-ERP-WKS-DISP")]
+    [TableBinding("ERP_WKS_DISP", false, true, false)]
     public class DISP : BoundEntity
     {
         /// <summary>
         /// Id Sessione connessione
         /// </summary>
-        [PartNumberAttribute("KN3396CD")]
-        [FieldBindingAttribute("IDSESS___UID", null, false, false, "Id Sessione Utente")]
-        [FieldRuleStringAttribute("UID", true)]
-        [ParentBindingAttribute(typeof(SESS))]
+        [PartNumber("KN3396CD")]
+        [FieldBinding("IDSESS___UID", null, false, false, "Id Sessione Utente")]
+        [FieldRuleString("UID", true)]
+        [ParentBinding(typeof(SESS))]
         public string IDSESS_UID;
 
         /// <summary>
         /// Id Task
         /// </summary>
-        [PartNumberAttribute("KN4396CD")]
-        [FieldBindingAttribute("IDTASK___UID", null, true, true, "Id Task")]
-        [FieldRuleStringAttribute("UID", false)]
-        [ParentBindingAttribute(typeof(TASK))]
+        [PartNumber("KN4396CD")]
+        [FieldBinding("IDTASK___UID", null, true, true, "Id Task")]
+        [FieldRuleString("UID", false)]
+        [ParentBinding(typeof(TASK))]
         public string IDTASK_UID;
 
         /// <summary>
         /// Tipo di Disponibilità
         /// </summary>
-        [PartNumberAttribute("KN5396CD")]
-        [FieldBindingAttribute("TIPOSINO_SNG", null, false, true, "Tipo di Disponibilità")]
-        [FieldRuleBooleanAttribute("SNG", false)]
+        [PartNumber("KN5396CD")]
+        [FieldBinding("TIPOSINO_SNG", null, false, true, "Tipo di Disponibilità")]
+        [FieldRuleBoolean("SNG", false)]
         public bool TIPOSINO_SNG;
 
         /// <summary>
         /// Causale
         /// </summary>
-        [PartNumberAttribute("KN6396CD")]
-        [FieldBindingAttribute("CAUSALE__TXC", null, false, false, "Causale")]
-        [FieldRuleStringAttribute(5, 5)]
+        [PartNumber("KN6396CD")]
+        [FieldBinding("CAUSALE__TXC", null, false, false, "Causale")]
+        [FieldRuleString(5, 5)]
         public string CAUSALE_TXC;
 
         /// <summary>
         /// Nota
         /// </summary>
-        [PartNumberAttribute("KN7396CD")]
-        [FieldBindingAttribute("NOTA_____TXX", null, true, true, "Nota")]
-        [FieldRuleStringAttribute("TXX", false)]
+        [PartNumber("KN7396CD")]
+        [FieldBinding("NOTA_____TXX", null, true, true, "Nota")]
+        [FieldRuleString("TXX", false)]
         public string NOTA_TXX;
 
         /// <summary>
         /// Data di Termine della Disponibilità
         /// </summary>
-        [PartNumberAttribute("YN2396CD")]
-        [FieldBindingAttribute("DTTERMIN_DTC", null, true, false, "Data di Termine della Disponibilità")]
-        [FieldRuleDateAttribute(0L, 3155378112000000000L, true, false, 0L)]
+        [PartNumber("YN2396CD")]
+        [FieldBinding("DTTERMIN_DTC", null, true, false, "Data di Termine della Disponibilità")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
         public Nullable<DateTime> DTTERMIN_DTC;
 
         /// <summary>
         /// Disponibilità per assegnazione Task
         /// </summary>
-        [PartNumberAttribute("FN4396DD")]
-        [FieldBindingAttribute("DISASSTK_SNG", null, false, true, "Disponibilità per assegnazione Task")]
-        [FieldRuleBooleanAttribute("SNG", false)]
+        [PartNumber("FN4396DD")]
+        [FieldBinding("DISASSTK_SNG", null, false, true, "Disponibilità per assegnazione Task")]
+        [FieldRuleBoolean("SNG", false)]
         public bool DISASSTK_SNG;
 
         /// <summary>

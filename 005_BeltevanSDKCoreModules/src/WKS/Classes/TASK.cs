@@ -6,11 +6,9 @@ using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.BPM.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using System.Text.RegularExpressions;
-using Beltevan.SDK.Core.Platform.Data.AdHoc;
 using Beltevan.SDK.Core.Modules.APP.Classes;
 using static Beltevan.SDK.Core.Modules.APP.Classes.NOTI;
 
@@ -392,7 +390,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                             theNotification.RECOID_UID = ID_RGD;
                             theNotification.TIPO_TXG = "CANCEL-ASSIGNER";
 
-                            if (theNotification.Create(theSqlTransaction, out theErrorMessage) != CreatingResults.Created)
+                            if (theNotification.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                         break;
@@ -428,7 +426,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         theNotification.RECOID_UID = ID_RGD;
                         theNotification.TIPO_TXG = "MANUAL-ASSIGN";
 
-                        if (theNotification.Create(theSqlTransaction, out theErrorMessage) != CreatingResults.Created)
+                        if (theNotification.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -471,7 +469,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         case "SOSPE":
                         case "ATTES":
                         case "INLAV":
-                            if (theASGN.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != UpdatingResults.Updated)
+                            if (theASGN.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             break;
@@ -640,7 +638,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
 
                         // Any result other than Created aborts the assignment, together with the
                         // transaction this method opened.
-                        if (theAssegnazione.Create(theCurrentTransaction, out theErrorMessage) != CreatingResults.Created)
+                        if (theAssegnazione.Create(theCurrentTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
 
@@ -971,8 +969,8 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                     case "MANUAL-ASSIGN":
                         theNotificationInfo = new TELNEREX_NotificationInfo();
                         theNotificationInfo.TELNEREX_Title = "Un nuovo task richiede l'assegnazione manuale";
-                        // Urgent tasks raise the level from Error to Critical.
-                        theNotificationInfo.TELNEREX_NotificationLevel = URGENTE_SNG ? TELNEREX_NotificationLevels.Critical : TELNEREX_NotificationLevels.Error;
+                        // Urgent tasks raise the level from Normal to High.
+                        theNotificationInfo.TELNEREX_NotificationLevel = URGENTE_SNG ? TELNEREX_NotificationLevels.High : TELNEREX_NotificationLevels.Normal;
                         theNotificationInfo.TELNEREX_Icon = "document_pulse";
                         theNotificationInfo.TELNEREX_Subject = theUser.FULLNAME_TXG + ": " + OGGETTO_TXG;
                         // The body is the task text, passed with a limit of 500.
@@ -984,7 +982,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                     case "CANCEL-ASSIGNER":
                         theNotificationInfo = new TELNEREX_NotificationInfo();
                         theNotificationInfo.TELNEREX_Title = "Un task sui cui stai lavorando è stato annullato";
-                        theNotificationInfo.TELNEREX_NotificationLevel = URGENTE_SNG ? TELNEREX_NotificationLevels.Critical : TELNEREX_NotificationLevels.Error;
+                        theNotificationInfo.TELNEREX_NotificationLevel = URGENTE_SNG ? TELNEREX_NotificationLevels.High : TELNEREX_NotificationLevels.Normal;
                         theNotificationInfo.TELNEREX_Icon = "document_stop";
                         theNotificationInfo.TELNEREX_Subject = theUser.FULLNAME_TXG + ": " + OGGETTO_TXG;
                         // With no cancellation note, the motivation clause is left out of the
@@ -1032,14 +1030,14 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         //Se l'assegnazione è in SOSPE _allora la metto in INLAV per poi andare in COMPL (perchè è questo che devo eseguire)
                         if (theAssegnazione.GetNativeStatusCode() == "SOSPE")
                         {
-                            if (theAssegnazione.SetNativeStatus("INLAV", theSqlTransaction, null, null, out theErrorMessage) != UpdatingResults.Updated)
+                            if (theAssegnazione.SetNativeStatus("INLAV", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
 
                         //Metto in completato l'assegnazione
                         if (theAssegnazione.GetNativeStatusCode() == "INLAV")
                         {
-                            if (theAssegnazione.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != UpdatingResults.Updated)
+                            if (theAssegnazione.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
 
@@ -1062,7 +1060,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                             theDISP.IDSESS_UID = SESS.ActiveSession.ID_RGD;
 
                             ErrorMessage theErrMsg = null;
-                            if (theDISP.Create(out theErrMsg) != CreatingResults.Created)
+                            if (theDISP.Create(out theErrMsg) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(theErrMsg);
                         }
                     }

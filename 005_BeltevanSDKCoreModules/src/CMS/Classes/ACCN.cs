@@ -1610,7 +1610,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         theNewCONT.PERSNOME_NOM = this.NOME_TXG;
                         theNewCONT.EMAIL1_EML = this.EMAIL_EML;
 
-                        if (theNewCONT.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                        if (theNewCONT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         this.IDCONTUT_UID = theNewCONT.ID_RGD;
@@ -1646,7 +1646,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     //Se non esistono adesioni all'informativa, ne inserisco una nuova
                     DataTable thelistaQuery = null;
                     if (!SqlServerDriver.ReadCustomTable(
-                        new GETSOTTOSCRIZIONIVALIDE
+                        new Beltevan.SDK.Core.Modules.CMS.Queries.GETSOTTOSCRIZIONIVALIDE
                         {
                             INPUT_ID_INFORMATIVA = { Value = theInformativa.ID_RGD },
                             INPUT_ID_CATEG_INFORMATIVA = { Value = theInformativa.IDICAT_UID },
@@ -1668,7 +1668,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         theSottoscizione.IDCONTAT_UID = theContatto.ID_RGD;
                         theSottoscizione.IDINFO_UID = theInformativa.ID_RGD;
                         theSottoscizione.IDFPTR_UID = null;
-                        if (theSottoscizione.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                        if (theSottoscizione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                         if (!theSottoscizione.CreaConsensi(theSqlTransaction, null, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
@@ -1704,7 +1704,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
             try
             {
 
-                GRUP theGroup = new GRUP();
+                Beltevan.SDK.Core.Modules.SEG.Classes.GRUP theGroup = new Beltevan.SDK.Core.Modules.SEG.Classes.GRUP();
                 theGroup.ID_RGD = theIdGruppo;
                 if (!theGroup.Read(theSqlTransaction, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
@@ -1734,7 +1734,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         theContattoInGruppo.ID_RGD = null;
                         theContattoInGruppo.CONTID_UID = theContatto.ID_RGD;
                         theContattoInGruppo.GRUPID_UID = theIdGruppo;
-                        if (theContattoInGruppo.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                        if (theContattoInGruppo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
 
@@ -1761,7 +1761,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                 try
                 {
-                    if (Create(out theErrorMessage) != ModelRetValues.OK)
+                    if (Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     foreach (string theRole in theRoles)
@@ -1769,7 +1769,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         RUAC theRUAC = new RUAC();
                         theRUAC.IDACCOUN_UID = this.ID_RGD;
                         theRUAC.IDRUOLO_UID = theRole;
-                        if (theRUAC.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                        if (theRUAC.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
 
@@ -1872,13 +1872,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     if (this.PASSWORD_TXG != ACCN.CreatePassword(thePassword) && this.PASSWORD_TXG != ACCN.CreatePassword2(thePassword))
                     {
                         this.FAILSNUM_ING++;
-                        if (this.UpdateRaw(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (this.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         if (this.FAILSNUM_ING >= 3)
                         {
                             this.DATABLOC_DTC = theServerDatetime;
-                            if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             theErrorMessage = new ErrorMessage("Utente disabilitato");
@@ -1931,7 +1931,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                     this.DATAULLG_DTC = theServerDatetime;
                     this.FAILSNUM_ING = 0;
-                    if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theACCS = new ACSS();
@@ -1940,7 +1940,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theACCS.USERAGEN_TXG = theUserAgent;
                     theACCS.DATI_TXX = theData;
                     theACCS.DTSCADEN_DTC = ((DateTime)theServerDatetime).AddMinutes(60);
-                    if (theACCS.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (theACCS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theRoleCodes = null;
@@ -2072,7 +2072,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                             this.DATAULLG_DTC = theServerDatetime;
                             this.FAILSNUM_ING = 0;
-                            if (this.Update(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             theACCS = new ACSS();
@@ -2081,7 +2081,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                             theACCS.USERAGEN_TXG = theUserAgent;
                             theACCS.DATI_TXX = theData;
                             theACCS.DTSCADEN_DTC = ((DateTime)theServerDatetime).AddMinutes(60);
-                            if (theACCS.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (theACCS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             theRoleCodes = null;
@@ -2237,13 +2237,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     if (this.PASSWORD_TXG != ACCN.CreatePassword(thePassword) && this.PASSWORD_TXG != ACCN.CreatePassword2(thePassword))
                     {
                         this.FAILSNUM_ING++;
-                        if (this.UpdateRaw(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (this.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         if (this.FAILSNUM_ING >= 3)
                         {
                             this.DATABLOC_DTC = theServerDatetime;
-                            if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             theErrorMessage = new ErrorMessage("Utente disabilitato");
@@ -2286,7 +2286,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     this.FAILSNUM_ING = 0;
                     this.PASSWORD_TXG = CreatePassword(theNewPassword);
                     this.DATAPASS_DTC = theServerDatetime;
-                    if (this.Update(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theACCS = new ACSS();
@@ -2295,7 +2295,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theACCS.USERAGEN_TXG = theUserAgent;
                     theACCS.DATI_TXX = theData;
                     theACCS.DTSCADEN_DTC = ((DateTime)theServerDatetime).AddMinutes(60);
-                    if (theACCS.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (theACCS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theRoleCodes = null;
@@ -2383,7 +2383,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                 this.FAILSNUM_ING = 0;
                 this.PASSWORD_TXG = CreatePassword(theNewPassword);
-                if (this.Update(out theErrorMessage) != ModelRetValues.OK)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 theChangePaswordResultTypes = ChangePaswordResultTypes.Changed;
@@ -2416,7 +2416,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                 this.DATABLOC_DTC = theServerDatetime;
 
-                if (this.Update(out theErrorMessage) != ModelRetValues.OK)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -2443,7 +2443,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 this.FAILSNUM_ING = 0;
                 this.DATABLOC_DTC = null;
 
-                if (this.Update(out theErrorMessage) != ModelRetValues.OK)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -2796,7 +2796,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         //dispositivo in creazione
                         if(theDvce.GetNativeStatusCode() == "CREAZ")
                         {
-                            if(theDvce.SetNativeStatus("ANNUL", null, null, out theErrorMessage2) != ModelRetValues.OK)
+                            if(theDvce.SetNativeStatus("ANNUL", null, null, out theErrorMessage2) != BoundEntity.SetNativeStatusResult.Success)
                                 throw new ErrorMessageException(theErrorMessage2);
                         }
                     }
@@ -2808,7 +2808,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theDvce.OS_TXG = theDeviceOS;
                     theDvce.DEVICEID_TXG = theDeviceId;
                     theDvce.TYPE_TXC = "M";
-                    if(theDvce.Create(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                    if(theDvce.Create(theSqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     //inizializzazione transazione di verifica
@@ -2931,7 +2931,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     
                     this.PIN_TXG = thePin;
 
-                    if (this.Update(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                    if (this.Update(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     SqlServerDriver.CommitTransaction(theSqlTransaction);
@@ -3223,13 +3223,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     if (theAccn.PIN_TXG != thePIN)
                     {
                         theAccn.FAILSNUM_ING++;
-                        if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         if (theAccn.FAILSNUM_ING >= 3)
                         {
                             theAccn.DATABLOC_DTC = theServerDatetime;
-                            if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             theLoginByPINResultType = LoginByPINResultTypes.UserLocked;
@@ -3252,7 +3252,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                     theAccn.DATAULLG_DTC = theServerDatetime;
                     theAccn.FAILSNUM_ING = 0;
-                    if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theACCS = new ACSS();
@@ -3261,7 +3261,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theACCS.USERAGEN_TXG = theUserAgent;
                     theACCS.DTSCADEN_DTC = ((DateTime)theServerDatetime).AddMinutes(60);
                     theACCS.DATI_TXX = theData;
-                    if (theACCS.Create(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (theACCS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     theRoleCodes = null;
@@ -3436,7 +3436,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     if (theAccn.PIN_TXG != theOldPIN)
                     {
                         theAccn.FAILSNUM_ING++;
-                        if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         if (theAccn.FAILSNUM_ING >= 3)
@@ -3445,7 +3445,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                             if (!SqlServerDriver.GetServerDate(out theServerDatetime, theSqlTransaction, out theErrorMessage))
                                 throw new ErrorMessageException(theErrorMessage);
                             theAccn.DATABLOC_DTC = theServerDatetime;
-                            if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             SqlServerDriver.CommitTransaction(theSqlTransaction);
@@ -3465,7 +3465,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     }
 
                     theAccn.FAILSNUM_ING = 0;
-                    if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                    if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     if (theAccn.NUMCELL_CEL == null)
@@ -3478,7 +3478,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theOTPT.CANALE_TXC = "W";
                     theOTPT.EMAIL_EML = theAccn.EMAIL_EML;
                     theOTPT.TEMPDATA_TXE = theNewPIN;
-                    if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                    if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     theOTPVerificationTransactionId = theOTPT.ID_RGD;
@@ -3635,7 +3635,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theOTPT.CANALE_TXC = "W";
                     theOTPT.EMAIL_EML = theAccn.EMAIL_EML;
                     theOTPT.TEMPDATA_TXE = theNewPIN;
-                    if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                    if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     theOTPVerification1TransactionId = theOTPT.ID_RGD;
@@ -3744,16 +3744,16 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     if (theAccn.PIN_TXG != thePIN)
                     {
                         theAccn.FAILSNUM_ING++;
-                        if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         if (theAccn.FAILSNUM_ING >= 3)
                         {
                             theAccn.DATABLOC_DTC = theServerDatetime;
-                            if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                            if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
-                            if (thePinTransaction.SetNativeStatus("ANNUL", theSqlTransaction, null, theCustomData, out theErrorMessage2) != ModelRetValues.OK)
+                            if (thePinTransaction.SetNativeStatus("ANNUL", theSqlTransaction, null, theCustomData, out theErrorMessage2) != BoundEntity.SetNativeStatusResult.Success)
                                 throw new ErrorMessageException(theErrorMessage2);
 
                             theVerifyPINResultType = verifyPINResultTypes.UserLocked;
@@ -3770,11 +3770,11 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                     theAccn.DATAULLG_DTC = theServerDatetime;
                     theAccn.FAILSNUM_ING = 0;
-                    if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != ModelRetValues.OK)
+                    if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
 
-                    if (thePinTransaction.SetNativeStatus("COMPL", theSqlTransaction, null, theCustomData, out theErrorMessage2) != ModelRetValues.OK)
+                    if (thePinTransaction.SetNativeStatus("COMPL", theSqlTransaction, null, theCustomData, out theErrorMessage2) != BoundEntity.SetNativeStatusResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
 
@@ -3815,7 +3815,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                         string newPIN = theOTPTransaction.TEMPDATA_TXE;
                         this.PIN_TXG = newPIN;
-                        if (this.Update(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (this.Update(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         theCustomData = null;
@@ -3823,7 +3823,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     case "ACCOUNT_RESET_PIN_VERIFICATION1":
 
                         string newPIN2 = theOTPTransaction.TEMPDATA_TXE;
-                        if (this.Update(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (this.Update(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         ACCN theAccn = new ACCN();
@@ -3841,7 +3841,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         theOTPT.CANALE_TXC = "E";
                         theOTPT.EMAIL_EML = theAccn.EMAIL_EML;
                         theOTPT.TEMPDATA_TXE = newPIN2;
-                        if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         theCustomData = theOTPT.ID_RGD;
@@ -3851,7 +3851,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                         string newPIN3 = theOTPTransaction.TEMPDATA_TXE;
                         this.PIN_TXG = newPIN3;
-                        if (this.Update(theSqlTransaction, out theErrorMessage2) != ModelRetValues.OK)
+                        if (this.Update(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         theCustomData = null;

@@ -87,7 +87,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
             DTLOGOUT_DTC = theServerDate;
             // Update, unlike UpdateRaw in SaveRolesOnCRMSession, goes through the normal entity
             // update path.
-            if (Update(out theErrorMessage) != CRUDResultEnum.OK) throw new ErrorMessageException(theErrorMessage);
+            if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
             theErrorMessage = null;
             return true;
@@ -199,7 +199,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                ROLES_TXX = theRoles;
                // UpdateRaw is used here, as the existing comment stresses, instead of the Update
                // used by Logout.
-               if(UpdateRaw(out theErrorMessage) != CRUDResultEnum.OK) throw new ErrorMessageException(theErrorMessage);  // Notare l'uso di UpdateRaw
+               if(UpdateRaw(out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);  // Notare l'uso di UpdateRaw
             }
 
             theErrorMessage = null;
@@ -219,7 +219,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Uniquid tecnica per l'Account CMS collegato
       /// </summary>
       [FieldBinding("IDACCCMS_UID", null, false, false, "Id Account CMS")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.UID)]
+      [FieldRuleString("UID")]
       [ParentBinding(typeof(ACCN))]
       [PartNumber("YN7376CD")]
       public string IDACCCMS_UID;
@@ -236,7 +236,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Intestazione UserAgent delle richiesta
       /// </summary>
       [FieldBinding("USERAGEN_TXG", null, true, false, "User Agent")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXG, false)]
+      [FieldRuleString("TXG", false)]
       [PartNumber("YN9376CD")]
       public string USERAGEN_TXG;
 
@@ -244,7 +244,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Indirizzo IP usato per il logon
       /// </summary>
       [FieldBinding("IPADDRES_TXG", null, true, false, "Indirizzo IP")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXG, false)]
+      [FieldRuleString("TXG", false)]
       [PartNumber("YN8376CD")]
       public string IPADDRES_TXG;
 
@@ -268,7 +268,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Dati aggiuntivi per il logon
       /// </summary>
       [FieldBinding("DATI_____TXX", null, true, false, "Dati")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXX, false)]
+      [FieldRuleString("TXX", false)]
       [PartNumber("ZN3376CD")]
       public string DATI_TXX;
 
@@ -276,7 +276,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Ruoli dell'Account
       /// </summary>
       [FieldBinding("ROLES____TXX", null, true, false, "Ruoli")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXX, false)]
+      [FieldRuleString("TXX", false)]
       [PartNumber("MN2396ED")]
       public string ROLES_TXX;
 

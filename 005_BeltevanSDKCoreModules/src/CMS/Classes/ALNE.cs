@@ -20,7 +20,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Uniquid tecnica per la NEWS
       /// </summary>
       [FieldBinding("IDNEWS___UID", null, false, false, "Id News")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.UID)]
+      [FieldRuleString("UID")]
       [ParentBinding(typeof(NEWS))]
       [PartNumber("AN8366TD")]
       public string IDNEWS_UID;
@@ -29,7 +29,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Descrizione
       /// </summary>
       [FieldBinding("DESCALLE_TXG", null, true, true, "Descrizione Allegato")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXG, false)]
+      [FieldRuleString("TXG", false)]
       [PartNumber("AN4366TD")]
       public string DESCALLE_TXG;
 
@@ -45,7 +45,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Id (tag) del tipo
       /// </summary>
       [FieldBinding("TIPO_____TXG", null, true, true, "Tipo")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXG, true)]
+      [FieldRuleString("TXG", true)]
       [PartNumber("AN9366TD")]
       public string TIPO_TXG;
 
@@ -53,7 +53,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Id del file allegato
       /// </summary>
       [FieldBinding("FILEALLE_FLG", null, false, true, "Id File Allegato")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.FLG)]
+      [FieldRuleString("FLG")]
       [PartNumber("AN5366TD")]
       public string FILEALLE_FLG;
       #endregion

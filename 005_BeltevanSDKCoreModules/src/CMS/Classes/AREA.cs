@@ -4,13 +4,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Collections;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Database;
-using Beltevan.SDK.Core.Modules.CMS.Agents;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Platform.Data.Deprecated;
 
 namespace Beltevan.SDK.Core.Modules.CMS.Classes
 {
@@ -365,7 +361,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				theArea.CLASHTML_TXG=CLASHTML_TXG;
 				theArea.APRINEWP_SNG=APRINEWP_SNG;
 				theArea.URL_TXG=URL_TXG;
-				if(theArea.Create(theSqlTransaction,out theErrorMessage)!=CreateResult.Created)
+				if(theArea.Create(theSqlTransaction,out theErrorMessage)!=BoundEntity.CreateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}

@@ -10,11 +10,9 @@ using System.IO;
 using MA = Beltevan.SDK.Core.Modules.CMS.Classes;
 using DMS = Beltevan.SDK.Core.Modules.DMS.Classes;
 using System.Windows.Forms;
-using Taldaro.SDK.Core.Extensions;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using static Beltevan.SDK.Core.Platform.Utility;
-using Beltevan.SDK.Core.Platform.Presentation;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using System.Drawing.Imaging;
 using System.Net.Sockets;
@@ -37,16 +35,16 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 		[FieldBinding("IDPAGINA_UID", null, false, false, "Id Pagina"), FieldRuleString("UID", false), ParentBinding(typeof(PAGN)), PartNumber("LN8366UD")]
 		public string IDPAGINA_UID;
 
-		[FieldBinding("IDSTADMS_UID", null, true, true, "Id Stato DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.STTO)), PartNumber("WN6366ZD")]
+		[FieldBinding("IDSTADMS_UID", null, true, true, "Id Stato DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.Classes.STTO)), PartNumber("WN6366ZD")]
 		public string IDSTADMS_UID;
 
-		[FieldBinding("IDFASDMS_UID", null, true, true, "Id Fascicolo DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.FASC)), PartNumber("WN5366ZD")]
+		[FieldBinding("IDFASDMS_UID", null, true, true, "Id Fascicolo DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.Classes.FASC)), PartNumber("WN5366ZD")]
 		public string IDFASDMS_UID;
 
-		[FieldBinding("IDCLDMS__UID", null, true, true, "Id Classe Documentale DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.CLDC)), PartNumber("WN3366ZD")]
+		[FieldBinding("IDCLDMS__UID", null, true, true, "Id Classe Documentale DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.Classes.CLDC)), PartNumber("WN3366ZD")]
 		public string IDCLDMS_UID;
 
-		[FieldBinding("IDTITDMS_UID", null, true, true, "Id Titolo DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.TITL)), PartNumber("WN4366ZD")]
+		[FieldBinding("IDTITDMS_UID", null, true, true, "Id Titolo DMS"), FieldRuleString("UID", false), ParentBinding(typeof(DMS.Classes.TITL)), PartNumber("WN4366ZD")]
 		public string IDTITDMS_UID;
 
 		[FieldBinding("HTMLPREF_TXX", null, true, true, "Prefisso HTML"), FieldRuleString("TXX"), PartNumber("FN8376ED")]
@@ -748,7 +746,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					if (aOutputHTML.IndexOf("_CLASSE$]") >= 0)
 					{
 						ErrorMessage aErrorMessage = null;
-						DMS.CLDC aCLDC = new DMS.CLDC();
+						DMS.Classes.CLDC aCLDC = new DMS.Classes.CLDC();
 						aCLDC.ID_RGD = IDCLDMS_UID;
 						if (!aCLDC.Read(out aErrorMessage))
 						{
@@ -842,10 +840,10 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					throw new ErrorMessageException(theErrorMessage);
 				}
 				// Se è settato il titolo lo legge per filtrare i documenti
-				DMS.TITL myTITL = null;
+				DMS.Classes.TITL myTITL = null;
 				if (IDTITDMS_UID != null)
 				{
-					myTITL = new DMS.TITL();
+					myTITL = new DMS.Classes.TITL();
 					myTITL.ID_RGD = IDTITDMS_UID;
 					if (!myTITL.Read(out theErrorMessage))
 					{
@@ -868,7 +866,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					{
                         case "VALOREDMS":
 							aSqlCommand += " SELECT DISTINCT";
-							aSqlCommand += " " + FormattaValoreFiltro("SYS_DMS_VADC." + DMS.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG);
+							aSqlCommand += " " + FormattaValoreFiltro("SYS_DMS_VADC." + DMS.Classes.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG);
 							aSqlCommand += " FROM";
 							aSqlCommand += " SYS_DMS_GSDC";
 							aSqlCommand += " INNER JOIN";
@@ -924,7 +922,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 								aSqlCommand += " NOT SYS_DMS_TITL.ID_______RGD IS NULL";
 							}
 							aSqlCommand += " ORDER BY";
-							aSqlCommand += " " + FormattaValoreFiltro("SYS_DMS_VADC." + DMS.VADC.GetNomeCampo((int) aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + (aCFIL.ORDERASC_SNG ? " ASC" : " DESC");
+							aSqlCommand += " " + FormattaValoreFiltro("SYS_DMS_VADC." + DMS.Classes.VADC.GetNomeCampo((int) aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + (aCFIL.ORDERASC_SNG ? " ASC" : " DESC");
 							aParameters = new List<SqlParameter>();
 							aParameters.Add(new SqlParameter("@CODICE", aCFIL.CODCAMPO_TXG));
 							if (IDCLDMS_UID != null)
@@ -1287,7 +1285,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                                     if (aCFIL.TIPO_TXC == "VALOREDMS")
                                     {
                                         aSqlCommand += " INNER JOIN";
-                                        aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
+                                        aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.Classes.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
                                         aSqlCommand += " INNER JOIN";
                                         aSqlCommand += " SYS_DMS_CMPO SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDCAMPO__UID = SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".ID_______RGD AND SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".CODICE___TXG = @CODICE_" + aCFIL.ID_RGD.Replace("-", "_");
                                     }
@@ -1335,7 +1333,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 							if (aCFIL.TIPO_TXC == "VALOREDMS")
 							{
 								aSqlCommand += " INNER JOIN";
-								aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
+								aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.Classes.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
 								aSqlCommand += " INNER JOIN";
 								aSqlCommand += " SYS_DMS_CMPO SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDCAMPO__UID = SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".ID_______RGD AND SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".CODICE___TXG = @CODICE_" + aCFIL.ID_RGD.Replace("-", "_");
 							}
@@ -1505,7 +1503,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 							aSqlCommand += " SYS_DMS_FASC_" + aCORD.ID_RGD.Replace("-", "_") + "_NUMERO___ING" + (aCORD.ORDERASC_SNG ? " ASC" : " DESC");
 							break;
 						case "VALOREDMS":
-							aSqlCommand += " SYS_DMS_VADC_" + aCORD.ID_RGD.Replace("-", "_") + "_" + DMS.VADC.GetNomeCampo((int)aCORD.TIPOCAMP_ING) + (aCORD.ORDERASC_SNG ? " ASC" : " DESC");
+							aSqlCommand += " SYS_DMS_VADC_" + aCORD.ID_RGD.Replace("-", "_") + "_" + DMS.Classes.VADC.GetNomeCampo((int)aCORD.TIPOCAMP_ING) + (aCORD.ORDERASC_SNG ? " ASC" : " DESC");
 							break;
 					}
 				}
@@ -1542,7 +1540,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 							aSqlCommand += ", SYS_DMS_FASC_" + aCORD.ID_RGD.Replace("-", "_") + ".NUMERO___ING AS SYS_DMS_FASC_" + aCORD.ID_RGD.Replace("-", "_") + "_NUMERO___ING";
 							break;
 						case "VALOREDMS":
-							aSqlCommand += ", SYS_DMS_VADC_" + aCORD.ID_RGD.Replace("-", "_") + "." + DMS.VADC.GetNomeCampo((int)aCORD.TIPOCAMP_ING) + " AS SYS_DMS_VADC_" + aCORD.ID_RGD.Replace("-", "_") + "_" + DMS.VADC.GetNomeCampo((int)aCORD.TIPOCAMP_ING);
+							aSqlCommand += ", SYS_DMS_VADC_" + aCORD.ID_RGD.Replace("-", "_") + "." + DMS.Classes.VADC.GetNomeCampo((int)aCORD.TIPOCAMP_ING) + " AS SYS_DMS_VADC_" + aCORD.ID_RGD.Replace("-", "_") + "_" + DMS.Classes.VADC.GetNomeCampo((int)aCORD.TIPOCAMP_ING);
 							break;
 					}
 				}
@@ -1605,7 +1603,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                                 if (aCFIL.TIPO_TXC == "VALOREDMS")
                                 {
                                     aSqlCommand += " INNER JOIN";
-                                    aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
+                                    aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.Classes.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
                                     aSqlCommand += " INNER JOIN";
                                     aSqlCommand += " SYS_DMS_CMPO SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDCAMPO__UID = SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".ID_______RGD AND SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".CODICE___TXG = @CODICE_" + aCFIL.ID_RGD.Replace("-", "_");
                                 }
@@ -1653,7 +1651,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 						if (aCFIL.TIPO_TXC == "VALOREDMS")
 						{
 							aSqlCommand += " INNER JOIN";
-							aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
+							aSqlCommand += " SYS_DMS_VADC SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_GSDC.ID_______RGD = SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDGESDOC_UID AND " + FormattaValoreFiltro("SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + "." + DMS.Classes.VADC.GetNomeCampo((int)aCFIL.TIPOCAMP_ING), aCFIL.FORMATO_TXG) + " = @VALORE_" + aCFIL.ID_RGD.Replace("-", "_");
 							aSqlCommand += " INNER JOIN";
 							aSqlCommand += " SYS_DMS_CMPO SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + " ON SYS_DMS_VADC_" + aCFIL.ID_RGD.Replace("-", "_") + ".IDCAMPO__UID = SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".ID_______RGD AND SYS_DMS_CMPO_" + aCFIL.ID_RGD.Replace("-", "_") + ".CODICE___TXG = @CODICE_" + aCFIL.ID_RGD.Replace("-", "_");
 						}
@@ -2015,39 +2013,39 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 							{
 								switch (aCFIL.TIPOCAMP_ING)
 								{
-									case Constants.TIPO_CAMPO_TESTO:
+									case DMS.Classes.TCMP.TIP__TXG:
 										aValoreCodice = aDataRow[0].ToString();
 										aValoreInput = aDataRow[0].ToString();
 										break;
-									case Constants.TIPO_CAMPO_SINO:
+									case DMS.Classes.TCMP.LOG__SNG:
 										aValoreCodice = (bool) aDataRow[0] ? "Si" : "No";
 										aValoreInput = (bool) aDataRow[0] ? "Si" : "No";
 										break;
-									case Constants.TIPO_CAMPO_NUMERO:
+									case DMS.Classes.TCMP.INT__ING:
 										aValoreCodice = ((long) aDataRow[0]).ToString();
 										aValoreInput = ((long) aDataRow[0]).ToString();
 										break;
-									case Constants.TIPO_CAMPO_IMPORTO:
+									case DMS.Classes.TCMP.CUR__IMP:
 										aValoreCodice = Convert.ToDecimal(aDataRow[0]).ToString("#,##0.00");
 										aValoreInput = Convert.ToDecimal(aDataRow[0]).ToString("#,##0.00");
 										break;
-									case Constants.TIPO_CAMPO_DATA:
+									case DMS.Classes.TCMP.DAT__DTC:
 										aValoreCodice = ((DateTime) aDataRow[0]).ToString("s");
 										aValoreInput = ((DateTime) aDataRow[0]).ToString(aCFIL.FORMATO_TXG == null ? "dd/MM/yyyy" : aCFIL.FORMATO_TXG);
 										break;
-									case Constants.TIPO_CAMPO_TESTOLUNGO:
+									case DMS.Classes.TCMP.TXL__TXX:
 										aValoreCodice = aDataRow[0].ToString();
 										aValoreInput = aDataRow[0].ToString();
 										break;
-									case Constants.TIPO_CAMPO_URL:
+									case DMS.Classes.TCMP.LNK__TXG:
 										aValoreCodice = aDataRow[0].ToString();
 										aValoreInput = aDataRow[0].ToString();
 										break;
-									case Constants.TIPO_CAMPO_EMAIL:
+									case DMS.Classes.TCMP.EM__TXG:
 										aValoreCodice = aDataRow[0].ToString();
 										aValoreInput = aDataRow[0].ToString();
 										break;
-									case Constants.TIPO_CAMPO_HTML:
+									case DMS.Classes.TCMP.HTM_TXX:
 										aValoreCodice = aDataRow[0].ToString();
 										aValoreInput = aDataRow[0].ToString();
 										break;
@@ -2090,7 +2088,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 				}
 
-				// Crea un elenco di DMS.VADC per ogni documento estratto
+				// Crea un elenco di DMS.Classes.VADC per ogni documento estratto
 				if (USATABEL_SNG)
 				{
 					theListaHtml += "<table>" + Environment.NewLine;
@@ -2223,10 +2221,10 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 		{
 			try
 			{
-				DMS.TITL aTITL = null;
+				DMS.Classes.TITL aTITL = null;
 				if (IDTITDMS_UID != null)
 				{
-					aTITL = new DMS.TITL();
+					aTITL = new DMS.Classes.TITL();
 					aTITL.ID_RGD = IDTITDMS_UID;
 					if (!aTITL.Read(out theErrorMessage))
 					{
@@ -2276,7 +2274,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				aSqlCommand += " INNER JOIN";
 				aSqlCommand += " SYS_DMS_CMPO ON SYS_DMS_VADC.IDCAMPO__UID = SYS_DMS_CMPO.ID_______RGD";
 				aSqlCommand += " INNER JOIN";
-				aSqlCommand += " SYS_DMS_TCMP ON SYS_DMS_CMPO.IDTIPCAM_UID = SYS_DMS_TCMP.ID_______RGD AND SYS_DMS_TCMP.CODICE___ING = " + Constants.TIPO_CAMPO_DATA;
+				aSqlCommand += " SYS_DMS_TCMP ON SYS_DMS_CMPO.IDTIPCAM_UID = SYS_DMS_TCMP.ID_______RGD AND SYS_DMS_TCMP.CODICE___ING = " + DMS.Classes.TCMP.DAT__DTC;
 				aSqlCommand += " WHERE";
 				aSqlCommand += " SYS_DMS_CLDC.ATTIVA___SNG = 1";
 				if (IDCLDMS_UID != null)
@@ -2358,11 +2356,11 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 			string aValoreSegnapostoId = "";
 			switch ((long)theDataRow["CODICE___ING"])
 			{
-				case Constants.TIPO_CAMPO_TESTO:
+				case DMS.Classes.TCMP.TIP__TXG:
 					aNomeSegnaposto = theTag.Element;
 					aValoreSegnaposto = theDataRow["VALTESTO_TXG"].ToString();
 					break;
-				case Constants.TIPO_CAMPO_SINO:
+				case DMS.Classes.TCMP.LOG__SNG:
 					aNomeSegnaposto = theTag.Element;
 					if (theDataRow["VALSINO__SNG"] == DBNull.Value)
 					{
@@ -2370,7 +2368,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 					aValoreSegnaposto = (bool) theDataRow["VALSINO__SNG"] ? "Si" : "No";
 					break;
-				case Constants.TIPO_CAMPO_NUMERO:
+				case DMS.Classes.TCMP.INT__ING:
 					aNomeSegnaposto = theTag.Core;
 					if (theDataRow["VALINTER_ING"] == DBNull.Value)
 					{
@@ -2378,7 +2376,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 					aValoreSegnaposto = ((long) theDataRow["VALINTER_ING"]).ToString(theTag.Format == "" ? "#,##0" : theTag.Format);
 					break;
-				case Constants.TIPO_CAMPO_IMPORTO:
+				case DMS.Classes.TCMP.CUR__IMP:
 					aNomeSegnaposto = theTag.Core;
 					if (theDataRow["VALVALUT_IMP"] == DBNull.Value)
 					{
@@ -2386,7 +2384,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 					aValoreSegnaposto = Convert.ToDecimal(theDataRow["VALVALUT_IMP"]).ToString(theTag.Format == "" ? "#,##0.00" : theTag.Format);
 					break;
-				case Constants.TIPO_CAMPO_DATA:
+				case DMS.Classes.TCMP.DAT__DTC:
 					aNomeSegnaposto = theTag.Core;
 					if (theDataRow["VALDATA__DTC"] == DBNull.Value)
 					{
@@ -2394,11 +2392,11 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 					aValoreSegnaposto = ((DateTime) theDataRow["VALDATA__DTC"]).ToString(theTag.Format == "" ? "dd/MM/yyyy" : theTag.Format);
 					break;
-				case Constants.TIPO_CAMPO_TESTOLUNGO:
+				case DMS.Classes.TCMP.TXL__TXX:
 					aNomeSegnaposto = theTag.Element;
 					aValoreSegnaposto = theDataRow["VALTESLU_TXX"].ToString();
 					break;
-				case Constants.TIPO_CAMPO_URL:
+				case DMS.Classes.TCMP.LNK__TXG:
 					aNomeSegnaposto = theDataRow["CODICE___TXG"].ToString() + "$URL";
 					aNomeSegnapostoURL = theDataRow["CODICE___TXG"].ToString() + "$TARGET";
 					aNomeSegnapostoDesc = theDataRow["CODICE___TXG"].ToString() + "$DESCRIZIONE";
@@ -2408,13 +2406,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aValoreSegnapostoDesc = theDataRow["VALLKDES_TXG"].ToString();
 					aValoreSegnapostoExt = "<a href=\"" + theDataRow["VALLINK__TXG"].ToString() + "\"" + (theDataRow["VALLKTAR_TXG"] == DBNull.Value ? "" : " target=\"" + theDataRow["VALLKTAR_TXG"].ToString() + "\"") + ">" + (theDataRow["VALLKDES_TXG"] == DBNull.Value ? theDataRow["VALLINK__TXG"].ToString() : theDataRow["VALLKDES_TXG"].ToString()) + "</a>";
 					break;
-				case Constants.TIPO_CAMPO_EMAIL:
+				case DMS.Classes.TCMP.EM__TXG:
 					aNomeSegnaposto = theDataRow["CODICE___TXG"].ToString() + "$EMAIL";
 					aNomeSegnapostoURL = theTag.Element;
 					aValoreSegnaposto = theDataRow["VALEMAIL_TXG"].ToString();
 					aValoreSegnapostoURL = "<a href=\"mailto:" + theDataRow["VALEMAIL_TXG"].ToString() + "\">" + theDataRow["VALEMAIL_TXG"].ToString() + "</a>";
 					break;
-				case Constants.TIPO_CAMPO_FILE:
+				case DMS.Classes.TCMP.FLE_TXG:
 					aNomeSegnaposto = theDataRow["CODICE___TXG"].ToString() + "$ID";
 					aNomeSegnapostoURL = theDataRow["CODICE___TXG"].ToString() + "$NOME";
 					aNomeSegnapostoDesc = theDataRow["CODICE___TXG"].ToString() + "$DESCRIZIONE";
@@ -2426,13 +2424,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aValoreSegnapostoExt = Path.GetExtension(theDataRow["FILE_NOME"].ToString()).Replace(".", "").ToLower();
 					aValoreSegnapostoId = "<a href=\"/dms/file/open?" + theDataRow["VALFILE__UID"].ToString() + "\" target=\"_blank\">" + (theDataRow["VALFLDES_TXG"] == DBNull.Value ? theDataRow["FILE_NOME"].ToString() : theDataRow["VALFLDES_TXG"].ToString()) + "</a>";
 					break;
-				case Constants.TIPO_CAMPO_HTML:
+				case DMS.Classes.TCMP.HTM_TXX:
 					aNomeSegnaposto = theTag.Element;
 					aValoreSegnaposto = theDataRow["VALHTML__TXX"].ToString();
 					break;
 			}
 			string aD = Utility.GetGruppoValori(theNewHtml, theTag.Element);
-			bool aHtmlEncode = (long)theDataRow["CODICE___ING"] != Constants.TIPO_CAMPO_HTML;
+			bool aHtmlEncode = (long)theDataRow["CODICE___ING"] != DMS.Classes.TCMP.HTM_TXX;
 			if (aD != "")
 			{
 				aD = Utility.SostituisciValoreHtml(aD, aNomeSegnaposto, aValoreSegnaposto, false, aHtmlEncode);
@@ -2463,7 +2461,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 			try
 			{
 				// Recupera la Classe Documentale
-				DMS.CLDC aCLDC = new DMS.CLDC();
+				DMS.Classes.CLDC aCLDC = new DMS.Classes.CLDC();
 				aCLDC.ID_RGD = IDCLDMS_UID;
 				if (!aCLDC.Read(out theErrorMessage))
 				{
@@ -2471,13 +2469,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				}
                 // Recupera i valori
                 DataTable aDT = new DataTable();
-				DMS.CMPO aCMPO = new DMS.CMPO();
+				DMS.Classes.CMPO aCMPO = new DMS.Classes.CMPO();
 				if (!aCMPO.Read(new ParentReference(aCLDC, "IDCLADOC_UID"), aDT, out theErrorMessage))
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
 				// Crea un documento
-				DMS.GSDC aGSDC = new DMS.GSDC();
+				DMS.Classes.GSDC aGSDC = new DMS.Classes.GSDC();
 				aGSDC.IDCLADOC_UID = IDCLDMS_UID;
 				ErrorMessage theErrorMessageTransaction = null;
 				SqlTransaction theSqlTransaction = SqlServerDriver.GetTransaction();
@@ -2487,7 +2485,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					{
 						throw new ErrorMessageException(theErrorMessageTransaction);
 					}
-					if (!DMS.GSDC.BeginUpdate(aGSDC.ID_RGD, out theErrorMessageTransaction))
+					if (!DMS.Classes.GSDC.BeginUpdate(aGSDC.ID_RGD, out theErrorMessageTransaction))
 					{
 						throw new ErrorMessageException(theErrorMessageTransaction);
 					}
@@ -2535,45 +2533,47 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 									DataRow[] aDataRow = aDT.Select("CODICE___TXG = '" + aCampo.Replace("'", "''") + "'");
 									if (aDataRow.Length == 1)
 									{
-										aCMPO = new DMS.CMPO();
+										aCMPO = new DMS.Classes.CMPO();
 										aCMPO.LoadFromDataRow(aDataRow[0]);
-										DMS.VADC aVADC = new DMS.VADC();
+										DMS.Classes.VADC aVADC = new DMS.Classes.VADC();
 										aVADC.IDCAMPO_UID = aCMPO.ID_RGD;
 										aVADC.IDGESDOC_UID = aGSDC.ID_RGD;
-										DMS.FPTR theFPTR = null;
-										switch (DMS.TCMP.GetById(aCMPO.IDTIPCAM_UID).CODICE_ING)
+										DMS.Classes.FPTR theFPTR = null;
+										switch (DMS.Classes.TCMP.GetById(aCMPO.IDTIPCAM_UID).CODICE_ING)
 										{
-											case Constants.TIPO_CAMPO_TESTO:
+											case DMS.Classes.TCMP.TIP__TXG:
 												aVADC.VALTESTO_TXG = aValore.ToString();
 												break;
-											case Constants.TIPO_CAMPO_SINO:
+											case DMS.Classes.TCMP.LOG__SNG:
 												aVADC.VALSINO_SNG = bool.Parse(aValore.ToString());
 												break;
-											case Constants.TIPO_CAMPO_NUMERO:
+											case DMS.Classes.TCMP.INT__ING:
 												aVADC.VALINTER_ING = long.Parse(aValore.ToString());
 												break;
-											case Constants.TIPO_CAMPO_IMPORTO:
+											case DMS.Classes.TCMP.CUR__IMP:
 												aVADC.VALVALUT_IMP = decimal.Parse(aValore.ToString());
 												break;
-											case Constants.TIPO_CAMPO_DATA:
+											case DMS.Classes.TCMP.DAT__DTC:
 												aVADC.VALDATA_DTC = DateTime.Parse(aValore.ToString());
 												break;
-											case Constants.TIPO_CAMPO_TESTOLUNGO:
+											case DMS.Classes.TCMP.TXL__TXX:
 												aVADC.VALTESLU_TXX = aValore.ToString();
 												break;
-											case Constants.TIPO_CAMPO_URL:
+											case DMS.Classes.TCMP.LNK__TXG:
 												aVADC.VALLINK_TXG = aValore.ToString();
 												break;
-											case Constants.TIPO_CAMPO_EMAIL:
+											case DMS.Classes.TCMP.EM__TXG:
 												aVADC.VALEMAIL_TXG = aValore.ToString();
 												break;
-											case Constants.TIPO_CAMPO_FILE:
-												DMS.FILE aFILE = new DMS.FILE();
-												if (!aFILE.Create((Stream)((object[])aValore)[0], Path.GetFileName(((object[])aValore)[1].ToString()), DateTime.Now, out theErrorMessageTransaction))
+											case DMS.Classes.TCMP.FLE_TXG:
+												DMS.Classes.FILE aFILE = new DMS.Classes.FILE();
+												MemoryStream aContenuto = new MemoryStream();
+												((Stream)((object[])aValore)[0]).CopyTo(aContenuto);
+												if (!aFILE.Create(aContenuto.ToArray(), Path.GetFileName(((object[])aValore)[1].ToString()), DateTime.Now, out theErrorMessageTransaction))
 												{
 													throw new ErrorMessageException(theErrorMessageTransaction);
 												}
-												if (!DMS.FPTR.Prepare(null, aVADC, "VALFILE__UID", aFILE.ID_RGD, out theFPTR, out theErrorMessageTransaction))
+												if (!DMS.Classes.FPTR.Prepare(null, aVADC, "VALFILE__UID", aFILE.ID_RGD, out theFPTR, out theErrorMessageTransaction))
 												{
 													throw new ErrorMessageException(theErrorMessageTransaction);
 												}
@@ -2587,7 +2587,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 													{
 														foreach (string aIDTag in aHTTags[aCampiValore[0] + "#" + aCampiValore[2]].ToString().Split(","[0]))
 														{
-															if (new DMS.FPTG() { IDFPTR_UID = theFPTR.ID_RGD, IDFTAG_UID = aIDTag }.Create(theSqlTransaction, out theErrorMessageTransaction) != 0)
+															if (new DMS.Classes.FPTG() { IDFPTR_UID = theFPTR.ID_RGD, IDFTAG_UID = aIDTag }.Create(theSqlTransaction, out theErrorMessageTransaction) != 0)
 															{
 																throw new ErrorMessageException(theErrorMessageTransaction);
 															}
@@ -2596,7 +2596,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 												}
 												aVADC.VALFILE_UID = theFPTR.ID_RGD;
 												break;
-											case Constants.TIPO_CAMPO_HTML:
+											case DMS.Classes.TCMP.HTM_TXX:
 												aVADC.VALHTML_TXX = aValore.ToString();
 												break;
 										}
@@ -2604,7 +2604,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 										{
 											throw new ErrorMessageException(theErrorMessageTransaction);
 										}
-										if (DMS.TCMP.GetById(aCMPO.IDTIPCAM_UID).CODICE_ING == Constants.TIPO_CAMPO_FILE && !theFPTR.Complete(null, aVADC, out theErrorMessageTransaction))
+										if (DMS.Classes.TCMP.GetById(aCMPO.IDTIPCAM_UID).CODICE_ING == DMS.Classes.TCMP.FLE_TXG && !theFPTR.Complete(null, aVADC, out theErrorMessageTransaction))
 										{
 											throw new ErrorMessageException(theErrorMessageTransaction);
 										}
@@ -2619,7 +2619,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 					finally
 					{
-						if (!DMS.GSDC.EndUpdate(theSqlTransaction, aGSDC.ID_RGD, out theErrorMessageTransaction))
+						if (!DMS.Classes.GSDC.EndUpdate(theSqlTransaction, aGSDC.ID_RGD, out theErrorMessageTransaction))
 						{
 							throw new ErrorMessageException(theErrorMessageTransaction);
 						}
@@ -2634,12 +2634,12 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// Imposta lo stato
 				if (myStato != null)
 				{
-					DMS.STCL aSTCL = null;
-					if (!DMS.STCL.FindStatoClasse(myStato, aCLDC.ID_RGD, out aSTCL, out theErrorMessage))
+					DMS.Classes.STCL aSTCL = null;
+					if (!DMS.Classes.STCL.FindStatoClasse(myStato, aCLDC.ID_RGD, out aSTCL, out theErrorMessage))
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
-					if (new DMS.STDC() { IDDOCUM_UID = aGSDC.ID_RGD, IDSTACLA_UID = aSTCL.ID_RGD }.Create(out theErrorMessage) != 0)
+					if (new DMS.Classes.STDC() { IDDOCUM_UID = aGSDC.ID_RGD, IDSTACLA_UID = aSTCL.ID_RGD }.Create(out theErrorMessage) != 0)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -2678,7 +2678,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				if (TXHTMLER_TXX != null)
 				{
 					aPrintTXHTMLER_TXX = TXHTMLER_TXX;
-					aPrintTXHTMLER_TXX = aPrintTXHTMLER_TXX.Replace("[$LAST_ERROR$]", theErrorMessage.ErrorMessageType == ErrorMessageType.Error ? theErrorMessage.Exception.Message : theErrorMessage.Message);
+					aPrintTXHTMLER_TXX = aPrintTXHTMLER_TXX.Replace("[$LAST_ERROR$]", theErrorMessage.ErrorMessageType == ErrorMessage.ErrorMessageTypes.Exception ? theErrorMessage.Exception.Message : theErrorMessage.Message);
 				}
 				else
 				{
@@ -2697,10 +2697,10 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 		{
 			try
 			{
-				DMS.TITL aTITL = null;
+				DMS.Classes.TITL aTITL = null;
 				if (IDTITDMS_UID != null)
 				{
-					aTITL = new DMS.TITL();
+					aTITL = new DMS.Classes.TITL();
 					aTITL.ID_RGD = IDTITDMS_UID;
 					if (!aTITL.Read(out theErrorMessage))
 					{
@@ -2996,7 +2996,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				}
 				foreach (DataRow aDataRow in aDataTable.Rows)
 				{
-					DMS.CLDC aCLDC = new DMS.CLDC();
+					DMS.Classes.CLDC aCLDC = new DMS.Classes.CLDC();
 					aCLDC.LoadFromDataRow(aDataRow);
 					theListaClassiDocumentaliDMS.Add(new KeyValuePair<object, string>(aCLDC.ID_RGD, aCLDC.NOME_TXG));
 				}
@@ -3051,7 +3051,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				{
 					return true;
 				}
-				DMS.TITL aTITL = new DMS.TITL();
+				DMS.Classes.TITL aTITL = new DMS.Classes.TITL();
 				aTITL.ID_RGD = theParentKeys["IDTITDMS_UID"].ToString();
 				if (!aTITL.Read(out theErrorMessage))
 				{
@@ -3066,7 +3066,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				}
 				foreach (DataRow aDataRow in aDataTable.Rows)
 				{
-					DMS.FASC aFASC = new DMS.FASC();
+					DMS.Classes.FASC aFASC = new DMS.Classes.FASC();
 					aFASC.LoadFromDataRow(aDataRow);
 					theListaFascicoliTitoloDMS.Add(new KeyValuePair<object, string>(aFASC.ID_RGD, aFASC.DESCRIZ_TXG));
 				}
@@ -3095,7 +3095,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				}
 				foreach (DataRow aDataRow in aDataTable.Rows)
 				{
-					DMS.STTO aSTTO = new DMS.STTO();
+					DMS.Classes.STTO aSTTO = new DMS.Classes.STTO();
 					aSTTO.LoadFromDataRow(aDataRow);
 					theListaStatiDMS.Add(new KeyValuePair<object, string>(aSTTO.ID_RGD, aSTTO.NOME_TXG));
 				}

@@ -15,25 +15,25 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 		#region FIELDS
 
 		[FieldBinding("IDPAGINA_UID", null, false, false, "Id Pagina")]
-		[FieldRuleString(FieldRuleString.eFieldType.UID, false, null)]
+		[FieldRuleString("UID", false, null)]
 		[ParentBinding(typeof(PAGN))]
 		[PartNumber("RN3366UD")]
 		public string IDPAGINA_UID;
 
 		[FieldBinding("IDSEZION_UID", null, false, false, "Id Sezione")]
-		[FieldRuleString(FieldRuleString.eFieldType.UID, false, null)]
+		[FieldRuleString("UID", false, null)]
 		[ParentBinding(typeof(SEZN))]
 		[PartNumber("RN2366UD")]
 		public string IDSEZION_UID;
 
 		[FieldBinding("IDPAGSEZ_UID", null, true, true, "Id Sezione del Template della Pagina")]
-		[FieldRuleString(FieldRuleString.eFieldType.UID, false, null)]
+		[FieldRuleString("UID", false, null)]
 		[ParentBinding(typeof(SEZN))]
 		[PartNumber("HN6376CD")]
 		public string IDPAGSEZ_UID;
 
 		[FieldBinding("IDHTML___TXG", null, true, true, "Id HTML")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXG, false, null)]
+		[FieldRuleString("TXG", false, null)]
 		[PartNumber("QN7366UD")]
 		public string IDHTML_TXG;
 
@@ -43,48 +43,48 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 		public string HTMLTAG_TXC;
 
 		[FieldBinding("CSS______TXX", null, true, true, "Testo CSS")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXX, false, null)]
+		[FieldRuleString("TXX", false, null)]
 		[PartNumber("QN4366UD")]
 		public string CSS_TXX;
 
 		[FieldBinding("CLASHTML_TXG", null, true, true, "Classe HTML")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXG, false, null)]
+		[FieldRuleString("TXG", false, null)]
 		[PartNumber("QN3366UD")]
 		public string CLASHTML_TXG;
 
 		[FieldBinding("URLIFRAM_TXG", null, true, true, "URL iFrame")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXG, false, null)]
+		[FieldRuleString("TXG", false, null)]
 		[PartNumber("RN0366UD")]
 		public string URLIFRAM_TXG;
 
 		[FieldBinding("HTMLSUFF_TXX", null, true, true, "Suffisso HTML")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXX, false, null)]
+		[FieldRuleString("TXX", false, null)]
 		[PartNumber("GN0376ED")]
 		public string HTMLSUFF_TXX;
 		[FieldBinding("HTMAUTOR_TXX", null, true, true, "Html utente non autorizzato")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXX, false, null)]
+		[FieldRuleString("TXX", false, null)]
 		[PartNumber("EN3376DD")]
 		public string HTMAUTOR_TXX;
 
 		[FieldBinding("NOME_____TXG", null, true, true, "Nome")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXG, true, null)]
+		[FieldRuleString("TXG", true, null)]
 		[PartNumber("QN8366UD")]
 		public string NOME_TXG;
 		[FieldBinding("HTMAUTEN_TXX", null, true, true, "Html utente non autenticato")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXX, false, null)]
+		[FieldRuleString("TXX", false, null)]
 		[PartNumber("EN2376DD")]
 		public string HTMAUTEN_TXX;
 		[FieldBinding("HTML_____TXX", null, true, true, "Testo HTML")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXX, false, null)]
+		[FieldRuleString("TXX", false, null)]
 		[PartNumber("QN5366UD")]
 		public string HTML_TXX;
 
 		[FieldBinding("POSIZION_ING", null, true, true, "Posizione")]
-		[FieldRuleNumeric(FieldRuleNumeric.eFieldType.ING, 0.0)]
+		[FieldRuleNumeric("ING", 0.0)]
 		[PartNumber("QN9366UD")]
 		public long POSIZION_ING;
 		[FieldBinding("HTMLPREF_TXX", null, true, true, "Prefisso HTML")]
-		[FieldRuleString(FieldRuleString.eFieldType.TXX, false, null)]
+		[FieldRuleString("TXX", false, null)]
 		[PartNumber("FN9376ED")]
 		public string HTMLPREF_TXX;
 		#endregion
@@ -327,9 +327,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 				lCEXT.HTMLPREF_TXX = this.HTMLPREF_TXX;
 				lCEXT.HTMLSUFF_TXX = this.HTMLSUFF_TXX;
 
-				// Create is compared against NoError rather than tested as a bool, unlike the
+				// Create is compared against CreateResult.Success rather than tested as a bool, unlike the
 				// other calls here.
-				if (lCEXT.Create(theSqlTransaction, out theErrorMessage) != ErrorMessage.NoError) {
+				if (lCEXT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) {
 					throw new ErrorMessageException(theErrorMessage);
 				}
 
@@ -351,7 +351,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 					lRUCE2.IDCONEXT_UID = lCEXT.ID_RGD;
 					lRUCE2.IDRUOLO_UID = lRUCE.IDRUOLO_UID;
 
-					if (lRUCE2.Create(theSqlTransaction, out theErrorMessage) != ErrorMessage.NoError) {
+					if (lRUCE2.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) {
 						throw new ErrorMessageException(theErrorMessage);
 					}
 				}

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
-using Beltevan.SDK.Core.Classes.BaseEntities;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Tools;
-using Beltevan.SDK.Core.Modules.SEG.Functions;
 using System;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.PRI.Functions;
 using System.IO;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
 
@@ -342,7 +338,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 aCSTANew.HTMLPREF_TXX = HTMLPREF_TXX;
                 aCSTANew.HTMLSUFF_TXX = HTMLSUFF_TXX;
 
-                if (aCSTANew.Create(theSqlTransaction, out theErrorMessage) != AuthorizationEntity.EntityOperationResult.Success) 
+                if (aCSTANew.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -370,7 +366,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aRUCSNew.IDCONSTA_UID = aCSTANew.ID_RGD;
                     aRUCSNew.IDRUOLO_UID = aRUCS.IDRUOLO_UID;
 					
-					if(aRUCSNew.Create(theSqlTransaction, out theErrorMessage) != AuthorizationEntity.EntityOperationResult.Success)
+					if(aRUCSNew.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

@@ -1,12 +1,8 @@
-using Beltevan.SDK.Core.Classes.BaseEntities;
-using Beltevan.SDK.Core.Classes.Inputs;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
-using Beltevan.SDK.Core.Modules.PRI.Queries;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Tools;
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -304,7 +304,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 						{
 							// Moving a sibling to ANNUL calls this hook again with ANNUL, so the
 							// ATTIV branch does not run recursively.
-							if (vSelf.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out vErrorMessage) != SetNativeStatusResultTypes.Success)
+							if (vSelf.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.SetNativeStatusResult.Success)
 							{
 								throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 							}
@@ -396,7 +396,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					{
 						// Phase 2 returns from inside the switch, so the code after the switch
 						// runs only for phase 1.
-						if (SetNativeStatus("ATTIV", theSqlTransaction, null, null, out vErrorMessage) == SetNativeStatusResultTypes.Success)
+						if (SetNativeStatus("ATTIV", theSqlTransaction, null, null, out vErrorMessage) == global::Beltevan.SDK.Core.Platform.Data.BoundEntity.SetNativeStatusResult.Success)
 						{
 							theCustomData = IDACCN_UID;
 						}
@@ -459,7 +459,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				global::Beltevan.SDK.Core.Platform.ErrorMessage vErrorMessage = null;
 				// A failed OTP cancels the device whatever the phase, so the next attempt has to
 				// create a new device record.
-				if (SetNativeStatus("ANNUL", theSqlTransaction, null, null, out vErrorMessage) != SetNativeStatusResultTypes.Success)
+				if (SetNativeStatus("ANNUL", theSqlTransaction, null, null, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.SetNativeStatusResult.Success)
 				{
 					throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 				}
@@ -486,7 +486,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// as an OTP transaction.
 				if (thePINTransaction.CODICE_TXG == "DEVICE_VERIFICATION_2")
 				{
-					if (SetNativeStatus("ATTIV", theSqlTransaction, null, null, out vErrorMessage) != SetNativeStatusResultTypes.Success)
+					if (SetNativeStatus("ATTIV", theSqlTransaction, null, null, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.SetNativeStatusResult.Success)
 					{
 						throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 					}
@@ -516,7 +516,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 			{
 				global::Beltevan.SDK.Core.Platform.ErrorMessage vErrorMessage = null;
 				// A failed PIN cancels the device, just like a failed OTP.
-				if (SetNativeStatus("ANNUL", theSqlTransaction, null, null, out vErrorMessage) != SetNativeStatusResultTypes.Success)
+				if (SetNativeStatus("ANNUL", theSqlTransaction, null, null, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.SetNativeStatusResult.Success)
 				{
 					throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 				}
@@ -551,7 +551,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// The phone number given by the caller is stored in the EMAIL_EML field of the
 				// transaction.
 				vOTPTransaction.EMAIL_EML = theMobilePhoneNumber;
-				if (vOTPTransaction.Create(theSqlTransaction, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.CreateResultTypes.Success)
+				if (vOTPTransaction.Create(theSqlTransaction, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.CreateResult.Success)
 				{
 					throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 				}
@@ -582,7 +582,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// The channel is always "E" here, matching the account e-mail passed in.
 				vOTPTransaction.CANALE_TXC = "E";
 				vOTPTransaction.EMAIL_EML = theEmailAddress;
-				if (vOTPTransaction.Create(theSqlTransaction, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.CreateResultTypes.Success)
+				if (vOTPTransaction.Create(theSqlTransaction, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.CreateResult.Success)
 				{
 					throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 				}
@@ -611,7 +611,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				vPINTransaction.CODICE_TXG = "DEVICE_VERIFICATION_2";
 				vPINTransaction.IDACCN_UID = IDACCN_UID;
 				vPINTransaction.IDRECO_UID = ID_RGD;
-				if (vPINTransaction.Create(theSqlTransaction, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.CreateResultTypes.Success)
+				if (vPINTransaction.Create(theSqlTransaction, out vErrorMessage) != global::Beltevan.SDK.Core.Platform.Data.BoundEntity.CreateResult.Success)
 				{
 					throw new global::Beltevan.SDK.Core.Platform.ErrorMessageException(vErrorMessage);
 				}

@@ -16,7 +16,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Uniquid tecnica per la Regola
       /// </summary>
       [FieldBinding("IDFARU___UID", null, false, false, "Id Firewall API Rules")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.UID)]
+      [FieldRuleString("UID")]
       [ParentBinding(typeof(FARU))]
       [PartNumber("VN1396AD")]
       public string IDFARU_UID;
@@ -25,7 +25,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Uniquid tecnica per la Ruolo
       /// </summary>
       [FieldBinding("IDRUOLO__UID", null, true, true, "Id Ruolo CMS")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.UID)]
+      [FieldRuleString("UID")]
       [ParentBinding(typeof(RUOL))]
       [PartNumber("VN2396AD")]
       public string IDRUOLO_UID;

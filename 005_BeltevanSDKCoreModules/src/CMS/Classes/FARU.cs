@@ -62,7 +62,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Nome
       /// </summary>
       [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXG, true)]
+      [FieldRuleString("TXG", true)]
       [PartNumber("TN3396AD")]
       public string NOME_TXG;
 
@@ -86,7 +86,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
       /// Percorso API
       /// </summary>
       [FieldBinding("APIPATH__TXG", null, true, true, "Percorso API")]
-      [FieldRuleString(FieldRuleAttribute.RuleType.TXG, true)]
+      [FieldRuleString("TXG", true)]
       [PartNumber("TN6396AD")]
       public string APIPATH_TXG;
 

@@ -13,8 +13,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.MVC.Classes;
-using Beltevan.SDK.Core.Modules.UIS.Components;
 
 using Taldaro.Logger.Core;
 

@@ -191,7 +191,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theInvito.IDCONT_UID = theIdContatto;
                     theInvito.IDINPR_UID = this.ID_RGD;
 
-                    if (theInvito.Create(mSqlTransaction, out theErrorMessage) != ModelSaveResult.OK)
+                    if (theInvito.Create(mSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -335,7 +335,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     {
                         // Each draft moves through the "INVIA" status transition one at a time.
                         // The first failure stops the remaining drafts from being processed.
-                        if (currentInvito.SetNativeStatus("INVIA", null, null, out theErrorMessage) != ModelSaveResult.OK)
+                        if (currentInvito.SetNativeStatus("INVIA", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

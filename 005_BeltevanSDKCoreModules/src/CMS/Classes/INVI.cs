@@ -181,7 +181,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     // it.
                     this.DATASCAD_DTC = theServerDateTime.Value.AddDays(theProfilo.SCADGIOR_ING);
 
-                    if (this.Update(theSqlTransaction, out theErrorMessage) != ActionResult.Done)
+                    if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new Platform.ErrorMessageException(theErrorMessage);
                     }
@@ -265,7 +265,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     // lookup in the other overload reads IDCONTUT_UID.
                     theAccount.IDCONTUT_UID = theContat.ID_RGD;
 
-                    if (theAccount.Create(theInternalSqlTransaction, out theErrorMessage) != ActionResult.Done)
+                    if (theAccount.Create(theInternalSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new Platform.ErrorMessageException(theErrorMessage);
                     }
@@ -327,7 +327,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 try
                 {
                     // Assegna stato "Registrato" all'Invito (con verifica validità/scadenza)
-                    if (this.SetNativeStatus("REGIS", theInternalSqlTransaction, null, null, out theErrorMessage) != ActionResult.Done)
+                    if (this.SetNativeStatus("REGIS", theInternalSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new Platform.ErrorMessageException(theErrorMessage);
                     }
@@ -429,7 +429,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                             theIdAccountRoleToCreateAssignation.IDRUOLO_UID = theIdRuol;
                             theIdAccountRoleToCreateAssignation.IDACCOUN_UID = theAccount.ID_RGD;
 
-                            if (theIdAccountRoleToCreateAssignation.Create(theInternalSqlTransaction, out theErrorMessage) != ActionResult.Done)
+                            if (theIdAccountRoleToCreateAssignation.Create(theInternalSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new Platform.ErrorMessageException(theErrorMessage);
                             }
@@ -462,7 +462,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                             {
                                 theAccount.EMAIL_EML = theEmail;
 
-                                if (theAccount.Update(theInternalSqlTransaction, out theErrorMessage) != ActionResult.Done)
+                                if (theAccount.Update(theInternalSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 {
                                     throw new Platform.ErrorMessageException(theErrorMessage);
                                 }
@@ -489,7 +489,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                             theOtpConfiguration = new OTPA();
                             theOtpConfiguration.IDRECO_UID = theIdAccount;
 
-                            if (theOtpConfiguration.Create(theInternalSqlTransaction, out theErrorMessage) != ActionResult.Done)
+                            if (theOtpConfiguration.Create(theInternalSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new Platform.ErrorMessageException(theErrorMessage);
                             }

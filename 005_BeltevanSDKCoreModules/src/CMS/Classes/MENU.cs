@@ -6,20 +6,7 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Configuration;
-using Beltevan.SDK.Core.Platform.Date;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Diagnostics;
-using Beltevan.SDK.Core.Platform.Distribution.Language;
-using Beltevan.SDK.Core.Platform.Distribution.Picture;
-using Beltevan.SDK.Core.Platform.Distribution.Report;
-using Beltevan.SDK.Core.Platform.Distribution.Transfer;
-using Beltevan.SDK.Core.Platform.ETL;
-using Beltevan.SDK.Core.Platform.Package;
-using Beltevan.SDK.Core.Platform.Security;
-using Beltevan.SDK.Core.Platform.Support;
-using Beltevan.SDK.Core.Platform.Text;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 namespace Beltevan.SDK.Core.Modules.CMS.Classes
 {
@@ -404,7 +391,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theMenu.FOGLIA_SNG = false;
                     // The update is followed by a re-read so that the caller's instance reflects
                     // what was stored.
-                    if (theMenu.Update(theSqlTransaction, out theErrorMessage) != Outcome.Success)
+                    if (theMenu.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     if (!theMenu.Read(theSqlTransaction, out theErrorMessage))
@@ -416,7 +403,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 {
                     theMenu.RAMO_SNG = true;
                     theMenu.FOGLIA_SNG = false;
-                    if (theMenu.Update(theSqlTransaction, out theErrorMessage) != Outcome.Success)
+                    if (theMenu.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     if (!theMenu.Read(theSqlTransaction, out theErrorMessage))
@@ -428,7 +415,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 {
                     theMenu.RAMO_SNG = false;
                     theMenu.FOGLIA_SNG = true;
-                    if (theMenu.Update(theSqlTransaction, out theErrorMessage) != Outcome.Success)
+                    if (theMenu.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     if (!theMenu.Read(theSqlTransaction, out theErrorMessage))
@@ -682,7 +669,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 // Create goes through OnBeforeCreate, which resets section and level from the
                 // destination parent. The level copied above is therefore only kept for root
                 // copies, where it becomes 1 anyway.
-                if (theMenuCopia.Create(theSqlTransaction, out theErrorMessage) != Outcome.Success)
+                if (theMenuCopia.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 //Copio i menù figli
@@ -746,7 +733,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                             IDRUOLO_UID = theRuoloRiga.IDRUOLO_UID,
                         };
 
-                        if (theRigaRuoloCopia.Create(theSqlTransaction, out theErrorMessage) != Outcome.Success)
+                        if (theRigaRuoloCopia.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }

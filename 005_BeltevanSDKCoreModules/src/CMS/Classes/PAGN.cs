@@ -1,6 +1,5 @@
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Constants;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using System;
 using System.Data;

@@ -8,30 +8,29 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 	using System.Collections.Generic;
 	using Taldaro.SDK.Core;	
 	using Beltevan.SDK.Core.Platform.Data;
-	using Beltevan.SDK.Core.Platform.Application;
 	using Beltevan.SDK.Core.Modules.CMS.Queries;
 	using Beltevan.SDK.Core.Modules.PRI.Classes;
 
-	[TableBinding(tableName: "MDL_CMS_RCAP", isUsingUid: false)]
-	[ModelNumber(value: "MSTMDL-PRJ-ERP-CMS-RCAP")]
+	[TableBinding("MDL_CMS_RCAP")]
+	[ModelNumber("MSTMDL-PRJ-ERP-CMS-RCAP")]
 	public class RCAP : BoundEntity {
 
-		[FieldBinding(fieldName: "IDTAPR___UID", fieldLabel: "Id Privilegio Tipo Applicazione")]
-		[FieldRuleString(fieldType: "UID", required: true)]
-		[ParentBinding(parentType: typeof(TAPR))]
-		[PartNumber(value: "VN8366YD")]
+		[FieldBinding("IDTAPR___UID", null, true, true, "Id Privilegio Tipo Applicazione")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(TAPR))]
+		[PartNumber("VN8366YD")]
 		public string IDTAPR_UID;
 
 		[FieldBinding("IDCAPP___UID", null, false, false, "Id Contenuto Applicazione")]
-		[FieldRuleString(fieldType: "UID", required: true)]
-		[ParentBinding(parentType: typeof(CAPP))]
-		[PartNumber(value: "VN6366YD")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(CAPP))]
+		[PartNumber("VN6366YD")]
 		public string IDCAPP_UID;
 
-		[FieldBinding(fieldName: "IDRUOCMS_UID", fieldLabel: "Id Ruolo CMS")]
-		[FieldRuleString(fieldType: "UID", required: true)]
-		[ParentBinding(parentType: typeof(RUOL))]
-		[PartNumber(value: "VN7366YD")]
+		[FieldBinding("IDRUOCMS_UID", null, true, true, "Id Ruolo CMS")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(RUOL))]
+		[PartNumber("VN7366YD")]
 		public string IDRUOCMS_UID;
 
 		/// <summary>
@@ -53,7 +52,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 					INPUT_ID_CONTENUTO_APP = { Value = IDCAPP_UID },
 					INPUT_ID_RUOLO_CMS = { Value = IDRUOCMS_UID },
 					INPUT_ID_PRIV_TIP_CONT_APP = { Value = IDTAPR_UID }
-				}, theSqlTransaction: theSqlTransaction, theCustomTable: out lTabella, theErrorMessage: out theErrorMessage)) {
+				}, theTransaction: theSqlTransaction, theDataTable: out lTabella, theErrorMessage: out theErrorMessage)) {
 					throw new ErrorMessageException(theErrorMessage);
 				}
 
@@ -115,7 +114,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 					var lTabella = new DataTable();
 					if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new LISTRUOLICONTENUTOAPPLICAZIONE() {
 						INPUT_ID_TIPO_APPLICAZIONE = { Value = lIDTipoApplicazione.ID_RGD }
-					}, theCustomTable: out lTabella, theErrorMessage: out theErrorMessage)) {
+					}, theDataTable: out lTabella, theErrorMessage: out theErrorMessage)) {
 						throw new ErrorMessageException(theErrorMessage);
 					}
 
@@ -123,7 +122,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 					// the shown text of a choice.
 					foreach (DataRow lRigaTabella in lTabella.Rows) {
 						var lTipoApplicazionePrivilegio = new TAPR();
-						lTipoApplicazionePrivilegio.LoadFromDataRow(theRow: lRigaTabella);
+						lTipoApplicazionePrivilegio.LoadFromDataRow(theDataRow: lRigaTabella);
 						theListaPrivilegiTipoApplicazione.Add(new KeyValuePair<object, string>(lTipoApplicazionePrivilegio.ID_RGD, lTipoApplicazionePrivilegio.NOME_TXG));
 					}
 				}

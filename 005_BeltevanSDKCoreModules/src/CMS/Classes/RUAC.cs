@@ -5,34 +5,33 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 	using System.Data.SqlClient;
 	using Taldaro.SDK.Core;	
 	using Beltevan.SDK.Core.Platform.Data;
-	using Beltevan.SDK.Core.Platform.Application;
 	using Beltevan.SDK.Core.Modules.CMS.Queries;
 
 	/// <summary>
 	/// Links an account to a role; both parent ids are required.
 	/// </summary>
-	[TableBinding(tableName: "MDL_CMS_RUAC", isUsingUid: false)]
-	[ModelNumber(value: "MSTMDL-PRJ-ERP-CMS-RUAC")]
+	[TableBinding("MDL_CMS_RUAC")]
+	[ModelNumber("MSTMDL-PRJ-ERP-CMS-RUAC")]
 	public class RUAC : BoundEntity {
 
-		[FieldBinding(fieldName: "IDACCOUN_UID", fieldLabel: "Id Account CMS")]
-		[FieldRuleString(fieldType: "UID", required: true)]
-		[ParentBinding(parentType: typeof(ACCN))]
-		[PartNumber(value: "LN1366ID")]
+		[FieldBinding("IDACCOUN_UID", null, true, true, "Id Account CMS")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(ACCN))]
+		[PartNumber("LN1366ID")]
 		public string IDACCOUN_UID;
 
-		[FieldBinding(fieldName: "IDRUOLO__UID", fieldLabel: "Id Ruolo")]
-		[FieldRuleString(fieldType: "UID", required: true)]
-		[ParentBinding(parentType: typeof(RUOL))]
-		[PartNumber(value: "LN2366ID")]
+		[FieldBinding("IDRUOLO__UID", null, true, true, "Id Ruolo")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(RUOL))]
+		[PartNumber("LN2366ID")]
 		public string IDRUOLO_UID;
 
 		/// <summary>
 		/// When the value is not set, the database fills the creation date with GETDATE().
 		/// </summary>
 		[FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
-		[FieldRuleDate(fieldType: "DTR")]
-		[PartNumber(value: "LN0366ID")]
+		[FieldRuleDate("DTR", false, 0L)]
+		[PartNumber("LN0366ID")]
 		public System.DateTime? REGDATA_DTR;
 	}
 }

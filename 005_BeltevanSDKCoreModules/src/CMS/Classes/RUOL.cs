@@ -6,36 +6,35 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 	using System.Data.SqlClient;
 	using Taldaro.SDK.Core;	
 	using Beltevan.SDK.Core.Platform.Data;
-	using Beltevan.SDK.Core.Platform.Application;
 	using Beltevan.SDK.Core.Modules.CMS.Queries;
 	using Beltevan.SDK.Core.Modules.PRI.Classes;
 
 	/// <summary>
 	/// Role with a required name and an optional code that GetIdByCodice can search by.
 	/// </summary>
-	[TableBinding(tableName: "MDL_CMS_RUOL", isUsingUid: false)]
-	[ModelNumber(value: "MSTMDL-PRJ-ERP-CMS-RUOL")]
+	[TableBinding("MDL_CMS_RUOL")]
+	[ModelNumber("MSTMDL-PRJ-ERP-CMS-RUOL")]
 	public class RUOL : BoundEntity {
 
-		[FieldBinding(fieldName: "IDINFO___UID", fieldLabel: "Id Informativa Privacy", nullable: true)]
-		[FieldRuleString(fieldType: "UID", required: false)]
-		[ParentBinding(parentType: typeof(INFO))]
-		[PartNumber(value: "SN7376FD")]
+		[FieldBinding("IDINFO___UID", null, true, true, "Id Informativa Privacy")]
+		[FieldRuleString("UID", false)]
+		[ParentBinding(typeof(INFO))]
+		[PartNumber("SN7376FD")]
 		public string IDINFO_UID;
 
-		[FieldBinding(fieldName: "CODICE___TXG", fieldLabel: "Codice", nullable: true)]
-		[FieldRuleString(fieldType: "TXG", required: false)]
-		[PartNumber(value: "XN1366RD")]
+		[FieldBinding("CODICE___TXG", null, true, true, "Codice")]
+		[FieldRuleString("TXG", false)]
+		[PartNumber("XN1366RD")]
 		public string CODICE_TXG;
 
-		[FieldBinding(fieldName: "NOME_____TXG", fieldLabel: "Nome")]
-		[FieldRuleString(fieldType: "TXG", required: true)]
-		[PartNumber(value: "JN1366ID")]
+		[FieldBinding("NOME_____TXG", null, true, true, "Nome")]
+		[FieldRuleString("TXG", true)]
+		[PartNumber("JN1366ID")]
 		public string NOME_TXG;
 
 		[FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
-		[FieldRuleDate(fieldType: "DTR")]
-		[PartNumber(value: "JN2366ID")]
+		[FieldRuleDate("DTR", false, 0L)]
+		[PartNumber("JN2366ID")]
 		public System.DateTime? REGDATA_DTR;
 
 		#region Sovrascrittura procedure
@@ -77,7 +76,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 
 				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new GETRUOLOBYCODICE() {
 					INPUT_CODICE = { Value = theCodice }
-				}, theCustomTable: out lTabella, theErrorMessage: out theErrorMessage)) {
+				}, theDataTable: out lTabella, theErrorMessage: out theErrorMessage)) {
 					throw new ErrorMessageException(theErrorMessage);
 				}
 

@@ -4,13 +4,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Collections;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Database;
-using Beltevan.SDK.Core.Modules.CMS.Agents;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Platform.Data.Deprecated;
 
 namespace Beltevan.SDK.Core.Modules.CMS.Classes
 {

@@ -6,9 +6,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Net;
-using D360V4.Core;
-using D360V4.Service;
 using Beltevan.SDK.Core.Modules.CMS;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 namespace Beltevan.SDK.Core.Modules.CMS.Classes
@@ -271,7 +268,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
 				// The new section must be created first, because its ID_RGD becomes the parent id
 				// for every copied child.
-				if (oSezioneNuova.Create(theSqlTransaction, out theErrorMessage) != OperationResult.OK)
+				if (oSezioneNuova.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					throw new ErrorMessageException(theErrorMessage);
 
 				//CSTA
@@ -384,7 +381,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				oTemplate.POSMEDIA_ING = tabSEZN.Rows.Count == 0 ? 0 : somma / tabSEZN.Rows.Count;
 
 				//Aggiorno
-				if (oTemplate.Update(theSqlTransaction, out theErrorMessage) != OperationResult.OK) throw (new ErrorMessageException(theErrorMessage));
+				if (oTemplate.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw (new ErrorMessageException(theErrorMessage));
 
 				return true;
 			}

@@ -1,13 +1,9 @@
 using System.Data.SqlClient;
 using System;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Collections;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Database;
-using Beltevan.SDK.Core.Modules.CMS.Agents;
 using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Platform.Data.Deprecated;
 		
 namespace Beltevan.SDK.Core.Modules.CMS.Classes
 {
@@ -76,7 +72,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				}
 				theNewStile.TAG_TXC=TAG_TXC;
 				theNewStile.CLASSE_TXG=CLASSE_TXG;
-				if(theNewStile.Create(theSqlTransaction,out theErrorMessage)!=CreateResult.Created)
+				if(theNewStile.Create(theSqlTransaction,out theErrorMessage)!=BoundEntity.CreateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}

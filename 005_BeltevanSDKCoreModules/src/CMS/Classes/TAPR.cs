@@ -5,7 +5,6 @@ using Taldaro.Licence.Core;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.CMS;
-using Beltevan.SDK.Core.Modules.CMS.UserInterface;
 
 namespace Beltevan.SDK.Core.Modules.CMS.Classes
 {

@@ -14,125 +14,125 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
     public class TEMP : BoundEntity
     {
         // Id Pagina di Login
-        [FieldBinding("IDPAGINA_UID", null, true, true, "Id Pagina di Login", null)]
+        [FieldBinding("IDPAGINA_UID", null, true, true, "Id Pagina di Login")]
         [FieldRuleString("UID", false, null)]
         [ParentBinding(typeof(PAGN))]
         [PartNumber("WN8376CD")]
         public string IDPAGINA_UID;
 
         // Id Sito Web
-        [FieldBinding("IDSITWEB_UID", null, false, false, "Id Sito Web", null)]
+        [FieldBinding("IDSITWEB_UID", null, false, false, "Id Sito Web")]
         [FieldRuleString("UID", true, null)]
         [ParentBinding(typeof(SITW))]
         [PartNumber("CN1366JD")]
         public string IDSITWEB_UID;
 
         // Id Pagina Permessi Insufficienti
-        [FieldBinding("IDPAGPIN_UID", null, true, true, "Id Pagina Permessi Insufficienti", null)]
+        [FieldBinding("IDPAGPIN_UID", null, true, true, "Id Pagina Permessi Insufficienti")]
         [FieldRuleString("UID", false, null)]
         [ParentBinding(typeof(PAGN))]
         [PartNumber("DN7376DD")]
         public string IDPAGPIN_UID;
 
         // Id Template Padre
-        [FieldBinding("IDTEMPL__UID", null, true, false, "Id Template Padre", null)]
+        [FieldBinding("IDTEMPL__UID", null, true, false, "Id Template Padre")]
         [FieldRuleString("UID", false, null)]
         [ParentBinding(typeof(TEMP))]
         [PartNumber("CN2366JD")]
         public string IDTEMPL_UID;
 
         // Suffisso HTML
-        [FieldBinding("HTMLSUFF_TXX", null, true, true, "Suffisso HTML", null)]
+        [FieldBinding("HTMLSUFF_TXX", null, true, true, "Suffisso HTML")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("FN5376ED")]
         public string HTMLSUFF_TXX;
 
         // Posizione testo pagina
-        [FieldBinding("POSTXTPA_ING", null, true, true, "Posizione testo pagina", null)]
+        [FieldBinding("POSTXTPA_ING", null, true, true, "Posizione testo pagina")]
         [FieldRuleNumeric("ING", 0)]
         [PartNumber("DN3366UD")]
         public Int64 POSTXTPA_ING;
 
         // Data Creazione Record
-        [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record", null)]
+        [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
         [FieldRuleDate("DTR", true, 0)]
         [PartNumber("BN5366JD")]
         public DateTime? REGDATA_DTR;
 
         // Prefisso HTML
-        [FieldBinding("HTMLPREF_TXX", null, true, true, "Prefisso HTML", null)]
+        [FieldBinding("HTMLPREF_TXX", null, true, true, "Prefisso HTML")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("FN4376ED")]
         public string HTMLPREF_TXX;
 
         // Posizione Media delle Sezioni
-        [FieldBinding("POSMEDIA_ING", null, true, false, "Posizione Media delle Sezioni", null)]
+        [FieldBinding("POSMEDIA_ING", null, true, false, "Posizione Media delle Sezioni")]
         [FieldRuleNumeric("ING", 0)]
         [PartNumber("PN7366JD")]
         public Int64 POSMEDIA_ING;
 
         // Keywords HTML
-        [FieldBinding("HTMLKEY__TXX", null, true, true, "Keywords HTML", null)]
+        [FieldBinding("HTMLKEY__TXX", null, true, true, "Keywords HTML")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("CN0366JD")]
         public string HTMLKEY_TXX;
 
         // Tag HTML
-        [FieldBinding("HTMLTAG__TXC", null, true, true, "Tag HTML", null)]
+        [FieldBinding("HTMLTAG__TXC", null, true, true, "Tag HTML")]
         [FieldRuleString(0, 50, null, false, null)]
         [PartNumber("NN0376BD")]
         public string HTMLTAG_TXC;
 
         // Titolo HTML
-        [FieldBinding("HTMLTIT__TXX", null, true, true, "Titolo HTML", null)]
+        [FieldBinding("HTMLTIT__TXX", null, true, true, "Titolo HTML")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("BN8366JD")]
         public string HTMLTIT_TXX;
 
         // Nome
-        [FieldBinding("NOME_____TXG", null, true, true, "Nome", null)]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [FieldRuleString("TXG", true, null)]
         [PartNumber("BN6366JD")]
         public string NOME_TXG;
 
         // Descrizione HTML
-        [FieldBinding("HTMLDESC_TXX", null, true, true, "Descrizione HTML", null)]
+        [FieldBinding("HTMLDESC_TXX", null, true, true, "Descrizione HTML")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("BN9366JD")]
         public string HTMLDESC_TXX;
 
         // Id HTML Testo pagina
-        [FieldBinding("IDHTMLPA_TXG", null, true, true, "Id HTML Testo pagina", null)]
+        [FieldBinding("IDHTMLPA_TXG", null, true, true, "Id HTML Testo pagina")]
         [FieldRuleString("TXG", false, null)]
         [PartNumber("DN6366UD")]
         public string IDHTMLPA_TXG;
 
         // Head Html Pagina
-        [FieldBinding("HTMLHEAD_TXX", null, true, true, "Head Html Pagina", null)]
+        [FieldBinding("HTMLHEAD_TXX", null, true, true, "Head Html Pagina")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("ON5366UD")]
         public string HTMLHEAD_TXX;
 
         // Testo CSS
-        [FieldBinding("CSS______TXX", null, true, true, "Testo CSS", null)]
+        [FieldBinding("CSS______TXX", null, true, true, "Testo CSS")]
         [FieldRuleString("TXX", false, null)]
         [PartNumber("BN7366JD")]
         public string CSS_TXX;
 
         // Classe HTML Testo Pagina
-        [FieldBinding("CLASHTMP_TXG", null, true, true, "Classe HTML Testo Pagina", null)]
+        [FieldBinding("CLASHTMP_TXG", null, true, true, "Classe HTML Testo Pagina")]
         [FieldRuleString("TXG", false, null)]
         [PartNumber("DN7366UD")]
         public string CLASHTMP_TXG;
 
         // MIME Type
-        [FieldBinding("MIMETYPE_TXG", null, true, true, "MIME Type", null)]
+        [FieldBinding("MIMETYPE_TXG", null, true, true, "MIME Type")]
         [FieldRuleString("TXG", false, null)]
         [PartNumber("YN6376DD")]
         public string MIMETYPE_TXG;
 
         // Livello
-        [FieldBinding("LIVELLO__ING", null, true, false, "Livello", null)]
+        [FieldBinding("LIVELLO__ING", null, true, false, "Livello")]
         [FieldRuleNumeric("ING", 0)]
         [PartNumber("KN0366JD")]
         public Int64 LIVELLO_ING;

@@ -1,10 +1,6 @@
 using System;
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.Modules.CMS.Tables;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Helpers;
-using Beltevan.SDK.Core.Platform.Database;
-using Beltevan.SDK.Core.Interfaces;
 
 namespace Beltevan.SDK.Core.Modules.CMS.Queries
 {

@@ -5,7 +5,7 @@ using Beltevan.SDK.Core.Platform.Data;
 namespace Beltevan.SDK.Core.Modules.CMS.Queries
 {
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDEVENTIISCRIZIONEAPERTA")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Seleziona Appuntamenti considerati aperti entro le 48 ore dalla data di inizio")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Seleziona Appuntamenti considerati aperti entro le 48 ore dalla data di inizio")]
     public class FINDEVENTIISCRIZIONEAPERTA : SqlQueryBase
     {
 

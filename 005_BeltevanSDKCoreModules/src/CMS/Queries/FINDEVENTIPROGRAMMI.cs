@@ -5,7 +5,7 @@ using Beltevan.SDK.Core.Platform.Data;
 namespace Beltevan.SDK.Core.Modules.CMS.Queries
 {
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDEVENTIPROGRAMMI")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Seleziona Programmi di specifici appuntamenti selezionati in base ai parametri in entrata")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Seleziona Programmi di specifici appuntamenti selezionati in base ai parametri in entrata")]
     public class FINDEVENTIPROGRAMMI : SqlQueryBase
     {
 

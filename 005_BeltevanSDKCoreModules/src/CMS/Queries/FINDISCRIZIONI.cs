@@ -5,7 +5,7 @@ using Beltevan.SDK.Core.Platform.Data;
 namespace Beltevan.SDK.Core.Modules.CMS.Queries
 {
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDISCRIZIONI")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Ricerca delle Iscrizioni di un determinato appuntamento")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca delle Iscrizioni di un determinato appuntamento")]
     public class FINDISCRIZIONI : SqlQueryBase
     {
 

@@ -5,7 +5,7 @@ using Beltevan.SDK.Core.Platform.Data;
 namespace Beltevan.SDK.Core.Modules.CMS.Queries
 {
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDISCRIZIONICOUNT")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Conteggio delle Iscrizioni verificate e non verificate di un appuntamento")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Conteggio delle Iscrizioni verificate e non verificate di un appuntamento")]
     public class FINDISCRIZIONICOUNT : SqlQueryBase
     {
 

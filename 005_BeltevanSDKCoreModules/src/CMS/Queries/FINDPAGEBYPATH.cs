@@ -9,7 +9,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries
     /// as NULL.
     /// </summary>
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDPAGEBYPATH")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Ricerca di Pagine in base al percorso")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca di Pagine in base al percorso")]
     public class FINDPAGEBYPATH : SqlQueryBase
     {
 

@@ -9,7 +9,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries
     /// receives NULL for the missing one.
     /// </summary>
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDRESOURCEBYNAME")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Ricerca della Risorsa del Sito in base al nome")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca della Risorsa del Sito in base al nome")]
     public class FINDRESOURCEBYNAME : SqlQueryBase
     {
         #region OUTPUT

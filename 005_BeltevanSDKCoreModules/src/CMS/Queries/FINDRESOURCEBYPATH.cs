@@ -9,7 +9,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries
     /// that input.
     /// </summary>
     [ModelNumber("TELNEREX-PRJ-ERP-CMS-QRY-FINDRESOURCEBYPATH")]
-    [QueryBinding(Data.QueryBinding.QueryTypes.Query, "Seleziona FPTR delle Risorse di un Sito tramite percorso")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Seleziona FPTR delle Risorse di un Sito tramite percorso")]
     public class FINDRESOURCEBYPATH : SqlQueryBase
     {
 

@@ -4,7 +4,6 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries {
     using System.Data.SqlClient;
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
-    using Beltevan.SDK.Core.Modules.CMS.Entities;
 
     /// <summary>
     /// Three inputs, all bound as SQL parameters rather than spliced into the query text. Each

@@ -4,7 +4,6 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries {
     using System.Data.SqlClient;
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
-    using Beltevan.SDK.Core.Modules.CMS.Entities;
 
     [ModelNumber(@"TELNEREX-PRJ-ERP-CMS-QRY-GETACCOUNTBYUSERNAME")]
     [QueryBinding(QueryBinding.QueryTypes.Query, @"Seleziona un Account in base alla username")]

@@ -4,7 +4,6 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries {
     using System.Data.SqlClient;
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
-    using Beltevan.SDK.Core.Modules.CMS.Entities;
 
     [ModelNumber(@"TELNEREX-PRJ-ERP-CMS-QRY-GETAREEULTPOS")]
     [QueryBinding(QueryBinding.QueryTypes.Query, @"Restituisce l'ultima posizione delle aree di un menù")]

@@ -12,29 +12,29 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     /// Record of the top level of the ATECO classification; each child level created by the import
     /// refers back to it through the identifier it gets here.
     /// </summary>
-    [TableBinding("MDL_CNT_ATES", DeletionControl = false, CanCreateFromData = true)]
+    [TableBinding("MDL_CNT_ATES")]
     [ModelNumber("MSTMDL-PRJ-ERP-CNT-ATES")]
     public class ATES : BoundEntity
     {
         #region Binding
 
-        [FieldBinding("ATTIVA___SNG", Caption = "Attiva", Read = true, Write = true)]
-        [FieldRuleBoolean("SNG", Compulsory = false)]
+        [FieldBinding("ATTIVA___SNG", null, true, true, "Attiva")]
+        [FieldRuleBoolean("SNG")]
         [PartNumber("EN0396BD")]
         public bool ATTIVA_SNG;
 
-        [FieldBinding("CODICE___TXC", Caption = "Codice", Read = false, Write = false)]
-        [FieldRuleString(Suffix = "TXC", SizeMin = 0, SizeMax = 255, Compulsory = true)]
+        [FieldBinding("CODICE___TXC", null, false, false, "Codice")]
+        [FieldRuleString("TXC", 0, 255, null, true, null)]
         [PartNumber("EN1396BD")]
         public string CODICE_TXC;
 
-        [FieldBinding("TITOLO___TXG", Caption = "Titolo", Read = false, Write = false)]
-        [FieldRuleString(Suffix = "TXG", Compulsory = true)]
+        [FieldBinding("TITOLO___TXG", null, false, false, "Titolo")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("EN2396BD")]
         public string TITOLO_TXG;
 
-        [FieldBinding("DESCRIZ__TXX", Caption = "Descrizione", Read = false, Write = false)]
-        [FieldRuleString(Suffix = "TXX", Compulsory = false)]
+        [FieldBinding("DESCRIZ__TXX", null, false, false, "Descrizione")]
+        [FieldRuleString("TXX", false)]
         [PartNumber("EN3396BD")]
         public string DESCRIZ_TXX;
 
@@ -328,7 +328,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     theATES.TITOLO_TXG           = theTitoloSezione;
                     theATES.DESCRIZ_TXX          = theDescrizioneSezione;
 
-                    if (theATES.Create(out theErrorMessage) != RecordCreationResult.Success)
+                    if (theATES.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

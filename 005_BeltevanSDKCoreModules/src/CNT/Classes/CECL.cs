@@ -9,34 +9,34 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     /// Balance-sheet class record whose position is given by class, item and sub-item codes, each
     /// up to 10 characters.
     /// </summary>
-    [TableBinding("MDL_CNT_CECL", DeletionControl = false, CanCreateFromData = true)]
+    [TableBinding("MDL_CNT_CECL")]
     [ModelNumber("MSTMDL-PRJ-ERP-CNT-CECL")]
     public class CECL : BoundEntity
     {
         #region Binding
 
-        [FieldBinding("DESCRIZ__TXG", Caption = "Descrizione", Read = true, Write = true)]
-        [FieldRuleString("TXG", Compulsory = true)]
+        [FieldBinding("DESCRIZ__TXG", null, true, true, "Descrizione")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("WN4386XD")]
         public string DESCRIZ_TXG;
 
-        [FieldBinding("ATTIVO___SNG", Caption = "Attivo", Read = true, Write = true)]
-        [FieldRuleBoolean("SNG", Compulsory = false)]
+        [FieldBinding("ATTIVO___SNG", null, true, true, "Attivo")]
+        [FieldRuleBoolean("SNG")]
         [PartNumber("WN5386XD")]
         public bool ATTIVO_SNG;
 
-        [FieldBinding("CLASSE___TXC", Caption = "Classe", Read = true, Write = true)]
-        [FieldRuleString("TXC", SizeMin = 0, SizeMax = 10, Compulsory = true)]
+        [FieldBinding("CLASSE___TXC", null, true, true, "Classe")]
+        [FieldRuleString("TXC", 0, 10, null, true, null)]
         [PartNumber("WN6386XD")]
         public string CLASSE_TXC;
 
-        [FieldBinding("VOCE_____TXC", Caption = "Voce", Read = true, Write = true)]
-        [FieldRuleString("TXC", SizeMin = 0, SizeMax = 10, Compulsory = false)]
+        [FieldBinding("VOCE_____TXC", null, true, true, "Voce")]
+        [FieldRuleString("TXC", 0, 10, null, false, null)]
         [PartNumber("WN7386XD")]
         public string VOCE_TXC;
 
-        [FieldBinding("SOTTVOCE_TXC", Caption = "Sottovoce", Read = true, Write = true)]
-        [FieldRuleString("TXC", SizeMin = 0, SizeMax = 10, Compulsory = false)]
+        [FieldBinding("SOTTVOCE_TXC", null, true, true, "Sottovoce")]
+        [FieldRuleString("TXC", 0, 10, null, false, null)]
         [PartNumber("WN8386XD")]
         public string SOTTVOCE_TXC;
 

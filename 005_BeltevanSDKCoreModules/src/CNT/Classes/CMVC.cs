@@ -8,31 +8,31 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     /// <summary>
     /// Cost item that belongs to a cost group and is always shown together with it.
     /// </summary>
-    [TableBinding("MDL_CNT_CMVC", DeletionControl = false, CanCreateFromData = true)]
+    [TableBinding("MDL_CNT_CMVC")]
     [ModelNumber("MSTMDL-PRJ-ERP-CNT-CMVC")]
     public class CMVC : BoundEntity
     {
         #region Binding
 
 
-        [FieldBinding("IDCGRU___UID", Caption = "Id Gruppo di Costo", Read = false, Write = false)]
-        [FieldRuleString("UID", Compulsory = true)]
+        [FieldBinding("IDCGRU___UID", null, false, false, "Id Gruppo di Costo")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(CGRU))]
         [PartNumber("VN2386XD")]
         public string IDCGRU_UID;
 
-        [FieldBinding("ATTIVO___SNG", Caption = "Attivo", Read = true, Write = true)]
-        [FieldRuleBoolean("SNG", Compulsory = false)]
+        [FieldBinding("ATTIVO___SNG", null, true, true, "Attivo")]
+        [FieldRuleBoolean("SNG")]
         [PartNumber("VN3386XD")]
         public bool ATTIVO_SNG;
 
-        [FieldBinding("CODICE___TXC", Caption = "Codice", Read = true, Write = true)]
-        [FieldRuleString("TXC", SizeMin = 0, SizeMax = 50, Compulsory = false)]
+        [FieldBinding("CODICE___TXC", null, true, true, "Codice")]
+        [FieldRuleString("TXC", 0, 50, null, false, null)]
         [PartNumber("VN4386XD")]
         public string CODICE_TXC;
 
-        [FieldBinding("NOME_____TXG", Caption = "Nome", Read = true, Write = true)]
-        [FieldRuleString("TXG", Compulsory = true)]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("VN5386XD")]
         public string NOME_TXG;
 

@@ -19,52 +19,52 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     {
         #region Fields
 
-        [FieldBinding("IDCATEG__UID", null, isRequired: true, isIndex: true, label: "Id Categoria Cespiti"), FieldRuleString("UID", isKey: true), ParentBinding(typeof(CATE)), PartNumber("BN5366QD")]
+        [FieldBinding("IDCATEG__UID", null, true, true, "Id Categoria Cespiti"), FieldRuleString("UID", false), ParentBinding(typeof(CATE)), PartNumber("BN5366QD")]
         public string IDCATEG_UID;
 
-        [FieldBinding("NOME_____TXG", null, isRequired: true, isIndex: true, label: "Nome"), FieldRuleString("TXG", isKey: true), PartNumber("BN6366QD")]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome"), FieldRuleString("TXG", false), PartNumber("BN6366QD")]
         public string NOME_TXG;
 
-        [FieldBinding("NUMERO___ING", null, isRequired: true, isIndex: true, label: "Numero"), FieldRuleNumeric("ING"), PartNumber("BN7366QD")]
+        [FieldBinding("NUMERO___ING", null, true, true, "Numero"), FieldRuleNumeric("ING"), PartNumber("BN7366QD")]
         public long NUMERO_ING;
 
-        [FieldBinding("PRODUTT__TXG", null, isRequired: true, isIndex: true, label: "Produttore"), FieldRuleString("TXG"), PartNumber("BN8366QD")]
+        [FieldBinding("PRODUTT__TXG", null, true, true, "Produttore"), FieldRuleString("TXG"), PartNumber("BN8366QD")]
         public string PRODUTT_TXG;
 
-        [FieldBinding("MODELLO__TXG", null, isRequired: true, isIndex: true, label: "Modello"), FieldRuleString("TXG"), PartNumber("BN9366QD")]
+        [FieldBinding("MODELLO__TXG", null, true, true, "Modello"), FieldRuleString("TXG"), PartNumber("BN9366QD")]
         public string MODELLO_TXG;
 
-        [FieldBinding("NUMSERIE_TXG", null, isRequired: true, isIndex: true, label: "Numero di Serie"), FieldRuleString("TXG"), PartNumber("CN0366QD")]
+        [FieldBinding("NUMSERIE_TXG", null, true, true, "Numero di Serie"), FieldRuleString("TXG"), PartNumber("CN0366QD")]
         public string NUMSERIE_TXG;
 
-        [FieldBinding("DATAACQ__DTC", null, isRequired: true, isIndex: true, label: "Data di Acquisto"), FieldRuleDate(), PartNumber("CN1366QD")]
+        [FieldBinding("DATAACQ__DTC", null, true, true, "Data di Acquisto"), FieldRuleDate(), PartNumber("CN1366QD")]
         public DateTime? DATAACQ_DTC;
 
-        [FieldBinding("DATAVEN__DTC", null, isRequired: true, isIndex: true, label: "Data di Vendita"), FieldRuleDate(isRequired: false), PartNumber("CN2366QD")]
+        [FieldBinding("DATAVEN__DTC", null, true, true, "Data di Vendita"), FieldRuleDate("DTC", false, 0L), PartNumber("CN2366QD")]
         public DateTime? DATAVEN_DTC;
 
-        [FieldBinding("IMPACQUI_IMP", null, isRequired: true, isIndex: true, label: "Importo di Acquisto"), FieldRuleNumeric("IMP"), PartNumber("CN3366QD")]
+        [FieldBinding("IMPACQUI_IMP", null, true, true, "Importo di Acquisto"), FieldRuleNumeric("IMP"), PartNumber("CN3366QD")]
         public decimal IMPACQUI_IMP;
 
-        [FieldBinding("IMPABILE_IMP", null, isRequired: true, isIndex: false, label: "Importo Ammortabile"), FieldRuleNumeric("IMP"), PartNumber("CN4366QD")]
+        [FieldBinding("IMPABILE_IMP", null, true, true, "Importo Ammortabile"), FieldRuleNumeric("IMP"), PartNumber("CN4366QD")]
         public decimal IMPABILE_IMP;
 
-        [FieldBinding("IMPATATO_IMP", null, isRequired: true, isIndex: false, label: "Importo Ammortato"), FieldRuleNumeric("IMP"), PartNumber("CN5366QD")]
+        [FieldBinding("IMPATATO_IMP", null, true, true, "Importo Ammortato"), FieldRuleNumeric("IMP"), PartNumber("CN5366QD")]
         public decimal IMPATATO_IMP;
 
-        [FieldBinding("IMPAMRES_IMP", null, isRequired: true, isIndex: false, label: "Importo Ammortabile Residuo"), FieldRuleNumeric("IMP"), PartNumber("CN6366QD")]
+        [FieldBinding("IMPAMRES_IMP", null, true, true, "Importo Ammortabile Residuo"), FieldRuleNumeric("IMP"), PartNumber("CN6366QD")]
         public decimal IMPAMRES_IMP;
 
-        [FieldBinding("IMPVEND__IMP", null, isRequired: true, isIndex: true, label: "Importo Vendita"), FieldRuleNumeric("IMP"), PartNumber("CN7366QD")]
+        [FieldBinding("IMPVEND__IMP", null, true, true, "Importo Vendita"), FieldRuleNumeric("IMP"), PartNumber("CN7366QD")]
         public decimal IMPVEND_IMP;
 
-        [FieldBinding("IMPPLUSV_IMP", null, isRequired: true, isIndex: false, label: "Importo Plusvalenza"), FieldRuleNumeric("IMP"), PartNumber("CN8366QD")]
+        [FieldBinding("IMPPLUSV_IMP", null, true, true, "Importo Plusvalenza"), FieldRuleNumeric("IMP"), PartNumber("CN8366QD")]
         public decimal IMPPLUSV_IMP;
 
-        [FieldBinding("COEFFCAT_NMC", null, isRequired: true, isIndex: false, label: "Coefficiente di Ammortamento della Categoria"), FieldRuleNumeric(-999999999999L, 999999999999L, 2, 0d), PartNumber("CN9366QD")]
+        [FieldBinding("COEFFCAT_NMC", null, true, true, "Coefficiente di Ammortamento della Categoria"), FieldRuleNumeric(-999999999999L, 999999999999L, 2, 0d), PartNumber("CN9366QD")]
         public decimal COEFFCAT_NMC;
 
-        [FieldBinding("COEFDPEF_NMC", null, isRequired: true, isIndex: true, label: "Coefficiente di Ammortamento DPEF"), FieldRuleNumeric(-999999999999L, 999999999999L, 2, 0d), PartNumber("DN0366QD")]
+        [FieldBinding("COEFDPEF_NMC", null, true, true, "Coefficiente di Ammortamento DPEF"), FieldRuleNumeric(-999999999999L, 999999999999L, 2, 0d), PartNumber("DN0366QD")]
         public decimal COEFDPEF_NMC;
 
         #endregion
@@ -261,7 +261,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 // Any result other than Ok, including a rejection by OnBeforeUpdate, is raised as
                 // an error.
-                if (this.Update(theSqlTransaction, out theErrorMessage) != SqlNonQueryResult.Ok)
+                if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -15,10 +15,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     {
         #region Fields
 
-        [FieldBinding("IDCESPIT_UID", null, isRequired: false, isIndex: false, label: "Id Cespite"), FieldRuleString("UID", true), ParentBinding(typeof(CESP)), PartNumber("HN0366QD")]
+        [FieldBinding("IDCESPIT_UID", null, true, true, "Id Cespite"), FieldRuleString("UID", true), ParentBinding(typeof(CESP)), PartNumber("HN0366QD")]
         public string IDCESPIT_UID;
 
-        [FieldBinding("IDRGFATT_UID", null, isRequired: false, isIndex: true, label: "Id Riga Fattura Attiva"), FieldRuleString("UID", true), ParentBinding(typeof(FARG)), PartNumber("HN1366QD")]
+        [FieldBinding("IDRGFATT_UID", null, true, true, "Id Riga Fattura Attiva"), FieldRuleString("UID", true), ParentBinding(typeof(FARG)), PartNumber("HN1366QD")]
         public string IDRGFATT_UID;
 
         #endregion

@@ -15,10 +15,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     {
         #region Fields
 
-        [FieldBinding("IDCESPIT_UID", null, isRequired: false, isIndex: false, label: "Id Cespite"), FieldRuleString("UID", true), ParentBinding(typeof(CESP)), PartNumber("HN3366QD")]
+        [FieldBinding("IDCESPIT_UID", null, true, true, "Id Cespite"), FieldRuleString("UID", true), ParentBinding(typeof(CESP)), PartNumber("HN3366QD")]
         public string IDCESPIT_UID;
 
-        [FieldBinding("IDRGFPAS_UID", null, isRequired: false, isIndex: true, label: "Id Riga Fattura Passiva"), FieldRuleString("UID", true), ParentBinding(typeof(FPRG)), PartNumber("HN4366QD")]
+        [FieldBinding("IDRGFPAS_UID", null, true, true, "Id Riga Fattura Passiva"), FieldRuleString("UID", true), ParentBinding(typeof(FPRG)), PartNumber("HN4366QD")]
         public string IDRGFPAS_UID;
 
         #endregion

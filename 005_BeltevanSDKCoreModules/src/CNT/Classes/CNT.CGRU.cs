@@ -16,13 +16,13 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     {
         #region Fields
 
-        [FieldBinding("ATTIVO___SNG", null, isRequired: true, isIndex: true, label: "Attivo"), FieldRuleBoolean("SNG"), PartNumber("ZN3376BD")]
+        [FieldBinding("ATTIVO___SNG", null, true, true, "Attivo"), FieldRuleBoolean("SNG"), PartNumber("ZN3376BD")]
         public bool ATTIVO_SNG;
 
-        [FieldBinding("NOME_____TXG", null, isRequired: true, isIndex: true, label: "Nome"), FieldRuleString("TXG", isKey: true), PartNumber("JN6356XD")]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome"), FieldRuleString("TXG", false), PartNumber("JN6356XD")]
         public string NOME_TXG;
 
-        [FieldBinding("CODICE___TXC", null, isRequired: true, isIndex: true, label: "Codice"), FieldRuleString(0, 50, null, false), PartNumber("SN1376LD")]
+        [FieldBinding("CODICE___TXC", null, true, true, "Codice"), FieldRuleString(0, 50, null, false), PartNumber("SN1376LD")]
         public string CODICE_TXC;
 
         #endregion

@@ -15,24 +15,24 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     {
         #region Binding
 
-        [FieldBinding("IDCESPIT_UID", Caption = "Id Cespite", Read = false, Write = false)]
-        [FieldRuleString("UID", Compulsory = true)]
+        [FieldBinding("IDCESPIT_UID", null, false, false, "Id Cespite")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(CESP))]
         [PartNumber("EN2366QD")]
         public string IDCESPIT_UID;
 
-        [FieldBinding("REGDATA__DTR", Caption = "Data di Creazione del Record", ValueExpression = "GETDATE()", Read = false, Write = false)]
-        [FieldRuleDate("DTR", OutputFormat = 0, Compulsory = true)]
+        [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data di Creazione del Record")]
+        [FieldRuleDate("DTR", true, 0L)]
         [PartNumber("EN3366QD")]
         public DateTime? REGDATA_DTR;
 
-        [FieldBinding("STATO____TXC", Caption = "Stato", Read = false, Write = true)]
-        [FieldRuleString("TXC", SizeMin = 0, SizeMax = 50, Compulsory = true)]
+        [FieldBinding("STATO____TXC", null, true, true, "Stato")]
+        [FieldRuleString("TXC", 0, 50, null, true, null)]
         [PartNumber("EN4366QD")]
         public string STATO_TXC;
 
-        [FieldBinding("NOTE_____TXX", Caption = "Note", Read = true, Write = true)]
-        [FieldRuleString("TXX", Compulsory = false)]
+        [FieldBinding("NOTE_____TXX", null, true, true, "Note")]
+        [FieldRuleString("TXX", false)]
         [PartNumber("EN5366QD")]
         public string NOTE_TXX;
 

@@ -9,7 +9,6 @@ using Beltevan.SDK.Core.Modules.CNT.Queries;
 using Beltevan.SDK.Core.Modules.ASS.Classes;
 using Beltevan.SDK.Core.Modules.ASS.Queries;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.SEG.Enums;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 
 
@@ -457,7 +456,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                         // The session must exist before the rows because each row stores its
                         // ID_RGD in IDSSTEST_UID.
-                        if (lSSTS.Create(out theErrorMessage) != OperationResult.Success) throw new ErrorMessageException(theErrorMessage);
+                        if (lSSTS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 
                         // Set once the session has been created. If a later row fails, the catch
@@ -539,7 +538,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 if (lIsSistema) lRILE.IDTIPSIS_UID = lIdComponenteSistema; else lRILE.IDTIPSIS_UID = null;
 
 
-                                if (lRILE.Create(out theErrorMessage) != OperationResult.Success) throw new ErrorMessageException(theErrorMessage);
+                                if (lRILE.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
                             }
 
@@ -601,7 +600,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                     // The session is created before the loop so every reading row can reference
                     // its ID_RGD.
-                    if (lSSTS.Create(out theErrorMessage) != OperationResult.Success) throw new ErrorMessageException(theErrorMessage);
+                    if (lSSTS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 
                     // Set before the rows are written. The catch resets it to false if any later
@@ -670,7 +669,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         lRILE.IDTIPSIS_UID = lIdSis != null ? lIdSis : null; 
                                                  
 
-                        if (lRILE.Create(out theErrorMessage) != OperationResult.Success) throw new ErrorMessageException(theErrorMessage);
+                        if (lRILE.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
                     }
 

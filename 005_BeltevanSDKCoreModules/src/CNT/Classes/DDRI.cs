@@ -11,7 +11,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     /// Share of a revenue-item rule assigned to a cost centre; the unique constraint allows a
     /// centre only once per rule.
     /// </summary>
-    [TableBinding("MDL_CNT_DDRI", DeletionControl = false, CanCreateFromData = true)]
+    [TableBinding("MDL_CNT_DDRI")]
     [ModelNumber("MSTMDL-PRJ-ERP-CNT-DDRI")]
     [UniqueConstraint("UN2376LD", Caption = "Voce di Ricavo - Centro di Ricavo")]
     public class DDRI : BoundEntity
@@ -135,8 +135,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
         #region Binding
 
-        [FieldBinding("IDCNRI___UID", Caption = "Id Centro di Ricavo", Read = false, Write = true)]
-        [FieldRuleString("UID", Compulsory = true)]
+        [FieldBinding("IDCNRI___UID", null, true, true, "Id Centro di Ricavo")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(CentriDiCosto))]
         [FieldUniqueConstraint("UN2376LD")]
         [PartNumber("GN8376LD")]
@@ -145,15 +145,15 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         /// <summary>
         /// The parent rule: the 100 limit applies across all records that share this value.
         /// </summary>
-        [FieldBinding("IDDDVR___UID", Caption = "Id Regola attribuzione Rapporto Altro Provento a Voce di Ricavo", Read = false, Write = false)]
-        [FieldRuleString("UID", Compulsory = true)]
+        [FieldBinding("IDDDVR___UID", null, false, false, "Id Regola attribuzione Rapporto Altro Provento a Voce di Ricavo")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(DDVR))]
         [FieldUniqueConstraint("UN2376LD")]
         [PartNumber("UN1376LD")]
         public string IDDDVR_UID;
 
-        [FieldBinding("PERCENT__ALI", Caption = "Percentuale", Read = true, Write = true)]
-        [FieldRuleNumeric("ALI", Compulsory = false)]
+        [FieldBinding("PERCENT__ALI", null, true, true, "Percentuale")]
+        [FieldRuleNumeric("ALI", 0)]
         [PartNumber("GN5376LD")]
         public decimal PERCENT_ALI = 0.000000M;
 

@@ -10,7 +10,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     /// Rule that assigns part of an income statement to a revenue item; the shares of all rules
     /// under one statement may add up to at most 100.
     /// </summary>
-    [TableBinding("MDL_CNT_DDVR", DeletionControl = false, CanCreateFromData = true)]
+    [TableBinding("MDL_CNT_DDVR")]
     [ModelNumber("MSTMDL-PRJ-ERP-CNT-DDVR")]
     public class DDVR : BoundEntity
     {
@@ -131,8 +131,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
         #region Binding
 
-        [FieldBinding("IDDDPR___UID", Caption = "Id Rapporto Altri Proventi", Read = false, Write = false)]
-        [FieldRuleString("UID", Compulsory = true)]
+        [FieldBinding("IDDDPR___UID", null, false, false, "Id Rapporto Altri Proventi")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(DDPR))]
         [PartNumber("TN9376LD")]
         public string IDDDPR_UID;
@@ -140,19 +140,19 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         /// <summary>
         /// The amount takes no part in the 100 check; only the percentage is summed.
         /// </summary>
-        [FieldBinding("IMPORTO__IMP", Caption = "Importo", Read = true, Write = true)]
-        [FieldRuleNumeric("IMP", Compulsory = false)]
+        [FieldBinding("IMPORTO__IMP", null, true, true, "Importo")]
+        [FieldRuleNumeric("IMP", 0)]
         [PartNumber("TN7376LD")]
         public decimal IMPORTO_IMP = 0.000000M;
 
-        [FieldBinding("IDRVOC___UID", Caption = "Id Voce di Ricavo", Read = false, Write = true)]
-        [FieldRuleString("UID", Compulsory = true)]
+        [FieldBinding("IDRVOC___UID", null, true, true, "Id Voce di Ricavo")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(RVOC))]
         [PartNumber("UN0376LD")]
         public string IDRVOC_UID;
 
-        [FieldBinding("PERCENT__ALI", Caption = "Percentuale", Read = true, Write = true)]
-        [FieldRuleNumeric("ALI", Compulsory = false)]
+        [FieldBinding("PERCENT__ALI", null, true, true, "Percentuale")]
+        [FieldRuleNumeric("ALI", 0)]
         [PartNumber("TN8376LD")]
         public decimal PERCENT_ALI = 0.000000M;
 

@@ -9,7 +9,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.GES.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Classes
 {

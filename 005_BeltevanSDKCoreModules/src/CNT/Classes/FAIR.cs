@@ -315,7 +315,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     // Aggiorno il sub budget commessa.
                     //
 
-                    if (theSBVR.UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateRawState.Success)
+                    if (theSBVR.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -419,7 +419,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     // Aggiorno il sub budget commessa.
                     //
                     
-                    if (theSBGR.UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateRawState.Success)
+                    if (theSBGR.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -520,7 +520,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     // Aggiorno il budget commessa.
                     //
 
-                    if (theBURI.UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateRawState.Success)
+                    if (theBURI.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 

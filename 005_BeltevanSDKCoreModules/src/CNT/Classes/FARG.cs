@@ -481,7 +481,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						theFAIM.IMPONIBI_IMP = this.IMPONTOT_IMP + this.NONIMTOT_IMP;
 						theFAIM.IVA_IMP = this.IVATOTAL_IMP;
 
-						if (theFAIM.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Updated)
+						if (theFAIM.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -956,7 +956,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					{
 						theFARG.NUMLINEA_ING--;
 
-						if (theFARG.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Updated)
+						if (theFARG.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -1016,7 +1016,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				// The update goes through UpdateRaw rather than Update, following the summary
 				// above, so that the loop between the row and the invoice updating each other is
 				// not triggered.
-				if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateResult.Updated)
+				if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -1090,9 +1090,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				theListaEsigibilitaIVA = new List<KeyValuePair<object, string>>();
 
 				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("", "Non Imponibile"));
-				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("I", Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.InfoEsigibilitaIVA(Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.EsigibilitaIVA.Immediate)));
-				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("D", Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.InfoEsigibilitaIVA(Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.EsigibilitaIVA.Differita)));
-				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("S", Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.InfoEsigibilitaIVA(Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.EsigibilitaIVA.SplitPayment)));
+				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("I", Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.InfoEsigibilitaIVA(Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaImmediata)));
+				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("D", Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.InfoEsigibilitaIVA(Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaDifferita)));
+				theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("S", Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.InfoEsigibilitaIVA(Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRiepilogo.EsigibilitaIVA.ScissionePagamenti)));
 
 				return true;
 			}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Dependencies;
 using Beltevan.SDK.Core.Platform;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Modules.CNT.Queries;
@@ -17,18 +16,18 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
     {
         [PartNumber("UN1356YD")]
         [FieldBinding("FATTIVID_UID", null, false, false, "Id Fattura Attiva")]
-        [FieldRuleString(RuleType.UID, true)]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(FATT))]
         public string FATTIVID_UID;
 
         [PartNumber("GN2376FD")]
         [FieldBinding("CODPAGAM_TXC", null, true, true, "Codice Pagamento")]
-        [FieldRuleString(MinLength = 0, MaxLength = 60)]
+        [FieldRuleString("TXC", 0, 60, null, false, null)]
         public string CODPAGAM_TXC;
 
         [PartNumber("GN5376FD")]
         [FieldBinding("ISTFINAN_TXC", null, true, true, "Istituto Finanziario")]
-        [FieldRuleString(MinLength = 0, MaxLength = 80)]
+        [FieldRuleString("TXC", 0, 80, null, false, null)]
         public string ISTFINAN_TXC;
 
         [PartNumber("HN0376FD")]
@@ -38,22 +37,22 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
         [PartNumber("YN4366AD")]
         [FieldBinding("MODPAGAM_TXC", null, true, true, "Modalità Pagamento")]
-        [FieldRuleString(MinLength = 4, MaxLength = 4)]
+        [FieldRuleString("TXC", 4, 4, null, false, null)]
         public string MODPAGAM_TXC;
 
         [PartNumber("GN4376FD")]
         [FieldBinding("CODUFFPS_TXC", null, true, true, "Codice Ufficio Postale")]
-        [FieldRuleString(MinLength = 0, MaxLength = 20)]
+        [FieldRuleString("TXC", 0, 20, null, false, null)]
         public string CODUFFPS_TXC;
 
         [PartNumber("SN1356YD")]
         [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
-        [FieldRuleDate(Rule = RuleType.DTR, IsImportant = true)]
+        [FieldRuleDate("DTR", false, 0L)]
         public DateTime? REGDATA_DTR;
 
         [PartNumber("SN2356YD")]
         [FieldBinding("DATA_____DTC", null, true, true, "Data Rata")]
-        [FieldRuleDate(MinValue = 0, MaxValue = 3155378112000000000, Required = false, IsImportant = true)]
+        [FieldRuleDate(0L, 3155378112000000000, true, false)]
         public DateTime? DATA_DTC;
 
         [PartNumber("GN0376FD")]
@@ -63,7 +62,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
         [PartNumber("HN3376FD")]
         [FieldBinding("ANTSCONT_IMP", null, true, true, "Sconto del Pagamento Anticipato")]
-        [FieldRuleNumeric(Rule = RuleType.IMP, Default = 0)]
+        [FieldRuleNumeric("IMP", 0)]
         public decimal ANTSCONT_IMP;
 
         [PartNumber("HN2376FD")]
@@ -73,47 +72,47 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
         [PartNumber("HN5376FD")]
         [FieldBinding("PENIMPOR_IMP", null, true, true, "Importo Penalità")]
-        [FieldRuleNumeric(Rule = RuleType.IMP, Default = 0)]
+        [FieldRuleNumeric("IMP", 0)]
         public decimal PENIMPOR_IMP;
 
         [PartNumber("HN1376FD")]
         [FieldBinding("TERGIORN_ING", null, true, true, "Giorni Termine di Pagamento")]
-        [FieldRuleNumeric(Rule = RuleType.ING, Default = 0)]
+        [FieldRuleNumeric("ING", 0)]
         public long TERGIORN_ING;
 
         [PartNumber("GN9376FD")]
         [FieldBinding("BIC______TXC", null, true, true, "BIC")]
-        [FieldRuleString(MinLength = 8, MaxLength = 11)]
+        [FieldRuleString("TXC", 8, 11, null, false, null)]
         public string BIC_TXC;
 
         [PartNumber("FN7376FD")]
         [FieldBinding("BENEFIC__TXC", null, true, true, "Beneficiario")]
-        [FieldRuleString(MinLength = 0, MaxLength = 200)]
+        [FieldRuleString("TXC", 0, 200, null, false, null)]
         public string BENEFIC_TXC;
 
         [PartNumber("FN8376FD")]
         [FieldBinding("QUITITOL_TXC", null, true, true, "Quietanzante Titolo")]
-        [FieldRuleString(MinLength = 2, MaxLength = 10)]
+        [FieldRuleString("TXC", 2, 10, null, false, null)]
         public string QUITITOL_TXC;
 
         [PartNumber("SN3356YD")]
         [FieldBinding("IMPORTO__IMP", null, true, true, "Importo Rata")]
-        [FieldRuleNumeric(Rule = RuleType.IMP, Default = 0)]
+        [FieldRuleNumeric("IMP", 0)]
         public decimal IMPORTO_IMP;
 
         [PartNumber("GN1376FD")]
         [FieldBinding("QUICODFS_CFS", null, true, true, "Quietanzante Codice Fiscale")]
-        [FieldRuleString(Rule = RuleType.CFS)]
+        [FieldRuleString("CFS", false)]
         public string QUICODFS_CFS;
 
         [PartNumber("GN6376FD")]
         [FieldBinding("IBAN_____IBA", null, true, true, "IBAN")]
-        [FieldRuleString(Rule = RuleType.IBA)]
+        [FieldRuleString("IBA", false)]
         public string IBAN_IBA;
 
         [PartNumber("FN9376FD")]
         [FieldBinding("QUICOGN__COG", null, true, true, "Quietanzante Cognome")]
-        [FieldRuleString(Rule = RuleType.COG)]
+        [FieldRuleString("COG", false)]
         public string QUICOGN_COG;
 
         [PartNumber("HN4376FD")]

@@ -1735,7 +1735,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             //E' un File di Ricevuta Consegna
                             Taldaro.SDK.Core.Fattura_PA.V_1_2.RicevutaConsegna lRicevutaConsegna = new Taldaro.SDK.Core.Fattura_PA.V_1_2.RicevutaConsegna();
                             string lErrorMessage = null;
-                            if (lRicevutaConsegna.GetRicevutaConsegnaFromXml(lDocumentoXML, ref lErrorMessage) == false)
+                            if (lRicevutaConsegna.GetRicevutaConsegnaFromXml(lDocumentoXML, out lErrorMessage) == false)
                             {
                                 throw new System.Exception(lErrorMessage);
                             }
@@ -1784,7 +1784,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             //E' un File di Mancata Consegna
                             Taldaro.SDK.Core.Fattura_PA.V_1_2.MancataConsegna lMancataConsegna = new Taldaro.SDK.Core.Fattura_PA.V_1_2.MancataConsegna();
                             string lErrorMessage = null;
-                            if (lMancataConsegna.GetMancataConsegnaFromXml(lDocumentoXML, ref lErrorMessage) == false)
+                            if (lMancataConsegna.GetMancataConsegnaFromXml(lDocumentoXML, out lErrorMessage) == false)
                             {
                                 throw new System.Exception(lErrorMessage);
                             }
@@ -2739,19 +2739,19 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theErroreValidazioneFormale = null;
 
                 Taldaro.SDK.Core.Fattura_PA.Documento lDocTMP = new Taldaro.SDK.Core.Fattura_PA.Documento();
-                var lStandard = Taldaro.SDK.Core.Fattura_PA.Documento.Standard.Standard_1_3;
+                var lStandard = Taldaro.SDK.Core.Fattura_PA.Documento.Standard.NonRiconosciuto;
                 // The XML standard is chosen from the invoice date, which replaces the initial
                 // value. Each standard has its own generator.
                 lStandard = Taldaro.SDK.Core.Fattura_PA.Documento.GetStandard(theFATT.DATA_DTC);
                 
                 switch (lStandard)
                 {
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.Standard_1_2:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.V_1_2:
                         {
                             return Beltevan.SDK.Core.Modules.CNT.Classes.FATT_V_1_2.StaticGetFatturaPAFronDll(theFATT, theAllegaDocumentoPrincipale, out theXmlDocument, out theHtmlString, out theErroreValidazioneLogica, out theErroreValidazioneFormale, out theErrorMessage);
                         }
 
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.Standard_1_2_1:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.V_1_2_1:
                         {
                             return Beltevan.SDK.Core.Modules.CNT.Classes.FATT_V_1_2_1.StaticGetFatturaPAFronDll(theFATT, theAllegaDocumentoPrincipale, out theXmlDocument, out theHtmlString, out theErroreValidazioneLogica, out theErroreValidazioneFormale, out theErrorMessage);
                         }

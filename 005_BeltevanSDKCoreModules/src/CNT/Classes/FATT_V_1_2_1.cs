@@ -16,7 +16,6 @@ using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Taldaro.SDK.Core;
 using Taldaro.SDK.Core.Fattura_PA;
 using static Taldaro.SDK.Core.Fattura_PA.Documento;
-using Taldaro.SDK.Core.Fattura_PA.Formato;
 using Taldaro.SDK.Core.Fattura_PA.V_1_2_1;
 
 using Microsoft.Reporting.WinForms;
@@ -137,7 +136,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 myFatturaElettronica.DatiTrasmissione.ProgressivoInvio = myPrgInvioIng.ToString();
                 // The public-administration flag on the customer decides the transmission format:
                 // FPA12 when set, FPR12 otherwise.
-                myFatturaElettronica.DatiTrasmissione.FormatoTrasmissione = theFATT.CLPUBAMM_SNG ? DatiTrasmissione.FormatiTrasmissione.FPA12 : DatiTrasmissione.FormatiTrasmissione.FPR12;
+                myFatturaElettronica.DatiTrasmissione.FormatoTrasmissione = theFATT.CLPUBAMM_SNG ? DatiTrasmissione.FormatiTrasmissione.PubblicaAmministrazione : DatiTrasmissione.FormatiTrasmissione.SoggettoPrivato;
                 myFatturaElettronica.DatiTrasmissione.CodiceDestinatario = theFATT.CLCODDES_TXC;
                 myFatturaElettronica.DatiTrasmissione.PECDestinatario = theFATT.CLPECDES_EML;
                 myFatturaElettronica.DatiTrasmissione.ContattiTrasmittente.Telefono = theFATT.CPTELEFO_TEL;
@@ -421,7 +420,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 if (myDataTableRateFattura.Rows.Count == 0)
                 {
                     DatiPagamento myDatiPagamento = new DatiPagamento();
-                    myDatiPagamento.CondizionePagamento = DatiPagamento.CondizioniPagamento.TP02;
+                    myDatiPagamento.CondizionePagamento = DatiPagamento.CondizioniPagamento.PagamentoCompleto;
                     myFatturaElettronica.ListaDatiPagamento.Add(myDatiPagamento);
                 }
                 else if (myDataTableRateFattura.Rows.Count == 1)
@@ -431,7 +430,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     DateTime? myDataDecorrenzaPena = myRataFattura.PENDTDEC_DTC;
                     DatiPagamento myDatiPagamento = new DatiPagamento();
                     myDatiPagamento.DettagliPagamento = new DettaglioPagamento();
-                    myDatiPagamento.CondizionePagamento = DatiPagamento.CondizioniPagamento.TP02;
+                    myDatiPagamento.CondizionePagamento = DatiPagamento.CondizioniPagamento.PagamentoCompleto;
                     myDatiPagamento.DettagliPagamento.Beneficiario = myRataFattura.BENEFIC_TXC;
                     myDatiPagamento.DettagliPagamento.ModalitaPagamento = GetModalitaPagamenti(myRataFattura.MODPAGAM_TXC);
                     myDatiPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento = myRataFattura.TERDTRIF_DTC;
@@ -466,7 +465,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         DateTime? myDataDecorrenzaPena = myRataFattura.PENDTDEC_DTC;
                         DatiPagamento myDatiPagamento = new DatiPagamento();
                         myDatiPagamento.DettagliPagamento = new DettaglioPagamento();
-                        myDatiPagamento.CondizionePagamento = DatiPagamento.CondizioniPagamento.TP01;
+                        myDatiPagamento.CondizionePagamento = DatiPagamento.CondizioniPagamento.PagamentoRate;
                         myDatiPagamento.DettagliPagamento.Beneficiario = myRataFattura.BENEFIC_TXC;
                         myDatiPagamento.DettagliPagamento.ModalitaPagamento = GetModalitaPagamenti(myRataFattura.MODPAGAM_TXC);
                         myDatiPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento = myRataFattura.TERDTRIF_DTC;
@@ -585,7 +584,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 // A false result from the logical check is turned into an exception carrying its
                 // message. The catch block then clears every output.
-                if (!myFatturaElettronica.ValidazioneLogica(ref theErroreValidazioneLogica))
+                if (!myFatturaElettronica.ValidazioneLogica(out theErroreValidazioneLogica))
                 {
                     throw new Exception(theErroreValidazioneLogica);
                 }
@@ -596,7 +595,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 if (theErroreValidazioneLogica == null || theErroreValidazioneLogica == "")
                 {
                     string myErroreGetXml = null;
-                    if (!myFatturaElettronica.GetXml(true, ref theHtmlString, ref theXmlDocument, ref myErroreGetXml))
+                    if (!myFatturaElettronica.GetXml(true, out theHtmlString, out theXmlDocument, out myErroreGetXml))
                     {
                         throw new Exception(myErroreGetXml);
                     }
@@ -607,7 +606,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     // A false return means the check itself failed. A schema mismatch is reported
                     // through the validity flag and the error text, and the method still returns
                     // true.
-                    if (!Fattura.ValidazioneFormale(theXmlDocument, ref myXMLFormalmenteValido, ref theErroreValidazioneFormale))
+                    if (!Fattura.ValidazioneFormale(theXmlDocument, out myXMLFormalmenteValido, out theErroreValidazioneFormale))
                     {
                         throw new Exception(theErroreValidazioneFormale);
                     }
@@ -739,7 +738,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         mySchemaSet.Add("http://www.w3.org/2000/09/xmldsig#", myXmlDigXml);
 
                         // Effettua validazione
-                        theValidationSuccess = Utility.ValidateXml(theXmlDocument, mySchemaSet, out theValidationError);
+                        theValidationSuccess = Taldaro.SDK.Core.Utility.ValidateXml(theXmlDocument, mySchemaSet, out theValidationError);
                     }
                 }
 
@@ -769,51 +768,51 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theModalitaPagamento)
             {
                 case "MP01":
-                    return ModalitaPagamenti.MP01;
+                    return ModalitaPagamenti.Contanti;
                 case "MP02":
-                    return ModalitaPagamenti.MP02;
+                    return ModalitaPagamenti.Assegno;
                 case "MP03":
-                    return ModalitaPagamenti.MP03;
+                    return ModalitaPagamenti.AssegnoCircolare;
                 case "MP04":
-                    return ModalitaPagamenti.MP04;
+                    return ModalitaPagamenti.ContantiPressoTesoreria;
                 case "MP05":
-                    return ModalitaPagamenti.MP05;
+                    return ModalitaPagamenti.Bonifico;
                 case "MP06":
-                    return ModalitaPagamenti.MP06;
+                    return ModalitaPagamenti.VagliaCambiario;
                 case "MP07":
-                    return ModalitaPagamenti.MP07;
+                    return ModalitaPagamenti.BollettinoBancario;
                 case "MP08":
-                    return ModalitaPagamenti.MP08;
+                    return ModalitaPagamenti.CartaDiPagamento;
                 case "MP09":
-                    return ModalitaPagamenti.MP09;
+                    return ModalitaPagamenti.RID;
                 case "MP10":
-                    return ModalitaPagamenti.MP10;
+                    return ModalitaPagamenti.RIDutenze;
                 case "MP11":
-                    return ModalitaPagamenti.MP11;
+                    return ModalitaPagamenti.RIDveloce;
                 case "MP12":
-                    return ModalitaPagamenti.MP12;
+                    return ModalitaPagamenti.Riba;
                 case "MP13":
-                    return ModalitaPagamenti.MP13;
+                    return ModalitaPagamenti.MAV;
                 case "MP14":
-                    return ModalitaPagamenti.MP14;
+                    return ModalitaPagamenti.QuietanzaErarioStato;
                 case "MP15":
-                    return ModalitaPagamenti.MP15;
+                    return ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale;
                 case "MP16":
-                    return ModalitaPagamenti.MP16;
+                    return ModalitaPagamenti.DomiciliazioneBancaria;
                 case "MP17":
-                    return ModalitaPagamenti.MP17;
+                    return ModalitaPagamenti.DomiciliazionePostale;
                 case "MP18":
-                    return ModalitaPagamenti.MP18;
+                    return ModalitaPagamenti.BollettinoCCPostale;
                 case "MP19":
-                    return ModalitaPagamenti.MP19;
+                    return ModalitaPagamenti.SEPADirectDebit;
                 case "MP20":
-                    return ModalitaPagamenti.MP20;
+                    return ModalitaPagamenti.SEPADirectDebitCORE;
                 case "MP21":
-                    return ModalitaPagamenti.MP21;
+                    return ModalitaPagamenti.SEPADirectDebitB2B;
                 case "MP22":
-                    return ModalitaPagamenti.MP22;
+                    return ModalitaPagamenti.TrattenutaSuSommeGiaRiscosse;
                 case "MP23":
-                    return ModalitaPagamenti.MP23;
+                    return ModalitaPagamenti.PagpPA;
                 default:
                     return null;
             }
@@ -829,11 +828,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theEsigibilitaIVA)
             {
                 case "I":
-                    return DatiRiepilogo.EsigibilitaIVA.I;
+                    return DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaImmediata;
                 case "D":
-                    return DatiRiepilogo.EsigibilitaIVA.D;
+                    return DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaDifferita;
                 case "S":
-                    return DatiRiepilogo.EsigibilitaIVA.S;
+                    return DatiRiepilogo.EsigibilitaIVA.ScissionePagamenti;
                 default:
                     return null;
             }
@@ -848,47 +847,47 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theNatura)
             {
                 case "N1":
-                    return Nature.N1;
+                    return Nature.EscluseExArt15;
                 case "N2.1":
-                    return Nature.N2_1;
+                    return Nature.NonSoggetteAdIva;
                 case "N2.2":
-                    return Nature.N2_2;
+                    return Nature.NonSoggetteAltriCasi;
                 case "N3.1":
-                    return Nature.N3_1;
+                    return Nature.NonImponibiliEsportazioni;
                 case "N3.2":
-                    return Nature.N3_2;
+                    return Nature.NonImponibiliCessioniIntracomunitarie;
                 case "N3.3":
-                    return Nature.N3_3;
+                    return Nature.NonImponibiliCessioniSanMarino;
                 case "N3.4":
-                    return Nature.N3_4;
+                    return Nature.NonImponibiliAssimilateCessioniEsportazione;
                 case "N3.5":
-                    return Nature.N3_5;
+                    return Nature.NonImponibiliASeguitoDichiarazioniIntento;
                 case "N3.6":
-                    return Nature.N3_6;
+                    return Nature.NonImponibiliAltreOperazioniNoPlafond;
                 case "N4":
-                    return Nature.N4;
+                    return Nature.Esenti;
                 case "N5":
-                    return Nature.N5;
+                    return Nature.RegimeDelMargineIvaNonEsposta;
                 case "N6.1":
-                    return Nature.N6_1;
+                    return Nature.InversioneContabileCessioneRottami;
                 case "N6.2":
-                    return Nature.N6_2;
+                    return Nature.InversioneContabileCessioneOroArgento;
                 case "N6.3":
-                    return Nature.N6_3;
+                    return Nature.InversioneContabileSubappaltoEdile;
                 case "N6.4":
-                    return Nature.N6_4;
+                    return Nature.InversioneContabileCessioneFabbricati;
                 case "N6.5":
-                    return Nature.N6_5;
+                    return Nature.InversioneContabileCessioneTelefoniCellulari;
                 case "N6.6":
-                    return Nature.N6_6;
+                    return Nature.InversioneContabileCessioneProdottiElettronici;
                 case "N6.7":
-                    return Nature.N6_7;
+                    return Nature.InversioneContabilePrestazioniCompartoEdile;
                 case "N6.8":
-                    return Nature.N6_8;
+                    return Nature.InversioneContabileOperazioniSettoreEnergetico;
                 case "N6.9":
-                    return Nature.N6_9;
+                    return Nature.InversioneContabileAltriCasi;
                 case "N7":
-                    return Nature.N7;
+                    return Nature.IvaAssoltaAltroStatoUE;
                 default:
                     return null;
             }
@@ -1003,7 +1002,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theSconto1 > 0)
             {
                 ScontoMaggiorazione mySconto = new ScontoMaggiorazione();
-                mySconto.Tipo = ScontoMaggiorazione.Tipi.SC;
+                mySconto.Tipo = ScontoMaggiorazione.Tipi.Sconto;
                 mySconto.Percentuale = theSconto1;
                 mySconto.Importo = mySconto1;
                 myListScontiMaggiorazioni.Add(mySconto);
@@ -1012,7 +1011,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theSconto2 > 0)
             {
                 ScontoMaggiorazione mySconto = new ScontoMaggiorazione();
-                mySconto.Tipo = ScontoMaggiorazione.Tipi.SC;
+                mySconto.Tipo = ScontoMaggiorazione.Tipi.Sconto;
                 mySconto.Percentuale = theSconto2;
                 mySconto.Importo = mySconto2;
                 myListScontiMaggiorazioni.Add(mySconto);
@@ -1021,7 +1020,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theSconto3 > 0)
             {
                 ScontoMaggiorazione mySconto = new ScontoMaggiorazione();
-                mySconto.Tipo = ScontoMaggiorazione.Tipi.SC;
+                mySconto.Tipo = ScontoMaggiorazione.Tipi.Sconto;
                 mySconto.Percentuale = theSconto3;
                 mySconto.Importo = mySconto3;
                 myListScontiMaggiorazioni.Add(mySconto);
@@ -1031,7 +1030,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theMaggiorazione1 > 0)
             {
                 ScontoMaggiorazione myMaggiorazione = new ScontoMaggiorazione();
-                myMaggiorazione.Tipo = ScontoMaggiorazione.Tipi.MG;
+                myMaggiorazione.Tipo = ScontoMaggiorazione.Tipi.Maggiorazione;
                 myMaggiorazione.Percentuale = theMaggiorazione1;
                 myMaggiorazione.Importo = myMaggiorazione1;
                 myListScontiMaggiorazioni.Add(myMaggiorazione);
@@ -1040,7 +1039,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theMaggiorazione2 > 0)
             {
                 ScontoMaggiorazione myMaggiorazione = new ScontoMaggiorazione();
-                myMaggiorazione.Tipo = ScontoMaggiorazione.Tipi.MG;
+                myMaggiorazione.Tipo = ScontoMaggiorazione.Tipi.Maggiorazione;
                 myMaggiorazione.Percentuale = theMaggiorazione2;
                 myMaggiorazione.Importo = myMaggiorazione2;
                 myListScontiMaggiorazioni.Add(myMaggiorazione);
@@ -1049,7 +1048,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theMaggiorazione3 > 0)
             {
                 ScontoMaggiorazione myMaggiorazione = new ScontoMaggiorazione();
-                myMaggiorazione.Tipo = ScontoMaggiorazione.Tipi.MG;
+                myMaggiorazione.Tipo = ScontoMaggiorazione.Tipi.Maggiorazione;
                 myMaggiorazione.Percentuale = theMaggiorazione3;
                 myMaggiorazione.Importo = myMaggiorazione3;
                 myListScontiMaggiorazioni.Add(myMaggiorazione);
@@ -1064,9 +1063,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theSocioUnico)
             {
                 case "SU":
-                    return IscrizioneREA.SociUnici.SU;
+                    return IscrizioneREA.SociUnici.SocioUnico;
                 case "SM":
-                    return IscrizioneREA.SociUnici.SM;
+                    return IscrizioneREA.SociUnici.PiuSoci;
                 default:
                     return null;
             }
@@ -1080,9 +1079,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theStatoLiquidazione)
             {
                 case "LS":
-                    return IscrizioneREA.StatiLiquidazione.LS;
+                    return IscrizioneREA.StatiLiquidazione.InLiquidazione;
                 case "LN":
-                    return IscrizioneREA.StatiLiquidazione.LN;
+                    return IscrizioneREA.StatiLiquidazione.NonInLiquidazione;
                 default:
                     return null;
             }
@@ -1096,43 +1095,43 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theRegimeFiscale)
             {
                 case "RF01":
-                    return RegimiFiscali.RF01;
+                    return RegimiFiscali.Ordinario;
                 case "RF02":
-                    return RegimiFiscali.RF02;
+                    return RegimiFiscali.ContribuentiMinimi;
                 case "RF03":
-                    return RegimiFiscali.RF03;
+                    return RegimiFiscali.NuoveIniziativeProduttive;
                 case "RF04":
-                    return RegimiFiscali.RF04;
+                    return RegimiFiscali.AgricolturaAttivitàConnessePesca;
                 case "RF05":
-                    return RegimiFiscali.RF05;
+                    return RegimiFiscali.VenditaSaliTabacchi;
                 case "RF06":
-                    return RegimiFiscali.RF06;
+                    return RegimiFiscali.CommercioFiammiferi;
                 case "RF07":
-                    return RegimiFiscali.RF07;
+                    return RegimiFiscali.Editoria;
                 case "RF08":
-                    return RegimiFiscali.RF08;
+                    return RegimiFiscali.GestioneServiziTelefoniaPubblica;
                 case "RF09":
-                    return RegimiFiscali.RF09;
+                    return RegimiFiscali.RivenditaDocumentiTrasportoPubblicoSosta;
                 case "RF10":
-                    return RegimiFiscali.RF10;
+                    return RegimiFiscali.IntrattenimentiGiochiAltreAttività;
                 case "RF11":
-                    return RegimiFiscali.RF11;
+                    return RegimiFiscali.AgenzieViaggiTurismo;
                 case "RF12":
-                    return RegimiFiscali.RF12;
+                    return RegimiFiscali.Agriturismo;
                 case "RF13":
-                    return RegimiFiscali.RF13;
+                    return RegimiFiscali.VenditeDomicilio;
                 case "RF14":
-                    return RegimiFiscali.RF14;
+                    return RegimiFiscali.RivenditaBeniUsatiOggettiArteAntiquariatoCollezione;
                 case "RF15":
-                    return RegimiFiscali.RF15;
+                    return RegimiFiscali.AgenzieVenditeAstaOggettiArteAntiquariatoCollezione;
                 case "RF16":
-                    return RegimiFiscali.RF16;
+                    return RegimiFiscali.IVAperCassaPA;
                 case "RF17":
-                    return RegimiFiscali.RF17;
+                    return RegimiFiscali.IVAperCassa;
                 case "RF18":
-                    return RegimiFiscali.RF18;
+                    return RegimiFiscali.Altro;
                 case "RF19":
-                    return RegimiFiscali.RF19;
+                    return RegimiFiscali.Forfettario;
                 default:
                     return null;
             }

@@ -116,7 +116,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 		public string FORNCAP_CAP;
 
 		[FieldBinding("DATA_____DTC", null, true, true, "Data Fattura Passiva")]
-		[FieldRuleDate("", "31/12/9999", false, true, "dd/MM/yyyy")]
+		[FieldRuleDate(0L, 3155378112000000000L, false, true)]
 		[PartNumber("LN4356XD")]
 		public DateTime? DATA_DTC;
 
@@ -336,7 +336,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 		public string XMLLOG_TXX;
 
 		[FieldBinding("DTBOZZA__DTC", "GETDATE()", true, true, "Data di messa in bozza")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[FieldStatusBinding("In bozza", "BOZZA")]
 		[FieldStatusTransition(null, 10, "Crea in bozza")]
 		[FieldStatusTransition("COMPL", 20, "Rimetti in bozza")]
@@ -344,28 +344,28 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 		public DateTime? DTBOZZA_DTC;
 
 		[FieldBinding("DTCOMPLE_DTC", null, true, true, "Data di completamento")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[FieldStatusBinding("Completata", "COMPL")]
 		[FieldStatusTransition("BOZZA", 10, "Completa")]
 		[PartNumber("IN8396FD")]
 		public DateTime? DTCOMPLE_DTC;
 
 		[FieldBinding("DTINAUTO_DTC", null, true, true, "Data di messa in autorizzazione")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[FieldStatusBinding("In autorizzazione", "INAUT")]
 		[FieldStatusTransition("COMPL", 10, "Metti in autorizzazione")]
 		[PartNumber("IN9396FD")]
 		public DateTime? DTINAUTO_DTC;
 
 		[FieldBinding("DTAUTORI_DTC", null, true, true, "Data di autorizzazione")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[FieldStatusBinding("Autorizzata", "AUTOR")]
 		[FieldStatusTransition("INAUT", 10, "Autorizza")]
 		[PartNumber("JN0396FD")]
 		public DateTime? DTAUTORI_DTC;
 
 		[FieldBinding("DTPAGATO_DTC", null, true, true, "Data di pagamento")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[FieldStatusBinding("Pagata", "PAGAT")]
 		[FieldStatusTransition("COMPL", 10, "Pagata")]
 		[FieldStatusTransition("AUTOR", 20, "Pagata")]
@@ -373,7 +373,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 		public DateTime? DTPAGATO_DTC;
 
 		[FieldBinding("DTNOPAGA_DTC", null, true, true, "Data di rifiuto pagamento")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[FieldStatusBinding("Non pagata", "NOPAG")]
 		[FieldStatusTransition("COMPL", 10, "Non pagata")]
 		[FieldStatusTransition("INAUT", 20, "Non pagata")]
@@ -386,7 +386,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 		public long NUMPROT_ING;
 
 		[FieldBinding("DATARICE_DTC", null, true, true, "Data di ricezione")]
-		[FieldRuleDate("", "31/12/9999", true, false)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false)]
 		[PartNumber("XN7396GD")]
 		public DateTime? DATARICE_DTC;
 		
@@ -525,11 +525,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 		{
 			try
 			{
-				STTO mySTTO = null;
+				Beltevan.SDK.Core.Modules.WKF.Classes.STTO mySTTO = null;
 
 				if (theStateId != null)
 				{
-					mySTTO = new STTO();
+					mySTTO = new Beltevan.SDK.Core.Modules.WKF.Classes.STTO();
 					mySTTO.ID_RGD = theStateId;
 					if (!mySTTO.Read(theSqlTransaction, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
@@ -877,9 +877,6 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD11);
             myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD12);
           
-            myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD13);
-            myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD14);
-            myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD15);
             myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD16);
             
             myElencoTipi.Remove(Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD17);
@@ -1841,10 +1838,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 				Taldaro.SDK.Core.Fattura_PA.Documento.Versione myVersioneDocumento = 0;
 				Taldaro.SDK.Core.Fattura_PA.Documento.Tipo myTipoDocumento = 0;
-				Taldaro.SDK.Core.Fattura_PA.Documento.Standard myStandardDocumento = Taldaro.SDK.Core.Fattura_PA.Documento.Standard.STANDARD_1_2;
+				Taldaro.SDK.Core.Fattura_PA.Documento.Standard myStandardDocumento = Taldaro.SDK.Core.Fattura_PA.Documento.Standard.V_1_2;
 
 				// Effettuo la validazione del documento in questione
-				if (!(myDocumento.GetInfo(theXmlDocument, ref myStandardDocumento, ref myVersioneDocumento, ref myTipoDocumento, out myFileName)))
+				if (!(myDocumento.GetInfo(theXmlDocument, out myStandardDocumento, out myVersioneDocumento, out myTipoDocumento, out myFileName)))
 					throw (new Exception("Funzione 'Documento.GetInfo': " + myFileName));
 
 
@@ -1855,15 +1852,15 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				switch (myStandardDocumento)
 				{
 					// STANDARD 1.2
-					case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.STANDARD_1_2:
+					case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.V_1_2:
 						theScartata = false;
-						return FPAS_V_1_2.StaticImportaFatturaDaFileXml(theSqlTransaction, myFileName, myTipoDocumento, theXmlDocument, theXmlFileName, theFileP7m, out theDuplicata, out theErrorMessage);
+						return FPAS_V_1_2.StaticImportaFatturaDaFileXml(theSqlTransaction, myVersioneDocumento, myTipoDocumento, theXmlDocument, theXmlFileName, theFileP7m, out theDuplicata, out theErrorMessage);
 					// STANDARD 1.2.1
-					case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.STANDARD_1_2_1:
-						return FPAS_V_1_2_1.StaticImportaFatturaDaFileXml(theSqlTransaction, myFileName, myTipoDocumento, theXmlDocument, theXmlFileName, theFileP7m, theQuietImport, out theDuplicata, out theScartata, out theErrorMessage);
-					// STANDARD 1.8
-					case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.STANDARD_1_8:
-					// Standard 1.8 and any unlisted standard return success without importing
+					case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.V_1_2_1:
+						return FPAS_V_1_2_1.StaticImportaFatturaDaFileXml(theSqlTransaction, myVersioneDocumento, myTipoDocumento, theXmlDocument, theXmlFileName, theFileP7m, theQuietImport, out theDuplicata, out theScartata, out theErrorMessage);
+					// STANDARD NON RICONOSCIUTO
+					case Taldaro.SDK.Core.Fattura_PA.Documento.Standard.NonRiconosciuto:
+					// An unrecognised or unlisted standard returns success without importing
 					// anything.
 					default:
 						theScartata = false;

@@ -58,26 +58,25 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 // throws, and the outer catch turns that into a false result.
                 String lFileNameHTML = lFileNameXML.Remove(lFileNameXML.Length - 3) + "html";
 
-                if (theVersione == Taldaro.SDK.Core.Fattura_PA.Documento.Versione.FatturaSemplificata)
+                if (theVersione == Taldaro.SDK.Core.Fattura_PA.Documento.Versione.FSM10)
                 {
                     theErrorMessage = new ErrorMessage("Attenzione! Impossibile importare la Fattura dal file XML. Versione del Documento 'Fattura Semplificata'. La Versione non è compatibile con il Sistema. Immettere i dati della Fattura manualmente.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
                     return false;
                 }
 
-                // Only ordinary immediate invoices and internal proforma documents are imported.
+                // Only ordinary invoices (TD01) are imported.
                 // Every other type falls through to the incompatibility message. If the XML
                 // document is null for an accepted type, the method returns true without importing
                 // anything.
                 switch (theTipo)
                 {
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.FatturaOrdinariaImmediata:
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.ProformaPerUsoInterno:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.Tipo.TD01:
                         if (theXmlDocument != null)
                         {
                             /* Lettura della Fattura */
 
                             Taldaro.SDK.Core.Fattura_PA.V_1_2.Fattura lFattura = new Taldaro.SDK.Core.Fattura_PA.V_1_2.Fattura();
-                            if (!lFattura.GetFatturaFromXml(theXmlDocument, ref lErrorMessage))
+                            if (!lFattura.GetFatturaFromXml(theXmlDocument, out lErrorMessage))
                             {
                                 throw new Exception("Funzione 'GetFatturaFromXml': " + lErrorMessage);
                             }
@@ -221,7 +220,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                                             // The supplier is created first. Its internal code is
                                             // fetched afterwards and saved with a second update.
-                                            if (lNewFORN.Create(out theErrorMessage) != OperationResultType.Success)
+                                            if (lNewFORN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 throw new ErrorMessageException(theErrorMessage);
 
                                             Int64 lNewCodiceFornitoreInterno = 0;
@@ -229,7 +228,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                                 throw new ErrorMessageException(theErrorMessage);
 
                                             lNewFORN.FORNCDIN_ING = lNewCodiceFornitoreInterno;
-                                            if (lNewFORN.Update(out theErrorMessage) != OperationResultType.Success)
+                                            if (lNewFORN.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                                 throw new ErrorMessageException(theErrorMessage);
 
                                             lFORN = lNewFORN;
@@ -272,7 +271,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                             if (lFattura.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale.HasValue)
                                                 lNewFORN.REGIMEFS_TXC = GetRegimeFiscale(lFattura.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale);
 
-                                            if (lNewFORN.Create(out theErrorMessage) != OperationResultType.Success)
+                                            if (lNewFORN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 throw new ErrorMessageException(theErrorMessage);
 
                                             Int64 lNewCodiceFornitoreInterno = 0;
@@ -280,7 +279,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                                 throw new ErrorMessageException(theErrorMessage);
 
                                             lNewFORN.FORNCDIN_ING = lNewCodiceFornitoreInterno;
-                                            if (lNewFORN.Update(out theErrorMessage) != OperationResultType.Success)
+                                            if (lNewFORN.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                                 throw new ErrorMessageException(theErrorMessage);
 
                                             lFORN = lNewFORN;
@@ -360,7 +359,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                             String lExtraInfo = null;
                             String lHTML = null;
-                            if (!lFattura.GetHtmlStringFromXmlDocument(theXmlDocument, ref lHTML, ref lExtraInfo))
+                            if (!lFattura.GetHtmlStringFromXmlDocument(theXmlDocument, out lHTML, out lExtraInfo))
                                 throw new Exception(lExtraInfo);
 
                             // The stored XML is the UTF-8 encoding of the parsed document's
@@ -437,7 +436,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             lFPAS.IDPAHTML_UID = lFPTRFileHTML.ID_RGD;
                             // A single update writes all the file references to the invoice,
                             // including the signed-file reference set above when one is present.
-                            if (lFPAS.Update(out theErrorMessage) != OperationResultType.Success)
+                            if (lFPAS.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                             if (lFattura.ListaAllegati != null)
@@ -471,7 +470,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                         RUOLO_TXC = "PAFP"
                                     };
 
-                                    if (lFPTRFileAllegato.Create(out theErrorMessage) != OperationResultType.Success)
+                                    if (lFPTRFileAllegato.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
@@ -649,7 +648,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 // The header is created before the rows, summaries and instalments, because they
                 // all reference its ID.
-                if (lFPAS.Create(theSqlTransaction, out theErrorMessage) != OperationResultType.Success)
+                if (lFPAS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Righe
@@ -744,7 +743,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         lFPRG.MAGGIOR3_ALI = lMaggiorazione3;
                     }
 
-                    if (lFPRG.Create(theSqlTransaction, out theErrorMessage) != OperationResultType.Success)
+                    if (lFPRG.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -772,7 +771,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     lFPDR.IVA_ALI = lRiepilogo.AliquotaIVA;
                     lFPDR.IMPOSTA_IMP = lRiepilogo.Imposta;
 
-                    if (lFPDR.Create(theSqlTransaction, out theErrorMessage) != OperationResultType.Success)
+                    if (lFPDR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -799,7 +798,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     }
                     lFPRT.IMPORTO_IMP = lImporto;
 
-                    if (lFPRT.Create(theSqlTransaction, out theErrorMessage) != OperationResultType.Success)
+                    if (lFPRT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
                 else
@@ -842,7 +841,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         lFPRT.TERDTRIF_DTC = lPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento;
                         lFPRT.TERGIORN_ING = lPagamento.DettagliPagamento.GiorniTerminiPagamento;
 
-                        if (lFPRT.Create(theSqlTransaction, out theErrorMessage) != OperationResultType.Success)
+                        if (lFPRT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -950,7 +949,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             lFPRGSaved.LoadFromDataRow(lRecord);
                             lFPRGSaved.RIFORDIN_TXG = lOrdine;
 
-                            if (lFPRGSaved.UpdateRaw(theSqlTransaction, out theErrorMessage) != OperationResultType.Success)
+                            if (lFPRGSaved.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                     }
@@ -1046,7 +1045,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 }
 
                 // The contact is created here, without a transaction.
-                if (theCONT.Create(out theErrorMessage) != OperationResultType.Success)
+                if (theCONT.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -1069,25 +1068,25 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             {
                 switch (theRegimeFiscale)
                 {
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeOrdinario_1: return "RF01";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeContribuentiMinimi_2: return "RF02";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeDeiMinimi_3: return "RF03";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeVenditeSottoperdita_4: return "RF04";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeArttratteFiscalita_5: return "RF05";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeAgricoltura_6: return "RF06";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeStampa_7: return "RF07";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeEditoria_8: return "RF08";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeGestioneTerzaMedia_9: return "RF09";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeAgenzieViaggi_10: return "RF10";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeNuoveIniziative_11: return "RF11";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeSpecialeBeniUsati_12: return "RF12";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeSpecialeOroArgento_13: return "RF13";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeSpecialeTabacchi_14: return "RF14";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeSpecialePubliciRivenditori_15: return "RF15";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeSpecialeTabacchiRivendite_16: return "RF16";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeEditoriaPrimaRegimeSpecialeEditoria_17: return "RF17";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeEditoriaSecondariaRegimeIvaForfetario_18: return "RF18";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeForfetario_19: return "RF19";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Ordinario: return "RF01";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ContribuentiMinimi: return "RF02";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.NuoveIniziativeProduttive: return "RF03";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgricolturaAttivitàConnessePesca: return "RF04";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.VenditaSaliTabacchi: return "RF05";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.CommercioFiammiferi: return "RF06";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Editoria: return "RF07";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.GestioneServiziTelefoniaPubblica: return "RF08";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RivenditaDocumentiTrasportoPubblicoSosta: return "RF09";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IntrattenimentiGiochiAltreAttività: return "RF10";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgenzieViaggiTurismo: return "RF11";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Agriturismo: return "RF12";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.VenditeDomicilio: return "RF13";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RivenditaBeniUsatiOggettiArteAntiquariatoCollezione: return "RF14";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgenzieVenditeAstaOggettiArteAntiquariatoCollezione: return "RF15";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IVAperCassaPA: return "RF16";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IVAperCassa: return "RF17";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Altro: return "RF18";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Forfettario: return "RF19";
                 }
             }
             return null;
@@ -1101,28 +1100,28 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         {
             switch (theModalitaPagamento)
             {
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Contanti1: return "MP01";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Assegno2: return "MP02";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.AssegnoCircolare3: return "MP03";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria4: return "MP04";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancario5: return "MP05";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VagliaPostale6: return "MP06";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario7: return "MP07";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CartaDiPagamento8: return "MP08";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID9: return "MP09";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDUtenze10: return "MP10";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDVeloce11: return "MP11";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MAV12: return "MP12";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Quietanzadelig13: return "MP13";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Giroconto14: return "MP14";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.PortafogliocorninPA15: return "MP15";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancariocomitato16: return "MP16";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CodiceBancOSpagnola17: return "MP17";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.PayPal18: return "MP18";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.APPAN19: return "MP19";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CORERID20: return "MP20";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Contanticonconfer21: return "MP21";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPACreditTransfer22: return "MP22";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Contanti: return "MP01";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Assegno: return "MP02";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.AssegnoCircolare: return "MP03";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria: return "MP04";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico: return "MP05";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VagliaCambiario: return "MP06";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario: return "MP07";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CartaDiPagamento: return "MP08";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID: return "MP09";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze: return "MP10";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce: return "MP11";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba: return "MP12";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MAV: return "MP13";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.QuietanzaErarioStato: return "MP14";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale: return "MP15";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria: return "MP16";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale: return "MP17";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoCCPostale: return "MP18";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit: return "MP19";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE: return "MP20";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B: return "MP21";
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.TrattenutaSuSommeGiaRiscosse: return "MP22";
 
                 default: return null;
             }

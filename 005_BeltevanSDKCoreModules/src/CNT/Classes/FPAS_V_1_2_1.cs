@@ -59,7 +59,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                     #region Fattura
 
                     Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Fattura theFattura = new Taldaro.SDK.Core.Fattura_PA.V_1_2_1.Fattura();
-                    if (!theFattura.GetFatturaFromXml(theXmlDocument, ref xmlLogFattura))
+                    if (!theFattura.GetFatturaFromXml(theXmlDocument, out xmlLogFattura))
                         throw new Exception("Funzione 'GetFatturaFromXml': " + xmlLogFattura);
 
                     #endregion Fattura
@@ -252,7 +252,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                                         // The supplier is saved first, so that the internal code
                                         // can be fetched and then written back with a second
                                         // update.
-                                        if (theCreatedFORN.Create(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                                        if (theCreatedFORN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                             throw new ErrorMessageException(theErrorMessage);
 
                                         Int64 theCreatedFORNCDIN = 0;
@@ -260,7 +260,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                                             throw new ErrorMessageException(theErrorMessage);
 
                                         theCreatedFORN.FORNCDIN_ING = theCreatedFORNCDIN;
-                                        if (theCreatedFORN.Update(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                                        if (theCreatedFORN.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                             throw new ErrorMessageException(theErrorMessage);
 
                                         theFORN = theCreatedFORN;
@@ -292,7 +292,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                                         if (theFattura.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale != null)
                                             theCreatedFORN.REGIMEFS_TXC = GetRegimeFiscale(theFattura.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale);
 
-                                        if (theCreatedFORN.Create(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                                        if (theCreatedFORN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                             throw new ErrorMessageException(theErrorMessage);
 
                                         Int64 theCreatedFORNCDIN = 0;
@@ -300,7 +300,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                                             throw new ErrorMessageException(theErrorMessage);
 
                                         theCreatedFORN.FORNCDIN_ING = theCreatedFORNCDIN;
-                                        if (theCreatedFORN.Update(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                                        if (theCreatedFORN.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                             throw new ErrorMessageException(theErrorMessage);
 
                                         theFORN = theCreatedFORN;
@@ -391,7 +391,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                     string theError = null;
                     // The HTML is rendered from the full XML document, and both are stored as
                     // UTF-8 bytes.
-                    if (!theFattura.GetHtmlStringFromXmlDocument(theXmlDocument, ref theHtml, ref theError))
+                    if (!theFattura.GetHtmlStringFromXmlDocument(theXmlDocument, out theHtml, out theError))
                         throw new Exception(theError);
 
                     byte[] theXmlBytes = System.Text.Encoding.UTF8.GetBytes(theXmlDocument.OuterXml);
@@ -455,7 +455,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                     // same way.
                     theFatturaPassiva.IDPAXML_UID = theCreateFPTRXML.ID_RGD;
                     theFatturaPassiva.IDPAHTML_UID = theCreateFPTRHTML.ID_RGD;
-                    if (theFatturaPassiva.Update(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                    if (theFatturaPassiva.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     #endregion File Pointers
@@ -487,7 +487,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                                 IDENTITY_UID = theFatturaPassiva.ID_RGD,
                                 RUOLO_TXC = "PAFP",
                             };
-                            if (theAllegatoFPTR.Create(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                            if (theAllegatoFPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                     }
@@ -648,7 +648,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
 
                 // The header must be created first, because every line, summary, payment and
                 // pension row below takes its id as a foreign key.
-                if (theFatturaPassiva.Create(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                if (theFatturaPassiva.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 #region Righe Fattura Passiva
@@ -742,7 +742,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                         theFatturaPassivaRiga.MAGGIOR3_ALI = theMaggiorazione3;
                     }
 
-                    if (theFatturaPassivaRiga.Create(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                    if (theFatturaPassivaRiga.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -771,7 +771,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
 
                     theFatturaPassivaDatiRiepilogo.IVA_ALI = theDatiRiepilogo.AliquotaIVA;
                     theFatturaPassivaDatiRiepilogo.IMPOSTA_IMP = theDatiRiepilogo.Imposta;
-                    if (theFatturaPassivaDatiRiepilogo.Create(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                    if (theFatturaPassivaDatiRiepilogo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -802,7 +802,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
 
                     theFatturaPassivaPagamenti.IMPORTO_IMP = theImportoFatturaPassiva;
 
-                    if (theFatturaPassivaPagamenti.Create(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                    if (theFatturaPassivaPagamenti.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
                 else {
@@ -841,7 +841,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                         theFatturaPassivaPagamenti.TERDTRIF_DTC = theDatoPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento;
                         theFatturaPassivaPagamenti.TERGIORN_ING = theDatoPagamento.DettagliPagamento.GiorniTerminiPagamento;
 
-                        if (theFatturaPassivaPagamenti.Create(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                        if (theFatturaPassivaPagamenti.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -931,7 +931,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                                 FPRG theUpdateFPRG = new FPRG();
                                 theUpdateFPRG.LoadFromDataRow(theRow);
                                 theUpdateFPRG.RIFORDIN_TXG = theOrdineValue;
-                                if (theUpdateFPRG.UpdateRaw(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                                if (theUpdateFPRG.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                         }
@@ -957,7 +957,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                         IDFPAS_UID = theFatturaPassiva.ID_RGD
                     };
 
-                    if (theFatturaPassivaCassaPrevidenziale.Create(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                    if (theFatturaPassivaCassaPrevidenziale.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -1047,7 +1047,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                         theCONT.FAX1_FAX = theCedentePrestatore.ContattiCedente.Fax;
                 }
 
-                if (theCONT.Create(out theErrorMessage) != Taldaro.SDK.Core.Utility.AssemblyResult.AssemblySuccess)
+                if (theCONT.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -1067,39 +1067,39 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                 switch (theRegimeFiscale) {
                     case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Ordinario:
                         return "RF01";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeDelleImprenditoriAgricoli:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ContribuentiMinimi:
                         return "RF02";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.MinimaliArt21L183_2011:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgricolturaAttivitàConnessePesca:
                         return "RF04";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Forfetari:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.VenditaSaliTabacchi:
                         return "RF05";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RegimeAlloScambioAnticipato:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.CommercioFiammiferi:
                         return "RF06";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareAgriturismo:
-                        return "RF07";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareVenditaSoloprivaUso:
-                        return "RF08";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareBeniUscitaDepositODosana:
-                        return "RF09";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareViaggiTrasportoCittaCampionaria:
-                        return "RF10";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareIvaApplicataInParticolareSettori:
-                        return "RF11";
                     case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Editoria:
+                        return "RF07";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.GestioneServiziTelefoniaPubblica:
+                        return "RF08";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RivenditaDocumentiTrasportoPubblicoSosta:
+                        return "RF09";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IntrattenimentiGiochiAltreAttività:
+                        return "RF10";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgenzieViaggiTurismo:
+                        return "RF11";
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Agriturismo:
                         return "RF12";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareVenditeConDirittoAllaDetrazioneVariataArt164:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.VenditeDomicilio:
                         return "RF13";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareSubfornituraInBaseAccordoDiProgrammazioneDiSettoreArt11DL269_02:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RivenditaBeniUsatiOggettiArteAntiquariatoCollezione:
                         return "RF14";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareNonSubvedenzionate_DL331_93_DL41_95:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgenzieVenditeAstaOggettiArteAntiquariatoCollezione:
                         return "RF15";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ParticolareNonSubvedenzionate_DL331_93_DL41_95_2:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IVAperCassaPA:
                         return "RF16";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.SubvedenzioniLeggeSulLavoro215_09giugno1992:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IVAperCassa:
                         return "RF17";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.LiveriTollerato454_1994_38_sexDPR633_72:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Altro:
                         return "RF18";
-                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.PrestatariSferaDiRapporti_AgenziaSingolaCiasNot18giugno1998:
+                    case Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Forfettario:
                         return "RF19";
                 }
             }
@@ -1119,43 +1119,43 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                     return "MP03";
                 case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria:
                     return "MP04";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonifBancarioOVersamentoSuCCBancario:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico:
                     return "MP05";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VaglaCambiarioPostaOrdinaria:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VagliaCambiario:
                     return "MP06";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioEstero:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario:
                     return "MP07";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.IndicazCoordBancarieDelCedente:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CartaDiPagamento:
                     return "MP08";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ADanariPresCasseDelloStato:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID:
                     return "MP09";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VersamentoContoCorrentePostaleCCP:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze:
                     return "MP10";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioGestioneAccentrataDiTesoreria:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce:
                     return "MP11";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VersamentoContoCorrenteCCPGestioneAccentrataDiTesoreria:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba:
                     return "MP12";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.PagamentoPressoPSP:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MAV:
                     return "MP13";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.TrattenutaSuSommeGiaRiscossePerContoDelloStato:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.QuietanzaErarioStato:
                     return "MP14";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.PagamentoBPAncheAffrancatoDaImposte:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale:
                     return "MP15";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CartaPagamento:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria:
                     return "MP16";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioSEPA:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale:
                     return "MP17";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioSEPACopioBP:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoCCPostale:
                     return "MP18";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BoniRisparmio_DM_Tesoro_19luglio2012:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit:
                     return "MP19";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioEsteroSEPA:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE:
                     return "MP20";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioEsteroAllOrdineDellaPA:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B:
                     return "MP21";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.PagamentoCommercialTransaction:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.TrattenutaSuSommeGiaRiscosse:
                     return "MP22";
-                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BonificoBancarioSEVERO:
+                case Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.PagpPA:
                     return "MP23";
 
             }

@@ -242,11 +242,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theListaEsigibilitaIVA = new List<KeyValuePair<object, string>>();
                 theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>(
                     "I",
-                    DatiRiepilogo.InfoEsigibilitaIVA(DatiRiepilogo.EsigibilitaIVA.Immediata)));
+                    DatiRiepilogo.InfoEsigibilitaIVA(DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaImmediata)));
                 theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("D",
-                    DatiRiepilogo.InfoEsigibilitaIVA(DatiRiepilogo.EsigibilitaIVA.Differita)));
+                    DatiRiepilogo.InfoEsigibilitaIVA(DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaDifferita)));
                 theListaEsigibilitaIVA.Add(new KeyValuePair<object, string>("S",
-                    DatiRiepilogo.InfoEsigibilitaIVA(DatiRiepilogo.EsigibilitaIVA.ScissioneDeiPagamenti)));
+                    DatiRiepilogo.InfoEsigibilitaIVA(DatiRiepilogo.EsigibilitaIVA.ScissionePagamenti)));
                 return true;
             }
             catch (System.Exception ex)

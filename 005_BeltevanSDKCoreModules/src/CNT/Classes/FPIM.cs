@@ -8,9 +8,7 @@ using Beltevan.SDK.Core.Platform.Data;
 
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Modules.GES.Classes;
-using Beltevan.SDK.Core.Utilities;
 
-using InvalidArgumentException = Beltevan.SDK.Core.Platform.Data.InvalidArgumentException;
 
 
 namespace Beltevan.SDK.Core.Modules.CNT.Classes

@@ -234,7 +234,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         if (!myPagamento.Read(theSqlTransaction, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
 
                         myPagamento.COMPLET_SNG = true;
-                        if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != UpdateResultTypes.UpdateSuccesful)
+                        if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         { throw new ErrorMessageException(theErrorMessage); }
                     }
 
@@ -345,7 +345,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             ourUpdateOPAG = false; ourUpdateOPAG_True = false; ourUpdateOPAG_False = false;
 
                             myPagamento.COMPLET_SNG = true;
-                            if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != UpdateResultTypes.UpdateSuccesful)
+                            if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             { throw new ErrorMessageException(theErrorMessage); }
                         }
                         else if (ourUpdateOPAG && ourUpdateOPAG_False)
@@ -353,7 +353,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             ourUpdateOPAG = false; ourUpdateOPAG_True = false; ourUpdateOPAG_False = false;
 
                             myPagamento.COMPLET_SNG = false;
-                            if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != UpdateResultTypes.UpdateSuccesful)
+                            if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             { throw new ErrorMessageException(theErrorMessage); }
                         }
                     }
@@ -409,7 +409,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         if (myPagamento.COMPLET_SNG)
                         {
                             myPagamento.COMPLET_SNG = false;
-                            if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != UpdateResultTypes.UpdateSuccesful)
+                            if (myPagamento.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             { throw new ErrorMessageException(theErrorMessage); }
                         }
                     }
@@ -664,7 +664,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             IDRECO_UID = ID_RGD,
                             OwnerEntity = this
                         };
-                        if (myRecFPCC.Create(myTransaction, out theErrorMessage) != CreateResultTypes.CreateSuccesful)
+                        if (myRecFPCC.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         { throw new ErrorMessageException(theErrorMessage); }
                     }
 
@@ -807,7 +807,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     // UpdateRaw is used to store only the document reference, so the update hooks
                     // do not run again.
                     this.IDDOCCON_UID = myFptr.ID_RGD;
-                    if (this.UpdateRaw(myTransaction, out theErrorMessage) != UpdateResultTypes.UpdateSuccesful)
+                    if (this.UpdateRaw(myTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     { throw new ErrorMessageException(theErrorMessage); }
 
                     if (theSqlTransaction == null) { SqlServerDriver.CommitTransaction(myTransaction); }

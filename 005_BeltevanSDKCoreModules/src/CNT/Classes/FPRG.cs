@@ -5,33 +5,15 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.MGA.Classes;
-using Beltevan.SDK.Core.Modules.ANA.Classes;
-using Beltevan.SDK.Core.Modules.FAC.Classes;
-using Beltevan.SDK.Core.Modules.PMI.Classes;
-using Beltevan.SDK.Core.Modules.CNT.Forms;
 using Beltevan.SDK.Core.Modules.CNT.Queries;
-using Beltevan.SDK.Core.Modules.IVA.Classes;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Beltevan.SDK.Core.Modules.TRS.Queries;
-using Beltevan.SDK.Core.Modules.MGA.Forms;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
-using Beltevan.SDK.Core.Modules.CNT.Reports;
-using Beltevan.SDK.Core.Modules.QTC.Classes;
-using Beltevan.SDK.Core.Modules.GPF.Classes;
-using Beltevan.SDK.Core.Modules.JMA.Classes;
-using Beltevan.SDK.Core.Modules.MGA.Report;
-using Beltevan.SDK.Core.Modules.MGA.Reports;
-using Beltevan.SDK.Core.Modules.SOT.Classes;
-using Beltevan.SDK.Core.Modules.NMA.Classes;
 using Taldaro.SDK.Core.Fattura_PA;
 using System.Linq;
-using Taldaro.SDK.Core.OpenApi;
 using Taldaro.SDK.Core;
 using Beltevan.SDK.Core.Modules.ACQ.Classes;
 using Beltevan.SDK.Core.Modules.ACQ.Queries;
-using Beltevan.SDK.Core.Modules.CNT.Zucchetti;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Classes
 {
@@ -232,7 +214,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 }
 
                 var xDataFattura = xFPAS.DATA_DTC;
-                var xTipoDocumento = Fattura_PA.Documento.InfoTipoDocumento(xFPAS.TIPODOCM_TXC);
+                var xTipoDocumento = Taldaro.SDK.Core.Fattura_PA.Documento.InfoTipoDocumento(xFPAS.TIPODOCM_TXC);
                 theSummaryText = "Fornitore: " + xRs + " - " + xTipoDocumento + " N. " + xFPAS.NUMERO_TXG +
                                  " del " + xDataFattura.Value.ToShortDateString() + " - Imp. unit. Riga: " +
                                  this.IMPUNNET_NMC + " Quant.: " + this.QUANTITA_NMC + " - Aliq. IVA: " +
@@ -636,7 +618,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             // as the decimal separator, and the Parse calls below rely on that.
             string str = theValore.ToString("#." + "".PadRight(theDecimali + 1, '0'),
                 new System.Globalization.CultureInfo("it-IT"));
-            int decimo = Convert.ToInt32(Utility.TELNEREX_StringRight(str, 1));
+            int decimo = Convert.ToInt32(Beltevan.SDK.Core.Platform.Utility.TELNEREX_StringRight(str, 1));
             decimal risultato = decimal.Parse(str.Remove(str.Length - 1, 1),
                 new System.Globalization.CultureInfo("it-IT"));
 
@@ -1170,7 +1152,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 var xList = GetNatureImplementate(xFPAS.DATA_DTC);
                 foreach(var item in xList)
                 {
-                    theListaNaturaBeniServizi.Add(new KeyValuePair<object, string>(Fattura_PA.Documento.ConvertiNatura(item), Fattura_PA.Documento.InfoNatura(item)));
+                    theListaNaturaBeniServizi.Add(new KeyValuePair<object, string>(Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiNatura(item), Taldaro.SDK.Core.Fattura_PA.Documento.InfoNatura(item)));
                 }
                
 
@@ -1189,11 +1171,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         /// Which natures apply depends on the invoice date, through the e-invoice standard in force
         /// on that date.
         /// </summary>
-        private List<Fattura_PA.Documento.Nature> GetNatureImplementate(DateTime? theDataFattura)
+        private List<Taldaro.SDK.Core.Fattura_PA.Documento.Nature> GetNatureImplementate(DateTime? theDataFattura)
         {
-            var xStandard = Fattura_PA.Documento.GetStandard(theDataFattura, null);
+            var xStandard = Taldaro.SDK.Core.Fattura_PA.Documento.GetStandard(theDataFattura, null);
 
-           return Fattura_PA.Documento.GetNatureDocumento(xStandard);
+           return Taldaro.SDK.Core.Fattura_PA.Documento.GetNatureDocumento(xStandard);
         }
 
         /// <summary>
@@ -1224,7 +1206,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 foreach(var item in xListaNatureImplementate)
                 {
-                    var xConvertedValue = Fattura_PA.Documento.ConvertiNatura(item);
+                    var xConvertedValue = Taldaro.SDK.Core.Fattura_PA.Documento.ConvertiNatura(item);
                     if(this.NATURALN_TXC == xConvertedValue)
                     {
                         xFound = true;

@@ -2,71 +2,70 @@ using System;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.TAX.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Modules.ACM.Classes;
 using System.Data.SqlClient;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Classes
 {
-    [TableBindingAttribute("MDL_CNT_INCA", false, true, false)]
-    [ModelNumberAttribute("MSTMDL-PRJ-ERP-CNT-INCA")]
+    [TableBinding("MDL_CNT_INCA", false, true, false)]
+    [ModelNumber("MSTMDL-PRJ-ERP-CNT-INCA")]
     public class INCA : BoundEntity
     {
-        [FieldBindingAttribute("IDRATATX_UID", null, true, true, "Id Rata Tasse")]
+        [FieldBinding("IDRATATX_UID", null, true, true, "Id Rata Tasse")]
         [FieldRuleString("UID", false, null)]
-        [ParentBindingAttribute(typeof(RATA))]
-        [PartNumberAttribute("QN4366RD")]
+        [ParentBinding(typeof(RATA))]
+        [PartNumber("QN4366RD")]
         public string IDRATATX_UID = null;
 
-        [FieldBindingAttribute("IDSTOMOV_UID", null, true, true, "Id Movimento Stornato")]
+        [FieldBinding("IDSTOMOV_UID", null, true, true, "Id Movimento Stornato")]
         [FieldRuleString("UID", false, null)]
-        [ParentBindingAttribute(typeof(MOVM))]
-        [PartNumberAttribute("RN8366SD")]
+        [ParentBinding(typeof(MOVM))]
+        [PartNumber("RN8366SD")]
         public string IDSTOMOV_UID = null;
 
-        [FieldBindingAttribute("IDRATAFP_UID", null, true, true, "Id Rata Fattura Passiva")]
+        [FieldBinding("IDRATAFP_UID", null, true, true, "Id Rata Fattura Passiva")]
         [FieldRuleString("UID", false, null)]
-        [ParentBindingAttribute(typeof(FPRT))]
-        [PartNumberAttribute("QN2366RD")]
+        [ParentBinding(typeof(FPRT))]
+        [PartNumber("QN2366RD")]
         public string IDRATAFP_UID = null;
 
-        [FieldBindingAttribute("IDRATAFA_UID", null, true, true, "Id Rata Fattura Attiva")]
+        [FieldBinding("IDRATAFA_UID", null, true, true, "Id Rata Fattura Attiva")]
         [FieldRuleString("UID", false, null)]
-        [ParentBindingAttribute(typeof(FART))]
-        [PartNumberAttribute("YN1366FD")]
+        [ParentBinding(typeof(FART))]
+        [PartNumber("YN1366FD")]
         public string IDRATAFA_UID = null;
 
         /// <summary>
         /// Unlike the other links, this one is required by its field rule.
         /// </summary>
-        [FieldBindingAttribute("IDMOVIME_UID", null, false, false, "Id Movimento")]
+        [FieldBinding("IDMOVIME_UID", null, false, false, "Id Movimento")]
         [FieldRuleString("UID", true, null)]
-        [ParentBindingAttribute(typeof(MOVM))]
-        [PartNumberAttribute("YN0366FD")]
+        [ParentBinding(typeof(MOVM))]
+        [PartNumber("YN0366FD")]
         public string IDMOVIME_UID = null;
 
-        [FieldBindingAttribute("IDRONE___UID", null, true, true, "Id Ripartizione Altro Onere")]
+        [FieldBinding("IDRONE___UID", null, true, true, "Id Ripartizione Altro Onere")]
         [FieldRuleString("UID", false, null)]
-        [ParentBindingAttribute(typeof(RONE))]
-        [PartNumberAttribute("QN4376LD")]
+        [ParentBinding(typeof(RONE))]
+        [PartNumber("QN4376LD")]
         public string IDRONE_UID = null;
 
-        [FieldBindingAttribute("IDRPRO___UID", null, true, true, "Id Ripartizione Altro Provento")]
+        [FieldBinding("IDRPRO___UID", null, true, true, "Id Ripartizione Altro Provento")]
         [FieldRuleString("UID", false, null)]
-        [ParentBindingAttribute(typeof(RPRO))]
-        [PartNumberAttribute("WN4376LD")]
+        [ParentBinding(typeof(RPRO))]
+        [PartNumber("WN4376LD")]
         public string IDRPRO_UID = null;
 
-        [FieldBindingAttribute("IMPORTO__IMP", null, true, true, "Importo")]
+        [FieldBinding("IMPORTO__IMP", null, true, true, "Importo")]
         [FieldRuleNumeric("IMP", 0)]
-        [PartNumberAttribute("XN9366FD")]
+        [PartNumber("XN9366FD")]
         public decimal IMPORTO_IMP = 0.000000M;
 
         /// <summary>
         /// The database fills this with GETDATE() when the row is created.
         /// </summary>
-        [FieldBindingAttribute("REGDATA__DTR", "GETDATE()", false, false, "Data di creazione Record")]
+        [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data di creazione Record")]
         [FieldRuleDate("DTR", true, 0)]
-        [PartNumberAttribute("XN8366FD")]
+        [PartNumber("XN8366FD")]
         public DateTime? REGDATA_DTR = null;
 
         protected override bool OnBeforeCreate(SqlTransaction theSqlTransaction, out ErrorMessage theErrorMessage)

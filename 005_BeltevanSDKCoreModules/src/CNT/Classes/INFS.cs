@@ -326,7 +326,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 // The list follows the order returned by the document library, so the UI shows
                 // that order.
-                M_Fattura_PA_Documento.RegimiFiscali[] tmp = M_Fattura_PA_Documento.GetAllRegimiFiscaliDocumento();
+                M_Fattura_PA_Documento.RegimiFiscali[] tmp = M_Fattura_PA_Documento.GetAllRegimiFiscaliDocumento().ToArray();
                 foreach (M_Fattura_PA_Documento.RegimiFiscali r in tmp)
                 {
                     string key = M_Fattura_PA_Documento.ConvertiRegimeFiscale(r);
@@ -376,7 +376,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         }
 
         /// <summary>
-        /// Offers the two sole-shareholder codes, SU and SM, keyed by the enum name so each key has
+        /// Offers the two sole-shareholder codes, SU and SM, keyed by their XML code so each key has
         /// the two characters the field requires.
         /// </summary>
         public bool UIGetListaTipiSocioUnico(
@@ -392,8 +392,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theDefaultValue = null;
                 theListaTipiSocioUnico = new List<KeyValuePair<object, string>>();
 
-                theListaTipiSocioUnico.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.SU.ToString(), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoSocioUnico(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.SU)));
-                theListaTipiSocioUnico.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.SM.ToString(), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoSocioUnico(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.SM)));
+                theListaTipiSocioUnico.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.ConvertiSocioUnico(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.SocioUnico), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoSocioUnico(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.SocioUnico)));
+                theListaTipiSocioUnico.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.ConvertiSocioUnico(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.PiuSoci), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoSocioUnico(M_Fattura_PA_V_1_2_1_IscrizioneREA.SociUnici.PiuSoci)));
 
                 return true;
             }
@@ -407,7 +407,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         }
 
         /// <summary>
-        /// Offers the two liquidation states, LS and LN, keyed by the enum name so each key fits
+        /// Offers the two liquidation states, LS and LN, keyed by their XML code so each key fits
         /// the two-character field.
         /// </summary>
         public bool UIGetListaInfoStatiLiquidazione(
@@ -423,8 +423,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theDefaultValue = null;
                 theListaInfoStatiLiquidazione = new List<KeyValuePair<object, string>>();
 
-                theListaInfoStatiLiquidazione.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.LS.ToString(), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoStatoLiquidazione(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.LS)));
-                theListaInfoStatiLiquidazione.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.LN.ToString(), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoStatoLiquidazione(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.LN)));
+                theListaInfoStatiLiquidazione.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.ConvertiStatoLiquidazione(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.InLiquidazione), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoStatoLiquidazione(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.InLiquidazione)));
+                theListaInfoStatiLiquidazione.Add(new KeyValuePair<object, string>(M_Fattura_PA_V_1_2_1_IscrizioneREA.ConvertiStatoLiquidazione(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.NonInLiquidazione), M_Fattura_PA_V_1_2_1_IscrizioneREA.InfoStatoLiquidazione(M_Fattura_PA_V_1_2_1_IscrizioneREA.StatiLiquidazione.NonInLiquidazione)));
 
                 return true;
             }
@@ -454,7 +454,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theDefaultValue = null;
                 theListaModalitaPagamento = new List<KeyValuePair<object, string>>();
 
-                M_Fattura_PA_Documento.ModalitaPagamenti[] tmp = M_Fattura_PA_Documento.GetAllModalitaPagamentiDocumento();
+                M_Fattura_PA_Documento.ModalitaPagamenti[] tmp = M_Fattura_PA_Documento.GetAllModalitaPagamentiDocumento().ToArray();
                 foreach (M_Fattura_PA_Documento.ModalitaPagamenti mp in tmp)
                 {
                     string key = M_Fattura_PA_Documento.ConvertiModalitaPagamenti(mp);

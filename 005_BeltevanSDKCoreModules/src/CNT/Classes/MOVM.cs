@@ -234,7 +234,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     if (!aMovimentoDestinatarioGiroconto.Read(theSqlTransaction, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
                     aMovimentoDestinatarioGiroconto.IDMVGIRO_UID = ID_RGD;
-                    if (aMovimentoDestinatarioGiroconto.Update(theSqlTransaction, out theErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                    if (aMovimentoDestinatarioGiroconto.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -320,7 +320,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             if (!aMovimentoDestinatarioGiroconto.Read(theSqlTransaction, out theErrorMessage))
                                 throw new ErrorMessageException(theErrorMessage);
                             aMovimentoDestinatarioGiroconto.IDMVGIRO_UID = null;
-                            if (aMovimentoDestinatarioGiroconto.Update(theSqlTransaction, out theErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                            if (aMovimentoDestinatarioGiroconto.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                         catch (Exception e)
@@ -376,7 +376,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             ourGiroContoUpdateDestinators.Add(IDMVGIRO_UID, null);
                             try
                             {
-                                if (aMovimentoDestinatarioGiroconto.Update(theSqlTransaction, out theErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aMovimentoDestinatarioGiroconto.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                             catch (Exception e)
@@ -770,7 +770,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 }
                 // UpdateRaw is used rather than Update, presumably to avoid the update hooks and
                 // their transfer and INCA checks; this cannot be confirmed from the code shown.
-                if (UpdateRaw(theSqlTransaction, out theErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -1012,7 +1012,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             aScrittura.IDCOGICP_UID = (IMPORTO_IMP < 0 ? null : aContoDestinazione.IDCOGI_UID);
                             aScrittura.IDMOVM_UID = ID_RGD;
                             aScrittura.IDMOVMGC_UID = IDMVGIRO_UID;
-                            if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                            if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(aErrorMessage);
 
                             // The matching entry for the partner movement is written in the same
@@ -1027,7 +1027,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             aScrittura.IDCOGICP_UID = (aDestinazioneMovimentoGiroconto.IMPORTO_IMP < 0 ? null : aConto.IDCOGI_UID);
                             aScrittura.IDMOVM_UID = IDMVGIRO_UID;
                             aScrittura.IDMOVMGC_UID = ID_RGD;
-                            if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                            if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(aErrorMessage);
 
                             if (SPESE_IMP > 0)
@@ -1040,7 +1040,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.IDCOGICP_UID = aConto.IDCOGI_UID;
                                 aScrittura.IDMOVM_UID = ID_RGD;
                                 aScrittura.IDMOVMGC_UID = IDMVGIRO_UID;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
                             if (aDestinazioneMovimentoGiroconto.SPESE_IMP > 0)
@@ -1055,7 +1055,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.IDCOGICP_UID = aContoDestinazione.IDCOGI_UID;
                                 aScrittura.IDMOVM_UID = IDMVGIRO_UID;
                                 aScrittura.IDMOVMGC_UID = ID_RGD;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
                         }
@@ -1075,7 +1075,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             // An amount of zero is labelled "ADDEBITO", with zero on both sides.
                             aScrittura.DESCRIZ_TXG = (IMPORTO_IMP > 0 ? "ACCREDITO" : "ADDEBITO");
                             aScrittura.IDMOVM_UID = ID_RGD;
-                            if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                            if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(aErrorMessage);
 
                             decimal mTotaleCalcolato = 0;
@@ -1127,7 +1127,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.DATADOC_DTG = aFatt_Data;
                                 aScrittura.IDFPAS_UID = aFattura_ID;
                                 aScrittura.IDMOVM_UID = ID_RGD;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
 
@@ -1172,7 +1172,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.DATADOC_DTG = aFatt_Data;
                                 aScrittura.IDFATT_UID = aFattura_ID;
                                 aScrittura.IDMOVM_UID = ID_RGD;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
 
@@ -1206,7 +1206,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.IDCOGICP_UID = aConto.IDCOGI_UID;
                                 aScrittura.IDONER_UID = aOnere_Id;
                                 aScrittura.IDMOVM_UID = ID_RGD;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
 
@@ -1240,7 +1240,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.IDCOGICP_UID = aConto.IDCOGI_UID;
                                 aScrittura.IDPROV_UID = aProvento_Id;
                                 aScrittura.IDMOVM_UID = ID_RGD;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
 
@@ -1300,7 +1300,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.IDCOGICP_UID = aConto.IDCOGI_UID;
                                 aScrittura.IDIMPO_UID = aImposta_Id;
                                 aScrittura.IDMOVM_UID = ID_RGD;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
 
@@ -1320,7 +1320,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 aScrittura.IDCOGICP_UID = aConto.IDCOGI_UID;
                                 aScrittura.IDMOVM_UID = ID_RGD;
                                 aScrittura.IDMOVMGC_UID = IDMVGIRO_UID;
-                                if (aScrittura.Create(mTransaction, out aErrorMessage) != ActionOnDatabaseResult.OperationCompleted)
+                                if (aScrittura.Create(mTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(aErrorMessage);
                             }
                         }

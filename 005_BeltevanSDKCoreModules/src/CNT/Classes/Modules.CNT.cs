@@ -5,14 +5,9 @@ using System.Data;
 using System.Linq;
 using Taldaro.Logger.Core;
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.Modules.BAN.Classes;
-using Beltevan.SDK.Core.Modules.AMM.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Taldaro.Licence.Core;
-using Beltevan.SDK.Core.LicenceManager;
-using Beltevan.SDK.Core.Properties;
-using Beltevan.SDK.Core.Modules.MAG.Classes;
 using Beltevan.SDK.Core;
 using System.Reflection;
 using System.Xml.Schema;
@@ -20,7 +15,6 @@ using System.IO;
 using System.Web;
 using Microsoft.Reporting.WinForms;
 using System.Drawing.Drawing2D;
-using OpenPop.Mime;
 
 #region Platform
 
@@ -94,7 +88,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 myFatturaPA.DatiTrasmissione.ProgressivoInvio = myDataDocumento.Value.ToString("yy") + "/" + myProgressivoInvio.ToString("000000");
                 // CLPUBAMM_SNG chooses the transmission format: FatturaPA for a
                 // public-administration customer, FatturaPR for a private one.
-                myFatturaPA.DatiTrasmissione.FormatoTrasmissione = (theFATT.CLPUBAMM_SNG) ? Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiTrasmissione.FormatiTrasmissione.FatturaPA : Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiTrasmissione.FormatiTrasmissione.FatturaPR;
+                myFatturaPA.DatiTrasmissione.FormatoTrasmissione = (theFATT.CLPUBAMM_SNG) ? Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiTrasmissione.FormatiTrasmissione.PubblicaAmministrazione : Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiTrasmissione.FormatiTrasmissione.SoggettoPrivato;
                 myFatturaPA.DatiTrasmissione.CodiceDestinatario = theFATT.CLCODDES_TXC;
                 myFatturaPA.DatiTrasmissione.PECDestinatario = theFATT.CLPECDES_EML;
                 myFatturaPA.DatiTrasmissione.ContattiTrasmittente.Telefono = theFATT.CPTELEFO_TEL;
@@ -373,7 +367,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 if (myDataTableRuoli.Rows.Count == 0)
                 {
                     Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento myNuovoDatoPagamento = new Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento();
-                    myNuovoDatoPagamento.CondizionePagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento.CondizioniPagamento.TP02;
+                    myNuovoDatoPagamento.CondizionePagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento.CondizioniPagamento.PagamentoCompleto;
                     myFatturaPA.ListaDatiPagamento.Add(myNuovoDatoPagamento);
                 }
                 else if (myDataTableRuoli.Rows.Count == 1)
@@ -383,7 +377,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     DateTime? myDecorrenzaPenale = myFART.PENDTDEC_DTC;
                     Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento myNuovoDatoPagamento = new Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento();
                     myNuovoDatoPagamento.DettagliPagamento = new Taldaro.SDK.Core.Fattura_PA.V_1_2.DettaglioPagamento();
-                    myNuovoDatoPagamento.CondizionePagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento.CondizioniPagamento.TP02;
+                    myNuovoDatoPagamento.CondizionePagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento.CondizioniPagamento.PagamentoCompleto;
                     myNuovoDatoPagamento.DettagliPagamento.Beneficiario = myFART.BENEFIC_TXC;
                     myNuovoDatoPagamento.DettagliPagamento.ModalitaPagamento = GetModalitaPagamenti(myFART.MODPAGAM_TXC);
                     myNuovoDatoPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento = myFART.TERDTRIF_DTC;
@@ -414,7 +408,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         DateTime? myDecorrenzaPenale = myFART.PENDTDEC_DTC;
                         Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento myNuovoDatoPagamento = new Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento();
                         myNuovoDatoPagamento.DettagliPagamento = new Taldaro.SDK.Core.Fattura_PA.V_1_2.DettaglioPagamento();
-                        myNuovoDatoPagamento.CondizionePagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento.CondizioniPagamento.TP01;
+                        myNuovoDatoPagamento.CondizionePagamento = Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiPagamento.CondizioniPagamento.PagamentoRate;
                         myNuovoDatoPagamento.DettagliPagamento.Beneficiario = myFART.BENEFIC_TXC;
                         myNuovoDatoPagamento.DettagliPagamento.ModalitaPagamento = GetModalitaPagamenti(myFART.MODPAGAM_TXC);
                         myNuovoDatoPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento = myFART.TERDTRIF_DTC;
@@ -513,7 +507,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 #region Validazione XML
 
                 // Validazione logica
-                if (!myFatturaPA.ValidazioneLogica(ref theErroreValidazioneLogica))
+                if (!myFatturaPA.ValidazioneLogica(out theErroreValidazioneLogica))
                     throw new Exception(theErroreValidazioneLogica);
 
                 // XML generation and schema validation run only when the logical check found
@@ -524,14 +518,14 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     string myXML = null;
                     // On failure myXML holds the error text, which is why it is used as the
                     // exception message.
-                    if (!myFatturaPA.GetXml(true, ref theHtmlString, ref theXmlDocument, ref myXML))
+                    if (!myFatturaPA.GetXml(true, out theHtmlString, out theXmlDocument, out myXML))
                         throw new Exception(myXML);
 
                     // Validazione formale
                     bool myValidationSuccess = false;
                     // A schema mismatch is reported in theErroreValidazioneFormale with a true
                     // return. Only a failure to run the check throws.
-                    if (!Taldaro.SDK.Core.Fattura_PA.V_1_2.Fattura.ValidazioneFormale(theXmlDocument, ref myValidationSuccess, ref theErroreValidazioneFormale))
+                    if (!Taldaro.SDK.Core.Fattura_PA.V_1_2.Fattura.ValidazioneFormale(theXmlDocument, out myValidationSuccess, out theErroreValidazioneFormale))
                         throw new Exception(theErroreValidazioneFormale);
                 }
 
@@ -646,49 +640,49 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theModalitaPagamento)
             {
                 case "MP01":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP01;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Contanti;
                 case "MP02":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP02;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Assegno;
                 case "MP03":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP03;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.AssegnoCircolare;
                 case "MP04":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP04;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.ContantiPressoTesoreria;
                 case "MP05":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP05;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Bonifico;
                 case "MP06":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP06;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.VagliaCambiario;
                 case "MP07":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP07;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoBancario;
                 case "MP08":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP08;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.CartaDiPagamento;
                 case "MP09":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP09;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RID;
                 case "MP10":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP10;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDutenze;
                 case "MP11":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP11;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.RIDveloce;
                 case "MP12":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP12;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.Riba;
                 case "MP13":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP13;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MAV;
                 case "MP14":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP14;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.QuietanzaErarioStato;
                 case "MP15":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP15;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.GirocontoSuContiDiContabilitaSpeciale;
                 case "MP16":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP16;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazioneBancaria;
                 case "MP17":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP17;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale;
                 case "MP18":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP18;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.BollettinoCCPostale;
                 case "MP19":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP19;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebit;
                 case "MP20":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP20;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitCORE;
                 case "MP21":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP21;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.SEPADirectDebitB2B;
                 case "MP22":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.MP22;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.TrattenutaSuSommeGiaRiscosse;
                 default:
                     return null;
             }
@@ -703,11 +697,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theEsigibilitaIVA)
             {
                 case "I":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiRiepilogo.EsigibilitaIVA.I;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaImmediata;
                 case "D":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiRiepilogo.EsigibilitaIVA.D;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiRiepilogo.EsigibilitaIVA.IVAaEsigibilitaDifferita;
                 case "S":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiRiepilogo.EsigibilitaIVA.S;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.DatiRiepilogo.EsigibilitaIVA.ScissionePagamenti;
                 default:
                     return null;
             }
@@ -722,19 +716,19 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theNatura)
             {
                 case "N1":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N1;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.EscluseExArt15;
                 case "N2":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N2;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.NonSoggette;
                 case "N3":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N3;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.NonImponibili;
                 case "N4":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N4;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.Esenti;
                 case "N5":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N5;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.RegimeDelMargineIvaNonEsposta;
                 case "N6":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N6;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.InversioneContabile;
                 case "N7":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.N7;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.Nature.IvaAssoltaAltroStatoUE;
                 default:
                     return null;
             }
@@ -841,7 +835,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theSconto1 > decimal.Zero)
             {
                 Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione myNuovoScontoMaggiorazione = new Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione();
-                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.SCONTO;
+                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.Sconto;
                 myNuovoScontoMaggiorazione.Percentuale = theSconto1;
                 myNuovoScontoMaggiorazione.Importo = mySomma1;
                 myListScontiMaggiorazioni.Add(myNuovoScontoMaggiorazione);
@@ -850,7 +844,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theSconto2 > decimal.Zero)
             {
                 Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione myNuovoScontoMaggiorazione = new Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione();
-                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.SCONTO;
+                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.Sconto;
                 myNuovoScontoMaggiorazione.Percentuale = theSconto2;
                 myNuovoScontoMaggiorazione.Importo = mySomma2;
                 myListScontiMaggiorazioni.Add(myNuovoScontoMaggiorazione);
@@ -859,7 +853,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theSconto3 > decimal.Zero)
             {
                 Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione myNuovoScontoMaggiorazione = new Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione();
-                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.SCONTO;
+                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.Sconto;
                 myNuovoScontoMaggiorazione.Percentuale = theSconto3;
                 myNuovoScontoMaggiorazione.Importo = mySomma3;
                 myListScontiMaggiorazioni.Add(myNuovoScontoMaggiorazione);
@@ -868,7 +862,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theMaggiorazione1 > decimal.Zero)
             {
                 Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione myNuovoScontoMaggiorazione = new Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione();
-                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.MAGGIORAZIONE;
+                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.Maggiorazione;
                 myNuovoScontoMaggiorazione.Percentuale = theMaggiorazione1;
                 myNuovoScontoMaggiorazione.Importo = mySomma4;
                 myListScontiMaggiorazioni.Add(myNuovoScontoMaggiorazione);
@@ -877,7 +871,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theMaggiorazione2 > decimal.Zero)
             {
                 Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione myNuovoScontoMaggiorazione = new Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione();
-                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.MAGGIORAZIONE;
+                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.Maggiorazione;
                 myNuovoScontoMaggiorazione.Percentuale = theMaggiorazione2;
                 myNuovoScontoMaggiorazione.Importo = mySomma5;
                 myListScontiMaggiorazioni.Add(myNuovoScontoMaggiorazione);
@@ -886,7 +880,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             if (theMaggiorazione3 > decimal.Zero)
             {
                 Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione myNuovoScontoMaggiorazione = new Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione();
-                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.MAGGIORAZIONE;
+                myNuovoScontoMaggiorazione.Tipo = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.Tipi.Maggiorazione;
                 myNuovoScontoMaggiorazione.Percentuale = theMaggiorazione3;
                 myNuovoScontoMaggiorazione.Importo = mySomma6;
                 myListScontiMaggiorazioni.Add(myNuovoScontoMaggiorazione);
@@ -902,9 +896,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theSocioUnico)
             {
                 case "SU":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.SociUnici.SU;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.SociUnici.SocioUnico;
                 case "SM":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.SociUnici.SM;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.SociUnici.PiuSoci;
                 default:
                     return null;
             }
@@ -918,9 +912,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theStatoLiquidazione)
             {
                 case "LS":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.StatiLiquidazione.LS;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.StatiLiquidazione.InLiquidazione;
                 case "LN":
-                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.StatiLiquidazione.LN;
+                    return Taldaro.SDK.Core.Fattura_PA.V_1_2.IscrizioneREA.StatiLiquidazione.NonInLiquidazione;
                 default:
                     return null;
             }
@@ -935,43 +929,43 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
             switch (theRegimeFiscale)
             {
                 case "RF01":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF01;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Ordinario;
                 case "RF02":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF02;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.ContribuentiMinimi;
                 case "RF03":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF03;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.NuoveIniziativeProduttive;
                 case "RF04":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF04;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgricolturaAttivitàConnessePesca;
                 case "RF05":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF05;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.VenditaSaliTabacchi;
                 case "RF06":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF06;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.CommercioFiammiferi;
                 case "RF07":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF07;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Editoria;
                 case "RF08":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF08;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.GestioneServiziTelefoniaPubblica;
                 case "RF09":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF09;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RivenditaDocumentiTrasportoPubblicoSosta;
                 case "RF10":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF10;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IntrattenimentiGiochiAltreAttività;
                 case "RF11":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF11;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgenzieViaggiTurismo;
                 case "RF12":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF12;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Agriturismo;
                 case "RF13":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF13;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.VenditeDomicilio;
                 case "RF14":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF14;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RivenditaBeniUsatiOggettiArteAntiquariatoCollezione;
                 case "RF15":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF15;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.AgenzieVenditeAstaOggettiArteAntiquariatoCollezione;
                 case "RF16":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF16;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IVAperCassaPA;
                 case "RF17":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF17;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.IVAperCassa;
                 case "RF18":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF18;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Altro;
                 case "RF19":
-                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.RF19;
+                    return Taldaro.SDK.Core.Fattura_PA.Documento.RegimiFiscali.Forfettario;
                 default:
                     return null;
             }

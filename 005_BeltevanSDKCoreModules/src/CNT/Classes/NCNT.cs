@@ -151,7 +151,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 // The edited movement must be saved before the successors are recalculated. Each
                 // successor reads its predecessor's balance from the database, not from memory.
-                if (theMovimento.Update(out theErrorMessage) != EnumDbStatus.Success)
+                if (theMovimento.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -198,7 +198,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                         theMovimentoCorrente.SALDO_IMP = saldoMovimentoPrecedente + theMovimentoCorrente.IMPORTO_IMP;
 
-                        if (theMovimentoCorrente.Update(out theErrorMessage) != EnumDbStatus.Success)
+                        if (theMovimentoCorrente.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -297,7 +297,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             // free number 6 for the moved movement.
                             theMovimentoCorrente.PROGRESS_ING = theMovimentoCorrente.PROGRESS_ING - 1;
 
-                            if (theMovimentoCorrente.Update(out theErrorMessage) != EnumDbStatus.Success)
+                            if (theMovimentoCorrente.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -306,7 +306,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         {
                             theMovimentoCorrente.PROGRESS_ING = theMovimentoCorrente.PROGRESS_ING + 1;
 
-                            if (theMovimentoCorrente.Update(out theErrorMessage) != EnumDbStatus.Success)
+                            if (theMovimentoCorrente.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -328,7 +328,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 // setto il nuovo numero progressivo scelto all'utente per il movimento selezionato
                 theMovimento.PROGRESS_ING = theNuovoNumeroProgressivo;
 
-                if (theMovimento.Update(out theErrorMessage) != EnumDbStatus.Success)
+                if (theMovimento.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -395,7 +395,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                         theMovimentoCorrente.SALDO_IMP = theSaldoMovimentoPrecedente + theMovimentoCorrente.IMPORTO_IMP;
 
-                        if (theMovimentoCorrente.Update(out theErrorMessage) != EnumDbStatus.Success)
+                        if (theMovimentoCorrente.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -489,7 +489,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         theMovimentoCorrente.PROGRESS_ING = contatoreProgressivi + 1;
                         theMovimentoCorrente.SALDO_IMP = saldoMovimentoPrecedente + theMovimentoCorrente.IMPORTO_IMP;
 
-                        if (theMovimentoCorrente.Update(out theErrorMessage) != EnumDbStatus.Success)
+                        if (theMovimentoCorrente.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -645,7 +645,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theMovimento.DOCFILID_FLG = null;
                 theMovimento.SPESE_IMP = 0;
 
-                if (theMovimento.Create(out theErrorMessage) != EnumDbStatus.Success)
+                if (theMovimento.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -4,11 +4,8 @@ using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.System;
 
 using Beltevan.SDK.Core.Modules.CNT.Classes;
-using Beltevan.SDK.Core.Modules.DEC.Classes;
-using Beltevan.SDK.Core.Modules.GEG.Classes;
 using Beltevan.SDK.Core.Modules.GES.Classes;
 using Beltevan.SDK.Core.Modules.RAG.Classes;
 using Beltevan.SDK.Core.Modules.RAG.Queries;
@@ -19,45 +16,45 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 	[ModelNumber("MSTMDL-PRJ-ERP-CNT-ONER")]
 	public class ONER : BoundEntity
 	{
-		[FieldBinding("IDDOCPRE_UID", Description="Id Documento Prescrittivo Altro Onere")]
+		[FieldBinding("IDDOCPRE_UID", null, true, true, "Id Documento Prescrittivo Altro Onere")]
 		[FieldRuleString("UID", true)]
 		[ParentBinding(typeof(DPON))]
 		[PartNumber("GN7356XD")]
 		public string IDDOCPRE_UID;
 
-		[FieldBinding("IDDOCUM__UID", true, true, Description="Id Puntatore al File del Documento")]
+		[FieldBinding("IDDOCUM__UID", null, true, true, "Id Puntatore al File del Documento")]
 		[FieldRuleString("UID")]
 		[ParentBinding(typeof(Beltevan.SDK.Core.Modules.DMS.Classes.FPTR))]
 		[PartNumber("FN6376LD")]
 		public string IDDOCUM_UID;
 
-		[FieldBinding("IDEPER___UID", true, true, Description="Id Periodo dell'Esercizio")]
+		[FieldBinding("IDEPER___UID", null, true, true, "Id Periodo dell'Esercizio")]
 		[FieldRuleString("UID")]
 		[ParentBinding(typeof(EPER))]
 		[PartNumber("HN9376LD")]
 		public string IDEPER_UID;
 
-		[FieldBinding("NOME_____TXG", true, true, Description="Nome")]
+		[FieldBinding("NOME_____TXG", null, true, true, "Nome")]
 		[FieldRuleString("TXG", true)]
 		[PartNumber("IN3356XD")]
 		public string NOME_TXG;
 
-		[FieldBinding("RIFPERFI_DTC", true, true, Description="Fine periodo di riferimento")]
-		[FieldRuleDate(0, 3155378112000000000L)]
+		[FieldBinding("RIFPERFI_DTC", null, true, true, "Fine periodo di riferimento")]
+		[FieldRuleDate(0L, 3155378112000000000L, true)]
 		[PartNumber("GN5356XD")]
 		public DateTime? RIFPERFI_DTC;
 
-		[FieldBinding("RIFPERIN_DTC", true, true, Description="Inizio periodo di riferimento")]
-		[FieldRuleDate(0, 3155378112000000000L)]
+		[FieldBinding("RIFPERIN_DTC", null, true, true, "Inizio periodo di riferimento")]
+		[FieldRuleDate(0L, 3155378112000000000L, true)]
 		[PartNumber("GN4356XD")]
 		public DateTime? RIFPERIN_DTC;
 
-		[FieldBinding("IMPORTO__IMP", true, true, Description="Importo")]
+		[FieldBinding("IMPORTO__IMP", null, true, true, "Importo")]
 		[FieldRuleNumeric("IMP", 0)]
 		[PartNumber("GN6356XD")]
 		public decimal IMPORTO_IMP = 0.000000m;
 
-		[FieldBinding("IMPORMAG_IMP", true, true, Description="Importo di Maggiorazione")]
+		[FieldBinding("IMPORMAG_IMP", null, true, true, "Importo di Maggiorazione")]
 		[FieldRuleNumeric("IMP", 0)]
 		[PartNumber("PN3376LD")]
 		public decimal IMPORMAG_IMP = 0.000000m;
@@ -329,7 +326,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							IDONER_UID= ID_RGD
 							}.Create(mySqlTransaction, out theErrorMessage);
 
-						if (exit != (int)CreateResultErrorTypes.NewOK) throw new ErrorMessageException(theErrorMessage);
+						if (exit != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 						}
 
 					//------------------------------------------------------------------------------------------------------------
@@ -491,7 +488,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						newONIM.IDCVOC_UID = myDPVC.IDCVOC_UID;
 						newONIM.IDONER_UID = ID_RGD;
 
-						if ((int)newONIM.Create(mySqlTransaction, out theErrorMessage) != (int)CreateResultErrorTypes.NewOK) throw new ErrorMessageException(theErrorMessage);
+						if ((int)newONIM.Create(mySqlTransaction, out theErrorMessage) != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 						foreach (DataRow r2 in theTable3.Rows)
 							{
@@ -517,7 +514,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							// their parent.
 							newONIC.IDONIM_UID= newONIM.ID_RGD;
 
-							if ((int)newONIC.Create(mySqlTransaction, out theErrorMessage) != (int)CreateResultErrorTypes.NewOK) throw new ErrorMessageException(theErrorMessage);
+							if ((int)newONIC.Create(mySqlTransaction, out theErrorMessage) != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 							}
 
@@ -738,7 +735,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							myScrittura.DESCRIZ_TXG = NOME_TXG.ToUpper();
 							myScrittura.IDCOGI_UID = myCOGI.ID_RGD;
 							myScrittura.IDONER_UID = ID_RGD;
-							if ((int)myScrittura.Create(mySqlTransaction, out erorrMessage) != (int)CreateResultErrorTypes.NewOK) throw new ErrorMessageException(erorrMessage);
+							if ((int)myScrittura.Create(mySqlTransaction, out erorrMessage) != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(erorrMessage);
 							}
 						}
 

@@ -4,18 +4,9 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.PLF.Classes;
-using Beltevan.SDK.Core.Modules.PLF.Enums;
-using Beltevan.SDK.Core.Modules.PLF.Properties;
-using Beltevan.SDK.Core.Modules.PLF.Queries;
 using Beltevan.SDK.Core.Modules.GES.Classes;
-using Beltevan.SDK.Core.Modules.GES.Enums;
-using Beltevan.SDK.Core.Modules.GES.Properties;
 using Beltevan.SDK.Core.Modules.GES.Queries;
-using Beltevan.SDK.Core.Modules.CNT.Enums;
-using Beltevan.SDK.Core.Modules.CNT.Properties;
 using Beltevan.SDK.Core.Modules.CNT.Queries;
-using Beltevan.SDK.Core.Modules.CNT.Queries.CWO;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Classes
 {
@@ -201,7 +192,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						}
 					}
 
-					if (theSBVC.UpdateRaw(theSqlTransaction, out theErrorMessage) != RuleUpdateOutcome.UpdateOK) { throw new ErrorMessageException(theErrorMessage); }
+					if (theSBVC.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 				}
 				
 				return (true);
@@ -265,7 +256,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						}
 					}
 
-					if (theSBGC.UpdateRaw(theSqlTransaction, out theErrorMessage) != RuleUpdateOutcome.UpdateOK) { throw new ErrorMessageException(theErrorMessage); }
+					if (theSBGC.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 				}
 				
 				return (true);
@@ -329,7 +320,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						}
 					}
 
-					if (theBUCO.UpdateRaw(theSqlTransaction, out theErrorMessage) != RuleUpdateOutcome.UpdateOK) { throw new ErrorMessageException(theErrorMessage); }
+					if (theBUCO.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 				}
 				
 				return (true);

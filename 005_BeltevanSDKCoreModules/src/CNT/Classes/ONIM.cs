@@ -4,20 +4,9 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Logic;
-using Beltevan.SDK.Core.Platform.UI;
-using Beltevan.SDK.Core.Modules.PLF.Classes;
-using Beltevan.SDK.Core.Modules.PLF.Enums;
-using Beltevan.SDK.Core.Modules.PLF.Properties;
-using Beltevan.SDK.Core.Modules.PLF.Queries;
 using Beltevan.SDK.Core.Modules.GES.Classes;
-using Beltevan.SDK.Core.Modules.GES.Enums;
-using Beltevan.SDK.Core.Modules.GES.Properties;
 using Beltevan.SDK.Core.Modules.GES.Queries;
-using Beltevan.SDK.Core.Modules.CNT.Enums;
-using Beltevan.SDK.Core.Modules.CNT.Properties;
 using Beltevan.SDK.Core.Modules.CNT.Queries;
-using Beltevan.SDK.Core.Modules.CNT.Queries.CWO;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Classes
 {

@@ -3,7 +3,6 @@ using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Taldaro.SDK.Core.Modules.GES.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Queries;
 using Beltevan.SDK.Core.Modules.GES.Classes;
 
@@ -175,9 +174,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             _SubBudgetVoceRicavo.RICAVI_IMP -= (_PRIC.IMPORTO_IMP / _GiorniProventoRicavo) * _GiorniIntersezioneRicavo;
                         }
                     }
-                    // Only UPD.UPDATED counts as success. Any other result throws, which aborts
+                    // Only UpdateResult.Success counts as success. Any other result throws, which aborts
                     // the remaining rows and returns false.
-                    if (_SubBudgetVoceRicavo.UpdateRaw(theSqlTransaction, out theErrorMessage) != UPD.UPDATED) throw new ErrorMessageException(theErrorMessage);
+                    if (_SubBudgetVoceRicavo.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                 }
                 return true;
             }
@@ -235,7 +234,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             _SubBudgetGruppoRicavo.RICAVI_IMP -= (_PRIC.IMPORTO_IMP / _GiorniProventoRicavo) * _GiorniIntersezioneRicavo;
                         }
                     }
-                    if (_SubBudgetGruppoRicavo.UpdateRaw(theSqlTransaction, out theErrorMessage) != UPD.UPDATED) throw new ErrorMessageException(theErrorMessage);
+                    if (_SubBudgetGruppoRicavo.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                 }
                 return true;
             }
@@ -292,7 +291,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             _BudgetRicavo.RICAVI_IMP -= (_PRIC.IMPORTO_IMP / _GiorniProventoRicavo) * _GiorniIntersezioneRicavo;
                         }
                     }
-                    if (_BudgetRicavo.UpdateRaw(theSqlTransaction, out theErrorMessage) != UPD.UPDATED) throw new ErrorMessageException(theErrorMessage);
+                    if (_BudgetRicavo.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                 }
                 return true;
             }

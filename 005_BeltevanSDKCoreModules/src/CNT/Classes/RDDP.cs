@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 
-using Beltevan.SDK.Core.Modules.WRK.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Queries;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 

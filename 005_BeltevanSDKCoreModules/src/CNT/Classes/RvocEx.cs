@@ -357,7 +357,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 if (!theBoundEntity.TestUniqueConstraintValidate(
                                 theSqlTransaction: null,
-                                theBypassRecordEditingWork: testFilter,
+                                theExcludeMySelf: testFilter,
                                 theErrorMessage: out theErrorMessage
                                 ))
                 {
@@ -372,7 +372,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 {
                     // UpdateRaw is used here. Any result other than Succesfull counts as a
                     // failure.
-                    if (theBoundEntity.UpdateRaw(out theErrorMessage) != Beltevan.SDK.Core.Platform.Data.BoundEntity.UpdateResult.Succesfull)
+                    if (theBoundEntity.UpdateRaw(out theErrorMessage) != Beltevan.SDK.Core.Platform.Data.BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

@@ -1,6 +1,5 @@
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.SmartView;
 using System;
 using System.Data;
 using System.Data.SqlClient;

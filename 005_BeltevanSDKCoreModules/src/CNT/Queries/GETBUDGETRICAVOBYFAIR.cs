@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETBUDGETRICAVOBYFAIR]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETBUDGETRICAVOBYFAIR")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "Query per trovare tutti i Budget a cui dovrà modificare il totale dell'Importo Ricavi")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETBUDGETRICAVOBYFAIR")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Query per trovare tutti i Budget a cui dovrà modificare il totale dell'Importo Ricavi")]
     public class GETBUDGETRICAVOBYFAIR : SqlQueryBase
     {
         
@@ -23,8 +23,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
             }
         }
         
-        [ParameterBindingAttribute("Id Imputazione ricavi fattura attiva")]
-        [PartNumberAttribute("NN6396LD")]
+        [ParameterBinding("Id Imputazione ricavi fattura attiva")]
+        [PartNumber("NN6396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_ID_FAIR = new System.Data.SqlClient.SqlParameter("@ID_FAIR", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

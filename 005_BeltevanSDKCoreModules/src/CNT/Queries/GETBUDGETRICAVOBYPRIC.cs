@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETBUDGETRICAVOBYPRIC]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETBUDGETRICAVOBYPRIC")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "Query per trovare tutti i Budget a cui dovrà modificare il totale dell'Importo Oneri")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETBUDGETRICAVOBYPRIC")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Query per trovare tutti i Budget a cui dovrà modificare il totale dell'Importo Oneri")]
     public class GETBUDGETRICAVOBYPRIC : SqlQueryBase
     {
         
@@ -23,8 +23,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
             }
         }
         
-        [ParameterBindingAttribute("Id PRIC")]
-        [PartNumberAttribute("NN8396LD")]
+        [ParameterBinding("Id PRIC")]
+        [PartNumber("NN8396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_ID_PRIC = new System.Data.SqlClient.SqlParameter("@ID_PRIC", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

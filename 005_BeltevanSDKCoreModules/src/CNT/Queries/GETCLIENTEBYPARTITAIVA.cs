@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETCLIENTEBYPARTITAIVA]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETCLIENTEBYPARTITAIVA")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "Ricerca di un cliente tramite la partita iva")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETCLIENTEBYPARTITAIVA")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca di un cliente tramite la partita iva")]
     public class GETCLIENTEBYPARTITAIVA : SqlQueryBase
     {
         
@@ -23,8 +23,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
             }
         }
         
-        [ParameterBindingAttribute("Partita iva")]
-        [PartNumberAttribute("ON0396LD")]
+        [ParameterBinding("Partita iva")]
+        [PartNumber("ON0396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_PARTITAIVA = new System.Data.SqlClient.SqlParameter("@PARTITAIVA", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

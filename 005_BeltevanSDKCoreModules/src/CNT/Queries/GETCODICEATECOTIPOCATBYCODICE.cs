@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOCATBYCODICE]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOCATBYCODICE")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "creazione o verifica del codice ATECO di tipo \'Categoria\'")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOCATBYCODICE")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "creazione o verifica del codice ATECO di tipo \'Categoria\'")]
     public class GETCODICEATECOTIPOCATBYCODICE : SqlQueryBase
     {
         
@@ -32,20 +32,20 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         /// The four parameters are set independently. Assigning only some of them leaves the rest
         /// at DBNull.Value, and those go to the server as NULL.
         /// </summary>
-        [ParameterBindingAttribute("Codice divisione")]
-        [PartNumberAttribute("ON2396LD")]
+        [ParameterBinding("Codice divisione")]
+        [PartNumber("ON2396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_CODICE_DIVISIONE = new System.Data.SqlClient.SqlParameter("@CODICE_DIVISIONE", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
-		[ParameterBindingAttribute("Codice Gruppo")]
-		[PartNumberAttribute("ON3396LD")]
+		[ParameterBinding("Codice Gruppo")]
+		[PartNumber("ON3396LD")]
 		public System.Data.SqlClient.SqlParameter INPUT_CODICE_GRUPPO = new System.Data.SqlClient.SqlParameter("@CODICE_GRUPPO", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
-		[ParameterBindingAttribute("Codice Classe")]
-		[PartNumberAttribute("ON4396LD")]
+		[ParameterBinding("Codice Classe")]
+		[PartNumber("ON4396LD")]
 		public System.Data.SqlClient.SqlParameter INPUT_CODICE_CLASSE = new System.Data.SqlClient.SqlParameter("@CODICE_CLASSE", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
-		[ParameterBindingAttribute("Codice categoria")]
-		[PartNumberAttribute("ON5396LD")]
+		[ParameterBinding("Codice categoria")]
+		[PartNumber("ON5396LD")]
 		public System.Data.SqlClient.SqlParameter INPUT_CODICE_CATEGORIA = new System.Data.SqlClient.SqlParameter("@CODICE_CATEGORIA", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

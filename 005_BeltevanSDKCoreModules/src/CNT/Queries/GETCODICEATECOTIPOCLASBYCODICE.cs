@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOCLASBYCODICE]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOCLASBYCODICE")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "Ricerca del codice Ateco di tipo classe tramite parametri")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOCLASBYCODICE")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca del codice Ateco di tipo classe tramite parametri")]
     public class GETCODICEATECOTIPOCLASBYCODICE : SqlQueryBase
     {
         
@@ -27,16 +27,16 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
             }
         }
         
-        [ParameterBindingAttribute("Codice divisione")]
-        [PartNumberAttribute("ON7396LD")]
+        [ParameterBinding("Codice divisione")]
+        [PartNumber("ON7396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_CODICE_DIVISIONE = new System.Data.SqlClient.SqlParameter("@CODICE_DIVISIONE", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
-		[ParameterBindingAttribute("Codice Gruppo")]
-		[PartNumberAttribute("ON8396LD")]
+		[ParameterBinding("Codice Gruppo")]
+		[PartNumber("ON8396LD")]
 		public System.Data.SqlClient.SqlParameter INPUT_CODICE_GRUPPO = new System.Data.SqlClient.SqlParameter("@CODICE_GRUPPO", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
-		[ParameterBindingAttribute("Codice Classe")]
-		[PartNumberAttribute("ON9396LD")]
+		[ParameterBinding("Codice Classe")]
+		[PartNumber("ON9396LD")]
 		public System.Data.SqlClient.SqlParameter INPUT_CODICE_CLASSE = new System.Data.SqlClient.SqlParameter("@CODICE_CLASSE", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPODIVBYCODICE]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPODIVBYCODICE")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "Ricerca di un codice Ateco per tipo divisione")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPODIVBYCODICE")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca di un codice Ateco per tipo divisione")]
     public class GETCODICEATECOTIPODIVBYCODICE : SqlQueryBase
     {
         
@@ -28,8 +28,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
             }
         }
         
-        [ParameterBindingAttribute("Codice Divisione")]
-        [PartNumberAttribute("PN1396LD")]
+        [ParameterBinding("Codice Divisione")]
+        [PartNumber("PN1396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_CODICE_DIVISIONE = new System.Data.SqlClient.SqlParameter("@CODICE_DIVISIONE", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

@@ -10,8 +10,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     /// <summary>
     /// Modello di query SqlQuery  [TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOGRUPBYCODICE]
     /// </summary>
-    [ModelNumberAttribute("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOGRUPBYCODICE")]
-    [QueryBindingAttribute(QueryBinding.QueryTypes.Query, "Ricerca di un Codice Ateco di tipo gruppo per codice")]
+    [ModelNumber("TELNEREX-PRJ-ERP-CNT-QRY-GETCODICEATECOTIPOGRUPBYCODICE")]
+    [QueryBinding(QueryBinding.QueryTypes.Query, "Ricerca di un Codice Ateco di tipo gruppo per codice")]
     public class GETCODICEATECOTIPOGRUPBYCODICE : SqlQueryBase
     {
         
@@ -27,16 +27,16 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
             }
         }
         
-        [ParameterBindingAttribute("Codice divisione")]
-        [PartNumberAttribute("PN3396LD")]
+        [ParameterBinding("Codice divisione")]
+        [PartNumber("PN3396LD")]
         public System.Data.SqlClient.SqlParameter INPUT_CODICE_DIVISIONE = new System.Data.SqlClient.SqlParameter("@CODICE_DIVISIONE", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
 		/// <summary>
 		/// Set both codes before running. Either one left unassigned stays DBNull.Value and reaches
 		/// the server as NULL.
 		/// </summary>
-		[ParameterBindingAttribute("Codice gruppo")]
-		[PartNumberAttribute("PN4396LD")]
+		[ParameterBinding("Codice gruppo")]
+		[PartNumber("PN4396LD")]
 		public System.Data.SqlClient.SqlParameter INPUT_CODICE_GRUPPO = new System.Data.SqlClient.SqlParameter("@CODICE_GRUPPO", System.DBNull.Value) {Direction = System.Data.ParameterDirection.Input};
 
     }

@@ -3,10 +3,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
     using Beltevan.SDK.Core.Modules.CNT.Classes;
     using Beltevan.SDK.Core.Modules.COM.Queries;
     using Beltevan.SDK.Core.Modules.SEC.Classes;
-    using Beltevan.SDK.Core.Modules.WBS.Queries;
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
-    using Beltevan.SDK.Core.Platform.Extensions;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -16,15 +14,15 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
     /// <summary>
     /// Ordine della commessa
     /// </summary>
-    [TableBinding("MDL_COM_CORD", shadowZero: false, shadowNonZero: true, isExternal: false)]
+    [TableBinding("MDL_COM_CORD", false, true, false)]
     [ModelNumber("MSTMDL-PRJ-ERP-COM-CORD")]
     public class CORD : BoundEntity
     {
         /// <summary>
         /// Id Commessa
         /// </summary>
-        [FieldBinding("IDCOMM___UID", alias: null, normalize: false, shadowable: true, description: "Id Commessa")]
-        [FieldRuleString(ruleOption: "UID", required: true)]
+        [FieldBinding("IDCOMM___UID", null, false, true, "Id Commessa")]
+        [FieldRuleString("UID", true)]
         [ParentBinding(typeof(COMM))]
         [PartNumber("DN4376OD")]
         public string IDCOMM_UID;
@@ -32,8 +30,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Id Protocollo
         /// </summary>
-        [FieldBinding("IDPROT___UID", alias: null, normalize: true, shadowable: true, description: "Id Protocollo")]
-        [FieldRuleString(ruleOption: "UID")]
+        [FieldBinding("IDPROT___UID", null, true, true, "Id Protocollo")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.SEG.Classes.PROT))]
         [PartNumber("EN0376OD")]
         public string IDPROT_UID;
@@ -41,8 +39,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Id User Responsabile gestione interna
         /// </summary>
-        [FieldBinding("IDUSERRG_UID", alias: null, normalize: true, shadowable: true, description: "Id User Responsabile gestione interna")]
-        [FieldRuleString(ruleOption: "UID")]
+        [FieldBinding("IDUSERRG_UID", null, true, true, "Id User Responsabile gestione interna")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(USER))]
         [PartNumber("NN4396HD")]
         public string IDUSERRG_UID;
@@ -50,160 +48,160 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Numero
         /// </summary>
-        [FieldBinding("NUMERO___ING", alias: null, normalize: false, shadowable: false, description: "Numero")]
-        [FieldRuleNumeric(ruleOption: "ING")]
+        [FieldBinding("NUMERO___ING", null, false, false, "Numero")]
+        [FieldRuleNumeric("ING", 0)]
         [PartNumber("DN5376OD")]
         public long NUMERO_ING;
 
         /// <summary>
         /// Riferimento
         /// </summary>
-        [FieldBinding("RIFERIM__TXG", alias: null, normalize: true, shadowable: true, description: "Riferimento")]
-        [FieldRuleString(ruleOption: "TXG")]
+        [FieldBinding("RIFERIM__TXG", null, true, true, "Riferimento")]
+        [FieldRuleString("TXG", false)]
         [PartNumber("DN6376OD")]
         public string RIFERIM_TXG;
 
         /// <summary>
         /// Oggetto
         /// </summary>
-        [FieldBinding("OGGETTO__TXG", alias: null, normalize: true, shadowable: true, description: "Oggetto")]
-        [FieldRuleString(ruleOption: "TXG", required: true)]
+        [FieldBinding("OGGETTO__TXG", null, true, true, "Oggetto")]
+        [FieldRuleString("TXG", true)]
         [PartNumber("DN7376OD")]
         public string OGGETTO_TXG;
 
         /// <summary>
         /// Data Inizio Decorrenza
         /// </summary>
-        [FieldBinding("DATAINIZ_DTC", alias: null, normalize: true, shadowable: true, description: "Data Inizio Decorrenza")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: false, nullable: true, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DATAINIZ_DTC", null, true, true, "Data Inizio Decorrenza")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("DN8376OD")]
         public DateTime? DATAINIZ_DTC = null;
 
         /// <summary>
         /// Data Fine Decorrenza
         /// </summary>
-        [FieldBinding("DATAFINE_DTC", alias: null, normalize: true, shadowable: true, description: "Data Fine Decorrenza")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: false, nullable: true, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DATAFINE_DTC", null, true, true, "Data Fine Decorrenza")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("DN9376OD")]
         public DateTime? DATAFINE_DTC = null;
 
         /// <summary>
         /// Erogazione pianificata
         /// </summary>
-        [FieldBinding("EROGAPIA_ING", alias: null, normalize: true, shadowable: false, description: "Erogazione pianificata")]
-        [FieldRuleNumeric(ruleOption: "ING")]
+        [FieldBinding("EROGAPIA_ING", null, true, false, "Erogazione pianificata")]
+        [FieldRuleNumeric("ING", 0)]
         [PartNumber("SN0396ED")]
         public long EROGAPIA_ING;
 
         /// <summary>
         /// SAL Erogazione Assoluto
         /// </summary>
-        [FieldBinding("SALERASS_ING", alias: null, normalize: true, shadowable: false, description: "SAL Erogazione Assoluto")]
-        [FieldRuleNumeric(ruleOption: "ING")]
+        [FieldBinding("SALERASS_ING", null, true, false, "SAL Erogazione Assoluto")]
+        [FieldRuleNumeric("ING", 0)]
         [PartNumber("SN2396ED")]
         public long SALERASS_ING;
 
         /// <summary>
         /// SAL Erogazione Assoluto Completato
         /// </summary>
-        [FieldBinding("SALERACM_ING", alias: null, normalize: true, shadowable: false, description: "SAL Erogazione Assoluto Completato")]
-        [FieldRuleNumeric(ruleOption: "ING")]
+        [FieldBinding("SALERACM_ING", null, true, false, "SAL Erogazione Assoluto Completato")]
+        [FieldRuleNumeric("ING", 0)]
         [PartNumber("SN4396ED")]
         public long SALERACM_ING;
 
         /// <summary>
         /// Valore Economico pianificato
         /// </summary>
-        [FieldBinding("VALECPIA_IMP", alias: null, normalize: true, shadowable: false, description: "Valore Economico pianificato")]
-        [FieldRuleNumeric(minValue: -999999999999L, maxValue: +999999999999L, decimals: 2)]
+        [FieldBinding("VALECPIA_IMP", null, true, false, "Valore Economico pianificato")]
+        [FieldRuleNumeric(-999999999999L, 999999999999L, 2)]
         [PartNumber("RN9396ED")]
         public decimal VALECPIA_IMP = 0.000000m;
 
         /// <summary>
         /// SAL Economico Assoluto
         /// </summary>
-        [FieldBinding("SALECASS_IMP", alias: null, normalize: true, shadowable: false, description: "SAL Economico Assoluto")]
-        [FieldRuleNumeric(minValue: -999999999999L, maxValue: +999999999999L, decimals: 2)]
+        [FieldBinding("SALECASS_IMP", null, true, false, "SAL Economico Assoluto")]
+        [FieldRuleNumeric(-999999999999L, 999999999999L, 2)]
         [PartNumber("SN1396ED")]
         public decimal SALECASS_IMP = 0.000000m;
 
         /// <summary>
         /// SAL Economico Assoluto Completato
         /// </summary>
-        [FieldBinding("SALECACM_IMP", alias: null, normalize: true, shadowable: false, description: "SAL Economico Assoluto Completato")]
-        [FieldRuleNumeric(minValue: -999999999999L, maxValue: +999999999999L, decimals: 2)]
+        [FieldBinding("SALECACM_IMP", null, true, false, "SAL Economico Assoluto Completato")]
+        [FieldRuleNumeric(-999999999999L, 999999999999L, 2)]
         [PartNumber("SN3396ED")]
         public decimal SALECACM_IMP = 0.000000m;
 
         /// <summary>
         /// SAL Economico relativo
         /// </summary>
-        [FieldBinding("SALECREL_ALI", alias: null, normalize: true, shadowable: false, description: "SAL Economico relativo")]
-        [FieldRuleNumeric(ruleOption: "ALI")]
+        [FieldBinding("SALECREL_ALI", null, true, false, "SAL Economico relativo")]
+        [FieldRuleNumeric("ALI", 0)]
         [PartNumber("SN5396ED")]
         public decimal SALECREL_ALI = 0.000000m;
 
         /// <summary>
         /// SAL Erogazione relativo
         /// </summary>
-        [FieldBinding("SALERREL_ALI", alias: null, normalize: true, shadowable: false, description: "SAL Erogazione relativo")]
-        [FieldRuleNumeric(ruleOption: "ALI")]
+        [FieldBinding("SALERREL_ALI", null, true, false, "SAL Erogazione relativo")]
+        [FieldRuleNumeric("ALI", 0)]
         [PartNumber("SN6396ED")]
         public decimal SALERREL_ALI = 0.000000m;
 
         /// <summary>
         /// SAL Economico relativo completato
         /// </summary>
-        [FieldBinding("SALECRCM_ALI", alias: null, normalize: true, shadowable: false, description: "SAL Economico relativo completato")]
-        [FieldRuleNumeric(ruleOption: "ALI")]
+        [FieldBinding("SALECRCM_ALI", null, true, false, "SAL Economico relativo completato")]
+        [FieldRuleNumeric("ALI", 0)]
         [PartNumber("SN7396ED")]
         public decimal SALECRCM_ALI = 0.000000m;
 
         /// <summary>
         /// SAL Erogazione relativo completato
         /// </summary>
-        [FieldBinding("SALERRCM_ALI", alias: null, normalize: true, shadowable: false, description: "SAL Erogazione relativo completato")]
-        [FieldRuleNumeric(ruleOption: "ALI")]
+        [FieldBinding("SALERRCM_ALI", null, true, false, "SAL Erogazione relativo completato")]
+        [FieldRuleNumeric("ALI", 0)]
         [PartNumber("SN8396ED")]
         public decimal SALERRCM_ALI = 0.000000m;
 
         /// <summary>
         /// Totale contrattuale complessivo
         /// </summary>
-        [FieldBinding("TCONTRCM_IMP", alias: null, normalize: true, shadowable: true, description: "Totale contrattuale complessivo")]
-        [FieldRuleNumeric(minValue: -999999999999L, maxValue: +999999999999L, decimals: 2)]
+        [FieldBinding("TCONTRCM_IMP", null, true, true, "Totale contrattuale complessivo")]
+        [FieldRuleNumeric(-999999999999L, 999999999999L, 2)]
         [PartNumber("WN7396ED")]
         public decimal TCONTRCM_IMP = 0.000000m;
 
         /// <summary>
         /// Totale erogazione complessiva
         /// </summary>
-        [FieldBinding("TEROGCMM_ING", alias: null, normalize: true, shadowable: true, description: "Totale erogazione complessiva")]
-        [FieldRuleNumeric(ruleOption: "ING")]
+        [FieldBinding("TEROGCMM_ING", null, true, true, "Totale erogazione complessiva")]
+        [FieldRuleNumeric("ING", 0)]
         [PartNumber("WN8396ED")]
         public long TEROGCMM_ING;
 
         /// <summary>
         /// Inizio turno lavorativo in minuti
         /// </summary>
-        [FieldBinding("TULAVINI_ING", alias: null, normalize: true, shadowable: true, description: "Inizio turno lavorativo in minuti")]
-        [FieldRuleNumeric(ruleOption: "ING", minValue: 480)]
+        [FieldBinding("TULAVINI_ING", null, true, true, "Inizio turno lavorativo in minuti")]
+        [FieldRuleNumeric("ING", 480)]
         [PartNumber("WN9396ED")]
         public long TULAVINI_ING = 480;
 
         /// <summary>
         /// Fine turno lavorativo in minuti
         /// </summary>
-        [FieldBinding("TULAVFIN_ING", alias: null, normalize: true, shadowable: true, description: "Fine turno lavorativo in minuti")]
-        [FieldRuleNumeric(ruleOption: "ING", minValue: 960)]
+        [FieldBinding("TULAVFIN_ING", null, true, true, "Fine turno lavorativo in minuti")]
+        [FieldRuleNumeric("ING", 960)]
         [PartNumber("XN0396ED")]
         public long TULAVFIN_ING = 960;
 
         /// <summary>
         /// Data di Bozza
         /// </summary>
-        [FieldBinding("DTBOZZA__DTR", alias: "GETDATE()", normalize: false, shadowable: false, description: "Data di Bozza")]
-        [FieldRuleDate(ruleOption: "DTR", nullable: true)]
+        [FieldBinding("DTBOZZA__DTR", "GETDATE()", false, false, "Data di Bozza")]
+        [FieldRuleDate("DTR", false, 0L)]
         [PartNumber("KN0396HD")]
         [FieldStatusBinding("In bozza", "BOZZA")]
         [FieldStatusTransition(null, 10, "Creazione in Bozza")]
@@ -212,8 +210,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di Riesamina
         /// </summary>
-        [FieldBinding("DTRIESAM_DTC", alias: null, normalize: true, shadowable: true, description: "Data di Riesamina")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTRIESAM_DTC", null, true, true, "Data di Riesamina")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN1396HD")]
         [FieldStatusBinding("Riesaminato", "RIESA")]
         [FieldStatusTransition("BOZZA", 10, "Riesamina")]
@@ -222,8 +220,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di rifiuto
         /// </summary>
-        [FieldBinding("DTRIFIUT_DTC", alias: null, normalize: true, shadowable: true, description: "Data di rifiuto")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTRIFIUT_DTC", null, true, true, "Data di rifiuto")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN2396HD")]
         [FieldStatusBinding("Rifiutato", "RIFIU")]
         [FieldStatusTransition("RIESA", 10, "Rifiuta")]
@@ -232,8 +230,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di accettazione
         /// </summary>
-        [FieldBinding("DTACCETT_DTC", alias: null, normalize: true, shadowable: true, description: "Data di accettazione")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTACCETT_DTC", null, true, true, "Data di accettazione")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN3396HD")]
         [FieldStatusBinding("Accettato", "ACCET")]
         [FieldStatusTransition("RIESA", 10, "Accetta")]
@@ -242,8 +240,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di pianificazione
         /// </summary>
-        [FieldBinding("DTPIANIF_DTC", alias: null, normalize: true, shadowable: true, description: "Data di pianificazione")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTPIANIF_DTC", null, true, true, "Data di pianificazione")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN4396HD")]
         [FieldStatusBinding("In pianificazione", "PIANI")]
         [FieldStatusTransition("ACCET", 10, "Pianifica")]
@@ -252,8 +250,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di esecuzione
         /// </summary>
-        [FieldBinding("DTESECUZ_DTC", alias: null, normalize: true, shadowable: true, description: "Data di esecuzione")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTESECUZ_DTC", null, true, true, "Data di esecuzione")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN5396HD")]
         [FieldStatusBinding("In esecuzione", "ESECU")]
         [FieldStatusTransition("PIANI", 10, "Metti in esecuzione")]
@@ -262,8 +260,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di completamento
         /// </summary>
-        [FieldBinding("DTCOMPLE_DTC", alias: null, normalize: true, shadowable: true, description: "Data di completamento")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTCOMPLE_DTC", null, true, true, "Data di completamento")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN6396HD")]
         [FieldStatusBinding("Completato", "COMPL")]
         [FieldStatusTransition("ESECU", 10, "Completa")]
@@ -274,8 +272,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di sospensione
         /// </summary>
-        [FieldBinding("DTSOSPEN_DTC", alias: null, normalize: true, shadowable: true, description: "Data di sospensione")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTSOSPEN_DTC", null, true, true, "Data di sospensione")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN7396HD")]
         [FieldStatusBinding("Sospeso", "SOSPE")]
         [FieldStatusTransition("ESECU", 10, "Sospendi")]
@@ -284,8 +282,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Data di annullamento
         /// </summary>
-        [FieldBinding("DTANNULL_DTC", alias: null, normalize: true, shadowable: true, description: "Data di annullamento")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTANNULL_DTC", null, true, true, "Data di annullamento")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("KN8396HD")]
         [FieldStatusBinding("Annullato", "ANNUL")]
         [FieldStatusTransition("ACCET", 15, "Annulla")]
@@ -298,24 +296,24 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// <summary>
         /// Responsabile del Riesame
         /// </summary>
-        [FieldBinding("RIESRESP_TXG", alias: null, normalize: true, shadowable: true, description: "Responsabile del Riesame")]
-        [FieldRuleString(ruleOption: "TXG")]
+        [FieldBinding("RIESRESP_TXG", null, true, true, "Responsabile del Riesame")]
+        [FieldRuleString("TXG", false)]
         [PartNumber("LN6396HD")]
         public string RIESRESP_TXG;
 
         /// <summary>
         /// Testo del Riesame
         /// </summary>
-        [FieldBinding("RIESTEST_TXX", alias: null, normalize: true, shadowable: true, description: "Testo del Riesame")]
-        [FieldRuleString(ruleOption: "TXX")]
+        [FieldBinding("RIESTEST_TXX", null, true, true, "Testo del Riesame")]
+        [FieldRuleString("TXX", false)]
         [PartNumber("LN7396HD")]
         public string RIESTEST_TXX;
 
         /// <summary>
         /// Data di post vendita
         /// </summary>
-        [FieldBinding("DTPOSTVN_DTC", alias: null, normalize: true, shadowable: true, description: "Data di post vendita")]
-        [FieldRuleDate(minValue: +0000000000000000000L, maxValue: +3155378112000000000L, requiredIfZero: true, nullable: false, emptyDateValue: +0000000000000000000L)]
+        [FieldBinding("DTPOSTVN_DTC", null, true, true, "Data di post vendita")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("LN8396HD")]
         [FieldStatusBinding("Post vendita", "POSTV")]
         [FieldStatusTransition("ESECU", 5, "Post vendita")]

@@ -5,11 +5,6 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Licences;
-using Beltevan.SDK.Core.Utils;
-using Beltevan.SDK.Core.Modules.COM.Queries.Bases;
-using Beltevan.SDK.Core.Platform.Validators;
-using Beltevan.SDK.Core.Platform.UserInterface;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 
 namespace Beltevan.SDK.Core.Modules.COM.Classes

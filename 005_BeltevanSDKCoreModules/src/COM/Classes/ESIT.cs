@@ -2,9 +2,6 @@ using System;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Licences;
-using Beltevan.SDK.Core.Utils;
-using Beltevan.SDK.Core.Modules.COM.Queries.Bases;
 
 namespace Beltevan.SDK.Core.Modules.COM.Classes
 {

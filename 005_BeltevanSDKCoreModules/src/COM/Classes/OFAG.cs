@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.COM.Interfaces;
 
 
 namespace Beltevan.SDK.Core.Modules.COM.Classes

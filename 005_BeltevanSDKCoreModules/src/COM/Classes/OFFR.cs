@@ -155,7 +155,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                 };
                 // A failed revision insert is rethrown and reported as a failed after-create,
                 // leaving rollback to the caller's transaction.
-                if (oOFRV.Create(theSqlTransaction, out theErrorMessage) != SqlError.NOERROR)
+                if (oOFRV.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules;
-using Taldaro.SDK.Core.Utils;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 
 

@@ -26,73 +26,73 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
     {
         #region Campi strutturali della classe
 
-        [FieldBinding("OFFERTID_UID", Caption = "Id Offerta")]
+        [FieldBinding("OFFERTID_UID", null, false, false, "Id Offerta")]
         [ParentBinding(typeof(OFFR))]
-        [FieldRuleString(Pattern = PatternType.UID)]
+        [FieldRuleString("UID", false)]
         [PartNumber("IN8366CD")]
         public string OFFERTID_UID = null;
 
-        [FieldBinding("IDPROT___UID", IsEditable = true, Caption = "Id Protocollo Entrata Ordine")]
+        [FieldBinding("IDPROT___UID", null, true, true, "Id Protocollo Entrata Ordine")]
         [ParentBinding(typeof(PROT))]
-        [FieldRuleString(Pattern = PatternType.UID, Nullable = false)]
+        [FieldRuleString("UID", false)]
         [PartNumber("PN2376ID")]
         public string IDPROT_UID = null;
 
-        [FieldBinding("IDPROTUS_UID", IsEditable = true, Caption = "Id Protocollo Uscita Offerta")]
+        [FieldBinding("IDPROTUS_UID", null, true, true, "Id Protocollo Uscita Offerta")]
         [ParentBinding(typeof(PROT))]
-        [FieldRuleString(Pattern = PatternType.UID, Nullable = false)]
+        [FieldRuleString("UID", false)]
         [PartNumber("PN7376ID")]
         public string IDPROTUS_UID = null;
 
-        [FieldBinding("IDPROTRC_UID", IsEditable = true, Caption = "Id Protocollo Entrata Richiesta Offerta")]
+        [FieldBinding("IDPROTRC_UID", null, true, true, "Id Protocollo Entrata Richiesta Offerta")]
         [ParentBinding(typeof(PROT))]
-        [FieldRuleString(Pattern = PatternType.UID, Nullable = false)]
+        [FieldRuleString("UID", false)]
         [PartNumber("PN8376ID")]
         public string IDPROTRC_UID = null;
 
-        [FieldBinding("IDPROTRF_UID", IsEditable = true, Caption = "Id Protocollo Entrata Rifiuto Offerta")]
+        [FieldBinding("IDPROTRF_UID", null, true, true, "Id Protocollo Entrata Rifiuto Offerta")]
         [ParentBinding(typeof(PROT))]
-        [FieldRuleString(Pattern = PatternType.UID, Nullable = false)]
+        [FieldRuleString("UID", false)]
         [PartNumber("PN9376ID")]
         public string IDPROTRF_UID = null;
 
-        [FieldBinding("PDFFILID_FLG", IsEditable = true, Caption = "Id Documento PDF File")]
-        [FieldRuleString(Pattern = PatternType.FLG, Nullable = false, ForceEmpty = false)]
+        [FieldBinding("PDFFILID_FLG", null, true, true, "Id Documento PDF File")]
+        [FieldRuleString("FLG", false)]
         [PartNumber("JN2366CD")]
         public string PDFFILID_FLG = null;
 
-        [FieldBinding("DATA_____DTC", IsEditable = true, Caption = "Data Offerta")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, Nullable = false)]
+        [FieldBinding("DATA_____DTC", null, true, true, "Data Offerta")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("IN9366CD")]
         public DateTime? DATA_DTC = null;
 
-        [FieldBinding("NUMERO___ING", IsEditable = true, Caption = "Numero Revisione")]
-        [FieldRuleNumeric(MinimumValue = 0)]
+        [FieldBinding("NUMERO___ING", null, true, true, "Numero Revisione")]
+        [FieldRuleNumeric(0, 999999999999L, 0)]
         [PartNumber("JN0366CD")]
         public long NUMERO_ING = 0;
 
-        [FieldBinding("DOCFILID_FLG", IsEditable = true, Caption = "Id Documento DOC File")]
-        [FieldRuleString(Pattern = PatternType.FLG, Nullable = false, ForceEmpty = false)]
+        [FieldBinding("DOCFILID_FLG", null, true, true, "Id Documento DOC File")]
+        [FieldRuleString("FLG", false)]
         [PartNumber("JN1366CD")]
         public string DOCFILID_FLG = null;
 
-        [FieldBinding("ATTIVA___SNG", IsEditable = true, Caption = "Attiva")]
+        [FieldBinding("ATTIVA___SNG", null, true, true, "Attiva")]
         [FieldRuleBoolean]
         [PartNumber("ON8376ID")]
         public Boolean ATTIVA_SNG = false;
 
-        [FieldBinding("DATASCAD_DTC", IsEditable = true, Caption = "Data Scadenza")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, Nullable = false)]
+        [FieldBinding("DATASCAD_DTC", null, true, true, "Data Scadenza")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("ON9376ID")]
         public DateTime? DATASCAD_DTC = null;
 
-        [FieldBinding("DTINIDEC_DTC", IsEditable = true, Caption = "Data Inizio Decorrenza")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L)]
+        [FieldBinding("DTINIDEC_DTC", null, true, true, "Data Inizio Decorrenza")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("PN0376ID")]
         public DateTime? DTINIDEC_DTC = null;
 
-        [FieldBinding("DTFINDEC_DTC", IsEditable = true, Caption = "Data Fine Decorrenza")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L)]
+        [FieldBinding("DTFINDEC_DTC", null, true, true, "Data Fine Decorrenza")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("PN1376ID")]
         public DateTime? DTFINDEC_DTC = null;
 
@@ -100,8 +100,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Filled by the database with GETDATE() when the row is created, so every revision starts
         /// in the "BOZZA" (draft) status.
         /// </summary>
-        [FieldBinding("DTBOZZA__DTR", OverrideValue = "GETDATE()", Caption = "Data di creazione in bozza")]
-        [FieldRuleDate(Pattern = PatternType.DTR)]
+        [FieldBinding("DTBOZZA__DTR", "GETDATE()", false, false, "Data di creazione in bozza")]
+        [FieldRuleDate("DTR", false, 0L)]
         [PartNumber("MN8396HD")]
         [FieldStatusBinding("In bozza", "BOZZA")]
         [FieldStatusTransition(null, 10, "Creazione in bozza")]
@@ -111,8 +111,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// A revision can reach "Inviata" from draft, and can be put back into it from accepted,
         /// expired or refused.
         /// </summary>
-        [FieldBinding("DTINVIO__DTC", IsEditable = true, Caption = "Data di invio")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, ZeroIsEmpty = true)]
+        [FieldBinding("DTINVIO__DTC", null, true, true, "Data di invio")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("MN9396HD")]
         [FieldStatusBinding("Inviata", "INVIA")]
         [FieldStatusTransition("BOZZA", 10, "Invia")]
@@ -121,22 +121,22 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         [FieldStatusTransition("RIFIU", 40, "Rimetti in Inviata")]
         public DateTime? DTINVIO_DTC = null;
 
-        [FieldBinding("DTACCETT_DTC", IsEditable = true, Caption = "Data di accettazione")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, ZeroIsEmpty = true)]
+        [FieldBinding("DTACCETT_DTC", null, true, true, "Data di accettazione")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("NN0396HD")]
         [FieldStatusBinding("Accettata", "ACCET")]
         [FieldStatusTransition("INVIA", 10, "Accetta")]
         public DateTime? DTACCETT_DTC = null;
 
-        [FieldBinding("DTSCADUT_DTC", IsEditable = true, Caption = "Data di scaduta")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, ZeroIsEmpty = true)]
+        [FieldBinding("DTSCADUT_DTC", null, true, true, "Data di scaduta")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("NN1396HD")]
         [FieldStatusBinding("Scaduta", "SCADU")]
         [FieldStatusTransition("INVIA", 10, "Scaduta")]
         public DateTime? DTSCADUT_DTC = null;
 
-        [FieldBinding("DTRIFIUT_DTC", IsEditable = true, Caption = "Data di rifiuto")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, ZeroIsEmpty = true)]
+        [FieldBinding("DTRIFIUT_DTC", null, true, true, "Data di rifiuto")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("NN2396HD")]
         [FieldStatusBinding("Rifiutata", "RIFIU")]
         [FieldStatusTransition("INVIA", 10, "Rifiutata")]
@@ -146,21 +146,21 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Cancellation is allowed only from sent or accepted. OnBeforeCreate uses the
         /// sent-to-cancelled transition to close the previous revision.
         /// </summary>
-        [FieldBinding("DTANNULL_DTC", IsEditable = true, Caption = "Data di annullamento")]
-        [FieldRuleDate(MinimumDate = 0x0, MaximumDate = 3155378112000000000L, ZeroIsEmpty = true)]
+        [FieldBinding("DTANNULL_DTC", null, true, true, "Data di annullamento")]
+        [FieldRuleDate(0L, 3155378112000000000L, true, false)]
         [PartNumber("NN3396HD")]
         [FieldStatusBinding("Annullata", "ANNUL")]
         [FieldStatusTransition("INVIA", 10, "Annulla")]
         [FieldStatusTransition("ACCET", 20, "Annulla")]
         public DateTime? DTANNULL_DTC = null;
 
-        [FieldBinding("IMPSTIMA_IMP", IsEditable = true, Caption = "Importo Stimato")]
-        [FieldRuleNumeric(MinimumValue = -999999999999L, MaximumValue = 999999999999L, Decimals = 2)]
+        [FieldBinding("IMPSTIMA_IMP", null, true, true, "Importo Stimato")]
+        [FieldRuleNumeric(-999999999999L, 999999999999L, 2)]
         [PartNumber("ON4376ID")]
         public decimal IMPSTIMA_IMP = 0.0M;
 
-        [FieldBinding("IMPORDIN_IMP", IsEditable = true, Caption = "Importo Ordinato")]
-        [FieldRuleNumeric(MinimumValue = -999999999999L, MaximumValue = 999999999999L, Decimals = 2)]
+        [FieldBinding("IMPORDIN_IMP", null, true, true, "Importo Ordinato")]
+        [FieldRuleNumeric(-999999999999L, 999999999999L, 2)]
         [PartNumber("PN3376ID")]
         public decimal IMPORDIN_IMP = 0.0M;
 
@@ -344,12 +344,12 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                                 // machinery, which is allowed because "INVIA" to "ANNUL" is a
                                 // declared transition. Any other status reaching this point gets
                                 // only the active flag written by a plain Update.
-                                if (r.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != DLLExecuteResults.Success)
+                                if (r.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                             else
                             {
-                                if (r.Update(theSqlTransaction, out theErrorMessage) != DLLExecuteResults.Success)
+                                if (r.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                             first = false;
@@ -359,7 +359,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                             // Older revisions only need their active flag cleared. Their status is
                             // left untouched.
                             r.ATTIVA_SNG = false;
-                            if (r.Update(theSqlTransaction, out theErrorMessage) != DLLExecuteResults.Success)
+                            if (r.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                         // Set inside the loop, so the flag is raised whenever at least one
@@ -479,14 +479,14 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     if (!r.ATTIVA_SNG)
                     {
                         r.ATTIVA_SNG = true;
-                        if (r.Update(theSqlTransaction, out theErrorMessage) != DLLExecuteResults.Success)
+                        if (r.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
                 //
                 // Aggiornamento della Commessa nella tabella commesse
                 //                
-                if (c.Update(theSqlTransaction, out theErrorMessage) != DLLExecuteResults.Success)
+                if (c.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return base.OnAfterDelete(theSqlTransaction, out theErrorMessage);
@@ -525,7 +525,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         // On an entity not yet created, only the field is set and the insert
                         // itself saves it. On an existing one, the change is written immediately
                         // with UpdateRaw.
-                        if (!this.RequireCreate() && (this.UpdateRaw(mytransaction, out theErrorMessage) != DLLExecuteResults.Success))
+                        if (!this.RequireCreate() && (this.UpdateRaw(mytransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success))
                             throw new ErrorMessageException(theErrorMessage);
                     }
                     else
@@ -627,7 +627,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     // instalments, each row receives 333.333… before any field rule applies.
                     p.IMPORTO_IMP = this.IMPSTIMA_IMP / theNumeroRate;
                     p.IDOFRV_UID = this.ID_RGD;
-                    if (p.Create(out theErrorMessage) != DLLExecuteResults.Success)
+                    if (p.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
                 return true;
@@ -807,7 +807,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         throw new ErrorMessageException(theErrorMessage);
                     this.DOCFILID_FLG = ffptr.ID_RGD;
                     // Saves only the new pointer with UpdateRaw.
-                    if (this.UpdateRaw(mytransaction, out theErrorMessage) != DLLExecuteResults.Success)
+                    if (this.UpdateRaw(mytransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     //
@@ -946,7 +946,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     if (!FPTR.Prepare(mytransaction, this, "PDFFILID_FLG", pfile.ID_RGD, out pfptr, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
                     this.PDFFILID_FLG = pfptr.ID_RGD;
-                    if (this.UpdateRaw(mytransaction, out theErrorMessage) != DLLExecuteResults.Success)
+                    if (this.UpdateRaw(mytransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     //

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules;
-using Taldaro.SDK.Core.Utils;
 using Beltevan.SDK.Core.Modules.COM.Queries;
 
 

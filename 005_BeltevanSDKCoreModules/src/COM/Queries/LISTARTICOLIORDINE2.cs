@@ -4,9 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules;
-using Beltevan.SDK.Core.Platform.Services;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.COM.Business;
 
 namespace Beltevan.SDK.Core.Modules.COM.Queries
 {

@@ -1,7 +1,5 @@
 namespace Beltevan.SDK.Core.Modules.COM.Queries
 {
-    using Taldaro.Licence.Core.Enumerations;
-	using Beltevan.SDK.Core.Global.Enumerations;
     using Beltevan.SDK.Core.Platform.Data;
     using System;
     using System.Data;

@@ -2,10 +2,8 @@ using System;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Reporting;
 
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.Platform.Reporting.Aggregation;
 using Beltevan.SDK.Core.Modules.CRM.Queries;
 
 namespace Beltevan.SDK.Core.Modules.CRM.Classes

@@ -353,7 +353,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                     case TIPO_PRESACARICO:
                     case TIPO_RIAPERTURA:
                     {
-                        if (theTicket.SetNativeStatus("INLAV", theSqlTransaction, null, null, out theErrorMessage) != Status.StatusUpdateResult.Updated)
+                        if (theTicket.SetNativeStatus("INLAV", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         break;
@@ -361,7 +361,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                     //Lo stato avanza a da accettare
                     case TIPO_STIMAINACCETTAZIONE:
                     {
-                        if (theTicket.SetNativeStatus("STIAC", theSqlTransaction, null, null, out theErrorMessage) != Status.StatusUpdateResult.Updated)
+                        if (theTicket.SetNativeStatus("STIAC", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         break;
@@ -373,7 +373,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                         // update date with the server time.
                         theTicket.DATAULAG_DTC = theServerDate;
 
-                        if (theTicket.Update(theSqlTransaction, out theErrorMessage) != DBUpdateResult.Updated)
+                        if (theTicket.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                         
                         break;
@@ -381,7 +381,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                     //Lo stato avanza ad annullato
                     case TIPO_ANNULLAMENTO:
                     {
-                        if (theTicket.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != Status.StatusUpdateResult.Updated)
+                        if (theTicket.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         break;
@@ -389,7 +389,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                     //Lo stato avanza a completato
                     case TIPO_CHIUSURA:
                     {
-                        if (theTicket.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != Status.StatusUpdateResult.Updated)
+                        if (theTicket.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         break;

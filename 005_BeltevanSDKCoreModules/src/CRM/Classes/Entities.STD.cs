@@ -278,7 +278,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 				if (!this.CreaLicenzaDigitale(theSNKFileName, sqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 				if (!this.AttribuisciLicenzaPDF(sqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
-				if (this.Update(sqlTransaction, out theErrorMessage) != ErrorMessage.ErrorMessageTypes.NoError) throw new ErrorMessageException(theErrorMessage);
+				if (this.Update(sqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 				
 				SqlServerDriver.CommitTransaction(sqlTransaction);
 				return true;
@@ -709,7 +709,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 					anActivation.NOTE_TXX = this.ACTDATE_DTG.HasValue ? "Attivazione successiva" : "Prima attivazione";
 					anActivation.REQUEST_TXX = theRequest;
 
-					if (anActivation.Create(aSqlTransaction, out theErrorMessage) != ErrorMessage.ErrorMessageTypes.NoError) throw new ErrorMessageException(theErrorMessage);
+					if (anActivation.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 					theActivationId = anActivation.ID_RGD;
 
 					if (!this.ACTDATE_DTG.HasValue)

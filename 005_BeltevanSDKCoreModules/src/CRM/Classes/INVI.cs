@@ -61,14 +61,14 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                     _ACCN_new.PASSWORD_TXG = thePassword;
                     _ACCN_new.USERNAME_TXG = this.EMAIL_TXG;
                     _ACCN_new.IDCULTUR_UID = _ACCN.IDCULTUR_UID;
-                    if (_ACCN_new.Create(_SqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Platform.CRUDResult.Success) throw new ErrorMessageException(theErrorMessage);
+                    if (_ACCN_new.Create(_SqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
                     //----------------------------------
                     #endregion
 
                     #region Aggiorno lo stato della la richiesta di Invito
                     //----------------------------------
                     this.DATAIDEN_DTC = _ACCN_new.REGDATA_DTR;
-                    if (this.Update(_SqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Platform.CRUDResult.Success) throw new ErrorMessageException(theErrorMessage);
+                    if (this.Update(_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                     //----------------------------------
                     #endregion
 

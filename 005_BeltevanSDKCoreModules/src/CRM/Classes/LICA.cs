@@ -81,7 +81,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                     if (!SqlServerDriver.GetServerDate(out date, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
                     _LICN.ACTDATE_DTG = date;
-                    if (_LICN.Update(theSqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Platform.CRUDResult.Success)
+                    if (_LICN.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
                 
@@ -171,7 +171,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
                     #region Scrivo i dati
                     //------------------------------------
-                    if (this.Update(_SqlTransaction, out theErrorMessage) != Taldaro.SDK.Core.Platform.CRUDResult.Success) throw new ErrorMessageException(theErrorMessage);
+                    if (this.Update(_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                     //------------------------------------
                     #endregion
 

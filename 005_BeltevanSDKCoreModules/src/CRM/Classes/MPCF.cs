@@ -1,6 +1,5 @@
 using System;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Reporting;
 using System.Data.SqlClient;
 using System.Data;
 using Beltevan.SDK.Core.Modules.COM.Queries;

@@ -8,22 +8,12 @@ using System.Linq;
 using System.Net.Mail;
 using Taldaro.Logger.Core;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.DMS.Enum;
 using Beltevan.SDK.Core.Modules.LIC.Classes;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Converters;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Logger;
-using Beltevan.SDK.Core.Platform.Parameters;
-using Beltevan.SDK.Core.Platform.Security;
-using Beltevan.SDK.Core.Platform.Utilities;
-using Beltevan.SDK.Core.Modules.API.Classes;
-using Taldaro.SDK.Core.Utility;
 using Beltevan.SDK.Core.Modules.COM.Classes;
 using Beltevan.SDK.Core.Modules.COM.Queries;
-using Beltevan.SDK.Core.Modules.CPI.Classes;
 using Beltevan.SDK.Core.Modules.CRM.Queries;
 using Beltevan.SDK.Core.Modules.PSW.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
@@ -262,7 +252,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 						}
 					case "MDL_SUP_PACK":
 						{
-							PACK pack = new PACK()
+							Beltevan.SDK.Core.Modules.SUP.Classes.PACK pack = new Beltevan.SDK.Core.Modules.SUP.Classes.PACK()
 							{
 								ID_RGD = reco.ID_RGD
 							};
@@ -1031,7 +1021,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 				SUUP subupgPrice = new SUUP();
 				SUIT suitPrice = new SUIT();
 				PAUP packupgPrice = new PAUP();
-				PACK packPrice = new PACK();
+				Beltevan.SDK.Core.Modules.SUP.Classes.PACK packPrice = new Beltevan.SDK.Core.Modules.SUP.Classes.PACK();
 
 				RECO reco = new RECO()
 				{
@@ -1681,7 +1671,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 					// then turns it into the accepted state.
 					rigaUpdate.DATAACCE_DTC = dataOdierna;
 
-					if (rigaUpdate.Update(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+					if (rigaUpdate.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -1754,7 +1744,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 					SUIT suit = null;
 					SUUP subupg = null;
-					PACK pack = null;
+					Beltevan.SDK.Core.Modules.SUP.Classes.PACK pack = null;
 					PAUP packupg = null;
 
 					RECO reco = new RECO
@@ -1803,7 +1793,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 							}
 						case "MDL_SUP_PACK":
 							{
-								pack = new PACK()
+								pack = new Beltevan.SDK.Core.Modules.SUP.Classes.PACK()
 								{
 									ID_RGD = reco.ID_RGD
 								};
@@ -1863,7 +1853,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 									IDPARTNM_UID = suit.IDPARTNU_UID
 								};
 
-								if (serial.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (serial.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -1946,7 +1936,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								// The licence must exist before its modules, because every module
 								// row stores the licence id.
-								if (licenza.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (licenza.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2029,7 +2019,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										IDSERREF_UID = licenza.IDSERNUM_UID
 									};
 
-									if (serialeModulo.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (serialeModulo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2072,7 +2062,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										licenzaModulo.MODUTERM_TXX = moduloMercatoCrr.TERMS_TXX;
 									}
 
-									if (licenzaModulo.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (licenzaModulo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2085,7 +2075,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 									IDPARTNM_UID = subupg.IDPARTNM_UID
 								};
 
-								if (serial.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (serial.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2185,7 +2175,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								licenza.UTENTERM_TXX = utenzaScelta.TERMS_TXX;
 
-								if (licenza.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (licenza.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2226,7 +2216,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										IDSERREF_UID = serial.ID_RGD
 									};
 
-									if (serialeModulo.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (serialeModulo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2267,7 +2257,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										licenzaModulo.MODUTERM_TXX = moduloMercatoCrr.TERMS_TXX;
 									}
 
-									if (licenzaModulo.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (licenzaModulo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2316,7 +2306,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 									IDPARTNM_UID = partNumber.ID_RGD
 								};
 
-								if (serial.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (serial.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2394,7 +2384,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								// The subscription is saved before its activities and benefits,
 								// which store its id.
-								if (soft.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (soft.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2433,7 +2423,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										IDSERREF_UID = serial.ID_RGD
 									};
 
-									if (serialeAttivita.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (serialeAttivita.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2475,7 +2465,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										ordineAttivita.TERMERAT_TXX = attivitaMercatoCrr.TERMS_TXX;
 									}
 
-									if (ordineAttivita.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (ordineAttivita.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2513,7 +2503,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										IDSERREF_UID = serial.ID_RGD
 									};
 
-									if (serialeBenefit.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (serialeBenefit.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2555,7 +2545,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										ordineBenefit.TERMERBE_TXG = benefitMercatoCrr.TERMS_TXX;
 									}
 
-									if (ordineBenefit.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (ordineBenefit.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2568,7 +2558,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 									IDPARTNM_UID = packupg.IDPARTNM_UID
 								};
 
-								if (serial.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (serial.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2584,7 +2574,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 								// For a package upgrade the support plan, market and activities
 								// come from the target package, while the name and terms come from
 								// the base package.
-								PACK packa = new PACK()
+								Beltevan.SDK.Core.Modules.SUP.Classes.PACK packa = new Beltevan.SDK.Core.Modules.SUP.Classes.PACK()
 								{
 									ID_RGD = packupg.IDPACK_UID
 								};
@@ -2596,7 +2586,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								soft.IDPIASUP_UID = packa.IDPIASUP_UID;
 
-								PACK packb = new PACK()
+								Beltevan.SDK.Core.Modules.SUP.Classes.PACK packb = new Beltevan.SDK.Core.Modules.SUP.Classes.PACK()
 								{
 									ID_RGD = packupg.IDPACKBS_UID
 								};
@@ -2667,7 +2657,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								soft.UTENTERM_TXX = utenzaScelta.TERMS_TXX;
 
-								if (soft.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+								if (soft.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2706,7 +2696,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										IDSERREF_UID = serial.ID_RGD
 									};
 
-									if (serialeAttivita.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (serialeAttivita.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2748,7 +2738,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										ordineAttivita.TERMERAT_TXX = attivitaMercatoCrr.TERMS_TXX;
 									}
 
-									if (ordineAttivita.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (ordineAttivita.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2788,7 +2778,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										IDSERREF_UID = serial.ID_RGD
 									};
 
-									if (serialeBenefit.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (serialeBenefit.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2830,7 +2820,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 										ordineBenefit.TERMERBE_TXG = benefitMercatoCrr.TERMS_TXX;
 									}
 
-									if (ordineBenefit.Create(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+									if (ordineBenefit.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									{
 										throw new ErrorMessageException(theErrorMessage);
 									}
@@ -2851,7 +2841,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 						// order recompute its own state.
 						rigaUpdate.DATACONS_DTC = dataOdierna;
 
-						if (rigaUpdate.Update(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+						if (rigaUpdate.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -2907,7 +2897,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 					// derived, so the line reads as cancelled even if it was already accepted.
 					rigaUpdate.DATAANNU_DTC = dataOdierna;
 
-					if (rigaUpdate.Update(theSqlTransaction, out theErrorMessage) != OperationResult.Successfull)
+					if (rigaUpdate.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

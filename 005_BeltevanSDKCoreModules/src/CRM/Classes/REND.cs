@@ -17,74 +17,74 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
         /// <summary>
         /// Restituisce o imposta l'id del riferimento verso il `Model` 'MDL_COM_COMM'.
         /// </summary>
-        [FieldBinding(dbColumnName: "IDCOMMES_UID", description: "Id Commessa", required: false, updatable: true)]
-        [FieldRuleString(format: "UID")]
+        [FieldBinding("IDCOMMES_UID", null, true, true, "Id Commessa")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(COM.Classes.COMM))]
         [PartNumber("XN2366JD")]
         public string IDCOMMES_UID;
         /// <summary>
         /// Restituisce o imposta l'id del riferimento verso il `Model` 'MDL_CNT_CUST'.
         /// </summary>
-        [FieldBinding(dbColumnName: "IDCLIENT_UID", description: "Id Cliente CNT", required: false, updatable: false)]
-        [FieldRuleString(format: "UID")]
+        [FieldBinding("IDCLIENT_UID", null, false, false, "Id Cliente CNT")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(CNT.Classes.CUST))]
         [PartNumber("FN5376CD")]
         public string IDCLIENT_UID;
         /// <summary>
         /// Restituisce o imposta l'id del riferimento verso il `Model` 'MDL_CNT_FARG'.
         /// </summary>
-        [FieldBinding(dbColumnName: "IDRIGFAT_UID", description: "Id Riga Fattura", required: true, updatable: true)]
-        [FieldRuleString(format: "UID", isMandatory: false)]
+        [FieldBinding("IDRIGFAT_UID", null, true, true, "Id Riga Fattura")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(CNT.Classes.FARG))]
         [PartNumber("LN5366FD")]
         public string IDRIGFAT_UID;
         /// <summary>
         /// Restituisce o imposta l'id del riferimento verso il `Model` 'MDL_DMS_FPTR'.
         /// </summary>
-        [FieldBinding(dbColumnName: "DOCFILID_UID", description: "Id FPTR del Documento", required: true, updatable: true)]
-        [FieldRuleString(format: "UID", isMandatory: false)]
+        [FieldBinding("DOCFILID_UID", null, true, true, "Id FPTR del Documento")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(DMS.Classes.FPTR))]
         [PartNumber("BN2376GD")]
         public string DOCFILID_UID;
         /// <summary>
         /// Restituisce o imposta il valore del campo 'NUMERO___ING'.
         /// </summary>
-        [FieldBinding(dbColumnName: "NUMERO___ING", description: "Numero", required: false, updatable: false)]
-        [FieldRuleNumeric(format: "ING", min: 0)]
+        [FieldBinding("NUMERO___ING", null, false, false, "Numero")]
+        [FieldRuleNumeric("ING", 0)]
         [PartNumber("ON3366FD")]
         public Int64 NUMERO_ING;
         /// <summary>
         /// Restituisce o imposta il valore del campo 'DATAINIZ_DTC'.
         /// </summary>
-        [FieldBinding(dbColumnName: "DATAINIZ_DTC", description: "Data di Inizio", required: true, updatable: true)]
+        [FieldBinding("DATAINIZ_DTC", null, true, true, "Data di Inizio")]
         [FieldRuleDate(0L, 3155378112000000000L, false, true, 0L)]
         [PartNumber("LN2366FD")]
         public System.DateTime? DATAINIZ_DTC;
         /// <summary>
         /// Restituisce o imposta il valore del campo 'DATACHIU_DTC'.
         /// </summary>
-        [FieldBinding(dbColumnName: "DATACHIU_DTC", description: "Data di Chiusura", required: true, updatable: false)]
+        [FieldBinding("DATACHIU_DTC", null, false, false, "Data di Chiusura")]
         [FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
         [PartNumber("LN4366FD")]
         public DateTime? DATACHIU_DTC;
         /// <summary>
         /// Restituisce o imposta il valore del campo 'DESCRIZI_TXG'.
         /// </summary>
-        [FieldBinding(dbColumnName: "DESCRIZI_TXG", description: "Descrizione", required: true, updatable: true)]
-        [FieldRuleString(format: "TXG")]
+        [FieldBinding("DESCRIZI_TXG", null, true, true, "Descrizione")]
+        [FieldRuleString("TXG", false)]
         [PartNumber("LN1366FD")]
         public string DESCRIZI_TXG;
         /// <summary>
         /// Restituisce o imposta il valore del campo 'PREZTOTA_IMP'.
         /// </summary>
-        [FieldBinding(dbColumnName: "PREZTOTA_IMP", description: "Prezzo Totale", required: true, updatable: false)]
-        [FieldRuleNumeric(format: "IMP", min: 0)]
+        [FieldBinding("PREZTOTA_IMP", null, false, false, "Prezzo Totale")]
+        [FieldRuleNumeric("IMP", 0)]
         [PartNumber("NN0366FD")]
         public decimal PREZTOTA_IMP;
         /// <summary>
         /// Restituisce o imposta il valore del campo 'DATAFINE_DTC'.
         /// </summary>
-        [FieldBinding(dbColumnName: "DATAFINE_DTC", description: "Data di Fine", required: true, updatable: true)]
+        [FieldBinding("DATAFINE_DTC", null, true, true, "Data di Fine")]
         [FieldRuleDate(0L, 3155378112000000000L, false, true, 0L)]
         [PartNumber("LN3366FD")]
         public System.DateTime? DATAFINE_DTC;
@@ -185,7 +185,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
                 // Any outcome other than UpdatedRecord counts as a failure, even when no error
                 // message was produced.
-                if (this.Update(theSqlTransaction, out theErrorMessage) != OperationEndingState.UpdatedRecord)
+                if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;

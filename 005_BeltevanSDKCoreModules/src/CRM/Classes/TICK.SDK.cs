@@ -316,14 +316,14 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 						// Runs after the status is already ATTES, so the calculation sees the new
 						// status and the sending date. UpdateRaw then stores the computed dates.
 						if(this.CalcolaDataInterventoEChiusura(theSqlTransaction, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
-						if(this.UpdateRaw(theSqlTransaction, out theErrorMessage) != OperationResults.Completed) throw new ErrorMessageException(theErrorMessage);
+						if(this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 					break;
 
 					case "ATTES-INLAV":
 						// After entering INLAV the closing deadline is computed from the
 						// start-of-work date and written with UpdateRaw.
 						if(this.CalcolaDataInterventoEChiusura(theSqlTransaction, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
-						if(this.UpdateRaw(theSqlTransaction, out theErrorMessage) != OperationResults.Completed) throw new ErrorMessageException(theErrorMessage);
+						if(this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 						break;	
 				}
 
@@ -422,7 +422,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 					// Each incident is updated one by one so its own update rules run, instead of
 					// a bulk change.
 					theIncidentRow_INCI.IDTICKET_UID = null;
-					if (theIncidentRow_INCI.Update(theSqlTransaction, out theErrorMessage) != OperationResults.Completed) throw new ErrorMessageException(theErrorMessage);
+					if (theIncidentRow_INCI.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 				}
 
 				return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
@@ -671,7 +671,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 					this.TOTMINUT_ING += theEvento.INSMINUT_ING;
 				}
 
-				if (this.Update(theSqlTransaction, out theErrorMessage) != OperationResults.Completed) throw new ErrorMessageException(theErrorMessage);
+				if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 				return true;
 			}

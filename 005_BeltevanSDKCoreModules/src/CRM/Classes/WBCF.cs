@@ -65,7 +65,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 		/// </summary>
 		[PartNumber("BN2366FD")]
 		[FieldBinding("DTEND____DTC", null, true, true, "Data fine validità")]
-		[FieldRuleDate(0L, 3155378112000000000L, true, false, DateRuleTagPreset.None)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		public DateTime? DTEND_DTC;
 
 		/// <summary>
@@ -74,7 +74,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 		/// </summary>
 		[PartNumber("BN1366FD")]
 		[FieldBinding("DTSTART__DTC", null, true, true, "Data inizio validità")]
-		[FieldRuleDate(0L, 3155378112000000000L, true, true, DateRuleTagPreset.None)]
+		[FieldRuleDate(0L, 3155378112000000000L, true, true, 0L)]
 		public DateTime? DTSTART_DTC;
 
 		/// <summary>

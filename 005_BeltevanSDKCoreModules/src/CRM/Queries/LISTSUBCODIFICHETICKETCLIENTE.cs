@@ -3,7 +3,6 @@ namespace Beltevan.SDK.Core.Modules.CRM.Queries
     using Beltevan.SDK.Core;
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
-    using Beltevan.SDK.Core.Properties;
     using System;
     using System.Data;
     using System.Data.SqlClient;

@@ -1,13 +1,10 @@
 using Beltevan.SDK.Core.Modules.DDB.Queries;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
-using Beltevan.SDK.Core.Properties;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Interfaces;
-using Beltevan.SDK.Core.Platform.Web.UIWebCrm;
 using System;
 using System.Data;
 using System.Collections;
@@ -19,28 +16,28 @@ using System.Web.UI.HtmlControls;
 
 namespace Beltevan.SDK.Core.Modules.DDB.Classes
 {
-	[TableBindingAttribute("MDL_DDB_CNTT", false, true, false), ModelNumber("MSTMDL-PRJ-ERP-DDB-CNTT")]
+	[TableBinding("MDL_DDB_CNTT", false, true, false), ModelNumber("MSTMDL-PRJ-ERP-DDB-CNTT")]
 	public class CNTT : BoundEntity
 	{
-		[FieldBindingAttribute("IDRECORD_UID", null, false, false, "Id Record"), FieldRuleStringAttribute("UID", true, null), ParentBindingAttribute(typeof(RECO)), PartNumber("EN3396CD")]
+		[FieldBinding("IDRECORD_UID", null, false, false, "Id Record"), FieldRuleString("UID", true), ParentBinding(typeof(RECO)), PartNumber("EN3396CD")]
 		public string IDRECORD_UID;
 
-		[FieldBindingAttribute("IDTCON___UID", null, false, true, "Id Tipo Contatto"), FieldRuleStringAttribute("UID", true, null), ParentBindingAttribute(typeof(TCON)), PartNumber("EN4396CD")]
+		[FieldBinding("IDTCON___UID", null, false, true, "Id Tipo Contatto"), FieldRuleString("UID", true), ParentBinding(typeof(TCON)), PartNumber("EN4396CD")]
 		public string IDTCON_UID;
 
-		[FieldBindingAttribute("CMPONOME_TXC", null, false, false, "Nome Campo"), FieldRuleStringAttribute(12, 12, null, false, null), PartNumber("DN8396CD")]
+		[FieldBinding("CMPONOME_TXC", null, false, false, "Nome Campo"), FieldRuleString("TXC", 12, 12, null, false, null), PartNumber("DN8396CD")]
 		public string CMPONOME_TXC;
 
-		[FieldBindingAttribute("INDICE___ING", null, true, true, "Indice"), FieldRuleNumericAttribute("ING", 0), PartNumber("DN9396CD")]
+		[FieldBinding("INDICE___ING", null, true, true, "Indice"), FieldRuleNumeric("ING", 0), PartNumber("DN9396CD")]
 		public long INDICE_ING;
 
-		[FieldBindingAttribute("PECEMAIL_EML", null, true, true, "Email standard o di tipo PEC"), FieldRuleStringAttribute("EML", false, null), PartNumber("EN0396CD")]
+		[FieldBinding("PECEMAIL_EML", null, true, true, "Email standard o di tipo PEC"), FieldRuleString("EML", false), PartNumber("EN0396CD")]
 		public string PECEMAIL_EML;
 
-		[FieldBindingAttribute("WEB______TXG", null, true, true, "Link relativo al sito Web o ad un Social"), FieldRuleStringAttribute("TXG", false, null), PartNumber("EN1396CD")]
+		[FieldBinding("WEB______TXG", null, true, true, "Link relativo al sito Web o ad un Social"), FieldRuleString("TXG", false), PartNumber("EN1396CD")]
 		public string WEB_TXG;
 
-		[FieldBindingAttribute("TELEFONO_TEL", null, true, true, "Recapito di tipo Telefono, Fax o Cellulare"), FieldRuleStringAttribute("TEL", false, null), PartNumber("EN2396CD")]
+		[FieldBinding("TELEFONO_TEL", null, true, true, "Recapito di tipo Telefono, Fax o Cellulare"), FieldRuleString("TEL", false), PartNumber("EN2396CD")]
 		public string TELEFONO_TEL;
 
 		/// <summary>
@@ -826,7 +823,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 						// Aggiornamento Contatto
 						if(lControlloAggiornamento)
 						{
-							if(theCONT.UpdateRaw(theSqlTransaction, out theErrorMessage) != ActionResults.ActionSucceded)
+							if(theCONT.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1084,7 +1081,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 							lPROC.IDCONT_UID = IDRECORD_UID;
 							lPROC.TIPO_TXC = "AGGNM";
 							lPROC.DATAINIZ_DTC = lServerDateTime;
-							if (lPROC.Create(theSqlTransaction, out theErrorMessage) != ActionResults.ActionSucceded)
+							if (lPROC.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1092,7 +1089,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 							lPFAS.IDPROC_UID = lPROC.ID_RGD;
 							lPFAS.DATA_DTC = lServerDateTime;
 							lPFAS.TESTO_TXX = lMessaggio;
-							if(lPFAS.Create(theSqlTransaction, out theErrorMessage) != ActionResults.ActionSucceded)
+							if(lPFAS.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1104,7 +1101,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 								throw new ErrorMessageException(theErrorMessage);
 							}
 							lPROC.DATAFINE_DTC = lServerDateTime;
-							if (lPROC.Update(theSqlTransaction, out theErrorMessage) != ActionResults.ActionSucceded)
+							if (lPROC.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}

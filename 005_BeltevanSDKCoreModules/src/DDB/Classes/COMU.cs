@@ -4,10 +4,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
     using System.Data.SqlClient;
     using Beltevan.SDK.Core.Platform.Data;
     using Beltevan.SDK.Core.Platform;
-    using Beltevan.SDK.Core.Platform.Application;
     using Beltevan.SDK.Core.Modules.DDB.Queries;
-    using Beltevan.SDK.Core.Modules.DDB.Logic;
-    using Beltevan.SDK.Core.Platform.Receipt;
     using System.Data;
 
     /// <summary>

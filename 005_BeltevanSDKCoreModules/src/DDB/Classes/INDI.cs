@@ -12,7 +12,7 @@ using Beltevan.SDK.Core.Modules.DDB.Queries;
 namespace Beltevan.SDK.Core.Modules.DDB.Classes
 {
     [ModelNumber("MSTMDL-PRJ-ERP-DDB-INDI")]
-    [TableBinding("MDL_DDB_INDI", isReadOnly: false, isProcessLogEnabled: true, isNotExportable: false)]
+    [TableBinding("MDL_DDB_INDI", false, true, false)]
     public class INDI : BoundEntity
     {
         [FieldBinding("IDTIND___UID", null, false, true, "Id Tipo Indirizzo")]
@@ -915,7 +915,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
                                     if (cont.GetHashContatto(out contattoHash, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
                                     cont.HASH_TXG = contattoHash;
 
-                                    if (cont.UpdateRaw(theSqlTransaction, out theErrorMessage) != ErrorMessage.ErrorMessageTypes.NoError) throw new ErrorMessageException(theErrorMessage);
+                                    if (cont.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
                             else
@@ -950,7 +950,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
                                             if (cont.GetHashContatto(out contattoHash, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
                                             cont.HASH_TXG = contattoHash;
 
-                                            if (cont.UpdateRaw(theSqlTransaction, out theErrorMessage) != ErrorMessage.ErrorMessageTypes.NoError) throw new ErrorMessageException(theErrorMessage);
+                                            if (cont.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                                         }
                                     }
                                 }

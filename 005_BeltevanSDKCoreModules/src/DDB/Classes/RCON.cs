@@ -102,7 +102,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 
 							// Any child that fails aborts the whole cascade by throwing, within
 							// the shared transaction.
-							if(theTCON.Update(theSqlTransaction, out theErrorMessage) != Platform.Data.EntityResult.OK)
+							if(theTCON.Update(theSqlTransaction, out theErrorMessage) != Platform.Data.BoundEntity.UpdateResult.Success)
 							{
 								throw new Platform.ErrorMessageException(theErrorMessage);
 							}

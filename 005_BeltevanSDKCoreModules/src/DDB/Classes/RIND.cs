@@ -96,7 +96,7 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 
 							theTIND.ATTIVO_SNG = false;
 
-							if(theTIND.Update(theSqlTransaction, out theErrorMessage) != Platform.Data.EntityResult.OK)
+							if(theTIND.Update(theSqlTransaction, out theErrorMessage) != Platform.Data.BoundEntity.UpdateResult.Success)
 							{
 								throw new Platform.ErrorMessageException(theErrorMessage);
 							}

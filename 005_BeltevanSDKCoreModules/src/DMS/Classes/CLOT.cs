@@ -390,7 +390,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     SqlTransaction customSqlTransaction = SqlServerDriver.GetTransaction();
                     try
                     {
-                        if (this.SetNativeStatus("CHIUS", customSqlTransaction, null, null, out customErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                        if (this.SetNativeStatus("CHIUS", customSqlTransaction, null, null, out customErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(customErrorMessage);
 
                         //Collego il profilo
@@ -465,7 +465,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 {
                     this.IDVERBVE_UID = null;
 
-                    if (this.Update(out customErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                    if (this.Update(out customErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(customErrorMessage);
 
                     throw ex;
@@ -619,7 +619,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 //Imposto lo stato del lotto su "In consolidamento"
                 ErrorMessage customErrorMessage = null;
                 this.ERRORE_TXX = null;
-                if (this.SetNativeStatus("INCON", null, null, out customErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                if (this.SetNativeStatus("INCON", null, null, out customErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                     throw new ErrorMessageException(customErrorMessage);
 
                 try
@@ -772,7 +772,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                                     }
 
                                     //Imposto lo stato del lotto a "Consolidato"
-                                    if (SetNativeStatus("CONSO", customSqlTransaction, null, null, out customErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                                    if (SetNativeStatus("CONSO", customSqlTransaction, null, null, out customErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                         throw new ErrorMessageException(customErrorMessage);
 
                                     //Eseguo il Commit
@@ -817,7 +817,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     this.ERRORE_TXX = ex is ErrorMessageException ? ((ErrorMessageException)ex).ErrorMessage.Message : ex.Message;
 
                     //Imposto lo stato del lotto su Errore Consolidamento
-                    if (this.SetNativeStatus("ERRCO", null, null, out customErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                    if (this.SetNativeStatus("ERRCO", null, null, out customErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         throw new ErrorMessageException(customErrorMessage);
 
                     //Rilancio l'eccezione
@@ -1379,7 +1379,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 //Scrivo l'indice di conservazione
                 XmlDocument customPIndexDocument = null;
                 String customError = null;
-                if (!thePIndex.ToXml(ref customPIndexDocument, ref customError))
+                if (!thePIndex.ToXml(out customPIndexDocument, out customError))
                     throw new ErrorMessageException(new ErrorMessage("Funzione PIndex.ToXml: " + customError));
 
                 //Salvo l'indice di conservazione
@@ -1391,7 +1391,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 //Effettuo la validazione funzionale dell'XML scritto appena su file
                 Boolean customValid = false;
                 String customValidationError = null;
-                if (!Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.PIndex.ValidateXML(thePIndexFile, ref customValid, ref customError, ref customValidationError))
+                if (!Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.PIndex.ValidateXML(thePIndexFile, out customValid, out customValidationError, out customError))
                     throw new ErrorMessageException(new ErrorMessage(customValidationError));
 
                 //Se non valido, cancello il documento generato
@@ -1529,7 +1529,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     throw new ErrorMessageException(theErrorMessage);
 
                 this.IDVERBVE_UID = cFPTRVerbale.ID_RGD;
-                if (this.Update(out theErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 //Uscita con successo
@@ -1568,7 +1568,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     cCOP.UBICAZ_TXG = null;
                     cCOP.PERCORSO_TXG = null;
                     cCOP.IDCLOT_UID = this.ID_RGD;
-                    if (cCOP.Create(theSqlTransaction, out theErrorMessage) != ErrorMessage.ErrorCodes.NoError)
+                    if (cCOP.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 

@@ -90,7 +90,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         public Boolean HOLDETEN_SNG;
 
         [FieldBinding("IDTSPR___UID", null, true, true, "Id Provider Marche Temporali")]
-        [FieldRuleString(false)]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(TSPR))]
         [PartNumber("TN9396ND")]
         public String IDTSPR_UID;

@@ -26,19 +26,19 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         public String IDCPRO_UID;
 
         [FieldBinding("IDCLDC___UID", null, true, true, "Id Classe Documentale")]
-        [FieldRuleString(false)]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(CLDC))]
         [PartNumber("PN7396GD")]
         public String IDCLDC_UID;
 
         [FieldBinding("IDTITL___UID", null, true, true, "Id Titolo")]
-        [FieldRuleString(false)]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(TITL))]
         [PartNumber("PN8396GD")]
         public String IDTITL_UID;
 
         [FieldBinding("IDFASC___UID", null, true, true, "Id Fascicolo")]
-        [FieldRuleString(false)]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(FASC))]
         [PartNumber("PN9396GD")]
         public String IDFASC_UID;

@@ -6,59 +6,59 @@ using System.Data.SqlClient;
 namespace Beltevan.SDK.Core.Modules.DMS.Classes
 {
     // Classe di Binding per la tabella SYS_DMS_CSCH
-    [Platform.Data.TableBindingAttribute("SYS_DMS_CSCH", false, true, false)]
+    [Platform.Data.TableBinding("SYS_DMS_CSCH", false, true, false)]
     [Platform.Data.ModelNumber("MSTSYS-PRJ-ERP-DMS-CSCH")]
     public class CSCH : Platform.Data.BoundEntity
     {
-        [Platform.Data.FieldBindingAttribute("IDESCH___UID", null, false, false, "Id Estensione Scheda")]
+        [Platform.Data.FieldBinding("IDESCH___UID", null, false, false, "Id Estensione Scheda")]
         [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.ParentBinding(typeof(ESCH))]
         [Platform.Data.PartNumber("QN2396HD")]
         public string IDESCH_UID;
 
-        [Platform.Data.FieldBindingAttribute("IDCLDC___UID", null, false, true, "Id Classe Documentale")]
+        [Platform.Data.FieldBinding("IDCLDC___UID", null, false, true, "Id Classe Documentale")]
         [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.ParentBinding(typeof(CLDC))]
         [Platform.Data.PartNumber("QN3396HD")]
         public string IDCLDC_UID;
 
-        [Platform.Data.FieldBindingAttribute("IDFASC___UID", null, true, true, "Id Fascicolo")]
+        [Platform.Data.FieldBinding("IDFASC___UID", null, true, true, "Id Fascicolo")]
         [Platform.Data.FieldRuleString("UID")]
         [Platform.Data.ParentBinding(typeof(FASC))]
         [Platform.Data.PartNumber("QN5396HD")]
         public string IDFASC_UID;
 
-        [Platform.Data.FieldBindingAttribute("INDICE___ING", null, true, true, "Indice")]
+        [Platform.Data.FieldBinding("INDICE___ING", null, true, true, "Indice")]
         [Platform.Data.FieldRuleNumeric("ING")]
         [Platform.Data.PartNumber("QN6396HD")]
         public Int64 INDICE_ING;
 
-        [Platform.Data.FieldBindingAttribute("ATTIVA___SNG", null, true, true, "Attiva")]
+        [Platform.Data.FieldBinding("ATTIVA___SNG", null, true, true, "Attiva")]
         [Platform.Data.FieldRuleBoolean("SNG")]
         [Platform.Data.PartNumber("QN7396HD")]
         public Boolean ATTIVA_SNG;
 
-        [Platform.Data.FieldBindingAttribute("NOME_____TXG", null, true, true, "Nome")]
+        [Platform.Data.FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [Platform.Data.FieldRuleString("TXG", true)]
         [Platform.Data.PartNumber("QN8396HD")]
         public string NOME_TXG;
 
-        [Platform.Data.FieldBindingAttribute("CARDINAL_TXC", null, true, true, "Cardinalità")]
-        [Platform.Data.FieldRuleString(2, 2, nullable: true)]
+        [Platform.Data.FieldBinding("CARDINAL_TXC", null, true, true, "Cardinalità")]
+        [Platform.Data.FieldRuleString(2, 2, null, false)]
         [Platform.Data.PartNumber("QN9396HD")]
         public string CARDINAL_TXC;
 
-        [Platform.Data.FieldBindingAttribute("QRYAPPLI_SQL", null, true, true, "Query Applicabilità")]
+        [Platform.Data.FieldBinding("QRYAPPLI_SQL", null, true, true, "Query Applicabilità")]
         [Platform.Data.FieldRuleString("SQL")]
         [Platform.Data.PartNumber("RN0396HD")]
         public string QRYAPPLI_SQL;
 
-        [Platform.Data.FieldBindingAttribute("QRYSCFAS_SQL", null, true, true, "Query Scelta Fascicolo")]
+        [Platform.Data.FieldBinding("QRYSCFAS_SQL", null, true, true, "Query Scelta Fascicolo")]
         [Platform.Data.FieldRuleString("SQL")]
         [Platform.Data.PartNumber("RN2396HD")]
         public string QRYSCFAS_SQL;
 
-        [Platform.Data.FieldBindingAttribute("NOMEPLUR_TXG", null, true, true, "Nome Plurale")]
+        [Platform.Data.FieldBinding("NOMEPLUR_TXG", null, true, true, "Nome Plurale")]
         [Platform.Data.FieldRuleString("TXG", true)]
         [Platform.Data.PartNumber("RN8396HD")]
         public string NOMEPLUR_TXG;

@@ -3,36 +3,36 @@ using System;
 namespace Beltevan.SDK.Core.Modules.DMS.Classes
 {
     // Classe di Binding per la tabella SYS_DMS_CVER
-    [Platform.Data.TableBindingAttribute("SYS_DMS_CVER", false, true, false)]
+    [Platform.Data.TableBinding("SYS_DMS_CVER", false, true, false)]
     [Platform.Data.ModelNumber("MSTSYS-PRJ-ERP-DMS-CVER")]
     public class CVER : Platform.Data.BoundEntity
     {
-        [Platform.Data.FieldBindingAttribute("IDCCOP___UID", null, false, false, "Id Copia di Firma del Lotto")]
+        [Platform.Data.FieldBinding("IDCCOP___UID", null, false, false, "Id Copia di Firma del Lotto")]
         [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.ParentBinding(typeof(CCOP))]
         [Platform.Data.PartNumber("SN7396GD")]
         public string IDCCOP_UID;
 
-        [Platform.Data.FieldBindingAttribute("ERRORI___TXX", null, true, true, "Errori")]
+        [Platform.Data.FieldBinding("ERRORI___TXX", null, true, true, "Errori")]
         [Platform.Data.FieldRuleString("TXX")]
         [Platform.Data.PartNumber("SN8396GD")]
         public string ERRORI_TXX;
 
-        [Platform.Data.FieldBindingAttribute("DTINIZIO_DTC", "GETDATE()", true, true, "Data di Inizio")]
+        [Platform.Data.FieldBinding("DTINIZIO_DTC", "GETDATE()", true, true, "Data di Inizio")]
         [Platform.Data.FieldRuleDate]
         [Platform.Data.PartNumber("SN9396GD")]
         [Platform.Data.FieldStatusBinding("Iniziata", "INIZI")]
         [Platform.Data.FieldStatusTransition(null, 10, "Inizia")]
         public DateTime? DTINIZIO_DTC;
 
-        [Platform.Data.FieldBindingAttribute("DTTERMIN_DTC", null, true, true, "Data di termine con successo")]
+        [Platform.Data.FieldBinding("DTTERMIN_DTC", null, true, true, "Data di termine con successo")]
         [Platform.Data.FieldRuleDate]
         [Platform.Data.PartNumber("TN0396GD")]
         [Platform.Data.FieldStatusBinding("Terminata con successo", "TERMS")]
         [Platform.Data.FieldStatusTransition("INIZI", 10, "Termina con successo")]
         public DateTime? DTTERMIN_DTC;
 
-        [Platform.Data.FieldBindingAttribute("DTERRORE_DTC", null, true, true, "Data di termine con errore")]
+        [Platform.Data.FieldBinding("DTERRORE_DTC", null, true, true, "Data di termine con errore")]
         [Platform.Data.FieldRuleDate]
         [Platform.Data.PartNumber("TN1396GD")]
         [Platform.Data.FieldStatusBinding("Terminata con errore", "TERME")]

@@ -5,23 +5,23 @@ using System.Data.SqlClient;
 namespace Beltevan.SDK.Core.Modules.DMS.Classes
 {
     // Classe di Binding per la tabella SYS_DMS_DCSC
-    [Platform.Data.TableBindingAttribute("SYS_DMS_DCSC", false, true, false)]
+    [Platform.Data.TableBinding("SYS_DMS_DCSC", false, true, false)]
     [Platform.Data.ModelNumber("MSTSYS-PRJ-ERP-DMS-DCSC")]
     public class DCSC : Platform.Data.BoundEntity
     {
-        [Platform.Data.FieldBindingAttribute("IDRECO___UID", null, false, true, "Id Record")]
+        [Platform.Data.FieldBinding("IDRECO___UID", null, false, true, "Id Record")]
         [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.ParentBinding(typeof(Modules.SEC.Classes.RECO))]
         [Platform.Data.PartNumber("RN4396HD")]
         public string IDRECO_UID;
 
-        [Platform.Data.FieldBindingAttribute("IDGSDC___UID", null, false, true, "Id Gestione Documento")]
+        [Platform.Data.FieldBinding("IDGSDC___UID", null, false, true, "Id Gestione Documento")]
         [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.ParentBinding(typeof(GSDC))]
         [Platform.Data.PartNumber("RN5396HD")]
         public string IDGSDC_UID;
 
-        [Platform.Data.FieldBindingAttribute("IDCSCH___UID", null, false, true, "Id Classe Estensione Scheda")]
+        [Platform.Data.FieldBinding("IDCSCH___UID", null, false, true, "Id Classe Estensione Scheda")]
         [Platform.Data.FieldRuleString("UID", true)]
         [Platform.Data.ParentBinding(typeof(CSCH))]
         [Platform.Data.PartNumber("RN9396HD")]

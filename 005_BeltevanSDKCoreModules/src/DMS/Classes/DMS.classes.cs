@@ -27,6 +27,27 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 		[PartNumber("RN1366ID")]
 		[FieldRuleString("TXG", true, null)]
 		public string NOME_TXG;
+
+		/// <summary>Codice (CODICE_ING) del tipo campo Testo: valore in VALTESTO_TXG</summary>
+		public const long TIP__TXG = 1;
+		/// <summary>Codice del tipo campo Sì/No: valore in VALSINO_SNG</summary>
+		public const long LOG__SNG = 2;
+		/// <summary>Codice del tipo campo Intero: valore in VALINTER_ING</summary>
+		public const long INT__ING = 3;
+		/// <summary>Codice del tipo campo Valuta: valore in VALVALUT_IMP</summary>
+		public const long CUR__IMP = 4;
+		/// <summary>Codice del tipo campo Data: valore in VALDATA_DTC</summary>
+		public const long DAT__DTC = 5;
+		/// <summary>Codice del tipo campo Testo lungo: valore in VALTESLU_TXX</summary>
+		public const long TXL__TXX = 6;
+		/// <summary>Codice del tipo campo Link: valore in VALLINK_TXG</summary>
+		public const long LNK__TXG = 7;
+		/// <summary>Codice del tipo campo E-mail: valore in VALEMAIL_TXG</summary>
+		public const long EM__TXG = 8;
+		/// <summary>Codice del tipo campo File: valore in VALFILE_UID</summary>
+		public const long FLE_TXG = 9;
+		/// <summary>Codice del tipo campo HTML: valore in VALHTML_TXX</summary>
+		public const long HTM_TXX = 10;
 		
 		/// <summary>
 		/// The cache is filled on the first lookup and never reloaded, so field types added later
@@ -233,9 +254,9 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 FASC qFascicolo = new FASC() { ID_RGD = this.IDFASCIC_UID };
                 if (!qFascicolo.Read(theSqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
-                // The state is stored as text and compared with the name of the enum member, so
-                // the comparison is case-sensitive.
-                if (qFascicolo.STATO_TXC == FASC.FascicoloStatoEnum.CHIUSO.ToString())
+                // The state is stored as text and compared with FASC's constant, so the comparison
+                // is case-sensitive.
+                if (qFascicolo.STATO_TXC == FASC.ourFascicoloChiuso)
                 {
                     theErrorMessage = new ErrorMessage("Attenzione! Impossibile eliminare il documento dal fascicolo. Il fascicolo risulta CHIUSO.");
                     return false;

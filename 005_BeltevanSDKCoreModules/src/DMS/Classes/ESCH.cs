@@ -4,22 +4,22 @@ using System.Data;
 namespace Beltevan.SDK.Core.Modules.DMS.Classes
 {
     // Classe di Binding per la tabella SYS_DMS_ESCH
-    [Platform.Data.TableBindingAttribute("SYS_DMS_ESCH", false, true, false)]
+    [Platform.Data.TableBinding("SYS_DMS_ESCH", false, true, false)]
     [Platform.Data.ModelNumber("MSTSYS-PRJ-ERP-DMS-ESCH")]
     public class ESCH : Platform.Data.BoundEntity
     {
-        [Platform.Data.FieldBindingAttribute("ATTIVA___SNG", null, true, true, "Attiva")]
+        [Platform.Data.FieldBinding("ATTIVA___SNG", null, true, true, "Attiva")]
         [Platform.Data.FieldRuleBoolean("SNG")]
         [Platform.Data.PartNumber("PN8396HD")]
         public Boolean ATTIVA_SNG;
 
-        [Platform.Data.FieldBindingAttribute("NOME_____TXG", null, true, true, "Nome")]
+        [Platform.Data.FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [Platform.Data.FieldRuleString("TXG", true)]
         [Platform.Data.PartNumber("PN9396HD")]
         public string NOME_TXG;
 
-        [Platform.Data.FieldBindingAttribute("MODELNUM_TXC", null, false, true, "Model Number")]
-        [Platform.Data.FieldRuleString(0, 50, nullable: true)]
+        [Platform.Data.FieldBinding("MODELNUM_TXC", null, false, true, "Model Number")]
+        [Platform.Data.FieldRuleString("TXC", 0, 50, null, false, null)]
         [Platform.Data.PartNumber("QN0396HD")]
         public string MODELNUM_TXC;
 

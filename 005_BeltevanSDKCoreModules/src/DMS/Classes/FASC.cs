@@ -108,6 +108,16 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 		public const string ourFascicoloAperto = "APERTO";
 
 		public const string ourFascicoloChiuso = "CHIUSO";
+
+		/// <summary>
+		/// States of a folder as stored in STATO_TXC; each member name is the stored text
+		/// (ourFascicoloAperto, ourFascicoloChiuso).
+		/// </summary>
+		public enum FascicoloStatoEnum
+		{
+			APERTO,
+			CHIUSO
+		}
         
         #endregion
 
@@ -439,7 +449,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 STAT myStat = new STAT();
                 myStat.TIPO_TXC = ourFascicoloAperto;
                 myStat.IDFASCIC_UID = this.ID_RGD;
-                if (myStat.Create(theSqlTransaction, out theErrorMessage) != DataDriver.Create_Result.Succesful)
+                if (myStat.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -1,9 +1,6 @@
-using Taldaro.Licence.Core;
-using Beltevan.SDK.Core.Licencescores;
 using Beltevan.SDK.Core.Modules.DMS.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Report;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -129,7 +126,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     myRecord.IDFPCP_UID = this.ID_RGD;
 
 
-                    if (myRecord.Create(out theErrorMessage) != DataLayerResult.Success)
+                    if (myRecord.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -153,7 +150,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     // This note is the reason stored on the item, so it tells a timeout apart from
                     // a real send error.
                     myPackage.ERRNOTA_TXX = "Superato timeout canale";
-                    if (myPackage.SetNativeStatus("EINVI", null, null, out theErrorMessage) != DataLayerResult.Success)
+                    if (myPackage.SetNativeStatus("EINVI", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -173,7 +170,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     myPackage.LoadFromDataRow(myItem);
                     //in realtà potrebbe ripetersi l'elaborazione di un pacchetto non andato a buon fine perchè rimasto troppo tempo in INVIO, meglio non prevenire la cosa perchè il pacchetto è stato ugualmente inviato
 
-                    if (myPackage.SetNativeStatus("IINVI", null, null, out theErrorMessage) != DataLayerResult.Success)
+                    if (myPackage.SetNativeStatus("IINVI", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -185,14 +182,14 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                         // theErrorMessage is overwritten by the status call just below, so the
                         // upload error has to be copied into the note first.
                         myPackage.ERRNOTA_TXX = theErrorMessage.Message;
-                        if (myPackage.SetNativeStatus("EINVI", null, null, out theErrorMessage) != DataLayerResult.Success)
+                        if (myPackage.SetNativeStatus("EINVI", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
                     }
                     else
                     {
-                        if (myPackage.SetNativeStatus("FINVI", null, null, out theErrorMessage) != DataLayerResult.Success)
+                        if (myPackage.SetNativeStatus("FINVI", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -241,7 +238,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     myRecord.IDFPCP_UID = this.ID_RGD;
 
 
-                    if (myRecord.Create(out theErrorMessage) != DataLayerResult.Success)
+                    if (myRecord.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -260,7 +257,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     FPTD myPackage = new FPTD();
                     myPackage.LoadFromDataRow(myItem);
                     myPackage.ERRNOTA_TXX = "Superato timeout canale";
-                    if (myPackage.SetNativeStatus("EELIM", null, null, out theErrorMessage) != DataLayerResult.Success)
+                    if (myPackage.SetNativeStatus("EELIM", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -281,7 +278,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
                     // IELIM is written before the remote call, for the same reason as IINVI on
                     // send.
-                    if (myPackage.SetNativeStatus("IELIM", null, null, out theErrorMessage) != DataLayerResult.Success)
+                    if (myPackage.SetNativeStatus("IELIM", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -292,14 +289,14 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     if (!this.DeleteFile(myPackage.IDFILECP_TXG, out theErrorMessage))
                     {
                         myPackage.ERRNOTA_TXX = theErrorMessage.Message;
-                        if (myPackage.SetNativeStatus("EELIM", null, null, out theErrorMessage) != DataLayerResult.Success)
+                        if (myPackage.SetNativeStatus("EELIM", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
                     }
                     else
                     {
-                        if (myPackage.SetNativeStatus("FELIM", null, null, out theErrorMessage) != DataLayerResult.Success)
+                        if (myPackage.SetNativeStatus("FELIM", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -368,7 +365,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     //Attacco il puntatore a quello nuovo
                     fptr.IDFILE_UID = myFileClonato;
 
-                    if (fptr.UpdateRaw(out theErrorMessage) != DataLayerResult.Success)
+                    if (fptr.UpdateRaw(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -916,7 +913,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     }
                 }
             }
-            catch (Exception ex) { Taldaro.Logger.Core.Logger.LogEvent(Taldaro.Logger.Core.LogLevels.Error, "{482D03F9-0328-4C82-B1FE-95832EE725FE}", MyEventLogs.EL_SYSTEM, "FPCP", ex.Message); return new TaskResult { Success = false, ErrorMessage = new ErrorMessage(ex), OutputData = null }; }
+            catch (Exception ex) { Taldaro.Logger.Core.Logger.LogEvent(Taldaro.Logger.Core.LogLevels.Error, "{482D03F9-0328-4C82-B1FE-95832EE725FE}", 9000, "FPCP", ex.Message); return new TaskResult { Success = false, ErrorMessage = new ErrorMessage(ex), OutputData = null }; }
         }
 
         /// <summary>

@@ -4,14 +4,7 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.BMS.Classes;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
-using Beltevan.SDK.Core.Modules.CST.Classes;
-using Beltevan.SDK.Core.Modules.FIN.Classes;
-using Beltevan.SDK.Core.Modules.MGX.Classes;
-using Beltevan.SDK.Core.Modules.OOX.Classes;
 using Beltevan.SDK.Core.Modules.ORG.Classes;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
-using Beltevan.SDK.Core.Modules.WFL.Classes;
-using Beltevan.SDK.Core.Modules.WKR.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 
 //  [tweak:ONLYINCLUDE_97443,65420]

@@ -242,12 +242,12 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
             // joins the caller's transaction.
             if (theSqlTransaction != null)
             {
-                if (aFPTR.Create(theSqlTransaction, out theErrorMessage) != ActionResults.Succeeded)
+                if (aFPTR.Create(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
             }
             else
             {
-                if (aFPTR.Create(out theErrorMessage) != ActionResults.Succeeded) throw new ErrorMessageException(theErrorMessage);
+                if (aFPTR.Create(out theErrorMessage) != CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
             }
             theFPTR = aFPTR;
             return true;
@@ -265,12 +265,12 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
             aFPTR.IDFILE_UID = theFileId;
             if (theSqlTransaction != null)
             {
-                if (aFPTR.Create(theSqlTransaction, out theErrorMessage) != ActionResults.Succeeded)
+                if (aFPTR.Create(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
             }
             else
             {
-                if (aFPTR.Create(out theErrorMessage) != ActionResults.Succeeded) throw new ErrorMessageException(theErrorMessage);
+                if (aFPTR.Create(out theErrorMessage) != CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
             }
             theFPTR = aFPTR;
             return true;
@@ -298,11 +298,11 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 this.IDENTITY_UID = theBoundEntity.ID_RGD;
                 if (theSqlTransaction != null)
                 {
-                    if (this.Update(theSqlTransaction, out theErrorMessage) != ActionResults.Succeeded) throw new ErrorMessageException(theErrorMessage);
+                    if (this.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                 }
                 else
                 {
-                    if (this.Update(out theErrorMessage) != ActionResults.Succeeded) throw new ErrorMessageException(theErrorMessage);
+                    if (this.Update(out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                 }
             }
 
@@ -364,7 +364,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     theNewFILE.POSTPENP_TXC = theFILE.POSTPENP_TXC;
                     theNewFILE.POSTPERR_TXX = theFILE.POSTPERR_TXX;
                     theNewFILE.POSTPROC_SNG = theFILE.POSTPROC_SNG;
-                    if (theNewFILE.UpdateRaw(theSqlTransaction, out theErrorMessage) != ActionResults.Succeeded) throw new ErrorMessageException(theErrorMessage);
+                    if (theNewFILE.UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                     // From here on, this pointer references the copy, and the published file is
                     // left untouched.
                     this.IDFILE_UID = theNewFILE.ID_RGD;
@@ -420,7 +420,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     }
                     // The entity field holds the pointer id (ID_RGD), not the file id.
                     theEntityObject.BindingFigures.SetFieldValue(this.CMPONOME_TXC, this.ID_RGD);
-                    if (theEntityObject.Update(theSQLTransaction, out theActionError) != ActionResults.Succeeded) throw new ErrorMessageException(theActionError);
+                    if (theEntityObject.Update(theSQLTransaction, out theActionError) != UpdateResult.Success) throw new ErrorMessageException(theActionError);
 
                     DataTable theDataFPTRs = new DataTable();
                     var theFPTRModel = new FPTR();

@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 
 //  [tweak:ONLYINCLUDE_35552,21280]
 namespace Beltevan.SDK.Core.Modules.DMS.Classes

@@ -3,10 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using Beltevan.SDK.Core.Platform.Data;
-using TaldaRo.SDK.Core.Exceptions;
-using TaldaRo.SDK.Core.Patterns;
-using TaldaRo.SDK.Core.Adapter;
-using TaldaRo.SDK.Core.Maps;
 
 namespace Beltevan.SDK.Core.Modules.DMS.Queries 
 {

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using Taldaro.SDK.Core;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Log;
 
 namespace Beltevan.SDK.Core.Modules.DMS.Queries
 {

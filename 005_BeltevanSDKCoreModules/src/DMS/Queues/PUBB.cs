@@ -1,6 +1,5 @@
 using Beltevan.SDK.Core.Modules.DMS.Queries;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.DMS.BaseClasses;
 using System.Collections.Generic;
 using System.Data;
 using Beltevan.SDK.Core.Platform.Data;

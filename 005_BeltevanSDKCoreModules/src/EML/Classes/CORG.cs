@@ -5,19 +5,13 @@ using System.Data;
 using System.Data.SqlClient;
 
 using D360V4.Service;
-using Beltevan.SDK.Core.Classes;
-using Beltevan.SDK.Core.Logs;
 using Beltevan.SDK.Core.Modules.DDB.Classes;
-using Beltevan.SDK.Core.Modules.EML.Client;
 using Beltevan.SDK.Core.Modules.EML.Queries;
-using Beltevan.SDK.Core.Modules.ERP.Queries;
 using Beltevan.SDK.Core.Modules.ORG.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using DBD.D360V4.Core.Mail;
-using Beltevan.SDK.Core.Modules.EML.BoundFields;
 
 namespace Beltevan.SDK.Core.Modules.EML.Classes
 {
@@ -218,7 +212,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                     string _selectedVal = this.IDFUNZ_UID;
                     foreach (DataRow _rFunz in _dtRecords.Rows)
                     {
-                        FUNZ _mFunz = new FUNZ();
+                        ORG.Classes.FUNZ _mFunz = new ORG.Classes.FUNZ();
                         _mFunz.LoadFromDataRow(_rFunz);
 
                         theListaFunzioni.Add(new KeyValuePair<object, string>(_mFunz.ID_RGD, _mFunz.NOME_TXG));
@@ -233,7 +227,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                     // Si aggiunge il record selezionato anche se è non valido da IODDB-597
                     if (_selectedVal != null && _bIncludeSelected)
                     {
-                        FUNZ _funz_selected = new FUNZ();
+                        ORG.Classes.FUNZ _funz_selected = new ORG.Classes.FUNZ();
                         _funz_selected.ID_RGD = _selectedVal;
                         if (_funz_selected.Read(out theErrorMessage) == false)
                         {

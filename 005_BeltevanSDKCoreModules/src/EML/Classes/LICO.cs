@@ -3,17 +3,11 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Security.Principal;
 using Taldaro.Logger.Core;
-using Taldaro.Licence.Core;
 using D360V4.Core;
 using System.Xml.Serialization;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
-using Beltevan.SDK.Core.Platform.Reporting;
-using Beltevan.SDK.Core.Platform.Functions;
-using Beltevan.SDK.Core.Platform.Processes;
-using Beltevan.SDK.Core.Platform.Objects;
 
 namespace Beltevan.SDK.Core.Modules.EML.Classes
 {

@@ -1,20 +1,13 @@
 using System.Data.SqlClient;
 
 using D360V4.Service;
-using Beltevan.SDK.Core.Classes;
-using Beltevan.SDK.Core.Logs;
-using Beltevan.SDK.Core.Modules.CON.Classes;
 using Beltevan.SDK.Core.Modules.DDB.Classes;
-using Beltevan.SDK.Core.Modules.EML.Client;
 using Beltevan.SDK.Core.Modules.EML.Queries;
-using Beltevan.SDK.Core.Modules.ERP.Queries;
 using Beltevan.SDK.Core.Modules.ORG.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using DBD.D360V4.Core.Mail;
-using Beltevan.SDK.Core.Modules.EML.BoundFields;
 
 namespace Beltevan.SDK.Core.Modules.EML.Classes
 {

@@ -324,7 +324,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 					sess.IDINSC_UID = this.IDINSC_UID;
 					sess.IDSCTR_UID = this.IDSCTR_UID;
 					sess.IDBLKL_UID = this.IDBLKL_UID;
-					if (sess.Create(out theErrorMessage) != EErrorCondition.NoError)
+					if (sess.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -343,7 +343,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 						// Child records point at the new session's id, which Create has just
 						// assigned. This is why the session must be created before its links.
 						newSELI.IDSESS_UID = sess.ID_RGD;
-						if (newSELI.Create(out theErrorMessage) != EErrorCondition.NoError)
+						if (newSELI.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -376,7 +376,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 						newINVI.SUCCESS_SNG = invi.SUCCESS_SNG;
 						newINVI.IDCONT_UID = invi.IDCONT_UID;
 						newINVI.IDSESS_UID = sess.ID_RGD;
-						if (newINVI.Create(out theErrorMessage) != EErrorCondition.NoError)
+						if (newINVI.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -711,7 +711,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 					}
 					INVI newInvi = new INVI();
 					newInvi.SetProgressManager(theProgressManager);
-					if (newInvi.CreateBatch(null, listaInviiBulk, out theErrorMessage) != EErrorCondition.NoError)
+					if (newInvi.CreateBatch(null, listaInviiBulk, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -895,7 +895,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 				// Update runs OnBeforeUpdate, which rereads the stored row; a session already sent
 				// fails there and keeps its first ship date.
 				DATASPED_DTC = serverDate;
-				if (this.Update(out theErrorMessage) != EErrorCondition.NoError)
+				if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -1047,7 +1047,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 				mess.STATO_TXC = null;
 				mess.TESTO_TXX = testoMail;
 				mess.MAILREPL_EML = this.REPLINDI_EML;
-				if (mess.Create(out theErrorMessage) != EErrorCondition.NoError)
+				if (mess.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -1077,7 +1077,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 				}
 
 				mess.STATO_TXC = "READY";
-				if (mess.Update(out theErrorMessage) != EErrorCondition.NoError)
+				if (mess.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}

@@ -3,8 +3,6 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Sys;
-using Beltevan.SDK.Core.Platform.Session;
 using Beltevan.SDK.Core.Modules.EML.Queries;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using System.Data;
@@ -25,7 +23,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Data di Creazione Record
         /// </summary>
         [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
-        [FieldRuleDate(Key: true, Size: 0)]
+        [FieldRuleDate("DTR", true, 0)]
         [PartNumber("IN7366MD")]
         public DateTime? REGDATA_DTR;
 
@@ -33,7 +31,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Nome
         /// </summary>
         [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
-        [FieldRuleString(Key: true)]
+        [FieldRuleString("TXG", true)]
         [PartNumber("IN8366MD")]
         public string NOME_TXG;
 
@@ -41,7 +39,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Mittente
         /// </summary>
         [FieldBinding("MITTENTE_TXG", null, true, true, "Mittente")]
-        [FieldRuleString(Key: false)]
+        [FieldRuleString("TXG", false)]
         [PartNumber("IN9366MD")]
         public string MITTENTE_TXG;
 
@@ -49,7 +47,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Testo
         /// </summary>
         [FieldBinding("TESTO____TXX", null, true, true, "Testo")]
-        [FieldRuleString(Key: true)]
+        [FieldRuleString("TXX", true)]
         [PartNumber("JN0366MD")]
         public string TESTO_TXX;
 
@@ -57,7 +55,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Utente Owner
         /// </summary>
         [FieldBinding("OWNER____OWN", "NEWID()", false, false, "Utente Owner")]
-        [FieldRuleString(Key: false)]
+        [FieldRuleString("OWN", false)]
         [PartNumber("JN1366MD")]
         public string OWNER_OWN;
 
@@ -65,7 +63,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Pubblica
         /// </summary>
         [FieldBinding("PUBBLICA_SNG", null, true, true, "Pubblica")]
-        [FieldRuleBoolean(Key: false)]
+        [FieldRuleBoolean("SNG", false)]
         [PartNumber("JN2366MD")]
         public bool PUBBLICA_SNG;
 
@@ -73,7 +71,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
         /// Predefinita
         /// </summary>
         [FieldBinding("PREDEFIN_SNG", null, true, true, "Predefinita")]
-        [FieldRuleBoolean(Key: false)]
+        [FieldRuleBoolean("SNG", false)]
         [PartNumber("JN3366MD")]
         public bool PREDEFIN_SNG;
 

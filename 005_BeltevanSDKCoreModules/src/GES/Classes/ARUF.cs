@@ -16,24 +16,24 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
     [ModelNumber("MSTMDL-PRJ-ERP-GES-ARUF")]
     public class ARUF : BoundEntity
     {
-        [FieldBinding("IDUFFC___UID", IsNullable = true, Label = "Id Ufficio Security")]
-        [FieldRuleString("UID", IsNullable = true)]
+        [FieldBinding("IDUFFC___UID", "Id Ufficio Security")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(Modules.SEC.Classes.UFFC))]
         [PartNumber("YN9376KD")]
         public string IDUFFC_UID;
 
-        [FieldBinding("IDAREA___UID", IsNullable = true, Label = "Id Area")]
-        [FieldRuleString("UID", IsNullable = true)]
+        [FieldBinding("IDAREA___UID", "Id Area")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(AREA))]
         [PartNumber("ZN0376KD")]
         public string IDAREA_UID;
 
-        [FieldBinding("DATAFINE_DTC", IsNullable = true, Label = "Data di Fine")]
+        [FieldBinding("DATAFINE_DTC", "Data di Fine")]
         [FieldRuleDate()]
         [PartNumber("YN7376KD")]
         public DateTime? DATAFINE_DTC;
 
-        [FieldBinding("DATAINIZ_DTC", IsNullable = true, Label = "Data di Inizio")]
+        [FieldBinding("DATAINIZ_DTC", "Data di Inizio")]
         [FieldRuleDate()]
         [PartNumber("YN8376KD")]
         public DateTime? DATAINIZ_DTC;

@@ -17,61 +17,61 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
     public class BUAR : BoundEntity
     {        
 
-        [FieldBinding("IDEPER___UID", IsNullable = true, Label = "Id Periodo dell'Esercizio")]
-        [FieldRuleString("UID", IsNullable = true)]
+        [FieldBinding("IDEPER___UID", "Id Periodo dell'Esercizio")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(EPER))]
         [FieldUniqueConstraint("DN2376LD")]
         [PartNumber("DN0376LD")]
         public string IDEPER_UID;
 
-        [FieldBinding("IDAREA___UID", IsNullable = true, Label = "Id Area")]
-        [FieldRuleString("UID", IsNullable = true)]
+        [FieldBinding("IDAREA___UID", "Id Area")]
+        [FieldRuleString("UID", false)]
         [ParentBinding(typeof(AREA))]
         [FieldUniqueConstraint("DN2376LD")]
         [PartNumber("DN1376LD")]
         public string IDAREA_UID;
 
-        [FieldBinding("DATAAPPR_DTC", IsNullable = true, Label = "Data di Approvazione")]
-        [FieldRuleDate(MinimumDate = 0)]
+        [FieldBinding("DATAAPPR_DTC", "Data di Approvazione")]
+        [FieldRuleDate()]
         [PartNumber("CN7376LD")]
         public DateTime? DATAAPPR_DTC;
 
-        [FieldBinding("IMPCOST__IMP", IsNullable = true, Label = "Importo per i Costi dell'Area")]
-        [FieldRuleNumeric("IMP", MinimumValue = 0)]
+        [FieldBinding("IMPCOST__IMP", "Importo per i Costi dell'Area")]
+        [FieldRuleNumeric("IMP", 0)]
         [PartNumber("CN8376LD")]
         public decimal IMPCOST_IMP = 0.000000M;
 
-        [FieldBinding("IMPRICAV_IMP", IsNullable = true, Label = "Importo per i Ricavi dell'Area")]
-        [FieldRuleNumeric("IMP", MinimumValue = 0)]
+        [FieldBinding("IMPRICAV_IMP", "Importo per i Ricavi dell'Area")]
+        [FieldRuleNumeric("IMP", 0)]
         [PartNumber("CN9376LD")]
         public decimal IMPRICAV_IMP = 0.000000M;
 
-        [FieldBinding("RISOPER__IMP", IsNullable = false, Label = "Risultato Operativo")]
+        [FieldBinding("RISOPER__IMP", "Risultato Operativo")]
         [FieldRuleNumeric("IMP")]
         [PartNumber("FN0376LD")]
         public decimal RISOPER_IMP = 0.000000M;
 
-        [FieldBinding("PERCPROF_ALI", IsNullable = false, Label = "Percentuale di profitto")]
+        [FieldBinding("PERCPROF_ALI", "Percentuale di profitto")]
         [FieldRuleNumeric("ALI")]
         [PartNumber("FN1376LD")]
         public decimal PERCPROF_ALI = 0.000000M;
 
-        [FieldBinding("IMPBDGCC_IMP", IsNullable = false, Label = "Budget derivato dai Centri di Costo dell'Area")]
+        [FieldBinding("IMPBDGCC_IMP", "Budget derivato dai Centri di Costo dell'Area")]
         [FieldRuleNumeric("IMP")]
         [PartNumber("RN7386WD")]
         public decimal IMPBDGCC_IMP = 0.000000M;
 
-        [FieldBinding("ONERCNCO_IMP", IsNullable = false, Label = "Oneri maturati derivati dai Centri di Costo dell'Area")]
+        [FieldBinding("ONERCNCO_IMP", "Oneri maturati derivati dai Centri di Costo dell'Area")]
         [FieldRuleNumeric("IMP")]
         [PartNumber("RN8386WD")]
         public decimal ONERCNCO_IMP = 0.000000M;
 
-        [FieldBinding("ONERCCIM_IMP", IsNullable = false, Label = "Oneri impegnati derivati dai Centri di Costo dell'Area")]
+        [FieldBinding("ONERCCIM_IMP", "Oneri impegnati derivati dai Centri di Costo dell'Area")]
         [FieldRuleNumeric("IMP")]
         [PartNumber("TN0386WD")]
         public decimal ONERCCIM_IMP = 0.000000M;
 
-        [FieldBinding("ONERIMDR_IMP", IsNullable = false, Label = "Oneri impegnati direttamente dall'Utente attraverso l'Uffico nell'Area")]
+        [FieldBinding("ONERIMDR_IMP", "Oneri impegnati direttamente dall'Utente attraverso l'Uffico nell'Area")]
         [FieldRuleNumeric("IMP")]
         [PartNumber("TN1386WD")]
         public decimal ONERIMDR_IMP = 0.000000M;
@@ -150,7 +150,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 
                 // UpdateRaw writes the fetched totals inside the same transaction as the insert. A
                 // failure here makes the create report failure.
-                if (UpdateRaw(theSqlTransaction, out theErrorMessage) != OperationResults.Completed)
+                if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -385,7 +385,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 
                     // UpdateRaw is used, so this write does not go through this class's update
                     // events.
-                    if (UpdateRaw(my_SqlTransaction, out theErrorMessage) != OperationResults.Completed)
+                    if (UpdateRaw(my_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

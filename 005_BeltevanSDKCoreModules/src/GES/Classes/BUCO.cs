@@ -5,9 +5,6 @@ using System.Xml.Serialization;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Settings;
-using Beltevan.SDK.Core.Platform.ManagerPattern;
-using Beltevan.SDK.Core.Platform.Rules;
 using Beltevan.SDK.Core.Modules.GES.Queries;
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {
@@ -39,7 +36,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 		/// <summary>
 		/// Data di Approvazione.
 		/// </summary>
-		[FieldBinding("DATAAPPR_DTC", null,true,true,"Data di Approvazione"),FieldRuleDate(MinDate="",MaxDate="",FromToday=false,Negated=false,Granularity=0),PartNumber("BN0376LD")] 
+		[FieldBinding("DATAAPPR_DTC", null,true,true,"Data di Approvazione"),FieldRuleDate(),PartNumber("BN0376LD")] 
 		public System.DateTime? DATAAPPR_DTC = null;
 		/// <summary>
 		/// Importo degli Oneri calcolati direttamente sul centro di costo.
@@ -155,7 +152,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 						ONERI_IMP = vOneriEff;
 						// UpdateRaw is used instead of a normal update, which should avoid firing
 						// OnAfterUpdate again and recursing into this method.
-						if (UpdateRaw(vSqlTransaction, out vErrorMessage) != UpdateRawOutcomes.OK) { throw new ErrorMessageException(vErrorMessage); }
+						if (UpdateRaw(vSqlTransaction, out vErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(vErrorMessage); }
 					}
 
 					// LIMITE AL SINGOLO PERIODO
@@ -254,7 +251,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 						// UpdateRaw writes the totals directly. If any area budget fails, the
 						// method stops, and earlier rows stay updated unless the caller's
 						// transaction rolls back.
-						if (aBUAR.UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateRawOutcomes.OK) { throw new ErrorMessageException(theErrorMessage); }
+						if (aBUAR.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 					}
 				}
 				return true;

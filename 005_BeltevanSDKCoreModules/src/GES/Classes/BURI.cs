@@ -5,9 +5,6 @@ using System.Xml.Serialization;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Settings;
-using Beltevan.SDK.Core.Platform.ManagerPattern;
-using Beltevan.SDK.Core.Platform.Rules;
 using Beltevan.SDK.Core.Modules.GES.Queries;
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {
@@ -39,7 +36,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 		/// <summary>
 		/// Data di Approvazione.
 		/// </summary>
-		[FieldBinding("DATAAPPR_DTC", null,true,true,"Data di Approvazione"),FieldRuleDate(MinDate="",MaxDate="",FromToday=false,Negated=false,Granularity=0),PartNumber("BN5376LD")] 
+		[FieldBinding("DATAAPPR_DTC", null,true,true,"Data di Approvazione"),FieldRuleDate(),PartNumber("BN5376LD")] 
 		public System.DateTime? DATAAPPR_DTC = null;
 		/// <summary>
 		/// Importo dei Ricavi calcolati sulla base delle imputazioni reali.
@@ -109,7 +106,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 					RICAVI_IMP = vRicavi;
 					// Unlike the cost budget, the revenue total is always written, even when it
 					// has not changed.
-					if (UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateRawOutcomes.OK) { throw new ErrorMessageException(theErrorMessage); }
+					if (UpdateRaw(vSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 
 					// LIMITE AL SINGOLO PERIODO
 					SBGR vSBGR = new SBGR();

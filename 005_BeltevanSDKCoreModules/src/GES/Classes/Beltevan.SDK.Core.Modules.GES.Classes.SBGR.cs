@@ -91,7 +91,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 
                     // The update counts as successful only when the result is UPDATED. Any other
                     // result aborts the whole recomputation.
-                    if (this.UpdateRaw(_SqlTransaction, out theErrorMessage) != SqlServerDriver.UpdateResults.UPDATED)
+                    if (this.UpdateRaw(_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

@@ -92,7 +92,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         ONERIIMP_IMP = _ImportoImpegnato + _ImportoEffettivo;
                         ONERI_IMP = _ImportoEffettivo;
 
-                        if (UpdateRaw(_SqlTransaction, out _ErrorMessage) != SqlServerDriver.UpdateResults.UPDATED)
+                        if (UpdateRaw(_SqlTransaction, out _ErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(_ErrorMessage);
                         }

@@ -63,7 +63,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 
                     // Any result other than UPDATED aborts the recomputation and rolls back a
                     // transaction this method owns.
-                    if (this.UpdateRaw(_SqlTransaction, out theErrorMessage) != SqlServerDriver.UpdateResults.UPDATED)
+                    if (this.UpdateRaw(_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

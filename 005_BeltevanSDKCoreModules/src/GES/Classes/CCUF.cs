@@ -5,9 +5,6 @@ using System.Xml.Serialization;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Settings;
-using Beltevan.SDK.Core.Platform.ManagerPattern;
-using Beltevan.SDK.Core.Platform.Rules;
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {
 	/// <summary>
@@ -38,12 +35,12 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 		/// <summary>
 		/// Data di Fine.
 		/// </summary>
-		[FieldBinding("DATAFINE_DTC", null,true,true,"Data di Fine"),FieldRuleDate(MinDate="",MaxDate="",FromToday=false,Negated=true,Granularity=0),PartNumber("ZN2376MD")] 
+		[FieldBinding("DATAFINE_DTC", null,true,true,"Data di Fine"),FieldRuleDate(),PartNumber("ZN2376MD")] 
 		public System.DateTime? DATAFINE_DTC = null;
 		/// <summary>
 		/// Data di Inizio.
 		/// </summary>
-		[FieldBinding("DATAINIZ_DTC", null,true,true,"Data di Inizio"),FieldRuleDate(MinDate="",MaxDate="",FromToday=false,Negated=true,Granularity=0),PartNumber("ZN3376MD")] 
+		[FieldBinding("DATAINIZ_DTC", null,true,true,"Data di Inizio"),FieldRuleDate(),PartNumber("ZN3376MD")] 
 		public System.DateTime? DATAINIZ_DTC = null;
 		#endregion
 		#region Methods

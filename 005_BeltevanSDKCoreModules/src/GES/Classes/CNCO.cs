@@ -5,9 +5,6 @@ using System.Xml.Serialization;
 using Beltevan.SDK.Core.Modules.GES.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Settings;
-using Beltevan.SDK.Core.Platform.ManagerPattern;
-using Beltevan.SDK.Core.Platform.Rules;
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {
 	/// <summary>
@@ -33,7 +30,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 		/// <summary>
 		/// Codice del Centro di Costo.
 		/// </summary>
-		[FieldBinding("CODICE___TXC", null,true,true,"Codice"),FieldRuleString(MinLength=0,MaxLength=50,Format=null,PerformTrim=false,Alphabet=null),PartNumber("AN7386XD")] 
+		[FieldBinding("CODICE___TXC", null,true,true,"Codice"),FieldRuleString(0, 50),PartNumber("AN7386XD")] 
 		public string CODICE_TXC=null;
 		#endregion
 		#region Methods

@@ -1,11 +1,7 @@
 using System;
 using System.Data.SqlClient;
-using D360V4.CoreFramework.Utils;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.SqlQueries;
-using Beltevan.SDK.Core.Platform.Data.SqlQueries.Conditions;
-using Beltevan.SDK.Core.Platform.Logs;
 
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {

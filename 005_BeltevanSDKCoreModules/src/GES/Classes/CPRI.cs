@@ -3,12 +3,7 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.SqlQueries;
-using Beltevan.SDK.Core.Platform.Data.SqlQueries.Conditions;
-using D360V4.CoreFramework.Queries;
 using System.Collections.Generic;
-using D360V4.CoreFramework.Utils;
-using Beltevan.SDK.Core.Platform.Logs;
 
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {

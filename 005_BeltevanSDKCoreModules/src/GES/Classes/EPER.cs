@@ -1,13 +1,9 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using D360V4.CoreFramework.Queries;
-using D360V4.CoreFramework.Utils;
 using Beltevan.SDK.Core.Modules.GES.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.SqlQueries;
-using Beltevan.SDK.Core.Platform.Logs;
 
 namespace Beltevan.SDK.Core.Modules.GES.Classes
 {
@@ -178,8 +174,8 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 						
 						theBuCoNew.IDCNCO_UID = theBUCO.IDCNCO_UID;
 						theBuCoNew.IDEPER_UID = this.ID_RGD;
-						// Anything other than exactly one created row aborts the whole copy.
-						if(theBuCoNew.Create(theSqlTransactionToUse, out theErrorMessage) != RecordCount.One)
+						// A create that does not succeed aborts the whole copy.
+						if(theBuCoNew.Create(theSqlTransactionToUse, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 
 						
@@ -201,7 +197,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 							
 							theSbgcNew.IDCGRU_UID = theSBGC.IDCGRU_UID;
 							theSbgcNew.IDBUCO_UID = theBuCoNew.ID_RGD;
-							if(theSbgcNew.Create(theSqlTransactionToUse, out theErrorMessage) != RecordCount.One)
+							if(theSbgcNew.Create(theSqlTransactionToUse, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								throw new ErrorMessageException(theErrorMessage);
 							
 							SBVC theSBVC = new SBVC();
@@ -222,7 +218,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 								
 								theSbvcNew.IDCVOC_UID = theSBVC.IDCVOC_UID;
 								theSbvcNew.IDSBGC_UID = theSbgcNew.ID_RGD;
-								if(theSbvcNew.Create(theSqlTransactionToUse, out theErrorMessage) != RecordCount.One)
+								if(theSbvcNew.Create(theSqlTransactionToUse, out theErrorMessage) != BoundEntity.CreateResult.Success)
 									throw new ErrorMessageException(theErrorMessage);
 							}
 						}

@@ -330,14 +330,14 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
                     {
                         myGSDC = new GSDC();
                         myGSDC.IDCLADOC_UID = IDCLDC_UID;
-                        if (myGSDC.Create(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                        if (myGSDC.Create(mySqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         myVADC = new VADC();
                         myVADC.IDGESDOC_UID = myGSDC.ID_RGD;
                         myVADC.IDCAMPO_UID = myCampiBinding["0020,000D".ToUpper()].ToString();
                         myVADC.VALTESTO_TXG = myStudyModule.StudyInstanceUID.ToString();
-                        if (myVADC.Create(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                        if (myVADC.Create(mySqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
 
                         foreach (string myTag in myCampiBinding.Keys)
@@ -377,7 +377,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
                                         // This assignment runs for every field type after the
                                         // switch, so VALTESTO_TXG always holds the value.
                                         myVADC.VALTESTO_TXG = myValue;
-                                        if (myVADC.Create(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                                        if (myVADC.Create(mySqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                                             throw new ErrorMessageException(theErrorMessage2);
                                     }
                                 }
@@ -459,7 +459,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
                         // UID|number|modality|date|time|description, with missing elements left
                         // empty, e.g. "1.2.3|4|CT|||" when date, time and description are absent.
                         myTargetVADC.VALTESLU_TXX = myGeneralSeriesModule.SeriesInstanceUID.ToString() + "|" + mySeriesNumber + "|" + myModality + "|" + mySeriesDate + "|" + mySeriesTime + "|" + mySeriesDescription;
-                        if (myTargetVADC.Create(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                        if (myTargetVADC.Create(mySqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage2);
                     }
 
@@ -612,7 +612,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
                     myStudyInstanceUid = null;
                     myUidErrorMessage = null;
                     // A fresh UID is generated for the index file set on each close.
-                    if (!D360V4.Core.Data.VR.UI.GetNewUID(ref myStudyInstanceUid, ref myUidErrorMessage))
+                    if (!D360V4.Core.Data.VR.UI.GetNewUID(out myStudyInstanceUid, out myUidErrorMessage))
                         throw new ErrorMessageException(new ErrorMessage(myUidErrorMessage));
                     // An older index is removed first so the scan result replaces it.
                     if (File.Exists(myDicomDirPath))
@@ -661,7 +661,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
                         throw new ErrorMessageException(theErrorMessage2);
                     myVADC.VALFILE_UID = myFPTR.ID_RGD;
 
-                    if (myVADC.Create(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                    if (myVADC.Create(mySqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     if (!myFPTR.Complete(mySqlTransaction, myVADC, out theErrorMessage2))
@@ -680,15 +680,15 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
                     myFPTR.IDFILE_UID = myFILE.ID_RGD;
                     myFPTR.IDENTITY_UID = myGSDC.ID_RGD;
                     myFPTR.CMPONOME_TXC = "DOCFILID_FLG";
-                    if (myFPTR.Create(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                    if (myFPTR.Create(mySqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
                     myGSDC.DOCFILID_FLG = myFPTR.ID_RGD;
-                    if (myGSDC.Update(mySqlTransaction, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                    if (myGSDC.Update(mySqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     // The document is marked complete only after the index and archive are
                     // registered, all within one transaction.
-                    if (myGSDC.SetNativeStatus("COMPL", mySqlTransaction, null, null, out theErrorMessage2) != QueryResult.ExecutionResult.Success)
+                    if (myGSDC.SetNativeStatus("COMPL", mySqlTransaction, null, null, out theErrorMessage2) != BoundEntity.SetNativeStatusResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
                     SqlServerDriver.CommitTransaction(mySqlTransaction);

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.CAL.Classes;
 using Beltevan.SDK.Core.Modules.HIS.Queries;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 

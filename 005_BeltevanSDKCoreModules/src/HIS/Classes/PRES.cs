@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Engine;
 using Beltevan.SDK.Core.Modules.HIS.Queries;
 
 namespace Beltevan.SDK.Core.Modules.HIS.Classes
@@ -401,7 +400,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 						lNewPRTE.IDPRES_UID = ID_RGD;
 						lNewPRTE.IDTPPE_UID = lTPPE.ID_RGD;
 						// CreateRaw is used because this runs inside this record's own creation.
-						if (lNewPRTE.CreateRaw(theSqlTransaction, out theErrorMessage) != errDbNoError)
+						if (lNewPRTE.CreateRaw(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 
 						if (lTPPE.DCMTESTO_TXC != null)
@@ -426,7 +425,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 						this.DCMTXTIE_TXC = lTestoDicom;
 						// UpdateRaw is used here because this runs inside OnAfterCreate, on the
 						// same transaction as the insert.
-						if (UpdateRaw(theSqlTransaction, out theErrorMessage) != errDbNoError)
+						if (UpdateRaw(theSqlTransaction, out theErrorMessage) != UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 				}
@@ -497,7 +496,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 				}
 				// The update runs on every path, so the cleared or rebuilt text is always written
 				// back.
-				if (Update(theSqlTransaction, out theErrorMessage) != errDbNoError)
+				if (Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Success)
 					throw new ErrorMessageException(theErrorMessage);
 
 				return true;
@@ -542,7 +541,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 					lPRTI.IDTIPP_UID = lTIPP.ID_RGD;
 					// Create is used here, not CreateRaw, because the PRTI is a separate entity
 					// with its own create path.
-					if (lPRTI.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.errDbNoError)
+					if (lPRTI.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 				}
 
@@ -780,7 +779,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 					lREFT.TESTO_TXX = "Vedi documento allegato";
 					// The header must exist before the attachment so its ID_RGD can be used as the
 					// owning entity.
-					if (lREFT.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.errDbNoError)
+					if (lREFT.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 
 					// ==========================
@@ -791,14 +790,14 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 					lFPTR.IDFILE_UID = theFileId;
 					// Names the REFT column that refers to this attachment.
 					lFPTR.CMPONOME_TXC = "IDDOCUM__UID";
-					if (lFPTR.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.errDbNoError)
+					if (lFPTR.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 
 					// ============================================
 					// Aggiorno la testatina sul documento allegato
 					// ============================================
 					lREFT.IDDOCUM_UID = lFPTR.ID_RGD;
-					if (lREFT.Update(lSqlTransaction, out theErrorMessage) != BoundEntity.errDbNoError)
+					if (lREFT.Update(lSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 
 					// ====================================================
@@ -807,7 +806,7 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
 					PRRF lPRRF = new PRRF();
 					lPRRF.IDPRES_UID = this.ID_RGD;
 					lPRRF.IDREFT_UID = lREFT.ID_RGD;
-					if (lPRRF.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.errDbNoError)
+					if (lPRRF.Create(lSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 
 					// ================

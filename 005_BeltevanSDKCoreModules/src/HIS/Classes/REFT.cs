@@ -1,15 +1,9 @@
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Framework;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using System;
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.Modules.REG.Classes;
-using Beltevan.SDK.Core.Modules.VFA.Classes;
-using Beltevan.SDK.Core.Modules.FTA.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
-using Beltevan.SDK.Core.Modules.CSM.Classes;
-using Beltevan.SDK.Core.Modules.DAM.Classes;
 using Beltevan.SDK.Core.Modules.HIS.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 

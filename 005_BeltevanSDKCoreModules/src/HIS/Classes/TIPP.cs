@@ -1,6 +1,5 @@
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Framework;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using System;
 using System.Data.SqlClient;

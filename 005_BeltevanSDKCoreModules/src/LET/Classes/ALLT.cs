@@ -22,7 +22,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
         [PartNumber("RN5396FD")]
         public string IDFPTR_UID;
         [FieldBinding("DESCRIZ__TXC", null, true, true, "Descrizione")]
-        [FieldRuleString(0, 1000, true)]
+        [FieldRuleString(0, 1000, null, true)]
         [PartNumber("RN6396FD")]
         public string DESCRIZ_TXC;
         [FieldBinding("PUBBLWEB_SNG", null, true, true, "Pubblica su web")]

@@ -1044,7 +1044,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 					theProtocolloDestinatario.FAX2_FAX = theCurrentFax2;
 					// Runs outside any transaction, so if a later recipient fails, the rows
 					// already created stay in place.
-					if (theProtocolloDestinatario.Create(out theErrorMessage) != OperationResults.Created)
+					if (theProtocolloDestinatario.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 				}
 
@@ -1084,7 +1084,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 						IDFPTRWD_UID = theCurrentWordFpt.ID_RGD;
 
 						// Update
-						if (Update(theCurrentSqlTransaction, out theErrorMessage) != OperationResults.Updated)
+						if (Update(theCurrentSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 
@@ -1395,7 +1395,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 
 				// Aggiornamento della lettera
 				IDFPTRWD_UID = theFptSource.ID_RGD;
-				if (Update(out theErrorMessage) != OperationResults.Updated)
+				if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					throw new ErrorMessageException(theErrorMessage);
 
 				// Ok
@@ -1473,7 +1473,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 
 				// Aggiornamento della lettera
 				IDFTPRPD_UID = thePdfFpt.ID_RGD;
-				if (Update(out theErrorMessage) != OperationResults.Updated)
+				if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					throw new ErrorMessageException(theErrorMessage);
 
 				// Ok
@@ -1537,7 +1537,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 				else
 					INCIPIT_TXC = "";
 				// Aggiornamento della lettera
-				if (Update(out theErrorMessage) != OperationResults.Updated)
+				if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					throw new ErrorMessageException(theErrorMessage);
 
 				// Ok
@@ -1598,7 +1598,7 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 						LPRI theLettersPrivilege = new LPRI();
 						theLettersPrivilege.IDLETT_UID = ID_RGD;
 						theLettersPrivilege.IDRUOL_UID = theServicePrivilege.IDRUOL_UID;
-						if (theLettersPrivilege.Create(theSqlTransaction, out theErrorMessage) != OperationResults.Created)
+						if (theLettersPrivilege.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 

@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Platform.Browser;
 
 namespace Beltevan.SDK.Core.Modules.LET.Classes
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Browser;
 
 namespace Beltevan.SDK.Core.Modules.LET.Classes
 {

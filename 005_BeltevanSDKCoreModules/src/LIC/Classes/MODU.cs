@@ -134,7 +134,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                 theModelModu.MODLNUMB_TXC = theMODLNUMB_TXC;
                 theModelModu.NOME_TXG = NOME_TXG;
 
-                if (theModelModu.Create(theSqlTransaction, out theErrorMessage) != DataUpdateResult.Success)
+                if (theModelModu.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -154,7 +154,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                 thePart.IDMODNUM_UID = theModelPiaLic.ID_RGD; //numero di modello originario del piano di licenza
                 thePart.IDMODREF_UID = theModelModu.ID_RGD;
 
-                if (thePart.Create(theSqlTransaction, out theErrorMessage) != DataUpdateResult.Success)
+                if (thePart.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -310,7 +310,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                     if (!theSuite.Read(theSqlTransaction, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
 
                     if (!theSuite.AggiornaListino(theSqlTransaction, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
-                    if (theSuite.Update(theSqlTransaction, out theErrorMessage) != DataUpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
+                    if (theSuite.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 }
 
                 return true;

@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Taldaro.Licence.Core;
 using System.Data;
 using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Integration;
-using Beltevan.SDK.Core.Platform.Business;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using Beltevan.SDK.Core.Modules.PSW.Classes;
@@ -75,7 +72,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                 // must be set before create.
                 theNewMODL.MODLNUMB_TXC = this.MODLNUMB_TXC;
                 theNewMODL.NOME_TXG = this.NOME_TXG;
-                if (theNewMODL.Create(theSqlTransaction, out theErrorMessage) != BeltevanCFO.OperationOriginalResult.SUCCESS)
+                if (theNewMODL.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 //Creo il modulo con il medesimo seriale del model number e con il medesimo nome del model number e lo specializzo come FISICO
@@ -95,7 +92,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                 // one; both ids exist only after the reads and create above.
                 thePART.IDMODNUM_UID = theMODL.ID_RGD;
                 thePART.IDMODREF_UID = theNewMODL.ID_RGD;
-                if (thePART.Create(theSqlTransaction, out theErrorMessage) != BeltevanCFO.OperationOriginalResult.SUCCESS)
+                if (thePART.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Overwrites whatever model number was supplied so the plan row is stored pointing
@@ -119,7 +116,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
         {
             try
             {
-                BeltevanCFO.OperationOriginalResult theOOR;
+                UpdateResult theOOR;
 
                 //Leggo il prodotto relativo
                 PROD theProd = new PROD();
@@ -132,7 +129,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                 // the deleted plan.
                 theProd.LICPLAMN_UID = null;
 
-                if ((theOOR = theProd.Update(theSqlTransaction, out theErrorMessage)) != BeltevanCFO.OperationOriginalResult.SUCCESS)
+                if ((theOOR = theProd.Update(theSqlTransaction, out theErrorMessage)) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 MODL theMODL = new MODL();

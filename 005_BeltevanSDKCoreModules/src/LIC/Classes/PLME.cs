@@ -5,8 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Integration;
-using Beltevan.SDK.Core.Platform.Business;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.COM.Classes;
 

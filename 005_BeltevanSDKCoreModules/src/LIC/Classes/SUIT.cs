@@ -1,4 +1,3 @@
-using Taldaro.Licence.Core;
 using Beltevan.SDK.Core.Modules.COM.Classes;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using Beltevan.SDK.Core.Platform;
@@ -263,7 +262,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
 				MODL aMODLNew = new MODL();
 				aMODLNew.MODLNUMB_TXC = modelNumber;
 				aMODLNew.NOME_TXG = NOME_TXG;
-				if (aMODLNew.Create(theSqlTransaction, out theErrorMessage) != Beltevan.SDK.Core.Platform.Data.BoundEntity.StoreError.None)
+				if (aMODLNew.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -281,7 +280,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
 				aPartNumber.IDMODNUM_UID = aMODL.ID_RGD;
 				aPartNumber.IDMODREF_UID = aMODLNew.ID_RGD;
 
-				if (aPartNumber.Create(theSqlTransaction, out theErrorMessage) != Beltevan.SDK.Core.Platform.Data.BoundEntity.StoreError.None)
+				if (aPartNumber.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -397,7 +396,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
 					aSuitesUpgrade.PREZSUIT_IMP = PREZSUIT_IMP;
 					aSuitesUpgrade.COSTSUIT_IMP = COSTSUIT_IMP;
 
-					if (aSuitesUpgrade.Update(theSqlTransaction, out theErrorMessage) != Beltevan.SDK.Core.Platform.Data.BoundEntity.StoreError.None)
+					if (aSuitesUpgrade.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

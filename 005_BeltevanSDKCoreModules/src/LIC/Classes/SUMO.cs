@@ -91,7 +91,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
         p.REFMODID_TXC = modulo.MODLNUMB_TXC;
         p.IDMODNUM_UID = s.IDMODNUM_UID;
         p.IDMODREF_UID = modulo.ID_RGD;
-        if (p.Create(theSqlTransaction, out theErrorMessage) != CreateResult.DONE_NEW_ROW)
+        if (p.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
         // The phantom part's id is stored before the row is inserted, so the new link row points
         // at the part created just above.
@@ -218,7 +218,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
           throw new ErrorMessageException(theErrorMessage);
         // Anything other than UpdateResult.DONE from the suite update counts as a failure, so the
         // refreshed price list has to be saved for the change to succeed.
-        if(suit.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.DONE)
+        if(suit.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
         return true;
       }

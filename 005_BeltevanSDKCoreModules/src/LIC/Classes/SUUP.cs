@@ -125,7 +125,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
 
         // A part create that fails throws inside the same transaction. The caller then receives
         // false from this hook and does not create the upgrade record.
-        if (aPart.Create(theSqlTransaction, out theErrorMessage) != EErrorCode.None)
+        if (aPart.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
         {
           throw new ErrorMessageException(theErrorMessage);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Transactions;
 
 namespace Beltevan.SDK.Core.Modules.MSG.Queries {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.AMM.Classes;
 using Beltevan.SDK.Core.Modules.DDB.Classes;
 
 namespace Beltevan.SDK.Core.Modules.ORG.Classes

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Web.UI;
 using Beltevan.SDK.Core.Modules.ORG.Classes;
-using Beltevan.SDK.Core.Modules.ORG.Queries;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Queries;
@@ -15,7 +14,6 @@ using Beltevan.SDK.Core.Modules.SEG.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.API;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Service;
 
 namespace Beltevan.SDK.Core.Modules.ORG.Classes
 {

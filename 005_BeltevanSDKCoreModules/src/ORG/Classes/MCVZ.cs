@@ -9,85 +9,83 @@ using System.Collections.Generic;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.ORG.Classes;
-using Beltevan.SDK.Core.Modules.ORG.Platform.UI;
-using Beltevan.SDK.Core.Platform.Resources.CultureResources;
 
 #endregion
 
 namespace Beltevan.SDK.Core.Modules.ORG.Classes
 {
-    [TableBindingAttribute("MDL_ORG_MCVZ", false, true, false)]
-    [ModelNumberAttribute("MSTMDL-PRJ-ERP-ORG-MCVZ")]
+    [TableBinding("MDL_ORG_MCVZ", false, true, false)]
+    [ModelNumber("MSTMDL-PRJ-ERP-ORG-MCVZ")]
     public class MCVZ : BoundEntity
     {
         [
-        FieldBindingAttribute("IDCOMM___UID", null, false, false, "Id Commissione"),
-        FieldRuleStringAttribute("UID", true, null),
-        ParentBindingAttribute(typeof(COMM)),
-        PartNumberAttribute("PN8386ZD")
+        FieldBinding("IDCOMM___UID", null, false, false, "Id Commissione"),
+        FieldRuleString("UID", true, null),
+        ParentBinding(typeof(COMM)),
+        PartNumber("PN8386ZD")
         ]
         public string IDCOMM_UID;
 
         [
-        FieldBindingAttribute("NUMERO___ING", null, false, false, "Numero"),
-        FieldRuleNumericAttribute("ING", 0.0),
-        PartNumberAttribute("PN9386ZD")
+        FieldBinding("NUMERO___ING", null, false, false, "Numero"),
+        FieldRuleNumeric("ING", 0.0),
+        PartNumber("PN9386ZD")
         ]
         public Int64 NUMERO_ING;
 
         [
-        FieldBindingAttribute("STRAORD__SNG", null, false, true, "Straordinaria"),
-        FieldRuleBooleanAttribute("SNG", false),
-        PartNumberAttribute("QN0386ZD")
+        FieldBinding("STRAORD__SNG", null, false, true, "Straordinaria"),
+        FieldRuleBoolean("SNG", false),
+        PartNumber("QN0386ZD")
         ]
         public bool STRAORD_SNG;
 
         [
-        FieldBindingAttribute("GGPREAVV_ING", null, true, true, "Giorni di Preavviso"),
-        FieldRuleNumericAttribute("ING", 0.0),
-        PartNumberAttribute("QN1386ZD")
+        FieldBinding("GGPREAVV_ING", null, true, true, "Giorni di Preavviso"),
+        FieldRuleNumeric("ING", 0.0),
+        PartNumber("QN1386ZD")
         ]
         public Int64 GGPREAVV_ING;
 
         [
-        FieldBindingAttribute("OREDACPR_ING", null, true, true, "Ore di distanza dalla Convocazione precedente"),
-        FieldRuleNumericAttribute("ING", 0.0),
-        PartNumberAttribute("QN2386ZD")
+        FieldBinding("OREDACPR_ING", null, true, true, "Ore di distanza dalla Convocazione precedente"),
+        FieldRuleNumeric("ING", 0.0),
+        PartNumber("QN2386ZD")
         ]
         public Int64 OREDACPR_ING;
 
         [
-        FieldBindingAttribute("SGLVOTI__ALI", null, true, true, "Soglia percentuale dei Voti"),
-        FieldRuleNumericAttribute("ALI", 0.0),
-        PartNumberAttribute("QN3386ZD")
+        FieldBinding("SGLVOTI__ALI", null, true, true, "Soglia percentuale dei Voti"),
+        FieldRuleNumeric("ALI", 0.0),
+        PartNumber("QN3386ZD")
         ]
         public decimal SGLVOTI_ALI = 0.000000m;
 
         [
-        FieldBindingAttribute("SGLANDOR_TXC", null, true, true, "Soglie alternative o obbligatorie"),
-        FieldRuleStringAttribute(1, 1, null, false, null),
-        PartNumberAttribute("QN6386ZD")
+        FieldBinding("SGLANDOR_TXC", null, true, true, "Soglie alternative o obbligatorie"),
+        FieldRuleString(1, 1, null, false, null),
+        PartNumber("QN6386ZD")
         ]
         public string SGLANDOR_TXC;
 
         [
-        FieldBindingAttribute("SGLAVDR__ALI", null, true, true, "Soglia percentuale degli Aventi Diritto"),
-        FieldRuleNumericAttribute("ALI", 0.0),
-        PartNumberAttribute("QN7386ZD")
+        FieldBinding("SGLAVDR__ALI", null, true, true, "Soglia percentuale degli Aventi Diritto"),
+        FieldRuleNumeric("ALI", 0.0),
+        PartNumber("QN7386ZD")
         ]
         public decimal SGLAVDR_ALI = 0.000000m;
 
         [
-        FieldBindingAttribute("SGLAVDAM_TXC", null, true, true, "Soglia degli Aventi Diritto Almeno o Maggiore"),
-        FieldRuleStringAttribute(1, 1, null, false, null),
-        PartNumberAttribute("QN8386ZD")
+        FieldBinding("SGLAVDAM_TXC", null, true, true, "Soglia degli Aventi Diritto Almeno o Maggiore"),
+        FieldRuleString(1, 1, null, false, null),
+        PartNumber("QN8386ZD")
         ]
         public string SGLAVDAM_TXC;
 
         [
-        FieldBindingAttribute("SGLVOTAM_TXC", null, true, true, "Soglia dei Voti Almeno o Maggiore"),
-        FieldRuleStringAttribute(1, 1, null, false, null),
-        PartNumberAttribute("QN9386ZD")
+        FieldBinding("SGLVOTAM_TXC", null, true, true, "Soglia dei Voti Almeno o Maggiore"),
+        FieldRuleString(1, 1, null, false, null),
+        PartNumber("QN9386ZD")
         ]
         public string SGLVOTAM_TXC;
 

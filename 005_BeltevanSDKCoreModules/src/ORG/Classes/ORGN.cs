@@ -4,7 +4,6 @@ using Beltevan.SDK.Core.Modules.PRI.Classes;
 using Beltevan.SDK.Core.Modules.MSG.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Transactions;
 
 
 namespace Beltevan.SDK.Core.Modules.ORG.Classes {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq.Expressions;
-using System.ServiceModel.Web;
 using System.Data.SqlClient;
 
 using Beltevan.SDK.Core;

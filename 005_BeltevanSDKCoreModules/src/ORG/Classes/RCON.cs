@@ -683,7 +683,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 this.IDDOCCON_UID = _iddocfptr.ID_RGD;
                 // Update runs the OnBeforeUpdate check, so linking the sheet fails once the
                 // meeting has started.
-                if (this.Update(out theErrorMessage) != CRUDResults.Success)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Restituisco risultato.
@@ -1005,7 +1005,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     _mess.STATO_TXC = null;
                     // A failure part way through leaves the messages already created for earlier
                     // recipients in place. No transaction is used here.
-                    if (_mess.Create(out theErrorMessage) != CRUDResults.Success)
+                    if (_mess.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     // Associazione scheda prima dell'invio.
@@ -1019,7 +1019,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     _es.NOTE_TXG = null;
                     _es.INDEX_ING = 0;
                     _es.CMPONOME_TXC = null;
-                    if (_es.Create(out theErrorMessage) != CRUDResults.Success)
+                    if (_es.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     // Associazione allegati prima dell'invio.
@@ -1034,7 +1034,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         _allegatofptr.NOTE_TXG = null;
                         _allegatofptr.INDEX_ING = 0;
                         _allegatofptr.CMPONOME_TXC = null;
-                        if (_allegatofptr.Create(out theErrorMessage) != CRUDResults.Success)
+                        if (_allegatofptr.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                     if (theRisorseModello != null)
@@ -1050,14 +1050,14 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                             _risorsafptr.NOTE_TXG = null;
                             _risorsafptr.INDEX_ING = 0;
                             _risorsafptr.CMPONOME_TXC = null;
-                            if (_risorsafptr.Create(out theErrorMessage) != CRUDResults.Success)
+                            if (_risorsafptr.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                     }
 
                     // Passo il messaggio alla coda di invio.
                     _mess.STATO_TXC = "READY";
-                    if (_mess.Update(out theErrorMessage) != CRUDResults.Success)
+                    if (_mess.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -1125,7 +1125,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // inside any value would shift the fields.
                     _wame.BODYPARM_TXX = _nomeCognome + "|" + _nomeComm + "|" + _dataOra + "|" + _citta;
                     _wame.IDWAEP_UID = "A260F837-0E99-4B9F-8B8A-EF6249F03C74";
-                    if (_wame.Create(out _em) != CRUDResults.Success)
+                    if (_wame.Create(out _em) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(_em);
 
                     // Informazioni documentali
@@ -1156,18 +1156,18 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                             _attachment.IDENTITY_UID = _wame.ID_RGD;
                             _attachment.IDFILE_UID = _qrCodeFile.ID_RGD;
                             _attachment.CMPONOME_TXC = "IDFPTRHE_UID";
-                            if (_attachment.Create(out _em) != CRUDResults.Success)
+                            if (_attachment.Create(out _em) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(_em);
 
                             // Collego il file in cornice header.
                             _wame.IDFPTRHE_UID = _attachment.ID_RGD;
-                            if (_wame.Update(out _em) != CRUDResults.Success)
+                            if (_wame.Update(out _em) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(_em);
                         }
                     }
 
                     // Invio al provider.
-                    if (_wame.SetNativeStatus("COMPL", null, null, out _em) != CRUDResults.Success)
+                    if (_wame.SetNativeStatus("COMPL", null, null, out _em) != BoundEntity.SetNativeStatusResult.Success)
                         throw new ErrorMessageException(_em);
                 }
 
@@ -1232,11 +1232,11 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // template.
                     _wame.BODYPARM_TXX = _cognomeNome + "|" + _archivedat + "|" + _recapito + "|" + _datacomm;
                     _wame.IDWAEP_UID = "A260F837-0E99-4B9F-8B8A-EF6249F03C74";
-                    if (_wame.Create(out _em) != CRUDResults.Success)
+                    if (_wame.Create(out _em) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(_em);
 
                     // Invio al provider.
-                    if (_wame.SetNativeStatus("COMPL", null, null, out _em) != CRUDResults.Success)
+                    if (_wame.SetNativeStatus("COMPL", null, null, out _em) != BoundEntity.SetNativeStatusResult.Success)
                         throw new ErrorMessageException(_em);
                 }
 

@@ -263,11 +263,11 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         DataTable theSqlDataTable = new DataTable();
                         List<SqlParameter> theFindParameters = new List<SqlParameter>();
                         theFindParameters.Add(
-                            Platform.Data.SqlServerDriver.GetTypedParameter<string>("@NOME", theNomeDelegato));
+                            Platform.Data.SqlServerDriver.GetTypedParameter("@NOME", theNomeDelegato));
                         theFindParameters.Add(
-                            Platform.Data.SqlServerDriver.GetTypedParameter<string>("@COGNOME", theCognomeDelegato));
+                            Platform.Data.SqlServerDriver.GetTypedParameter("@COGNOME", theCognomeDelegato));
                         theFindParameters.Add(
-                            Platform.Data.SqlServerDriver.GetTypedParameter<string>("@EMAIL", theEmailDelegato));
+                            Platform.Data.SqlServerDriver.GetTypedParameter("@EMAIL", theEmailDelegato));
                         if (!Platform.Data.SqlServerDriver.ReadCustomTable(
                             "ORG_FINDCONTATTODELEGATO", theFindParameters, theSqlTransaction, out theSqlDataTable, out theErrorMessage))
                             throw new Platform.ErrorMessageException(theErrorMessage);
@@ -285,7 +285,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                             SEG.Classes.CONT iContatto = new SEG.Classes.CONT.CONTP();
                             iContatto.PERSCOGN_COG = theCognomeDelegato;
                             iContatto.PERSNOME_NOM = theNomeDelegato;
-                            if (iContatto.Create(theLocalSqlTransaction, out theErrorMessage) != Platform.Data.BoundEntity.DatabaseResult.Complete)
+                            if (iContatto.Create(theLocalSqlTransaction, out theErrorMessage) != CreateResult.Success)
                                 throw new Platform.ErrorMessageException(theErrorMessage);
 
                             string IDTCON_UID = null;
@@ -300,7 +300,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                             theContattoreferenteNEW.IDRECORD_UID = iContatto.ID_RGD;
                             theContattoreferenteNEW.PECEMAIL_EML = theEmailDelegato;
                             theContattoreferenteNEW.IDTCON_UID = IDTCON_UID;
-                            if (theContattoreferenteNEW.Create(theLocalSqlTransaction, out theErrorMessage) != Platform.Data.BoundEntity.DatabaseResult.Complete)
+                            if (theContattoreferenteNEW.Create(theLocalSqlTransaction, out theErrorMessage) != CreateResult.Success)
                                 throw new Platform.ErrorMessageException(theErrorMessage);
 
                             // collego la nuova delega al contatto appena creato
@@ -310,7 +310,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     }
 
                     // salvo la presenza
-                    if (Create(theLocalSqlTransaction, out theErrorMessage) != Platform.Data.BoundEntity.DatabaseResult.Complete)
+                    if (Create(theLocalSqlTransaction, out theErrorMessage) != CreateResult.Success)
                         throw new Platform.ErrorMessageException(theErrorMessage);
 
 
@@ -380,7 +380,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     DATAUSCI_DTC = theCurrentDate;
 
                     // salvo la data di uscita
-                    if (Update(theLocalSqlTransaction, out theErrorMessage) != Platform.Data.BoundEntity.DatabaseResult.Complete)
+                    if (Update(theLocalSqlTransaction, out theErrorMessage) != UpdateResult.Success)
                         throw new Platform.ErrorMessageException(theErrorMessage);
 
                     if (theSqlTransaction == null)

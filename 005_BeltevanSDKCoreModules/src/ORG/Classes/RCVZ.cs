@@ -1,4 +1,3 @@
-using Beltevan.SDK.Core.Modules.ORG.UIForms;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
@@ -279,7 +278,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     lRIUN.IDRCVZ_UID = null;
                     // UpdateRaw is used for the meeting so that clearing the reference happens
                     // within this transaction.
-                    if (lRIUN.UpdateRaw(theSqlTransaction, out theErrorMessage) != Platform.ErrorMessage.Results.NoError)
+                    if (lRIUN.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

@@ -29,7 +29,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
         [FieldBinding("IDDOCUM__UID", null, true, true, "Id FPTR Documento della Delega")]
         [FieldRuleString("UID", false, null)]
-        [ParentBinding(typeof(DMS.FPTR))]
+        [ParentBinding(typeof(DMS.Classes.FPTR))]
         [PartNumber("XN3386ZD")]
         public string IDDOCUM_UID;
 
@@ -362,7 +362,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                     // The withdrawal is written through UpdateRaw. Any result other than Performed
                     // counts as a failure and goes to the rollback path.
-                    if (UpdateRaw(iTheSqlTransaction, out theErrorMessage) != SqlEntryResult.Performed)
+                    if (UpdateRaw(iTheSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

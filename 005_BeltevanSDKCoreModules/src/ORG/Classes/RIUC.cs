@@ -10,7 +10,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Net.Mail;
-using static Beltevan.SDK.Core.Modules.DMS.Classes.DOCU;
 using System.Security.Cryptography;
 
 namespace Beltevan.SDK.Core.Modules.ORG.Classes

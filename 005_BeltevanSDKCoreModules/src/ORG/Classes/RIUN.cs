@@ -12,7 +12,6 @@ using Beltevan.SDK.Core.Modules.EML.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.AGE.Classes;
-using Beltevan.SDK.Core.Modules.ORG.Manager;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 
 namespace Beltevan.SDK.Core.Modules.ORG.Classes

@@ -384,7 +384,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     this.NPRVOTDL_NMC = theTotaleVotiDiCuiDelega;
                     // The update runs Validate, so a missing DTINIVOT_DTC on the agenda item makes
                     // the opening fail and roll back.
-                    if (Update(theTransaction, out theErrorMessage) != UpdateResults.OK)
+                    if (Update(theTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -537,7 +537,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                             decimal theNVotiSceltaTmp2 = Convert.ToDecimal(theCountTemp2[1].ToString());
                             theScelta.NVOTANTI_NMC = theNVotantiSceltaTmp2;
                             theScelta.NVOTI_NMC = theNVotiSceltaTmp2;
-                            if (theScelta.Update(theTransaction, out theErrorMessage) != UpdateResults.OK)
+                            if (theScelta.Update(theTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -558,7 +558,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // The vote must be saved with its end date before the report is built.
                     // PubblicaReportVotazionePdf refuses to run without DATAFINE_DTC, and its
                     // queries read the stored row.
-                    if (Update(theTransaction, out theErrorMessage) != UpdateResults.OK)
+                    if (Update(theTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -691,7 +691,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     }
                     //Puntiamo all'FPTR
                     IDREPORT_UID = theFptrReport.ID_RGD;
-                    if (Update(theTransaction, out theErrorMessage) != UpdateResults.OK)
+                    if (Update(theTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

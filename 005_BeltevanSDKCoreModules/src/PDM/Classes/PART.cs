@@ -16,7 +16,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Id Model Number di Riferimento
         /// </summary>
-        [FieldBinding("IDMODREF_UID", Summary = "Id Model Number di Riferimento")]
+        [FieldBinding("IDMODREF_UID", "Id Model Number di Riferimento")]
         [FieldRuleString("UID", false)]
         [ParentBinding(typeof(MODL))]
         [PartNumber("VN5366WD")]
@@ -25,7 +25,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Id Model Number
         /// </summary>
-        [FieldBinding("IDMODNUM_UID", Summary = "Id Model Number")]
+        [FieldBinding("IDMODNUM_UID", "Id Model Number")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(MODL))]
         [PartNumber("VN4366WD")]
@@ -34,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Part Number
         /// </summary>
-        [FieldBinding("PARTNUMB_TXC", Summary = "Part Number")]
+        [FieldBinding("PARTNUMB_TXC", "Part Number")]
         [FieldRuleString(0, 50, null, true)]
         [PartNumber("AN6366BD")]
         public string PARTNUMB_TXC;
@@ -42,7 +42,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Model Number
         /// </summary>
-        [FieldBinding("MODLNMID_TXC", Summary = "Model Number")]
+        [FieldBinding("MODLNMID_TXC", "Model Number")]
         [FieldRuleString(0, 50, null, true)]
         [PartNumber("VN9366WD")]
         public string MODLNMID_TXC;
@@ -50,7 +50,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Is Abstract
         /// </summary>
-        [FieldBinding("ISABSTRA_SNG", Default = true, Summary = "Is Abstract")]
+        [FieldBinding("ISABSTRA_SNG", "Is Abstract")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("BN1366BD")]
         public bool ISABSTRA_SNG;
@@ -58,7 +58,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Is Phantom
         /// </summary>
-        [FieldBinding("ISPHANTO_SNG", Default = true, Summary = "Is Phantom")]
+        [FieldBinding("ISPHANTO_SNG", "Is Phantom")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("BN2366BD")]
         public bool ISPHANTO_SNG;
@@ -66,15 +66,15 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Model Number di Riferimento
         /// </summary>
-        [FieldBinding("REFMODID_TXC", Summary = "Model Number di Riferimento")]
-        [FieldRuleString(0, 50, null)]
+        [FieldBinding("REFMODID_TXC", "Model Number di Riferimento")]
+        [FieldRuleString(0, 50, null, false)]
         [PartNumber("WN0366WD")]
         public string REFMODID_TXC;
 
         /// <summary>
         /// Is Checked
         /// </summary>
-        [FieldBinding("ISCHECKE_SNG", Default = true, Summary = "Is Checked")]
+        [FieldBinding("ISCHECKE_SNG", "Is Checked")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("BN3366BD")]
         public bool ISCHECKE_SNG;
@@ -82,7 +82,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Data Creazione Record
         /// </summary>
-        [FieldBinding("REGDATA__DTR", Evaluable = "GETDATE()", Summary = "Data Creazione Record")]
+        [FieldBinding("REGDATA__DTR", "GETDATE()", true, true, "Data Creazione Record")]
         [FieldRuleDate("DTR", true)]
         [PartNumber("AN7366BD")]
         public System.DateTime? REGDATA_DTR;
@@ -90,7 +90,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Nome del Part Number
         /// </summary>
-        [FieldBinding("NOME_____TXG", Default = true, Summary = "Nome del Part Number")]
+        [FieldBinding("NOME_____TXG", "Nome del Part Number")]
         [FieldRuleString("TXG", true)]
         [PartNumber("BN0366BD")]
         public string NOME_TXG;

@@ -16,7 +16,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Id Part Number
         /// </summary>
-        [FieldBinding("IDPARTNM_UID", Summary = "Id Part Number")]
+        [FieldBinding("IDPARTNM_UID", "Id Part Number")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(PART))]
         [PartNumber("VN7366WD")]
@@ -25,7 +25,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Id Serial Number di Riferimento
         /// </summary>
-        [FieldBinding("IDSERREF_UID", Summary = "Id Serial Number di Riferimento")]
+        [FieldBinding("IDSERREF_UID", "Id Serial Number di Riferimento")]
         [FieldRuleString("UID", false)]
         [ParentBinding(typeof(SERL))]
         [PartNumber("VN8366WD")]
@@ -34,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.PDM.Classes
         /// <summary>
         /// Serial Number
         /// </summary>
-        [FieldBinding("SERLNUMB_TXC", Summary = "Serial Number")]
+        [FieldBinding("SERLNUMB_TXC", "Serial Number")]
         [FieldRuleString(0, 50, null, true)]
         [PartNumber("BN5366BD")]
         public string SERLNUMB_TXC;

@@ -1,5 +1,4 @@
 using Taldaro.Logger.Core;
-using D360V4.Core.KncWsClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System.Xml.Serialization;

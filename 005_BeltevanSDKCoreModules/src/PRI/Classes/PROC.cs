@@ -11,22 +11,10 @@ using System.Web.Security;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.CAD;
-using Beltevan.SDK.Core.Platform.CAD.ComponentModel;
-using Beltevan.SDK.Core.Platform.Log;
-using Beltevan.SDK.Core.Platform.Models;
-using Beltevan.SDK.Core.Platform.Collections.Generic;
-using Beltevan.SDK.Core.Platform.Cryptography;
-using Beltevan.SDK.Core.Platform.Files;
 
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.PRG.Classes;
 
-using Beltevan.SDK.Core.Modules.ANA.Classes;
-using Beltevan.SDK.Core.Modules.ANM.Classes;
-using Beltevan.SDK.Core.Modules.ANG.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.TBL.Classes;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
 
 namespace Beltevan.SDK.Core.Modules.PRI.Classes

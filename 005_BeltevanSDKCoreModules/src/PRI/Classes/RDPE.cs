@@ -2,9 +2,6 @@ using System.Xml.Serialization;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.CAD;
-using Beltevan.SDK.Core.Platform.CAD.ComponentModel;
-using Beltevan.SDK.Core.Platform.Files;
 
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 

@@ -7,7 +7,6 @@ using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.STD.Classes;
 
 // Descrizione:
 // Questa classe incapsula l'accesso alla tabella [MDL_PRI_SINV]

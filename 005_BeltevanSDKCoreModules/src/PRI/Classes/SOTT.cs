@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
-using Beltevan.SDK.Core.Modules.BPR.Classes;
-using Beltevan.SDK.Core.Modules.IDL.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.EML.Classes;

@@ -4,7 +4,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System.Data;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Modules.AGS.Classes;
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes
 {

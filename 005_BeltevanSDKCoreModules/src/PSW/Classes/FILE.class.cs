@@ -12,7 +12,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 	/// Software file modules programming interface
 	/// </summary>
 	[TableBinding("MDL_PSW_FILE",false,true,false)]
-	[ModelNumberAttribute("MSTMDL-PRJ-ERP-PSW-FILE")]
+	[ModelNumber("MSTMDL-PRJ-ERP-PSW-FILE")]
 	public class FILE:BoundEntity
 	 {
 		[FieldBinding("IDVERS___UID",null,false,false,"Id Versione")]
@@ -103,7 +103,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 				oPART.IDMODNUM_UID=oVERS.IDMODNUM_UID;
 				// The part is created inside the same transaction, so a failure here rolls back
 				// together with the file creation.
-				if (oPART.Create(theSqlTransaction,out theErrorMessage)!=EntityAction.Success) throw new ErrorMessageException(theErrorMessage);
+				if (oPART.Create(theSqlTransaction,out theErrorMessage)!=BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 				// The generated part number and part id are copied back before the file row is
 				// written, so the record is stored already linked to its part item.
 				PARTNUMB_TXC=oPART.PARTNUMB_TXC;

@@ -10,7 +10,6 @@ using Beltevan.SDK.Core.Modules.PSW.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Security;
 
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes

@@ -3,9 +3,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules.PSW;
 using Beltevan.SDK.Core.Modules.PSW.Classes;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Forms;
-using Beltevan.SDK.Core.Platform.Forms.Fields;
-using Beltevan.SDK.Core.Platform.Forms.Grids;
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes
 {

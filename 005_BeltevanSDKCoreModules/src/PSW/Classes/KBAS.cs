@@ -9,12 +9,9 @@ using System.Drawing.Imaging;
 using System.Linq.Expressions;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
-using Beltevan.SDK.Core.Platform.Licence;
 using System.Management;
 using System.ServiceModel;
 using System.Security.Cryptography;
-using Beltevan.SDK.Core.Platform.Logger;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 

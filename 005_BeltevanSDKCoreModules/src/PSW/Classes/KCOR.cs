@@ -2,12 +2,9 @@ using System;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
-using Beltevan.SDK.Core.Platform.Licence;
 using System.Management;
 using System.ServiceModel;
 using System.Security.Cryptography;
-using Beltevan.SDK.Core.Platform.Logger;
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes
 {

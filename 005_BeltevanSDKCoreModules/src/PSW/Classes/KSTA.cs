@@ -1,13 +1,10 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
-using Beltevan.SDK.Core.Platform.Licence;
 using System.Windows.Forms;
 using System.Management;
 using System.ServiceModel;
 using System.Security.Cryptography;
-using Beltevan.SDK.Core.Platform.Logger;
 
 // PSW
 

@@ -4,11 +4,9 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
 using System;
-using GEN = Beltevan.SDK.Core.Modules.GEN;
 using CRM = Beltevan.SDK.Core.Modules.CRM;
 using PDM = Beltevan.SDK.Core.Modules.PDM;
 using PSW = Beltevan.SDK.Core.Modules.PSW;
@@ -147,7 +145,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 
                 // The new catalogue model must exist before the part so that its ID_RGD can fill
                 // IDMODREF_UID.
-                if (MODL.Create(theSqlTransaction, out theErrorMessage) != CrudResult.OK)
+                if (MODL.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);                
 
                 // Phantom, non-abstract part under the version's model, referencing the note's own
@@ -163,7 +161,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     IDMODNUM_UID = VERS.IDMODNUM_UID,
                     IDMODREF_UID = MODL.ID_RGD,
                 };
-                if (refPART.Create(theSqlTransaction, out theErrorMessage) != CrudResult.OK)
+                if (refPART.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Set last, after both records were created, so the note only ever points at a
@@ -211,7 +209,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     // Events are kept and only unlinked from the note; they are re-read first so
                     // the update works on their current stored state.
                     Modl.IDNRIL_UID = null;
-                    if (Modl.Update(theSqlTransaction, out theErrorMessage) != CrudResult.OK)
+                    if (Modl.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 

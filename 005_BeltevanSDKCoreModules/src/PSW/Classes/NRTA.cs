@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Modules.DOC.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 

@@ -1,10 +1,8 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 
 using System;
-using GEN = Beltevan.SDK.Core.Modules.GEN;
 using CRM = Beltevan.SDK.Core.Modules.CRM;
 using PDM = Beltevan.SDK.Core.Modules.PDM;
 using PSW = Beltevan.SDK.Core.Modules.PSW;
@@ -59,7 +57,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 // IDULTRES_UID on the project.
                 PROJ.IDULTRES_UID = IDUSER_UID;
 
-                if (PROJ.Update(theSqlTransaction, out theErrorMessage) != CrudResult.OK)
+                if (PROJ.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;

@@ -1,10 +1,8 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using System;
-using GEN = Beltevan.SDK.Core.Modules.GEN;
 using CRM = Beltevan.SDK.Core.Modules.CRM;
 using PDM = Beltevan.SDK.Core.Modules.PDM;
 using PSW = Beltevan.SDK.Core.Modules.PSW;
@@ -110,7 +108,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 
                 // If the catalogue model cannot be created, for example because of a duplicate
                 // model number, the product is not created either.
-                if (Modl.Create(theSqlTransaction, out theErrorMessage) != CrudResult.OK)
+                if (Modl.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 IDMODNUM_UID = Modl.ID_RGD;

@@ -131,7 +131,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 MODL myChild= new MODL();
                 myChild.MODLNUMB_TXC = MODELNUM_TXC;
                 myChild.NOME_TXG = NOME_TXG;
-                if (myChild.Create(theSqlTransaction, out theErrorMessage) != BoundResultCodes.DataBound)
+                if (myChild.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -150,7 +150,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 theChild.REFMODID_TXC = myChild.MODLNUMB_TXC;
                 theChild.IDMODNUM_UID = grandParent.ID_RGD;
                 theChild.IDMODREF_UID = myChild.ID_RGD;
-                if (theChild.Create(theSqlTransaction, out theErrorMessage) != BoundResultCodes.DataBound)
+                if (theChild.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -183,9 +183,9 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 }
 
                 theParent.PROJMN_UID = null;
-                // Update here is expected to return DataNotBound, and any other result is treated
+                // An update that does not succeed is treated
                 // as a failure.
-                if (theParent.Update(theSqlTransaction, out theErrorMessage) != BoundResultCodes.DataNotBound)
+                if (theParent.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

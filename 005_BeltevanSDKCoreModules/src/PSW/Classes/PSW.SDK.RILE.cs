@@ -14,94 +14,94 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
     [ModelNumber("MSTMDL-PRJ-ERP-PSW-RILE")]
     public class RILE : BoundEntity
     {
-        [FieldBinding("IDTEST___UID", true, false, "Id Test")]
+        [FieldBinding("IDTEST___UID", null, true, false, "Id Test")]
         [FieldRuleString("UID", false)]
         [ParentBinding(typeof(TEST))]
         [PartNumber("RN5376JD")]
         public string IDTEST_UID;
 
-        [FieldBinding("IDSSTS___UID", false, false, "Id Sessione di Test della Versione")]
+        [FieldBinding("IDSSTS___UID", null, false, false, "Id Sessione di Test della Versione")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(SSTS))]
         [PartNumber("RN6376JD")]
         public string IDSSTS_UID;
 
-        [FieldBinding("DATARILE_DTC", true, true, "Data della Rilevazione")]
+        [FieldBinding("DATARILE_DTC", null, true, true, "Data della Rilevazione")]
         [FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
         [PartNumber("RN1376JD")]
         public DateTime? DATARILE_DTC;
 
-        [FieldBinding("ESEGUITO_SNG", true, true, "Eseguito")]
+        [FieldBinding("ESEGUITO_SNG", null, true, true, "Eseguito")]
         [FieldRuleBoolean("SNG")]
         [PartNumber("RN2376JD")]
         public bool ESEGUITO_SNG;
 
-        [FieldBinding("NOTE_____TXC", true, true, "Note")]
+        [FieldBinding("NOTE_____TXC", null, true, true, "Note")]
         [FieldRuleString(0, 900, null, false, null)]
         [PartNumber("RN3376JD")]
         public string NOTE_TXC;
 
-        [FieldBinding("VALORE___ING", true, true, "Valore")]
+        [FieldBinding("VALORE___ING", null, true, true, "Valore")]
         [FieldRuleNumeric("ING")]
         [PartNumber("RN4376JD")]
         public Int64 VALORE_ING;
 
-        [FieldBinding("SOGGNOME_TXG", false, true, "Nome del Soggetto del Test")]
+        [FieldBinding("SOGGNOME_TXG", null, false, true, "Nome del Soggetto del Test")]
         [FieldRuleString("TXG", true)]
         [PartNumber("RN7376JD")]
         public string SOGGNOME_TXG;
 
-        [FieldBinding("SOGGID___UID", false, false, "Id del Soggetto del Test")]
+        [FieldBinding("SOGGID___UID", null, false, false, "Id del Soggetto del Test")]
         [FieldRuleString("UID", false)]
         [PartNumber("RN8376JD")]
         public string SOGGID_UID;
 
-        [FieldBinding("TESTNOME_TXG", false, false, "Nome del Test")]
+        [FieldBinding("TESTNOME_TXG", null, false, false, "Nome del Test")]
         [FieldRuleString("TXG", false)]
         [PartNumber("RN9376JD")]
         public string TESTNOME_TXG;
 
-        [FieldBinding("TESTVALR_TXG", false, false, "Valori di riferimento del Test")]
+        [FieldBinding("TESTVALR_TXG", null, false, false, "Valori di riferimento del Test")]
         [FieldRuleString("TXG", false)]
         [PartNumber("SN0376JD")]
         public string TESTVALR_TXG;
 
-        [FieldBinding("TESTISTR_TXX", false, false, "Istruzione operativa del Test")]
+        [FieldBinding("TESTISTR_TXX", null, false, false, "Istruzione operativa del Test")]
         [FieldRuleString("TXX", false)]
         [PartNumber("SN1376JD")]
         public string TESTISTR_TXX;
 
-        [FieldBinding("POSIZION_ING", false, false, "Posizione")]
+        [FieldBinding("POSIZION_ING", null, false, false, "Posizione")]
         [FieldRuleNumeric("ING")]
         [PartNumber("TN2376JD")]
         public Int64 POSIZION_ING;
 
-        [FieldBinding("TIPO_____TXC", false, false, "Tipo")]
+        [FieldBinding("TIPO_____TXC", null, false, false, "Tipo")]
         [FieldRuleString(4, 4, null, false, null)]
         [PartNumber("TN3376JD")]
         public string TIPO_TXC;
 
-        [FieldBinding("SOGLATTE_ING", true, true, "Soglia di Attenzione")]
+        [FieldBinding("SOGLATTE_ING", null, true, true, "Soglia di Attenzione")]
         [FieldRuleNumeric("ING")]
         [PartNumber("VN0376KD")]
         public Int64 SOGLATTE_ING;
 
-        [FieldBinding("SOGLCRIT_ING", true, true, "Soglia Critica")]
+        [FieldBinding("SOGLCRIT_ING", null, true, true, "Soglia Critica")]
         [FieldRuleNumeric("ING")]
         [PartNumber("VN1376KD")]
         public Int64 SOGLCRIT_ING;
 
-        [FieldBinding("VALORMAX_ING", true, true, "Valore Massimo")]
+        [FieldBinding("VALORMAX_ING", null, true, true, "Valore Massimo")]
         [FieldRuleNumeric("ING")]
         [PartNumber("VN2376KD")]
         public Int64 VALORMAX_ING;
 
-        [FieldBinding("VALORMIN_ING", true, true, "Valore Minimo")]
+        [FieldBinding("VALORMIN_ING", null, true, true, "Valore Minimo")]
         [FieldRuleNumeric("ING")]
         [PartNumber("VN3376KD")]
         public Int64 VALORMIN_ING;
 
-        [FieldBinding("ESITO____TXC", true, false, "Esito della Rilevazione")]
+        [FieldBinding("ESITO____TXC", null, true, false, "Esito della Rilevazione")]
         [FieldRuleString(0, 50, null, false, null)]
         [PartNumber("VN4376KD")]
         public string ESITO_TXC;

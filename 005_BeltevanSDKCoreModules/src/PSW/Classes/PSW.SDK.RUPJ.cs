@@ -15,13 +15,13 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         /// <summary>
         /// Parent project that the role assignment belongs to.
         /// </summary>
-        [FieldBinding("IDPROJ___UID", false, false, "Id Progetto")]
+        [FieldBinding("IDPROJ___UID", null, false, false, "Id Progetto")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(PROJ))]
         [PartNumber("RN5396ED")]
         public string IDPROJ_UID;
 
-        [FieldBinding("IDRUOL___UID", false, true, "Id Ruolo CMS")]
+        [FieldBinding("IDRUOL___UID", null, false, true, "Id Ruolo CMS")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(RUOL))]
         [PartNumber("RN6396ED")]

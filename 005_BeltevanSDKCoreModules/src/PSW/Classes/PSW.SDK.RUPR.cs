@@ -15,13 +15,13 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         /// <summary>
         /// Parent documentation profile that the role assignment belongs to.
         /// </summary>
-        [FieldBinding("IDPROF___UID", false, false, "Id Profilo documentazione")]
+        [FieldBinding("IDPROF___UID", null, false, false, "Id Profilo documentazione")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(PROF))]
         [PartNumber("RN2396ED")]
         public string IDPROF_UID;
 
-        [FieldBinding("IDRUOL___UID", false, true, "Id Ruolo CMS")]
+        [FieldBinding("IDRUOL___UID", null, false, true, "Id Ruolo CMS")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(RUOL))]
         [PartNumber("RN3396ED")]

@@ -356,7 +356,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                             IDTEST_UID = Test.ID_RGD,
                                             IDSSTS_UID = this.ID_RGD
                                         };
-                                        if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                        if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         {
                                             throw new ErrorMessageException(theErrorMessage);
                                         }
@@ -389,7 +389,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                             IDTEST_UID = Test.ID_RGD,
                                             IDSSTS_UID = this.ID_RGD
                                         };
-                                        if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                        if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         {
                                             throw new ErrorMessageException(theErrorMessage);
                                         }
@@ -500,7 +500,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                                 IDTEST_UID = Test.ID_RGD,
                                                 IDSSTS_UID = this.ID_RGD
                                             };
-                                            if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                            if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                             {
                                                 throw new ErrorMessageException(theErrorMessage);
                                             }
@@ -567,7 +567,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                                     IDTEST_UID = Test.ID_RGD,
                                                     IDSSTS_UID = this.ID_RGD
                                                 };
-                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 {
                                                     throw new ErrorMessageException(theErrorMessage);
                                                 }
@@ -596,7 +596,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                                     IDTEST_UID = Test.ID_RGD,
                                                     IDSSTS_UID = this.ID_RGD
                                                 };
-                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 {
                                                     throw new ErrorMessageException(theErrorMessage);
                                                 }
@@ -625,7 +625,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                                     IDTEST_UID = Test.ID_RGD,
                                                     IDSSTS_UID = this.ID_RGD
                                                 };
-                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 {
                                                     throw new ErrorMessageException(theErrorMessage);
                                                 }
@@ -654,7 +654,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                                                     IDTEST_UID = Test.ID_RGD,
                                                     IDSSTS_UID = this.ID_RGD
                                                 };
-                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                                                if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 {
                                                     throw new ErrorMessageException(theErrorMessage);
                                                 }
@@ -694,7 +694,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                             IDTEST_UID = Test.ID_RGD,
                             IDSSTS_UID = this.ID_RGD
                         };
-                        if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != SqlServerDriver.ProcessResult.Success)
+                        if (Rilevazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

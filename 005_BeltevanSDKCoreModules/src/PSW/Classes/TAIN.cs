@@ -46,9 +46,9 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 }
 
                 myTASK.IDULTINC_UID = IDUSER_UID;
-                // The task update must return DataNotBound, and any other result makes the create
+                // A task update that does not succeed makes the create
                 // fail.
-                if (myTASK.Update(theSqlTransaction, out theErrorMessage)!= BoundResultCodes.DataNotBound)
+                if (myTASK.Update(theSqlTransaction, out theErrorMessage)!= BoundEntity.UpdateResult.Success)
                 {
                     return false;
                 }

@@ -135,7 +135,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTBOZZA__DTR", "GETDATE()", false, false, "Data di creazione in bozza")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate("DTR", true, 0)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("Bozza", "BOZZA")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: null, InitialStatus: 10, Label: "Creato in bozza")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(null, 10, "Creato in bozza")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("FN3396HD")]
 		public Nullable<DateTime> DTBOZZA_DTR;
 
@@ -145,7 +145,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTATTESA_DTC", null, true, true, "Data di messa in attesa")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("In attesa", "ATTES")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "BOZZA", InitialStatus: 10, Label: "Invia")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("BOZZA", 10, "Invia")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("FN4396HD")]
 		public Nullable<DateTime> DTATTESA_DTC;
 
@@ -155,8 +155,8 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTINLAV__DTC", null, true, true, "Data di messa in lavorazione")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("In lavorazione", "INLAV")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "ATTES", InitialStatus: 10, Label: "Metti in lavorazione")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "SOSPE", InitialStatus: 20, Label: "Metti in lavorazione")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("ATTES", 10, "Metti in lavorazione")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("SOSPE", 20, "Metti in lavorazione")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("FN5396HD")]
 		public Nullable<DateTime> DTINLAV_DTC;
 
@@ -166,8 +166,8 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTSOSPES_DTC", null, true, true, "Data di sospensione")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("Sospeso", "SOSPE")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "ATTES", InitialStatus: 10, Label: "Sospendi")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "INLAV", InitialStatus: 20, Label: "Sospendi")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("ATTES", 10, "Sospendi")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("INLAV", 20, "Sospendi")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("FN6396HD")]
 		public Nullable<DateTime> DTSOSPES_DTC;
 
@@ -177,7 +177,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTCOMPL__DTC", null, true, true, "Data di Completamento")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("Completato", "COMPL")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "INLAV", InitialStatus: 10, Label: "Completa")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("INLAV", 10, "Completa")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("FN7396HD")]
 		public Nullable<DateTime> DTCOMPL_DTC;
 
@@ -187,9 +187,9 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTANNULL_DTC", null, true, true, "Data di annullamento")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("Annullato", "ANNUL")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "ATTES", InitialStatus: 10, Label: "Annulla")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "INLAV", InitialStatus: 20, Label: "Annulla")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "SOSPE", InitialStatus: 30, Label: "Annulla")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("ATTES", 10, "Annulla")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("INLAV", 20, "Annulla")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("SOSPE", 30, "Annulla")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("FN8396HD")]
 		public Nullable<DateTime> DTANNULL_DTC;
 
@@ -215,7 +215,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 		[Beltevan.SDK.Core.Platform.Data.FieldBinding("DTRIESAM_DTC", null, true, true, "Data di riesame")]
 		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[Beltevan.SDK.Core.Platform.Data.FieldStatusBinding("Riesaminato", "RIESA")]
-		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition(FromNativeStatusCode: "COMPL", InitialStatus: 10, Label: "Riesamina")]
+		[Beltevan.SDK.Core.Platform.Data.FieldStatusTransition("COMPL", 10, "Riesamina")]
         [Beltevan.SDK.Core.Platform.Data.PartNumber("LN1396HD")]
 		public Nullable<DateTime> DTRIESAM_DTC;
 
@@ -358,9 +358,9 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                         TAIN theNotification = new TAIN();
                         theNotification.IDTASK_UID = this.ID_RGD;
                         theNotification.IDUSER_UID = theFatherUser.ID_RGD;
-                        // Any status other than Continue is treated as failure, and the create is
+                        // Any result other than Success is treated as failure, and the create is
                         // rolled back through the error path.
-                        if (theNotification.Create(theSqlTransaction, out theErrorMessage) != System.Data.UpdateStatus.Continue)
+                        if (theNotification.Create(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
                         {
                             throw new Platform.ErrorMessageException(theErrorMessage);
                         }
@@ -385,7 +385,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                         TAIN theNotification = new TAIN();
                         theNotification.IDTASK_UID = this.ID_RGD;
                         theNotification.IDUSER_UID = theFatherUser.ID_RGD;
-                        if (theNotification.Create(theSqlTransaction, out theErrorMessage) != System.Data.UpdateStatus.Continue)
+                        if (theNotification.Create(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
                         {
                             throw new Platform.ErrorMessageException(theErrorMessage);
                         }
@@ -513,7 +513,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                         throw new Platform.ErrorMessageException(theErrorMessage);
                     }
                     theEventoToUpdate.IDTASK_UID = null;
-                    if(theEventoToUpdate.Update(theSqlTransaction, out theErrorMessage) != System.Data.UpdateStatus.Continue)
+                    if(theEventoToUpdate.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Success)
                     {
                         throw new Platform.ErrorMessageException(theErrorMessage);
                     }
@@ -619,7 +619,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 {
                     this.STIMAREA_ING = this.STIMAMIN_ING;
                 }
-                if (this.Update(theSqlTransaction,out theErrorMessage) != System.Data.UpdateStatus.Continue)
+                if (this.Update(theSqlTransaction,out theErrorMessage) != UpdateResult.Success)
                 {
                     throw new Platform.ErrorMessageException(theErrorMessage);
                 }
@@ -669,7 +669,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     theFigli.LoadFromDataRow(theDR);
                     this.DURATAAT_ING = this.DURATAAT_ING + theFigli.DURATAAT_ING;
                 }
-                if (this.Update(theSqlTransaction, out theErrorMessage) != System.Data.UpdateStatus.Continue)
+                if (this.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.Success)
                 {
                     throw new Platform.ErrorMessageException(theErrorMessage);
                 }

@@ -2,7 +2,6 @@ using System;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System.Data;
-using Beltevan.SDK.Core.Modules.UME.Classes;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
@@ -408,7 +407,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     {
                          Get_OSSERVAZIONI.IDTEST_UID = null;
 
-                        if (Get_OSSERVAZIONI.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.CRUDOperationOutcome.Success)
+                        if (Get_OSSERVAZIONI.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             return false;
                         }

@@ -1,8 +1,6 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.UME.Classes;
-using Beltevan.SDK.Core.Modules.WWF.Classes;
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes
 {

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Configuration;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes

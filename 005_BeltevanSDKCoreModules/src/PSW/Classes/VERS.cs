@@ -6,10 +6,8 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.IO;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.PSW.Helpers;
 using Beltevan.SDK.Core.Modules.PDM.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Configuration;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.PSW.Classes
@@ -228,7 +226,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                         };
                         // Any failed copy throws, and the method returns false with the
                         // transaction still open to the caller.
-                        if (theFILEInsert.Create(theSqlTransaction, out theErrorMessage) != UpdateCreateDeleteResult.Done)
+                        if (theFILEInsert.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -267,7 +265,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 
                 theNewMODL.MODLNUMB_TXC = theModelNumber;
                 theNewMODL.NOME_TXG = this.NOME_TXG;
-                if (theNewMODL.Create(theSqlTransaction, out theErrorMessage) != UpdateCreateDeleteResult.Done)
+                if (theNewMODL.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // The part is a phantom, non-abstract, unchecked part. It is modelled on the
@@ -284,7 +282,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     IDMODNUM_UID = (OwnerEntity as PROJ).IDMODNUM_UID,
                     IDMODREF_UID = theNewMODL.ID_RGD
                 };
-                if (theNewPART.Create(theSqlTransaction, out theErrorMessage) != UpdateCreateDeleteResult.Done)
+                if (theNewPART.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // These values are set only after both inserts succeed, so a failed create leaves

@@ -1,8 +1,6 @@
 using System;
-using Taldaro.SDK.Core.Globalization;
 using System.Data.SqlClient;
 using System.Data;
-using Taldaro.Licence.Core;
 using D360V4.Core;
 using D360V4.Service;
 using Beltevan.SDK.Core.Platform;

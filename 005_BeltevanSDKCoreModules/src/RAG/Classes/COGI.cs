@@ -260,7 +260,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 					theCOGI.TIPO_TXC = "C";
 
 					if (
-					theCOGI.Create(theSqlTransaction, out wErrorMessage) != DS_RequestResult.RecordCreated
+					theCOGI.Create(theSqlTransaction, out wErrorMessage) != BoundEntity.CreateResult.Success
 					)
 					{
 						throw new ErrorMessageException(wErrorMessage);
@@ -339,7 +339,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 					theCOGI.TIPO_TXC = "G";
 					
 					if (
-					theCOGI.Create(theSqlTransaction, out wErrorMessage) != DS_RequestResult.RecordCreated
+					theCOGI.Create(theSqlTransaction, out wErrorMessage) != BoundEntity.CreateResult.Success
 					)
 					{
 						throw new ErrorMessageException(wErrorMessage);
@@ -489,7 +489,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 					theCOGI.TIPO_TXC = "F";
 					
 					if (
-					theCOGI.Create(theSqlTransaction, out wErrorMessage) != DS_RequestResult.RecordCreated
+					theCOGI.Create(theSqlTransaction, out wErrorMessage) != BoundEntity.CreateResult.Success
 					)
 					{
 						throw new ErrorMessageException(wErrorMessage);

@@ -1,6 +1,4 @@
-using Taldaro.SDK.Core.Globalization;
 using System.Data.SqlClient;
-using Taldaro.Licence.Core;
 using D360V4.Core;
 using D360V4.Service;
 using Beltevan.SDK.Core.Platform;

@@ -12,7 +12,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Esercizio
 			/// </summary>
 			[PartNumber("NN6396QD")]
-			[FieldBinding("IDESER___UID",Caption = "Id Esercizio",Required = true)]
+			[FieldBinding("IDESER___UID", "Id Esercizio")]
 			[FieldRuleString("UID")]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.GES.Classes.ESER))]
 		public string IDESER_UID;
@@ -21,7 +21,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Conto
 			/// </summary>
 			[PartNumber("NN7396QD")]
-			[FieldBinding("IDCOGI___UID",Caption = "Id Conto")]
+			[FieldBinding("IDCOGI___UID", "Id Conto")]
 			[FieldRuleString("UID",true)]
 			[ParentBinding(typeof(COGI))]
 		public string IDCOGI_UID;
@@ -30,7 +30,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Conto contropartita
 			/// </summary>
 			[PartNumber("NN8396QD")]
-			[FieldBinding("IDCOGICP_UID",Caption = "Id Conto contropartita")]
+			[FieldBinding("IDCOGICP_UID", "Id Conto contropartita")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(COGI))]
 		public string IDCOGICP_UID;
@@ -39,7 +39,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Fattura Attiva
 			/// </summary>
 			[PartNumber("NN9396QD")]
-			[FieldBinding("IDFATT___UID",Caption = "Id Fattura Attiva",Required = true)]
+			[FieldBinding("IDFATT___UID", "Id Fattura Attiva")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.FATT))]
 		public string IDFATT_UID;
@@ -48,7 +48,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Fattura Passiva
 			/// </summary>
 			[PartNumber("ON0396QD")]
-			[FieldBinding("IDFPAS___UID",Caption = "Id Fattura Passiva",Required = true)]
+			[FieldBinding("IDFPAS___UID", "Id Fattura Passiva")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.FPAS))]
 		public string IDFPAS_UID;
@@ -57,7 +57,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Movimento
 			/// </summary>
 			[PartNumber("ON1396QD")]
-			[FieldBinding("IDMOVM___UID",Caption = "Id Movimento",Required = true)]
+			[FieldBinding("IDMOVM___UID", "Id Movimento")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.MOVM))]
 		public string IDMOVM_UID;
@@ -66,7 +66,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Onere
 			/// </summary>
 			[PartNumber("TN4396QD")]
-			[FieldBinding("IDONER___UID",Caption = "Id Onere")]
+			[FieldBinding("IDONER___UID", "Id Onere")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.ONER))]
 		public string IDONER_UID;
@@ -75,7 +75,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Movimento Giroconto
 			/// </summary>
 			[PartNumber("TN5396QD")]
-			[FieldBinding("IDMOVMGC_UID",Caption = "Id Movimento Giroconto")]
+			[FieldBinding("IDMOVMGC_UID", "Id Movimento Giroconto")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.MOVM))]
 		public string IDMOVMGC_UID;
@@ -84,7 +84,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Imposta
 			/// </summary>
 			[PartNumber("TN9396QD")]
-			[FieldBinding("IDIMPO___UID",Caption = "Id Imposta")]
+			[FieldBinding("IDIMPO___UID", "Id Imposta")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.TAX.Classes.IMPO))]
 		public string IDIMPO_UID;
@@ -93,7 +93,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Numero progressivo
 			/// </summary>
 			[PartNumber("ON2396QD")]
-			[FieldBinding("NUMPROG__ING",Caption = "Numero progressivo")]
+			[FieldBinding("NUMPROG__ING", "Numero progressivo")]
 			[FieldRuleNumeric("ING",0)]
 		public long NUMPROG_ING;
 
@@ -101,7 +101,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Data
 			/// </summary>
 			[PartNumber("ON3396QD")]
-			[FieldBinding("DATA_____DTG",Caption = "Data",Required = true)]
+			[FieldBinding("DATA_____DTG", "Data")]
 			[FieldRuleDate("DTG",true)]
 		public System.Nullable<System.DateTime> DATA_DTG;
 
@@ -109,7 +109,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Descrizione
 			/// </summary>
 			[PartNumber("ON4396QD")]
-			[FieldBinding("DESCRIZ__TXG",Caption = "Descrizione",Required = true)]
+			[FieldBinding("DESCRIZ__TXG", "Descrizione")]
 			[FieldRuleString("TXG",true)]
 		public string DESCRIZ_TXG;
 
@@ -117,7 +117,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Numero documento
 			/// </summary>
 			[PartNumber("ON5396QD")]
-			[FieldBinding("NUMDOC___TXG",Caption = "Numero documento",Required = true)]
+			[FieldBinding("NUMDOC___TXG", "Numero documento")]
 			[FieldRuleString("TXG",false)]
 		public string NUMDOC_TXG;
 
@@ -125,7 +125,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Data documento
 			/// </summary>
 			[PartNumber("ON6396QD")]
-			[FieldBinding("DATADOC__DTG",Caption = "Data documento",Required = true)]
+			[FieldBinding("DATADOC__DTG", "Data documento")]
 			[FieldRuleDate("DTG",false)]
 		public System.Nullable<System.DateTime> DATADOC_DTG;
 
@@ -133,7 +133,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Importo Dare
 			/// </summary>
 			[PartNumber("ON7396QD")]
-			[FieldBinding("DARE_____IMP",Caption = "Importo Dare",Required = true)]
+			[FieldBinding("DARE_____IMP", "Importo Dare")]
 			[FieldRuleNumeric(-999999999999,999999999999,2)]
 		public decimal DARE_IMP = 0.00M;
 
@@ -141,7 +141,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Importo Avere
 			/// </summary>
 			[PartNumber("ON8396QD")]
-			[FieldBinding("AVERE____IMP",Caption = "Importo Avere",Required = true)]
+			[FieldBinding("AVERE____IMP", "Importo Avere")]
 			[FieldRuleNumeric(-999999999999,999999999999,2)]
 		public decimal AVERE_IMP = 0.00M;
 
@@ -149,7 +149,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Data Bozza
 			/// </summary>
 			[PartNumber("AN9396RD")]
-			[FieldBinding("DTBOZZA__DTC",Caption = "Data Bozza",Required = true,SqlDirectValue = "GETDATE()")]
+			[FieldBinding("DTBOZZA__DTC", "GETDATE()", true, true, "Data Bozza")]
 			[FieldRuleDate(true)]
 			[FieldStatusBinding("Data messa in Bozza","BOZZA")]
 			[FieldStatusTransition(null,10,"Crea in bozza")]
@@ -160,8 +160,8 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Data completamento
 			/// </summary>
 			[PartNumber("PN9396QD")]
-			[FieldBinding("DTCOMPL__DTC",Caption = "Data completamento")]
-			[FieldRuleDate(true,false)]
+			[FieldBinding("DTCOMPL__DTC", "Data completamento")]
+			[FieldRuleDate(true)]
 			[FieldStatusBinding("Completata","COMPL")]
 			[FieldStatusTransition("BOZZA",10,"Completa scrittura")]
 		public System.Nullable<System.DateTime> DTCOMPL_DTC;
@@ -170,7 +170,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 			/// Id Altro Provento
 			/// </summary>
 			[PartNumber("XN3396QD")]
-			[FieldBinding("IDPROV___UID",Caption = "Id Altro Provento")]
+			[FieldBinding("IDPROV___UID", "Id Altro Provento")]
 			[FieldRuleString("UID",false)]
 			[ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.PROV))]
 		public string IDPROV_UID;
@@ -248,7 +248,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes {
 
 						blad.NUMPROG_ING += 1;
 
-						if (blad.UpdateRaw(theSqlTransaction,out sqlErrMsg) != UpdateRawRetvals.OK)
+						if (blad.UpdateRaw(theSqlTransaction,out sqlErrMsg) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(sqlErrMsg);
 
 					}

@@ -3,19 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Taldaro.SDK.Core.Utilities.SDKErrorHandler;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Authentication;
-using Beltevan.SDK.Core.Platform.Configurator;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Interfaces;
-using Beltevan.SDK.Core.Platform.Reporting;
-using Taldaro.SDK.Core.Utilities;
-using Taldaro.Logger.Core.Options;
 using Taldaro.Logger;
-using Taldaro.Licence.Core.Options;
-using Taldaro.Licence.Core;
-using D360InXSLX;
 using D360V4.Core;
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {

@@ -1,19 +1,8 @@
 using System;
 using System.Data.SqlClient;
-using Taldaro.SDK.Core.Utilities.SDKErrorHandler;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Authentication;
-using Beltevan.SDK.Core.Platform.Configurator;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Interfaces;
-using Beltevan.SDK.Core.Platform.Reporting;
-using Taldaro.SDK.Core.Utilities;
-using Taldaro.Logger.Core.Options;
 using Taldaro.Logger;
-using Taldaro.Licence.Core.Options;
-using Taldaro.Licence.Core;
-using D360InXSLX;
-using Taldaro.SDK.Core.Utilities.Converter;
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {
     /// <summary>

@@ -1,8 +1,5 @@
-using Beltevan.SDK.Core.Modules.COF.Entities;
-using Beltevan.SDK.Core.Modules.OPE.Entities;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Web;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -156,7 +153,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				lGrupTarget.IDSEZION_UID = theIdSezione;
 				// The new group must be created first, because its ID_RGD becomes the parent of
 				// the copied fields.
-				if (lGrupTarget.Create(out theErrorMessage) != FieldRule.Result.Valid)
+				if (lGrupTarget.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 
 				SPDS lSpdsYasor = new SPDS();
@@ -417,7 +414,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						if (!lCella.Read(out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
 						lCella.YORDINAL_ING = lRighe + theQuantita;
-						if (lCella.Update(out theErrorMessage) != FieldRule.Result.Valid)
+						if (lCella.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 				}
@@ -438,7 +435,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						lCella.VALPRED_TXG = null;
 						lCella.HELP_TXX = null;
 						lCella.OwnerEntity = this;
-						if (lCella.Create(out theErrorMessage) != FieldRule.Result.Valid)
+						if (lCella.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 					theNumeroRigheDaAggiungere += 1;
@@ -479,7 +476,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						if (!lCella.Read(out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
 						lCella.XORDINAL_ING = lCOlonne + theQuantita;
-						if (lCella.Update(out theErrorMessage) != FieldRule.Result.Valid)
+						if (lCella.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 				}
@@ -499,7 +496,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						lCella.VALPRED_TXG = null;
 						lCella.HELP_TXX = null;
 						lCella.OwnerEntity = this;
-						if (lCella.Create(out theErrorMessage) != FieldRule.Result.Valid)
+						if (lCella.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 					theNumeroColonneDaAggiungere += 1;
@@ -566,7 +563,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						if (!lCella.Read(out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
 						lCella.YORDINAL_ING = lRighe - theQuantita;
-						if (lCella.Update(out theErrorMessage) != FieldRule.Result.Valid)
+						if (lCella.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 
@@ -628,7 +625,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						if (!lCella.Read(out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
 						lCella.XORDINAL_ING = lColonne - theQuantita;
-						if (lCella.Update(out theErrorMessage) != FieldRule.Result.Valid)
+						if (lCella.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 

@@ -4,7 +4,6 @@ using Beltevan.SDK.Core.Modules.RIL.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {
@@ -120,7 +119,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                 DTINVIO_DTC = theDateTime;
 
                 // Aggiorna la Consegna
-                if (Update(out theErrorMessage) != VisualizeMode.Repaint)
+                if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     return false;
 
                 theErrorMessage = null;
@@ -205,7 +204,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                 theMESS.HTML_SNG = true;
                 theMESS.OGGETTO_TXG = OGGETTO_TXG;
                 theMESS.TESTO_TXX = theEmailTesto;
-                if (theMESS.Create(out theErrorMessage) != VisualizeMode.Repaint)
+                if (theMESS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     return false;
 
                 // Il Documento dell'Elaborazione
@@ -228,13 +227,13 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                         CMPONOME_TXC = null,
                         IDENTITY_UID = theMESS.ID_RGD
                     };
-                    if (theFPTRNew.Create(out theErrorMessage) != VisualizeMode.Repaint)
+                    if (theFPTRNew.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         return false;
                 }
 
                 // Aggiorna il Destinatario della Consegna
                 theQCOD.IDMESSAG_UID = theMESS.ID_RGD;
-                if (theQCOD.Update(out theErrorMessage) != VisualizeMode.Repaint)
+                if (theQCOD.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     return false;
 
                 return true;

@@ -1,8 +1,6 @@
-using Beltevan.SDK.Core.Modules.CMH.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Common;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data.SqlClient;
@@ -13,54 +11,54 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 	/// One recipient of a questionnaire invitation, holding the personal data that fills the
 	/// invitation's placeholders and, once queued, the id of its email.
 	/// </summary>
-	[TableBinding(TableName = "MDL_RIL_QIND")]
-	[ModelNumber(ModelNumber = "MSTMDL-PRJ-ERP-RIL-QIND")]
+	[TableBinding("MDL_RIL_QIND")]
+	[ModelNumber("MSTMDL-PRJ-ERP-RIL-QIND")]
 	public class QIND: BoundEntity
 	{
 		[FieldBinding("IDQINV___UID", null, false, false, "Id Invito del Questionario")]
-		[FieldRuleString(IsUID = true)]
-		[ParentBinding(ParentType = typeof(QINV))]
-		[PartNumber(PartNumber = "TN3376CD")]
+		[FieldRuleString("UID")]
+		[ParentBinding(typeof(QINV))]
+		[PartNumber("TN3376CD")]
 		public string IDQINV_UID;
 		[FieldBinding("EMAIL1AZ_EML", null, false, false, "Email 1 Azienda della quale il Destinatario è Dipendente")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "RN0376DD")]
+		[PartNumber("RN0376DD")]
 		public string EMAIL1AZ_EML;
 		[FieldBinding("NOME_____NOM", null, false, false, "Nome")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "UN0376CD")]
+		[PartNumber("UN0376CD")]
 		public string NOME_NOM;
 		[FieldBinding("IDACCCMS_UID", null, false, false, "Id Account CMS")]
-		[FieldRuleString(IsUID = true)]
-		[PartNumber(PartNumber = "TN4376CD")]
+		[FieldRuleString("UID")]
+		[PartNumber("TN4376CD")]
 		public string IDACCCMS_UID;
 		[FieldBinding("IDMESSAG_UID", null, true, false, "Id Messaggio")]
 		[FieldRuleString()]
-		[PartNumber(PartNumber = "TN5376CD")]
+		[PartNumber("TN5376CD")]
 		public string IDMESSAG_UID;
 		[FieldBinding("EMAIL____EML", null, false, false, "Email")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "TN8376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("TN8376CD")]
 		public String EMAIL_EML;
 		[FieldBinding("DENOMIN__DNM", null, false, false, "Denominazione")]
 		[FieldRuleString()]
-		[PartNumber(PartNumber = "UN1376CD")]
+		[PartNumber("UN1376CD")]
 		public String DENOMIN_DNM;
 		[FieldBinding("EMAIL2AZ_EML", null, false, false, "Email 2 Azienda della quale il Destinatario è Dipendente")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "RN1376DD")]
+		[PartNumber("RN1376DD")]
 		public string EMAIL2AZ_EML;
 		[FieldBinding("COGNOME__COG", null, false, false, "Cognome")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "TN9376CD")]
+		[PartNumber("TN9376CD")]
 		public string COGNOME_COG;
 		[FieldBinding("USERNAME_TXG", null, false, false, "Username")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "TN6376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("TN6376CD")]
 		public string USERNAME_TXG;
 		[FieldBinding("EMAIL3AZ_EML", null, false, false, "Email 3 Azienda della quale il Destinatario è Dipendente")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "RN2376DD")]
+		[PartNumber("RN2376DD")]
 		public string EMAIL3AZ_EML;
 		/// <summary>
 		/// Refuses to add a recipient once the parent invitation has a send date, so the recipient

@@ -1,8 +1,6 @@
-using Beltevan.SDK.Core.Modules.CMH.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Common;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data;
@@ -13,34 +11,34 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 	/// An invitation email for a questionnaire; the send date marks it as sent and locks both
 	/// further sending and its recipient list.
 	/// </summary>
-	[TableBinding(TableName = "MDL_RIL_QINV")]
-	[ModelNumber(ModelNumber = "MSTMDL-PRJ-ERP-RIL-QINV")]
+	[TableBinding("MDL_RIL_QINV")]
+	[ModelNumber("MSTMDL-PRJ-ERP-RIL-QINV")]
 	public class QINV: BoundEntity
 	{
 		[FieldBinding("IDQUEST__UID", null, false, false, "Id Questionario")]
-		[FieldRuleString(IsUID = true)]
-		[ParentBinding(ParentType = typeof(QUES))]
-		[PartNumber(PartNumber = "SN6376CD")]
+		[FieldRuleString("UID")]
+		[ParentBinding(typeof(QUES))]
+		[PartNumber("SN6376CD")]
 		public string IDQUEST_UID;
 		[FieldBinding("OGGETTO__TXG", null, true, true, "Oggetto")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "SN7376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("SN7376CD")]
 		public String OGGETTO_TXG;
 		[FieldBinding("REPLYTO__TXG", null, true, true, "Reply To")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "SN9376CD")]
+		[PartNumber("SN9376CD")]
 		public String REPLYTO_TXG;
 		[FieldBinding("MITTENTE_TXG", null, true, true, "Mittente")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "SN8376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("SN8376CD")]
 		public String MITTENTE_TXG;
 		[FieldBinding("TESTO____TXX", null, true, true, "Testo")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "TN0376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("TN0376CD")]
 		public String TESTO_TXX;
 		[FieldBinding("DTINVIO__DTC", null, true, false, "Data di Invio")]
-		[FieldRuleDate(MinValue = 0, MaxValue = 3155378112000000000)]
-		[PartNumber(PartNumber = "TN7376CD")]
+		[FieldRuleDate(0, 3155378112000000000, true)]
+		[PartNumber("TN7376CD")]
 		public Nullable<DateTime> DTINVIO_DTC;
 		/// <summary>
 		/// Queues one email per recipient, then stamps the send date taken from the server clock.
@@ -93,7 +91,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				// the database.
 				if (!SqlServerDriver.GetServerDate(out myServerDate, out theErrorMessage)) return false;
 				this.DTINVIO_DTC = myServerDate;
-				if (this.Update(out theErrorMessage) != BoundEntity.Actions.Updated) return false;
+				if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) return false;
 				theErrorMessage = null;
 				return true;
 			}
@@ -157,11 +155,11 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				myMESS.TESTO_TXX = theEmailTesto;
 				// The recipient is updated only after the message exists, so it never points at an
 				// unsaved message.
-				if (myMESS.Create(out theErrorMessage) != BoundEntity.Actions.Created) return false;
+				if (myMESS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) return false;
 				if (theEmailDestinatario == null)
 				{
 					theQIND.IDMESSAG_UID = myMESS.ID_RGD;
-					if (theQIND.Update(out theErrorMessage) != BoundEntity.Actions.Updated) return false;
+					if (theQIND.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) return false;
 				}
 				theErrorMessage = null;
 				return true;

@@ -1,7 +1,5 @@
-using Beltevan.SDK.Core.Modules.CMH.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Common;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data.SqlClient;
@@ -12,23 +10,23 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 	/// One recipient of a reminder, pointing at an invitation recipient whose data fills the text,
 	/// plus the id of the queued email.
 	/// </summary>
-	[TableBinding(TableName = "MDL_RIL_QSOD")]
-	[ModelNumber(ModelNumber = "MSTMDL-PRJ-ERP-RIL-QSOD")]
+	[TableBinding("MDL_RIL_QSOD")]
+	[ModelNumber("MSTMDL-PRJ-ERP-RIL-QSOD")]
 	public class QSOD: BoundEntity
 	{
 		[FieldBinding("IDQIND___UID", null, false, false, "Id Destinatario dell'Invito del Questionario")]
-		[FieldRuleString(IsUID = true)]
-		[ParentBinding(ParentType = typeof(QIND))]
-		[PartNumber(PartNumber = "VN4376CD")]
+		[FieldRuleString("UID")]
+		[ParentBinding(typeof(QIND))]
+		[PartNumber("VN4376CD")]
 		public string IDQIND_UID;
 		[FieldBinding("IDQSOL___UID", null, false, false, "Id Sollecito del Questionario")]
-		[FieldRuleString(IsUID = true)]
-		[ParentBinding(ParentType = typeof(QSOL))]
-		[PartNumber(PartNumber = "VN2376CD")]
+		[FieldRuleString("UID")]
+		[ParentBinding(typeof(QSOL))]
+		[PartNumber("VN2376CD")]
 		public string IDQSOL_UID;
 		[FieldBinding("IDMESSAG_UID", null, true, false, "Id Messaggio")]
 		[FieldRuleString()]
-		[PartNumber(PartNumber = "VN3376CD")]
+		[PartNumber("VN3376CD")]
 		public string IDMESSAG_UID;
 		/// <summary>
 		/// Refuses to add a recipient once the parent reminder has a send date.

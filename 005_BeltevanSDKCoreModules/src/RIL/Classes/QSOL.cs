@@ -1,8 +1,6 @@
-using Beltevan.SDK.Core.Modules.CMH.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Common;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data;
@@ -13,34 +11,34 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 	/// A reminder email for a questionnaire, sent to its own recipient list; the send date locks
 	/// sending and recipients.
 	/// </summary>
-	[TableBinding(TableName = "MDL_RIL_QSOL")]
-	[ModelNumber(ModelNumber = "MSTMDL-PRJ-ERP-RIL-QSOL")]
+	[TableBinding("MDL_RIL_QSOL")]
+	[ModelNumber("MSTMDL-PRJ-ERP-RIL-QSOL")]
 	public class QSOL: BoundEntity
 	{
 		[FieldBinding("IDQUEST__UID", null, false, false, "Id Questionario")]
-		[FieldRuleString(IsUID = true)]
-		[ParentBinding(ParentType = typeof(QUES))]
-		[PartNumber(PartNumber = "UN4376CD")]
+		[FieldRuleString("UID")]
+		[ParentBinding(typeof(QUES))]
+		[PartNumber("UN4376CD")]
 		public String IDQUEST_UID;
 		[FieldBinding("TESTO____TXX", null, true, true, "Testo")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "UN9376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("UN9376CD")]
 		public String TESTO_TXX;
 		[FieldBinding("DTINVIO__DTC", null, true, false, "Data di Invio")]
-		[FieldRuleDate(MinValue = 0, MaxValue = 3155378112000000000)]
-		[PartNumber(PartNumber = "UN5376CD")]
+		[FieldRuleDate(0, 3155378112000000000, true)]
+		[PartNumber("UN5376CD")]
 		public Nullable<DateTime> DTINVIO_DTC;
 		[FieldBinding("MITTENTE_TXG", null, true, true, "Mittente")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "UN6376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("UN6376CD")]
 		public String MITTENTE_TXG;
 		[FieldBinding("OGGETTO__TXG", null, true, true, "Oggetto")]
-		[FieldRuleString(IsMandatory = true)]
-		[PartNumber(PartNumber = "UN7376CD")]
+		[FieldRuleString("TXC", true)]
+		[PartNumber("UN7376CD")]
 		public String OGGETTO_TXG;
 		[FieldBinding("REPLYTO__TXG", null, true, true, "Reply To")]
 		[FieldRuleString]
-		[PartNumber(PartNumber = "UN8376CD")]
+		[PartNumber("UN8376CD")]
 		public String REPLYTO_TXG;
 		/// <summary>
 		/// Queues one email per reminder recipient, then stamps the send date from the server
@@ -92,7 +90,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				// The server date keeps the stamp consistent with the database clock.
 				if (!SqlServerDriver.GetServerDate(out myServerDate, out theErrorMessage)) return false;
 				this.DTINVIO_DTC = myServerDate;
-				if (this.Update(out theErrorMessage) != BoundEntity.Actions.Updated) return false;
+				if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) return false;
 				theErrorMessage = null;
 				return true;
 			}
@@ -161,11 +159,11 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				myMESS.OGGETTO_TXG = this.OGGETTO_TXG;
 				myMESS.TESTO_TXX = theEmailTesto;
 				// The reminder recipient is updated only after the message has been created.
-				if (myMESS.Create(out theErrorMessage) != BoundEntity.Actions.Created) return false;
+				if (myMESS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) return false;
 				if (theEmailDestinatario == null)
 				{
 					theQSOD.IDMESSAG_UID = myMESS.ID_RGD;
-					if (theQSOD.Update(out theErrorMessage) != BoundEntity.Actions.Updated) return false;
+					if (theQSOD.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success) return false;
 				}
 				theErrorMessage = null;
 				return true;

@@ -192,7 +192,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                 aQUESDuplicato.IDTAGS_UID = this.IDTAGS_UID;
                 // The questionnaire must exist before its sections are duplicated, because they
                 // need its new ID_RGD.
-                if (aQUESDuplicato.Create(out theErrorMessage) != CreateResults.Done)
+                if (aQUESDuplicato.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Duplica sezioni

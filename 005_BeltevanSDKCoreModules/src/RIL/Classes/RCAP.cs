@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Rules;
 
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {

@@ -5,7 +5,6 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using D360V4.Core;
 using Taldaro.Logger.Core;
-using Taldaro.Licence.Core;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;

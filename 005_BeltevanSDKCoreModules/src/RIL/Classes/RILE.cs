@@ -13,7 +13,6 @@ using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Utilities;
 using Microsoft.Reporting.WinForms;
 
 

@@ -1,16 +1,8 @@
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.ActiveQuery.Client;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Messaging;
-using Beltevan.SDK.Core.Platform.Security;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules;
-using Beltevan.SDK.Core.Modules.AMS.Classes;
-using Beltevan.SDK.Core.Modules.PIANIF.Classes;
-using Beltevan.SDK.Core.Modules.PXM.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.UIC.Classes;
 
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {
@@ -22,7 +14,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
     public class RRCO : BoundEntity
     {
 
-        [FieldBinding("IDRCON___UID", false, false, "Id Condizione del Report"),
+        [FieldBinding("IDRCON___UID", null, false, false, "Id Condizione del Report"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(RCON)),
         PartNumber("GN5376ID")]
@@ -31,7 +23,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
         /// <summary>
         /// Rows are matched to their report by this column when the report is deleted.
         /// </summary>
-        [FieldBinding("IDRREP___UID", false, false, "Id Report della Rilevazione"),
+        [FieldBinding("IDRREP___UID", null, false, false, "Id Report della Rilevazione"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(RREP)),
         PartNumber("GN6376ID")]

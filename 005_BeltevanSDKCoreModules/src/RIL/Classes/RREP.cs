@@ -2,18 +2,10 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
-using Beltevan.SDK.Core.ActiveQuery.Client;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Messaging;
-using Beltevan.SDK.Core.Platform.Security;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules;
-using Beltevan.SDK.Core.Modules.AMS.Classes;
-using Beltevan.SDK.Core.Modules.PIANIF.Classes;
-using Beltevan.SDK.Core.Modules.PXM.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.UIC.Classes;
 
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {
@@ -26,19 +18,19 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
     public class RREP : BoundEntity
     {
 
-        [FieldBinding("IDRILE___UID", false, false, "Rilevazione del Questionario"),
+        [FieldBinding("IDRILE___UID", null, false, false, "Rilevazione del Questionario"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(RILE)),
         PartNumber("FN9376ID")]
         public string IDRILE_UID;
 
-        [FieldBinding("IDREPO___UID", false, true, "Report del Questionario"),
+        [FieldBinding("IDREPO___UID", null, false, true, "Report del Questionario"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(REPO)),
         PartNumber("GN0376ID")]
         public string IDREPO_UID;
 
-        [FieldBinding("TXTHTML__TXX", true, true, "Testo HTML"),
+        [FieldBinding("TXTHTML__TXX", null, true, true, "Testo HTML"),
         FieldRuleString("TXX"),
         PartNumber("GN3376ID")]
         public string TXTHTML_TXX;
@@ -47,22 +39,22 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
         /// Both this and the download dates are nullable; a null date means the step has not
         /// happened yet.
         /// </summary>
-        [FieldBinding("DATACOMP_DTC", true, false, "Data di Compilazione"),
+        [FieldBinding("DATACOMP_DTC", null, true, false, "Data di Compilazione"),
         FieldRuleDate(0L, 3155378112000000000L, true, false, 0L),
         PartNumber("VN7376JD")]
         public DateTime? DATACOMP_DTC;
 
-        [FieldBinding("TXTERROR_TXX", true, false, "Testo Errori di Compilazione"),
+        [FieldBinding("TXTERROR_TXX", null, true, false, "Testo Errori di Compilazione"),
         FieldRuleString("TXX"),
         PartNumber("VN8376JD")]
         public string TXTERROR_TXX;
 
-        [FieldBinding("DTPRDOWN_DTC", true, false, "Data Primo Download"),
+        [FieldBinding("DTPRDOWN_DTC", null, true, false, "Data Primo Download"),
         FieldRuleDate(0L, 3155378112000000000L, true, false, 0L),
         PartNumber("ON6376KD")]
         public DateTime? DTPRDOWN_DTC;
 
-        [FieldBinding("DTULDOWN_DTC", true, false, "Data Ultimo Download"),
+        [FieldBinding("DTULDOWN_DTC", null, true, false, "Data Ultimo Download"),
         FieldRuleDate(0L, 3155378112000000000L, true, false, 0L),
         PartNumber("ON7376KD")]
         public DateTime? DTULDOWN_DTC;

@@ -1,16 +1,8 @@
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.ActiveQuery.Client;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Messaging;
-using Beltevan.SDK.Core.Platform.Security;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules;
-using Beltevan.SDK.Core.Modules.AMS.Classes;
-using Beltevan.SDK.Core.Modules.PIANIF.Classes;
-using Beltevan.SDK.Core.Modules.PXM.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.UIC.Classes;
 
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {
@@ -23,13 +15,13 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
     public class RRIN : BoundEntity
     {
 
-        [FieldBinding("IDRREP___UID", false, false, "Id Report della Rilevazione"),
+        [FieldBinding("IDRREP___UID", null, false, false, "Id Report della Rilevazione"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(RREP)),
         PartNumber("GN9376ID")]
         public string IDRREP_UID;
 
-        [FieldBinding("IDRIND___UID", false, false, "Id Indicatore del Report"),
+        [FieldBinding("IDRIND___UID", null, false, false, "Id Indicatore del Report"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(RIND)),
         PartNumber("HN0376ID")]
@@ -39,7 +31,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
         /// The value is kept as a string whatever the indicator's type, so readers must convert it
         /// themselves.
         /// </summary>
-        [FieldBinding("VALTESTO_TXX", false, false, "Valore dell'Indicatore in formato stringa"),
+        [FieldBinding("VALTESTO_TXX", null, false, false, "Valore dell'Indicatore in formato stringa"),
         FieldRuleString("TXX"),
         PartNumber("GN8376ID")]
         public string VALTESTO_TXX;

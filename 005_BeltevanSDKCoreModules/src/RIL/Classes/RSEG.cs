@@ -3,18 +3,10 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
-using Beltevan.SDK.Core.ActiveQuery.Client;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Messaging;
-using Beltevan.SDK.Core.Platform.Security;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules;
-using Beltevan.SDK.Core.Modules.AMS.Classes;
-using Beltevan.SDK.Core.Modules.PIANIF.Classes;
-using Beltevan.SDK.Core.Modules.PXM.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.UIC.Classes;
 
 namespace Beltevan.SDK.Core.Modules.RIL.Classes
 {
@@ -25,19 +17,19 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
     [ModelNumber("MSTMDL-PRJ-ERP-RIL-RSEG")]
     public class RSEG : BoundEntity
     {
-        [FieldBinding("IDFPTRIM_UID", true, true, "Id FPTR Immagine"),
+        [FieldBinding("IDFPTRIM_UID", null, true, true, "Id FPTR Immagine"),
         FieldRuleString("UID"),
         ParentBinding(typeof(FPTR)),
         PartNumber("DN1376ID")]
         public string IDFPTRIM_UID;
 
-        [FieldBinding("IDRCAP___UID", false, false, "Id Capitolo della Sezione del report"),
+        [FieldBinding("IDRCAP___UID", null, false, false, "Id Capitolo della Sezione del report"),
         FieldRuleString("UID", true),
         ParentBinding(typeof(RCAP)),
         PartNumber("FN5376ID")]
         public string IDRCAP_UID;
 
-        [FieldBinding("IDRIND___UID", true, true, "Id Indicatore del Report"),
+        [FieldBinding("IDRIND___UID", null, true, true, "Id Indicatore del Report"),
         FieldRuleString("UID"),
         ParentBinding(typeof(RIND)),
         PartNumber("FN6376ID")]
@@ -47,7 +39,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
         /// Expected values are the four codes from UIGetListaTipi; the create and update checks
         /// ignore any other code and leave its fields untouched.
         /// </summary>
-        [FieldBinding("TIPO_____TXC", true, true, "Tipo"),
+        [FieldBinding("TIPO_____TXC", null, true, true, "Tipo"),
         FieldRuleString(0, 10, null, true),
         PartNumber("CN7376ID")]
         public string TIPO_TXC;
@@ -56,42 +48,42 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
         /// Zero means no position was given; create and update then take the next position from the
         /// chapter.
         /// </summary>
-        [FieldBinding("POSIZION_ING", true, true, "Posizione"),
+        [FieldBinding("POSIZION_ING", null, true, true, "Posizione"),
         FieldRuleNumeric("ING", 0.0),
         PartNumber("CN8376ID")]
         public long POSIZION_ING;
 
-        [FieldBinding("TXTHTML__TXX", true, true, "Testo HTML"),
+        [FieldBinding("TXTHTML__TXX", null, true, true, "Testo HTML"),
         FieldRuleString("TXX"),
         PartNumber("CN9376ID")]
         public string TXTHTML_TXX;
 
-        [FieldBinding("DIDASCAL_TXG", true, true, "Didascalia"),
+        [FieldBinding("DIDASCAL_TXG", null, true, true, "Didascalia"),
         FieldRuleString("TXG"),
         PartNumber("DN0376ID")]
         public string DIDASCAL_TXG;
 
-        [FieldBinding("PREFISSO_TXX", true, true, "Prefisso"),
+        [FieldBinding("PREFISSO_TXX", null, true, true, "Prefisso"),
         FieldRuleString("TXX"),
         PartNumber("DN2376ID")]
         public string PREFISSO_TXX;
 
-        [FieldBinding("SUFFISSO_TXX", true, true, "Suffisso"),
+        [FieldBinding("SUFFISSO_TXX", null, true, true, "Suffisso"),
         FieldRuleString("TXX"),
         PartNumber("DN3376ID")]
         public string SUFFISSO_TXX;
 
-        [FieldBinding("CDZAND___SNG", true, true, "Verifica delle Condizioni con Operatore AND"),
+        [FieldBinding("CDZAND___SNG", null, true, true, "Verifica delle Condizioni con Operatore AND"),
         FieldRuleBoolean("SNG"),
         PartNumber("XN8376JD")]
         public bool CDZAND_SNG;
 
-        [FieldBinding("UNITAMIS_TXC", true, true, "Unità di Misura"),
-        FieldRuleString(minLength: 0, maxLength: 50),
+        [FieldBinding("UNITAMIS_TXC", null, true, true, "Unità di Misura"),
+        FieldRuleString(0, 50),
         PartNumber("LN1376KD")]
         public string UNITAMIS_TXC;
 
-        [FieldBinding("VISPRESU_SNG", true, true, "Visualizzazione permanente del Prefisso e del Suffisso"),
+        [FieldBinding("VISPRESU_SNG", null, true, true, "Visualizzazione permanente del Prefisso e del Suffisso"),
         FieldRuleBoolean("SNG"),
         PartNumber("LN2376KD")]
         public bool VISPRESU_SNG;

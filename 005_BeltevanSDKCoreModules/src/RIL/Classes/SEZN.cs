@@ -122,7 +122,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                 // new copy of the questionnaire.
                 theDuplicaSEZN.IDQUEST_UID = theIdQuestionario;
 
-                if (theDuplicaSEZN.Create(out theErrorMessage) != CreateResult.Completed)
+                if (theDuplicaSEZN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

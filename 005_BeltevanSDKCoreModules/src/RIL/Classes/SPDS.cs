@@ -1,9 +1,7 @@
 #region USING
 
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Authentication;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.ModulesDevelopment;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +42,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 
 		[PartNumber("QN9376DD")]
 		[FieldBinding("CODICE___TXC", null, true, true, "Codice")]
-		[FieldRuleString(0, 50, null)]
+		[FieldRuleString(0, 50, null, false)]
 		public string CODICE_TXC;
 
 		[PartNumber("XN7366YD")]
@@ -69,6 +67,19 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 		[FieldBinding("UNITAMIS_TXG", null, true, true, "Unità di Misura")]
 		[FieldRuleString("TXG")]
 		public string UNITAMIS_TXG;
+
+		/// <summary>
+		/// Values of TIPO_ING.
+		/// </summary>
+		public enum Tipo
+		{
+			Testo = 1,
+			Intero = 2,
+			Importo = 3,
+			Percentuale = 4,
+			SiNo = 5,
+			File = 6
+		}
 
 		[PartNumber("YN4366YD")]
 		[FieldBinding("TIPO_____ING", null, true, true, "Tipo")]
@@ -308,7 +319,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				tmpSPDS.IDSPDSRF_UID = IDSPDSRF_UID;
 				tmpSPDS.IDSPDSDD_UID = IDSPDSDD_UID;
 				tmpSPDS.IDGRUPPO_UID = theIdGruppo;
-				if (tmpSPDS.Create(out theErrorMessage) != FunctionReturnCodes.Successful) { throw new ErrorMessageException(theErrorMessage); }
+				if (tmpSPDS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 
 				// The progress manager is optional; one step is reported per field copied.
 				if (theProgressManager != null) { theProgressManager.ProgressAndContinue(); }
@@ -348,7 +359,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 					tmpSPDS.IDSPDSDD_UID = null;
 					// UpdateRaw takes no transaction, unlike the Read above, so these updates are
 					// not bound to theSqlTransaction passed in.
-					if (tmpSPDS.UpdateRaw(out theErrorMessage) != FunctionReturnCodes.Successful)
+					if (tmpSPDS.UpdateRaw(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -365,7 +376,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 					tmpSPDS = new SPDS();
 					tmpSPDS.LoadFromDataRow(tmpRow);
 					tmpSPDS.IDSPDSRF_UID = null;
-					if (tmpSPDS.UpdateRaw(out theErrorMessage) != FunctionReturnCodes.Successful)
+					if (tmpSPDS.UpdateRaw(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

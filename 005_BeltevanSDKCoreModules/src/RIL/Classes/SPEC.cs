@@ -11,54 +11,54 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 	/// (RILE), and both must exist before the row can be created.
 	/// </summary>
 	[ModelNumber("MSTMDL-PRJ-ERP-RIL-SPEC")]
-	[TableBinding(Name="MDL_RIL_SPEC")]
+	[TableBinding("MDL_RIL_SPEC")]
 	public class SPEC : BoundEntity
 	{
-		[FieldBinding(Name="IDSPDS___UID", Nullable=false, PrimaryKey=false, Description="Id Specifica descrittiva del Gruppo della Sezione del Questionario")]
+		[FieldBinding("IDSPDS___UID", "Id Specifica descrittiva del Gruppo della Sezione del Questionario")]
 		[FieldRuleString("UID", true)]
 		[ParentBinding(typeof(SPDS))]
 		[PartNumber("AN8366ZD")]
 		public string IDSPDS_UID;
 
 
-		[FieldBinding(Name="IDRILEV__UID", Nullable=false, PrimaryKey=false, Description="Id Rilevazione del Questionario")]
+		[FieldBinding("IDRILEV__UID", "Id Rilevazione del Questionario")]
 		[FieldRuleString("UID", true)]
 		[ParentBinding(typeof(RILE))]
 		[PartNumber("AN7366ZD")]
 		public string IDRILEV_UID;
 
 
-		[FieldBinding(Name="VALFILE__UID", Nullable=true, PrimaryKey=true, Description="Valore File")]
+		[FieldBinding("VALFILE__UID", "Valore File")]
 		[FieldRuleString("UID", false)]
 		[PartNumber("AN1366ZD")]
 		public string VALFILE_UID;
 
 
-		[FieldBinding(Name="VALPERC__NMC", Nullable=true, PrimaryKey=true, Description="Valore Percentuale")]
+		[FieldBinding("VALPERC__NMC", "Valore Percentuale")]
 		[FieldRuleNumeric(0, 100, 2, 0)]
 		[PartNumber("AN4366ZD")]
 		public decimal VALPERC_NMC;
 
 
-		[FieldBinding(Name="VALIMPOR_IMP", Nullable=true, PrimaryKey=true, Description="Valore Importo")]
+		[FieldBinding("VALIMPOR_IMP", "Valore Importo")]
 		[FieldRuleNumeric("IMP", 0)]
 		[PartNumber("AN2366ZD")]
 		public decimal VALIMPOR_IMP;
 
 
-		[FieldBinding(Name="VALINTER_ING", Nullable=true, PrimaryKey=true, Description="Valore Intero")]
+		[FieldBinding("VALINTER_ING", "Valore Intero")]
 		[FieldRuleNumeric("ING", 0)]
 		[PartNumber("AN3366ZD")]
 		public long VALINTER_ING;
 
 
-		[FieldBinding(Name="VALSINO__SNG", Nullable=true, PrimaryKey=true, Description="Valore Si/No")]
+		[FieldBinding("VALSINO__SNG", "Valore Si/No")]
 		[FieldRuleBoolean("SNG", false)]
 		[PartNumber("AN5366ZD")]
 		public bool VALSINO_SNG;
 
 
-		[FieldBinding(Name="VALTESTO_TXX", Nullable=true, PrimaryKey=true, Description="Valore Testo")]
+		[FieldBinding("VALTESTO_TXX", "Valore Testo")]
 		[FieldRuleString("TXX", false)]
 		[PartNumber("AN6366ZD")]
 		public string VALTESTO_TXX;
@@ -68,13 +68,13 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 		/// Not Applicable and Not Available may never both be true. Both the create and update
 		/// hooks reject that combination.
 		/// </summary>
-		[FieldBinding(Name="NOTAPPLI_SNG", Nullable=true, PrimaryKey=true, Description="Non Applicabile")]
+		[FieldBinding("NOTAPPLI_SNG", "Non Applicabile")]
 		[FieldRuleBoolean("SNG", false)]
 		[PartNumber("SN1376DD")]
 		public bool NOTAPPLI_SNG;
 
 
-		[FieldBinding(Name="NOTAVAIL_SNG", Nullable=true, PrimaryKey=true, Description="Non Disponibile")]
+		[FieldBinding("NOTAVAIL_SNG", "Non Disponibile")]
 		[FieldRuleBoolean("SNG", false)]
 		[PartNumber("SN2376DD")]
 		public bool NOTAVAIL_SNG;

@@ -7,31 +7,13 @@ using Io = System.IO;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Logger;
-using Beltevan.SDK.Core.Platform.Security;
 using Mds = Beltevan.SDK.Core.Modules.DMS.Queries;
-using Mss = Beltevan.SDK.Core.Modules.SEC.Queries;
-using Msi = Beltevan.SDK.Core.Modules.ISS.Queries;
-using Msr = Beltevan.SDK.Core.Modules.SRC.Queries;
-using Mus = Beltevan.SDK.Core.Modules.UPD.Queries;
-using Fw = Beltevan.SDK.Core.FrameWork.BTLN;
 using Em = Beltevan.SDK.Core.Modules.SEC.Classes;
-using Fe = Beltevan.SDK.Core.Modules.BCE.Classes;
 using Fc = Beltevan.SDK.Core.Modules.CMS.Classes;
 using Fd = Beltevan.SDK.Core.Modules.DMS.Classes;
-using Fi = Beltevan.SDK.Core.Modules.ISS.Classes;
 using Fs = Beltevan.SDK.Core.Modules.WKF.Classes;
-using Fr = Beltevan.SDK.Core.Modules.SRC.Classes;
-using Fu = Beltevan.SDK.Core.Modules.UPD.Classes;
-using Fa = Beltevan.SDK.Core.Modules.ARC.Classes;
-using Fo = Beltevan.SDK.Core.Modules.OCR.Classes;
-using Fp = Beltevan.SDK.Core.Modules.BPM.Classes;
-using Cs = Beltevan.SDK.Core.Platform.Cloud.Commons;
-
 namespace Beltevan.SDK.Core.Modules.SEC.Classes
 {
-    [TableBinding("SYS_SEC_RECO", false, true, false)]
-    [ModelNumber("MSTSYS-PRJ-ERP-SEC-RECO")]
     public partial class RECO : BoundEntity
     {
         private bool GetEntityNode(SqlTransaction theSqlTransaction, Beltevan.SDK.Core.Modules.ARC.Classes.PLCY thePLCY, XmlDocument theXmlDocument, XmlNode theMapXmlNode, out XmlNode theXmlNodeEntity, ref SortedList theListFilesToSave, out ErrorMessage theErrorMessage)
@@ -791,11 +773,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                     // Scrittura dei Campi
                     // UniqueConstraints
-                    List<UniqueConstraint> aConstraintPartNumbersList = aBoundEntity.BindingFigures.GetUniqueConstraints();
+                    List<UniqueConstraintAttribute> aConstraintPartNumbersList = aBoundEntity.BindingFigures.GetUniqueConstraints();
 
                     if (aConstraintPartNumbersList != null && aConstraintPartNumbersList.Count > 0)
                     {
-                        foreach (UniqueConstraint aUniqueConstraint in aConstraintPartNumbersList)
+                        foreach (UniqueConstraintAttribute aUniqueConstraint in aConstraintPartNumbersList)
                         {
                             string aConstraintPartNumber = aUniqueConstraint.ConstraintPartNumber;
                             string aConstraintName = aUniqueConstraint.ConstraintName;

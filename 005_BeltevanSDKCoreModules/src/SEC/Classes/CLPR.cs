@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Web;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Queries;
 
 namespace Beltevan.SDK.Core.Modules.SEC.Classes

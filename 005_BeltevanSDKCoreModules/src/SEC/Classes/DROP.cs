@@ -6,11 +6,8 @@ using System.Security.Policy;
 using System.Web;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Queries;
-using Beltevan.SDK.Core.Modules.SEM.Classes;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Utilities;
 
 namespace Beltevan.SDK.Core.Modules.SEC.Classes
 {
@@ -124,7 +121,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         if (theDataRow.Table.Columns.Count >= 9) { DATA09_TXX = theDataRow[8].ToString(); }
         if (theDataRow.Table.Columns.Count >= 10) { DATA10_TXX = theDataRow[9].ToString(); }
 
-        if (Create(theSqlTransaction, out theErrorMessage) != DataDriverResults.Success) { throw new ErrorMessageException(theErrorMessage); }
+        if (Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 
         return true;
       }

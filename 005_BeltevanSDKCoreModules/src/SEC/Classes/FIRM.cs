@@ -275,12 +275,12 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // because the signing folder is resolved only at that time.
                     this.FILEPATH_TXG = null; // evaluated later, during preparation
 
-                    if (Create(sqlTransactionLocal, out errorMessageLocal) != Errors.NoError)
+                    if (Create(sqlTransactionLocal, out errorMessageLocal) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
 
-                    if (SetNativeStatus("INPRE", sqlTransactionLocal, null, null, out errorMessageLocal) != Errors.NoError)
+                    if (SetNativeStatus("INPRE", sqlTransactionLocal, null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
@@ -389,7 +389,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     {
                         // This call passes no transaction, unlike the creation path, so
                         // FILEPATH_TXG is saved together with the status change.
-                        if (SetNativeStatus("ATTES", null, null, out errorMessageLocal) != Errors.NoError)
+                        if (SetNativeStatus("ATTES", null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(errorMessageLocal);
                         }
@@ -415,7 +415,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // Any failure during preparation moves the request to PREER, which is the
                     // failure transition allowed from INPRE. If that status change fails too, its
                     // error replaces the original one.
-                    if (SetNativeStatus("PREER", null, null, out errorMessageLocal) != Errors.NoError)
+                    if (SetNativeStatus("PREER", null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
@@ -550,12 +550,12 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                     this.FILEPATH_TXG = pathDestinationFile;
 
-                    if (Create(theSqlTransaction, out errorMessageLocal) != Errors.NoError)
+                    if (Create(theSqlTransaction, out errorMessageLocal) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
 
-                    if (SetNativeStatus("ATTES", theSqlTransaction, null, null, out errorMessageLocal) != Errors.NoError)
+                    if (SetNativeStatus("ATTES", theSqlTransaction, null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
@@ -612,7 +612,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     throw new ErrorMessageException(new ErrorMessage("File firmato non raggiungibile", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                 }
 
-                if (SetNativeStatus("FIRMA", null, null, out errorMessageLocal) != Errors.NoError)
+                if (SetNativeStatus("FIRMA", null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                 {
                     throw new ErrorMessageException(errorMessageLocal);
                 }
@@ -641,7 +641,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
             {
                 ErrorMessage errorMessageLocal = null;
 
-                if (SetNativeStatus("SCADU", null, null, out errorMessageLocal) != Errors.NoError)
+                if (SetNativeStatus("SCADU", null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                 {
                     throw new ErrorMessageException(errorMessageLocal);
                 }
@@ -746,7 +746,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         dmFptr.CMPONOME_TXC = this.DESTCMPO_TXC;
                     }
 
-                    if (dmFptr.Create(sqlTransactionLocal, out errorMessageLocal) != Errors.NoError)
+                    if (dmFptr.Create(sqlTransactionLocal, out errorMessageLocal) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
@@ -757,7 +757,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     {
                         boundEntityDest.BindingFigures.SetFieldValue(this.DESTCMPO_TXC, dmFptr.ID_RGD);
 
-                        if (boundEntityDest.Update(sqlTransactionLocal, out errorMessageLocal) != Errors.NoError)
+                        if (boundEntityDest.Update(sqlTransactionLocal, out errorMessageLocal) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(errorMessageLocal);
                         }
@@ -765,7 +765,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                     if (this.DESTSTNT_TXC != null)
                     {
-                        if (boundEntityDest.SetNativeStatus(this.DESTSTNT_TXC, sqlTransactionLocal, null, null, out errorMessageLocal) != Errors.NoError)
+                        if (boundEntityDest.SetNativeStatus(this.DESTSTNT_TXC, sqlTransactionLocal, null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(errorMessageLocal);
                         }
@@ -783,7 +783,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                             IDRECO_UID = dmReco.ID_RGD,
                             IDSTTO_UID = stto.ID_RGD,
                             IDSTTOPR_UID = dmReco.IDSTTOUL_UID
-                        }.Create(sqlTransactionLocal, out errorMessageLocal) != Errors.NoError)
+                        }.Create(sqlTransactionLocal, out errorMessageLocal) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(errorMessageLocal);
                         }
@@ -793,7 +793,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // the same write as JOIND.
                     this.IDFPTROU_UID = dmFptr.ID_RGD;
 
-                    if (SetNativeStatus("JOIND", sqlTransactionLocal, null, null, out errorMessageLocal) != Errors.NoError)
+                    if (SetNativeStatus("JOIND", sqlTransactionLocal, null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }
@@ -821,7 +821,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // record and the request moves to JOINE, so the method still returns true.
                     // Only a failure to record JOINE itself makes it return false.
                     this.JOINERR_TXX = exp is ErrorMessageException ? ((ErrorMessageException)exp).ErrorMessage.Message : exp.Message;
-                    if (SetNativeStatus("JOINE", null, null, out errorMessageLocal) != Errors.NoError)
+                    if (SetNativeStatus("JOINE", null, null, out errorMessageLocal) != BoundEntity.SetNativeStatusResult.Success)
                     {
                         throw new ErrorMessageException(errorMessageLocal);
                     }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Queries;
 
 namespace Beltevan.SDK.Core.Modules.SEC.Classes

@@ -116,7 +116,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // OnBeforeCreate for that purpose. An existing record is updated directly.
                     if (!RequireCreate())
                     {
-                        if (Update(m_SqlTransaction, out theErrorMessage) != UPDATE_RESULT.RecordUpdated)
+                        if (Update(m_SqlTransaction, out theErrorMessage) != UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -323,7 +323,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         TESTO_TXX = m_TestoMail
                     };
 
-                    if (m_MESS.Create(m_SqlTransaction, out theErrorMessage) != CREATE_RESULT.RecordCreated)
+                    if (m_MESS.Create(m_SqlTransaction, out theErrorMessage) != CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -331,7 +331,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     //Metto il messaggio di posta immediatamente in elaborazione
                     m_MESS.STATO_TXC = "READY";
 
-                    if (m_MESS.Update(m_SqlTransaction, out theErrorMessage) != UPDATE_RESULT.RecordUpdated)
+                    if (m_MESS.Update(m_SqlTransaction, out theErrorMessage) != UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -631,7 +631,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                             //Segno il token come utilizzato
                             m_OTPA.JOINDATA_DTC = m_Now.Value;
 
-                            if (m_OTPA.Update(m_SqlTransaction, out theErrorMessage) != UPDATE_RESULT.RecordUpdated)
+                            if (m_OTPA.Update(m_SqlTransaction, out theErrorMessage) != UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -876,7 +876,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         m_OTPA.JOINDATA_DTC = m_Now;
                     }
 
-                    if (m_OTPA.Update(m_SqlTransaction, out theErrorMessage) != UPDATE_RESULT.RecordUpdated)
+                    if (m_OTPA.Update(m_SqlTransaction, out theErrorMessage) != UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

@@ -247,7 +247,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         IDOTPT_UID = this.ID_RGD
                                 };
 
-                                if (aOTPC.Create(theSqlTransaction, out aErrorMessage) != HttpStatusCodes.Status201Created)
+                                if (aOTPC.Create(theSqlTransaction, out aErrorMessage) != CreateResult.Success)
                                 {
                                         throw new ErrorMessageException(aErrorMessage);
                                 }
@@ -331,7 +331,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         // UpdateRaw then writes it.
                                         TEMPDATA_TXE = null;
 
-                                        if (this.UpdateRaw(theSqlTransaction, out aErrorMessage) != HttpStatusCodes.Status200OK)
+                                        if (this.UpdateRaw(theSqlTransaction, out aErrorMessage) != UpdateResult.Success)
                                         {
                                                 throw new ErrorMessageException(aErrorMessage);
                                         }
@@ -408,7 +408,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         // sending a sixth code.
                                         if (aOTPT.TRYCOUNT_ING >= 5)
                                         {
-                                                if (aOTPT.SetNativeStatus("ANNUL", aSqlTransaction, null, null, out aErrorMessage) != HttpStatusCodes.Status200OK)
+                                                if (aOTPT.SetNativeStatus("ANNUL", aSqlTransaction, null, null, out aErrorMessage) != SetNativeStatusResult.Success)
                                                 {
                                                         throw new ErrorMessageException(aErrorMessage);
                                                 }
@@ -437,7 +437,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                                 // code remains usable.
                                                 if (aOTPC.GetNativeStatusCode() == "CREAT")
                                                 {
-                                                        if (aOTPC.SetNativeStatus("ANNUL", aSqlTransaction, null, null, out aErrorMessage) != HttpStatusCodes.Status200OK)
+                                                        if (aOTPC.SetNativeStatus("ANNUL", aSqlTransaction, null, null, out aErrorMessage) != SetNativeStatusResult.Success)
                                                         {
                                                                 throw new ErrorMessageException(aErrorMessage);
                                                         }
@@ -459,7 +459,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         aOTPC.CANALE_TXC = aOTPT.CANALE_TXC;
                                         aOTPC.IDOTPT_UID = aOTPT.ID_RGD;
 
-                                        if (aOTPC.Create(aSqlTransaction, out aErrorMessage) != HttpStatusCodes.Status201Created)
+                                        if (aOTPC.Create(aSqlTransaction, out aErrorMessage) != CreateResult.Success)
                                         {
                                                 throw new ErrorMessageException(aErrorMessage);
                                         }
@@ -469,7 +469,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         // unchanged.
                                         aOTPT.TRYCOUNT_ING++;
 
-                                        if (aOTPT.Update(aSqlTransaction, out aErrorMessage) != HttpStatusCodes.Status200OK)
+                                        if (aOTPT.Update(aSqlTransaction, out aErrorMessage) != UpdateResult.Success)
                                         {
                                                 throw new ErrorMessageException(aErrorMessage);
                                         }

@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Xml;
-
 using Beltevan.SDK.Core.Modules.EML.Classes;
 using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
@@ -51,7 +49,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     throw new ErrorMessageException(new ErrorMessage("Record non trovato", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                 }
 
-                NOTI theNOTI = new NOTI();
+                WKF.Classes.NOTI theNOTI = new WKF.Classes.NOTI();
                 theNOTI.ID_RGD = theNINV.IDNOTIF_UID;
 
                 if (!theNOTI.Read(out theErrorMessage))

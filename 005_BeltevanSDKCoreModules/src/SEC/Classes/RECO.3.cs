@@ -4,83 +4,19 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
-using System.Web.Services;
 using System.Web;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using System.Security.Cryptography;
-using Taldaro.Common.Tools;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 
 namespace Beltevan.SDK.Core.Modules.SEC.Classes
 {
-	[Beltevan.SDK.Core.Platform.Data.TableBinding("SYS_SEC_RECO", false, true, false )]
-	[Beltevan.SDK.Core.Platform.Data.ModelNumber("MSTSYS-PRJ-ERP-SEC-RECO")]
-	public  class RECO : Beltevan.SDK.Core.Platform.Data.BoundEntity
+	public partial class RECO : Beltevan.SDK.Core.Platform.Data.BoundEntity
 	{
-		/// <summary>
-		///  Id Ultimo Stato effettivo assegnato
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("IDSTTOUL_UID", null, true, false, "Id Ultimo Stato effettivo assegnato" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("JN8376DD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "UID", false, null )]
-		[Beltevan.SDK.Core.Platform.Data.ParentBinding(typeof(Beltevan.SDK.Core.Modules.WKF.Classes.STTO))]
-		public  string IDSTTOUL_UID;
-		/// <summary>
-		///  Id Volume di Archiviazione
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("IDVOLU___UID", null, true, false, "Id Volume di Archiviazione" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("QN2396AD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "UID", false, null )]
-		[Beltevan.SDK.Core.Platform.Data.ParentBinding(typeof(Beltevan.SDK.Core.Modules.ARC.Classes.VOLU))]
-		public  string IDVOLU_UID;
-		/// <summary>
-		///  Id Record Archiviazione Envelope
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("IDARCENV_UID", null, true, false, "Id Record Archiviazione Envelope" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("QN4396AD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "UID", false, null )]
-		[Beltevan.SDK.Core.Platform.Data.ParentBinding(typeof(Beltevan.SDK.Core.Modules.SEC.Classes.RECO))]
-		public  string IDARCENV_UID;
-		/// <summary>
-		///  Id Policy di Archiviazione
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("IDPLCY___UID", null, true, false, "Id Policy di Archiviazione" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("QN7396AD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "UID", false, null )]
-		[Beltevan.SDK.Core.Platform.Data.ParentBinding(typeof(Beltevan.SDK.Core.Modules.ARC.Classes.PLCY))]
-		public  string IDPLCY_UID;
-		/// <summary>
-		///  Data Creazione Record
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("PN7366MD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleDate( "DTR", true, 0 )]
-		public  DateTime? REGDATA_DTR;
-		/// <summary>
-		///  Model Number della Scheda
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("SCHDMODN_TXG", null, false, false, "Model Number della Scheda" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("QN0366MD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "TXG", true, null )]
-		public  string SCHDMODN_TXG;
-		/// <summary>
-		///  Testo Summary Archiviazione
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("ARCSUMRY_TXX", null, true, false, "Testo Summary Archiviazione" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("QN5396AD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "TXX", false, null )]
-		public  string ARCSUMRY_TXX;
-		/// <summary>
-		///  Testo Errore Archiviazione
-		/// </summary>
-		[Beltevan.SDK.Core.Platform.Data.FieldBinding("ARCERROR_TXX", null, true, false, "Testo Errore Archiviazione" )]
-		[Beltevan.SDK.Core.Platform.Data.PartNumber("QN6396AD")]
-		[Beltevan.SDK.Core.Platform.Data.FieldRuleString( "TXX", false, null )]
-		public  string ARCERROR_TXX;
 		/// <summary>
 		/// Avanza del workflow
 		/// </summary>
@@ -190,7 +126,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					theSREC2.IDSTTO_UID = theStatusId;
 					theSREC2.NOTE_TXX = theNote;
 					theSREC2.MESALERT_TXX = theAlert;
-					if (theSREC2.Create(theTransaction, out theErrorMessage) != TransactionResult.Committed)
+					if (theSREC2.Create(theTransaction, out theErrorMessage) != CreateResult.Success)
 						throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
 					// Scores are saved only for the indicators read above; extra keys in theRanks
@@ -220,7 +156,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							theSqtr.SOGLNEG_ING = theQmct.SOGLNEG_ING;
 							theSqtr.VALMAX_ING = theQmct.VALMAX_ING;
 							theSqtr.VALORE_ING = theValue;
-							if (theSqtr.Create(theTransaction, out theErrorMessage) != TransactionResult.Committed)
+							if (theSqtr.Create(theTransaction, out theErrorMessage) != CreateResult.Success)
 								throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 						}
 					}
@@ -478,7 +414,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					// disk.
 					lenContent += theXmlDocument.OuterXml.Length;
 					theVOLU.DIMENS_ING = theVOLU.DIMENS_ING - lenContent;
-					if (theVOLU.Update(theTrans, out theErrorMessage) != TransactionResult.Committed)
+					if (theVOLU.Update(theTrans, out theErrorMessage) != UpdateResult.Success)
 						throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
 					//Azzero i campi di status del record
@@ -489,7 +425,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					// needed to read the volume above.
 					this.IDVOLU_UID = null;
 					this.IDPLCY_UID = null;
-					if (this.UpdateRaw(theTrans, out theErrorMessage) != TransactionResult.Committed)
+					if (this.UpdateRaw(theTrans, out theErrorMessage) != UpdateResult.Success)
 						throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
 					if (theTrans != null)

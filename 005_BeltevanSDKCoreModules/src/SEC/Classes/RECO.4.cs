@@ -7,8 +7,6 @@ using System.Security.Cryptography;
 using System.Xml;
 
 using Taldaro.SDK.Core;
-using Taldaro.SDK.Core.Bitwise;
-
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 
@@ -17,8 +15,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
     #region RECO
     /// <summary>Descrive la struttura dati dell'entità 'RECO'.
     /// </summary>
-    [TableBindingAttribute("SYS_SEC_RECO", false, true, false), ModelNumberAttribute("MSTSYS-PRJ-ERP-SEC-RECO")]
-    public class RECO : BoundEntity
+    public partial class RECO : BoundEntity
     {
         #region METODI CUSTOM
 

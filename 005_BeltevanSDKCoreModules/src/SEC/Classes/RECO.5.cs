@@ -48,7 +48,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 						IDARCENV_UID = null;
 						ARCSUMRY_TXX = null;
 						ARCERROR_TXX = theErrorMessage.Message;
-						if (UpdateRaw(vSqlTransaction, out theErrorMessage) != EffectiveUpdate.Yes) throw new ErrorMessageException(theErrorMessage);
+						if (UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 					}
 					else
 					{
@@ -117,7 +117,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 								{
 									vTHRDProgressivoReference.IDSRECCR_UID = null;
 									vTHRDProgressivoReference.IDSRECUL_UID = null;
-									if (vTHRDProgressivoReference.UpdateRaw(vSqlTransaction, out theErrorMessage) != EffectiveUpdate.Yes)
+									if (vTHRDProgressivoReference.UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateResult.Success)
 										throw new ErrorMessageException(theErrorMessage);
 									SREC vSREC = new SREC();
 									if (!vSREC.Delete(vSqlTransaction, new ParentReference(vProgressivoReference, "IDRECO___UID"), out theErrorMessage))
@@ -159,7 +159,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 											vProgressivoReference.IDARCENV_UID = vIdMaster;
 											vProgressivoReference.IDVOLU_UID = vUIDFile;
 											vProgressivoReference.IDPLCY_UID = thePLCY.ID_RGD;
-											if (vProgressivoReference.UpdateRaw(vSqlTransaction, out theErrorMessage) != EffectiveUpdate.Yes)
+											if (vProgressivoReference.UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateResult.Success)
 												throw new ErrorMessageException(theErrorMessage);
 										}
 										else
@@ -186,7 +186,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 						IDARCENV_UID = null; //L'Entity Master non ha Envelope esterno
 						IDVOLU_UID = vUIDFile;
 						IDPLCY_UID = thePLCY.ID_RGD;
-						if (UpdateRaw(vSqlTransaction, out theErrorMessage) != EffectiveUpdate.Yes) throw new ErrorMessageException(theErrorMessage);
+						if (UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 					}
 					//Commit Transazione
 					if (vSqlTransaction != null) SqlServerDriver.CommitTransaction(vSqlTransaction);

@@ -1,14 +1,7 @@
-using Beltevan.SDK.Core.Modules.ACT.Classes;
 using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Modules.CMS.Queries;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Queries;
-using Beltevan.SDK.Core.Modules.IMP.Classes;
-using Beltevan.SDK.Core.Modules.PLM.Classes;
-using Beltevan.SDK.Core.Modules.PLM.Detectors;
-using Beltevan.SDK.Core.Modules.SEC.Detectors;
-using Beltevan.SDK.Core.Modules.SEC.Methods;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
@@ -203,7 +196,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     theFILEsTotalBytesDimensions += lFILE.DIMENS_ING;
 
                     lFPTR.IDFILE_UID = lFILE.ID_RGD;
-                    if (lFPTR.CreateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.RawCommandResult.Done)
+                    if (lFPTR.CreateRaw(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
                     { throw new ErrorMessageException(theErrorMessage); }
                 }
                 else
@@ -212,7 +205,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // increased for files already stored.
                     lFPTR.IDFILE_UID = lFile_Id;
 
-                    if (lFPTR.CreateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.RawCommandResult.Done)
+                    if (lFPTR.CreateRaw(theSqlTransaction, out theErrorMessage) != CreateResult.Success)
                     { throw new ErrorMessageException(theErrorMessage); }
                 }
 

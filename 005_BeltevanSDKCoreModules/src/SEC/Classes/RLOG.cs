@@ -1,11 +1,4 @@
-using Beltevan.SDK.Core.Modules.ACT.Methods;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Modules.CMS.Methods;
-using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.DMS.Queries;
-using Beltevan.SDK.Core.Modules.SEC.Methods;
-using Beltevan.SDK.Core.Modules.UTL.Classes;
-using Beltevan.SDK.Core.Modules.UTL.Methods;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System;

@@ -16,18 +16,18 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
     [ModelNumber("MSTSYS-PRJ-ERP-SEC-GRUP")]
 	public class GRUP : BoundEntity
 	{
-        [FieldBinding("IDINFO___UID", NOMEDB_FIELD: "Id Informativa Privacy")]
+        [FieldBinding("IDINFO___UID", "Id Informativa Privacy")]
         [FieldRuleString("UID", false)]
         [ParentBinding(typeof(INFO))]
         [PartNumber("SN8376FD")]
         public string IDINFO_UID;
 
-        [FieldBinding("NOME_____TXG", NOMEDB_FIELD: "Nome")]
+        [FieldBinding("NOME_____TXG", "Nome")]
         [FieldRuleString("TXG", true)]
         [PartNumber("KN2356YD")]
         public string NOME_TXG;
 
-        [FieldBinding("DESCR____TXG", NOMEDB_FIELD: "Descrizione")]
+        [FieldBinding("DESCR____TXG", "Descrizione")]
         [FieldRuleString("TXG", false)]
         [PartNumber("KN3356YD")]
         public string DESCR_TXG;
@@ -35,7 +35,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         /// <summary>
         /// Member limit, stored as a non-negative integer per its numeric rule with minimum 0.
         /// </summary>
-        [FieldBinding("MAXCOMP__ING", NOMEDB_FIELD: "Numero massimo componenti")]
+        [FieldBinding("MAXCOMP__ING", "Numero massimo componenti")]
         [FieldRuleNumeric("ING", 0D)]
         [PartNumber("UN9396QD")]
         public long MAXCOMP_ING;

@@ -14,7 +14,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         public static String BELTEVAN_RECORD_CLASS_DELETE_RIGHT_ID = "a07eba9f-2c8a-4411-9cf8-d6627be3341f";
         public static String BELTEVAN_RECORD_CLASS_READ_RIGHT_ID = "770ef03c-dafd-4909-99be-ee43da206d0a";
 
-        [FieldBinding("NOME_____TXG", NOMEDB_FIELD: "Nome")]
+        [FieldBinding("NOME_____TXG", "Nome")]
         [FieldRuleString("TXG", true)]
         [PartNumber("LN7356YD")]
         public String NOME_TXG;
@@ -27,7 +27,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         /// <summary>
         /// System flag shown in the summary text as "(di Sistema)" or "(non di Sistema)".
         /// </summary>
-        [FieldBinding("SISTEMA__SNG", NOMEDB_FIELD: "Classe oggetto di sistema")]
+        [FieldBinding("SISTEMA__SNG", "Classe oggetto di sistema")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("LN9356YD")]
         public Boolean SISTEMA_SNG;

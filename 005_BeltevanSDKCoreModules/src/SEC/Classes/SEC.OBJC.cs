@@ -13,23 +13,23 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         [FieldRuleDate("DTR", true, 0)]
         [PartNumber("MN2356YD")]
         public DateTime? DATACREA_DTR;
-        [FieldBinding("CODICE___TXG", NOMEDB_FIELD: "Codice", BROWSABLE_FIELD: false)]
+        [FieldBinding("CODICE___TXG", "Codice")]
         [FieldRuleString("TXG", true)]
         [PartNumber("MN3356YD")]
         public String CODICE_TXG;
 
-        [FieldBinding("IDCLASSE_UID", NOMEDB_FIELD: "Classe")]
+        [FieldBinding("IDCLASSE_UID", "Classe")]
         [FieldRuleString("UID", true)]
         [ParentBinding(typeof(OBCL))]
         [PartNumber("MN4356YD")]
         public String IDCLASSE_UID;
 
-        [FieldBinding("SISTEMA__SNG", NOMEDB_FIELD: "Oggetto di sistema")]
+        [FieldBinding("SISTEMA__SNG", "Oggetto di sistema")]
         [FieldRuleBoolean("SNG", false)]
         [PartNumber("MN5356YD")]
         public Boolean SISTEMA_SNG;
 
-        [FieldBinding("DESCR____TXG", NOMEDB_FIELD: "Descrizione")]
+        [FieldBinding("DESCR____TXG", "Descrizione")]
         [FieldRuleString("TXG", false)]
         [PartNumber("ON1356YD")]
         public String DESCR_TXG;

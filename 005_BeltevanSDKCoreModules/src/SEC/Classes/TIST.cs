@@ -5,7 +5,6 @@ using System.Net;
 using System.Web;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.SYS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Queries;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.Cms;
@@ -26,7 +25,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
     [FieldRuleString("UID", true, null)]
     public string IDTSPR_UID;
     [PartNumber("QN2396ND")]
-    [ParentBinding(typeof(Modules.SYS.Classes.USER))]
+    [ParentBinding(typeof(Modules.SEC.Classes.USER))]
     [FieldBinding("IDUSER___UID", null, false, false, "Id Utente richiedente")]
     [FieldRuleString("UID", false, null)]
     public string IDUSER_UID;
@@ -158,7 +157,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
           theTIST.SERIAL_TXG = lTspResp.TimeStampToken.TimeStampInfo.SerialNumber.ToString();
 
           ErrorMessage lErrMsg;
-          if (theTIST.Create(out lErrMsg) != DataDriverResults.Success)
+          if (theTIST.Create(out lErrMsg) != BoundEntity.CreateResult.Success)
           {
             throw new ErrorMessageException(lErrMsg);
           }
@@ -215,7 +214,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         theTIST.SERIAL_TXG = lReadTST_SERIAL_TXG;
 
         ErrorMessage lErrMsg;
-        if (theTIST.Create(out lErrMsg) != DataDriverResults.Success)
+        if (theTIST.Create(out lErrMsg) != BoundEntity.CreateResult.Success)
         {
           throw new ErrorMessageException(lErrMsg);
         }

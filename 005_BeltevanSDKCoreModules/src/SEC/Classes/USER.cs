@@ -27,15 +27,15 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
     [PartNumber("NN9356YD")]
     public bool SISTEMA_SNG;
     [FieldBinding("PASSWORD_TXG", null, true, true, "Password")]
-    [FieldRuleString(true)]
+    [FieldRuleString("TXG", true)]
     [PartNumber("JN2356YD")]
     public string PASSWORD_TXG;
     [FieldBinding("PASSCREA_DTC", "GETDATE()", true, false, "Data password")]
-    [FieldRuleDate(true, true)]
+    [FieldRuleDate("DTC", true, 0)]
     [PartNumber("JN4356YD")]
     public DateTime? PASSCREA_DTC;
     [FieldBinding("USERNAME_TXG", null, false, true, "Username")]
-    [FieldRuleString(true)]
+    [FieldRuleString("TXG", true)]
     [PartNumber("JN1356YD")]
     public string USERNAME_TXG;
     [FieldBinding("ISLOCKED_SNG", null, true, true, "Utente bloccato")]
@@ -67,7 +67,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
     [PartNumber("TN6376FD")]
     public bool PWDNEXP_SNG;
     [FieldBinding("FULLNAME_TXG", null, true, true, "Nome completo")]
-    [FieldRuleString(true)]
+    [FieldRuleString("TXG", true)]
     [PartNumber("JN7356YD")]
     public string FULLNAME_TXG;
     [FieldBinding("EMAIL____EML", null, true, true, "Email")]
@@ -289,7 +289,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
               user.LASTPWD2_TXG = user.LASTPWD1_TXG;
               user.LASTPWD1_TXG = user.PASSWORD_TXG;
               user.PASSWORD_TXG = CreatePassword(theNewPassword);
-              if (user.Update(out theErrorMessage) != USER.UpdateResultTypes.Updated)
+              if (user.Update(out theErrorMessage) != UpdateResult.Success)
                 throw new ErrorMessageException(theErrorMessage);
 
               PASSCREA_DTC = user.PASSCREA_DTC;
@@ -349,7 +349,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
           }
           user.PASSWORD_TXG = CreatePassword(theNewPassword);
           user.CHANGEPW_SNG = theSetChangePasswordNextLogin;
-          if (user.Update(out theErrorMessage) != USER.UpdateResultTypes.Updated)
+          if (user.Update(out theErrorMessage) != UpdateResult.Success)
             throw new ErrorMessageException(theErrorMessage);
 
           PASSCREA_DTC = user.PASSCREA_DTC;
@@ -494,11 +494,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
           STATO_TXC = null,
           IDENTITY_UID = ID_RGD, 
         };
-        if (Message.Create(out theErrorMessage) != MESS.CreateResultTypes.Created)
+        if (Message.Create(out theErrorMessage) != CreateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
 
         Message.STATO_TXC = "READY";
-        if (Message.Update(out theErrorMessage) != MESS.UpdateResultTypes.Updated)
+        if (Message.Update(out theErrorMessage) != UpdateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
 
         return true;
@@ -558,7 +558,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
             throw new ErrorMessageException(theErrorMessage);
 
           user.PIN_TXG = CreatePIN(theNewPIN);
-          if (user.Update(out theErrorMessage) != USER.UpdateResultTypes.Updated)
+          if (user.Update(out theErrorMessage) != UpdateResult.Success)
             throw new ErrorMessageException(theErrorMessage);
 
           PIN_TXG = user.PIN_TXG;
@@ -620,11 +620,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         Message.PRIORITA_NMC = 5;
         Message.STATO_TXC = null;
         Message.IDENTITY_UID = ID_RGD;
-        if (Message.Create(out theErrorMessage) != MESS.CreateResultTypes.Created)
+        if (Message.Create(out theErrorMessage) != CreateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
 
         Message.STATO_TXC = "READY";
-        if (Message.Update(out theErrorMessage) != MESS.UpdateResultTypes.Updated)
+        if (Message.Update(out theErrorMessage) != UpdateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
 
         return true;

@@ -3,8 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
-using Beltevan.SDK.Core.Modules.BAS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
@@ -13,28 +11,28 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 	/// <summary>
 	///Rappresenta l'Entity, appartenente al Modulo <i>Dati Personali</i> (<b>SEG</b>), che definisce l'aggancio tra un Gruppo e un Contatto
 	///</summary>
-	[TableBinding(theTableName: "MDL_SEG_CNGR")]
-	[ModelNumber(theModelNumber: "MSTMDL-PRJ-ERP-SEG-CNGR")]
+	[TableBinding("MDL_SEG_CNGR")]
+	[ModelNumber("MSTMDL-PRJ-ERP-SEG-CNGR")]
 	[UniqueConstraint(theNumericCode: "GN9376KD", theNote: "Univocità Gruppo - Contatto")]
 	public class CNGR : BoundEntity
 	{
 		/// <summary>
 		///Identificativo del gruppo
 		///</summary>
-		[FieldBinding(theFieldName: "GRUPID___UID", theFieldCaption: "Id Gruppo", theKeepOnTrim: false, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: true)]
-		[ParentBinding(theParentType: typeof(GRUP))]
-		[PartNumber(theCode: "VN4356WD")]
+		[FieldBinding("GRUPID___UID", null, false, true, "Id Gruppo")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(GRUP))]
+		[PartNumber("VN4356WD")]
 		[FieldUniqueConstraint(theConstraintNumericCode: "GN9376KD")]
 		public string GRUPID_UID;
 		
 		/// <summary>
 		///Identificativo del contatto
 		///</summary>
-		[FieldBinding(theFieldName: "CONTID___UID", theFieldCaption: "Id Contatto", theKeepOnTrim: false, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: true)]
-		[ParentBinding(theParentType: typeof(CONT))]
-		[PartNumber(theCode: "UN9356WD")]
+		[FieldBinding("CONTID___UID", null, false, true, "Id Contatto")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(CONT))]
+		[PartNumber("UN9356WD")]
 		[FieldUniqueConstraint(theConstraintNumericCode: "GN9376KD")]
 		public string CONTID_UID;
 		
@@ -54,7 +52,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 			{
 				DataTable xDataTable = new DataTable();
 
-				if (!SqlServerDriver.ReadCustomTable(theQuery: new FINDCNGRBYCONTACTANDGROUPCODE { INPUT_CONTACTID = { Value = theContactId }, INPUT_GROUPCODE = { Value = theGroupCode } }, theSqlTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new FINDCNGRBYCONTACTANDGROUPCODE { INPUT_CONTACTID = { Value = theContactId }, INPUT_GROUPCODE = { Value = theGroupCode } }, theTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 
 				// Only exactly one row counts as a match; zero rows, or more than one, leave
 				// theCNGR null while still returning true, so callers must check theCNGR and not
@@ -93,7 +91,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				DataTable xDataTable = new DataTable();
 				// The group is resolved by its code first, because the link stores the group's own
 				// ID and not the code.
-				if (!SqlServerDriver.ReadCustomTable(theQuery: new GETGRUPPOBYCODICE { INPUT_CODICE = { Value = theGroupCode } }, theSqlTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new GETGRUPPOBYCODICE { INPUT_CODICE = { Value = theGroupCode } }, theTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 				// theCNGR stays null when the group code is unknown or the link already exists; in
 				// both cases the method still returns true, so null means nothing was created and
 				// not that an error occurred.
@@ -105,7 +103,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					xGRUP.LoadFromDataRow(theDataRow: xDataTable.Rows[0]);
 
 					xDataTable = new DataTable();
-					if (!SqlServerDriver.ReadCustomTable(theQuery: new GETCONTATTIGRUPPI { INPUT_ID_CONTATTO = { Value = theContactId }, INPUT_ID_GRUPPO = { Value = xGRUP.ID_RGD } }, theSqlTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+					if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new GETCONTATTIGRUPPI { INPUT_ID_CONTATTO = { Value = theContactId }, INPUT_ID_GRUPPO = { Value = xGRUP.ID_RGD } }, theTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 
 					// A link is only created when no row for this contact and group exists, which
 					// keeps the Gruppo - Contatto unique constraint from being hit on repeated
@@ -117,7 +115,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						theCNGR.GRUPID_UID = xGRUP.ID_RGD;
 						// The create runs in the caller's transaction, so a failure here is
 						// reported as false and leaves rollback to the caller.
-						if (theCNGR.Create(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+						if (theCNGR.Create(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage) != CreateResult.Success) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 					}
 				}
 

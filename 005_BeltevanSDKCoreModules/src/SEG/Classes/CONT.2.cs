@@ -1,4 +1,3 @@
-using Taldaro.Licence.Core;
 
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.DDB.Classes;
@@ -9,9 +8,6 @@ using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Code;
-using Beltevan.SDK.Core.Platform.Data.Inf;
-using Beltevan.SDK.Core.Platform.Diagnostics;
 
 using System;
 using System.Data.SqlClient;
@@ -201,7 +197,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
 					throw new ErrorMessageException(theErrorMessage);
 
 				USER USER = new USER();
-				USER.ID_RGD = SESS.ActiveSession.IDUSER_UID;
+				USER.ID_RGD = SEC.Classes.SESS.ActiveSession.IDUSER_UID;
 				if(!USER.Read(theSqlTransaction, out theErrorMessage))
 					throw new ErrorMessageException(theErrorMessage);
 
@@ -221,7 +217,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
 						throw new ErrorMessageException(new ErrorMessage("Non è possibile eliminare anagrafiche di persone fisiche membro di uno o più organi collegiali", ErrorMessage.ErrorMessageTypes.LogicalViolation));
 
 					DataTablePers = new DataTable();
-					PROC PROC = new PROC();
+					PRI.Classes.PROC PROC = new PRI.Classes.PROC();
 					if(!PROC.Read(new ParentReference(CON, "IDCONT___UID"), DataTablePers, theSqlTransaction, out theErrorMessage))
 						throw new ErrorMessageException(theErrorMessage);
 					if(DataTablePers.Rows.Count > 0)
@@ -297,8 +293,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
 					Beltevan.SDK.Core.Modules.EML.Classes.INVI INVI = new Beltevan.SDK.Core.Modules.EML.Classes.INVI();
 					INVI.LoadFromDataRow(Invito);
 					INVI.IDCONT_UID = null;
-					// UpdateRaw must return SuccessOutput. Any other output aborts the delete.
-					if(INVI.UpdateRaw(theSqlTransaction, out theErrorMessage) != Command.CommandOutput.SuccessOutput)
+					// An UpdateRaw that does not succeed aborts the delete.
+					if(INVI.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 				}
 

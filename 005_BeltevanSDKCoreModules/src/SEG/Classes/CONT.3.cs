@@ -304,7 +304,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                         // Create is expected to fill ID_RGD, which the employer link, groups,
                         // details and addresses use as the owner key afterwards.
-                        if (theCONT.Create(myTransaction, out theErrorMessage) != CONT.CreateResult.OK)
+                        if (theCONT.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -336,7 +336,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                             theCONTAzienda.IVAPART_IVA = null;   //Idem come sopra
                             theCONTAzienda.CODFISC_CFS = null;
 
-                            if (theCONTAzienda.Create(myTransaction, out theErrorMessage) != CONT.CreateResult.OK)
+                            if (theCONTAzienda.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -351,7 +351,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                             theRAPP.ID_RGD = null;
                             theRAPP.IDPRIVAT_UID = theCONT.ID_RGD;
                             theRAPP.IDAZIEND_UID = theCONTAzienda.ID_RGD;
-                            if (theRAPP.Create(myTransaction, out theErrorMessage) != RAPP.CreateResult.OK)
+                            if (theRAPP.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -372,7 +372,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                         // For a company row, the client code column is not copied into the new
                         // record.
-                        if (theCONTAzienda.Create(myTransaction, out theErrorMessage) != CONT.CreateResult.OK)
+                        if (theCONTAzienda.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -415,7 +415,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                                 theNuovoGruppo.IDINFO_UID = null;
                                 theNuovoGruppo.IDGRUPFH_UID = null;
 
-                                if (theNuovoGruppo.Create(myTransaction, out theErrorMessage) != GRUP.CreateResult.OK)
+                                if (theNuovoGruppo.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
@@ -431,7 +431,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                             // Each non-empty GRUPPO_CODICE_ column adds one link. Two columns with
                             // the same code produce two links to the same group.
-                            if (theRec.Create(myTransaction, out theErrorMessage) != CNGR.CreateResult.OK)
+                            if (theRec.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -536,7 +536,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                                     }
 
 
-                                    if (theDetCnt.Create(myTransaction, out theErrorMessage) != SDK.Core.Modules.DDB.Classes.CNTT.CreateResult.OK)
+                                    if (theDetCnt.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     {
                                         throw new ErrorMessageException(theErrorMessage);
                                     }
@@ -862,7 +862,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                                     theDetInd.COMUNE_CIT = varTheComune;
                                 }
 
-                                if (theDetInd.Create(myTransaction, out theErrorMessage) != SDK.Core.Modules.DDB.Classes.INDI.CreateResult.OK)
+                                if (theDetInd.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }

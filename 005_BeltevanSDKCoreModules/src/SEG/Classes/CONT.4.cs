@@ -8,13 +8,6 @@ using System.Collections.Generic;
 
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Configurations;
-using Beltevan.SDK.Core.Platform.Annotations;
-using Beltevan.SDK.Core.Platform.Controls.Views;
-using Beltevan.SDK.Core.Platform.Controls.Views.ViewFilters;
-using Beltevan.SDK.Core.Platform.Globalization;
-using Beltevan.SDK.Core.Platform.Messaging;
-using Beltevan.SDK.Core.Platform.System.Misc;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes

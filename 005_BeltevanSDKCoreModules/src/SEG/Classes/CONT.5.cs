@@ -10,9 +10,6 @@ using Beltevan.SDK.Core.Modules.DDB.Classes;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {
-	[ModelNumber("MSTMDL-PRJ-ERP-SEG-CONT")]
-	[TableBinding("MDL_SEG_CONT", false, true, false)]
-
 	public partial class CONT : BoundEntity
 	{
 		/// <summary>
@@ -70,7 +67,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						// can tell the call comes from this sync. It is cleared only when Create
 						// succeeds. On failure the exception skips the reset.
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -97,7 +94,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -124,7 +121,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -151,7 +148,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -181,7 +178,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -208,7 +205,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -237,7 +234,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -264,7 +261,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -291,7 +288,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -318,7 +315,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -345,7 +342,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -372,7 +369,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -399,7 +396,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						ourCONTHandleCNTT = true;
-						if (item.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -560,7 +557,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoEmail1Record.PECEMAIL_EML = EMAIL1_EML;
 								ourCONTHandleCNTT = true;
-								if (contattoEmail1Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoEmail1Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -581,7 +578,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoEmail1Record.IDTCON_UID = "6e33e618-c4ff-441f-ac3e-5c71b9525dd1";
 							contattoEmail1Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoEmail1Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoEmail1Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -616,7 +613,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoEmail2Record.PECEMAIL_EML = EMAIL2_EML;
 								ourCONTHandleCNTT = true;
-								if (contattoEmail2Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoEmail2Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -635,7 +632,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoEmail2Record.IDTCON_UID = "57f1ad2f-425f-4d3a-8259-da6586ba3245";
 							contattoEmail2Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoEmail2Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoEmail2Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -665,7 +662,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoEmail3Record.PECEMAIL_EML = EMAIL3_EML;
 								ourCONTHandleCNTT = true;
-								if (contattoEmail3Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoEmail3Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -684,7 +681,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoEmail3Record.IDTCON_UID = "9dfd1c46-a3bf-4a59-b1ef-36b0a7aeaf17";
 							contattoEmail3Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoEmail3Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoEmail3Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -716,7 +713,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoPecRecord.PECEMAIL_EML = PEC_EML;
 								ourCONTHandleCNTT = true;
-								if (contattoPecRecord.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoPecRecord.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -735,7 +732,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoPecRecord.IDTCON_UID = "306f7e83-0c21-4386-baf7-54a30556c638";
 							contattoPecRecord.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoPecRecord.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoPecRecord.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -766,7 +763,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoWEB1Record.WEB_TXG = WEB1_TXG;
 								ourCONTHandleCNTT = true;
-								if (contattoWEB1Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoWEB1Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -785,7 +782,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoWEB1Record.IDTCON_UID = "cf0ec828-c884-4718-ba4c-2538a25028fe";
 							contattoWEB1Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoWEB1Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoWEB1Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -815,7 +812,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoWEB2Record.WEB_TXG = WEB2_TXG;
 								ourCONTHandleCNTT = true;
-								if (contattoWEB2Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoWEB2Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -834,7 +831,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoWEB2Record.IDTCON_UID = "cb0063f6-093e-455a-81ad-b4daf5d8be41";
 							contattoWEB2Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoWEB2Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoWEB2Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -866,7 +863,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoTelefono1Record.TELEFONO_TEL = TELEF1_TEL;
 								ourCONTHandleCNTT = true;
-								if (contattoTelefono1Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoTelefono1Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -885,7 +882,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoTelefono1Record.IDTCON_UID = "fba6735c-c8e2-4295-9cb1-ab5ce7aeda10";
 							contattoTelefono1Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoTelefono1Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoTelefono1Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -915,7 +912,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoTelefono2Record.TELEFONO_TEL = TELEF2_TEL;
 								ourCONTHandleCNTT = true;
-								if (contattoTelefono2Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoTelefono2Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -935,7 +932,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoTelefono2Record.IDRECORD_UID = this.ID_RGD;
 
 							ourCONTHandleCNTT = true;
-							if (contattoTelefono2Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoTelefono2Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -965,7 +962,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoTelefono3Record.TELEFONO_TEL = TELEF3_TEL;
 								ourCONTHandleCNTT = true;
-								if (contattoTelefono3Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoTelefono3Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -984,7 +981,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoTelefono3Record.IDTCON_UID = "fa05b04b-12fc-48a7-8182-6a7d7ddbc06d";
 							contattoTelefono3Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoTelefono3Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoTelefono3Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1014,7 +1011,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoMobile1Record.TELEFONO_TEL = MOBILE1_CEL;
 								ourCONTHandleCNTT = true;
-								if (contattoMobile1Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoMobile1Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -1033,7 +1030,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoMobile1Record.IDTCON_UID = "79483161-e115-4e56-839d-fe1f3d57d8f6";
 							contattoMobile1Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoMobile1Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoMobile1Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1063,7 +1060,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoMobile2Record.TELEFONO_TEL = MOBILE2_CEL;
 								ourCONTHandleCNTT = true;
-								if (contattoMobile2Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoMobile2Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -1082,7 +1079,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoMobile2Record.IDTCON_UID = "4b1adc97-2f8a-4673-b372-749dc29f874a";
 							contattoMobile2Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoMobile2Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoMobile2Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1112,7 +1109,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoFax1Record.TELEFONO_TEL = FAX1_FAX;
 								ourCONTHandleCNTT = true;
-								if (contattoFax1Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoFax1Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -1131,7 +1128,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoFax1Record.IDTCON_UID = "430f3ead-e20e-4c61-8f25-8df25b397e1c";
 							contattoFax1Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoFax1Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoFax1Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1161,7 +1158,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							{
 								contattoFax2Record.TELEFONO_TEL = FAX2_FAX;
 								ourCONTHandleCNTT = true;
-								if (contattoFax2Record.Update(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+								if (contattoFax2Record.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -1180,7 +1177,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							contattoFax2Record.IDTCON_UID = "9ab7458c-a5b8-4ceb-a764-c25673f5cb6f";
 							contattoFax2Record.IDRECORD_UID = this.ID_RGD;
 							ourCONTHandleCNTT = true;
-							if (contattoFax2Record.Create(theSqlTransaction, out theErrorMessage) != ThreeState.Success)
+							if (contattoFax2Record.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}

@@ -11,82 +11,8 @@ using System.Data;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {
-    [TableBinding("MDL_SEG_CONT", false, true, false)]
-    [ModelNumber("MSTMDL-PRJ-ERP-SEG-CONT")]
-    public class CONT : BoundEntity
+    public partial class CONT : BoundEntity
     {
-        #region FIELDS
-
-        [FieldRuleString("IND", false, null)]
-        [FieldBinding("INDIR1___IND", null, true, true, "Indirizzo 1")]
-
-        [PartNumber("SN8356WD")]
-        public string INDIR1_IND;
-
-        [FieldRuleString("CIT", false, null)]
-        [FieldBinding("CITTA1___CIT", null, true, true, "Città 1")]
-
-        [PartNumber("TN0356WD")]
-        public string CITTA1_CIT;
-
-        [FieldRuleString("CAP", false, null)]
-        [FieldBinding("CAP1_____CAP", null, true, true, "CAP 1")]
-
-        [PartNumber("SN9356WD")]
-        public string CAP1_CAP;
-
-        [FieldRuleString("NZE", false, null)]
-        [FieldBinding("NAZIONE1_NZE", null, true, true, "Nazione 1")]
-
-        [PartNumber("TN2356WD")]
-        public string NAZIONE1_NZE;
-
-        [FieldRuleString("IND", false, null)]
-        [FieldBinding("INDIR2___IND", null, true, true, "Indirizzo 2")]
-
-        [PartNumber("TN3356WD")]
-        public string INDIR2_IND;
-
-        [FieldRuleString("CIT", false, null)]
-        [FieldBinding("CITTA2___CIT", null, true, true, "Città 2")]
-
-        [PartNumber("TN5356WD")]
-        public string CITTA2_CIT;
-
-        [FieldRuleString("CAP", false, null)]
-        [FieldBinding("CAP2_____CAP", null, true, true, "CAP 2")]
-
-        [PartNumber("TN4356WD")]
-        public string CAP2_CAP;
-
-        [FieldRuleString("NZE", false, null)]
-        [FieldBinding("NAZIONE2_NZE", null, true, true, "Nazione 2")]
-
-        [PartNumber("TN7356WD")]
-        public string NAZIONE2_NZE;
-
-        [FieldRuleString("UID", false, null)]
-        [FieldBinding("PROV1____UID", null, true, true, "Provincia 1")]
-        [ParentBinding(typeof(PRVN))]
-
-        [PartNumber("VN6356WD")]
-        public string PROV1_UID;
-
-        [FieldRuleString("UID", false, null)]
-        [FieldBinding("PROV2____UID", null, true, true, "Provincia 2")]
-        [ParentBinding(typeof(PRVN))]
-
-        [PartNumber("VN7356WD")]
-        public string PROV2_UID;
-
-        [FieldRuleString(0, 1, null, true, null)]
-        [FieldBinding("TIPO_____TXC", null, false, false, "Tipo Contatto")]
-
-        [PartNumber("RN0356WD")]
-        public string TIPO_TXC;
-
-        #endregion
-
         #region METHODS
 
         /// <summary>

@@ -14,9 +14,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
     /// <summary>
     /// MDL_SEG_CONT - BoundEntity
     /// </summary>
-    [TableBinding("MDL_SEG_CONT", false, true, false)]
-    [ModelNumber("MSTMDL-PRJ-ERP-SEG-CONT")]
-    public class CONT : BoundEntity
+    public partial class CONT : BoundEntity
     {
         /// <summary>
         /// Syncs this contact's primary and secondary address-book rows with the contact's own
@@ -501,7 +499,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                             // UpdateRaw runs only when something differed, so an unchanged contact
                             // causes no write.
-                            if (indirizzarioPrimario.UpdateRaw(theSqlTransaction, out theErrorMessage) != ExecResult.OK)
+                            if (indirizzarioPrimario.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                         }
@@ -615,7 +613,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                         // Create runs on a fresh INDI whose ID_RGD was set to null. Any id it
                         // receives comes from Create, not from this method.
-                        if (indirizzario.Create(theSqlTransaction, out theErrorMessage) != ExecResult.OK)
+                        if (indirizzario.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
 
@@ -769,7 +767,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                             }
 
                             // A write happens only when the comparison found a change.
-                            if (indirizzarioSecondario.UpdateRaw(theSqlTransaction, out theErrorMessage) != ExecResult.OK)
+                            if (indirizzarioSecondario.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
 
                         }
@@ -880,7 +878,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         }
 
                         // Any failure to create throws and ends in a false return.
-                        if (indirizzario.Create(theSqlTransaction, out theErrorMessage) != ExecResult.OK)
+                        if (indirizzario.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }

@@ -12,11 +12,7 @@ using Beltevan.SDK.Core.Modules.PRI.Classes;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {
-    [
-        ModelNumber("MSTMDL-PRJ-ERP-SEG-CONT"),
-        TableBinding("MDL_SEG_CONT", false, true, false),
-    ]
-    public class CONT : BoundEntity
+    public partial class CONT : BoundEntity
     {
         /// <summary>
         /// Opens an "OBLIO" privacy procedure with one phase, puts the contact into the forgotten
@@ -49,7 +45,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // the contact must exist.
                     myProc.IDCONT_UID = this.ID_RGD;
 
-                    if (myProc.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (myProc.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -63,7 +59,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // successful Create.
                     myFase.IDPROC_UID = myProc.ID_RGD;
 
-                    if (myFase.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (myFase.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -86,7 +82,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // caller's theDate, so the two dates can differ.
                     myProc.DATAFINE_DTC = myServerDate;
 
-                    if (myProc.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (myProc.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -147,7 +143,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     this.PRISTATO_ING = 100;
                     this.DATOBLIO_DTC = myServerDate;                    
 
-                    if (this.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (this.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -204,7 +200,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     myProc.DATAFINE_DTC = null;
                     myProc.IDCONT_UID = this.ID_RGD;
 
-                    if (myProc.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (myProc.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -216,7 +212,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     myFase.TESTO_TXX = theDescription;
                     myFase.IDPROC_UID = myProc.ID_RGD;
 
-                    if (myFase.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (myFase.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -235,7 +231,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                     myProc.DATAFINE_DTC = myServerDate;
 
-                    if (myProc.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (myProc.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -291,7 +287,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     this.PRISTATO_ING = 0;
                     this.DATOBLIO_DTC = null;
                     
-                    if (this.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                    if (this.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -421,7 +417,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
-                this.PRISTATO_ING = myStatoPrivacy;
+                this.PRISTATO_ING = myStatoPrivacy.Value;
                 this.PRIULAGG_DTC = myServerDate;
                 // The next check date is set fixed at 15 days after the update, e.g. updated on
                 // the 1st, due on the 16th.
@@ -429,7 +425,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                 // UpdateRaw is used here while the oblio methods use Update; the two are not
                 // interchangeable without checking what Update adds.
-                if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.CrudErrorCodes.Ok)
+                if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Reflection;
-using Beltevan.SDK.Core.Platform.Logger;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {
@@ -17,82 +15,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 	// The bound data class.
 	//---------------------------------------------
 	//
-	[TableBinding( "MDL_SEG_CONT",false, true, false )]
-	[ModelNumber("MSTMDL-PRJ-ERP-SEG-CONT")]
-	public class CONT : BoundEntity
+	public partial class CONT : BoundEntity
 	{
-		/// <summary>
-		/// Email 1
-		/// </summary>
-		/// //
-		//---------------------------------------------
-		// The Bound field: EMAIL1___EML
-		//---------------------------------------------
-		//
-		[FieldBinding( "EMAIL1___EML", null, true, true, "Email 1" ) ]
-		[FieldRuleString ("EML", false, null)]
-		[PartNumber("SN4356WD")]
-		public string EMAIL1_EML;
-		/// <summary>
-		/// Data di Oblio del Contatto
-		/// </summary>
-		/// //
-		//---------------------------------------------
-		// The Bound field: DATOBLIO_DTC
-		//---------------------------------------------
-		//
-		[FieldBinding( "DATOBLIO_DTC", null, true, false, "Data di Oblio del Contatto" ) ]
-		[FieldRuleDate (0, 3155378112000000000, true, false, 0)]
-		[PartNumber("VN0376FD")]
-		public DateTime? DATOBLIO_DTC;
-		/// <summary>
-		/// Cognome Persona
-		/// </summary>
-		/// //
-		//---------------------------------------------
-		// The Bound field: PERSCOGN_COG
-		//---------------------------------------------
-		//
-		[FieldBinding( "PERSCOGN_COG", null, true, true, "Cognome Persona" ) ]
-		[FieldRuleString ("COG", false, null)]
-		[PartNumber("RN5356WD")]
-		public string PERSCOGN_COG;
-		/// <summary>
-		/// Nome Persona
-		/// </summary>
-		/// //
-		//---------------------------------------------
-		// The Bound field: PERSNOME_NOM
-		//---------------------------------------------
-		//
-		[FieldBinding( "PERSNOME_NOM", null, true, true, "Nome Persona" ) ]
-		[FieldRuleString ("NOM", false, null)]
-		[PartNumber("RN6356WD")]
-		public string PERSNOME_NOM;
-		/// <summary>
-		/// Tipo Contatto
-		/// </summary>
-		/// //
-		//---------------------------------------------
-		// The Bound field: TIPO_____TXC
-		//---------------------------------------------
-		//
-		[FieldBinding( "TIPO_____TXC", null, false, false, "Tipo Contatto" ) ]
-		[FieldRuleString (0, 1, null, true, null)]
-		[PartNumber("RN0356WD")]
-		public string TIPO_TXC;
-		/// <summary>
-		/// Stato relativo alla Privacy
-		/// </summary>
-		/// //
-		//---------------------------------------------
-		// The Bound field: PRISTATO_ING
-		//---------------------------------------------
-		//
-		[FieldBinding( "PRISTATO_ING", null, true, false, "Stato relativo alla Privacy" ) ]
-		[FieldRuleNumeric ("ING", 0)]
-		[PartNumber("MN0376HD")]
-		public long PRISTATO_ING;
 		/// <summary>
 		/// Metodo di verifica della Cancellazione del Contatto.
 		/// </summary>
@@ -470,7 +394,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					wG_CRPR.IDCONT_UID = this.ID_RGD;
 					wG_CRPR.TIPO_TXC = "OBREV";
 					wG_CRPR.DATAINIZ_DTC = wG_Dta;
-					if(wG_CRPR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+					if(wG_CRPR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -478,7 +402,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					wG_CPFA.IDPROC_UID = wG_CRPR.ID_RGD;
 					wG_CPFA.DATA_DTC = wG_Dta;
 					wG_CPFA.TESTO_TXX = theTestoProcedimentoOblio;
-					if(wG_CPFA.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+					if(wG_CPFA.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -494,7 +418,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						throw new ErrorMessageException(theErrorMessage);
 					}
 					wG_CRPR.DATAFINE_DTC = wG_Dta;
-					if(wG_CRPR.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumUpdateReturnValues.Updated)
+					if(wG_CRPR.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -525,7 +449,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					wG_SOTT.DATITRAN_TXG = theTransactionData;
 					wG_SOTT.IDCONTAT_UID = this.ID_RGD;
 					wG_SOTT.IDINFO_UID = theIdInformativa;
-					if(wG_SOTT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+					if(wG_SOTT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -545,7 +469,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							    {
 								    ID_RGD = null, IDSOTT_UID = wG_SOTT.ID_RGD, IDINSC_UID = wG_IdTrattamento,
 								    DATAAUTO_DTC = wG_Dta.Value
-							    }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+							    }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -577,7 +501,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 								    ID_RGD = null, 
 								    CONTID_UID = this.ID_RGD, 
 								    GRUPID_UID = wG_IDGruppo
-							    }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+							    }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -770,7 +694,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							// The procedure start uses the server date read before the revocation
 							// loop. The end date is read again after MettiInStatoOblio.
 							wG_CRPR.DATAINIZ_DTC = wG_Dta;
-							if(wG_CRPR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+							if(wG_CRPR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -778,7 +702,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							wG_CPFA.IDPROC_UID = wG_CRPR.ID_RGD;
 							wG_CPFA.DATA_DTC = wG_Dta;
 							wG_CPFA.TESTO_TXX = theTestoProcedimentoOblio;
-							if(wG_CPFA.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+							if(wG_CPFA.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -794,7 +718,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 								throw new ErrorMessageException(theErrorMessage);
 							}
 							wG_CRPR.DATAFINE_DTC = wG_Dta;
-							if(wG_CRPR.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumUpdateReturnValues.Updated)
+							if(wG_CRPR.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -842,7 +766,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						"Disiscrizione di " + this.PERSCOGN_COG + " " + this.PERSNOME_NOM +
 						(theBlackListNota == null ? "" : " " + theBlackListNota) + " del " +
 						wG_Dta.Value.ToString("dd/MM/yyyy");
-					if (wG_BLKI.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.EnumCreateReturnValues.Created)
+					if (wG_BLKI.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

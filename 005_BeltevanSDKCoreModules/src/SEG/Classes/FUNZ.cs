@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
@@ -11,24 +10,24 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 	/// <summary>
 	///Rappresenta l'Entity, appartenente al Modulo <i>Dati Personali</i> (<b>SEG</b>), che incapsula i dati delle Funzioni rivestite da un Contatto in ambito aziendale
 	///</summary>
-	[TableBinding(theTableName: "MDL_SEG_FUNZ")]
-	[ModelNumber(theModelNumber: "MSTMDL-PRJ-ERP-SEG-FUNZ")]
+	[TableBinding("MDL_SEG_FUNZ")]
+	[ModelNumber("MSTMDL-PRJ-ERP-SEG-FUNZ")]
 	public class FUNZ : BoundEntity
 	{
 		/// <summary>
 		///Nome di una Funzione aziendale
 		///</summary>
-		[FieldBinding(theFieldName: "NOME_____TXG", theFieldCaption: "Nome", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "TXG", theEmptyIsAllowed: true)]
-		[PartNumber(theCode: "JN1376ND")]
+		[FieldBinding("NOME_____TXG", null, true, true, "Nome")]
+		[FieldRuleString("TXG", true)]
+		[PartNumber("JN1376ND")]
 		public string NOME_TXG;
 		
 		/// <summary>
 		///Abbreviazione di una Funzione aziendale
 		///</summary>
-		[FieldBinding(theFieldName: "ABBREV___TXC", theFieldCaption: "Abbreviazione", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "TXT", theEmptyIsAllowed: false, theMaxLength: 50)]
-		[PartNumber(theCode: "JN2376ND")]
+		[FieldBinding("ABBREV___TXC", null, true, true, "Abbreviazione")]
+		[FieldRuleString("TXT", 0, 50, null, false, null)]
+		[PartNumber("JN2376ND")]
 		public string ABBREV_TXC;
 		
 		/// <summary>

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Html;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
 

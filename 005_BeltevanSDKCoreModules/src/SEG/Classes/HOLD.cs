@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
@@ -12,50 +11,50 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 	/// <summary>
 	///Rappresenta l'Entity, appartenente al Modulo <i>Dati Personali</i> (<b>SEG</b>), che incapsula il legame tra un'Azienda Capogruppo e un'altra Azienda
 	///</summary>
-	[TableBinding(theTableName: "MDL_SEG_HOLD")]
-	[ModelNumber(theModelNumber: "MSTMDL-PRJ-ERP-SEG-HOLD")]
+	[TableBinding("MDL_SEG_HOLD")]
+	[ModelNumber("MSTMDL-PRJ-ERP-SEG-HOLD")]
 	public class HOLD : BoundEntity
 	{
 		/// <summary>
 		///Identificativo del contatto dell'Azienda Capogruppo
 		///</summary>
-		[FieldBinding(theFieldName: "IDAZHOLD_UID", theFieldCaption: "Id Azienda Holding o Capogruppo", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: true)]
-		[ParentBinding(theParentType: typeof(CONT))]
-		[PartNumber(theCode: "IN1376ND")]
+		[FieldBinding("IDAZHOLD_UID", null, true, true, "Id Azienda Holding o Capogruppo")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(CONT))]
+		[PartNumber("IN1376ND")]
 		public string IDAZHOLD_UID;
 		
 		/// <summary>
 		///Identificativo del contatto dell'Azienda Partecipata
 		///</summary>
-		[FieldBinding(theFieldName: "IDAZPART_UID", theFieldCaption: "Id Azienda Partecipata o Controllata", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: true)]
-		[ParentBinding(theParentType: typeof(CONT))]
-		[PartNumber(theCode: "IN2376ND")]
+		[FieldBinding("IDAZPART_UID", null, true, true, "Id Azienda Partecipata o Controllata")]
+		[FieldRuleString("UID", true)]
+		[ParentBinding(typeof(CONT))]
+		[PartNumber("IN2376ND")]
 		public string IDAZPART_UID;
 		
 		/// <summary>
 		///Quota di partecipazione dell'Azienda Capogruppo nell'Azienda Partecipata
 		///</summary>
-		[FieldBinding(theFieldName: "QUOTA____ALI", theFieldCaption: "Quota di partecipazione", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldBinding("QUOTA____ALI", null, true, true, "Quota di partecipazione")]
 		[FieldRuleNumeric("ALI", 0d)]
-		[PartNumber(theCode: "IN3376ND")]
+		[PartNumber("IN3376ND")]
 		public decimal QUOTA_ALI = 0.000000m;
 		
 		/// <summary>
 		///Indicazione se il controllo dell'Azienda Partecipata è predominante o meno da parte dell'Azienda Capogruppo
 		///</summary>
-		[FieldBinding(theFieldName: "CONTROL__SNG", theFieldCaption: "Controllo predominante dell'Azienda Capogruppo", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldBinding("CONTROL__SNG", null, true, true, "Controllo predominante dell'Azienda Capogruppo")]
 		[FieldRuleBoolean("SNG", false)]
-		[PartNumber(theCode: "IN4376ND")]
+		[PartNumber("IN4376ND")]
 		public bool CONTROL_SNG;
 		
 		/// <summary>
 		///Note aggiuntive alla correlazione tra un'Azienda Capogruppo e l'Azienda Partecipata riportata in formato libero e di lunghezza non predeterminata
 		///</summary>
-		[FieldBinding(theFieldName: "NOTE_____TXX", theFieldCaption: "Note", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "TXX", theEmptyIsAllowed: false)]
-		[PartNumber(theCode: "IN5376ND")]
+		[FieldBinding("NOTE_____TXX", null, true, true, "Note")]
+		[FieldRuleString("TXX", false)]
+		[PartNumber("IN5376ND")]
 		public string NOTE_TXX;
 		
 		/// <summary>
@@ -209,7 +208,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				// column. A count of 0 gives "H", a count above 0 gives "G", and a null count
 				// clears the type. For example, a count of 2 gives "G".
 				DataTable xHoldDataTable = new DataTable();
-				if (!SqlServerDriver.ReadCustomTable(theQuery: new GETTIPOCONTROLLOHOLDINGBYID { INPUT_ID_AZIENDA_HOLDING = { Value = xAziendaHolding.ID_RGD } }, theSqlTransaction: theSqlTransaction, theDataTable: out xHoldDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new GETTIPOCONTROLLOHOLDINGBYID { INPUT_ID_AZIENDA_HOLDING = { Value = xAziendaHolding.ID_RGD } }, theTransaction: theSqlTransaction, theDataTable: out xHoldDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 
 				// If the query returns no row, or more than one, the holding's type is left as it
 				// is.
@@ -234,7 +233,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				// Same rule on the subsidiary side: a count of 0 gives "P", a count above 0 gives
 				// "C", and a null count clears the type.
 				DataTable xDataTable = new DataTable();
-				if (!SqlServerDriver.ReadCustomTable(theQuery: new GETTIPOCONTROLLOPARTECIPATBYID { INPUT_ID_AZIENDA_PARTECIPA = { Value = xAziendaPartecipa.ID_RGD } }, theSqlTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new GETTIPOCONTROLLOPARTECIPATBYID { INPUT_ID_AZIENDA_PARTECIPA = { Value = xAziendaPartecipa.ID_RGD } }, theTransaction: theSqlTransaction, theDataTable: out xDataTable, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 
 				if (xDataTable.Rows.Count == 1)
 				{

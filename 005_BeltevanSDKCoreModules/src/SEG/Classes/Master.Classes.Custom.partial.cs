@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.Collections.Generic;
 using Beltevan.SDK.Core;
-using Beltevan.SDK.Core.Modules.Intf.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.SEG.Queries;

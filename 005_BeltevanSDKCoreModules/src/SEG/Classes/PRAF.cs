@@ -9,7 +9,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Html;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
 /// <summary>
@@ -327,7 +326,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     }
                     // Any outcome other than Updated counts as a failure, so the whole change to
                     // the assignee fails along with it.
-                    if (theProt.Update(theSqlTransaction, out theErrorMessage) != SqlServerDriver.RecordUpdateOutcomes.Updated)
+                    if (theProt.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -337,7 +336,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // With no assignee rows left, for example after the last one is deleted, the
                     // entry's list is cleared.
                     theProt.LISTAFFI_TXG = null;
-                    if (theProt.Update(theSqlTransaction, out theErrorMessage) != SqlServerDriver.RecordUpdateOutcomes.Updated)
+                    if (theProt.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

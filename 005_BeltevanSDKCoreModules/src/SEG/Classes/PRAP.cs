@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Collections;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.UI;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
@@ -13,50 +12,50 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 	/// <summary>
 	///Rappresenta l'Entity, appartenente al Modulo <i>Dati Personali</i> (<b>SEG</b>), finalizzata a gestire le informazioni di una Pratica
 	///</summary>
-	[TableBinding(theTableName: "MDL_SEG_PRAP")]
-	[ModelNumber(theModelNumber: "MSTMDL-PRJ-ERP-SEG-PRAP")]
+	[TableBinding("MDL_SEG_PRAP")]
+	[ModelNumber("MSTMDL-PRJ-ERP-SEG-PRAP")]
 	public class PRAP : BoundEntity
 	{
 		/// <summary>
 		///Indica il Contatto Affidatario
 		///</summary>
-		[FieldBinding(theFieldName: "AFFCONID_UID", theFieldCaption: "Id Contatto Affidatario", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: false)]
-		[ParentBinding(theParentType: typeof(CONT))]
-		[PartNumber(theCode: "VN3356XD")]
+		[FieldBinding("AFFCONID_UID", null, true, true, "Id Contatto Affidatario")]
+		[FieldRuleString("UID", false)]
+		[ParentBinding(typeof(CONT))]
+		[PartNumber("VN3356XD")]
 		public string AFFCONID_UID;
 		
 		/// <summary>
 		///Indica il nome del Contatto Affidatario
 		///</summary>
-		[FieldBinding(theFieldName: "NOMECOMP_TXC", theFieldCaption: "Nome Completo", theKeepOnTrim: false, theReadOnly: true)]
-		[FieldRuleString(theUsage: "TXT", theEmptyIsAllowed: true, theMaxLength: 50)]
-		[PartNumber(theCode: "PN0366AD")]
+		[FieldBinding("NOMECOMP_TXC", null, false, true, "Nome Completo")]
+		[FieldRuleString("TXT", 0, 50, null, true, null)]
+		[PartNumber("PN0366AD")]
 		public string NOMECOMP_TXC;
 		
 		/// <summary>
 		///Talvolta può accadere che il Contatto Affidatario sia anche un Utente di accesso alla suite, la quale riscontra i topic di Sicurezza nell'accesso alle computazioni anche in riferimento ai Gruppi di Security cui lo stesso appartiene.
 		///Per tale motivazione il rapporto di interesse nell'ambito del contesto Pratica è il Security Group.
 		///</summary>
-		[FieldBinding(theFieldName: "GRUPID___UID", theFieldCaption: "Id Gruppo Security", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: false)]
-		[PartNumber(theCode: "RN5366MD")]
+		[FieldBinding("GRUPID___UID", null, true, true, "Id Gruppo Security")]
+		[FieldRuleString("UID", false)]
+		[PartNumber("RN5366MD")]
 		public string GRUPID_UID;
 		
 		/// <summary>
 		///Indica se il Referente è disabilitato
 		///</summary>
-		[FieldBinding(theFieldName: "DISABILI_SNG", theFieldCaption: "Disabilitato", theKeepOnTrim: true, theReadOnly: true)]
+		[FieldBinding("DISABILI_SNG", null, true, true, "Disabilitato")]
 		[FieldRuleBoolean("SNG", false)]
-		[PartNumber(theCode: "PN1366AD")]
+		[PartNumber("PN1366AD")]
 		public bool DISABILI_SNG;
 		
 		/// <summary>
 		///Identificativo dell'utenza
 		///</summary>
-		[FieldBinding(theFieldName: "USERID___UID", theFieldCaption: "Id User Security", theKeepOnTrim: true, theReadOnly: true)]
-		[FieldRuleString(theUsage: "UID", theEmptyIsAllowed: false)]
-		[PartNumber(theCode: "JN4366AD")]
+		[FieldBinding("USERID___UID", null, true, true, "Id User Security")]
+		[FieldRuleString("UID", false)]
+		[PartNumber("JN4366AD")]
 		public string USERID_UID;
 		
 		/// <summary>
@@ -103,7 +102,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				DataTable xContattiPersone = new DataTable();
 				// The query runs with no transaction, so it reads committed data and ignores any
 				// open save.
-				if (!SqlServerDriver.ReadCustomTable(theQuery: new LISTCONTATTIPERSONEORDBYCNOME(), theDataTable: out xContattiPersone, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new LISTCONTATTIPERSONEORDBYCNOME(), theDataTable: out xContattiPersone, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 				foreach (DataRow xDataRow in xContattiPersone.Rows)
 				{
 					CONT xCONT = new CONT();
@@ -143,7 +142,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
 				theListaUtenti = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<object, string>>();
 				DataTable xUsers = new DataTable();
-				if (!SqlServerDriver.ReadCustomTable(theQuery: new LISTUTENTIORDERBYFULLNAME(), theDataTable: out xUsers, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
+				if (!SqlServerDriver.ReadCustomTable(theSqlQuery: new LISTUTENTIORDERBYFULLNAME(), theDataTable: out xUsers, theErrorMessage: out theErrorMessage)) throw new ErrorMessageException(theErrorMessage: theErrorMessage);
 
 				// The flag records whether the user already stored on this record is among the
 				// users the query returns.

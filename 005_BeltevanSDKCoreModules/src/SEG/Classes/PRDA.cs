@@ -7,7 +7,6 @@
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Html;
 using Beltevan.SDK.Core.Modules.SEG.Queries;
 
 /// <summary>

@@ -7,8 +7,6 @@ using System.Data.SqlClient;
 
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.LAN;
-using Beltevan.SDK.Core.Platform.LAB;
 
 using Beltevan.SDK.Core.Modules.SEC;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
@@ -20,11 +18,6 @@ using Beltevan.SDK.Core.Modules.SEG.Queries;
 using System.ServiceModel;
 
 using D360V4.Service;
-using D360V4.Sdk.Manager;
-using D360V4.Physics;
-using D360V4.LAB;
-using D360V4.LAN;
-using D360V4.Sdk;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {
@@ -359,7 +352,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					}
 					this.myRegistroEmergenzaAttivo.NUMPRFIN_ING = this.PROTNUME_ING;
 					this.myRegistroEmergenzaAttivo.DTPRFINE_DTC = this.PROTDATA_DTR;
-					if (this.myRegistroEmergenzaAttivo.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.BindingResultCodes.DataBindingSuccess)
+					if (this.myRegistroEmergenzaAttivo.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -415,7 +408,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                             theRCOW.USERID_UID = theUserID;
                             theRCOW.GRUPID_UID = theGroupID;
                             theRCOW.IDRECORD_UID = theRECO.ID_RGD;
-                            if (theRCOW.Create(theSqlTransaction, out theErrorMessage) != BindingResultCodes.DataBindingSuccess)
+                            if (theRCOW.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -447,13 +440,13 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         RCOW theRCOW = new RCOW();
                         theRCOW.USERID_UID = SESS.ActiveSession.IDUSER_UID;
                         theRCOW.IDRECORD_UID = theRECO.ID_RGD;
-                        if (theRCOW.Create(theSqlTransaction, out theErrorMessage) != BindingResultCodes.DataBindingSuccess)
+                        if (theRCOW.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
 
                         theRECO.OWNER_OWN = theUserID;
-                        if (theRECO.Update(theSqlTransaction, out theErrorMessage) != BindingResultCodes.DataBindingSuccess)
+                        if (theRECO.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

@@ -13,24 +13,15 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
 
-    using Beltevan.SDK.Core.Modules.UTE.Queries;
 
     using Beltevan.SDK.Core.Modules.ORG.Classes;
-    using Beltevan.SDK.Core.Modules.ORG.Queries;
 
-    using Beltevan.SDK.Core.Modules.UTE.Icons;
 
-    using Beltevan.SDK.Core.Modules.IOP.Icons;
-    using Beltevan.SDK.Core.Modules.IOP.Classes;
 
-    using Beltevan.SDK.Core.Modules.CMM.Classes;
-    using Beltevan.SDK.Core.Modules.CMM.Queries;
     using Beltevan.SDK.Core.Modules.SEG.Queries;
 
     using Taldaro.SDK.Core;
 
-    using D360.Core;
-    using D360.Service;
 
     /// <summary>
     /// Classe Entità RAPP per il modulo SEG.
@@ -284,9 +275,9 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                     title.IDRAPPER_UID = null;
 
-                    // Any result other than NoError aborts the delete. Rows already changed stay
+                    // Any result other than Success aborts the delete. Rows already changed stay
                     // within the same transaction as the failed delete.
-                    if (title.Update(theSqlTransaction, out theErrorMessage) != UpdateResult.NoError) { throw new ErrorMessageException(theErrorMessage); }
+                    if (title.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 }
 
                 return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);

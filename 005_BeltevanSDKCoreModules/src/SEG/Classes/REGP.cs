@@ -4,22 +4,10 @@ using System.Data.SqlClient;
 using System.Xml.Serialization;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.Common.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.BDO.Classes;
-using Beltevan.SDK.Core.Modules.ADB.Classes;
-using Beltevan.SDK.Core.Modules.COMMESSA.Classes;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
 using Beltevan.SDK.Core.Modules.EML.Classes;
-using Beltevan.SDK.Core.Modules.GD.Classes;
-using Beltevan.SDK.Core.Modules.IMPIANTO.Classes;
-using Beltevan.SDK.Core.Modules.INS.Classes;
-using Beltevan.SDK.Core.Modules.PRG.Classes;
-using Beltevan.SDK.Core.Modules.PRO.Classes;
-using Beltevan.SDK.Core.Modules.REVDOC.Classes;
-using Beltevan.SDK.Core.Modules.SAC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.SIP.Classes;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {
@@ -174,7 +162,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					DATAVERI_DTC = aServerDate;
 					DATITRAN_TXX = theTransactionData;
 
-					if (Update(aSqlTransaction, out theErrorMessage) != UpdateResult.Done)
+					if (Update(aSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						return false;
 					}
@@ -206,7 +194,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					// qualification the note is "Lavora presso Acme".
 					aCont.NOTE_NOT = AZNDNOME_DNM != null ? "Lavora presso " + AZNDNOME_DNM + (QUALIFIC_TXG != null ? " " + QUALIFIC_TXG : "") : null;
 
-					if (aCont.Create(aSqlTransaction, out theErrorMessage) != UpdateResult.Done)
+					if (aCont.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						return false;
 					}
@@ -224,7 +212,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						aSottoscrizione.DATITRAN_TXG = theTransactionData;
 						aSottoscrizione.MEZZO_TXG = "WEB";
 
-						if (aSottoscrizione.Create(aSqlTransaction, out theErrorMessage) != UpdateResult.Done)
+						if (aSottoscrizione.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							return false;
 						}
@@ -249,7 +237,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 								anAutorizzazione.IDINSC_UID = anId;
 								anAutorizzazione.DATAAUTO_DTC = (DateTime)aServerDate;
 
-								if (anAutorizzazione.Create(aSqlTransaction, out theErrorMessage) != UpdateResult.Done)
+								if (anAutorizzazione.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									return false;
 								}
@@ -267,7 +255,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 							aContattoGruppo.CONTID_UID = aCont.ID_RGD;
 							aContattoGruppo.GRUPID_UID = anId;
 
-							if (aContattoGruppo.Create(aSqlTransaction, out theErrorMessage) != UpdateResult.Done)
+							if (aContattoGruppo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								return false;
 							}

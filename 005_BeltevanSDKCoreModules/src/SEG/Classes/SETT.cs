@@ -3,22 +3,10 @@ using System.Data.SqlClient;
 using System.Xml.Serialization;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Modules.Common.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Modules.BDO.Classes;
-using Beltevan.SDK.Core.Modules.ADB.Classes;
-using Beltevan.SDK.Core.Modules.COMMESSA.Classes;
 using Beltevan.SDK.Core.Modules.EML.Classes;
-using Beltevan.SDK.Core.Modules.GD.Classes;
-using Beltevan.SDK.Core.Modules.IMPIANTO.Classes;
-using Beltevan.SDK.Core.Modules.INS.Classes;
-using Beltevan.SDK.Core.Modules.PRG.Classes;
 using Beltevan.SDK.Core.Modules.PRI.Classes;
-using Beltevan.SDK.Core.Modules.PRO.Classes;
-using Beltevan.SDK.Core.Modules.REVDOC.Classes;
-using Beltevan.SDK.Core.Modules.SAC.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.SIP.Classes;
 
 namespace Beltevan.SDK.Core.Modules.SEG.Classes
 {

@@ -1,7 +1,5 @@
 using System;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.SDKService;
-using Beltevan.SDK.Core.Platform.Parameters;
 using System.Data;
 using System.Data.SqlClient;
 using System.ServiceModel;

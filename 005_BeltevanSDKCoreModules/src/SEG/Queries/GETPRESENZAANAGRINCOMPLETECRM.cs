@@ -1,14 +1,5 @@
-using Taldaro.SDK.Core.Extensions;
-using Taldaro.SDK.Core.Extensions.ADODBExtensions;
-using Taldaro.SDK.Core.Types;
-using Taldaro.SDK.Types;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Sessions;
-using Beltevan.SDK.Core.Platform.Types;
-using Beltevan.SDK.Core.Platform.ViewModels;
-using Beltevan.SDK.Core.Types.DataContract;
-using Beltevan.SDK.Core.Types.Structs;
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -54,7 +54,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         public string VERESITO_TXG;
 
         [FieldBinding("VERDATA__DTC", null, true, true, "Data della Verifica")]
-        [FieldRuleDate(0L, 3155378112000000000L, false, false, DateTimePrecisions.Milliseconds)]
+        [FieldRuleDate(0L, 3155378112000000000L, false, false, 0L)]
         [PartNumber("ZN1366GD")]
         public DateTime? VERDATA_DTC;
 
@@ -79,7 +79,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         public string NOME_TXG;
 
         [FieldBinding("VALDATA__DTC", null, true, true, "Data della Validazione")]
-        [FieldRuleDate(0L, 3155378112000000000L, false, false, DateTimePrecisions.Milliseconds)]
+        [FieldRuleDate(0L, 3155378112000000000L, false, false, 0L)]
         [PartNumber("ZN6366GD")]
         public DateTime? VALDATA_DTC;
 
@@ -89,7 +89,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         public bool ISPUBLIC_SNG;
 
         [FieldBinding("DTRILASC_DTC", null, true, true, "Data di Rilascio della Distribuzione")]
-        [FieldRuleDate(0L, 3155378112000000000L, false, false, DateTimePrecisions.Milliseconds)]
+        [FieldRuleDate(0L, 3155378112000000000L, false, false, 0L)]
         [PartNumber("BN9366HD")]
         public DateTime? DTRILASC_DTC;
 
@@ -104,7 +104,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         public string VALUTENT_TXG;
 
         [FieldBinding("ISSUEDT__DTR", "GETDATE()", false, false, "Data di Creazione")]
-        [FieldRuleDate("DTR", true, DateTimePrecisions.Milliseconds)]
+        [FieldRuleDate("DTR", true, 0L)]
         [PartNumber("ON1366AD")]
         public DateTime? ISSUEDT_DTR;
 

@@ -160,7 +160,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 		[FieldBinding("PROTANNU_DTC", null, true, true, "Data di Annullamento")]
 		[FieldRuleDate(0L, 3155378112000000000L, true, false, 0L)]
 		[FieldStatusBinding("Annullato", "ANNUL")]
-		[FieldStatusTransition(null, StatusTransitions.StatusTransitionEventTypes.Delete, "Annulla protocollo")]
+		[FieldStatusTransition(null, 0, "Annulla protocollo")]
 		[PartNumber("DN1366OD")]
 		public DateTime? PROTANNU_DTC;
 

@@ -424,7 +424,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                 stringaHash = stringaHash + (SETTORE_TXG == null ? "" : SETTORE_TXG.ToString()) + "|";
                 stringaHash = stringaHash + (NOTE_TXX == null ? "" : NOTE_TXX.ToString()) + "|";
 
-                theHashRapporto = Utility.GetTextHashSHA1(stringaHash);
+                theHashRapporto = Platform.Utility.GetTextHashSHA1(stringaHash);
 
                 return true;
             }

@@ -52,7 +52,7 @@ namespace Beltevan.SDK.Core.Platform
             throw new Exception("La connessione con il FileServer è stata interrotta e non è stato possibile ripristinarla" +
               ( aConnectionResultsInfo != null ? ":" + Environment.NewLine + aConnectionResultsInfo : "" ));
             }
-          if ( aConnectionResultsType != ConnectionResultTypes.SuccessfullyConnected )
+          if ( aConnectionResultsType != ConnectionResultTypes.Success )
             {
             throw new Exception("La connessione con il FileServer è stata interrotta e non è stato possibile ripristinarla: " +
               Environment.NewLine + "ConnectionResultType=" + aConnectionResultsType.ToString());
@@ -79,7 +79,7 @@ namespace Beltevan.SDK.Core.Platform
             throw new Exception("Il tentativo di riconnessione con il FileServer non è andato a buon fine" +
               ( aConnectionResultsInfo != null ? ":" + Environment.NewLine + aConnectionResultsInfo : "" ));
             }
-          if ( aConnectionResultsType != ConnectionResultTypes.SuccessfullyConnected )
+          if ( aConnectionResultsType != ConnectionResultTypes.Success )
             {
             throw new Exception("Il tentativo di riconnessione con il FileServer non è andato a buon fine: " +
               Environment.NewLine + "ConnectionResultType=" + aConnectionResultsType.ToString());

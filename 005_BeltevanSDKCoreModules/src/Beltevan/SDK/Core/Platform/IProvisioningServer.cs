@@ -1,7 +1,6 @@
 using System.ServiceModel;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Taldaro.SDK.Core;
-using Beltevan.SDK.Core.Platform.WEB;
 
 namespace Beltevan.SDK.Core.Platform
 {

@@ -62,7 +62,7 @@ namespace Beltevan.SDK.Core.Platform
                 // ourProfilingServer before the ping below.
                 if (!Current.Reconnect(out lConnectionResultType, out lErrorMessage))
                     throw new Exception("La connessione con il ProfilingServer è stata interrotta e non è stato possibile ripristinarla" + (lErrorMessage == null ? "" : ":" + Environment.NewLine + lErrorMessage));
-                if (lConnectionResultType != ConnectionResultTypes.Connected)
+                if (lConnectionResultType != ConnectionResultTypes.Success)
                     throw new Exception("La connessione con il ProfilingServer è stata interrotta e non è stato possibile ripristinarla: " + Environment.NewLine + "ConnectionResultType=" + lConnectionResultType.ToString());
                 break;
             }
@@ -81,7 +81,7 @@ namespace Beltevan.SDK.Core.Platform
                     string lErrorMessage = null;
                     if (!Current.Reconnect(out lConnectionResultType, out lErrorMessage))
                         throw new Exception("Il tentativo di riconnessione con il ProfilingServer non è andato a buon fine" + (lErrorMessage == null ? "" : ":" + Environment.NewLine + lErrorMessage));
-                    if (lConnectionResultType != ConnectionResultTypes.Connected)
+                    if (lConnectionResultType != ConnectionResultTypes.Success)
                         throw new Exception("Il tentativo di riconnessione con il ProfilingServer non è andato a buon fine: " + Environment.NewLine + "ConnectionResultType=" + lConnectionResultType.ToString());
                     
                 }

@@ -43,7 +43,7 @@ namespace Beltevan.SDK.Core.Platform
                     {
                         throw new Exception("La connessione con il ProvisioningServer è stata interrotta e non è stato possibile ripristinarla" + (aErrorMessage == null ? "" : ":" + System.Environment.NewLine + aErrorMessage));
                     }
-                    if (aConnectonResultType != ConnectionResultTypes.Connected)
+                    if (aConnectonResultType != ConnectionResultTypes.Success)
                     {
                         throw new Exception("La connessione con il ProvisioningServer è stata interrotta e non è stato possibile ripristinarla: " + System.Environment.NewLine + "ConnectionResultType=" + aConnectonResultType.ToString());
                     }
@@ -66,7 +66,7 @@ namespace Beltevan.SDK.Core.Platform
                     {
                         throw new Exception("Il tentativo di riconnessione con il ProvisioningServer non è andato a buon fine" + (aErrorMessage == null ? "" : ":" + System.Environment.NewLine + aErrorMessage));
                     }
-                    if (aConnectonResultType != ConnectionResultTypes.Connected)
+                    if (aConnectonResultType != ConnectionResultTypes.Success)
                     {
                         throw new Exception("Il tentativo di riconnessione con il ProvisioningServer non è andato a buon fine: " + System.Environment.NewLine + "ConnectionResultType=" + aConnectonResultType.ToString());
                     }

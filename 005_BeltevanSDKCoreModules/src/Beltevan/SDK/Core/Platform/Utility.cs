@@ -11,8 +11,6 @@ namespace Beltevan.SDK.Core.Platform
 	using System.Collections;
 	using System.Drawing;
 	using System.Collections.Generic;
-	using OpenPop.Mime;
-	using OpenPop.Common;
 	using Beltevan.SDK.Core.Platform.Data;
 	using System.IO.Compression;
 

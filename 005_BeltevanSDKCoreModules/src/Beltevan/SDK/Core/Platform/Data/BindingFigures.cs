@@ -375,16 +375,16 @@ namespace Beltevan.SDK.Core.Platform.Data
         /// <summary>
         /// Returns the list of the UniqueConstraints of the entity
         /// </summary>
-        public List<UniqueConstraint> GetUniqueConstraints()
+        public List<UniqueConstraintAttribute> GetUniqueConstraints()
         {
-            List<UniqueConstraint> aUniqueConstraintCollection = new List<UniqueConstraint>();
+            List<UniqueConstraintAttribute> aUniqueConstraintCollection = new List<UniqueConstraintAttribute>();
             // These are class-level UniqueConstraint attributes, separate from the per-field
             // FieldUniqueConstraint groups built during construction.
             foreach (var attribute in ourEntity.GetType().GetCustomAttributes(true))
             {
-                if (attribute is UniqueConstraint)
+                if (attribute is UniqueConstraintAttribute)
                 {
-                    aUniqueConstraintCollection.Add((UniqueConstraint)attribute);
+                    aUniqueConstraintCollection.Add((UniqueConstraintAttribute)attribute);
                 }
             }
 

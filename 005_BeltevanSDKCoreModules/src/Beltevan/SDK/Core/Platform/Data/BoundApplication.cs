@@ -7,7 +7,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Reflection;
 using System.Configuration;
-using System.Net.Http;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Tracing;
 using Beltevan.SDK.Core.Modules.SEC.Classes;

@@ -5,7 +5,7 @@ namespace Beltevan.SDK.Core.Platform.Data {
     using System.Data;
     using System.Data.SqlClient;
     using Modules.SEC.Classes;
-    using Utility=Beltevan.SDK.Core.Utility;
+    using Utility=Beltevan.SDK.Core.Platform.Utility;
     using Modules.APP.Classes;
     using Modules.WKF.Classes;
     using Modules.DMS.Classes;
@@ -1152,7 +1152,7 @@ namespace Beltevan.SDK.Core.Platform.Data {
 
             theErrorMessage = null;
 
-            foreach (UniqueConstraint uniqueConstraint in BindingFigures.GetUniqueConstraints()) {
+            foreach (UniqueConstraintAttribute uniqueConstraint in BindingFigures.GetUniqueConstraints()) {
                 List<SqlParameter> parameters = new List<SqlParameter>();
                 // One query per unique constraint, with that constraint's fields joined by AND.
                 // Example: fields A and B give "SELECT ID_______RGD FROM T WHERE A = @A AND B =
@@ -1559,7 +1559,7 @@ namespace Beltevan.SDK.Core.Platform.Data {
 
             theErrorMessage = null;
 
-            foreach (UniqueConstraint uniqueConstraint in BindingFigures.GetUniqueConstraints()) {
+            foreach (UniqueConstraintAttribute uniqueConstraint in BindingFigures.GetUniqueConstraints()) {
                 List<SqlParameter> parameters = new List<SqlParameter>();
                 string sql = "SELECT ID_______RGD FROM " + BindingFigures.TableDefinition.TableName + " WHERE ";
                 int index = 0;
@@ -1949,7 +1949,7 @@ namespace Beltevan.SDK.Core.Platform.Data {
 
             theErrorMessage = null;
 
-            foreach (UniqueConstraint uniqueConstraint in BindingFigures.GetUniqueConstraints()) {
+            foreach (UniqueConstraintAttribute uniqueConstraint in BindingFigures.GetUniqueConstraints()) {
                 List<SqlParameter> parameters = new List<SqlParameter>();
                 string sql = "SELECT ID_______RGD FROM " + BindingFigures.TableDefinition.TableName + " WHERE ";
                 int index = 0;
@@ -2496,7 +2496,7 @@ namespace Beltevan.SDK.Core.Platform.Data {
                     if (objRECO.IDSTTOUL_UID != null || objRECO.IDSTTARB_UID != null) {
                         // The last workflow status takes precedence over an arbitrary status.
                         // Example: model M in a state with code OPEN is checked as "M_OPEN".
-                        STTO objSTTO = STTO.GetById(objRECO.IDSTTOUL_UID != null ? objRECO.IDSTTOUL_UID : objRECO.IDSTTARB_UID);
+                        Modules.WKF.Classes.STTO objSTTO = Modules.WKF.Classes.STTO.GetById(objRECO.IDSTTOUL_UID != null ? objRECO.IDSTTOUL_UID : objRECO.IDSTTARB_UID);
                         validate = SESS.TryValidate(theSqlTransaction, BindingFigures.ModelNumber + "_" + objSTTO.CODICE_TXC, theRightCode, true);
                     }
                 }
@@ -2504,7 +2504,7 @@ namespace Beltevan.SDK.Core.Platform.Data {
                     // CheckRight as State
                     //Verifica se il record è in uno stato in cui il diritto cercato è valido
                     if (objRECO.IDSTTOUL_UID != null || objRECO.IDSTTARB_UID != null) {
-                        STTO objSTTO = STTO.GetById(objRECO.IDSTTOUL_UID != null ? objRECO.IDSTTOUL_UID : objRECO.IDSTTARB_UID);
+                        Modules.WKF.Classes.STTO objSTTO = Modules.WKF.Classes.STTO.GetById(objRECO.IDSTTOUL_UID != null ? objRECO.IDSTTOUL_UID : objRECO.IDSTTARB_UID);
                         if (SESS.GetRelatedUserByRightOnObject(theSqlTransaction, theRightCode, BindingFigures.ModelNumber + "_" + objSTTO.CODICE_TXC).Contains(objRECO.OWNER_OWN.ToUpper())) {
                             validate = true;
                         }

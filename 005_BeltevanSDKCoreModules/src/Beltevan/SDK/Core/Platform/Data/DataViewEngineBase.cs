@@ -8,11 +8,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Microsoft.Reporting.WinForms;
 using Beltevan.SDK.Core;
-using Beltevan.SDK.Core.Modules.Common.Classes;
-using Beltevan.SDK.Core.Modules.Ontology.Bases;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
-using Beltevan.SDK.Core.Modules.CMN.Models;
 
 namespace Beltevan.SDK.Core.Platform.Data
 {

@@ -78,5 +78,11 @@ namespace Beltevan.SDK.Core.Platform.Data
 			ourIsUserEditable = theIsUserEditable;
 			ourFieldDescription = theFieldDescription;
 		}
+		/// <summary>
+		/// Binding with its description: no SQL default, updatable and user editable.
+		/// </summary>
+		public FieldBinding(string theFieldName, string theFieldDescription) : this(theFieldName, null, true, true, theFieldDescription)
+		{
+		}
 	}
 }

@@ -25,5 +25,19 @@ namespace Beltevan.SDK.Core.Platform.Data
 		{
 			ourInitialValue = theInitialValue;
 		}
+
+		/// <summary>
+		/// Rule of the given code, with initial value false.
+		/// </summary>
+		public FieldRuleBoolean(string theRuleCode) : this(theRuleCode, false)
+		{
+		}
+
+		/// <summary>
+		/// "SNG" rule with initial value false.
+		/// </summary>
+		public FieldRuleBoolean() : this("SNG", false)
+		{
+		}
 	}
 }

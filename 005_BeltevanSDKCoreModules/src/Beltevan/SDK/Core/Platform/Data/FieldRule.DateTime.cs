@@ -83,5 +83,40 @@ namespace Beltevan.SDK.Core.Platform.Data
 				ourInitialValue = new DateTime(theInitialValue);
 			}			
 		}
+
+		/// <summary>
+		/// Limits (ticks), time usage and required flag, with no initial value.
+		/// </summary>
+		public FieldRuleDate(long theMinDateTime, long theMaxDateTime, bool theUseTime, bool theIsRequired) : this(theMinDateTime, theMaxDateTime, theUseTime, theIsRequired, 0L)
+		{
+		}
+
+		/// <summary>
+		/// Limits (ticks) and time usage: not required, no initial value.
+		/// </summary>
+		public FieldRuleDate(long theMinDateTime, long theMaxDateTime, bool theUseTime) : this(theMinDateTime, theMaxDateTime, theUseTime, false, 0L)
+		{
+		}
+
+		/// <summary>
+		/// Rule of the given code alone ("DTG" drops the time part): not required, no initial value.
+		/// </summary>
+		public FieldRuleDate(string theRuleCode) : this(theRuleCode, false, 0L)
+		{
+		}
+
+		/// <summary>
+		/// "DTC" rule with time and no limits: not required, no initial value.
+		/// </summary>
+		public FieldRuleDate(bool theUseTime) : this("DTC", theUseTime)
+		{
+		}
+
+		/// <summary>
+		/// "DTC" rule with time and no limits: not required, no initial value.
+		/// </summary>
+		public FieldRuleDate() : this("DTC", true)
+		{
+		}
 	}	
 }

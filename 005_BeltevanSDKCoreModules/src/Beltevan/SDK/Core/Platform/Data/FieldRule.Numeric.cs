@@ -74,5 +74,33 @@ namespace Beltevan.SDK.Core.Platform.Data
 			
 			ourInitialValue = theInitialValue;
 		}
+
+		/// <summary>
+		/// Limits and precision, with initial value zero.
+		/// </summary>
+		public FieldRuleNumeric(long theMinValue, long theMaxValue, int theSqlPrecision) : this(theMinValue, theMaxValue, theSqlPrecision, 0d)
+		{
+		}
+
+		/// <summary>
+		/// Rule of the given code ("IMP" presets its limits), with initial value zero.
+		/// </summary>
+		public FieldRuleNumeric(string theRuleCode) : this(theRuleCode, 0d)
+		{
+		}
+
+		/// <summary>
+		/// "NMC" rule with no limits and the given initial value.
+		/// </summary>
+		public FieldRuleNumeric(double theInitialValue) : this("NMC", theInitialValue)
+		{
+		}
+
+		/// <summary>
+		/// "NMC" rule with no limits, with initial value zero.
+		/// </summary>
+		public FieldRuleNumeric() : this("NMC", 0d)
+		{
+		}
 	}
 }

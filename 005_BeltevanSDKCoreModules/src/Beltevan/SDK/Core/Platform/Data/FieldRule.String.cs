@@ -76,5 +76,40 @@ namespace Beltevan.SDK.Core.Platform.Data
         {
             ourInitialValue = theInitialValue;
         }
+
+        /// <summary>
+        /// Rule of the given code, required or not, with no initial value.
+        /// </summary>
+        public FieldRuleString(string theRuleCode, bool theIsRequired) : this(theRuleCode, theIsRequired, null)
+        {
+        }
+
+        /// <summary>
+        /// Rule of the given code alone: nothing says the field is required, so it is not.
+        /// </summary>
+        public FieldRuleString(string theRuleCode) : this(theRuleCode, false, null)
+        {
+        }
+
+        /// <summary>
+        /// "TXC" rule with length limits, regular expression and required flag, with no initial value.
+        /// </summary>
+        public FieldRuleString(int theMinLength, int theMaxLength, string theRegExpr, bool theIsRequired) : this(theMinLength, theMaxLength, theRegExpr, theIsRequired, null)
+        {
+        }
+
+        /// <summary>
+        /// "TXC" rule with length limits only: not required, no regular expression, no initial value.
+        /// </summary>
+        public FieldRuleString(int theMinLength, int theMaxLength) : this(theMinLength, theMaxLength, null, false, null)
+        {
+        }
+
+        /// <summary>
+        /// "TXC" rule with no limits: not required, no initial value.
+        /// </summary>
+        public FieldRuleString() : this("TXC", false, null)
+        {
+        }
 	}
 }

@@ -287,7 +287,7 @@ namespace Beltevan.SDK.Core.Platform.Data
 				bool myAnyTextSearchField = false;
 				for( int myIndex = 0; myIndex < ourFields.Count; myIndex++ )
 				{
-					Type myColumnType = ourFields[myIndex].ColumnDataType;
+					var myColumnType = ourFields[myIndex].ColumnDataType;
 					if( GetTextFilter().Trim() != "" )
 					{
 						myAnyTextSearchField = true;

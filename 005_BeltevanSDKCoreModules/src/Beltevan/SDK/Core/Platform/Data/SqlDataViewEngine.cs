@@ -1,4 +1,3 @@
-using Beltevan.SDK.Core.Modules.SYS.DesignTime;
 using Beltevan.SDK.Core.Platform.Tracing;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using System;
@@ -113,7 +112,7 @@ namespace Beltevan.SDK.Core.Platform.Data
       {
          get
          {
-            return Data.Utility.GetTextHashSHA1(ViewText);
+            return Platform.Utility.GetTextHashSHA1(ViewText);
          }
       }
 

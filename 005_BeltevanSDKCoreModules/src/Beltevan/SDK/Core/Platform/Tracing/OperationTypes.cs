@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using System.Web.UI;
 using System.Xml.Serialization;
 using System.Web;
-using Beltevan.SDK.Core.Platform.WEB;
 using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.WEB.UI;
 using System.Web.Configuration;
-using Beltevan.SDK.Core.Modules.TELNEREX.Classes;
-using Beltevan.SDK.Core.Modules.TELNEREX.Classes.LICE;
 
 namespace Beltevan.SDK.Core.Platform.Tracing
 {

@@ -26,5 +26,10 @@ namespace Beltevan.SDK.Core.Platform
         ContactPrivacyStatusExt = 25,
         CompanyInboundNominationStatus = 26,
         CompanyOutboundNominationStatus = 27,
+
+        /// <summary>An entity icon with its text, shown as an html column (web data lists).</summary>
+        BoundEntityIconAndText = 28,
+        /// <summary>A decoded attribute value, shown as an html column (web data lists).</summary>
+        UDCAttributeDecodedColumn = 29,
     }
 }

@@ -1,10 +1,11 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using Beltevan.SRV.Core;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.ClientBase;
+using static Beltevan.SDK.Core.Platform.ClientBase;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Web.Platform
@@ -48,7 +49,7 @@ namespace Beltevan.SDK.Web.Platform
                 WebBoundApplication theBoundApplication = (WebBoundApplication)ourAppDomain.CreateInstanceAndUnwrap(typeof(WebBoundApplication).Assembly.FullName, typeof(WebBoundApplication).FullName);
 
                 //Client Initialization
-                theBoundApplication.Start();
+                theBoundApplication.Start(null);
 
                 theWarningMessage = null;
                 // Provisioning, database data, login, file server and profiling server run in this
@@ -60,24 +61,24 @@ namespace Beltevan.SDK.Web.Platform
                     return false;
                 }
 
-                if (!theBoundApplication.GetDBConnectionData(theUserName, thePassword, theAuthenticationMode, ref theErrorMessage))
+                if (!theBoundApplication.GetDBConnectionData(theUserName, thePassword, theAuthenticationMode, out theErrorMessage))
                 {
                     theBoundApplication.Disconnect();
                     return false;
                 }
 
-                if (!theBoundApplication.Login(theUserName, thePassword, theAuthenticationMode, ref theWarningMessage, ref theErrorMessage))
+                if (!theBoundApplication.Login(theUserName, thePassword, theAuthenticationMode, out theWarningMessage, out theErrorMessage))
                 {
                     theBoundApplication.Disconnect();
                     return false;
                 }
 
-                if (!theBoundApplication.ConnectToFileServer(theUserName, thePassword, theServer, theAuthenticationMode, ref theErrorMessage))
+                if (!theBoundApplication.ConnectToFileServer(theUserName, thePassword, theServer, theAuthenticationMode, out theErrorMessage))
                 {
                     theBoundApplication.Disconnect();
                     return false;
                 }
-                if (!theBoundApplication.ConnectToProfilingServer(theUserName, thePassword, theServer, theAuthenticationMode, ref theErrorMessage))
+                if (!theBoundApplication.ConnectToProfilingServer(theUserName, thePassword, theServer, theAuthenticationMode, out theErrorMessage))
                 {
                     theBoundApplication.Disconnect();
                     return false;
@@ -89,13 +90,13 @@ namespace Beltevan.SDK.Web.Platform
                     // The custom assembly is loaded from the domain's application base; a path
                     // that does not exist throws and is reported through the catch.
                     Assembly theCustomAssemblyObject = Assembly.LoadFile(Path.Combine(theAppDomainSetup.ApplicationBase, theCustomAssembly));
-                    theBoundApplication.SetCustomAssembly(CustomAssemblyTypes.ServerSide, theCustomAssemblyObject);
+                    theBoundApplication.SetCustomAssembly(CustomAssemblyTypes.Core, theCustomAssemblyObject);
                 }
 
                 ErrorMessage theStorageError = null;
                 // A menu failure has no message copied into the error output, so the caller can
                 // get false with a null error message.
-                if (!theBoundApplication.ManageMenus(ref theStorageError))
+                if (!theBoundApplication.ManageMenus(out theStorageError))
                 {
                     theBoundApplication.Disconnect();
                     return false;
@@ -126,7 +127,7 @@ namespace Beltevan.SDK.Web.Platform
                 Beltevan.SDK.Core.Platform.ErrorMessage theStorageError = null;
                 // A logout error from the session entity is reported but does not stop the
                 // disconnect; the method still returns true.
-                if (!((SESS)GetBoundEntity(typeof(SESS))).InstanceLogout(ref theStorageError))
+                if (!((SESS)GetBoundEntity(typeof(SESS))).InstanceLogout(out theStorageError))
                 {
                     theErrorMessage = theStorageError.Message;
                 }
@@ -160,6 +161,16 @@ namespace Beltevan.SDK.Web.Platform
         public BoundEntity GetBoundEntity(Type theBoundEntityType)
         {
             return (BoundEntity)ourAppDomain.CreateInstanceAndUnwrap(theBoundEntityType.Assembly.FullName, theBoundEntityType.FullName);
+        }
+
+        /// <summary>
+        /// Creates a new SqlDataViewEngine inside the connection's domain on every call, over the
+        /// given database view, offset parameters and where clauses.
+        /// </summary>
+        public IDataViewEngine GetDataViewEngine(string theDBViewName, SortedList theOffsetParameters, string theOffsetWhereClause, string theOffsetWhereClauseWithAdvancedFilter, Type theBoundEntityToValidate, Type theBoundEntityForWorkflow)
+        {
+            return (IDataViewEngine)ourAppDomain.CreateInstanceAndUnwrap(typeof(SqlDataViewEngine).Assembly.FullName, typeof(SqlDataViewEngine).FullName, false, BindingFlags.Default, null,
+                new object[] { theDBViewName, theOffsetParameters, theOffsetWhereClause, theOffsetWhereClauseWithAdvancedFilter, theBoundEntityToValidate, theBoundEntityForWorkflow }, null, null);
         }
 
         public BoundApplication GetBoundApplication()

@@ -102,7 +102,7 @@ namespace Beltevan.SDK.Web.Platform
                     foreach (string theEndPointName in Beltevan.SRV.Core.Endpoints.GetHostHeaders())
                     {
                         System.Collections.Generic.List<SITW> theSITWList = null;
-                        if (!((SITW)Beltevan.SRV.Core.Endpoints.GetBoundEntity(theEndPointName, typeof(Beltevan.SDK.Core.Modules.CMS.Classes.SITW), null)).GetSitesList(ref theSITWList, ref theErrorMessage))
+                        if (!((SITW)Beltevan.SRV.Core.Endpoints.GetBoundEntity(theEndPointName, typeof(Beltevan.SDK.Core.Modules.CMS.Classes.SITW), null)).GetSitesList(out theSITWList, out theErrorMessage))
                         {
                             return null;
                         }

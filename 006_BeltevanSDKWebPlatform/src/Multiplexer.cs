@@ -4,11 +4,10 @@ using System.Web;
 using System.Security.Principal;
 using Beltevan.SRV.Core;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.LOG.Classes;
-using Beltevan.SDK.Core.Modules.DSC.Classes;
 using Beltevan.SDK.Web.Platform.Client;
-using Beltevan.SDK.Core.Platform.ClientBase;
+using static Beltevan.SDK.Core.Platform.ClientBase;
 using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Web.Platform
 {
@@ -73,7 +72,7 @@ namespace Beltevan.SDK.Web.Platform
                 }
                 else
                 {
-                    if (!theConnection.Login(theUserName, thePassword, theServer, AuthenticationModes.WindowsProxy, theCustomAssembly, out theWarningMessage, out theErrorMessage))
+                    if (!theConnection.Login(theUserName, thePassword, theServer, AuthenticationModes.Windows, theCustomAssembly, out theWarningMessage, out theErrorMessage))
                     {
                         return false;
                     }
@@ -81,7 +80,7 @@ namespace Beltevan.SDK.Web.Platform
             }
             else
             {
-                if (!theConnection.Login(theUserName, thePassword, theServer, AuthenticationModes.SessionDB, theCustomAssembly, out theWarningMessage, out theErrorMessage))
+                if (!theConnection.Login(theUserName, thePassword, theServer, AuthenticationModes.Beltevan, theCustomAssembly, out theWarningMessage, out theErrorMessage))
                 {
                     return false;
                 }
@@ -94,7 +93,7 @@ namespace Beltevan.SDK.Web.Platform
             ErrorMessage theStorageError = null;
             string theSessionKey = null;
             string theSessionIV = null;
-            if (!theBoundApplication.GetConnectionInfo(ref theSessionKey, ref theSessionIV, ref theStorageError))
+            if (!theBoundApplication.GetConnectionInfo(out theSessionKey, out theSessionIV, out theStorageError))
             {
                 // At this point no session holds the new connection yet, so DisconnectSession does
                 // not log this connection out; the message is then replaced with the storage
@@ -109,7 +108,7 @@ namespace Beltevan.SDK.Web.Platform
 
             USER theUSER = (USER)theConnection.GetBoundEntity(typeof(USER));
             theUSER.ID_RGD = theActiveSESS.IDUSER_UID;
-            if (!theUSER.Read(ref theStorageError))
+            if (!theUSER.Read(out theStorageError))
             {
                 DisconnectSession(theSession, out theErrorMessage);
                 theErrorMessage = theStorageError.Message;
@@ -149,7 +148,7 @@ namespace Beltevan.SDK.Web.Platform
             String theWarningMessage;
             Connection theConnection = new Connection();
             theWarningMessage = null;
-            if (!theConnection.Login(theTokenId, thePIN, theServer, AuthenticationModes.SmartSessionDB, theCustomAssembly, out theWarningMessage, out theErrorMessage))
+            if (!theConnection.Login(theTokenId, thePIN, theServer, AuthenticationModes.PIN, theCustomAssembly, out theWarningMessage, out theErrorMessage))
             {
                 return false;
             }
@@ -161,7 +160,7 @@ namespace Beltevan.SDK.Web.Platform
             ErrorMessage theStorageError = null;
             string theSessionKey = null;
             string theSessionIV = null;
-            if (!theBoundApplication.GetConnectionInfo(ref theSessionKey, ref theSessionIV, ref theStorageError))
+            if (!theBoundApplication.GetConnectionInfo(out theSessionKey, out theSessionIV, out theStorageError))
             {
                 DisconnectSession(theSession, out theErrorMessage);
                 theErrorMessage = theStorageError.Message;
@@ -173,7 +172,7 @@ namespace Beltevan.SDK.Web.Platform
 
             USER theUSER = (USER)theConnection.GetBoundEntity(typeof(USER));
             theUSER.ID_RGD = theActiveSESS.IDUSER_UID;
-            if (!theUSER.Read(ref theStorageError))
+            if (!theUSER.Read(out theStorageError))
             {
                 DisconnectSession(theSession, out theErrorMessage);
                 theErrorMessage = theStorageError.Message;

@@ -12,7 +12,7 @@ namespace Beltevan.SDK.Web.Platform
         /// </summary>
         protected override bool OnManageMenus(out ErrorMessage theErrorMessage)
         {
-            if (!ManageMenu(MenuTypes.Main, out theErrorMessage))
+            if (!ManageMenu(MenuTypes.Web, out theErrorMessage))
                 return false;
 
             return true;

@@ -13,10 +13,9 @@ using System.Security.Policy;
 using Taldaro.Logger.Core;
 
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.ClientBase;
+using static Beltevan.SDK.Core.Platform.ClientBase;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform.Tracing;
-using Beltevan.SDK.Core.Platform.Messaging;
 using Beltevan.SDK.Core.Platform.Schedule;
 
 using Beltevan.SDK.Core.Modules.SEC.Classes;
@@ -151,14 +150,14 @@ namespace Beltevan.SRV.Core
                         // login, custom assemblies, menus, file server, profiling server. Each of
                         // the connect and login failures disconnects the site and returns at once,
                         // leaving later sites unstarted.
-                        if (!aBoundApplication.ConnectToProvisioningServer(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, aEndpointConfiguration.Server, AuthenticationModes.IntegratedSecurity, out aErrorMessage))
+                        if (!aBoundApplication.ConnectToProvisioningServer(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, aEndpointConfiguration.Server, AuthenticationModes.WindowsSSO, out aErrorMessage))
                         {
                             aBoundApplication.Disconnect();
                             theErrorMessage = new ErrorMessage(aErrorMessage);
                             return false;
                         }
 
-                        if (!aBoundApplication.GetDBConnectionData(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, AuthenticationModes.IntegratedSecurity, out aErrorMessage))
+                        if (!aBoundApplication.GetDBConnectionData(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, AuthenticationModes.WindowsSSO, out aErrorMessage))
                         {
                             aBoundApplication.Disconnect();
                             theErrorMessage = new ErrorMessage(aErrorMessage);
@@ -167,7 +166,7 @@ namespace Beltevan.SRV.Core
 
                         string aSessionId = null;
 
-                        if (!aBoundApplication.Login(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, AuthenticationModes.IntegratedSecurity, out aSessionId, out aErrorMessage))
+                        if (!aBoundApplication.Login(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, AuthenticationModes.WindowsSSO, out aSessionId, out aErrorMessage))
                         {
                             aBoundApplication.Disconnect();
                             theErrorMessage = new ErrorMessage(aErrorMessage);
@@ -186,14 +185,14 @@ namespace Beltevan.SRV.Core
                             return false;
                         }
 
-                        if (!aBoundApplication.ConnectToFileServer(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, aEndpointConfiguration.Server, AuthenticationModes.IntegratedSecurity, out aErrorMessage))
+                        if (!aBoundApplication.ConnectToFileServer(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, aEndpointConfiguration.Server, AuthenticationModes.WindowsSSO, out aErrorMessage))
                         {
                             aBoundApplication.Disconnect();
                             theErrorMessage = new ErrorMessage(aErrorMessage);
                             return false;
                         }
 
-                        if (!aBoundApplication.ConnectToProfilingServer(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, aEndpointConfiguration.Server, AuthenticationModes.IntegratedSecurity, out aErrorMessage))
+                        if (!aBoundApplication.ConnectToProfilingServer(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, aEndpointConfiguration.Server, AuthenticationModes.WindowsSSO, out aErrorMessage))
                         {
                             aBoundApplication.Disconnect();
                             theErrorMessage = new ErrorMessage(aErrorMessage);
@@ -325,32 +324,32 @@ namespace Beltevan.SRV.Core
                         // with the site's username and password.
                         SESS aSESS = (SESS)aAppDomain.CreateInstanceAndUnwrap(typeof(SESS).Assembly.FullName, typeof(SESS).FullName);
 
-                        // Only Successfull registers the domain. ReadOnly returns false with
+                        // Only Authenticated registers the domain. NotAuthenticated returns false with
                         // whatever message InstanceLogin set.
                         switch (aSESS.InstanceLogin(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, out theErrorMessage))
                         {
-                            case SESS.LoginResultTypes.Successfull:
+                            case SESS.LoginResultTypes.Authenticated:
                                 {
                                     ourAppDomains.Add(aEndpointConfiguration.HostHeader.ToLower(), aAppDomain);
                                 }
                                 break;
-                            case SESS.LoginResultTypes.ReadOnly:
+                            case SESS.LoginResultTypes.NotAuthenticated:
                                 {
                                     return false;
                                 }
-                            case SESS.LoginResultTypes.Expired:
+                            case SESS.LoginResultTypes.PasswordExpired:
                                 {
                                     // Each message is prefixed with the host header so the failing
                                     // site can be told apart in the log.
                                     theErrorMessage = new ErrorMessage(aEndpointConfiguration.HostHeader + ": Password scaduta!");
                                     return false;
                                 }
-                            case SESS.LoginResultTypes.WrongUserNameOrPassword:
+                            case SESS.LoginResultTypes.UnknownUsernameOrPassword:
                                 {
                                     theErrorMessage = new ErrorMessage(aEndpointConfiguration.HostHeader + ": Nome utente o password errati!");
                                     return false;
                                 }
-                            case SESS.LoginResultTypes.Locked:
+                            case SESS.LoginResultTypes.UserLocked:
                                 {
                                     theErrorMessage = new ErrorMessage(aEndpointConfiguration.HostHeader + ": Utente bloccato!");
                                     return false;
@@ -512,6 +511,14 @@ namespace Beltevan.SRV.Core
             return GetBoundEntity(GetCurrentHostHeader(), theBoundEntityType, null);
         }
 
+        /// <summary>
+        /// Creates a new entity inside the site's domain with no account, session or company.
+        /// </summary>
+        public static BoundEntity GetBoundEntity(string theHostHeader, Type theBoundEntityType)
+        {
+            return GetBoundEntity(theHostHeader, theBoundEntityType, null);
+        }
+
         public static BoundEntity GetBoundEntity(string theHostHeader, Type theBoundEntityType, string theAccountId)
         {
             return GetBoundEntity(theHostHeader, theBoundEntityType, theAccountId, null);
@@ -533,6 +540,16 @@ namespace Beltevan.SRV.Core
             aBoundEntity.SetSessionId(theSessionId);
             aBoundEntity.SetCompanyId(theCompanyId);
             return aBoundEntity;
+        }
+
+        /// <summary>
+        /// Creates a new SqlDataViewEngine inside the site's domain on every call, over the given
+        /// database view, offset parameters and where clauses.
+        /// </summary>
+        public static IDataViewEngine GetDataViewEngine(string theHostHeader, string theDBViewName, SortedList theOffsetParameters, string theOffsetWhereClause, string theOffsetWhereClauseWithAdvancedFilter, Type theBoundEntityToValidate, Type theBoundEntityForWorkflow)
+        {
+            return (IDataViewEngine)((AppDomain)ourAppDomains[theHostHeader.ToLower()]).CreateInstanceAndUnwrap(typeof(SqlDataViewEngine).Assembly.FullName, typeof(SqlDataViewEngine).FullName, false, BindingFlags.Default, null,
+                new object[] { theDBViewName, theOffsetParameters, theOffsetWhereClause, theOffsetWhereClauseWithAdvancedFilter, theBoundEntityToValidate, theBoundEntityForWorkflow }, null, null);
         }
 
         /// <summary>

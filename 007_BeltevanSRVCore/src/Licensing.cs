@@ -50,7 +50,7 @@ namespace Beltevan.SRV.Core
 
 				// Verification failures surface as exceptions from VerifyLicence; they are logged
 				// and rethrown, so a caller gets no return value to check.
-				Utility.VerifyLicence( BELTEVAN_MN, new string[] { theModulePN }, theRequestedQuantity );
+				Taldaro.Licence.Core.Utility.VerifyLicence( BELTEVAN_MN, new string[] { theModulePN }, theRequestedQuantity );
 			}
 			catch( Exception aException )
 			{
@@ -71,7 +71,7 @@ namespace Beltevan.SRV.Core
 				{
 					// A quantity of 1 only checks that the module is active, not how many units
 					// are licensed.
-					Utility.VerifyLicence( BELTEVAN_MN, new string[] { theModulePN }, 1 );
+					Taldaro.Licence.Core.Utility.VerifyLicence( BELTEVAN_MN, new string[] { theModulePN }, 1 );
 					return true;
 				}
 				catch( LicenceException ex )
@@ -139,7 +139,7 @@ namespace Beltevan.SRV.Core
 				Grant( MODULE_LICENZA_UTENTE_PN, anActiveUsers );
 
 				//*Retrieve all licences
-				Licence[] aBeltevanLicences = Utility.GetAllLicences();
+				Licence[] aBeltevanLicences = Taldaro.Licence.Core.Utility.GetAllLicences();
 
 				//*Count Modules
 				Hashtable aModulesFound = new Hashtable();

@@ -11,7 +11,9 @@ namespace Beltevan.SDK.Web.Platform.Json
         /// <summary>
         /// The numbers rise with severity, from success as 1 to error as 4.
         /// </summary>
-        public enum resultLevels { success = 1, warning = 2, security = 3, error = 4 };
+        public enum resultLevels { success = 1, warning = 2, security = 3, error = 4,
+            // Names other callers use, each joined to the level it means.
+            result_success = success, result_info = warning, result_fail = error };
         public resultLevels resultLevel { get; set; }
         public string message { get; set; }
         public object data { get; set; }
@@ -22,6 +24,33 @@ namespace Beltevan.SDK.Web.Platform.Json
             resultLevel = theResultLevel;
             data = theData;
 
+        }
+
+        /// <summary>
+        /// A reply with no data.
+        /// </summary>
+        public ajaxResult(resultLevels theResultLevel, string theMessage) : this(theResultLevel, theMessage, (object)null)
+        {
+        }
+
+        /// <summary>
+        /// A reply whose data is the array of the values given, in the positions the scripts read them.
+        /// </summary>
+        public ajaxResult(resultLevels theResultLevel, string theMessage, object theFirstData, params object[] theOtherData)
+        {
+            // A lone null after the first value is one null value, not a missing array.
+            if (theOtherData == null)
+            {
+                theOtherData = new object[] { null };
+            }
+
+            object[] aData = new object[theOtherData.Length + 1];
+            aData[0] = theFirstData;
+            theOtherData.CopyTo(aData, 1);
+
+            message = theMessage;
+            resultLevel = theResultLevel;
+            data = aData;
         }
     }
 
@@ -83,7 +112,7 @@ namespace Beltevan.SDK.Web.Platform.Json
     /// <summary>
     /// Date and size are strings, so the server formats them before sending.
     /// </summary>
-    public class file
+    public class @file
     {
         public string name { get; set; }
         public string id { get; set; }

@@ -1,7 +1,4 @@
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Localization;
-using Beltevan.SDK.Core.Platform.Messaging;
-using Beltevan.SDK.Web.Platform.Messaging;
 using Beltevan.SDK.Web.Platform.Portal;
 using System.Web;
 using System.Web.Mvc;

@@ -48,7 +48,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 if (SessionManager.AfterLoginReturnToTargetUrl(Session))
                     return SessionManager.GetTargetUrlBeforeLogin(Session);
 
-                ClientConnection cCC = SessionManager.GetConnection(Session);
+                Connection cCC = SessionManager.GetConnection(Session);
                 
                 string BELTEVAN_MENU = cCC.GetBoundApplication().Menu;
 

@@ -54,11 +54,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                         RECO proto = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                         proto.ID_RGD = theRecordId;
 
-                        if (!proto.Read(ref outErrorMessage))
+                        if (!proto.Read(out outErrorMessage))
                             throw new ErrorMessageException(outErrorMessage);
 
 
-                        if (!proto.GetBoundEntityInstance(null, ref BE, ref outErrorMessage))
+                        if (!proto.GetBoundEntityInstance(null, out BE, out outErrorMessage))
                             throw new ErrorMessageException(outErrorMessage);
                     }
 
@@ -161,7 +161,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                                     BoundEntity.ParentReference parentReference = comboFieldDefinition.TELNEREXBoundEntityParentReference == null ? new BoundEntity.ParentReference(null, "") : comboFieldDefinition.TELNEREXBoundEntityParentReference;
                                     // If Read fails, the combo is sent without values and the
                                     // error is not raised.
-                                    if (joinedBoundEntity.Read(parentReference, comboFieldDefinition.TELNEREXBoundEntityFilterCondition, theSortBy, ref boundEntities, ref outErrorMessage))
+                                    if (joinedBoundEntity.Read(parentReference, comboFieldDefinition.TELNEREXBoundEntityFilterCondition, theSortBy, out boundEntities, out outErrorMessage))
                                     {
                                         List<KeyValuePair<object, string>> values = new List<KeyValuePair<object, string>>();
                                         foreach (BoundEntity boundEntity in boundEntities)
@@ -272,7 +272,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                                                 theSortBy = "ID_______RGD";
 
                                             BoundEntity.ParentReference parentReference = checkListFieldDefinition.TELNEREXBoundEntityParentReference == null ? new BoundEntity.ParentReference(null, "") : checkListFieldDefinition.TELNEREXBoundEntityParentReference;
-                                            if (joinedBoundEntity.Read(parentReference, checkListFieldDefinition.TELNEREXBoundEntityFilterCondition, theSortBy, ref boundEntities, ref outErrorMessage))
+                                            if (joinedBoundEntity.Read(parentReference, checkListFieldDefinition.TELNEREXBoundEntityFilterCondition, theSortBy, out boundEntities, out outErrorMessage))
                                             {
                                                 List<KeyValuePair<object, string>> values = new List<KeyValuePair<object, string>>();
                                                 foreach (BoundEntity boundEntity in boundEntities)
@@ -393,10 +393,10 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     RECO proto = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     proto.ID_RGD = theRecordId;
 
-                    if (!proto.Read(ref outErrorMessage))
+                    if (!proto.Read(out outErrorMessage))
                         throw new ErrorMessageException(outErrorMessage);
 
-                    if (!proto.GetBoundEntityInstance(null, ref BE, ref outErrorMessage))
+                    if (!proto.GetBoundEntityInstance(null, out BE, out outErrorMessage))
                         throw new ErrorMessageException(outErrorMessage);
                 }
 

@@ -217,7 +217,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
             }
             catch (Exception ex)
             {
-                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError,  ex.Message);
+                return new HttpStatusCodeResult((int)HttpStatusCode.InternalServerError,  ex.Message);
             }
         }
 
@@ -242,9 +242,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 {
                     RECO tReco = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     tReco.ID_RGD = tParentRecordRid;
-                    if (!tReco.Read(ref tError))
+                    if (!tReco.Read(out tError))
                         throw new ErrorMessageException(tError);
-                    if (!tReco.GetBoundEntityInstance(null, ref tBoundEntity, ref tError))
+                    if (!tReco.GetBoundEntityInstance(null, out tBoundEntity, out tError))
                         throw new ErrorMessageException(tError);
                 }
 
@@ -284,16 +284,16 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 tReco.ID_RGD = tRecordId;
                 ErrorMessage tError = null;
 
-                if (!tReco.Read(ref tError))
+                if (!tReco.Read(out tError))
                     throw new ErrorMessageException(tError);
 
                 // Ricava la classe interna
                 BoundEntity tBoundEntity = null;
-                if (!tReco.GetBoundEntityInstance(null, ref tBoundEntity, ref tError))
+                if (!tReco.GetBoundEntityInstance(null, out tBoundEntity, out tError))
                     throw new ErrorMessageException(tError);
 
                 // Cancella
-                if (!tBoundEntity.Delete(null, ref tError))
+                if (!tBoundEntity.Delete(null, out tError))
                     throw new ErrorMessageException(tError);
 
                 return Json(new ajaxResult(ajaxResult.resultLevels.success, "", null), JsonRequestBehavior.AllowGet);
@@ -350,23 +350,23 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     // Legge il RECO
                     RECO lReco = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     lReco.ID_RGD = lFileRecordId;
-                    if (!lReco.Read(ref lError)) throw new ErrorMessageException(lError);
+                    if (!lReco.Read(out lError)) throw new ErrorMessageException(lError);
                     FPTR lFptr = null;
                     if (lReco.SCHDMODN_TXG == "MSTSYS-PRJ-ERP-DMS-FPTR")
                     {
                         lFptr = (FPTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPTR));
                         lFptr.ID_RGD = lFileRecordId;
-                        if (!lFptr.Read(ref lError)) throw new ErrorMessageException(lError);
+                        if (!lFptr.Read(out lError)) throw new ErrorMessageException(lError);
                     }
                     FILE lFile = (FILE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FILE));
                     lFile.ID_RGD = lFptr != null ? lFptr.IDFILE_UID : lFileRecordId;
-                    if (!lFile.Read(ref lError)) throw new ErrorMessageException(lError);
+                    if (!lFile.Read(out lError)) throw new ErrorMessageException(lError);
                     lFileName = lFile.NOME_TXG;
                     if (lFptr != null)
                     {
                         lFileName += (lFptr != null && lFptr.NOTE_TXG != null ? " (" + lFptr.NOTE_TXG + ")" : "");
-                        if (!lFptr.TELNEREXVersioniPrecedenti(ref lPreviousVersionCount, ref lError)) throw new ErrorMessageException(lError);
-                        if (!lFptr.TELNEREXGetProfiliFirmaApplicabili(ref lProfiles, ref lError)) throw new ErrorMessageException(lError);
+                        if (!lFptr.TELNEREXVersioniPrecedenti(out lPreviousVersionCount, out lError)) throw new ErrorMessageException(lError);
+                        if (!lFptr.TELNEREXGetProfiliFirmaApplicabili(out lProfiles, out lError)) throw new ErrorMessageException(lError);
                     }
                 }
                 else
@@ -374,7 +374,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     if ((lEntityId != null) && (lEntityId != "") && (lFieldName != null) && (lFieldName != ""))
                     {
                         FPTR lFptr = (FPTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPTR));
-                        if (!lFptr.TELNEREXVersioniPrecedenti(lEntityId, lFieldName, ref lPreviousVersionCount, ref lError))
+                        if (!lFptr.TELNEREXVersioniPrecedenti(lEntityId, lFieldName, out lPreviousVersionCount, out lError))
                             throw new ErrorMessageException(lError);
                     }
                 }
@@ -394,19 +394,19 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 RECO lReco = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                 lReco.ID_RGD = id;
                 ErrorMessage lError = null;
-                if (!lReco.Read(ref lError)) throw new ErrorMessageException(lError);
+                if (!lReco.Read(out lError)) throw new ErrorMessageException(lError);
                 FPTR lFptr = null;
                 if (lReco.SCHDMODN_TXG == "MSTSYS-PRJ-ERP-DMS-FPTR")
                 {
                     lFptr = (FPTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPTR));
                     lFptr.ID_RGD = id;
-                    if (!lFptr.Read(ref lError)) throw new ErrorMessageException(lError);
+                    if (!lFptr.Read(out lError)) throw new ErrorMessageException(lError);
                 }
                 FILE lFile = (FILE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FILE));
                 lFile.ID_RGD = lFptr != null ? lFptr.IDFILE_UID : id;
-                if (!lFile.Read(ref lError)) throw new ErrorMessageException(lError);
+                if (!lFile.Read(out lError)) throw new ErrorMessageException(lError);
                 MemoryStream tMemoryStream = new MemoryStream();
-                if (!lFile.Open(tMemoryStream, ref lError)) throw new ErrorMessageException(lError);
+                if (!lFile.Open(tMemoryStream, out lError)) throw new ErrorMessageException(lError);
                 tMemoryStream.Position = 0;
                 return File(tMemoryStream, lFile.GetContentType(), lFile.NOME_TXG);
             }
@@ -424,19 +424,19 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 RECO lReco = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                 lReco.ID_RGD = id;
                 ErrorMessage lError = null;
-                if (!lReco.Read(ref lError)) throw new ErrorMessageException(lError);
+                if (!lReco.Read(out lError)) throw new ErrorMessageException(lError);
                 FPTR lFptr = null;
                 if (lReco.SCHDMODN_TXG == "MSTSYS-PRJ-ERP-DMS-FPTR")
                 {
                     lFptr = (FPTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPTR));
                     lFptr.ID_RGD = id;
-                    if (!lFptr.Read(ref lError)) throw new ErrorMessageException(lError);
+                    if (!lFptr.Read(out lError)) throw new ErrorMessageException(lError);
                 }
                 FILE lFile = (FILE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FILE));
                 lFile.ID_RGD = lFptr != null ? lFptr.IDFILE_UID : id;
-                if (!lFile.Read(ref lError)) throw new ErrorMessageException(lError);
+                if (!lFile.Read(out lError)) throw new ErrorMessageException(lError);
                 MemoryStream tMemoryStream = new MemoryStream();
-                if (!lFile.Open(tMemoryStream, ref lError)) throw new ErrorMessageException(lError);
+                if (!lFile.Open(tMemoryStream, out lError)) throw new ErrorMessageException(lError);
                 tMemoryStream.Position = 0;
                 return File(tMemoryStream, lFile.GetContentType(), lFile.NOME_TXG);
             }
@@ -530,7 +530,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     // Produce il file Excel
                     Byte[] tExcelBytes = null;
                     ErrorMessage tError = null;
-                    if (!((DataViewEngineBase)tDataViewEngine).TELNEREXGetExcelExportedList(tExportSkin, null, ref tExcelBytes, ref tError))
+                    if (!((DataViewEngineBase)tDataViewEngine).TELNEREXGetExcelExportedList(tExportSkin, null, out tExcelBytes, out tError))
                         throw new ErrorMessageException(tError);                    
 
                     // Restituisce il file Excel
@@ -543,7 +543,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
             }
             catch (Exception ex)
             {
-                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError,  ex.Message);
+                return new HttpStatusCodeResult((int)HttpStatusCode.InternalServerError,  ex.Message);
             }
         }
 
@@ -671,16 +671,16 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     if (lDataListColumn.Name == lColumnName)
                     {
                         if ((theDataListDefinition.TELNEREXIconColumns.Contains(tf) ||
-                                 lDataListColumn.ColumnDataType == DataListColumnType.RGADecodedColumn ||
+                                 lDataListColumn.ColumnDataType == DataListColumnType.ContactType ||
                                  lDataListColumn.ColumnDataType == DataListColumnType.UDCAttributeDecodedColumn ||
-                                 lDataListColumn.ColumnDataType == DataListColumnType.RGAStateColumn))
+                                 lDataListColumn.ColumnDataType == DataListColumnType.WorkflowStatus))
                         {
                             lDataTablesColumn.visible = true;
                             lDataTablesColumn.width = "1px";
                             lDataTablesColumn.type = "html";
                             lDataTablesColumn.className = "text-center";
                         }
-                        else if (lDataListColumn.ColumnDataType == DataListColumnType.GroupedRGAStateColumn)
+                        else if (lDataListColumn.ColumnDataType == DataListColumnType.WorkflowStatusExt)
                         {
                             lDataTablesColumn.title = lDataListColumn.Caption;
                             lDataTablesColumn.visible = true;
@@ -797,7 +797,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
         {
             // Estrae la pagina di dati dal motore di dati
             theRecordCount = 0;
-            DataTable lDataTable = theDataViewEngine.GetDataPage(theFirstRecordIndex, theLastRecordIndex, false, ref theRecordCount);
+            DataTable lDataTable = theDataViewEngine.GetDataPage(theFirstRecordIndex, theLastRecordIndex, false, out theRecordCount);
 
             // Prepara un array di array da passare all' oggetto json
             List<List<object>> lPageDataArray = new List<List<object>>();
@@ -843,23 +843,23 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                         return ((DateTime)theValue).ToString("dd/MM/yyyy");
                     case DataListColumnType.DateTime:
                         return ((DateTime)theValue).ToString("dd/MM/yyyy HH:mm:ss");
-                    case DataListColumnType.Decimal:
+                    case DataListColumnType.Amount:
                         return ((Decimal)theValue).ToString("#,##0.00");
-                    case DataListColumnType.Logic:
+                    case DataListColumnType.Boolean:
                         return ((Boolean)theValue) ? "Si" : "No";
-                    case DataListColumnType.NumBig5:
+                    case DataListColumnType.Double:
                         return ((Decimal)theValue).ToString("#,##0.00000");
-                    case DataListColumnType.NumBig0:
+                    case DataListColumnType.Int:
                         return Convert.ToInt64(theValue).ToString("#,##0");
-                    case DataListColumnType.NumSmall:
+                    case DataListColumnType.Quota:
                         return ((Decimal)theValue).ToString("##0.000");
-                    case DataListColumnType.Memo:
+                    case DataListColumnType.String:
                         return theValue.ToString().Replace(Environment.NewLine, "<br/>");
-                    case DataListColumnType.RGAStateColumn:
+                    case DataListColumnType.WorkflowStatus:
                         return TELNEREXUtilityGetStateIcon(theValue.ToString(), theModelNumber);
-                    case DataListColumnType.GroupedRGAStateColumn:
+                    case DataListColumnType.WorkflowStatusExt:
                         return TELNEREXUtilityGetStateIconAndText(theValue.ToString(), theModelNumber);
-                    case DataListColumnType.RGADecodedColumn:
+                    case DataListColumnType.ContactType:
                         return TELNEREXUtilityGetContactTypeIcon(theValue.ToString());
                 }
                 return "";
@@ -908,7 +908,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
             if (theException is ErrorMessageException)
             {
                 ErrorMessageException lErrorMessageException = (ErrorMessageException)theException;
-                if (lErrorMessageException.ErrorMessage.ErrorMessageType == ErrorMessage.ErrorMessageTypes.GenericError)
+                if (lErrorMessageException.ErrorMessage.ErrorMessageType == ErrorMessage.ErrorMessageTypes.LogicalViolation)
                 {
                     return Json(new ajaxResult(ajaxResult.resultLevels.warning, lErrorMessageException.ErrorMessage.Message, null), JsonRequestBehavior.AllowGet);
                 }

@@ -46,8 +46,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 else if (theRecordId != "" && theRecordId != null)
                 {
                     tBoundEntity.ID_RGD = theRecordId;
-                    if (!tBoundEntity.Exists(ref tErrorMessage)) return null;
-                    if (!tBoundEntity.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tBoundEntity.Exists(out tErrorMessage)) return null;
+                    if (!tBoundEntity.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                 }
                 if (tBoundEntity.RequireCreate() && theParentRecordId != null && theParentRecordId != "")
                 {
@@ -55,9 +55,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     tBoundEntity.BindingFigures.SetFieldValue(theParentFieldName, theParentRecordId);
                     RECO tOwnerRecord = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     tOwnerRecord.ID_RGD = theParentRecordId;
-                    if (!tOwnerRecord.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tOwnerRecord.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     BoundEntity tOwnerEntity = null;
-                    if (!tOwnerRecord.GetBoundEntityInstance(null, ref tOwnerEntity, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tOwnerRecord.GetBoundEntityInstance(null, out tOwnerEntity, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     tBoundEntity.OwnerEntity = tOwnerEntity;
                 }
             }
@@ -67,8 +67,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 {
                     RECO tRecord = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     tRecord.ID_RGD = theRecordId;
-                    if (!tRecord.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
-                    if (!tRecord.GetBoundEntityInstance(null, ref tBoundEntity, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tRecord.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tRecord.GetBoundEntityInstance(null, out tBoundEntity, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                 }
             }
             return tBoundEntity;
@@ -167,7 +167,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                                 else if (tComboFieldDefinition.TELNEREXBoundEntityOrderType == ComboFieldDefinition.OrderTypes.ByValue)
                                     tOrderBy = "ID_______RGD";
                                 BoundEntity.ParentReference tParentReference = tComboFieldDefinition.TELNEREXBoundEntityParentReference == null ? new BoundEntity.ParentReference(null, "") : tComboFieldDefinition.TELNEREXBoundEntityParentReference;
-                                if (tBindingEntity.Read(tParentReference, tComboFieldDefinition.TELNEREXBoundEntityFilterCondition, tOrderBy, ref tBindingEntities, ref tErrorMessage))
+                                if (tBindingEntity.Read(tParentReference, tComboFieldDefinition.TELNEREXBoundEntityFilterCondition, tOrderBy, out tBindingEntities, out tErrorMessage))
                                 {
                                     List<KeyValuePair<object, string>> tValues = new List<KeyValuePair<object, string>>();
                                     foreach (BoundEntity tBoundEntityItem in tBindingEntities)
@@ -294,8 +294,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     {
                         BoundEntity.StatusInfo tStatusInfo = null;
                         RECO tRecord = null;
-                        if (!tBoundEntity.FindMasterRecord(ref tRecord, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
-                        if (!tBoundEntity.GetStatusInfo(ref tStatusInfo, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                        if (!tBoundEntity.FindMasterRecord(out tRecord, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                        if (!tBoundEntity.GetStatusInfo(out tStatusInfo, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                         if (tStatusInfo != null)
                         {
                             tWorkflowStatus = new workflowStatus();
@@ -377,10 +377,10 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     if (tLastModificationDateObject != null)
                     {
                         if (tLastModificationDate == null || tLastModificationDate == "")
-                            throw new ErrorMessageException(new ErrorMessage("Errore durante la valutazione dello stato del record", ErrorMessage.ErrorMessageTypes.GenericError));
+                            throw new ErrorMessageException(new ErrorMessage("Errore durante la valutazione dello stato del record", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                         DateTime tLastModificationDateRead = new DateTime(long.Parse(tLastModificationDate));
                         if (tLastModificationDateObject.Value != tLastModificationDateRead)
-                            throw new ErrorMessageException(new ErrorMessage("Il record che si sta provando ad aggiornare è stato modificato rispetto all'ultima lettura. Chiudere la scheda senza salvare e rieseguire la modifica.", ErrorMessage.ErrorMessageTypes.Conflicted));
+                            throw new ErrorMessageException(new ErrorMessage("Il record che si sta provando ad aggiornare è stato modificato rispetto all'ultima lettura. Chiudere la scheda senza salvare e rieseguire la modifica.", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                     }
 
                     List<FPTR> tNewForeignKeyLinks = new List<FPTR>();
@@ -397,7 +397,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                             string tData = tFieldValue.Split(';')[2].Remove(0, 7);
 
                             FILE tFileEntity = (FILE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FILE));
-                            if (!tFileEntity.Create(Convert.FromBase64String(tData), tFileName, DateTime.Now, ref tErrorMessage))
+                            if (!tFileEntity.Create(Convert.FromBase64String(tData), tFileName, DateTime.Now, out tErrorMessage))
                                 throw new ErrorMessageException(tErrorMessage);
                             tBoundEntity.BindingFigures.SetFieldValue(tFieldName, tFileEntity.ID_RGD);
                         }
@@ -434,7 +434,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
 
                                             FILE tFileEntity = (FILE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FILE));
                                             byte[] tBytes = Convert.FromBase64String(tData);
-                                            if (!tFileEntity.Create(tBytes, tFileName, DateTime.Now, ref tErrorMessage))
+                                            if (!tFileEntity.Create(tBytes, tFileName, DateTime.Now, out tErrorMessage))
                                                 throw new ErrorMessageException(tErrorMessage);
 
                                             FPTR tFilePointer = (FPTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPTR));
@@ -444,7 +444,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                                                 tNewForeignKeyLinks.Add(tFilePointer);   // devo creare dopo una create effettiva di alert essendoc il FK
                                             else   // entity già esistente in update
                                                 tFilePointer.IDENTITY_UID = tBoundEntity.ID_RGD;
-                                            if (tFilePointer.Create(ref tErrorMessage) != BoundEntity.CreateResult.Success)
+                                            if (tFilePointer.Create(out tErrorMessage) != BoundEntity.CreateResult.Success)
                                                 throw new ErrorMessageException(tErrorMessage);
 
                                             tBoundEntity.BindingFigures.SetFieldValue(tFieldName, tFilePointer.ID_RGD);//   aggiorno valore tranquillo tanto è una read by value
@@ -470,14 +470,14 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     string tSaveReply = "";
                     if (!tBoundEntity.RequireCreate())
                     {
-                        if (tBoundEntity.Update(ref tErrorMessage) != BoundEntity.UpdateResult.Success)
+                        if (tBoundEntity.Update(out tErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(tErrorMessage);
                         tLastModificationDateObject = tBoundEntity.TELNEREXGetLastModificationDate();
                         if (tLastModificationDateObject != null)
                         {
                             DateTime tLastModificationDateRead = new DateTime(long.Parse(tLastModificationDate));
                             if (tLastModificationDateObject.Value <= tLastModificationDateRead)
-                                throw new ErrorMessageException(new ErrorMessage("Il record non risulta modificato rispetto all'ultima lettura", ErrorMessage.ErrorMessageTypes.GenericError));
+                                throw new ErrorMessageException(new ErrorMessage("Il record non risulta modificato rispetto all'ultima lettura", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                             tSaveReply = "Salvataggio registrato con successo alle ore " + tLastModificationDateObject.Value.ToString("HH:mm:ss");
                         }
                     }
@@ -488,12 +488,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                             if (tParentFieldName == "") throw new System.Exception("Non è stato specificato il campo per la relazione con l'entità padre");
                             tBoundEntity.BindingFigures.SetFieldValue(tParentFieldName, tParentRecordID);
                         }
-                        if (tBoundEntity.Create(ref tErrorMessage) != BoundEntity.CreateResult.Success)
+                        if (tBoundEntity.Create(out tErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(tErrorMessage);
                         foreach (FPTR tFilePointer in tNewForeignKeyLinks)
                         {
                             tFilePointer.IDENTITY_UID = tBoundEntity.ID_RGD;//   aggiorno valore tranquillo tanto è una read by value
-                            if (tFilePointer.Update(ref tErrorMessage) != BoundEntity.UpdateResult.Success)
+                            if (tFilePointer.Update(out tErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(tErrorMessage);
                         }
                     }
@@ -520,11 +520,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 RECO tRecord = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                 tRecord.ID_RGD = tRecordID;
                 ErrorMessage tErrorMessage = null;
-                if (!tRecord.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                if (!tRecord.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                 BoundEntity tBoundEntity = null;
-                if (!tRecord.GetBoundEntityInstance(null, ref tBoundEntity, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                if (!tRecord.GetBoundEntityInstance(null, out tBoundEntity, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                 string tText = null;
-                if (!tBoundEntity.GetSummary(ref tText, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                if (!tBoundEntity.GetSummary(out tText, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                 return Json(new ajaxResult(ajaxResult.resultLevels.success, "", new object[1] { tText }), JsonRequestBehavior.AllowGet);
             }
             catch (Exception eError)
@@ -687,7 +687,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     if (tRecordID != "" && tRecordID != null)
                     {
                         tBoundEntity.ID_RGD = tRecordID;
-                        if (!tBoundEntity.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                        if (!tBoundEntity.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     }
                     ButtonDefinition tButtonDefinition = GetButtonDefinition(tButtonName, tParentRecordID, tRecordID, tBoundEntity);
                     if (tButtonDefinition == null) throw new Exception("Definizione non trovata per il bottone " + tButtonName);
@@ -721,9 +721,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     ErrorMessage tErrorMessage = null;
                     BoundEntity tBoundEntity = SessionManager.GetConnection(Session).GetBoundEntity(tFormDefinition.TELNEREXEntityType);
                     tBoundEntity.ID_RGD = tRecordId;
-                    if (!tBoundEntity.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tBoundEntity.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     BoundEntity.StatusInfo.TransitionInfo tTransitionInfo = null;
-                    if (!tBoundEntity.GetTransitionInfo(tStatusId, ref tTransitionInfo, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tBoundEntity.GetTransitionInfo(tStatusId, out tTransitionInfo, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     if (tTransitionInfo != null)
                     {
                         workflowTransition tClientTransition = new workflowTransition();
@@ -744,14 +744,14 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                         {
                             QMOD tFeedback = (QMOD)SessionManager.GetConnection(Session).GetBoundEntity(typeof(QMOD));
                             tFeedback.ID_RGD = tTransitionInfo.TransitionFeedbackId;
-                            if (!tFeedback.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                            if (!tFeedback.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                             if (tFeedback.ATTIVO_SNG)
                             {
                                 tClientFeedback = new workflowFeedback();
                                 tClientFeedback.feedbackId = tFeedback.ID_RGD;
                                 tClientFeedback.feedbackName = tFeedback.NOME_TXG;
                                 List<QMCT> tGauges = null;
-                                if (!tFeedback.GetIndicatori(ref tGauges, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                                if (!tFeedback.GetIndicatori(out tGauges, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                                 tClientFeedback.gauges = new List<workflowGauge>();
                                 foreach (QMCT tGauge in tGauges)
                                 {
@@ -795,9 +795,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     ErrorMessage tErrorMessage = null;
                     BoundEntity tBoundEntity = SessionManager.GetConnection(Session).GetBoundEntity(tFormDefinition.TELNEREXEntityType);
                     tBoundEntity.ID_RGD = tRecordId;
-                    if (!tBoundEntity.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tBoundEntity.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     BoundEntity.ThreadInfo tThreadInfo = null;
-                    if (!tBoundEntity.GetThreadInfo(ref tThreadInfo, ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tBoundEntity.GetThreadInfo(out tThreadInfo, out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     if (tThreadInfo != null)
                     {
                         thread tClientThread = new thread();
@@ -843,7 +843,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     SQTR tSQTR = (SQTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(SQTR));
                     SQTR.RatingInfo tRatingInfo = null;
                     ErrorMessage tErrorMessage = null;
-                    if (!tSQTR.GetRatingInfo(tRecordId, tRatingDefinition.TargetQueryName, tRatingDefinition.RatingContextCode, ref tRatingInfo, ref tErrorMessage))
+                    if (!tSQTR.GetRatingInfo(tRecordId, tRatingDefinition.TargetQueryName, tRatingDefinition.RatingContextCode, out tRatingInfo, out tErrorMessage))
                         throw new ErrorMessageException(tErrorMessage);
                     workflowRatingInfo tWorkflowRatingInfo = new workflowRatingInfo();
                     tWorkflowRatingInfo.cases = tRatingInfo.Cases;
@@ -886,7 +886,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     SQTR tSQTR = (SQTR)SessionManager.GetConnection(Session).GetBoundEntity(typeof(SQTR));
                     SQTR.ScoreInfo tScoreInfo = null;
                     ErrorMessage tErrorMessage = null;
-                    if (!tSQTR.GetScoreInfo(tRecordId, tScoreDefinition.RatingContextCode, ref tScoreInfo, ref tErrorMessage))
+                    if (!tSQTR.GetScoreInfo(tRecordId, tScoreDefinition.RatingContextCode, out tScoreInfo, out tErrorMessage))
                         throw new ErrorMessageException(tErrorMessage);
                     workflowScoreInfo tWorkflowScoreInfo = new workflowScoreInfo();
                     tWorkflowScoreInfo.author = tScoreInfo.Author;
@@ -934,7 +934,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 {
                     RECO tRecord = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     tRecord.ID_RGD = tRecordID;
-                    if (!tRecord.Read(ref tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
+                    if (!tRecord.Read(out tErrorMessage)) throw new ErrorMessageException(tErrorMessage);
                     Hashtable tRatings = null;
                     if (tWorkflowRanks != null)
                     {
@@ -942,7 +942,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                         foreach (Object tRating in tWorkflowRanks)
                             tRatings.Add(((object[])tRating)[0].ToString().ToLower(), new Object[2] { Convert.ToInt32(((object[])tRating)[1].ToString()), ((object[])tRating)[2] });
                     }
-                    if (!tRecord.PerformWorkflow(tStatusId, tWorkflowNote, tWorkflowAlert, tRatings, ref tErrorMessage))
+                    if (!tRecord.PerformWorkflow(tStatusId, tWorkflowNote, tWorkflowAlert, tRatings, out tErrorMessage))
                         throw new ErrorMessageException(tErrorMessage);
                     return Json(new ajaxResult(ajaxResult.resultLevels.success, "", null), JsonRequestBehavior.AllowGet);
                 }

@@ -1,7 +1,5 @@
 using System;
 using System.Security.Cryptography;
-using Beltevan.SRV.Core.Security;
-using Beltevan.SRV.Core.Client;
 using System.Web.Mvc;
 using Beltevan.SDK.Web.Platform.Client;
 

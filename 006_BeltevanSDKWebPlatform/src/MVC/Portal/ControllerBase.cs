@@ -39,7 +39,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                        typeof(SDK.Core.Modules.CRM.Classes.WBCF), null);
             // The configuration is always read for "it-it", and a failure stops the request with
             // the returned message.
-            if (!wbcf.GetCurrentConfiguration("it-it", ref wbcf, ref errorMessage))
+            if (!wbcf.GetCurrentConfiguration("it-it", out wbcf, out errorMessage))
             {
                 throw new Exception(errorMessage.Message);
             }

@@ -1,4 +1,3 @@
-using Beltevan.SDK.Core.Library;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
@@ -47,10 +46,10 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 						RECO reco = (RECO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), typeof(RECO), SessionManager.GetAccountId(this.Session));
 
 						reco.ID_RGD = theRecordId;
-						if (!reco.Read(ref theErrorMessage))
+						if (!reco.Read(out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
 
-						if (!reco.GetBoundEntityInstance(null, ref theBoundEntity, ref theErrorMessage))
+						if (!reco.GetBoundEntityInstance(null, out theBoundEntity, out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
 					}
 
@@ -121,7 +120,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 							}
 							else if (cbfD.TELNEREXBoundEntityType != null)
 							{
-								BoundEntity be = Beltevan.SDK.Web.Platform.Client.SessionManager.GetConnection(this.Session).GetBoundEntity(cbfD.TELNEREXBoundEntityType);
+								BoundEntity be = Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), cbfD.TELNEREXBoundEntityType, SessionManager.GetAccountId(this.Session));
 
 								List<BoundEntity> beList = null;
 
@@ -136,7 +135,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 								BoundEntity.ParentReference parentReference = cbfD.TELNEREXBoundEntityParentReference == null ? new BoundEntity.ParentReference(null, "") : cbfD.TELNEREXBoundEntityParentReference;
 								// If Read fails, the field is sent without values and the error is
 								// not raised, so the form still opens.
-								if (be.Read(parentReference, cbfD.TELNEREXBoundEntityFilterCondition, orderBy, ref beList, ref theErrorMessage))
+								if (be.Read(parentReference, cbfD.TELNEREXBoundEntityFilterCondition, orderBy, out beList, out theErrorMessage))
 								{
 									List<KeyValuePair<object, string>> kvpList = new List<KeyValuePair<object, string>>();
 									foreach (BoundEntity be0 in beList)
@@ -226,7 +225,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 									}
 									else if (clfD.TELNEREXBoundEntityType != null)
 									{
-										BoundEntity be = Beltevan.SDK.Web.Platform.Client.SessionManager.GetConnection(this.Session).GetBoundEntity(clfD.TELNEREXBoundEntityType);
+										BoundEntity be = Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), clfD.TELNEREXBoundEntityType, SessionManager.GetAccountId(this.Session));
 
 										List<BoundEntity> beList = null;
 
@@ -237,7 +236,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 											orderBy = "ID_______RGD";
 
 										BoundEntity.ParentReference parentReference = clfD.TELNEREXBoundEntityParentReference == null ? new BoundEntity.ParentReference(null, "") : clfD.TELNEREXBoundEntityParentReference;
-										if (be.Read(parentReference, clfD.TELNEREXBoundEntityFilterCondition, orderBy, ref beList, ref theErrorMessage))
+										if (be.Read(parentReference, clfD.TELNEREXBoundEntityFilterCondition, orderBy, out beList, out theErrorMessage))
 										{
 											List<KeyValuePair<object, string>> kvpList = new List<KeyValuePair<object, string>>();
 											foreach (BoundEntity be0 in beList)
@@ -374,10 +373,10 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 					RECO reco = (RECO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), typeof(RECO), SessionManager.GetAccountId(this.Session), SessionManager.GetSessionId(this.Session));
 
 					reco.ID_RGD = theRecordId;
-					if (!reco.Read(ref theErrorMessage))
+					if (!reco.Read(out theErrorMessage))
 						throw new ErrorMessageException(theErrorMessage);
 
-					if (!reco.GetBoundEntityInstance(null, ref theBoundEntity, ref theErrorMessage))
+					if (!reco.GetBoundEntityInstance(null, out theBoundEntity, out theErrorMessage))
 						throw new ErrorMessageException(theErrorMessage);
 				}
 

@@ -26,7 +26,6 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
   using Beltevan.SDK.Web.Platform.Json;
   using Beltevan.SDK.Web.Platform.Portal;
 
-  using Beltevan.SRV.Core.Services.CMS;
 
 
   public class ControllerDataBase : ControllerSecureBase
@@ -261,7 +260,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
       }
       catch (Exception ex)
       {
-        return new HttpStatusCodeResult(HttpStatusCode.InternalServerError, ex.Message);
+        return new HttpStatusCodeResult((int)HttpStatusCode.InternalServerError, ex.Message);
       }
     }
 
@@ -291,7 +290,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
             SessionManager.GetAccountId(Session)
             );
           _record.ID_RGD = parentRecordId;
-          if (!_record.Read(ref errorMessage))
+          if (!_record.Read(out errorMessage))
           {
             throw new ErrorMessageException(errorMessage);
           }
@@ -380,7 +379,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         RECO _record = (RECO)Endpoints.GetBoundEntity(endPointName, typeof(RECO), accountId);
         _record.ID_RGD = theRecordId;
         ErrorMessage errorMessage = null;
-        if (!_record.Read(ref errorMessage))
+        if (!_record.Read(out errorMessage))
         {
           throw new ErrorMessageException(errorMessage);
         }
@@ -449,7 +448,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
             SessionManager.GetAccountId(Session)
             );
           fileRecord.ID_RGD = recordId;
-          if (!fileRecord.Read(ref errorMessage))
+          if (!fileRecord.Read(out errorMessage))
           {
             throw new ErrorMessageException(errorMessage);
           }
@@ -463,7 +462,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
               SessionManager.GetAccountId(Session)
               );
             fptrRecord.ID_RGD = recordId;
-            if (!fptrRecord.Read(ref errorMessage))
+            if (!fptrRecord.Read(out errorMessage))
             {
               throw new ErrorMessageException(errorMessage);
             }
@@ -475,7 +474,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
               SessionManager.GetAccountId(Session)
               );
           fileRecordData.ID_RGD = (fptrRecord != null) ? fptrRecord.IDFILE_UID : recordId;
-          if (!fileRecordData.Read(ref errorMessage))
+          if (!fileRecordData.Read(out errorMessage))
           {
             throw new ErrorMessageException(errorMessage);
           }
@@ -549,7 +548,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           );
         _record.ID_RGD = theId;
         ErrorMessage errorMessage = null;
-        if (!_record.Read(ref errorMessage))
+        if (!_record.Read(out errorMessage))
         {
           throw new ErrorMessageException(errorMessage);
         }
@@ -561,7 +560,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           case "SYS_DMS_GSDC":
             GSDC gsdcRecord = new GSDC();
             gsdcRecord.ID_RGD = theId;
-            if (!gsdcRecord.Read(ref errorMessage))
+            if (!gsdcRecord.Read(out errorMessage))
             {
               throw new ErrorMessageException(errorMessage);
             }
@@ -570,7 +569,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           case "SYS_DMS_VADC":
             VADC vadcRecord = new VADC();
             vadcRecord.ID_RGD = theId;
-            if (!vadcRecord.Read(ref errorMessage))
+            if (!vadcRecord.Read(out errorMessage))
             {
               throw new ErrorMessageException(errorMessage);
             }
@@ -593,7 +592,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           SessionManager.GetAccountId(Session)
           );
         fptrRecord.ID_RGD = idFile;
-        if (!fptrRecord.Read(ref errorMessage))
+        if (!fptrRecord.Read(out errorMessage))
         {
           throw new ErrorMessageException(errorMessage);
         }
@@ -607,7 +606,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           SessionManager.GetAccountId(Session)
           );
           _record.ID_RGD = fptrRecord.IDENTITY_UID;
-          if (!_record.Read(ref errorMessage))
+          if (!_record.Read(out errorMessage))
           {
             throw new ErrorMessageException(errorMessage);
           }
@@ -639,9 +638,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         {
           if (isAnonymousAccess)
           {
-            throw new ErrorMessageException(new ErrorMessage("Accesso anonimo non consentito", ErrorMessage.ErrorMessageTypes.Warning));
+            throw new ErrorMessageException(new ErrorMessage("Accesso anonimo non consentito", ErrorMessage.ErrorMessageTypes.LogicalViolation));
           }
-          throw new ErrorMessageException(new ErrorMessage("Privilegi insufficienti", ErrorMessage.ErrorMessageTypes.Warning));
+          throw new ErrorMessageException(new ErrorMessage("Privilegi insufficienti", ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }
 
         FILE fileRecord = (FILE)Endpoints.GetBoundEntity(
@@ -650,7 +649,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           SessionManager.GetAccountId(Session)
           );
         fileRecord.ID_RGD = (fptrRecord != null) ? fptrRecord.IDFILE_UID : theId;
-        if (!fileRecord.Read(ref errorMessage))
+        if (!fileRecord.Read(out errorMessage))
         {
           throw new ErrorMessageException(errorMessage);
         }
@@ -740,9 +739,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           if (rowColumn.Name == dataRowColumnCaption)
           {
             if (theDataListDefinition.TELNEREXIconColumns.Contains(i)
-              || rowColumn.ColumnDataType == DataListColumnType.BoundEntityIcon
+              || rowColumn.ColumnDataType == DataListColumnType.ContactType
               || rowColumn.ColumnDataType == DataListColumnType.BoundEntityIconAndText
-              || rowColumn.ColumnDataType == DataListColumnType.BoundEntityState)
+              || rowColumn.ColumnDataType == DataListColumnType.WorkflowStatus)
             {
               column.visible = true;
               column.width = "1px";
@@ -752,16 +751,16 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
               {
                 switch (rowColumn.ColumnDataType)
                 {
-                  case DataListColumnType.BoundEntityIcon:
+                  case DataListColumnType.ContactType:
                     break;
                   case DataListColumnType.BoundEntityIconAndText:
                     break;
-                  case DataListColumnType.BoundEntityState:
+                  case DataListColumnType.WorkflowStatus:
                     break;
                 }
               }
             }
-            else if (rowColumn.ColumnDataType == DataListColumnType.BoundEntityStateAndText)
+            else if (rowColumn.ColumnDataType == DataListColumnType.WorkflowStatusExt)
             {
               column.title = rowColumn.Caption;
               column.visible = true;
@@ -945,23 +944,23 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
             return ((DateTime)theValue).ToString("dd/MM/yyyy");
           case DataListColumnType.DateTime:
             return ((DateTime)theValue).ToString("dd/MM/yyyy HH:mm:ss");
-          case DataListColumnType.Currency:
+          case DataListColumnType.Amount:
             return ((decimal)theValue).ToString("#,##0.00");
           case DataListColumnType.Boolean:
             return ((bool)theValue) ? "Si" : "No";
-          case DataListColumnType.Exchange:
+          case DataListColumnType.Double:
             return ((decimal)theValue).ToString("#,##0.00000");
-          case DataListColumnType.Integer:
+          case DataListColumnType.Int:
             return Convert.ToInt64(theValue).ToString("#,##0");
-          case DataListColumnType.Quantity:
+          case DataListColumnType.Quota:
             return ((decimal)theValue).ToString("##0.000");
-          case DataListColumnType.TEXT:
+          case DataListColumnType.String:
             return theValue.ToString().Replace(Environment.NewLine, @"<br/>");
-          case DataListColumnType.BoundEntityState:
+          case DataListColumnType.WorkflowStatus:
             return (TELNEREXUtilityGetStateIcon(theValue.ToString(), theModelNumber));
-          case DataListColumnType.BoundEntityStateAndText:
+          case DataListColumnType.WorkflowStatusExt:
             return (TELNEREXUtilityGetStateIconAndText(theValue.ToString(), theModelNumber));
-          case DataListColumnType.BoundEntityIcon:
+          case DataListColumnType.ContactType:
             return (TELNEREXUtilityGetContactTypeIcon(theValue.ToString()));
           default:
             return ("");
@@ -999,7 +998,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
       if (theException is ErrorMessageException)
       {
         ErrorMessageException ErrorMessageException = (ErrorMessageException)theException;
-        if (ErrorMessageException.ErrorMessage.ErrorMessageType == ErrorMessage.ErrorMessageTypes.Warning)
+        if (ErrorMessageException.ErrorMessage.ErrorMessageType == ErrorMessage.ErrorMessageTypes.LogicalViolation)
         {
           return Json(new ajaxResult(ajaxResult.resultLevels.warning, ErrorMessageException.ErrorMessage.Message, null), JsonRequestBehavior.AllowGet);
         }

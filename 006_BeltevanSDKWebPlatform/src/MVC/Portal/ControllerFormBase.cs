@@ -9,7 +9,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
-using Beltevan.SDK.Core.Tenants;
 using Beltevan.SRV.Core;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.Portal;
@@ -52,12 +51,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                     if (theRecordId != "" && theRecordId != null)
                     {
                         rBoundEntity.ID_RGD = theRecordId;
-                        if (!rBoundEntity.Exists(ref aErrorMessage))
+                        if (!rBoundEntity.Exists(out aErrorMessage))
                         {
                             return null;    // Prima di genare un errore ritorno il processo in quanto potrebbe accadere che il record è stato appena cancellato
                         }
                         
-                        if (!rBoundEntity.Read(ref aErrorMessage))
+                        if (!rBoundEntity.Read(out aErrorMessage))
                         {
                             throw new ErrorMessageException(aErrorMessage);
                         }
@@ -75,12 +74,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                     // Esamino se l'entità padre è un'entità principale e decido quale tipo di entità recuperare: quella master o quella detail.
                     RECO aParentRECO = (RECO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(RECO), SessionManager.GetAccountId(Session));
                     aParentRECO.ID_RGD = theParentRecordId;
-                    if (!aParentRECO.Read(ref aErrorMessage))
+                    if (!aParentRECO.Read(out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
                     BoundEntity aParentBoundEntity = null;
-                    if (!aParentRECO.GetBoundEntityInstance(null, ref aParentBoundEntity, ref aErrorMessage))
+                    if (!aParentRECO.GetBoundEntityInstance(null, out aParentBoundEntity, out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -95,12 +94,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 {
                     RECO aRECO = (RECO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(RECO), SessionManager.GetAccountId(Session));
                     aRECO.ID_RGD = theRecordId;
-                    if (!aRECO.Read(ref aErrorMessage))
+                    if (!aRECO.Read(out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
 
-                    if (!aRECO.GetBoundEntityInstance(null, ref rBoundEntity, ref aErrorMessage))
+                    if (!aRECO.GetBoundEntityInstance(null, out rBoundEntity, out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -396,11 +395,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                     {
                         BoundEntity.StatusInfo aStatusInfo = null;
                         RECO aMasterRECO = null;
-                        if (!aBoundEntity.FindMasterRecord(ref aMasterRECO, ref aErrorMessage))
+                        if (!aBoundEntity.FindMasterRecord(out aMasterRECO, out aErrorMessage))
                         {
                             throw new ErrorMessageException(aErrorMessage);
                         }
-                        if (!aBoundEntity.GetStatusInfo(ref aStatusInfo,ref aErrorMessage))
+                        if (!aBoundEntity.GetStatusInfo(out aStatusInfo,out aErrorMessage))
                         {
                             throw new ErrorMessageException(aErrorMessage);
                         }
@@ -514,7 +513,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                         string aB64 = aFieldValue.Split(';')[2].Remove(0, 7);
 
                         FILE aFILE = (FILE)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(FILE), SessionManager.GetAccountId(Session));
-                        if (!aFILE.Create(System.Convert.FromBase64String(aB64), aFileName, DateTime.Now,ref aErrorMessage))
+                        if (!aFILE.Create(System.Convert.FromBase64String(aB64), aFileName, DateTime.Now,out aErrorMessage))
                         {
                             throw new ErrorMessageException(aErrorMessage);
                         }
@@ -552,7 +551,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                                 // Creo l'oggetto File
                                 FILE aFILE = (FILE)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(FILE), SessionManager.GetAccountId(Session));
                                 byte[] aByteFile = System.Convert.FromBase64String(aB64);
-                                if (!aFILE.Create(aByteFile, aFileName, DateTime.Now, ref aErrorMessage))
+                                if (!aFILE.Create(aByteFile, aFileName, DateTime.Now, out aErrorMessage))
                                 {
                                     throw new ErrorMessageException(aErrorMessage);
                                 }
@@ -576,7 +575,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                                     aFilesToCreate.Add(aFPTR); // Il FPTR lo creerò dopo per linkarlo correttamente all'entity
                                 }
                               
-                                if (aFPTR.Create(ref aErrorMessage) != BoundEntity.CreateResult.SUCCESS)
+                                if (aFPTR.Create(out aErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(aErrorMessage);
                                 }
@@ -612,7 +611,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 // Salvo ora l'entity e gestisco l'eventuali FPTR creati
                 if (!theEntityBoundToTheForm.RequireCreate())
                 {
-                    if (theEntityBoundToTheForm.Update(ref aErrorMessage) != BoundEntity.UpdateResult.SUCCESS)
+                    if (theEntityBoundToTheForm.Update(out aErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -628,14 +627,14 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                         }
                         theEntityBoundToTheForm.BindingFigures.SetFieldValue(aParentField, aParentRecordId);
                     }
-                    if (theEntityBoundToTheForm.Create(ref aErrorMessage) != BoundEntity.CreateResult.SUCCESS)
+                    if (theEntityBoundToTheForm.Create(out aErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
                     foreach(FPTR aFPTR in aFilesToCreate)
                     {
                         aFPTR.IDENTITY_UID = theEntityBoundToTheForm.ID_RGD;
-                        if(aFPTR.Update(ref aErrorMessage) != BoundEntity.UpdateResult.SUCCESS)
+                        if(aFPTR.Update(out aErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(aErrorMessage);
                         }
@@ -675,18 +674,18 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 RECO aRECO = (RECO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(RECO), SessionManager.GetAccountId(Session));
                 aRECO.ID_RGD = aRecordId;
                 ErrorMessage aErrorMessage = null;
-                if (!aRECO.Read(ref aErrorMessage))
+                if (!aRECO.Read(out aErrorMessage))
                 {
                     throw new ErrorMessageException(aErrorMessage);
                 }
                 BoundEntity aBoundEntity = null;
-                if (!aRECO.GetBoundEntityInstance(null, ref aBoundEntity, ref aErrorMessage))
+                if (!aRECO.GetBoundEntityInstance(null, out aBoundEntity, out aErrorMessage))
                 {
                     throw new ErrorMessageException(aErrorMessage);
                 }
 
                 string aRecordSummary = null;
-                if (!aBoundEntity.GetSummary(ref aRecordSummary,ref aErrorMessage))
+                if (!aBoundEntity.GetSummary(out aRecordSummary,out aErrorMessage))
                 {
                     throw new ErrorMessageException(aErrorMessage);
                 }
@@ -906,12 +905,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                     BoundEntity aBoundEntity = Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),aFormDefinition.TELNEREXEntityType, SessionManager.GetAccountId(Session));
                     
                     aBoundEntity.ID_RGD = aRecordId;
-                    if (!aBoundEntity.Read(ref aErrorMessage))
+                    if (!aBoundEntity.Read(out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
                     BoundEntity.StatusInfo.TransitionInfo aTransitionInfo = null;
-                    if (!aBoundEntity.GetTransitionInfo(aStatusId, ref aTransitionInfo, ref aErrorMessage))
+                    if (!aBoundEntity.GetTransitionInfo(aStatusId, out aTransitionInfo, out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -968,12 +967,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                     BoundEntity aBoundEntity = Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),aFormDefinition.TELNEREXEntityType, SessionManager.GetAccountId(Session));
                     
                     aBoundEntity.ID_RGD = aRecordId;
-                    if (!aBoundEntity.Read(ref aErrorMessage))
+                    if (!aBoundEntity.Read(out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
                     BoundEntity.ThreadInfo aThreadInfo = null;
-                    if (!aBoundEntity.GetThreadInfo(ref aThreadInfo, ref aErrorMessage))
+                    if (!aBoundEntity.GetThreadInfo(out aThreadInfo, out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -1036,12 +1035,12 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 {
                     RECO aRECO = (RECO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(RECO), SessionManager.GetAccountId(Session));
                     aRECO.ID_RGD = aRecordId;
-                    if (!aRECO.Read(ref aErrorMessage))
+                    if (!aRECO.Read(out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
 
-                    if (!aRECO.PerformWorkflow(aTargetStatusId, aWorkflowNote, aWorkflowAlert, null,ref aErrorMessage))
+                    if (!aRECO.PerformWorkflow(aTargetStatusId, aWorkflowNote, aWorkflowAlert, null,out aErrorMessage))
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -1354,6 +1353,10 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                             {
                                 aOrderField = "ID_______RGD";
                             }
+                            else if (theComboFieldDefinition.TELNEREXBoundEntityOrderType == Web.Platform.UI.Definitions.ComboFieldDefinition.OrderTypes.Descending)
+                            {
+                                aOrderField = theComboFieldDefinition.TELNEREXBoundEntityDisplayFieldName + " DESC";
+                            }
                         }
 
                         // Parent dell'entity (se prevista nella definizione..)
@@ -1363,7 +1366,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 
                         // Lettura dei dati dall'entity
                         theErrorMessage = null;
-                        if (aBoundEntity.Read(aParentReference, theComboFieldDefinition.TELNEREXBoundEntityFilterCondition, aOrderField, ref aBoundEntities, ref theErrorMessage))
+                        if (aBoundEntity.Read(aParentReference, theComboFieldDefinition.TELNEREXBoundEntityFilterCondition, aOrderField, out aBoundEntities, out theErrorMessage))
                         {
                             List<KeyValuePair<object, string>> aTmpFieldValues = new List<KeyValuePair<object, string>>();
                             foreach (BoundEntity aFoundBoundEntity in aBoundEntities)

@@ -26,17 +26,17 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 string theRequestorAgent = Request.UserAgent;
                 string theRequestorResource = null;
                 string newSessionId = null;
-                ACCN.LoginResultTypes loginResultType = ACCN.LoginResultTypes.PASSWORD_EXPIRED;
+                ACCN.LoginResultTypes loginResultType = ACCN.LoginResultTypes.PasswordExpired;
                 ACSS createdSession = null;
                 ErrorMessage error = null;
 
                 ACCN theAccount = (ACCN)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ACCN), SessionManager.GetAccountId(Session));
 
                 // A true return only means the call ran; the login outcome is in loginResultType,
-                // and only LOGGED_IN gets a portal session.
-                if (theAccount.Login(destinationId, theRequestorAddress, theRequestorAgent, theRequestorResource, ref loginResultType, ref bypassAuthorizationCheck, ref createdSession, ref newSessionId, ref error))
+                // and only Authenticated gets a portal session.
+                if (theAccount.Login(destinationId, theRequestorAddress, theRequestorAgent, theRequestorResource, out loginResultType, out bypassAuthorizationCheck, out createdSession, out newSessionId, out error))
                 {
-                    if (loginResultType == ACCN.LoginResultTypes.LOGGED_IN)
+                    if (loginResultType == ACCN.LoginResultTypes.Authenticated)
                         SessionManager.CreateSession(Session, createdSession.ID_RGD, theAccount.ID_RGD, null, null, theAccount.FullName, theAccount.USERNAME_TXG, theAccount.EMAIL_EML);
                     else
                         filterContext.Result = RedirectToAction("Login", "Login", new { id = "" });

@@ -13,12 +13,12 @@ namespace Beltevan.SDK.Web.Platform.Portal.API
         protected override bool OnManageCustomAssemblies(out Core.Platform.ErrorMessage theErrorMessage)
         {
             // The BeltevanApi step runs only if the Portal step succeeds.
-            if (ManageCustomAssembly(CustomAssemblyTypes.Portal, out theErrorMessage) == false)
+            if (ManageCustomAssembly(CustomAssemblyTypes.Web, out theErrorMessage) == false)
             {
                 return false;
             }
 
-            if (ManageCustomAssembly(CustomAssemblyTypes.BeltevanApi, out theErrorMessage) == false)
+            if (ManageCustomAssembly(CustomAssemblyTypes.API, out theErrorMessage) == false)
             {
                 return false;
             }

@@ -13,12 +13,12 @@ namespace Beltevan.SDK.Web.Platform.Portal.CMS
         protected override bool OnManageCustomAssemblies(out Core.Platform.ErrorMessage theErrorMessage)
         {
             // The Cms step runs only if the Portal step succeeds.
-            if (ManageCustomAssembly(CustomAssemblyTypes.Portal, out theErrorMessage) == false)
+            if (ManageCustomAssembly(CustomAssemblyTypes.Web, out theErrorMessage) == false)
             {
                 return false;
             }
 
-            if (ManageCustomAssembly(CustomAssemblyTypes.Cms, out theErrorMessage) == false)
+            if (ManageCustomAssembly(CustomAssemblyTypes.CMS, out theErrorMessage) == false)
             {
                 return false;
             }

@@ -13,12 +13,12 @@ namespace Beltevan.SDK.Web.Platform.Portal.CRM
         protected override bool OnManageCustomAssemblies(out Core.Platform.ErrorMessage theErrorMessage)
         {
             // Stops at the first failure; theErrorMessage then describes the step that failed.
-            if (ManageCustomAssembly(CustomAssemblyTypes.Portal, out theErrorMessage) == false)
+            if (ManageCustomAssembly(CustomAssemblyTypes.Web, out theErrorMessage) == false)
             {
                 return false;
             }
 
-            if (ManageCustomAssembly(CustomAssemblyTypes.Crm, out theErrorMessage) == false)
+            if (ManageCustomAssembly(CustomAssemblyTypes.CRM, out theErrorMessage) == false)
             {
                 return false;
             }
@@ -28,7 +28,7 @@ namespace Beltevan.SDK.Web.Platform.Portal.CRM
 
         protected override bool OnManageMenus(out Core.Platform.ErrorMessage theErrorMessage)
         {
-            if (ManageMenu(MenuTypes.Common, out theErrorMessage) == false)
+            if (ManageMenu(MenuTypes.CRM, out theErrorMessage) == false)
             {
                 return false;
             }

@@ -16,7 +16,9 @@ namespace Beltevan.SDK.Web.Platform.UI.Definitions
         {
             None,
             ByValue,
-            ByText
+            ByText,
+            // By the display text, last first.
+            Descending
         }
 
         /// <summary>

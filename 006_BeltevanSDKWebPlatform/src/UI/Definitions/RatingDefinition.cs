@@ -1,5 +1,4 @@
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Expressions;
 
 namespace Beltevan.SDK.Web.Platform.UI.Definitions
 {

@@ -208,13 +208,13 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal.API
                 // names make that the newest, and the new file replaces it after the rename.
                 for (int i = 0; i < theFileList.Length - 1; i++)
                 {
-                    File.Delete(theFileList[i]);
+                    System.IO.File.Delete(theFileList[i]);
                 }
             }
 
             // The rename is done last, so readers that list only *.cache never see a partly
             // written file.
-            File.Move(thePath + ".inprog", thePath + ".cache");
+            System.IO.File.Move(thePath + ".inprog", thePath + ".cache");
         }
 
         private bool GetResultFromCache()
@@ -273,7 +273,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal.API
             bool theAllow = false;
             bool theAnonymousCheck = false;
             ErrorMessage theErrorMessage = null;
-            if (!((FARU) Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FARU), SessionManager.GetAccountId(Session))).ApplyRuleToRequest(theAPIPath, APIRequestContext.siteId, APIRequestContext.accountId, APIRequestContext.roleIds, ref theAnonymousCheck, ref theAllow, ref theErrorMessage))
+            if (!((FARU) Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FARU), SessionManager.GetAccountId(Session))).ApplyRuleToRequest(theAPIPath, APIRequestContext.siteId, APIRequestContext.accountId, APIRequestContext.roleIds, out theAnonymousCheck, out theAllow, out theErrorMessage))
                 throw new ErrorMessageException(theErrorMessage);
 
             // If the rule check fails, the request is refused: AUTHREQ when the rule allows the

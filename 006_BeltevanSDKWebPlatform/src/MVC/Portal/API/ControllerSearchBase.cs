@@ -450,7 +450,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal.API
         {
             // Obtains the document containing global search definitions
             string theProfilePath = Path.Combine(theServerRootPath, "GlobalSearchProfiles.xml");
-            if (!File.Exists(theProfilePath))
+            if (!System.IO.File.Exists(theProfilePath))
                 throw new Exception("Profili di ricerca non configurati");
 
             XmlDocument theConfiguration = new XmlDocument();

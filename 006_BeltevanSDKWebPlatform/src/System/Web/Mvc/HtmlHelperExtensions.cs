@@ -3,8 +3,6 @@ using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Client;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SRV.Core;
-using Beltevan.SRV.Core.Base;
-using Beltevan.SRV.Core.Platform;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
@@ -556,7 +554,7 @@ namespace System.Web.Mvc
 
             vHtml = "";
 
-            vHtml += "<button type=\"button\" id=\"" + "telnerex-control-" + HtmlHelperExtensions.GetControlIndex().ToString() + "\" class=\"btn btn-info telnerex-button-custom " + (!theFullWidth ? (true == html.ViewBag.TELNEREXLastCellRightAlign ? "ml-2" : "mr-2") : "btn-block") + "\" telnerex-buttonname=\"" + theButtonName + "\" onclick=\"TELNEREXButtonClick(this);\">" + theCaption + "</button>";
+            vHtml += "<button type=\"button\" id=\"" + "telnerex-control-" + HtmlHelperExtensions.GetControlIndex().ToString() + "\" class=\"btn btn-info telnerex-button-custom " + (!theFullWidth ? (true.Equals(html.ViewData["TELNEREXLastCellRightAlign"]) ? "ml-2" : "mr-2") : "btn-block") + "\" telnerex-buttonname=\"" + theButtonName + "\" onclick=\"TELNEREXButtonClick(this);\">" + theCaption + "</button>";
 
             #endregion
             return new System.Web.HtmlString(vHtml);
@@ -1179,11 +1177,11 @@ namespace System.Web.Mvc
             // the next cell is opened, including for content placed after this cell closes.
             if (theRightAlign)
             {
-                html.ViewBag.TELNEREXLastCellRightAlign = true;
+                html.ViewData["TELNEREXLastCellRightAlign"] = true;
             }
             else
             {
-                html.ViewBag.TELNEREXLastCellRightAlign = false;
+                html.ViewData["TELNEREXLastCellRightAlign"] = false;
             }
 
             #endregion

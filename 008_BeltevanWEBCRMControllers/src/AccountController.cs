@@ -15,6 +15,7 @@ using Beltevan.SDK.Core.Modules.APP.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
+using INVI = Beltevan.SDK.Core.Modules.CMS.Classes.INVI;
 
 namespace Beltevan.WEB.CRM.Controllers
 {
@@ -35,7 +36,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 PARM  clsParm = (PARM)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), typeof(PARM));
 
                 string strBrandOneTimePassword = null;
-                if(!clsParm.GetValore("CMS_OTP_TITLE", ref strBrandOneTimePassword, ref clsError))
+                if(!clsParm.GetValore("CMS_OTP_TITLE", out strBrandOneTimePassword, out clsError))
                 {
                     throw new Exception(clsError.Message);
                 }
@@ -75,24 +76,24 @@ namespace Beltevan.WEB.CRM.Controllers
                     //  Verifichiamo che l'invito sia valido
                     //
 
-                    INVI.TELNEREX_InviteValidityVerificationResultTypes enuInviteValidityResult = INVI.TELNEREX_InviteValidityVerificationResultTypes.Unknown;
-                    // Only InviteNotFound and InviteExpired block the page; Unknown and any other
+                    INVI.TELNEREX_InviteValidityVerificationResultTypes enuInviteValidityResult = INVI.TELNEREX_InviteValidityVerificationResultTypes.Unverified;
+                    // Only Used and Expired block the page; Unverified and any other
                     // result fall through to the default branch and the form is shown as if the
                     // invite were valid.
-                    if(!clsInvite.TELNEREX_VerifyInviteValidity(null, ref enuInviteValidityResult, ref clsError))
+                    if(!clsInvite.TELNEREX_VerifyInviteValidity(null, out enuInviteValidityResult, out clsError))
                     {
                         throw new Exception(clsError.Message);
                     }
 
                     switch(enuInviteValidityResult)
                     {
-                        case INVI.TELNEREX_InviteValidityVerificationResultTypes.InviteValid:
+                        case INVI.TELNEREX_InviteValidityVerificationResultTypes.Valid:
                             break;
-                        case INVI.TELNEREX_InviteValidityVerificationResultTypes.InviteNotFound:
+                        case INVI.TELNEREX_InviteValidityVerificationResultTypes.Used:
                             // Both failure outcomes show the same text, so the page never reveals
                             // whether an invite id exists or has only expired.
                             throw new Exception("Link non valido");
-                        case INVI.TELNEREX_InviteValidityVerificationResultTypes.InviteExpired:
+                        case INVI.TELNEREX_InviteValidityVerificationResultTypes.Expired:
                             throw new Exception("Link non valido");
                         default:
                             break;
@@ -112,7 +113,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     ViewBag.UserFullName = clsContact.PERSNOME_NOM + " " + clsContact.PERSCOGN_COG;
 
                     List<ACCN> lstAccounts = null;
-                    if(!clsContact.TELNEREX_GetAccounts(ref lstAccounts, ref clsError))
+                    if(!clsContact.TELNEREX_GetAccounts(out lstAccounts, out clsError))
                     {
                         throw new Exception(clsError.Message);
                     }
@@ -135,7 +136,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     string strSuggestedUsername = null;
                     if (clsBrandedProfile.IDTCON_UID != null)
                     {
-                        if (!clsContact.TELNEREX_GetSuggestedUsername(clsBrandedProfile.IDTCON_UID, ref strSuggestedUsername, ref clsError))
+                        if (!clsContact.TELNEREX_GetSuggestedUsername(clsBrandedProfile.IDTCON_UID, out strSuggestedUsername, out clsError))
                         {
                             throw new Exception(clsError.Message);
                         }
@@ -211,7 +212,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 PARM clsParm = (PARM)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), typeof(PARM));
 
                 string strBrandOneTimePassword = null;
-                if (!clsParm.GetValore("CMS_OTP_TITLE", ref strBrandOneTimePassword, ref clsError))
+                if (!clsParm.GetValore("CMS_OTP_TITLE", out strBrandOneTimePassword, out clsError))
                 {
                     throw new Exception(clsError.Message);
                 }
@@ -243,7 +244,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 }
 
                 List<ACCN> lstAccounts = null;
-                if (!clsContact.TELNEREX_GetAccounts(ref lstAccounts, ref clsError))
+                if (!clsContact.TELNEREX_GetAccounts(out lstAccounts, out clsError))
                 {
                     throw new Exception(clsError.Message);
                 }
@@ -281,21 +282,21 @@ namespace Beltevan.WEB.CRM.Controllers
                 //  Verifichiamo che l'invito sia valido
                 //
 
-                INVI.TELNEREX_InviteValidityVerificationResultTypes enuInviteValidityResult = INVI.TELNEREX_InviteValidityVerificationResultTypes.Unknown;
+                INVI.TELNEREX_InviteValidityVerificationResultTypes enuInviteValidityResult = INVI.TELNEREX_InviteValidityVerificationResultTypes.Unverified;
                 // Validity is checked again on POST because the invite may have expired between
                 // loading the page and submitting it.
-                if (!clsInvite.TELNEREX_VerifyInviteValidity(null, ref enuInviteValidityResult, ref clsError))
+                if (!clsInvite.TELNEREX_VerifyInviteValidity(null, out enuInviteValidityResult, out clsError))
                 {
                     throw new Exception(clsError.Message);
                 }
 
                 switch (enuInviteValidityResult)
                 {
-                    case INVI.TELNEREX_InviteValidityVerificationResultTypes.InviteValid:
+                    case INVI.TELNEREX_InviteValidityVerificationResultTypes.Valid:
                         break;
-                    case INVI.TELNEREX_InviteValidityVerificationResultTypes.InviteNotFound:
+                    case INVI.TELNEREX_InviteValidityVerificationResultTypes.Used:
                         throw new Exception("Link non valido");
-                    case INVI.TELNEREX_InviteValidityVerificationResultTypes.InviteExpired:
+                    case INVI.TELNEREX_InviteValidityVerificationResultTypes.Expired:
                         throw new Exception("Link non valido");
                     default:
                         break;
@@ -318,7 +319,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 WBCF clsWebConfig = (WBCF) Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), typeof(WBCF));
                 // The web configuration is loaded for the fixed "it-it" culture; its OTPWEB_SNG
                 // flag is passed to registration in both branches.
-                if(!clsWebConfig.GetCurrentConfiguration("it-it", ref clsWebConfig, ref clsError))
+                if(!clsWebConfig.GetCurrentConfiguration("it-it", out clsWebConfig, out clsError))
                 {
                     throw new Exception(clsError.Message);
                 }
@@ -330,7 +331,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     ACCN clsInviteAcc = (ACCN)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(this.Request), typeof(ACCN));
                     // The lookup is scoped to the invited contact, so credentials belonging to
                     // someone else yield no account rather than a match.
-                    if (!clsInviteAcc.TELNEREX_FindAccountByCredentials(strExistingUsername, strExistingPassword, clsInvite.IDCONT_UID, ref clsUpdatedAccount, ref clsError))
+                    if (!clsInviteAcc.TELNEREX_FindAccountByCredentials(strExistingUsername, strExistingPassword, clsInvite.IDCONT_UID, out clsUpdatedAccount, out clsError))
                     {
                         throw new Exception(clsError.Message);
                     }
@@ -347,7 +348,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         return View();
                     }
 
-                    if(!clsInvite.TELNEREX_RegistraInvito(null, clsUpdatedAccount.ID_RGD, clsBrandedProfile.IDTCON_UID, clsWebConfig.OTPWEB_SNG, ref bolOTPSent, ref clsError))
+                    if(!clsInvite.TELNEREX_RegistraInvito(null, clsUpdatedAccount.ID_RGD, clsBrandedProfile.IDTCON_UID, clsWebConfig.OTPWEB_SNG, out bolOTPSent, out clsError))
                     {
                         throw new Exception(clsError.Message);
                     }
@@ -362,7 +363,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         throw new Exception("La nuova password non è stata correttamente confermata");
                     }
 
-                    if (!clsInvite.TELNEREX_RegistraInvito(null, strUsername, strPassword, clsBrandedProfile.IDTCON_UID, clsWebConfig.OTPWEB_SNG, ref bolOTPSent, ref clsError))
+                    if (!clsInvite.TELNEREX_RegistraInvito(null, strUsername, strPassword, clsBrandedProfile.IDTCON_UID, clsWebConfig.OTPWEB_SNG, out bolOTPSent, out clsError))
                     {
                         throw new Exception(clsError.Message);
                     }

@@ -4,7 +4,6 @@ using System.Web.Mvc;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Web.Platform;
-using Beltevan.SDK.Core.Platform.WindowsServices;
 using Beltevan.SDK.Web.Platform.Json;
 using System.Collections.Generic;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
@@ -138,7 +137,7 @@ namespace Beltevan.WEB.CRM.Controllers
             bool iniibisciImputazioni = false;
 
             Beltevan.SDK.Core.Modules.APP.Classes.PARM theParmEntity = (Beltevan.SDK.Core.Modules.APP.Classes.PARM)Beltevan.SRV.Core.Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(Beltevan.SDK.Core.Modules.APP.Classes.PARM), Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session));
-            if (!theParmEntity.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", ref theValue, ref theErrorMessage))
+            if (!theParmEntity.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", out theValue, out theErrorMessage))
             {
                 throw new ErrorMessageException(theErrorMessage);
             }
@@ -228,7 +227,7 @@ namespace Beltevan.WEB.CRM.Controllers
             decimal theImportoTestata = 0;
             // The remainder to allocate and the header amount come from the entity. A failure is
             // raised as an exception rather than leaving the field empty.
-            if (!theEntity.GetImportiDiControllo(null, ref theImportoDaAssociare, ref theImportoTestata, ref theErrorMessage))
+            if (!theEntity.GetImportiDiControllo(null, out theImportoDaAssociare, out theImportoTestata, out theErrorMessage))
             {
                 throw new ErrorMessageException(theErrorMessage);
             }

@@ -7,25 +7,18 @@ using Beltevan.SDK.Web;
 using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SDK.Web.Platform.UI;
-using Beltevan.SDK.Web.Platform.UI.Controls;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
-using Beltevan.SDK.Web.Platform.UI.Shells;
+using UI = Beltevan.SDK.Web.Platform.UI;
 using Beltevan.SDK.Web.Platform.MVC;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Core;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.ApplicationProtocol.CFG;
-using Beltevan.SDK.Core.Modules.ACT;
 using Beltevan.SDK.Core.Modules.CNT;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Modules.CRM;
-using Beltevan.SDK.Core.Modules.DOC;
-using Beltevan.SDK.Core.Modules.MKT;
 using Beltevan.SDK.Core.Modules.SEC;
 using Beltevan.SDK.Core.Modules.WKF;
-using Beltevan.SDK.Core.Modules.DSH;
-using Beltevan.SDK.Core.Modules.PEV;
 using Beltevan.SDK.Core.Modules.COM;
 using Beltevan.SRV.Core;
 namespace Beltevan.WEB.CRM.Controllers
@@ -78,10 +71,10 @@ namespace Beltevan.WEB.CRM.Controllers
             string myIdCliente = null;
             // A failed lookup throws. A contact that is simply not a customer leaves myIdCliente
             // null and goes on.
-            if (!myCurrentCUSTRecord.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref myIdCliente, ref myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
+            if (!myCurrentCUSTRecord.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out myIdCliente, out myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
             FORN myCurrentFORNRecord = (FORN)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FORN), SessionManager.GetAccountId(Session));
             string myIdFornitore = null;
-            if (!myCurrentFORNRecord.GetIdFornitoreByContatto(SessionManager.GetCompanyId(Session), ref myIdFornitore, ref myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
+            if (!myCurrentFORNRecord.GetIdFornitoreByContatto(SessionManager.GetCompanyId(Session), out myIdFornitore, out myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
             SortedList myListaProfiliDocumentaliApplicabili = null;
             // The supplier record is read, and its applicable document profiles loaded, only when
             // the contact is linked to a supplier. Otherwise the profile list stays null and the
@@ -90,7 +83,7 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 myCurrentFORNRecord.ID_RGD = myIdFornitore;
                 if (!myCurrentFORNRecord.Read(out myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
-                if (!myCurrentFORNRecord.GetProfiliDocumentaliApplicabili(ref myListaProfiliDocumentaliApplicabili, ref myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
+                if (!myCurrentFORNRecord.GetProfiliDocumentaliApplicabili(out myListaProfiliDocumentaliApplicabili, out myErrorMessage)) { throw new ErrorMessageException(myErrorMessage); }
             }
             // Only these document types are shown in all four invoice lists. Changing this list
             // changes every invoice list.

@@ -4,7 +4,6 @@ using System.Web.Mvc;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.DBDriver;
 using Beltevan.SDK.Web.Platform;
 
 using Beltevan.SDK.Core.Modules.APP;
@@ -73,7 +72,7 @@ namespace Beltevan.WEB.CRM.Controllers
             string myIDFORN___UID = null;
             // A failed lookup throws and the form is not shown; the id may still come back null,
             // and the field is then set to null.
-            if (myFORN.GetIdFornitoreByContatto(SessionManager.GetCompanyId(Session), ref myIDFORN___UID, ref myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
+            if (myFORN.GetIdFornitoreByContatto(SessionManager.GetCompanyId(Session), out myIDFORN___UID, out myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
 
             foreach (formField myFormField in theFormFields)
             {

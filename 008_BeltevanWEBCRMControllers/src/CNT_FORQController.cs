@@ -4,7 +4,6 @@ using System.Web.Mvc;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.DBDriver;
 using Beltevan.SDK.Web.Platform;
 
 using Beltevan.SDK.Core.Modules.APP;
@@ -128,7 +127,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             Beltevan.SDK.Core.Modules.CNT.Classes.FORN myFORN = (Beltevan.SDK.Core.Modules.CNT.Classes.FORN)Beltevan.SRV.Core.Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(Beltevan.SDK.Core.Modules.CNT.Classes.FORN), SessionManager.GetAccountId(Session));
             string myIDFORN___UID = null;
-            if (myFORN.GetIdFornitoreByContatto(SessionManager.GetCompanyId(Session), ref myIDFORN___UID, ref myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
+            if (myFORN.GetIdFornitoreByContatto(SessionManager.GetCompanyId(Session), out myIDFORN___UID, out myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
 
             long myTIPO_ING = 0;
             bool myNAADMIT_SNG = false;

@@ -5,7 +5,6 @@ using System.Web.Mvc;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.DBDriver;
 using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Client;
 using Beltevan.SDK.Core.Modules.APP;
@@ -92,7 +91,7 @@ namespace Beltevan.WEB.CRM.Controllers
                             // The setting is read through the session connection on every format
                             // pass, so a change applies the next time the form is formatted.
                             Beltevan.SDK.Core.Modules.APP.Classes.PARM myPARM = (Beltevan.SDK.Core.Modules.APP.Classes.PARM)Beltevan.SDK.Web.Platform.Client.SessionManager.GetConnection(Session).GetBoundEntity(typeof(Beltevan.SDK.Core.Modules.APP.Classes.PARM));
-                            if (myPARM.GetValore("ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA", ref var_PARM_ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA, ref myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
+                            if (myPARM.GetValore("ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA", out var_PARM_ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA, out myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
                             // The check ignores case ("true", "TRUE" and "True" all count); a null
                             // or any other value leaves the field's required flag as it was
                             // instead of clearing it.

@@ -134,7 +134,7 @@ namespace Beltevan.WEB.CRM.Controllers
                             {
                                 // The amount left to assign is formatted with the "IMP" numeric
                                 // rule so it shows like other money fields.
-                                fld.value = decResiduo.GetTextFromTypedValue(oNumericFieldRule);
+                                fld.value = BindingFigures.GetTextFromTypedValue(decResiduo, oNumericFieldRule);
                             }
                             break;
                     }

@@ -106,12 +106,12 @@ namespace Beltevan.WEB.CRM.Controllers
                     {
                         case TAB_FPIM_IMPUTAZV.IMPONIBI_IMP.FieldName:
                             {
-                                fld.value = decImponibile.GetTextFromTypedValue(oNumericFieldRule);
+                                fld.value = BindingFigures.GetTextFromTypedValue(decImponibile, oNumericFieldRule);
                             }
                             break;
                         case TAB_FPIM_IMPUTAZV.IVA______IMP.FieldName:
                             {
-                                fld.value = decIva.GetTextFromTypedValue(oNumericFieldRule);
+                                fld.value = BindingFigures.GetTextFromTypedValue(decIva, oNumericFieldRule);
                             }
                             break;
                     }

@@ -144,7 +144,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         // same.
                         case TAB_FPIC_IMPUTAZC.IMPORTO__IMP.FieldName:
                             {
-                                fld.value = decResiduo.GetTextFromTypedValue(oNumericFieldRule);
+                                fld.value = BindingFigures.GetTextFromTypedValue(decResiduo, oNumericFieldRule);
                             }
                             break;
                     }

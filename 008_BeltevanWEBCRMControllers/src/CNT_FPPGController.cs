@@ -264,7 +264,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     var l_FPPG = (FPPG)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPPG));
                     // Argument order matters: here the selected invoice goes second and the order
                     // key third, the reverse of the payment handler.
-                    if (!l_FPPG.GetImportoAssociatoConsigliato(null, theValue, l_logicalKeyRdA, ref l_ImportoAssociato, out theErrorMessage))
+                    if (!l_FPPG.GetImportoAssociatoConsigliato(null, theValue, l_logicalKeyRdA, out l_ImportoAssociato, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -307,7 +307,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     //
                     decimal l_ImportoAssociato = 0;
                     var l_FPPG = (FPPG)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPPG));
-                    if (!l_FPPG.GetImportoAssociatoConsigliato(null, l_logicalKeyFattura, theValue, ref l_ImportoAssociato, out theErrorMessage))
+                    if (!l_FPPG.GetImportoAssociatoConsigliato(null, l_logicalKeyFattura, theValue, out l_ImportoAssociato, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

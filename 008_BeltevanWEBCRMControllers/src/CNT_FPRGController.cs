@@ -62,7 +62,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     myComboFieldDefinition = new ComboFieldDefinition();
                     myComboFieldDefinition.TELNEREXBoundEntityType                = typeof(FACI);
                     myComboFieldDefinition.TELNEREXBoundEntityDisplayFieldName    = "CODIVA___TXG";
-                    myComboFieldDefinition.TELNEREXBoundEntityOrderType           = ComboFieldDefinition.OrderTypes.CODIVA___TXG;
+                    myComboFieldDefinition.TELNEREXBoundEntityOrderType           = ComboFieldDefinition.OrderTypes.ByText;
                     myComboFieldDefinition.TELNEREXBoundEntityUseDisplayFieldAsValue = true;
                     myComboFieldDefinition.TELNEREXAfterValueChange              += new FieldDefinitionBase.TELNEREXAfterValueChangeEventHandler(GetInfoCodiceIva);
                     break;
@@ -155,7 +155,7 @@ namespace Beltevan.WEB.CRM.Controllers
             PARM  myPARM  = (PARM)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PARM)); 
             // The same parameter is read again in the button formatter; both must agree, otherwise
             // the fields could hide while the button stays visible or the reverse.
-            if (!myPARM.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", ref myParmValue, ref myErrorMessage))
+            if (!myPARM.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", out myParmValue, out myErrorMessage))
             {
                 throw new ErrorMessageException(myErrorMessage);
             }
@@ -310,7 +310,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             // Verifica se la funzione è stata disattivata tramite param
             PARM  myPARM  = (PARM)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PARM)); 
-            if (!myPARM.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", ref myParmValue, ref myErrorMessage))
+            if (!myPARM.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", out myParmValue, out myErrorMessage))
             {
                 throw new ErrorMessageException(myErrorMessage);
             }
@@ -383,7 +383,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     // Prelevo codice IVA
                     FACI myFACI = null;
                     FACI myFACI1 = (FACI)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FACI));
-                    if(!myFACI1.UIFromCodice(theValue, ref myFACI, ref theErrorMessage))
+                    if(!myFACI1.UIFromCodice(theValue, out myFACI, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

@@ -9,7 +9,6 @@ using System.Xml;
 using System.IO;
 
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Parameters;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
@@ -17,7 +16,6 @@ using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SRV.Core;
 
-using Beltevan.SDK.Core.Modules.FND.Classes;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using System.Net.Mail;
@@ -124,7 +122,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             string idCliente = null;
             
-            if (!cust.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref idCliente, ref errorMessage))
+            if (!cust.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out idCliente, out errorMessage))
                 throw new ErrorMessageException(errorMessage);
 
             switch (theDataListName)
@@ -591,7 +589,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 if (lica.TOKEN_TXX == null)
                 {
-                    throw new ErrorMessageException(new ErrorMessage("Token non disponibile", ErrorMessage.ErrorMessageTypes.Error));
+                    throw new ErrorMessageException(new ErrorMessage("Token non disponibile", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                 }
 
                 XmlDocument doc = new XmlDocument();

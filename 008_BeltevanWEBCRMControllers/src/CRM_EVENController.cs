@@ -3,12 +3,10 @@ using System.Web;
 using System.Web.Mvc;
 
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Data.Database;
+using static Beltevan.SDK.Core.Platform.Data.Database;
 using Beltevan.SDK.Web.Platform.MVC;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
-using Beltevan.SDK.Web.Platform.Portal.BO;
-using Beltevan.SDK.Web.Platform.UI.Rendering;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Core.Modules.CRM;

@@ -1,12 +1,8 @@
 using System.Web;
 using System.Web.Mvc;
 
-using Beltevan.SDK.Core.Platform.Portal;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Modules.FND.Classes;
-using Beltevan.SDK.Core.Modules.FND.Classes.RBAC;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
-using Beltevan.SDK.Core.Platform.Data.Parameters;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.Portal;
 

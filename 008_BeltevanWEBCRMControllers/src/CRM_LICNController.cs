@@ -19,7 +19,7 @@ namespace Beltevan.WEB.CRM.Controllers
     /// Licence activation endpoint. Every outcome, including exceptions, is returned as plain ASCII
     /// content: a Base64 token on success, otherwise "ERROR:" followed by a reason.
     /// </summary>
-    public class CRM_LICNController : ControllerBase
+    public class CRM_LICNController : Beltevan.SDK.Web.Platform.MVC.Portal.ControllerBase
     {
         [HttpPost()]
         public ActionResult Activate()
@@ -55,14 +55,14 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 // trova la rogdine corrispondente in base al numero di serie
                 string theLicenceActivationUniqueId = null;
-                LicenceActivationResultTypes theResult = LicenceActivationResultTypes.UnknownError;
+                LicenceActivationResultTypes theResult = LicenceActivationResultTypes.Error;
 
                 LICN theLicence = (LICN)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(LICN));
-                if (!theLicence.ReadLicenceBySerialNumber(theLicenceSerialNumber, ref theErrorMessage))
+                if (!theLicence.ReadLicenceBySerialNumber(theLicenceSerialNumber, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
                 // The full decoded XML is passed on, not only the serial number. The result code
-                // and the activation id come back through the ref parameters.
-                if (!theLicence.ActivateByRequestOnServer(theReceivedRequest, ref theLicenceActivationUniqueId, ref theResult, ref theErrorMessage))
+                // and the activation id come back through the out parameters.
+                if (!theLicence.ActivateByRequestOnServer(theReceivedRequest, out theLicenceActivationUniqueId, out theResult, out theErrorMessage))
                     throw new Exception(theErrorMessage.Message);
 
                 string theActivationResponseToBeReturned = null;

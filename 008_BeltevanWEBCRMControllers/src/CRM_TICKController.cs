@@ -7,21 +7,17 @@ using System.Collections.Generic;
 using Beltevan.SDK.Core;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.Security;
 using Beltevan.SDK.Core.Modules;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
-using Beltevan.SDK.Core.Modules.CRM.Enumerations;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Web;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
-using Beltevan.SDK.Core.Platform.LocalizedResources;
 using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.MVC;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.Portal;
-using Beltevan.SDK.Web.Platform.Portal.Security;
 using Beltevan.SDK.Web.Platform.UI;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 
@@ -50,12 +46,12 @@ namespace Beltevan.WEB.CRM.Controllers
                     SessionManager.GetAccountId(this.Session)
                     );
                 string lsIdClient = null;
-                if (!loClientManager.GetIdClienteByContatto(SessionManager.GetCompanyId(this.Session), ref lsIdClient, ref loErrorMessage)) throw new ErrorMessageException(loErrorMessage);
+                if (!loClientManager.GetIdClienteByContatto(SessionManager.GetCompanyId(this.Session), out lsIdClient, out loErrorMessage)) throw new ErrorMessageException(loErrorMessage);
                 loTIK.IDCLIENT_UID = lsIdClient;
                 loTIK.IDACCCMS_UID = SessionManager.GetAccountId(this.Session);
 
-                if (loTIK.IDCOSVAR_UID == null) throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Tipo attività\"", ErrorMessage.ErrorMessageTypes.Warning));
-                if (loTIK.TESTO_TXC == null) throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Messaggio\"", ErrorMessage.ErrorMessageTypes.Warning));
+                if (loTIK.IDCOSVAR_UID == null) throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Tipo attività\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
+                if (loTIK.TESTO_TXC == null) throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Messaggio\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
             }
         }
 
@@ -223,7 +219,7 @@ namespace Beltevan.WEB.CRM.Controllers
         {
             TICK loTIK = (TICK)theBoundEntity;
             
-            if (loTIK.SetNativeStatus("ATTES", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.CHANGED)            
+            if (loTIK.SetNativeStatus("ATTES", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)            
                 throw new ErrorMessageException(theErrorMessage);
             
             theButtonResult = new buttonResult();
@@ -236,7 +232,7 @@ namespace Beltevan.WEB.CRM.Controllers
         {
             TICK loTIK = (TICK)theBoundEntity;
 
-            if (loTIK.SetNativeStatus("ANNUL", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.CHANGED)
+            if (loTIK.SetNativeStatus("ANNUL", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                 throw new ErrorMessageException(theErrorMessage);
 
             theButtonResult = new buttonResult();
@@ -350,7 +346,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     SessionManager.GetAccountId(this.Session)
                     );
                 string lsIdClient = null;
-                if (!loClientManager.GetIdClienteByContatto(SessionManager.GetCompanyId(this.Session), ref lsIdClient, ref loErrorMessage)) throw new ErrorMessageException(loErrorMessage);
+                if (!loClientManager.GetIdClienteByContatto(SessionManager.GetCompanyId(this.Session), out lsIdClient, out loErrorMessage)) throw new ErrorMessageException(loErrorMessage);
 
                 foreach (formField loField in theFormFields)
                 {
@@ -358,7 +354,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     if ((lsName == "TELEFONO_TXC") && (lsIdClient != null) )
                     {
                         string lsValue = null;
-                        if (!loEntity.GetLastTelephoneNumber(lsIdClient, ref lsValue, ref loErrorMessage)) throw new ErrorMessageException(loErrorMessage);
+                        if (!loEntity.GetLastTelephoneNumber(lsIdClient, out lsValue, out loErrorMessage)) throw new ErrorMessageException(loErrorMessage);
                         if (lsValue != null) loField.value = lsValue;
                     }
                 }
@@ -477,7 +473,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 theParentKeys.Add("ID_ACCOUNT", lsAccountId);
                 if (!loTIK.UIWebCrmGetListaCommesse(theParentKeys, out theItems, out theDefaultValue, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
-                if (theItems.Count == 0) throw new ErrorMessageException(new ErrorMessage("Non sono presenti commesse per le quali sia possibile aprire ticket", ErrorMessage.ErrorMessageTypes.Warning));
+                if (theItems.Count == 0) throw new ErrorMessageException(new ErrorMessage("Non sono presenti commesse per le quali sia possibile aprire ticket", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                     return true;
             }
             catch (Exception exc)
@@ -497,7 +493,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 if (!loTIK.UIWebCrmGetListaCostiVariabili(theParentKeys, out theItems, out theDefaultValue, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
                 if (theParentKeys["IDCOMMES_UID"] != null && theItems.Count == 0)
-                    throw new ErrorMessageException(new ErrorMessage("Non sono disponibili tipologie di attività per le quali sia possibile aprire ticket", ErrorMessage.ErrorMessageTypes.Warning));
+                    throw new ErrorMessageException(new ErrorMessage("Non sono disponibili tipologie di attività per le quali sia possibile aprire ticket", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                     
                 return true;
             }

@@ -15,8 +15,6 @@ using Beltevan.SDK.Core.Modules.DMS.Classes;
 using System.Collections.Generic;
 using System;
 using System.IO;
-using Beltevan.SDK.Core.Platform.Portal;
-using Beltevan.SDK.Web.WebControls;
 
 namespace Beltevan.WEB.CRM.Controllers
 {
@@ -234,7 +232,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 // The event must be created before the file links, because each link takes the new
                 // event's id.
-                if (v_EVEN.Create(out theErrorMessage) != BoundEntity.CreateResult.OK) { throw new ErrorMessageException(theErrorMessage); }
+                if (v_EVEN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
 
                 // A link is made only for upload fields that held a file; empty fields leave their
                 // variable null and are skipped.
@@ -254,7 +252,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     v_FPTR.RUOLO_TXC = "ALEV";
 
 
-                    if (v_FPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.OK) { throw new ErrorMessageException(theErrorMessage); }
+                    if (v_FPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 }
                 if (v_FILE2 != null)
                 {
@@ -270,7 +268,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     v_FPTR.RUOLO_TXC = "ALEV";
 
 
-                    if (v_FPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.OK) { throw new ErrorMessageException(theErrorMessage); }
+                    if (v_FPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 }
                 if (v_FILE3 != null)
                 {
@@ -286,11 +284,11 @@ namespace Beltevan.WEB.CRM.Controllers
                     v_FPTR.RUOLO_TXC = "ALEV";
 
 
-                    if (v_FPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.OK) { throw new ErrorMessageException(theErrorMessage); }
+                    if (v_FPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 }
                 // The event is set to COMPL after its links exist; a failure here leaves the event
                 // and links already created.
-                if(v_EVEN.SetNativeStatus("COMPL", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.OK) { throw new ErrorMessageException(theErrorMessage); }
+                if(v_EVEN.SetNativeStatus("COMPL", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success) { throw new ErrorMessageException(theErrorMessage); }
                 
 
                 // This message is reached only after every create and the status change returned

@@ -145,7 +145,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     string Cliente = null;
                     // Every price lookup needs the customer of the logged-in contact. If the
                     // lookup fails, its message is rethrown so the catch returns it to the client.
-                    if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref Cliente, ref theErrorMessage))
+                    if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out Cliente, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     //id mercato italia
@@ -153,7 +153,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     string MercatoIta = null;
                     // Prices are always computed for the market with code "IT". The same code is
                     // used in every handler and in the final insert.
-                    if (!table.GetIdMercatoByCodice("IT", ref MercatoIta, ref theErrorMessage))
+                    if (!table.GetIdMercatoByCodice("IT", out MercatoIta, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     theServerFieldData = new serverFieldData();
@@ -165,7 +165,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     {
                         decimal PrLISTINO = 0, PrSCONTATO = 0, PrTOTALE = 0, OldPrTOTALE = 0;
                         ORRG aCRM_ORRG = (ORRG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ORRG), SessionManager.GetAccountId(Session));
-                        if (!aCRM_ORRG.CalcolaPrezziRiga(null, Tipo, Cliente, Prodotto, Articolo, Utenza, Quantita, OldPrTOTALE, MercatoIta, ref PrLISTINO, ref PrSCONTATO, ref PrTOTALE, ref theErrorMessage))
+                        if (!aCRM_ORRG.CalcolaPrezziRiga(null, Tipo, Cliente, Prodotto, Articolo, Utenza, Quantita, OldPrTOTALE, MercatoIta, out PrLISTINO, out PrSCONTATO, out PrTOTALE, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
                         // The order must be list, discounted, total. The client fills the three
@@ -225,13 +225,13 @@ namespace Beltevan.WEB.CRM.Controllers
                     //id cliente del contatto
                     CUST aCRM_CUST = (CUST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CUST), SessionManager.GetAccountId(Session));
                     string Cliente = null;
-                    if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref Cliente, ref theErrorMessage))
+                    if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out Cliente, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     //id mercato italia
                     MERC table = (MERC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(MERC), SessionManager.GetAccountId(Session));
                     string MercatoIta = null;
-                    if (!table.GetIdMercatoByCodice("IT", ref MercatoIta, ref theErrorMessage))
+                    if (!table.GetIdMercatoByCodice("IT", out MercatoIta, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     theServerFieldData = new serverFieldData();
@@ -243,7 +243,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     {
                         decimal PrLISTINO = 0, PrSCONTATO = 0, PrTOTALE = 0, OldPrTOTALE = 0;
                         ORRG aCRM_ORRG = (ORRG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ORRG), SessionManager.GetAccountId(Session));
-                        if (!aCRM_ORRG.CalcolaPrezziRiga(null, Tipo, Cliente, Prodotto, Articolo, Utenza, Quantita, OldPrTOTALE, MercatoIta, ref PrLISTINO, ref PrSCONTATO, ref PrTOTALE, ref theErrorMessage))
+                        if (!aCRM_ORRG.CalcolaPrezziRiga(null, Tipo, Cliente, Prodotto, Articolo, Utenza, Quantita, OldPrTOTALE, MercatoIta, out PrLISTINO, out PrSCONTATO, out PrTOTALE, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
                         theServerFieldData.data = new string[3] { BindingFigures.GetTextFromTypedValue(PrLISTINO, aRule),
@@ -301,13 +301,13 @@ namespace Beltevan.WEB.CRM.Controllers
                     //id cliente del contatto
                     CUST aCRM_CUST = (CUST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CUST), SessionManager.GetAccountId(Session));
                     string Cliente = null;
-                    if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref Cliente, ref theErrorMessage))
+                    if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out Cliente, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     //id mercato italia
                     MERC table = (MERC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(MERC), SessionManager.GetAccountId(Session));
                     string MercatoIta = null;
-                    if (!table.GetIdMercatoByCodice("IT", ref MercatoIta, ref theErrorMessage))
+                    if (!table.GetIdMercatoByCodice("IT", out MercatoIta, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     theServerFieldData = new serverFieldData();
@@ -319,7 +319,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     {
                         decimal PrLISTINO = 0, PrSCONTATO = 0, PrTOTALE = 0, OldPrTOTALE = 0;
                         ORRG aCRM_ORRG = (ORRG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ORRG), SessionManager.GetAccountId(Session));
-                        if (!aCRM_ORRG.CalcolaPrezziRiga(null, Tipo, Cliente, Prodotto, Articolo, Utenza, Quantita, OldPrTOTALE, MercatoIta, ref PrLISTINO, ref PrSCONTATO, ref PrTOTALE, ref theErrorMessage))
+                        if (!aCRM_ORRG.CalcolaPrezziRiga(null, Tipo, Cliente, Prodotto, Articolo, Utenza, Quantita, OldPrTOTALE, MercatoIta, out PrLISTINO, out PrSCONTATO, out PrTOTALE, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
                         theServerFieldData.data = new string[3] { BindingFigures.GetTextFromTypedValue(PrLISTINO, aRule),
@@ -440,12 +440,12 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 CUST aCRM_CUST = (CUST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CUST), SessionManager.GetAccountId(Session));
                 string Cliente = null;
-                if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref Cliente, ref theErrorMessage))
+                if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out Cliente, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 MERC table = (MERC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(MERC), SessionManager.GetAccountId(Session));
                 string MercatoIta = null;
-                if (!table.GetIdMercatoByCodice("IT", ref MercatoIta, ref theErrorMessage))
+                if (!table.GetIdMercatoByCodice("IT", out MercatoIta, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
                 // SortedList.Add throws if the key is already present. That exception is caught
                 // below, and the list load returns false.
@@ -475,12 +475,12 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 CUST aCRM_CUST = (CUST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CUST), SessionManager.GetAccountId(Session));
                 string Cliente = null;
-                if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref Cliente, ref theErrorMessage))
+                if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out Cliente, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 MERC table = (MERC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(MERC), SessionManager.GetAccountId(Session));
                 string MercatoIta = null;
-                if (!table.GetIdMercatoByCodice("IT", ref MercatoIta, ref theErrorMessage))
+                if (!table.GetIdMercatoByCodice("IT", out MercatoIta, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
                 theParentKeys.Add("IDCLIENT_UID", Cliente);
                 theParentKeys.Add("IDMERCAT_UID", MercatoIta);
@@ -531,12 +531,12 @@ namespace Beltevan.WEB.CRM.Controllers
                  
                 CUST aCRM_CUST = (CUST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CUST), SessionManager.GetAccountId(Session));
                 string Cliente = null;
-                if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), ref Cliente, ref theErrorMessage))
+                if (!aCRM_CUST.GetIdClienteByContatto(SessionManager.GetCompanyId(Session), out Cliente, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 MERC table = (MERC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(MERC), SessionManager.GetAccountId(Session));
                 string MercatoIta = null;
-                if (!table.GetIdMercatoByCodice("IT", ref MercatoIta, ref theErrorMessage))
+                if (!table.GetIdMercatoByCodice("IT", out MercatoIta, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 List<String> Ordine = null;
@@ -544,7 +544,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 // Ordine comes back null when the customer has no cart order for this market and
                 // account. A non-null list is read only at index 0 below, so a list with no
                 // entries throws there and the whole action returns false.
-                if (!aCRM_ORDN.GetOrdiniStatoCarrelloByCliente(Cliente, MercatoIta, SessionManager.GetAccountId(Session), ref Ordine, ref theErrorMessage))
+                if (!aCRM_ORDN.GetOrdiniStatoCarrelloByCliente(Cliente, MercatoIta, SessionManager.GetAccountId(Session), out Ordine, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 //ordine non trovato: crealo
@@ -569,7 +569,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     aCRM_ORDN.IDCLIENT_UID = Cliente;
                     aCRM_ORDN.IDACCCMS_UID = SessionManager.GetAccountId(Session);
 
-                    if (aCRM_ORDN.Create(ref theErrorMessage) != BoundEntity.CreateResult.OK)
+                    if (aCRM_ORDN.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     // The new order id is read back from the entity after Create succeeds. The
@@ -628,7 +628,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 // total prices are computed again here with the same call the form uses for
                 // display, so the stored line matches the server's pricing. The first argument is
                 // null and the previous total is always zero.
-                if (!aCRM_ORRG.CalcolaPrezziRiga(null, TIPOARTI_TXC, Cliente, IDPRODOT_UID, IDRECOAR_UID, UTENZA_UID, QUANTITA, OldPrTOTALE, MercatoIta, ref PrLISTINO, ref PrSCONTATO, ref PrTOTALE, ref theErrorMessage))
+                if (!aCRM_ORRG.CalcolaPrezziRiga(null, TIPOARTI_TXC, Cliente, IDPRODOT_UID, IDRECOAR_UID, UTENZA_UID, QUANTITA, OldPrTOTALE, MercatoIta, out PrLISTINO, out PrSCONTATO, out PrTOTALE, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 // The ORRG instance is reused only to create a new row. Identity, dates, state and
@@ -657,11 +657,11 @@ namespace Beltevan.WEB.CRM.Controllers
                 // This links the line to the cart order found or created above.
                 aCRM_ORRG.IDORDINE_UID = IdOrdine;
 
-                if (aCRM_ORRG.Create(ref theErrorMessage) != BoundEntity.CreateResult.OK)
+                if (aCRM_ORRG.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 // theErrorMessage is reset because the lookup and create calls above received it
-                // by ref.
+                // as an out parameter.
                 theSuccessMessage = "Articolo inserito nel Carrello con successo!";
                 theErrorMessage = null;
                 return true;

@@ -5,7 +5,6 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Modules.CRM.Classes;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Platform.Types;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
@@ -156,7 +155,7 @@ namespace Beltevan.WEB.CRM.Controllers
 			
 			// A call that succeeds but finds no acceptance event leaves actualEvent null. That is
 			// not treated as an error: every field is then shown with a null value.
-			if (!actualTicket.GetEventoInAccettazioneStima(ref actualEvent, ref retErr)) 
+			if (!actualTicket.GetEventoInAccettazioneStima(out actualEvent, out retErr)) 
 			{
 				throw new ErrorMessageException(retErr);
 			}

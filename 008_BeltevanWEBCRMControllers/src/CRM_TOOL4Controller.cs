@@ -8,7 +8,6 @@ using Beltevan.SDK.Core.Modules.CRM.Classes;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SRV.Core;
-using Beltevan.SDK.Web.WebControls;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
@@ -146,24 +145,24 @@ namespace Beltevan.WEB.CRM.Controllers
                 v_ACTKEY_TXP = null;
 
                 // The call itself returns false only on failure; success still needs v_RESULT
-                // checked below, since a duplicate comes back as RequestRejected.
-                if (!v_LICN.ActivateByRequestOnServer(v_LICREQ_XMP, ref v_ACTKEY_TXP, ref v_RESULT, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
+                // checked below, since a duplicate comes back as RequestPending.
+                if (!v_LICN.ActivateByRequestOnServer(v_LICREQ_XMP, out v_ACTKEY_TXP, out v_RESULT, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
 
                 
                 switch (v_RESULT)
                 {
-                    case LicenceActivationResultTypes.ActivationTokenGenerated:
+                    case LicenceActivationResultTypes.Success:
                         theSuccessMessage = "Il token di attivazione è stato generato correttamente ed è ora disponibile per il download";
                         theErrorMessage = null;
                         break;
-                    case LicenceActivationResultTypes.ReactivationRequest:
+                    case LicenceActivationResultTypes.RequireBackOffice:
                         theSuccessMessage = "La richiesta di riattivazione è stata acquisita correttamente. Attendere che venga elaborata dal nostro Staff";
                         theErrorMessage = null;
                         break;
                     // A rejected request is reported as a failure, with the informational message
                     // type, so the user sees why nothing was queued.
-                    case LicenceActivationResultTypes.RequestRejected: 
-                        throw new ErrorMessageException(new ErrorMessage("La richiesta è stata scartata perché è già presente una richiesta di riattivazione in attesa di elaborazione da parte del nostro Staff", ErrorMessage.ErrorMessageTypes.SAY_THAT_SYSTEM_INFO));
+                    case LicenceActivationResultTypes.RequestPending: 
+                        throw new ErrorMessageException(new ErrorMessage("La richiesta è stata scartata perché è già presente una richiesta di riattivazione in attesa di elaborazione da parte del nostro Staff", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                     default:                        
                         // Any result outside the three known values fails the form rather than
                         // showing a success.

@@ -1,7 +1,3 @@
-using Beltevan.SDK.Core.Accounts.Logics;
-using Beltevan.SDK.Core.DBModels.CMS;
-using Beltevan.SDK.Core.EventManager;
-using Beltevan.SDK.Core.Extensions;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
@@ -70,7 +66,7 @@ namespace Beltevan.WEB.CRM.Controllers
             // Starts as Error so an outcome the switch below does not list (Error included) leaves
             // all three messages unset on the returned view.
             ACCN.ChangePaswordResultTypes _ChangedPassword = ACCN.ChangePaswordResultTypes.Error;
-            if (!_MyAccount.ChangePassword(_OldPassword, _NewPassword, ref _ChangedPassword, ref _Error))
+            if (!_MyAccount.ChangePassword(_OldPassword, _NewPassword, out _ChangedPassword, out _Error))
             {
                 ViewBag.SuccessMessage = "";
                 ViewBag.WarningMessage = "";
@@ -81,7 +77,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             switch (_ChangedPassword)
             {
-                case ACCN.ChangePaswordResultTypes.Success:
+                case ACCN.ChangePaswordResultTypes.Changed:
                     {
                         ViewBag.SuccessMessage = "Password cambiata con successo";
                         ViewBag.WarningMessage = "";
@@ -89,9 +85,9 @@ namespace Beltevan.WEB.CRM.Controllers
                         break;
                     }
 
-                // NotChanged and NotEqual both show the account's own error text as a warning, so
+                // WeakPassword and PasswordWrong both show the account's own error text as a warning, so
                 // ChangePassword is expected to fill _Error even when it returns true.
-                case ACCN.ChangePaswordResultTypes.NotChanged:
+                case ACCN.ChangePaswordResultTypes.WeakPassword:
                     {
                         ViewBag.SuccessMessage = "";
                         ViewBag.WarningMessage = _Error.Message;
@@ -99,7 +95,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         break;
                     }
 
-                case ACCN.ChangePaswordResultTypes.NotEqual:
+                case ACCN.ChangePaswordResultTypes.PasswordWrong:
                     {
                         ViewBag.SuccessMessage = "";
                         ViewBag.WarningMessage = _Error.Message;

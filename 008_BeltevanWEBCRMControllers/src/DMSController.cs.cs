@@ -12,7 +12,6 @@ using Beltevan.SDK.Core.Modules.DMS.Classes;
 using System.Data;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SRV.Core;
-using Beltevan.SDK.Web.Platform.Json.ADAPTERS;
 
 namespace Beltevan.WEB.CRM.Controllers
 {

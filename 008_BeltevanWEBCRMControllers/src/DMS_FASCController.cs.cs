@@ -8,7 +8,6 @@ using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SRV.Core;
-using Beltevan.SDK.Web.Platform.Json.ADAPTERS;
 
 
 namespace Beltevan.WEB.CRM.Controllers

@@ -2,21 +2,14 @@ using MX = Beltevan.SRV.Core.Endpoints;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using System.Web.Mvc;
-using Beltevan.SDK.Web.Platform.HTML;
-using Beltevan.SDK.Extensions.NetFramework;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Web.Platform.Portal;
-using Beltevan.SDK.Core.Platform.Security;
 using Beltevan.SDK.Web.Platform;
-using Beltevan.Client.Components;
 using System.Data.SqlClient;
 using Beltevan.SDK.Web.Platform.Json;
-using Beltevan.Server.Components;
-using Beltevan.SDK.Web.Platform.UI.FlowBuilder;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
-using Beltevan.SDK.Core.Platform.Exceptions;
 namespace Beltevan.WEB.CRM.Controllers
 {
   public partial class DMS_TITLController : ControllerFormBase
@@ -69,7 +62,7 @@ namespace Beltevan.WEB.CRM.Controllers
       string myID_RGD = null;
       // Runs for every list request before the name is checked, so a session whose company id
       // resolves to no client id throws even for lists this form does not define.
-      if (!myClient.GetIdClienteByContatto( SessionManager.GetCompanyId(Session), ref myID_RGD, ref lErrorMessage))
+      if (!myClient.GetIdClienteByContatto( SessionManager.GetCompanyId(Session), out myID_RGD, out lErrorMessage))
         {
           throw new ErrorMessageException(lErrorMessage);
         }

@@ -3,23 +3,16 @@ using MX = Beltevan.SRV.Core.Endpoints;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using System.Web.Mvc;
-using Beltevan.SDK.Web.Platform.HTML;
-using Beltevan.SDK.Extensions.NetFramework;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Web.Platform.Portal;
-using Beltevan.SDK.Core.Platform.Security;
 using Beltevan.SDK.Web.Platform;
 using System.Collections;
 using System.Collections.Generic;
-using Beltevan.Client.Components;
 using System.Data.SqlClient;
 using Beltevan.SDK.Web.Platform.Json;
-using Beltevan.Server.Components;
-using Beltevan.SDK.Web.Platform.UI.FlowBuilder;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Platform.Exceptions;
 namespace Beltevan.WEB.CRM.Controllers
 {
   public partial class DMS_VADCController : ControllerFormBase

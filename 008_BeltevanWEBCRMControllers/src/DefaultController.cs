@@ -6,7 +6,7 @@ namespace Beltevan.WEB.CRM.Controllers
 	/// <summary>
 	/// Holds no screens of its own; it only sends visitors on.
 	/// </summary>
-	public class DefaultController : ControllerBase
+	public class DefaultController : Beltevan.SDK.Web.Platform.MVC.Portal.ControllerBase
 	{
 		[HttpGet]
 		public ActionResult Default()

@@ -81,7 +81,7 @@ namespace Beltevan.WEB.CRM.Controllers
             ACCN pccn = (ACCN)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ACCN), SessionManager.GetAccountId(Session));
 
             // Mi connetto
-            ACCN.LoginResultTypes pvrLoginResult = ACCN.LoginResultTypes.NotDefined; // non definito
+            ACCN.LoginResultTypes pvrLoginResult = ACCN.LoginResultTypes.None; // non definito
             ACSS pccs = null;
             ErrorMessage pccError = null;
             // The return value only says whether the call completed; the actual outcome is in
@@ -92,7 +92,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 // rendered with no message.
                 switch (pvrLoginResult)
                 {
-                    case ACCN.LoginResultTypes.WrongPassword: // 3 Wrong Password
+                    case ACCN.LoginResultTypes.UsernameOrPasswordWrong: // 3 Wrong Password
                         // ritento la connessione mantenendo l'utenza
                         ViewBag.Username = pvrUsername;
                         ViewBag.SuccessMessage = "";
@@ -101,21 +101,21 @@ namespace Beltevan.WEB.CRM.Controllers
                         ViewBag.WarningMessage = pccError.Message;
                         ViewBag.ErrorMessage = "";
                         break;
-                    case ACCN.LoginResultTypes.UserNotDefined: // 0 User Not Defined
+                    case ACCN.LoginResultTypes.UserNotVerified: // 0 User Not Defined
                         // ritento la connessione mantenendo l'utenza
                         ViewBag.Username = pvrUsername;
                         ViewBag.SuccessMessage = "";
                         ViewBag.WarningMessage = pccError.Message;
                         ViewBag.ErrorMessage = "";
                         break;
-                    case ACCN.LoginResultTypes.UserNotAllowed: // 2 activeMASTERUserecompanyaccesscheckNOTallowed
+                    case ACCN.LoginResultTypes.UserLocked: // 2 activeMASTERUserecompanyaccesscheckNOTallowed
                                                                // ritento la connessione mantenendo l'utenza
                         ViewBag.Username = pvrUsername;
                         ViewBag.SuccessMessage = "";
                         ViewBag.WarningMessage = pccError.Message;
                         ViewBag.ErrorMessage = "";
                         break;
-                    case ACCN.LoginResultTypes.ModuleNotConfigured: // 7 utente non abilitato in una delle aziende
+                    case ACCN.LoginResultTypes.WeakPassword: // 7 utente non abilitato in una delle aziende
                                                                     // ritento la connessione mantenendo l'utenza
                         ViewBag.Username = pvrUsername;
                         ViewBag.SuccessMessage = "";
@@ -124,7 +124,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         break;
                     // Only this branch creates a session; every other outcome keeps the user on
                     // this page with the username filled back in.
-                    case ACCN.LoginResultTypes.LoginSuccessful: // 4 activeMASTERUserecompanyaccesscheck
+                    case ACCN.LoginResultTypes.Authenticated: // 4 activeMASTERUserecompanyaccesscheck
                                                                 // rintraccio la session
                         SessionManager.CreateSession(Session, pccs.ID_RGD, pccn.ID_RGD, pvrDirectAccessToken, pvrDefaultHomePage, pccn.FullName, pccn.USERNAME_TXG, pccn.EMAIL_EML);
                         ViewBag.SuccessMessage = "Password cambiata con successo";

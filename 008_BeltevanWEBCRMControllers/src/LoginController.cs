@@ -26,7 +26,7 @@ namespace Beltevan.WEB.CRM.Controllers
             WBCF wBCF = (WBCF)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(WBCF), null);
             // The configuration is read for the "it-it" culture. Without it the page cannot tell
             // whether an OTP field is needed, so a failure is raised as an exception.
-            if (!wBCF.GetCurrentConfiguration("it-it", ref wBCF, ref message))
+            if (!wBCF.GetCurrentConfiguration("it-it", out wBCF, out message))
             {
                 throw new Exception(message.Message);
             }
@@ -50,13 +50,13 @@ namespace Beltevan.WEB.CRM.Controllers
                 string ClientName = null;
 
                 ACCN acount = (ACCN)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ACCN), null);
-                ACCN.LoginResultTypes resultType = ACCN.LoginResultTypes.FAILED;
+                ACCN.LoginResultTypes resultType = ACCN.LoginResultTypes.None;
                 ACSS accountSession = null;
                 ErrorMessage message = null;
                 WBCF wBCF = (WBCF)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(WBCF), null);
                 // The configuration is loaded again on post so the view can redisplay the OTP
                 // field on any error return below.
-                if (!wBCF.GetCurrentConfiguration("it-it", ref wBCF, ref message))
+                if (!wBCF.GetCurrentConfiguration("it-it", out wBCF, out message))
                 {
                     throw new Exception(message.Message);
                 }
@@ -64,7 +64,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 // A false return means the login call itself failed, as opposed to credentials
                 // being evaluated. The username is kept so the form can be refilled.
-                if (!acount.Login(Username, Password, ClientIPv4, UserAgent, ClientServiceToken, ref resultType, ref AlreadyLogged, ref accountSession, ref ClientId, ref ClientName, ref message))
+                if (!acount.Login(Username, Password, ClientIPv4, UserAgent, ClientServiceToken, out resultType, out AlreadyLogged, out accountSession, out ClientId, out ClientName, out message))
                 {
                     ViewBag.Username = Username;
                     ViewBag.WarningMessage = "";
@@ -74,77 +74,75 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 switch (resultType)
                 {
-                    // The DEFAULT result sends the user to the login-with-password-change page
+                    // The PasswordExpired result sends the user to the login-with-password-change page
                     // instead of opening a session.
-                    case ACCN.LoginResultTypes.DEFAULT:
+                    case ACCN.LoginResultTypes.PasswordExpired:
                         ViewBag.Username = Username;
                         return Redirect("/LoginAndChangePassword/Login");
-                    case ACCN.LoginResultTypes.ERROR:
+                    case ACCN.LoginResultTypes.Error:
                         ViewBag.Username = Username;
                         ViewBag.WarningMessage = "";
                         ViewBag.ErrorMessage = message.Message;
                         return View();
-                    // Reached only when Login returned true with an OTP result. If the site
+                    // Reached only when Login returned true with an Authenticated result. If the site
                     // configuration does not require an OTP, the code check is skipped and a
                     // session is created straight away.
-                    case ACCN.LoginResultTypes.OTP:
+                    case ACCN.LoginResultTypes.Authenticated:
                         if (wBCF.OTPWEB_SNG)
                         {
                             OTPA otpAccount = (OTPA)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(OTPA), acount.ID_RGD);
-                            OTPA.TELNEREX_OTPVerificationResultTypes TELNEREX_OTPVerificationResultTypes = OTPA.TELNEREX_OTPVerificationResultTypes.NOTFOUND;
+                            OTPA.TELNEREX_OTPVerificationResultTypes TELNEREX_OTPVerificationResultTypes = OTPA.TELNEREX_OTPVerificationResultTypes.UserNotFound;
                             // A false return here is thrown as an exception and shown through the
                             // generic catch. Only a true return leads to the per-outcome handling
                             // below.
-                            if (!otpAccount.TELNEREX_VerifyOTP(acount.ID_RGD, OTP, ref TELNEREX_OTPVerificationResultTypes, ref message))
+                            if (!otpAccount.TELNEREX_VerifyOTP(acount.ID_RGD, OTP, out TELNEREX_OTPVerificationResultTypes, out message))
                             {
                                 throw new Exception(message.Message);
                             }
                             switch (TELNEREX_OTPVerificationResultTypes)
                             {
-                                case OTPA.TELNEREX_OTPVerificationResultTypes.NOTFOUND:
+                                case OTPA.TELNEREX_OTPVerificationResultTypes.UserNotFound:
                                     ViewBag.Username = Username;
                                     ViewBag.WarningMessage = "";
                                     ViewBag.ErrorMessage = message != null ? message.Message : "Errore sconosciuto durante la verifica dell'OTP";
                                     return View();
-                                case OTPA.TELNEREX_OTPVerificationResultTypes.ALREADYUSED:
+                                case OTPA.TELNEREX_OTPVerificationResultTypes.OTPUsed:
                                     ViewBag.Username = Username;
                                     ViewBag.WarningMessage = "Password temporanea già utilizzata. Attendere che venga generata una nuova password";
                                     ViewBag.ErrorMessage = "";
                                     return View();
-                                case OTPA.TELNEREX_OTPVerificationResultTypes.EXPIRED:
+                                case OTPA.TELNEREX_OTPVerificationResultTypes.SecretCodeExpired:
                                     // An expired code does not echo the username back. The account
                                     // is instead marked in session for OTP renewal, and the view
                                     // is shown again with the renewal flag set.
                                     ViewBag.RenewOTP = true;
                                     SessionManager.SetAccountToOTPRenew(Session, acount.ID_RGD);
                                     return View();
-                                // VALID is the only outcome that leaves this switch without
+                                // Success is the only outcome that leaves this switch without
                                 // returning, so it is the only way the OTP branch reaches
                                 // CreateSession.
-                                case OTPA.TELNEREX_OTPVerificationResultTypes.VALID:
+                                case OTPA.TELNEREX_OTPVerificationResultTypes.Success:
                                     break;
-                                case OTPA.TELNEREX_OTPVerificationResultTypes.UNVERIFIED:
+                                case OTPA.TELNEREX_OTPVerificationResultTypes.OTPWrong:
                                     ViewBag.Username = Username;
                                     ViewBag.WarningMessage = "Password temporanea non corretta";
                                     ViewBag.ErrorMessage = "";
                                     return View();
-                                case OTPA.TELNEREX_OTPVerificationResultTypes.ERROR:
+                                case OTPA.TELNEREX_OTPVerificationResultTypes.Unverified:
                                     ViewBag.Username = Username;
                                     ViewBag.WarningMessage = "";
                                     ViewBag.ErrorMessage = "Account OTP non trovato";
                                     return View();
                             }
                         }
-                        // The session is built from values filled in by Login through ref
+                        // The session is built from values filled in by Login through out
                         // parameters: the account session ID, client ID and client name. It is
-                        // created only on the OTP path.
+                        // created only on the Authenticated path.
                         SessionManager.CreateSession(Session, accountSession.ID_RGD, acount.ID_RGD, ClientId, ClientName, acount.FullName, acount.USERNAME_TXG, acount.EMAIL_EML);
                         break;
                     // Every other result falls through to the company selection redirect without
                     // creating a session here.
-                    case ACCN.LoginResultTypes.ALREADYLOGGED:
-                    case ACCN.LoginResultTypes.FAILED:
-                    case ACCN.LoginResultTypes.SUCCESS:
+                    case ACCN.LoginResultTypes.UsernameOrPasswordWrong:
                     default:
                         break;
                 }
@@ -187,7 +185,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 // The result of Read is discarded, so Logout is always attempted and the local
                 // session is always removed.
                 _ = aCSS.Read(out message);
-                aCSS.Logout(ref message);
+                aCSS.Logout(out message);
                 SessionManager.RemoveSession(Session);
                 TELNEREXClearSessionViewBag();
             }

@@ -6,6 +6,7 @@ namespace Beltevan.WEB.CRM.Controllers
     using Beltevan.SDK.Core.Platform.Data;
     using Beltevan.SDK.Web.Platform;
     using Beltevan.SDK.Web.Platform.MVC.Portal;
+    using Beltevan.SDK.Web.Platform.Portal;
     using Beltevan.SDK.Web.Platform.UI.Definitions;
     using Beltevan.SRV.Core;
     using System;
@@ -62,7 +63,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 // Fa in modo che il pulsante di aggiungi/elimina venga visualizzato solo se ci sono ruoli di commissione disponibili
                 List<RUOL> theAvailableRoles = null;
-                if (!theOwnerCOMM.GetRuoliCommissioneBySession(SessionManager.GetSessionId(Session), ref theAvailableRoles, ref theErrorMessage))
+                if (!theOwnerCOMM.GetRuoliCommissioneBySession(SessionManager.GetSessionId(Session), out theAvailableRoles, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Mostra comunque i pulsanti (anche se disabilitati) se il parent è un congresso
@@ -158,7 +159,7 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 case "ALERT_RUOLI":
                     List<RUOL> theAvailableRoles = null;
-                    if (!theCommittee.GetRuoliCommissioneBySession(SessionManager.GetSessionId(Session), ref theAvailableRoles, ref theErrorMessage))
+                    if (!theCommittee.GetRuoliCommissioneBySession(SessionManager.GetSessionId(Session), out theAvailableRoles, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     // An empty text hides the warning. The warning appears only when the user has

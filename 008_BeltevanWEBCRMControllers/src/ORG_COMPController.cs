@@ -60,9 +60,9 @@ namespace Beltevan.WEB.CRM.Controllers
 						throw new ErrorMessageException(theErrorMessage);
 					}
 
-					// Passes isEditable by ref; the call may turn it false, and the alert text
+					// Passes isEditable as out; the call sets it, and the alert text
 					// below depends on that result.
-					if (!myCOMP.VerificaPrivilegiByCommissioneAndRuoliSessione(SessionManager.GetSessionId(Session), ref isEditable, ref theErrorMessage))
+					if (!myCOMP.VerificaPrivilegiByCommissioneAndRuoliSessione(SessionManager.GetSessionId(Session), out isEditable, out theErrorMessage))
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -103,7 +103,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
 			//ORGANO
 			bool isEditMode = false;
-			if (!myCOMP.VerificaPrivilegiByCommissioneAndRuoliSessione(SessionManager.GetSessionId(Session), ref isEditMode, ref theErrorMessage))
+			if (!myCOMP.VerificaPrivilegiByCommissioneAndRuoliSessione(SessionManager.GetSessionId(Session), out isEditMode, out theErrorMessage))
 			{
 				throw new ErrorMessageException(theErrorMessage);
 			}
@@ -176,7 +176,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
 						// The check runs only for existing records; on create, isSoloFinanziario
 						// stays false.
-						if ((!myCOMP.RequireCreate()) && (!myCOMP.UIEsistenzaRapportiProfessionaliByCRM(ref isSoloFinanziario, ref theErrorMessage)))
+						if ((!myCOMP.RequireCreate()) && (!myCOMP.UIEsistenzaRapportiProfessionaliByCRM(out isSoloFinanziario, out theErrorMessage)))
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -197,7 +197,7 @@ namespace Beltevan.WEB.CRM.Controllers
 								string strIDCONTAT = myAccount.IDCONTAT_UID;
 								string strID_RGD = null;
 								RAPP myRAPP = (RAPP)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(RAPP), SessionManager.GetAccountId(Session));
-								if (!myRAPP.GetIdRapporto(strIDCONTAT, strIDFUNZ, ref strID_RGD, ref theErrorMessage))
+								if (!myRAPP.GetIdRapporto(strIDCONTAT, strIDFUNZ, out strID_RGD, out theErrorMessage))
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -329,10 +329,10 @@ namespace Beltevan.WEB.CRM.Controllers
 				// is the account's IDCONTAT_UID.
 				myCOMP.ourIdAzienda = myAccount.IDCONTAT_UID;
 
-				// Out parameters must be assigned before they are passed by ref to the list call.
+				// The out parameters are cleared before the list call.
 				theItems = null;
 				theDefaultValue = null;
-				if (!myCOMP.UIGetListaRapportiProfessionaliByCRM(theCustomData, theParentKeys, ref theItems, ref theDefaultValue, ref myErrorMessage))
+				if (!myCOMP.UIGetListaRapportiProfessionaliByCRM(theCustomData, theParentKeys, out theItems, out theDefaultValue, out myErrorMessage))
 				{
 					throw new ErrorMessageException(myErrorMessage);
 				}

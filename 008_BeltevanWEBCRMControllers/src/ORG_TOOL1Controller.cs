@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Beltevan.SDK.Core.Modules.CMS.Base;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
-using Beltevan.SDK.Core.Modules.CMS.Data;
-using Beltevan.SDK.Core.Modules.CMS.Forms;
-using Beltevan.SDK.Core.Modules.ORG.Base;
 using Beltevan.SDK.Core.Modules.ORG.Classes;
-using Beltevan.SDK.Core.Modules.ORG.Data;
-using Beltevan.SDK.Core.Modules.ORG.Forms;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Web.Platform;
@@ -66,7 +60,7 @@ namespace Beltevan.WEB.CRM.Controllers
 					DataTable dtCommissioneFilteredByAzienda = null;
 
 
-					if (!myCOMP.TELNEREX_GetCommissioniPresenzaContattoByAzienda(null, SessionManager.GetCompanyId(Session), ref dtCommissioneFilteredByAzienda, ref myErrorMessage))
+					if (!myCOMP.TELNEREX_GetCommissioniPresenzaContattoByAzienda(null, SessionManager.GetCompanyId(Session), out dtCommissioneFilteredByAzienda, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
@@ -231,7 +225,7 @@ namespace Beltevan.WEB.CRM.Controllers
 				// if both A and E are checked, only A's batch runs.
 				if (isAzione1)
 				{
-					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, false, ref rowAffected, ref myErrorMessage))
+					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, false, out rowAffected, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
@@ -240,28 +234,28 @@ namespace Beltevan.WEB.CRM.Controllers
 				{
 					// B and C both delete the single record with the same "ALTRO" argument and
 					// leave rowAffected at 0.
-					if (!myCOMP.Delete(null, null, "ALTRO", ref myErrorMessage))
+					if (!myCOMP.Delete(null, null, "ALTRO", out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
 				}
 				else if (isAzione3)
 				{
-					if (!myCOMP.Delete(null, null, "ALTRO", ref myErrorMessage))
+					if (!myCOMP.Delete(null, null, "ALTRO", out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
 				}
 				else if (isAzione4)
 				{
-					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, true, ref rowAffected, ref myErrorMessage))
+					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, true, out rowAffected, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
 				}
 				else if (isAzione5)
 				{
-					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), false, true, ref rowAffected, ref myErrorMessage))
+					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), false, true, out rowAffected, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
@@ -325,7 +319,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
 				// Stays null if the call succeeds without filling it, and Count would then throw.
 				List<RUOL> myRuoli = null;
-				if (!myCOMM.GetRuoliCommissioneBySession(SessionManager.GetSessionId(Session), ref myRuoli, ref theErrorMessage))
+				if (!myCOMM.GetRuoliCommissioneBySession(SessionManager.GetSessionId(Session), out myRuoli, out theErrorMessage))
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -336,7 +330,7 @@ namespace Beltevan.WEB.CRM.Controllers
 				if (myRuoli.Count == 0 && myCOMM.CONGESCM_SNG)
 				{
 					bool isUltimoComponente = false;
-					if (!myCOMP.TELNEREX_GetUltimoComponente(null, SessionManager.GetCompanyId(Session), ref isUltimoComponente, ref theErrorMessage))
+					if (!myCOMP.TELNEREX_GetUltimoComponente(null, SessionManager.GetCompanyId(Session), out isUltimoComponente, out theErrorMessage))
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

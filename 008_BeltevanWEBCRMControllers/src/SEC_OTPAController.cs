@@ -1,41 +1,19 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using Beltevan.SDK.Web.Interfaces;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Grids;
-using Beltevan.SDK.Core.Interfaces;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
-using Beltevan.SDK.Core.Initialization;
-using Beltevan.SDK.Web.Platform.MVC.GridFramework;
-using Beltevan.SDK.Web.Platform.MVC.Utils;
-using Beltevan.SDK.Core.Utils;
-using Beltevan.SDK.Core.Platform.Serialization;
-using Beltevan.SDK.Core.Platform.Serialization.Ext;
-using Beltevan.SDK.Web.Platform.MVC.JSON;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
-using Beltevan.SDK.Core.Modules.APP.Interfaces;
 using Beltevan.SDK.Core.Modules.APP.Classes;
 using Beltevan.SRV.Core;
 using Beltevan.SDK.Web.Platform;
-using Beltevan.SDK.Core.Modules.SEC.Interfaces;
 using Beltevan.SDK.Web.Platform.Portal;
 
 using APP=Beltevan.SDK.Core.Modules.APP.Classes;
 using SEC=Beltevan.SDK.Core.Modules.SEC.Classes;
-using ACC=Beltevan.SDK.Core.Modules.ACC.Classes;
-using SCH=Beltevan.SDK.Core.Modules.SCH.Classes;
-using WFL=Beltevan.SDK.Core.Modules.WFL.Classes;
-using INF=Beltevan.SDK.Core.Modules.INF.Classes;
-using HRW=Beltevan.SDK.Core.Modules.HRW.Classes;
 using CMS=Beltevan.SDK.Core.Modules.CMS.Classes;
-using EVE=Beltevan.SDK.Core.Modules.EVE.Classes;
 using TAX=Beltevan.SDK.Core.Modules.TAX.Classes;
 using COM=Beltevan.SDK.Core.Modules.COM.Classes;
-using MAC=Beltevan.SDK.Core.Modules.MAC.Classes;
-using DCM=Beltevan.SDK.Core.Modules.DCM.Classes;
-using AUD=Beltevan.SDK.Core.Modules.AUD.Classes;
-using TIM=Beltevan.SDK.Core.Modules.TIM.Classes;
 using WEB = Beltevan.SDK.Web.Platform.MVC.Portal;
 
 namespace Beltevan.WEB.CRM.Controllers
@@ -71,7 +49,7 @@ ViewBag.ErrorMessage="Link non valido";
 else
 {
 var otp=(OTPA)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(OTPA),null);
-OTPA.TELNEREX_OTPJoinResultTypes result=OTPA.TELNEREX_OTPJoinResultTypes.UNKNOWN_ERROR;
+OTPA.TELNEREX_OTPJoinResultTypes result=OTPA.TELNEREX_OTPJoinResultTypes.Unjoined;
 byte[] qr=null;
 string fullname=null;
 // id.ToString() on a Guid? with a value gives the GUID in "D" format (e.g. 8-4-4-4-12 hex digits);
@@ -79,38 +57,38 @@ string fullname=null;
 if(! otp.TELNEREX_Join(id.ToString(),out result,out qr,out fullname,out error)) { throw new Exception(error.Message); }
 switch(result)
 {
-case OTPA.TELNEREX_OTPJoinResultTypes.OK:
+case OTPA.TELNEREX_OTPJoinResultTypes.Success:
 {
 ViewBag.FullName=fullname;
 // The QR image bytes are sent to the view as Base64 so they can be embedded inline; qr is only
-// read on OK, since the other results leave it unused.
+// read on Success, since the other results leave it unused.
 ViewBag.OTPQR=Convert.ToBase64String(qr);
 ViewBag.WarningMessage="";
 ViewBag.ErrorMessage="";
 break;
 }
-case OTPA.TELNEREX_OTPJoinResultTypes.ALREADY_USED:
+case OTPA.TELNEREX_OTPJoinResultTypes.TokenUsed:
 {
 ViewBag.OTPQR="";
 ViewBag.WarningMessage="Questo link è già stato utilizzato. Per attivare un nuovo dispositivo richiedi un nuovo link al fornitore del servizio";
 ViewBag.ErrorMessage="";
 break;
 }
-case OTPA.TELNEREX_OTPJoinResultTypes.EXPIRED:
+case OTPA.TELNEREX_OTPJoinResultTypes.TokenExpired:
 {
 ViewBag.OTPQR="";
 ViewBag.WarningMessage="Questo link è scaduto. Richiedi un nuovo link al fornitore del servizio";
 ViewBag.ErrorMessage="";
 break;
 }
-case OTPA.TELNEREX_OTPJoinResultTypes.INVALID_CODE:
+case OTPA.TELNEREX_OTPJoinResultTypes.TokenNotFound:
 {
 ViewBag.OTPQR="";
 ViewBag.WarningMessage="";
 ViewBag.ErrorMessage="Link non valido";
 break;
 }
-case OTPA.TELNEREX_OTPJoinResultTypes.UNKNOWN_ERROR:
+case OTPA.TELNEREX_OTPJoinResultTypes.Unjoined:
 {
 ViewBag.OTPQR="";
 ViewBag.WarningMessage="";
@@ -148,15 +126,15 @@ ViewBag.ErrorMessage="Sessione non presente";
 else
 {
 var otp=(OTPA)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),typeof(OTPA),null);
-OTPA.TELNEREX_OTPRenewResultTypes result=OTPA.TELNEREX_OTPRenewResultTypes.UNKNOWN_ERROR;
+OTPA.TELNEREX_OTPRenewResultTypes result=OTPA.TELNEREX_OTPRenewResultTypes.Unrenewed;
 string mail=null;
 string fullname=null;
 // A false return means the call itself failed; a true return still needs the result switch,
-// because INVALID_CODE and UNKNOWN_ERROR arrive as results, not as errors.
+// because TokenNotFound and Unrenewed arrive as results, not as errors.
 if(! otp.TELNEREX_Renew(account,out result, out mail, out fullname, out error)) { throw new Exception(error.Message); }   // Avvio il processo di rinnovo a mezzo mail del processo OTP - Step 2	
 switch(result)
 {
-case OTPA.TELNEREX_OTPRenewResultTypes.SENT:
+case OTPA.TELNEREX_OTPRenewResultTypes.Success:
 {
 ViewBag.FullName=fullname;
 // Only the masked address reaches the view, so the page confirms where the link went without
@@ -166,14 +144,14 @@ ViewBag.WarningMessage="";
 ViewBag.ErrorMessage="";
 break;
 }
-case OTPA.TELNEREX_OTPRenewResultTypes.INVALID_CODE:
+case OTPA.TELNEREX_OTPRenewResultTypes.TokenNotFound:
 {
 ViewBag.OTPSecretCode="";
 ViewBag.WarningMessage="";
 ViewBag.ErrorMessage="Link non valido";
 break;
 }
-case OTPA.TELNEREX_OTPRenewResultTypes.UNKNOWN_ERROR:
+case OTPA.TELNEREX_OTPRenewResultTypes.Unrenewed:
 {
 ViewBag.OTPSecretCode="";
 ViewBag.WarningMessage="";

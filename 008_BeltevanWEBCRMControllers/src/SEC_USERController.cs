@@ -57,7 +57,7 @@ namespace Beltevan.WEB.CRM.Controllers
             // and changed.
             USER pUSER = (USER)SessionManager.GetConnection(Session).GetBoundEntity(typeof(USER));
 
-            USER.ChangePasswordResultTypes pResult = USER.ChangePasswordResultTypes.GenericError;
+            USER.ChangePasswordResultTypes pResult = USER.ChangePasswordResultTypes.Error;
             Beltevan.SDK.Core.Platform.ErrorMessage pMessage = null;
 
             pUSER.ID_RGD = SessionManager.GetUserId(Session);
@@ -74,7 +74,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             // A false return means the call itself failed; business outcomes such as a wrong old
             // password come back through pResult while the call still returns true.
-            if (!pUSER.ChangePassword(pPasswordOld, pPasswordNew, ref pResult, ref pMessage))
+            if (!pUSER.ChangePassword(pPasswordOld, pPasswordNew, out pResult, out pMessage))
             {
                 ViewBag.WarningMessage = "";
                 ViewBag.ErrorMessage = pMessage.Message;
@@ -82,21 +82,21 @@ namespace Beltevan.WEB.CRM.Controllers
                 return View();
             }
 
-            // Any result not listed here, including GenericError if it is left unchanged, falls to
+            // Any result not listed here, including Error if it is left unchanged, falls to
             // default and redirects to the success page.
             switch (pResult)
             {
-                case USER.ChangePasswordResultTypes.PasswordAlreadyUsed:
+                case USER.ChangePasswordResultTypes.NotDifferent:
                     ViewBag.WarningMessage = "La nuova password è uguale alla precedente oppure è già stata usata recentemente!";
                     ViewBag.ErrorMessage = "";
 
                     return View();
-                case USER.ChangePasswordResultTypes.PasswordFormatInvalid:
+                case USER.ChangePasswordResultTypes.WeakPassword:
                     ViewBag.WarningMessage = "La nuova password non soddisfa i requisiti minimi di sicurezza!";
                     ViewBag.ErrorMessage = "";
 
                     return View();
-                case USER.ChangePasswordResultTypes.PasswordOldNotCorrect:
+                case USER.ChangePasswordResultTypes.PasswordWrong:
                     ViewBag.WarningMessage = "La password attuale non è corretta!";
                     ViewBag.ErrorMessage = "";
 
@@ -144,7 +144,7 @@ namespace Beltevan.WEB.CRM.Controllers
             // session-bound user keyed by the session user id, Read, and ChangePIN.
             USER pUSER = (USER)SessionManager.GetConnection(Session).GetBoundEntity(typeof(USER));
 
-            USER.ChangePINResultTypes pResult = USER.ChangePINResultTypes.GenericError;
+            USER.ChangePINResultTypes pResult = USER.ChangePINResultTypes.Error;
             Beltevan.SDK.Core.Platform.ErrorMessage pMessage = null;
 
             pUSER.ID_RGD = SessionManager.GetUserId(Session);
@@ -157,7 +157,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 return View();
             }
 
-            if (!pUSER.ChangePIN(pPINOld, pPINNew, ref pResult, ref pMessage))
+            if (!pUSER.ChangePIN(pPINOld, pPINNew, out pResult, out pMessage))
             {
                 ViewBag.WarningMessage = "";
                 ViewBag.ErrorMessage = pMessage.Message;
@@ -167,23 +167,23 @@ namespace Beltevan.WEB.CRM.Controllers
 
             switch (pResult)
             {
-                case USER.ChangePINResultTypes.PINAlreadyUsed:
+                case USER.ChangePINResultTypes.NotDifferent:
                     ViewBag.WarningMessage = "Il nuovo PIN è uguale al precedente!";
                     ViewBag.ErrorMessage = "";
 
                     return View();
-                case USER.ChangePINResultTypes.PINFormatInvalid:
+                case USER.ChangePINResultTypes.WeakPIN:
                     ViewBag.WarningMessage = "Il nuovo PIN non soddisfa i requisiti minimi di sicurezza!";
                     ViewBag.ErrorMessage = "";
 
                     return View();
-                case USER.ChangePINResultTypes.PINOldNotCorrect:
+                case USER.ChangePINResultTypes.PINWrong:
                     ViewBag.WarningMessage = "Il PIN attuale non è corretto!";
                     ViewBag.ErrorMessage = "";
 
                     return View();
                 default:
-                    // As with passwords, any unlisted result, including an unchanged GenericError,
+                    // As with passwords, any unlisted result, including an unchanged Error,
                     // redirects to the PIN success page.
                     return RedirectToAction("ChangePINSuccess", "SEC_USER");
             }

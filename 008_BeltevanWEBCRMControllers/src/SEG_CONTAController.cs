@@ -1,6 +1,5 @@
-using Beltevan.SDK.Core.Modules.SEG.Classes.CONT;
+using static Beltevan.SDK.Core.Modules.SEG.Classes.CONT;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.Platform.DocumentManagement;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using System.Web;

@@ -92,7 +92,7 @@ namespace Beltevan.WEB.CRM.Controllers
       List<RAPP> myMatchingRapporti = null;
       ErrorMessage if_myError = null;
       var myCont = (CONT)theBoundEntity;
-      if (!myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), ref myMatchingRapporti, ref if_myError))
+      if (!myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out if_myError))
       {
         throw new ErrorMessageException(if_myError);
       }
@@ -127,7 +127,7 @@ namespace Beltevan.WEB.CRM.Controllers
           myRAPP.IDFUNZ_UID = IDFUNZ___UID == "" ? null : IDFUNZ___UID;
           myRAPP.IDSETT_UID = IDSETT___UID == "" ? null : IDSETT___UID;
           myRAPP.NOTE_TXX = NOTE_FUNZIONE;
-          if (myRAPP.Create(ref if_myError) != BoundEntity.CreateResult.Successful)
+          if (myRAPP.Create(out if_myError) != BoundEntity.CreateResult.Success)
           {
             throw new ErrorMessageException(if_myError);
           }
@@ -153,7 +153,7 @@ namespace Beltevan.WEB.CRM.Controllers
             myRAPP.IDFUNZ_UID = IDFUNZ___UID == "" ? null : IDFUNZ___UID;
             myRAPP.IDSETT_UID = IDSETT___UID == "" ? null : IDSETT___UID;
             myRAPP.NOTE_TXX = NOTE_FUNZIONE;
-            if (myRAPP.Update(out if_myError) != BoundEntity.UpdateResult.Successful)
+            if (myRAPP.Update(out if_myError) != BoundEntity.UpdateResult.Success)
             {
               throw new ErrorMessageException(if_myError);
             }
@@ -183,7 +183,7 @@ namespace Beltevan.WEB.CRM.Controllers
               // The landline has no such check and is optional.
               if (tmpValue is null || tmpValue.Trim() == "")
               {
-                throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"E-mail\"", ErrorMessage.ErrorMessageTypes.InfoMessage));
+                throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"E-mail\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
               }
 
               break;
@@ -193,7 +193,7 @@ namespace Beltevan.WEB.CRM.Controllers
             {
               if (tmpValue is null || tmpValue.Trim() == "")
               {
-                throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Cellulare\"", ErrorMessage.ErrorMessageTypes.InfoMessage));
+                throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Cellulare\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
               }
 
               break;
@@ -225,7 +225,7 @@ namespace Beltevan.WEB.CRM.Controllers
       var myCont = (CONT)theBoundEntity;
       // The visible employment relationships are looked up only for an existing person; a new one
       // has none yet, so the lookup would have nothing to find.
-      if (!myCont.RequireCreate() && !myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), ref myMatchingRapporti, ref if_myError))
+      if (!myCont.RequireCreate() && !myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out if_myError))
       {
         throw new ErrorMessageException(if_myError);
       }
@@ -238,14 +238,14 @@ namespace Beltevan.WEB.CRM.Controllers
         // list.
         if (IDPRCL___UID is null || IDPRCL___UID == "")
         {
-          throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Profilo funzione\"", ErrorMessage.ErrorMessageTypes.InfoMessage));
+          throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Profilo funzione\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }
 
         if (IDFUNZ___UID is null || IDFUNZ___UID == "")
         {
           if (NOTE_FUNZIONE is null || NOTE_FUNZIONE.Trim() == "")
           {
-            throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Funzione\". Se la funzione svolta dalla persona fisica non è presente in elenco indicarla nel campo \"Altra funzione/settore\"", ErrorMessage.ErrorMessageTypes.InfoMessage));
+            throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Funzione\". Se la funzione svolta dalla persona fisica non è presente in elenco indicarla nel campo \"Altra funzione/settore\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
           }
         }
       }
@@ -258,20 +258,20 @@ namespace Beltevan.WEB.CRM.Controllers
         bool myIsCognomeSimilare = false;
         bool myIsDatanMatching = false;
         bool myMTSOmonimoCRM = false;
-        if (!myCont.TELNEREXVerificaOmonimi(ref myIsCognomeSimilare, ref myIsDatanMatching, ref if_myError))
+        if (!myCont.TELNEREXVerificaOmonimi(out myIsCognomeSimilare, out myIsDatanMatching, out if_myError))
           throw new ErrorMessageException(if_myError);
-        if (!myCont.TELNEREXVerificaOmonimiWithCRMContext(SessionManager.GetSessionId(Session), "beltevan.crm", ref myMTSOmonimoCRM, ref if_myError))
+        if (!myCont.TELNEREXVerificaOmonimiWithCRMContext(SessionManager.GetSessionId(Session), "beltevan.crm", out myMTSOmonimoCRM, out if_myError))
           throw new ErrorMessageException(if_myError);
         // A match in the company's CRM list is a hard stop with its own message. It is tested
         // before the looser surname/birth-date similarity, which uses the message set up in
         // ViewBag.
         if (myMTSOmonimoCRM)
         {
-          throw new ErrorMessageException(new ErrorMessage("Non è possibile inserire i dati anagrafici indicati in quanto già presenti nella lista anagrafiche dell’azienda, che si prega di controllare", ErrorMessage.ErrorMessageTypes.InfoMessage));
+          throw new ErrorMessageException(new ErrorMessage("Non è possibile inserire i dati anagrafici indicati in quanto già presenti nella lista anagrafiche dell’azienda, che si prega di controllare", ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }
         else if (myIsCognomeSimilare | myIsDatanMatching)
         {
-          throw new ErrorMessageException(new ErrorMessage(ViewBag.CRMMessageOmonymousPersons, ErrorMessage.ErrorMessageTypes.InfoMessage));
+          throw new ErrorMessageException(new ErrorMessage(ViewBag.CRMMessageOmonymousPersons, ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }
       }
     }
@@ -308,7 +308,7 @@ namespace Beltevan.WEB.CRM.Controllers
       {
         ErrorMessage myError = null;
         var myAzi = (COMP)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(COMP), SessionManager.GetAccountId(Session));
-        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, theEntityId, ref myReadOnly, ref myError))
+        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, theEntityId, out myReadOnly, out myError))
         {
           throw new ErrorMessageException(myError);
         }
@@ -339,7 +339,7 @@ namespace Beltevan.WEB.CRM.Controllers
         {
           ErrorMessage myError = null;
           var myAzi = (COMP)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(COMP), SessionManager.GetAccountId(Session));
-          if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, theEntityId, ref myReadOnly, ref myError))
+          if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, theEntityId, out myReadOnly, out myError))
           {
             throw new ErrorMessageException(myError);
           }
@@ -375,18 +375,18 @@ namespace Beltevan.WEB.CRM.Controllers
       {
         ErrorMessage myError = null;
         RECO myMasterRecord = null;
-        if (!theBoundEntity.FindMasterRecord(ref myMasterRecord, ref myError))
+        if (!theBoundEntity.FindMasterRecord(out myMasterRecord, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
-        if (!myMasterRecord.CurrentUserIsOwner(null, ref myIsOwner, ref myError))
+        if (!myMasterRecord.CurrentUserIsOwner(null, out myIsOwner, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
         var myAzi = (COMP)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(COMP), SessionManager.GetAccountId(Session));
-        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, myMasterRecord.ID_RGD, ref myReadOnlyOrgan, ref myError))
+        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, myMasterRecord.ID_RGD, out myReadOnlyOrgan, out myError))
         {
           throw new ErrorMessageException(myError);
         }
@@ -437,36 +437,36 @@ namespace Beltevan.WEB.CRM.Controllers
       {
         ErrorMessage myError = null;
         RECO myMasterRecord = null;
-        if (!theBoundEntity.FindMasterRecord(ref myMasterRecord, ref myError))
+        if (!theBoundEntity.FindMasterRecord(out myMasterRecord, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
         var mythis_TCON = (TCON)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(TCON), SessionManager.GetAccountId(Session));
-        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APEML1", ref myMatchingContactEMAIL, ref myError))
+        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APEML1", out myMatchingContactEMAIL, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
-        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APCEL1", ref myMatchingContactMOBILE, ref myError))
+        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APCEL1", out myMatchingContactMOBILE, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
-        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APTEL1", ref myMatchingContactPHONE, ref myError))
+        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APTEL1", out myMatchingContactPHONE, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
         // Prelevo i rapporti di lavoro visibili per questo utente e azienda
         var myCont = (CONT)theBoundEntity;
-        if (!myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), ref myMatchingRapporti, ref myError))
+        if (!myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
         var myAzi = (COMP)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(COMP), SessionManager.GetAccountId(Session));
-        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, myMasterRecord.ID_RGD, ref myReadOnly, ref myError))
+        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, myMasterRecord.ID_RGD, out myReadOnly, out myError))
         {
           throw new ErrorMessageException(myError);
         }
@@ -549,7 +549,7 @@ namespace Beltevan.WEB.CRM.Controllers
       // Ricavo il contatto esistente
       if (theEntityId is object)
       {
-        if (!myTCON.TELNEREX_GetEntityContanctByTypeCode(null, theEntityId, theContactTypeCode, ref myMatchingDDCONT, ref myError))
+        if (!myTCON.TELNEREX_GetEntityContanctByTypeCode(null, theEntityId, theContactTypeCode, out myMatchingDDCONT, out myError))
         {
           throw new ErrorMessageException(myError);
         }
@@ -562,7 +562,7 @@ namespace Beltevan.WEB.CRM.Controllers
         if (myMatchingDDCONT is object)
         {
           myMatchingDDCONT.SetAccountId(SessionManager.GetAccountId(Session));
-          if (!myMatchingDDCONT.Delete(null, ref myError))
+          if (!myMatchingDDCONT.Delete(null, out myError))
           {
             throw new ErrorMessageException(myError);
           }
@@ -621,7 +621,7 @@ namespace Beltevan.WEB.CRM.Controllers
         if (myUpdate)
         {
           myMatchingDDCONT.SetAccountId(SessionManager.GetAccountId(Session));
-          if (myMatchingDDCONT.Update(out myError) != BoundEntity.UpdateResult.Successful)
+          if (myMatchingDDCONT.Update(out myError) != BoundEntity.UpdateResult.Success)
           {
             throw new ErrorMessageException(myError);
           }
@@ -630,7 +630,7 @@ namespace Beltevan.WEB.CRM.Controllers
       else
       {
         // Valorizzato e non trovato il contatto
-        if (!myTCON.TELNEREX_GetContactTypeByCode(null, theContactTypeCode, ref myTCON, ref myError))
+        if (!myTCON.TELNEREX_GetContactTypeByCode(null, theContactTypeCode, out myTCON, out myError))
         {
           throw new ErrorMessageException(myError);
         }
@@ -663,7 +663,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
         myMatchingDDCONT.IDRECORD_UID = theEntityId;
         myMatchingDDCONT.IDTCON_UID = myTCON.ID_RGD;
-        if (myMatchingDDCONT.Create(ref myError) != BoundEntity.CreateResult.Successful)
+        if (myMatchingDDCONT.Create(out myError) != BoundEntity.CreateResult.Success)
         {
           throw new ErrorMessageException(myError);
         }
@@ -684,7 +684,7 @@ namespace Beltevan.WEB.CRM.Controllers
       if (theParentRecordId is object && theParentRecordId != "")
       {
         var myAzi = (COMP)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(COMP), SessionManager.GetAccountId(Session));
-        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, theParentRecordId, ref myReadOnly, ref myError))
+        if (!myAzi.TELNEREX_GetModificaAnagraficaInibita(null, theParentRecordId, out myReadOnly, out myError))
         {
           throw new ErrorMessageException(myError);
         }

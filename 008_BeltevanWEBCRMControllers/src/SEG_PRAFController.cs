@@ -6,9 +6,10 @@ using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using System.Web.Mvc;
 using System.Collections.Generic;
+using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Web.Platform.Client;
-using Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
+using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 namespace Beltevan.WEB.CRM.Controllers
 {
   /// <summary>

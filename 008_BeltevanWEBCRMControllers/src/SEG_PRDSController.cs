@@ -5,9 +5,10 @@ using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using System.Web.Mvc;
+using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Web.Platform.Client;
-using Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
+using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 namespace Beltevan.WEB.CRM.Controllers
 {
   /// <summary>
@@ -143,7 +144,7 @@ namespace Beltevan.WEB.CRM.Controllers
           myReturn = new ComboFieldDefinition();
           myReturn.TELNEREXBoundEntityType = typeof(SEG.Classes.TINV);
           myReturn.TELNEREXBoundEntityDisplayFieldName = "NOME_____TXG";
-          myReturn.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByDisplayString;
+          myReturn.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByText;
           break;
       }
       return myReturn;

@@ -1,7 +1,6 @@
 using System.Web.Mvc;
 using System.Collections.Generic;
 
-using Beltevan.SDK.Core.Modules.IBF.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Web.Platform.Client;
@@ -9,13 +8,11 @@ using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 
-using Beltevan.WEB.CRM.Security;
-using Beltevan.WEB.CRM.UI.Forms.BeltevanCaseta;
 using Beltevan.SDK.Core.Modules.COM.Classes;
 using System.Collections;
-using Beltevan.SDK.Utility;
+using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
+using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 
 namespace Beltevan.WEB.CRM.Controllers
 {

@@ -6,10 +6,10 @@ using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using System.Web.Mvc;
 using System.Collections.Generic;
+using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Web.Platform.Client;
-using Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
-using Beltevan.SDK.Core.Modules.DMS.Classes.ALLE;
+using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 using System.Data;
 using System.IO;
 namespace Beltevan.WEB.CRM.Controllers
@@ -186,9 +186,9 @@ namespace Beltevan.WEB.CRM.Controllers
     {
       PROTE myPROTE = (PROTE)theBoundEntity;
       myPROTE.PROTANNU_DTC = DateTime.Now;
-      // Any result other than SUCCESSFUL is raised as an exception, and no success message is
+      // Any result other than Success is raised as an exception, and no success message is
       // returned.
-      if (myPROTE.Update(out theErrorMessage) != BoundEntity.UpdateResult.SUCCESSFUL)
+      if (myPROTE.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
         throw new ErrorMessageException(theErrorMessage);
 
       theButtonResult = new buttonResult();
@@ -301,13 +301,13 @@ namespace Beltevan.WEB.CRM.Controllers
           myReturn = new ComboFieldDefinition();
           myReturn.TELNEREXBoundEntityType = typeof(SEG.Classes.TRIC);
           myReturn.TELNEREXBoundEntityDisplayFieldName = "NOME_____TXG";
-          myReturn.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByDisplayString;
+          myReturn.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByText;
           break;
         case "TDOCID___UID":
           myReturn = new ComboFieldDefinition();
           myReturn.TELNEREXBoundEntityType = typeof(SEG.Classes.TDOC);
           myReturn.TELNEREXBoundEntityDisplayFieldName = "NOME_____TXG";
-          myReturn.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByDisplayString;
+          myReturn.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByText;
           break;
       }
       return myReturn;

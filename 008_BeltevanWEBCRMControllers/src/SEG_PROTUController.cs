@@ -251,7 +251,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             myEntity.PROTANNU_DTC = DateTime.Now;
 
-            if (myEntity.Update(out theErrorMessage) != BoundEntity.UpdateResult.OK)
+            if (myEntity.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
             {
                 throw new ErrorMessageException(theErrorMessage);
             }
@@ -271,7 +271,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     myDefinition = new ComboFieldDefinition();
                     myDefinition.TELNEREXBoundEntityType = typeof(TDOC);
                     myDefinition.TELNEREXBoundEntityDisplayFieldName = "NOME_____TXG";
-                    myDefinition.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ASC;
+                    myDefinition.TELNEREXBoundEntityOrderType = ComboFieldDefinition.OrderTypes.ByText;
                     break;
                 case "IDDESAST_UID":
                     myDefinition = new ComboFieldDefinition();

@@ -31,11 +31,11 @@ namespace Beltevan.WEB.CRM.Controllers
             var myFunzione = myEntity.IDFUNZ_UID;
             var myFunzioneAltro = myEntity.NOTE_TXX;
             if (myObbligatorio == null || myObbligatorio == "")
-                throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Profilo funzione\"", ErrorMessage.ErrorMessageTypes.error));
+                throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Profilo funzione\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
 
             if (myFunzione == null || myFunzione == "")
                 if (myFunzioneAltro == null || myFunzioneAltro.Trim() == "")
-                    throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Funzione\". Se la funzione svolta dalla persona fisica non è presente in elenco, indicarla nel campo \"Altra funzione/settore\"", ErrorMessage.ErrorMessageTypes.error));
+                    throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Funzione\". Se la funzione svolta dalla persona fisica non è presente in elenco, indicarla nel campo \"Altra funzione/settore\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }
 
         public ActionResult SEG_RAPP()

@@ -26,7 +26,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             // controlla se è abilitato il multiazienda
             WBCF theCRMConfiguration = (WBCF)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(WBCF));
-            if (!theCRMConfiguration.GetCurrentConfiguration("it-it", ref theCRMConfiguration, ref theErrorMessage))
+            if (!theCRMConfiguration.GetCurrentConfiguration("it-it", out theCRMConfiguration, out theErrorMessage))
                 throw new Exception(theErrorMessage.Message);
             // With no organisation group configured, company selection is skipped and only the
             // roles are saved.
@@ -43,7 +43,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     throw new Exception(theErrorMessage.Message);
 
                 List<CONT> theAvailableCompanies = null;
-                if (!theReferent.TELNEREX_GetCompanies(theCRMConfiguration.IDGRUORG_UID, theCRMConfiguration.ORGNHOLD_SNG, ref theAvailableCompanies, ref theErrorMessage))
+                if (!theReferent.TELNEREX_GetCompanies(theCRMConfiguration.IDGRUORG_UID, theCRMConfiguration.ORGNHOLD_SNG, out theAvailableCompanies, out theErrorMessage))
                     throw new Exception(theErrorMessage.Message);
 
                 // With no companies found, the account's own contact is set as the company only
@@ -103,7 +103,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 throw new Exception("Azienda non valida");
 
             WBCF theCRMConfiguration = (WBCF)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(WBCF));
-            if (!theCRMConfiguration.GetCurrentConfiguration("it-it", ref theCRMConfiguration, ref theErrorMessage))
+            if (!theCRMConfiguration.GetCurrentConfiguration("it-it", out theCRMConfiguration, out theErrorMessage))
                 throw new Exception(theErrorMessage.Message);
             if (theCRMConfiguration.IDGRUORG_UID != null)
             {
@@ -118,7 +118,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     throw new Exception(theErrorMessage.Message);
 
                 List<CONT> theAvailableCompanies = null;
-                if (!theReferent.TELNEREX_GetCompanies(theCRMConfiguration.IDGRUORG_UID, theCRMConfiguration.ORGNHOLD_SNG, ref theAvailableCompanies, ref theErrorMessage))
+                if (!theReferent.TELNEREX_GetCompanies(theCRMConfiguration.IDGRUORG_UID, theCRMConfiguration.ORGNHOLD_SNG, out theAvailableCompanies, out theErrorMessage))
                     throw new Exception(theErrorMessage.Message);
 
                 // With no companies, only the account's own contact id is accepted. If that id is
@@ -191,7 +191,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 // Se il salvataggio dei ruoli fallisce (per esempio perchè l'utente non appartiene al gruppo ruoli definito
                 // sul crm), non deve permettere di effettuare la login e salvare di conseguenza alcun dato in sessione.
-                if (!theAccountSession.SaveRolesOnCRMSession(SessionManager.GetCompanyId(Session), ref theErrorMessage))
+                if (!theAccountSession.SaveRolesOnCRMSession(SessionManager.GetCompanyId(Session), out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;

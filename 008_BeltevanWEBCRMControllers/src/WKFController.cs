@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Beltevan.SDK.Core;
 using Beltevan.SDK.Core.Modules;
-using Beltevan.SDK.Core.Framework;
 using System.Collections.Generic;
 using System.Web.Mvc;
 using Beltevan.SDK.Web.Platform;
@@ -11,13 +10,7 @@ using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using System.Security.Cryptography;
 
-using Beltevan.SDK.Core.Framework.Parser;
-using Beltevan.SDK.Core.Modules.COR.Classes;
-using Beltevan.SDK.Core.Modules.NOT.Classes;
-using Beltevan.SDK.Core.Modules.SRV.Classes;
-using Beltevan.SDK.Core.Modules.BPM.Classes;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
-using Beltevan.SDK.Core.Framework.Service.Crypt;
 
 namespace Beltevan.WEB.CRM.Controllers
 {

@@ -3,25 +3,17 @@ using Beltevan.SDK.Web;
 using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SDK.Web.Platform.UI;
-using Beltevan.SDK.Web.Platform.UI.Controls;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
-using Beltevan.SDK.Web.Platform.UI.Shells;
 using Beltevan.SDK.Web.Platform.MVC;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Core;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Core.ApplicationProtocol.CFG;
-using Beltevan.SDK.Core.Modules.ACT;
 using Beltevan.SDK.Core.Modules.CNT;
 using Beltevan.SDK.Core.Modules.CRM;
-using Beltevan.SDK.Core.Modules.DOC;
-using Beltevan.SDK.Core.Modules.MKT;
 using Beltevan.SDK.Core.Modules.SEC;
 using Beltevan.SDK.Core.Modules.WKF;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
-using Beltevan.SDK.Core.Modules.DSH;
-using Beltevan.SDK.Core.Modules.PEV;
 using Beltevan.SDK.Core.Modules.COM;
 namespace Beltevan.WEB.CRM.Controllers
 {

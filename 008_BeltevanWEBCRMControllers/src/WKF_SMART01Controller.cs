@@ -96,11 +96,11 @@ namespace Beltevan.WEB.CRM.Controllers
                             return this.Json(new ajaxResult(ajaxResult.resultLevels.result_info, "L'atto oggetto della notifica non è più presente nel sistema", null), JsonRequestBehavior.AllowGet);
 
                         THRD thrd = null;
-                        if (reco_target.GetThread((SqlTransaction)null, ref thrd, ref theErrorMessage) == false)
+                        if (reco_target.GetThread((SqlTransaction)null, out thrd, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         BoundEntity.StatusInfo statusInfo = null;
-                        if ((reco_target).GetStatusInfo(ref statusInfo, ref theErrorMessage) == false)
+                        if ((reco_target).GetStatusInfo(out statusInfo, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         if (statusInfo == null)
@@ -140,13 +140,13 @@ namespace Beltevan.WEB.CRM.Controllers
                         }
 
                         BoundEntity recoContent = null;
-                        if (reco_target.GetBoundEntityInstance((SqlTransaction)null, ref recoContent, ref theErrorMessage) == false)
+                        if (reco_target.GetBoundEntityInstance((SqlTransaction)null, out recoContent, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         List<string> filesIds = null;
                         filesIds = new List<string>();
 
-                        if (reco_target.GetFilesToNofiy(recoContent, noti, ref filesIds, ref theErrorMessage) == false)
+                        if (reco_target.GetFilesToNofiy(recoContent, noti, out filesIds, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         List<SDK.Web.Platform.Json.file> jsonFiles = null;
@@ -233,11 +233,11 @@ namespace Beltevan.WEB.CRM.Controllers
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         THRD thrd = null;
-                        if (reco_target.GetThread((SqlTransaction)null, ref thrd, ref theErrorMessage) == false)
+                        if (reco_target.GetThread((SqlTransaction)null, out thrd, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         BoundEntity.StatusInfo.TransitionInfo transitionInfo = null;
-                        if ((reco_target).GetTransitionInfo(thePageData, ref transitionInfo, ref theErrorMessage) == false)
+                        if ((reco_target).GetTransitionInfo(thePageData, out transitionInfo, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         if (transitionInfo == null)
@@ -310,11 +310,11 @@ namespace Beltevan.WEB.CRM.Controllers
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         THRD thrd = null;
-                        if (reco_target.GetThread((SqlTransaction)null, ref thrd, ref theErrorMessage) == false)
+                        if (reco_target.GetThread((SqlTransaction)null, out thrd, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         BoundEntity.StatusInfo.TransitionInfo transitionInfo = null;
-                        if ((reco_target).GetTransitionInfo(thePageData, ref transitionInfo, ref theErrorMessage) == false)
+                        if ((reco_target).GetTransitionInfo(thePageData, out transitionInfo, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         if (transitionInfo == null)
@@ -339,11 +339,11 @@ namespace Beltevan.WEB.CRM.Controllers
                         recoStatusRecord.NOTE_TXX = theNote;
                         recoStatusRecord.MESALERT_TXX = theAlert;
 
-                        if ((recoStatusRecord).Create(ref theErrorMessage) != SDK.Core.Platform.Data.BoundEntity.CreateResult.no_errors)
+                        if ((recoStatusRecord).Create(out theErrorMessage) != SDK.Core.Platform.Data.BoundEntity.CreateResult.Success)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         BoundEntity.StatusInfo statusInfo = null;
-                        if (reco_target.GetStatusInfo(ref statusInfo, ref theErrorMessage) == false)
+                        if (reco_target.GetStatusInfo(out statusInfo, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                         workflowStatus jsonStatus = new workflowStatus();
@@ -387,7 +387,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     List<BoundEntity.ThreadInfo> attiThreadsInfo = null;
 
                     THRD thrdAttiPending = (THRD)(SessionManager.GetConnection(this.Session).GetBoundEntity(typeof(THRD)));
-                    if ((thrdAttiPending).GetAttiPending(theUserId, ref attiThreadsInfo, ref theErrorMessage) == false)
+                    if ((thrdAttiPending).GetAttiPending(theUserId, out attiThreadsInfo, out theErrorMessage) == false)
                         throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                     List<thread> jsonAttiThreads = new List<thread>();
@@ -453,7 +453,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 List<BoundEntity> ninvs = new List<BoundEntity>();
                 NINV ninv = (NINV)(SessionManager.GetConnection(this.Session).GetBoundEntity(typeof(NINV)));
-                if ((ninv).Read(new SDK.Core.Platform.Data.BoundEntity.ParentReference((BoundEntity)srecUl, "IDSREC___UID"), "IDCONT___UID = '" + theContactId + "' AND SUCCESSO_SNG = 1 AND IDSRAG___UID IS NULL", "DATASUCC_DTC DESC", ref ninvs, ref theErrorMessage) == false)
+                if ((ninv).Read(new SDK.Core.Platform.Data.BoundEntity.ParentReference((BoundEntity)srecUl, "IDSREC___UID"), "IDCONT___UID = '" + theContactId + "' AND SUCCESSO_SNG = 1 AND IDSRAG___UID IS NULL", "DATASUCC_DTC DESC", out ninvs, out theErrorMessage) == false)
                     throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
                 if (ninvs.Count == 0)

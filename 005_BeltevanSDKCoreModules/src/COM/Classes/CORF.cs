@@ -27,7 +27,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// </summary>
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.SEG.Classes.CONT))]
         [PartNumber("WN1396ED")]
-        [FieldBinding("IDCONT___UID", "Id Contatto", false, true)]
+        [FieldBinding("IDCONT___UID", null, false, true, "Id Contatto")]
         [FieldRuleString("UID", true)]
         public string IDCONT_UID;
     }

@@ -27,7 +27,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// </summary>
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.COM.Classes.OFRV))]
         [PartNumber("EN7376OD")]
-        [FieldBinding("IDOFRV___UID", "Id Revisione Offerta", true, true)]
+        [FieldBinding("IDOFRV___UID", null, true, true, "Id Revisione Offerta")]
         [FieldRuleString("UID", false)]
         public string IDOFRV_UID;
         #region Gestione campi
@@ -36,7 +36,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Descrizione.
         /// </summary>
         [PartNumber("EN3376OD")]
-        [FieldBinding("DESCRIZ__TXX", "Descrizione", true, true)]
+        [FieldBinding("DESCRIZ__TXX", null, true, true, "Descrizione")]
         [FieldRuleString("TXX", true)]
         public string DESCRIZ_TXX;
 
@@ -44,7 +44,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Importo Totale.
         /// </summary>
         [PartNumber("EN4376OD")]
-        [FieldBinding("IMPTOTAL_IMP", "Importo Totale", true, false)]
+        [FieldBinding("IMPTOTAL_IMP", null, true, false, "Importo Totale")]
         [FieldRuleNumeric("IMP", 0.000000)]
         public decimal IMPTOTAL_IMP = 0.000000M;
 
@@ -52,7 +52,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Prezzo unitario.
         /// </summary>
         [PartNumber("EN5376OD")]
-        [FieldBinding("IMPUNIT__IMP", "Importo Unitario", true, true)]
+        [FieldBinding("IMPUNIT__IMP", null, true, true, "Importo Unitario")]
         [FieldRuleNumeric("IMP", 0.000000)]
         public decimal IMPUNIT_IMP = 0.000000M;
 
@@ -60,7 +60,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Quantità.
         /// </summary>
         [PartNumber("EN6376OD")]
-        [FieldBinding("QUANTITA_NMC", "Quantità", true, true)]
+        [FieldBinding("QUANTITA_NMC", null, true, true, "Quantità")]
         [FieldRuleNumeric(-999999999999, 999999999999, 2, 0.000000)]
         public decimal QUANTITA_NMC = 0.000000M;
         #endregion

@@ -30,7 +30,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// </summary>
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.CNT.Classes.TPAG))]
         [PartNumber("EN6386ZD")]
-        [FieldBinding("IDTPAG___UID", "Id Tipologia di Pagamento", true, true)]
+        [FieldBinding("IDTPAG___UID", null, true, true, "Id Tipologia di Pagamento")]
         [FieldRuleString("UID", true)]
         public string IDTPAG_UID;
 
@@ -38,7 +38,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Modalità di fatturazione automatica.
         /// </summary>
         [PartNumber("EN8386ZD")]
-        [FieldBinding("MODFATT__TXC", "Modalità di Fatturazione", true, true)]
+        [FieldBinding("MODFATT__TXC", null, true, true, "Modalità di Fatturazione")]
         [FieldRuleString(1, 1, null, true)]
         public string MODFATT_TXC;
 
@@ -46,7 +46,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Periodo in Mesi.
         /// </summary>
         [PartNumber("EN9386ZD")]
-        [FieldBinding("PERMESI__ING", "Periodo in Mesi", true, true)]
+        [FieldBinding("PERMESI__ING", null, true, true, "Periodo in Mesi")]
         [FieldRuleNumeric("ING", 0)]
         public long PERMESI_ING;
 
@@ -54,7 +54,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fatturazione posticipata.
         /// </summary>
         [PartNumber("FN0386ZD")]
-        [FieldBinding("POSTICIP_SNG", "Fatturazione Posticipata", true, true)]
+        [FieldBinding("POSTICIP_SNG", null, true, true, "Fatturazione Posticipata")]
         [FieldRuleBoolean("SNG", false)]
         public bool POSTICIP_SNG;
 
@@ -62,7 +62,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Descrizione SAL.
         /// </summary>
         [PartNumber("FN1386ZD")]
-        [FieldBinding("SALDESCR_TXG", "Descrizione SAL", true, true)]
+        [FieldBinding("SALDESCR_TXG", null, true, true, "Descrizione SAL")]
         [FieldRuleString("TXG", false)]
         public string SALDESCR_TXG;
 
@@ -178,7 +178,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Importo.
         /// </summary>
         [PartNumber("EN7386ZD")]
-        [FieldBinding("IMPORTO__IMP", "Importo", true, true)]
+        [FieldBinding("IMPORTO__IMP", null, true, true, "Importo")]
         [FieldRuleNumeric("IMP", 0.000000)]
         public decimal IMPORTO_IMP = 0.000000M;
         #endregion

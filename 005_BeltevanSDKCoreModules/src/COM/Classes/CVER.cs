@@ -29,7 +29,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// </summary>
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.CRM.Classes.EVER))]
         [PartNumber("DN1396HD")]
-        [FieldBinding("IDEVER___UID", "Id Tipo di erogazione Evento CRM", false, true)]
+        [FieldBinding("IDEVER___UID", null, false, true, "Id Tipo di erogazione Evento CRM")]
         [FieldRuleString("UID", true)]
         [FieldUniqueConstraint("DN2396HD")]
         public string IDEVER_UID;
@@ -38,7 +38,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Indice.
         /// </summary>
         [PartNumber("DN0396HD")]
-        [FieldBinding("INDICE___ING", "Indice", true, true)]
+        [FieldBinding("INDICE___ING", null, true, true, "Indice")]
         [FieldRuleNumeric("ING", 0)]
         public long INDICE_ING;
     }

@@ -28,7 +28,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// </summary>
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.COM.Classes.ESIT))]
         [PartNumber("EN1396HD")]
-        [FieldBinding("IDESIT___UID", "Id Esito Ticketing", false, true)]
+        [FieldBinding("IDESIT___UID", null, false, true, "Id Esito Ticketing")]
         [FieldRuleString("UID", true)]
         [FieldUniqueConstraint("EN2396HD")]
         public string IDESIT_UID;
@@ -37,7 +37,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Indice.
         /// </summary>
         [PartNumber("DN9396HD")]
-        [FieldBinding("INDICE___ING", "Indice", true, true)]
+        [FieldBinding("INDICE___ING", null, true, true, "Indice")]
         [FieldRuleNumeric("ING", 0)]
         public long INDICE_ING;
     }

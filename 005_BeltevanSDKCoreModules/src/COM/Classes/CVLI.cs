@@ -28,7 +28,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// </summary>
         [ParentBinding(typeof(Beltevan.SDK.Core.Modules.COM.Classes.LINT))]
         [PartNumber("DN6396HD")]
-        [FieldBinding("IDLINT___UID", "Id Livello di Intervento", false, true)]
+        [FieldBinding("IDLINT___UID", null, false, true, "Id Livello di Intervento")]
         [FieldRuleString("UID", true)]
         [FieldUniqueConstraint("DN7396HD")]
         public string IDLINT_UID;
@@ -37,7 +37,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Indice.
         /// </summary>
         [PartNumber("DN4396HD")]
-        [FieldBinding("INDICE___ING", "Indice", true, true)]
+        [FieldBinding("INDICE___ING", null, true, true, "Indice")]
         [FieldRuleNumeric("ING", 0)]
         public long INDICE_ING;
     }

@@ -18,7 +18,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Attivo.
         /// </summary>
         [PartNumber("CN3396HD")]
-        [FieldBinding("ATTIVO___SNG", "Attivo", true, true)]
+        [FieldBinding("ATTIVO___SNG", null, true, true, "Attivo")]
         [FieldRuleBoolean("SNG", false)]
         public bool ATTIVO_SNG;
 
@@ -26,7 +26,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Codice.
         /// </summary>
         [PartNumber("CN4396HD")]
-        [FieldBinding("CODICE___TXC", "Codice", true, true)]
+        [FieldBinding("CODICE___TXC", null, true, true, "Codice")]
         [FieldRuleString(0, 50, null, true)]
         public string CODICE_TXC;
 
@@ -34,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Descrizione.
         /// </summary>
         [PartNumber("CN5396HD")]
-        [FieldBinding("DESCRIZ__TXC", "Descrizione", true, true)]
+        [FieldBinding("DESCRIZ__TXC", null, true, true, "Descrizione")]
         [FieldRuleString(0, 900, null, false)]
         public string DESCRIZ_TXC;
 
@@ -42,7 +42,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Nome.
         /// </summary>
         [PartNumber("CN6396HD")]
-        [FieldBinding("NOME_____TXG", "Nome", true, true)]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [FieldRuleString("TXG", true)]
         public string NOME_TXG;
         #endregion

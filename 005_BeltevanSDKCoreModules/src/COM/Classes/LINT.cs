@@ -18,7 +18,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Attivo.
         /// </summary>
         [PartNumber("AN8396HD")]
-        [FieldBinding("ATTIVO___SNG", "Attivo", true, true)]
+        [FieldBinding("ATTIVO___SNG", null, true, true, "Attivo")]
         [FieldRuleBoolean("SNG", false)]
         public bool ATTIVO_SNG;
 
@@ -26,7 +26,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Codice.
         /// </summary>
         [PartNumber("AN9396HD")]
-        [FieldBinding("CODICE___TXC", "Codice", true, true)]
+        [FieldBinding("CODICE___TXC", null, true, true, "Codice")]
         [FieldRuleString(0, 50, null, true)]
         public string CODICE_TXC;
 
@@ -34,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Nome.
         /// </summary>
         [PartNumber("BN0396HD")]
-        [FieldBinding("NOME_____TXG", "Nome", true, true)]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [FieldRuleString("TXG", true)]
         public string NOME_TXG;
 
@@ -42,7 +42,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Descrizione.
         /// </summary>
         [PartNumber("BN1396HD")]
-        [FieldBinding("DESCRIZ__TXC", "Descrizione", true, true)]
+        [FieldBinding("DESCRIZ__TXC", null, true, true, "Descrizione")]
         [FieldRuleString(0, 900, null, false)]
         public string DESCRIZ_TXC;
 
@@ -50,7 +50,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Minuti per la presa in carico.
         /// </summary>
         [PartNumber("BN2396HD")]
-        [FieldBinding("MINPRCAR_ING", "Minuti per la presa in carico", true, true)]
+        [FieldBinding("MINPRCAR_ING", null, true, true, "Minuti per la presa in carico")]
         [FieldRuleNumeric("ING", 0)]
         public long MINPRCAR_ING;
 
@@ -58,7 +58,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Minuti necessari per la chiusura.
         /// </summary>
         [PartNumber("BN3396HD")]
-        [FieldBinding("MINCHIUS_ING", "Minuti richiesti per la chiusura", true, true)]
+        [FieldBinding("MINCHIUS_ING", null, true, true, "Minuti richiesti per la chiusura")]
         [FieldRuleNumeric("ING", 0)]
         public long MINCHIUS_ING;
 
@@ -66,7 +66,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Lunedi.
         /// </summary>
         [PartNumber("BN4396HD")]
-        [FieldBinding("FSORALUN_TXG", "Fascia oraria Lunedì", true, true)]
+        [FieldBinding("FSORALUN_TXG", null, true, true, "Fascia oraria Lunedì")]
         [FieldRuleString("TXG", false, "09:00-13:00,14:00-18:00")]
         public string FSORALUN_TXG = "09:00-13:00,14:00-18:00";
 
@@ -74,7 +74,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Martedì.
         /// </summary>
         [PartNumber("BN5396HD")]
-        [FieldBinding("FSORAMAR_TXG", "Fascia oraria Martedi", true, true)]
+        [FieldBinding("FSORAMAR_TXG", null, true, true, "Fascia oraria Martedi")]
         [FieldRuleString("TXG", false, "09:00-13:00,14:00-18:00")]
         public string FSORAMAR_TXG = "09:00-13:00,14:00-18:00";
 
@@ -82,7 +82,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Mercoledi.
         /// </summary>
         [PartNumber("BN6396HD")]
-        [FieldBinding("FSORAMER_TXG", "Fascia oraria Mercoledi", true, true)]
+        [FieldBinding("FSORAMER_TXG", null, true, true, "Fascia oraria Mercoledi")]
         [FieldRuleString("TXG", false, "09:00-13:00,14:00-18:00")]
         public string FSORAMER_TXG = "09:00-13:00,14:00-18:00";
 
@@ -90,7 +90,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Giovedi.
         /// </summary>
         [PartNumber("BN7396HD")]
-        [FieldBinding("FSORAGIO_TXG", "Fascia oraria Giovedi", true, true)]
+        [FieldBinding("FSORAGIO_TXG", null, true, true, "Fascia oraria Giovedi")]
         [FieldRuleString("TXG", false, "09:00-13:00,14:00-18:00")]
         public string FSORAGIO_TXG = "09:00-13:00,14:00-18:00";
 
@@ -98,7 +98,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Venerdi.
         /// </summary>
         [PartNumber("BN8396HD")]
-        [FieldBinding("FSORAVEN_TXG", "Fascia oraria Venerdi", true, true)]
+        [FieldBinding("FSORAVEN_TXG", null, true, true, "Fascia oraria Venerdi")]
         [FieldRuleString("TXG", false, "09:00-13:00,14:00-18:00")]
         public string FSORAVEN_TXG = "09:00-13:00,14:00-18:00";
 
@@ -106,7 +106,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Sabato.
         /// </summary>
         [PartNumber("BN9396HD")]
-        [FieldBinding("FSORASAB_TXG", "Fascia oraria Sabato", true, true)]
+        [FieldBinding("FSORASAB_TXG", null, true, true, "Fascia oraria Sabato")]
         [FieldRuleString("TXG", false, null)]
         public string FSORASAB_TXG;
 
@@ -114,7 +114,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria Domenica.
         /// </summary>
         [PartNumber("CN0396HD")]
-        [FieldBinding("FSORADOM_TXG", "Fascia oraria Domenica", true, true)]
+        [FieldBinding("FSORADOM_TXG", null, true, true, "Fascia oraria Domenica")]
         [FieldRuleString("TXG", false, null)]
         public string FSORADOM_TXG;
 
@@ -122,7 +122,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Fascia oraria giorni festivi.
         /// </summary>
         [PartNumber("CN1396HD")]
-        [FieldBinding("FSORAFES_TXG", "Fascia oraria giorni festivi", true, true)]
+        [FieldBinding("FSORAFES_TXG", null, true, true, "Fascia oraria giorni festivi")]
         [FieldRuleString("TXG", false, null)]
         public string FSORAFES_TXG;
         #endregion

@@ -26,7 +26,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Nome.
         /// </summary>
         [PartNumber("ZN6366BD")]
-        [FieldBinding("NOME_____TXG", "Nome", true, true)]
+        [FieldBinding("NOME_____TXG", null, true, true, "Nome")]
         [FieldRuleString("TXG", true)]
         public string NOME_TXG;
 
@@ -34,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         /// Codice.
         /// </summary>
         [PartNumber("ZN5366BD")]
-        [FieldBinding("CODICE___TXC", "Codice", false, true)]
+        [FieldBinding("CODICE___TXC", null, false, true, "Codice")]
         [FieldRuleString(2, 5, null, true)]
         public string CODICE_TXC;
         #region Gestione Summary

@@ -1,0 +1,65 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Beltevan.SDK.Core.Modules.APP.Classes;
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Xunit;
+
+namespace Enterprise.Tests.Schema005
+{
+    /// <summary>005's schema (005_BeltevanSDKCoreModules/Schema/*.sql) on the SQL Server stand-in; tables already there stay.</summary>
+    public sealed class SchemaDatabase
+    {
+        public const string ConnectionString = "Server=127.0.0.1,14330;Database=enterprise;User Id=sa;Password=StandIn-2024;Encrypt=false";
+
+        public SchemaDatabase()
+        {
+            SqlServerDriver.SetBaseConnectionString(ConnectionString);
+            var aFolder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules"))) aFolder = aFolder.Parent;
+            foreach (var aFile in Directory.GetFiles(Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules", "Schema"), "*.sql"))
+            {
+                var myStatements = Regex.Split(File.ReadAllText(aFile), "^\\s*GO\\s*$", RegexOptions.Multiline)
+                    .Where(s => s.Trim() != "")
+                    .Select(s => "IF OBJECT_ID('" + Regex.Match(s, "CREATE TABLE (\\w+)").Groups[1].Value + "') IS NULL\n" + s.Trim());
+                ErrorMessage anError;
+                Assert.True(SqlServerDriver.ExecuteScript(string.Join("\nGO\n", myStatements), ConnectionString, out anError), aFile + ": " + anError?.Message);
+            }
+        }
+    }
+
+    public class SchemaCrudTests : IClassFixture<SchemaDatabase>
+    {
+        public SchemaCrudTests()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+        }
+
+        [Fact]
+        public void Workstation_IsCreatedReadUpdatedAndDeleted()
+        {
+            ErrorMessage anError;
+            var aWorkstation = new WKST { HOSTNAME_TXC = "host-" + Guid.NewGuid().ToString("N").Substring(0, 8), IPADDRES_TXC = "10.0.0.1", LASTACCE_DTG = new DateTime(2024, 2, 29) };
+            Assert.Equal(BoundEntity.CreateResult.Success, aWorkstation.Create(out anError));
+
+            var aRead = new WKST { ID_RGD = aWorkstation.ID_RGD };
+            Assert.True(aRead.Read(out anError), anError?.Message);
+            Assert.Equal(aWorkstation.HOSTNAME_TXC, aRead.HOSTNAME_TXC);
+            Assert.Equal(new DateTime(2024, 2, 29), aRead.LASTACCE_DTG);
+
+            aRead.IPADDRES_TXC = "10.0.0.2";
+            Assert.Equal(BoundEntity.UpdateResult.Success, aRead.Update(out anError));
+            var anUpdated = new WKST { ID_RGD = aWorkstation.ID_RGD };
+            Assert.True(anUpdated.Read(out anError), anError?.Message);
+            Assert.Equal("10.0.0.2", anUpdated.IPADDRES_TXC);
+
+            Assert.True(anUpdated.Delete(null, out anError), anError?.Message);
+            Assert.False(new WKST { ID_RGD = aWorkstation.ID_RGD }.Read(out anError));
+            Assert.IsType<RecordNotFoundErrorMessage>(anError);
+        }
+    }
+}

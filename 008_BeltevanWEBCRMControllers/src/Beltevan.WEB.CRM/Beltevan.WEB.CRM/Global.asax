@@ -1,0 +1,1 @@
+<%@ Application Inherits="Beltevan.WEB.CRM.MvcApplication" Language="C#" %>

@@ -173,7 +173,8 @@ namespace Taldaro.Logger.Core
                 // every pending message to be written.
                 ourDispatcherRun = false;
                 ourMessageDispatcherThread.Join();
-                // Nulling the queue makes later LogEvent calls return without logging.
+                // Nulling the queue makes later LogEvent calls return without logging (a call already past
+                // its check enqueues into nothing).
                 ourMessagesQueue = null;
                 ourMessageDispatcherThread = null;
 
@@ -246,7 +247,7 @@ namespace Taldaro.Logger.Core
 
             lock (ourMessageDispatcherLock)
             {
-                ourMessagesQueue.Enqueue(aLogMessage);
+                ourMessagesQueue?.Enqueue(aLogMessage);
             }
         }
 
@@ -289,7 +290,7 @@ namespace Taldaro.Logger.Core
                     aLogMessage.EventCode = theEventCode;
                     aLogMessage.Parameters = theParameters;
 
-                    ourMessagesQueue.Enqueue(aLogMessage);
+                    ourMessagesQueue?.Enqueue(aLogMessage);
                 }
             }
         }

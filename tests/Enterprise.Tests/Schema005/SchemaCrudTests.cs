@@ -14,7 +14,7 @@ namespace Enterprise.Tests.Schema005
     /// <summary>005's schema (005_BeltevanSDKCoreModules/Schema/*.sql) on the SQL Server stand-in; tables already there stay.</summary>
     public sealed class SchemaDatabase
     {
-        public const string ConnectionString = "Server=127.0.0.1,14330;Database=enterprise;User Id=sa;Password=StandIn-2024;Encrypt=false";
+        public const string ConnectionString = Enterprise.Tests.Sql.SqlDatabase.ConnectionString;
 
         public SchemaDatabase()
         {
@@ -32,7 +32,14 @@ namespace Enterprise.Tests.Schema005
         }
     }
 
-    public class SchemaCrudTests : IClassFixture<SchemaDatabase>
+    /// <summary>The tests that share the database and the platform's static state: run one at a time, the schema loaded once.</summary>
+    [CollectionDefinition("Database")]
+    public class DatabaseCollection : ICollectionFixture<SchemaDatabase>
+    {
+    }
+
+    [Collection("Database")]
+    public class SchemaCrudTests
     {
         public SchemaCrudTests()
         {

@@ -15,7 +15,8 @@ namespace Enterprise.Tests.Schema005
 {
     /// <summary>Create of a non-exempt entity through the platform's workflow statements (embedded .sql). A configured
     /// initial status would go on into SREC.Create, which needs module statements not written yet.</summary>
-    public class WorkflowCreateTests : IClassFixture<SchemaDatabase>
+    [Collection("Database")]
+    public class WorkflowCreateTests
     {
         public WorkflowCreateTests()
         {

@@ -44,6 +44,7 @@ namespace Enterprise.Tests.Sql
         }
     }
 
+    [Collection("Database")]
     public class SqlServerDriverTests : IClassFixture<SqlDatabase>
     {
         public SqlServerDriverTests()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -61,7 +62,10 @@ namespace Enterprise.Tests.Dicom004
         [Fact]
         public void DicomDirIsRefusedByTheLicenceAndItsWritersRoundTrip()
         {
-            Assert.Throws<LicenceException>(() => DicomDir.ScanFolder(Path.GetTempPath(), D360V4.Core.DICOM.MediaStorageApplicationProfiles.STD_GEN, true));
+            // The scan reads the whole tree before the licence is asked: an empty folder of the test's own.
+            string aFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dicomdir-" + Guid.NewGuid().ToString("N"))).FullName;
+            try { Assert.Throws<LicenceException>(() => DicomDir.ScanFolder(aFolder, D360V4.Core.DICOM.MediaStorageApplicationProfiles.STD_GEN, true)); }
+            finally { Directory.Delete(aFolder); }
 
             Dataset aPatient = new Dataset();
             aPatient.AddDataElement(Element("0004,1400", new UL(0)));

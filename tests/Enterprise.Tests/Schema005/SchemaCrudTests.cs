@@ -14,7 +14,7 @@ namespace Enterprise.Tests.Schema005
     /// <summary>005's schema (005_BeltevanSDKCoreModules/Schema/*.sql) on the SQL Server stand-in; tables already there stay.</summary>
     public sealed class SchemaDatabase
     {
-        public const string ConnectionString = Enterprise.Tests.Sql.SqlDatabase.ConnectionString;
+        public static readonly string ConnectionString = Enterprise.Tests.Sql.SqlDatabase.ConnectionString;
 
         public SchemaDatabase()
         {

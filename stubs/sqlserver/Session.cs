@@ -412,6 +412,7 @@ namespace SqlServerStandIn
                     case "@@ERROR": aValue = 0; break;
                     case "@@VERSION": aValue = "Microsoft SQL Server (stand-in on " + ourSession.ourDatabase.PostgreSqlVersion + ")"; break;
                     case "@@SERVERNAME": aValue = "127.0.0.1"; break;
+                    case "SYSTEM_USER": aValue = ourSession.ourSettings.Login; break;
                     default:
                         if (!ourVariables.TryGetValue(theName, out var aVariable)) throw new SqlError(137, "Must declare the scalar variable \"" + theName + "\".", 15);
                         aValue = aVariable;

@@ -1,6 +1,7 @@
 // Stand-in for SQL Server (not the real server): writes one parsed T-SQL fragment as PostgreSQL SQL.
 // Token by token, with rewrites for the constructs PostgreSQL spells otherwise (types, CONVERT, TOP,
-// DELETE ... FROM ... JOIN, date functions, table hints); variables become positional parameters.
+// DELETE ... FROM ... JOIN, date functions, table hints, WITH RECURSIVE, HASHBYTES, XML Base64); variables become
+// positional parameters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace SqlServerStandIn
             {
                 if (theNode is FunctionCall || theNode is ConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
-                    || theNode is UpdateSpecification || theNode is ParameterlessCall || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
+                    || theNode is UpdateSpecification || theNode is ParameterlessCall || theNode is WithCtesAndXmlNamespaces || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
                 {
                     if (!ourOwner.ourSpecials.TryGetValue(theNode.FirstTokenIndex, out var aList))
                         ourOwner.ourSpecials[theNode.FirstTokenIndex] = aList = new List<TSqlFragment>();
@@ -55,7 +56,15 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The PostgreSQL text of a fragment.</summary>
-        public string Emit(TSqlFragment theFragment) => theFragment == null ? "" : EmitRange(theFragment.FirstTokenIndex, theFragment.LastTokenIndex, null).Trim();
+        public string Emit(TSqlFragment theFragment)
+        {
+            if (theFragment == null) return "";
+            // ScriptDom starts a predicate that opens with EXISTS (IF EXISTS (...) [OR ...]) at the subquery: take EXISTS back
+            int aFirst = theFragment.FirstTokenIndex, aBefore = aFirst - 1;
+            while (aBefore >= 0 && ourTokens[aBefore].TokenType == TSqlTokenType.WhiteSpace) aBefore--;
+            if (theFragment is BooleanExpression && aBefore >= 0 && ourTokens[aBefore].TokenType == TSqlTokenType.Exists) aFirst = aBefore;
+            return EmitRange(aFirst, theFragment.LastTokenIndex, null).Trim();
+        }
 
         private string EmitRange(int theFirst, int theLast, TSqlFragment theSelf)
         {
@@ -123,6 +132,11 @@ namespace SqlServerStandIn
                     return aLiteral.Value.TrimStart('$');
                 case ParameterlessCall aCall when aCall.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp:
                     return "CAST(LOCALTIMESTAMP AS timestamp(3))";
+                case ParameterlessCall aCall when aCall.ParameterlessCallType == ParameterlessCallType.SystemUser:
+                    return "$" + ourParameter("SYSTEM_USER");
+                case WithCtesAndXmlNamespaces aWith when aWith.CommonTableExpressions.Count > 0:
+                    // PostgreSQL names a CTE that refers to itself only under WITH RECURSIVE (which takes plain CTEs too)
+                    return "WITH RECURSIVE " + EmitRange(aWith.FirstTokenIndex + 1, aWith.LastTokenIndex, aWith);
                 case NamedTableReference aTable:
                     return Name(aTable.SchemaObject) + (aTable.Alias == null ? "" : " AS " + Quote(aTable.Alias.Value)) + " ";
                 case ConvertCall aConvert: return Convert(aConvert);
@@ -256,6 +270,19 @@ namespace SqlServerStandIn
                 case "GETUTCDATE": return "CAST(now() AT TIME ZONE 'UTC' AS timestamp(3))";
                 case "SCOPE_IDENTITY": case "IDENT_CURRENT": return "$" + ourParameter("@@IDENTITY");
                 case "COUNT": return "CAST(" + Inner(theCall) + " AS integer)";
+                case "HASHBYTES" when anArguments[0] is StringLiteral anAlgorithm && (anAlgorithm.Value.ToUpperInvariant() == "SHA2_256" || anAlgorithm.Value.ToUpperInvariant() == "SHA2_512"):
+                {
+                    // SQL Server hashes an nvarchar/nchar value's UTF-16 bytes, a varchar value's own bytes
+                    var aValue = anArguments[1];
+                    var aType = (aValue as ConvertCall)?.DataType ?? (aValue as CastCall)?.DataType;
+                    bool isUnicode = (aValue is StringLiteral aText && aText.IsNational) || (aType != null && TypeName(aType).Name.StartsWith("n"));
+                    return (anAlgorithm.Value.ToUpperInvariant() == "SHA2_256" ? "sha256(" : "sha512(")
+                        + (isUnicode ? "tsql_utf16le(" + Emit(aValue) + ")" : "convert_to(" + Emit(aValue) + ", 'UTF8')") + ")";
+                }
+                case "VALUE" when theCall.CallTarget is ExpressionCallTarget && anArguments[0] is StringLiteral aPath
+                    && System.Text.RegularExpressions.Regex.IsMatch(aPath.Value, "^xs:base64Binary\\(sql:variable\\(\"@\\w+\"\\)\\)$"):
+                    // CAST(N'' AS XML).value('xs:base64Binary(sql:variable("@v"))', ...): the Base64 text of varbinary @v
+                    return "translate(encode($" + ourParameter(aPath.Value.Split('"')[1]) + ", 'base64'), E'\\n', '')";
                 case "YEAR": case "MONTH": case "DAY":
                     return "CAST(date_part('" + aName.ToLowerInvariant() + "', " + Emit(anArguments[0]) + ") AS integer)";
                 case "DATEADD": case "DATEDIFF": case "DATEPART": case "DATENAME":

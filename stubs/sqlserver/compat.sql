@@ -28,6 +28,12 @@ CREATE OR REPLACE FUNCTION charindex(text, text, integer DEFAULT 1) RETURNS inte
   AS 'SELECT CASE WHEN strpos(substr($2, greatest($3, 1)), $1) = 0 THEN 0 ELSE strpos(substr($2, greatest($3, 1)), $1) + greatest($3, 1) - 1 END' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION tsql_square(double precision) RETURNS double precision AS 'SELECT $1 * $1' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION space(integer) RETURNS text AS 'SELECT repeat('' '', $1)' LANGUAGE sql IMMUTABLE;
+-- the UTF-16 LE bytes of a text, as SQL Server keeps nvarchar (HASHBYTES of an nvarchar value)
+CREATE OR REPLACE FUNCTION tsql_utf16le_unit(integer) RETURNS bytea AS 'SELECT decode(lpad(to_hex($1 & 255), 2, ''0'') || lpad(to_hex($1 >> 8), 2, ''0''), ''hex'')' LANGUAGE sql IMMUTABLE;
+CREATE OR REPLACE FUNCTION tsql_utf16le(text) RETURNS bytea AS $$
+  SELECT coalesce(string_agg(CASE WHEN u < 65536 THEN tsql_utf16le_unit(u)
+    ELSE tsql_utf16le_unit(55296 + (u - 65536) / 1024) || tsql_utf16le_unit(56320 + (u - 65536) % 1024) END, ''::bytea ORDER BY i), ''::bytea)
+  FROM (SELECT i, ascii(substr($1, i, 1)) AS u FROM generate_series(1, length($1)) AS i) AS c $$ LANGUAGE sql IMMUTABLE STRICT;
 CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer AS 'SELECT to_regclass($1)::oid::integer' LANGUAGE sql STABLE;
 CREATE OR REPLACE FUNCTION dateadd(text, double precision, timestamp) RETURNS timestamp AS $$
   SELECT CASE lower($1)

@@ -68,10 +68,11 @@ namespace Beltevan.SRV.Core
 
 							//*Beltevan default binding (web services client / pec service client)
 							BasicHttpBinding anBeltevanBasicHttpBinding = new BasicHttpBinding( BasicHttpSecurityMode.None );
-							// Every binding uses MTOM and 1 GiB (1073741824-byte) limits on
-							// messages, arrays and strings so large documents fit; a change should
-							// be made to all of them together.
-							anBeltevanBasicHttpBinding.MessageEncoding = WSMessageEncoding.Mtom;
+							// Every binding uses the message encoding of the MessageEncoding setting
+							// (ClientBase.MessageEncoding, the clients' own: MTOM unless it says Text)
+							// and 1 GiB (1073741824-byte) limits on messages, arrays and strings so
+							// large documents fit; a change should be made to all of them together.
+							anBeltevanBasicHttpBinding.MessageEncoding = ClientBase.MessageEncoding;
 							anBeltevanBasicHttpBinding.MaxReceivedMessageSize = 1073741824;
 							anBeltevanBasicHttpBinding.ReaderQuotas.MaxArrayLength = 1073741824;
 							anBeltevanBasicHttpBinding.ReaderQuotas.MaxStringContentLength = 1073741824;
@@ -85,7 +86,7 @@ namespace Beltevan.SRV.Core
 							//*Windows SSO binding (windows SSO client)
 							BasicHttpBinding aWindowsSSOBinding = new BasicHttpBinding( BasicHttpSecurityMode.TransportCredentialOnly );
 							aWindowsSSOBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
-							aWindowsSSOBinding.MessageEncoding = WSMessageEncoding.Mtom;
+							aWindowsSSOBinding.MessageEncoding = ClientBase.MessageEncoding;
 							aWindowsSSOBinding.MaxReceivedMessageSize = 1073741824;
 							aWindowsSSOBinding.ReaderQuotas.MaxArrayLength = 1073741824;
 							aWindowsSSOBinding.ReaderQuotas.MaxStringContentLength = 1073741824;
@@ -105,7 +106,7 @@ namespace Beltevan.SRV.Core
 							WSHttpBinding anBeltevanWSHttpBinding = new WSHttpBinding( SecurityMode.Transport );
 							// Only the transport is secured here; the client sends no credentials.
 							anBeltevanWSHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
-							anBeltevanWSHttpBinding.MessageEncoding = WSMessageEncoding.Mtom;
+							anBeltevanWSHttpBinding.MessageEncoding = ClientBase.MessageEncoding;
 							anBeltevanWSHttpBinding.MaxReceivedMessageSize = 1073741824;
 							anBeltevanWSHttpBinding.ReaderQuotas.MaxArrayLength = 1073741824;
 							anBeltevanWSHttpBinding.ReaderQuotas.MaxStringContentLength = 1073741824;
@@ -116,7 +117,7 @@ namespace Beltevan.SRV.Core
 							//*Windows secure SSO binding (windows SSO client)
 							WSHttpBinding aWindowsSSOSecuredBinding = new WSHttpBinding( SecurityMode.Transport );
 							aWindowsSSOSecuredBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
-							aWindowsSSOSecuredBinding.MessageEncoding = WSMessageEncoding.Mtom;
+							aWindowsSSOSecuredBinding.MessageEncoding = ClientBase.MessageEncoding;
 							aWindowsSSOSecuredBinding.MaxReceivedMessageSize = 1073741824;
 							aWindowsSSOSecuredBinding.ReaderQuotas.MaxArrayLength = 1073741824;
 							aWindowsSSOSecuredBinding.ReaderQuotas.MaxStringContentLength = 1073741824;
@@ -130,7 +131,7 @@ namespace Beltevan.SRV.Core
 							// TransportWithMessageCredential carries a user name and password
 							// inside the message over HTTPS.
 							aWindowsSecuredBinding.Security.Message.ClientCredentialType = MessageCredentialType.UserName;
-							aWindowsSecuredBinding.MessageEncoding = WSMessageEncoding.Mtom;
+							aWindowsSecuredBinding.MessageEncoding = ClientBase.MessageEncoding;
 							aWindowsSecuredBinding.MaxReceivedMessageSize = 1073741824;
 							aWindowsSecuredBinding.ReaderQuotas.MaxArrayLength = 1073741824;
 							aWindowsSecuredBinding.ReaderQuotas.MaxStringContentLength = 1073741824;

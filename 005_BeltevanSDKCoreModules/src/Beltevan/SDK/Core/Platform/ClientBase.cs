@@ -108,6 +108,20 @@ namespace Beltevan.SDK.Core.Platform
             return (theSslPolicyErrors == System.Net.Security.SslPolicyErrors.None);
         }
 
+        /// <summary>
+        /// The message encoding of every binding, on the client (here) and on the host (007's
+        /// ServiceHosts): appSettings "MessageEncoding" ("Mtom" or "Text"), MTOM when the setting is
+        /// absent or empty. Both ends must use the same one.
+        /// </summary>
+        public static WSMessageEncoding MessageEncoding
+        {
+            get
+            {
+                String aSetting = System.Configuration.ConfigurationManager.AppSettings["MessageEncoding"];
+                return String.IsNullOrEmpty(aSetting) ? WSMessageEncoding.Mtom : (WSMessageEncoding)Enum.Parse(typeof(WSMessageEncoding), aSetting, true);
+            }
+        }
+
         // Public Properties
         public ChannelFactory ChannelFactory
         {
@@ -174,7 +188,7 @@ namespace Beltevan.SDK.Core.Platform
                     // Binding
                     WSHttpBinding aBinding = new WSHttpBinding(aSecurityMode);
                     aBinding.Security.Message.ClientCredentialType = aMessageCredentialType;
-                    aBinding.MessageEncoding = WSMessageEncoding.Mtom;
+                    aBinding.MessageEncoding = MessageEncoding;
                     // 1024 * 1024 * 1024 = 1,073,741,824 bytes (1 GiB) for messages and reader
                     // quotas. The product is an int constant, so a larger one overflows and fails
                     // to compile.
@@ -226,7 +240,7 @@ namespace Beltevan.SDK.Core.Platform
                     // Binding
                     BasicHttpBinding aBinding = new BasicHttpBinding(aBasicHttpSecurityMode);
                     aBinding.Security.Transport.ClientCredentialType = aHttpClientCredentialType;
-                    aBinding.MessageEncoding = WSMessageEncoding.Mtom;
+                    aBinding.MessageEncoding = MessageEncoding;
                     aBinding.MaxReceivedMessageSize = 1024 * 1024 * 1024;
                     aBinding.ReaderQuotas.MaxArrayLength = 1024 * 1024 * 1024;
                     aBinding.ReaderQuotas.MaxStringContentLength = 1024 * 1024 * 1024;

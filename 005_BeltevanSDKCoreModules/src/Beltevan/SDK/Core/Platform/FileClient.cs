@@ -39,7 +39,7 @@ namespace Beltevan.SDK.Core.Platform
       {
       // Throws if no connection has been made yet, because the channel is null. A Faulted or
       // Closed channel is reconnected before the ping.
-      switch ( ( ( IServiceChannel )ourFileServer ).State )
+      switch ( ( ( ICommunicationObject )ourFileServer ).State )
         {
         case CommunicationState.Created:
         case CommunicationState.Opened:

@@ -48,7 +48,7 @@ namespace Beltevan.SDK.Core.Platform
         private static void Ping()
         {
             // This cast throws if the channel is null, for example after OnDisconnect.
-            CommunicationState lState = ((IServiceChannel)ourProfilingServer).State;
+            CommunicationState lState = ((ICommunicationObject)ourProfilingServer).State;
             switch (lState)
             {
                 case CommunicationState.Created:

@@ -31,7 +31,7 @@ namespace Beltevan.SDK.Core.Platform
 
         private static void Ping()
         {
-            switch (((IServiceChannel)ourProvisioningServer).State)
+            switch (((ICommunicationObject)ourProvisioningServer).State)
             {
                 case CommunicationState.Created:
                 case CommunicationState.Opened:

@@ -10,6 +10,8 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
     /// <summary>
     /// A stored file (SYS_DMS_FILE). Its content lives on the file server: Create uploads it through the
     /// FileClient under a new id (the server keeps the content and the row of that id), Open downloads it.
+    /// With no FileClient connected (a site on the local path, as the application server's and the CRM web
+    /// app's) the content and the row are kept by this domain's FileStore, as the file server keeps them.
     /// Pointers (FPTR) link records to it.
     /// </summary>
     [TableBinding("SYS_DMS_FILE", false, true, false)]
@@ -135,6 +137,20 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         {
             string anId;
             string aHash;
+            if (FileClient.Current == null)
+            {
+                byte[] aContent;
+                try
+                {
+                    aContent = File.ReadAllBytes(theSourcePath);
+                }
+                catch (Exception anException)
+                {
+                    theErrorMessage = new ErrorMessage(anException);
+                    return false;
+                }
+                return Create(aContent, Path.GetFileName(theSourcePath), File.GetCreationTime(theSourcePath), out theErrorMessage);
+            }
             if (!FileClient.Create(ActiveSessionId, theSourcePath, 0, out anId, out aHash, out theErrorMessage))
             {
                 return false;
@@ -146,13 +162,22 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         }
 
         /// <summary>
-        /// Uploads the given content under the given name and date.
+        /// Uploads the given content under the given name and date. Kept here (no FileClient), the content takes the
+        /// id already set, if any (the FileServer stores under the id its client made), else a new one.
         /// </summary>
         public bool Create(byte[] theContent, string theName, DateTime theDate, out ErrorMessage theErrorMessage)
         {
             string anId;
             string aHash;
-            if (!FileClient.Create(ActiveSessionId, theContent, theName, 0, theDate, out anId, out aHash, out theErrorMessage))
+            if (FileClient.Current == null)
+            {
+                anId = ID_RGD ?? Guid.NewGuid().ToString();
+                if (!FileStore.Save(anId, theName, theDate, theContent, out aHash, out theErrorMessage))
+                {
+                    return false;
+                }
+            }
+            else if (!FileClient.Create(ActiveSessionId, theContent, theName, 0, theDate, out anId, out aHash, out theErrorMessage))
             {
                 return false;
             }
@@ -175,7 +200,19 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         /// </summary>
         public bool Open(out byte[] theContent, out ErrorMessage theErrorMessage)
         {
-            return FileClient.Open(ActiveSessionId, ID_RGD, false, out theContent, out theErrorMessage);
+            return Open(false, out theContent, out theErrorMessage);
+        }
+
+        /// <summary>
+        /// Downloads the content, from the publishing channel's provider when asked.
+        /// </summary>
+        public bool Open(bool theFromProvider, out byte[] theContent, out ErrorMessage theErrorMessage)
+        {
+            if (FileClient.Current == null)
+            {
+                return FileStore.Load(ID_RGD, theFromProvider, out theContent, out theErrorMessage);
+            }
+            return FileClient.Open(ActiveSessionId, ID_RGD, theFromProvider, out theContent, out theErrorMessage);
         }
 
         /// <summary>
@@ -183,6 +220,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         /// </summary>
         public bool Open(string theTargetPath, out ErrorMessage theErrorMessage)
         {
+            if (FileClient.Current == null)
+            {
+                return Open(out byte[] aContent, out theErrorMessage) && Write(aContent, () => new FileStream(theTargetPath, FileMode.CreateNew), out theErrorMessage);
+            }
             return FileClient.Open(ActiveSessionId, ID_RGD, theTargetPath, out theErrorMessage);
         }
 
@@ -191,7 +232,35 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         /// </summary>
         public bool Open(Stream theTargetStream, out ErrorMessage theErrorMessage)
         {
+            if (FileClient.Current == null)
+            {
+                return Open(out byte[] aContent, out theErrorMessage) && Write(aContent, () => theTargetStream, out theErrorMessage);
+            }
             return FileClient.Open(ActiveSessionId, ID_RGD, theTargetStream, out theErrorMessage);
+        }
+
+        /// <summary>
+        /// Writes content kept here into a stream (disposed when it is a new file's, left open when it is the
+        /// caller's).
+        /// </summary>
+        private static bool Write(byte[] theContent, Func<Stream> theTarget, out ErrorMessage theErrorMessage)
+        {
+            try
+            {
+                Stream aStream = theTarget();
+                aStream.Write(theContent, 0, theContent.Length);
+                if (aStream is FileStream)
+                {
+                    aStream.Dispose();
+                }
+                theErrorMessage = null;
+                return true;
+            }
+            catch (Exception anException)
+            {
+                theErrorMessage = new ErrorMessage(anException);
+                return false;
+            }
         }
 
         /// <summary>
@@ -199,6 +268,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         /// </summary>
         public bool Clone(out string theNewId, out ErrorMessage theErrorMessage)
         {
+            if (FileClient.Current == null)
+            {
+                return FileStore.Clone(ID_RGD, out theNewId, out theErrorMessage);
+            }
             return FileClient.Clone(ActiveSessionId, ID_RGD, out theNewId, out theErrorMessage);
         }
 
@@ -207,6 +280,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         /// </summary>
         public bool CommitPublishing(string theCanaleId, string theEndpointFileId, out ErrorMessage theErrorMessage)
         {
+            if (FileClient.Current == null)
+            {
+                return FileStore.CommitPublishing(ID_RGD, theCanaleId, theEndpointFileId, out theErrorMessage);
+            }
             return FileClient.CommitPublishing(ActiveSessionId, ID_RGD, theCanaleId, theEndpointFileId, out theErrorMessage);
         }
 

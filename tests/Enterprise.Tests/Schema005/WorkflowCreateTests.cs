@@ -39,8 +39,6 @@ namespace Enterprise.Tests.Schema005
             var anAdminSession = new SESS { IDUSER_UID = aUserId, ISADMIN_SNG = true };
             try
             {
-                // SetActiveSession (internal) reads the session's USER, which already needs a session.
-                anActiveSession.SetValue(null, anAdminSession);
                 typeof(SESS).GetMethod("SetActiveSession", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { anAdminSession });
                 var aResult = aParm.Create(out anError);
                 Assert.True(aResult == BoundEntity.CreateResult.Success, aResult + ": " + anError?.Message);

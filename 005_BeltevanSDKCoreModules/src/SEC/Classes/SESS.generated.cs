@@ -66,7 +66,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 		public string HOSTNAME_TXG;
 		
 		
-		private static SESS ourActiveSession = null;
+		internal static SESS ourActiveSession = null;
 		
 		// Stato che permette di sapere se una sessione è stata o meno attivata in precedenza.
 		public static bool ActiveSessionHasSet
@@ -269,14 +269,15 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 		// Registra la sessione attiva
 		internal static void SetActiveSession(SESS theSESS)
 		{
+			ourActiveSession = theSESS;
 			USER thsUSER = new USER();
 			thsUSER.ID_RGD = theSESS.IDUSER_UID;
 			ErrorMessage msg = null;
 			if (!thsUSER.Read(out msg))
 			{
+				ourActiveSession = null;
 				throw new ErrorMessageException(msg);
 			}
-			ourActiveSession = theSESS;
 			USER.SetActiveUSER(thsUSER);
 		}
 		

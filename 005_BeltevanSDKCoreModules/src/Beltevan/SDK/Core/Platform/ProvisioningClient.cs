@@ -114,8 +114,10 @@ namespace Beltevan.SDK.Core.Platform
                     SESS aSession = new SESS();
                     aSession.ID_RGD = aSessionId;
                     ErrorMessage aErrorMessage;
+                    SESS.ourActiveSession = aSession;
                     if (!aSession.Read(out aErrorMessage))
                     {
+                        SESS.ourActiveSession = null;
                         if (aErrorMessage != null)
                         {
                             theErrorMessage = aErrorMessage.Message;
@@ -175,8 +177,10 @@ namespace Beltevan.SDK.Core.Platform
                     SESS aSession = new SESS();
                     aSession.ID_RGD = aSessionId;
                     ErrorMessage aErrorMessage;
+                    SESS.ourActiveSession = aSession;
                     if (!aSession.Read(out aErrorMessage))
                     {
+                        SESS.ourActiveSession = null;
                         if (aErrorMessage != null)
                         {
                             theErrorMessage = aErrorMessage.Message;
@@ -234,8 +238,10 @@ namespace Beltevan.SDK.Core.Platform
 
                 SESS aSession = new SESS();
                 aSession.ID_RGD = aSessionId;
+                SESS.ourActiveSession = aSession;
                 if (!aSession.Read(out aErrorMessage))
                 {
+                    SESS.ourActiveSession = null;
                     if (aErrorMessage != null)
                     {
                         theErrorMessage = aErrorMessage.Message;
@@ -285,8 +291,10 @@ namespace Beltevan.SDK.Core.Platform
                     SESS aSession = new SESS();
                     aSession.ID_RGD = aSessionId;
                     ErrorMessage aErrorMessage;
+                    SESS.ourActiveSession = aSession;
                     if (!aSession.Read(out aErrorMessage))
                     {
+                        SESS.ourActiveSession = null;
                         if (aErrorMessage != null)
                         {
                             theErrorMessage = aErrorMessage.Message;
@@ -355,8 +363,10 @@ namespace Beltevan.SDK.Core.Platform
 
                 SESS aSession = new SESS();
                 aSession.ID_RGD = aSessionId;
+                SESS.ourActiveSession = aSession;
                 if (!aSession.Read(out aErrorMessage))
                 {
+                    SESS.ourActiveSession = null;
                     if (aErrorMessage != null)
                     {
                         theErrorMessage = aErrorMessage.Message;

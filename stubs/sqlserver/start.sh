@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Stand-in for SQL Server (not the real server): starts PostgreSQL (Debian package `postgresql`) with the
-# role and database of appsettings.json, then the TDS listener in the background, and waits until it
-# accepts connections. Run as root: bash stubs/sqlserver/start.sh
+# role and database of appsettings.json, then the TDS listener in the background, waits until it
+# accepts connections, and loads 005's schema and seed through it (load-schema.csx). Run as root: bash stubs/sqlserver/start.sh
 set -euo pipefail
 cd "$(dirname "$0")"
 setting() { sed -n "s/^ *\"$1\": *\"\{0,1\}\([^\",]*\).*/\1/p" appsettings.json; }
@@ -24,4 +24,6 @@ if ! listening; then
   for _ in $(seq 60); do listening && break; sleep 1; done
 fi
 listening || { cat /tmp/sqlserver-standin.log; exit 1; }
+# 005's schema and the first site's seed, through the listener (tables and rows already there are kept)
+STANDIN_SQL="Server=127.0.0.1,$PORT;Database=$DB;User Id=$(setting Login);Password=$(setting Password);Encrypt=false" csharp -r:System.Data load-schema.csx
 echo "SQL Server stand-in on 127.0.0.1,$PORT (PostgreSQL database $DB)"

@@ -330,6 +330,10 @@ namespace Beltevan.SRV.Core
                         {
                             case SESS.LoginResultTypes.Authenticated:
                                 {
+                                    if (!aBoundApplication.ManageMenus(out theErrorMessage))
+                                    {
+                                        return false;
+                                    }
                                     ourAppDomains.Add(aEndpointConfiguration.HostHeader.ToLower(), aAppDomain);
                                 }
                                 break;

@@ -1176,7 +1176,15 @@ namespace Beltevan.SDK.Core.Platform.Data
 			XmlDocument aMenu = null;
 			string aErrorMessage = null;
 
-			if (!ProvisioningClient.GetMenu(SESS.ActiveSession.ID_RGD, theMenuType, out aMenu, out aErrorMessage))
+			// Not provisioned (the local site start): the menu that ships with the platform.
+			if (ProvisioningClient.Current == null)
+			{
+				if (!MenuSource.GetMenu(theMenuType, out aMenu, out theErrorMessage))
+				{
+					return false;
+				}
+			}
+			else if (!ProvisioningClient.GetMenu(SESS.ActiveSession.ID_RGD, theMenuType, out aMenu, out aErrorMessage))
 			{
 				theErrorMessage = new ErrorMessage(aErrorMessage);
 				return false;

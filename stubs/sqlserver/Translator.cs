@@ -45,7 +45,7 @@ namespace SqlServerStandIn
             {
                 if (theNode is FunctionCall || theNode is ConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
-                    || theNode is UpdateSpecification || theNode is ParameterlessCall || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
+                    || theNode is UpdateSpecification || theNode is ParameterlessCall || theNode is SelectScalarExpression || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
                 {
                     if (!ourOwner.ourSpecials.TryGetValue(theNode.FirstTokenIndex, out var aList))
                         ourOwner.ourSpecials[theNode.FirstTokenIndex] = aList = new List<TSqlFragment>();
@@ -136,6 +136,9 @@ namespace SqlServerStandIn
                 case IIfCall anIif:
                     return "CASE WHEN " + Emit(anIif.Predicate) + " THEN " + Emit(anIif.ThenExpression) + " ELSE " + Emit(anIif.ElseExpression) + " END";
                 case FunctionCall aCall: return Function(aCall);
+                case SelectScalarExpression aColumn when aColumn.ColumnName != null && aColumn.ColumnName.LastTokenIndex < aColumn.Expression.FirstTokenIndex:
+                    // SELECT name = x: x AS name
+                    return Emit(aColumn.Expression) + " AS " + Quote(aColumn.ColumnName.Value);
                 case QuerySpecification aQuery when aQuery.TopRowFilter != null:
                     return EmitRange(aQuery.FirstTokenIndex, aQuery.TopRowFilter.FirstTokenIndex - 1, aQuery)
                         + EmitRange(aQuery.TopRowFilter.LastTokenIndex + 1, aQuery.LastTokenIndex, aQuery)

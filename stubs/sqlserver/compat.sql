@@ -64,6 +64,9 @@ CREATE OR REPLACE VIEW sys.dm_exec_sessions AS
   SELECT pid AS session_id, usename::text AS login_name, application_name::text AS program_name FROM pg_stat_activity WHERE backend_type = 'client backend';
 CREATE OR REPLACE VIEW sys.dm_exec_connections AS
   SELECT pid AS session_id, 'FALSE'::text AS encrypt_option, 'TCP'::text AS net_transport, client_addr::text AS client_net_address FROM pg_stat_activity WHERE backend_type = 'client backend';
+CREATE OR REPLACE VIEW sys.sysprocesses AS
+  SELECT pid AS spid, coalesce(client_hostname, host(client_addr), 'localhost')::text AS hostname, host(client_addr)::text AS net_address,
+    application_name::text AS program_name, usename::text AS loginame, backend_start AS login_time FROM pg_stat_activity WHERE backend_type = 'client backend';
 
 -- uniqueidentifier LIKE 'text' compares its text form
 CREATE OR REPLACE FUNCTION tsql_uuid_ilike(uuid, text) RETURNS boolean AS 'SELECT $1::text ILIKE $2' LANGUAGE sql IMMUTABLE;

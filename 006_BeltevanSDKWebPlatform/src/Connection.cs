@@ -43,6 +43,8 @@ namespace Beltevan.SDK.Web.Platform
                 }
                 theAppDomainSetup.DisallowBindingRedirects = false;
                 theAppDomainSetup.DisallowCodeDownload = true;
+                // The connection's clients read the host's settings (MessageEncoding among them).
+                theAppDomainSetup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
                 ourAppDomain = AppDomain.CreateDomain(ourConnectionId, null, theAppDomainSetup);
 
                 // The bound application is created in the new domain and used through a proxy.

@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 
 using Beltevan.SDK.Core.Platform;
 
@@ -26,6 +27,42 @@ namespace Beltevan.SRV.Core
 			public Type ServerContract { get; set; }
 		}
 		
+		/// <summary>
+		/// Replies to a FaultException a server throws with its own text, as .NET's dispatcher does (Mono's gives
+		/// the text of a declared fault contract only, else "internal error"); other failures keep the default.
+		/// </summary>
+		public class FaultTextBehavior : IServiceBehavior, IErrorHandler
+		{
+			public void AddBindingParameters( ServiceDescription theDescription, ServiceHostBase theHost, System.Collections.ObjectModel.Collection< ServiceEndpoint > theEndpoints, BindingParameterCollection theParameters )
+			{
+			}
+
+			public void ApplyDispatchBehavior( ServiceDescription theDescription, ServiceHostBase theHost )
+			{
+				foreach ( ChannelDispatcher aDispatcher in theHost.ChannelDispatchers )
+				{
+					aDispatcher.ErrorHandlers.Add( this );
+				}
+			}
+
+			public void Validate( ServiceDescription theDescription, ServiceHostBase theHost )
+			{
+			}
+
+			public bool HandleError( Exception theError )
+			{
+				return false;
+			}
+
+			public void ProvideFault( Exception theError, MessageVersion theVersion, ref Message theFault )
+			{
+				if ( theError is FaultException )
+				{
+					theFault = Message.CreateMessage( theVersion, MessageFault.CreateFault( new FaultCode( "Receiver" ), theError.Message ), null );
+				}
+			}
+		}
+
 		//*List of all current service hosts
 		public static List< ServiceHost > ourServiceHosts = new List< ServiceHost >();
 
@@ -152,6 +189,9 @@ namespace Beltevan.SRV.Core
 						aServiceMetadataBehavior.HttpsGetEnabled = false;
 						
 						aServiceHost.Description.Behaviors.Add(aServiceMetadataBehavior);
+
+						//Faults thrown by a server reach the client with their text
+						aServiceHost.Description.Behaviors.Add(new FaultTextBehavior());
 						
 						//Error detail
 						aServiceHost.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = false;

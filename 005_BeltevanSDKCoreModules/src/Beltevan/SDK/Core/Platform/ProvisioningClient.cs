@@ -469,6 +469,11 @@ namespace Beltevan.SDK.Core.Platform
                     default:
                         throw new Exception("Methodo di autenticazione non supportato!");
                 }
+                // No connection data comes with a refused authentication: the caller reports the result.
+                if (theAuthenticationResultType != SESS.AuthenticationResultTypes.Authenticated)
+                {
+                    return true;
+                }
                 if (aEncConnectionString.ToLower().Contains("server"))
                 {
                     theConnectionString = aEncConnectionString;

@@ -31,7 +31,7 @@ namespace Beltevan.SDK.Core.Platform
 
         private static void Ping()
         {
-            switch (((IServiceChannel)ourProvisioningServer).State)
+            switch (((ICommunicationObject)ourProvisioningServer).State)
             {
                 case CommunicationState.Created:
                 case CommunicationState.Opened:
@@ -114,8 +114,10 @@ namespace Beltevan.SDK.Core.Platform
                     SESS aSession = new SESS();
                     aSession.ID_RGD = aSessionId;
                     ErrorMessage aErrorMessage;
+                    SESS.ourActiveSession = aSession;
                     if (!aSession.Read(out aErrorMessage))
                     {
+                        SESS.ourActiveSession = null;
                         if (aErrorMessage != null)
                         {
                             theErrorMessage = aErrorMessage.Message;
@@ -175,8 +177,10 @@ namespace Beltevan.SDK.Core.Platform
                     SESS aSession = new SESS();
                     aSession.ID_RGD = aSessionId;
                     ErrorMessage aErrorMessage;
+                    SESS.ourActiveSession = aSession;
                     if (!aSession.Read(out aErrorMessage))
                     {
+                        SESS.ourActiveSession = null;
                         if (aErrorMessage != null)
                         {
                             theErrorMessage = aErrorMessage.Message;
@@ -234,8 +238,10 @@ namespace Beltevan.SDK.Core.Platform
 
                 SESS aSession = new SESS();
                 aSession.ID_RGD = aSessionId;
+                SESS.ourActiveSession = aSession;
                 if (!aSession.Read(out aErrorMessage))
                 {
+                    SESS.ourActiveSession = null;
                     if (aErrorMessage != null)
                     {
                         theErrorMessage = aErrorMessage.Message;
@@ -285,8 +291,10 @@ namespace Beltevan.SDK.Core.Platform
                     SESS aSession = new SESS();
                     aSession.ID_RGD = aSessionId;
                     ErrorMessage aErrorMessage;
+                    SESS.ourActiveSession = aSession;
                     if (!aSession.Read(out aErrorMessage))
                     {
+                        SESS.ourActiveSession = null;
                         if (aErrorMessage != null)
                         {
                             theErrorMessage = aErrorMessage.Message;
@@ -355,8 +363,10 @@ namespace Beltevan.SDK.Core.Platform
 
                 SESS aSession = new SESS();
                 aSession.ID_RGD = aSessionId;
+                SESS.ourActiveSession = aSession;
                 if (!aSession.Read(out aErrorMessage))
                 {
+                    SESS.ourActiveSession = null;
                     if (aErrorMessage != null)
                     {
                         theErrorMessage = aErrorMessage.Message;
@@ -458,6 +468,11 @@ namespace Beltevan.SDK.Core.Platform
                         break;
                     default:
                         throw new Exception("Methodo di autenticazione non supportato!");
+                }
+                // No connection data comes with a refused authentication: the caller reports the result.
+                if (theAuthenticationResultType != SESS.AuthenticationResultTypes.Authenticated)
+                {
+                    return true;
                 }
                 if (aEncConnectionString.ToLower().Contains("server"))
                 {

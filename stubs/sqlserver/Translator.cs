@@ -43,7 +43,7 @@ namespace SqlServerStandIn
             public Collector(Translator theOwner) { ourOwner = theOwner; }
             public override void Visit(TSqlFragment theNode)
             {
-                if (theNode is FunctionCall || theNode is ConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
+                if (theNode is FunctionCall || theNode is ConvertCall || theNode is TryConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
                     || theNode is UpdateSpecification || theNode is ParameterlessCall || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
                 {
@@ -101,6 +101,9 @@ namespace SqlServerStandIn
                     if (aNext < ourTokens.Count && ourTokens[aNext].TokenType == TSqlTokenType.LeftParenthesis && aToken.TokenType == TSqlTokenType.Identifier)
                         return ourFunctionNames.TryGetValue(aName, out var aFunction) ? aFunction : aName.ToLowerInvariant();
                     if (aName.StartsWith("@@")) return "$" + ourParameter(aName);
+                    // OVER (PARTITION BY ...): PARTITION is no reserved word in T-SQL, so it comes as an identifier
+                    if (aNext < ourTokens.Count && ourTokens[aNext].TokenType == TSqlTokenType.By && aToken.TokenType == TSqlTokenType.Identifier
+                        && aName.Equals("PARTITION", StringComparison.OrdinalIgnoreCase)) return "PARTITION";
                     return Quote(aName);
                 }
                 default:
@@ -126,6 +129,9 @@ namespace SqlServerStandIn
                 case NamedTableReference aTable:
                     return Name(aTable.SchemaObject) + (aTable.Alias == null ? "" : " AS " + Quote(aTable.Alias.Value)) + " ";
                 case ConvertCall aConvert: return Convert(aConvert);
+                case TryConvertCall aTry when PgType(aTry.DataType) == "uuid":
+                    // TRY_CONVERT(uniqueidentifier, x): NULL where x is no GUID
+                    return "tsql_try_uuid(CAST(" + Emit(aTry.Parameter) + " AS text))";
                 case StatementWithCtesAndXmlNamespaces aStatement:
                 {
                     // OPTION (...) query hints: PostgreSQL has none

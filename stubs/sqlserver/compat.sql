@@ -26,6 +26,15 @@ UPDATE pg_cast SET castcontext = 'a' WHERE castsource = 'integer'::regtype AND c
 CREATE OR REPLACE FUNCTION len(text) RETURNS integer AS 'SELECT length(rtrim($1))' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION charindex(text, text, integer DEFAULT 1) RETURNS integer
   AS 'SELECT CASE WHEN strpos(substr($2, greatest($3, 1)), $1) = 0 THEN 0 ELSE strpos(substr($2, greatest($3, 1)), $1) + greatest($3, 1) - 1 END' LANGUAGE sql IMMUTABLE;
+-- FORMAT(number, '#,##0[.00]', culture): .NET-style groups and decimals; it/de/es/pt/nl swap the separators
+CREATE OR REPLACE FUNCTION format(numeric, text, text DEFAULT 'en-us') RETURNS text AS $$
+  SELECT CASE WHEN lower(left($3, 2)) IN ('it', 'de', 'es', 'pt', 'nl') THEN translate(s, ',.', '.,') ELSE s END
+  FROM (SELECT to_char($1, 'FM' || CASE WHEN position(',' IN $2) > 0 THEN '999,999,999,999,990' ELSE '9999999999999990' END
+    || CASE WHEN position('.' IN $2) > 0 THEN '.' || repeat('0', length(substr($2, position('.' IN $2) + 1))) ELSE '' END) AS s) AS f
+$$ LANGUAGE sql IMMUTABLE;
+-- TRY_CONVERT(uniqueidentifier, text): NULL where the text is no GUID
+CREATE OR REPLACE FUNCTION tsql_try_uuid(text) RETURNS uuid
+  AS $$SELECT CASE WHEN $1 ~* '^\s*\{?[0-9a-f]{8}-?[0-9a-f]{4}-?[0-9a-f]{4}-?[0-9a-f]{4}-?[0-9a-f]{12}\}?\s*$' THEN trim($1)::uuid END$$ LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION tsql_square(double precision) RETURNS double precision AS 'SELECT $1 * $1' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION space(integer) RETURNS text AS 'SELECT repeat('' '', $1)' LANGUAGE sql IMMUTABLE;
 CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer AS 'SELECT to_regclass($1)::oid::integer' LANGUAGE sql STABLE;

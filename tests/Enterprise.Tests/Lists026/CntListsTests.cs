@@ -1,0 +1,113 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.Data;
+using System.Reflection;
+using Beltevan.SDK.Web.Platform.UI.Definitions;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Beltevan.WEB.CRM.Controllers;
+using Xunit;
+using static Enterprise.Tests.Lists026.WebSite;
+
+namespace Enterprise.Tests.Lists026
+{
+    /// <summary>The CNT/ACQ/GES data lists of the incoming invoice screens, their look-ups and the purchasing home, as the
+    /// 008 controllers ask them of the portal (TELNEREXGetDatalistPage), on the stand-in with a few seeded rows.</summary>
+    [Collection("Database")]
+    public class CntListsTests
+    {
+        private readonly string F = Id(), NC = Id(), FO = Id(), CO = Id(), R1 = Id(), RN = Id(), T = Id(), G = Id(), M = Id(), N1 = Id(), N2 = Id(),
+            V = Id(), OD = Id(), RR = Id(), OP = Id(), E = Id(), U = Id(), FI = Id(), P = Id();
+
+        private static string Id() => Guid.NewGuid().ToString();
+
+        public CntListsTests()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            Exec("INSERT INTO MDL_SEG_CONT (ID_______RGD, TIPO_____TXC, AZNDNOME_DNM) VALUES (@CO, 'A', 'Carta Srl');" +
+                "INSERT INTO MDL_CNT_FORN (ID_______RGD, IDCONTAT_UID, FORNCDIN_ING, ATTIVO___SNG) VALUES (@FO, @CO, 7, 1);" +
+                "INSERT INTO MDL_CNT_FPAS (ID_______RGD, FORNID___UID, NUMERO___TXG, DATA_____DTC, TIPODOCM_TXC, IMPTOTAL_IMP, DOCFILID_FLG) VALUES (@F, @FO, 'FP-1', '2024-03-01', 'TD01', 122, @P);" +
+                "INSERT INTO MDL_CNT_FPAS (ID_______RGD, FORNID___UID, NUMERO___TXG, DATA_____DTC, TIPODOCM_TXC) VALUES (@NC, @FO, 'NC-1', '2024-04-01', 'TD04');" +
+                "INSERT INTO SYS_DMS_FILE (ID_______RGD, NOME_____TXG, DIMENS___ING, DATA_____DTC) VALUES (@FI, 'fattura.pdf', 2048, '2024-03-02');" +
+                "INSERT INTO SYS_DMS_FPTR (ID_______RGD, IDFILE___UID, IDENTITY_UID, CMPONOME_TXC) VALUES (@P, @FI, @F, 'DOCFILID_FLG');" +
+                "INSERT INTO MDL_CNT_FPRG (ID_______RGD, FPASID___UID, NUMERO___ING, ARTDESCR_TXG, IMPONTOT_IMP, RIFORDIN_TXG, DATAINRF_DTC, DATAFNRF_DTC) VALUES (@R1, @F, 1, 'Carta A4', 100, 'ODA-7', '2024-01-01', '2024-01-31');" +
+                "INSERT INTO MDL_CNT_FPRG (ID_______RGD, FPASID___UID, NUMERO___ING, ARTDESCR_TXG) VALUES (@RN, @NC, 1, 'Reso carta');" +
+                "INSERT INTO MDL_CNT_FPST (ID_______RGD, IDFPRG___UID, IDFPRGRF_UID, IMPONIB__IMP) VALUES (NEWID(), @R1, @RN, 10);" +
+                "INSERT INTO MDL_CNT_FPRT (ID_______RGD, FPASID___UID, DATA_____DTC, IMPORTO__IMP, IMDAPAGA_IMP) VALUES (@T, @F, '2024-04-01', 122, 22);" +
+                "INSERT INTO MDL_CNT_INCA (ID_______RGD, IDRATAFP_UID, IMPORTO__IMP) VALUES (NEWID(), @T, 100);" +
+                "INSERT INTO MDL_CNT_FPDR (ID_______RGD, IDFPAS___UID, IVA______ALI, IMPONIB__IMP, IMPOSTA__IMP) VALUES (NEWID(), @F, 22, 100, 22);" +
+                "INSERT INTO MDL_CNT_CVOC (ID_______RGD, CODICE___TXC, NOME_____TXG, ATTIVO___SNG) VALUES (@V, 'V1', 'Cancelleria', 1);" +
+                "INSERT INTO MDL_GES_CNCO (ID_______RGD, CODICE___TXC, NOME_____TXG, ATTIVO___SNG) VALUES (@N1, 'CC-1', 'Ufficio', 1), (@N2, 'CC-2', 'Magazzino', 1);" +
+                "INSERT INTO MDL_CNT_FPIM (ID_______RGD, FPRGID___UID, CVOCID___UID, IMPONIBI_IMP) VALUES (@M, @R1, @V, 100);" +
+                "INSERT INTO MDL_CNT_FPIC (ID_______RGD, IDFPIM___UID, IDCNCO___UID, IMPORTO__IMP) VALUES (NEWID(), @M, @N1, 100);" +
+                "INSERT INTO MDL_ACQ_ORDN (ID_______RGD, IDFORN___UID, NUMINPDA_TXC, DATAEMIS_DTC) VALUES (@OD, @FO, 'ODA-7', '2023-12-01');" +
+                "INSERT INTO MDL_ACQ_ORRG (ID_______RGD, IDORDN___UID, CODICE___TXC, DESCRIZ__TXX) VALUES (@RR, @OD, 'A4', 'Risme');" +
+                "INSERT INTO MDL_ACQ_OPAG (ID_______RGD, IDORDN___UID, SALDESCR_TXG, IMPORTO__IMP) VALUES (@OP, @OD, 'Saldo', 100);" +
+                "INSERT INTO MDL_CNT_FPIO (ID_______RGD, IDFPRG___UID, IDORRGAC_UID, IMPORTO__IMP) VALUES (NEWID(), @R1, @RR, 50);" +
+                "INSERT INTO MDL_CNT_FPPG (ID_______RGD, IDFPAS___UID, IDORDN___UID, IDOPAG___UID, IMPORTO__IMP) VALUES (@G, @F, @OD, @OP, 100);" +
+                "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG) VALUES (@U, 'rossi', 'Mario Rossi');" +
+                "INSERT INTO SYS_WKF_SREC (ID_______RGD, IDRECO___UID, OWNER____OWN, IDUSEINC_UID, REGDATA__DTR) VALUES (NEWID(), @G, @U, @U, '2024-04-02');" +
+                "INSERT INTO MDL_GES_EPER (ID_______RGD, NOME_____TXG) VALUES (@E, '2024');" +
+                "INSERT INTO MDL_CNT_FPCC (ID_______RGD, IDRECO___UID, IDEPER___UID, IDCNCO___UID, IDCVOC___UID, IMPORTO__IMP) VALUES (NEWID(), @G, @E, @N1, @V, 100)",
+                "@F", F, "@NC", NC, "@FO", FO, "@CO", CO, "@R1", R1, "@RN", RN, "@T", T, "@G", G, "@M", M, "@N1", N1, "@N2", N2, "@V", V,
+                "@OD", OD, "@RR", RR, "@OP", OP, "@E", E, "@U", U, "@FI", FI, "@P", P);
+        }
+
+        [Fact]
+        public void FatturaPassiva_ListeDellaSchedaEDelleSueRighe()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aLine = Assert.Single(aSite.Page<CNT_FPASController>("datalist_fprg", F));
+                Assert.Equal(R1, aLine[0].ToString());
+                Assert.Equal("Carta A4<br/>Periodo da 01/01/2024 a 31/01/2024<br/>Rif. Ordine: ODA-7", aLine[3]);
+                var anInstalment = Assert.Single(aSite.Page<CNT_FPASController>("datalist_fprt", F));
+                Assert.Equal(new object[] { T, "01/04/2024", "", "122,00", "22,00" }, anInstalment.Take(5).Select(c => c.ToString()));
+                Assert.Equal("22,00", Assert.Single(aSite.Page<CNT_FPASController>("datalist_fpdr", F))[1]);
+                Assert.Equal("fattura.pdf", Assert.Single(aSite.Page<CNT_FPASController>("datalist_fptr", F))[2]);
+                var aPayment = Assert.Single(aSite.Page<CNT_FPASController>("datalist_fppg", F));
+                Assert.Equal("Saldo<br/><span>Lavorato da: <strong>Mario Rossi</strong><br/><span>Assegnato a: <strong>Mario Rossi</strong>", aPayment[6]);
+
+                Assert.Equal("Cancelleria", Assert.Single(aSite.Page<CNT_FPRGController>("datalist_fpim", R1))[2]);
+                Assert.Equal("ODA-7", Assert.Single(aSite.Page<CNT_FPRGController>("datalist_fpio", R1))[1]);
+                Assert.Equal("NC-1", Assert.Single(aSite.Page<CNT_FPRGController>("datalist_fpst", R1))[1]);
+                Assert.Equal("FP-1", Assert.Single(aSite.Page<CNT_FPRGController>("datalist_fpst", RN))[1]);
+                Assert.Equal("CC-1", Assert.Single(aSite.Page<CNT_FPIMController>("datalist_fpic", M))[1]);
+                Assert.Equal("100,00", Assert.Single(aSite.Page<CNT_FPPGController>("datalist_fpcc", G))[6]);
+                Assert.Equal("100,00", Assert.Single(aSite.Page<CNT_FPRTController>("datalist_inca", T))[2]);
+            }
+        }
+
+        [Fact]
+        public void FatturaPassiva_RicercheDeiCampiCollegati()
+        {
+            using (var aSite = new WebSite())
+            {
+                string[] Ids(System.Collections.Generic.List<System.Collections.Generic.List<object>> thePage) => thePage.Select(r => r[0].ToString()).ToArray();
+                Assert.Equal(new[] { NC, F }, Ids(aSite.Page<CNT_FPPGController>(null, theLinkField: "IDFPAS___UID", theOwnerId: OD)));
+                Assert.Equal(new[] { OD }, Ids(aSite.Page<CNT_FPPGController>(null, theLinkField: "IDORDN___UID", theOwnerId: OD)));
+                Assert.Empty(aSite.Page<CNT_FPPGController>(null, theLinkField: "IDORDN___UID"));
+                var aPaymentLink = (LinkFieldDefinition)typeof(CNT_FPPGController).GetMethod("TELNEREXOnRetrieveLinkFieldDefinition", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(aSite.Controller<CNT_FPPGController>(new NameValueCollection()), new object[] { "IDOPAG___UID", null, null, null });
+                var aPayments = EnginePage(aPaymentLink.TELNEREXDatalistDefinition, new SortedList { ["@IDORDN___UID"] = OD });
+                Assert.Equal(OP, Assert.Single(aPayments.Rows.Cast<DataRow>()).ItemArray[0].ToString());
+                Assert.Empty(EnginePage(aPaymentLink.TELNEREXDatalistDefinition, new SortedList { ["@IDORDN___UID"] = "" }).Rows);
+                var myCentres = Ids(aSite.Page<CNT_FPICController>(null, theLinkField: "IDCNCO___UID", theOwnerId: M));
+                Assert.Contains(N2, myCentres);
+                Assert.DoesNotContain(N1, myCentres);
+                Assert.Empty(aSite.Page<CNT_FPICController>(null, theLinkField: "IDCNCO___UID"));
+                Assert.Equal(new[] { RR }, Ids(aSite.Page<CNT_FPIOController>(null, theLinkField: "IDORRGAC_UID", theOwnerId: R1)));
+                Assert.Contains(R1, Ids(aSite.Page<CNT_FPSTController>(null, theLinkField: "IDFPRG___UID")));
+                Assert.DoesNotContain(RN, Ids(aSite.Page<CNT_FPSTController>(null, theLinkField: "IDFPRG___UID")));
+                Assert.Contains(RN, Ids(aSite.Page<CNT_FPSTController>(null, theLinkField: "IDFPRGRF_UID")));
+                Assert.Contains(E, Ids(aSite.Page<CNT_FPCCController>(null, theLinkField: "IDEPER___UID")));
+                Assert.Contains(N1, Ids(aSite.Page<CNT_FPCCController>(null, theLinkField: "IDCNCO___UID")));
+                Assert.Contains(V, Ids(aSite.Page<CNT_FPIMController>(null, theLinkField: "CVOCID___UID")));
+                var aSupplier = aSite.Page<CNT_FPASController>(null, theLinkField: "FORNID___UID").Single(r => r[0].ToString() == FO);
+                Assert.Equal("Carta Srl", aSupplier[1]);
+            }
+        }
+    }
+}

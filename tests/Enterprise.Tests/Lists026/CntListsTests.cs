@@ -109,5 +109,81 @@ namespace Enterprise.Tests.Lists026
                 Assert.Equal("Carta Srl", aSupplier[1]);
             }
         }
+
+        [Fact]
+        public void Fornitore_ContrattiEAllegati()
+        {
+            using (var aSite = new WebSite())
+            {
+                string aContract = Id(), aFile = Id(), aPointer = Id();
+                Exec("INSERT INTO MDL_ACQ_CNTR (ID_______RGD, IDFORN___UID, NOME_____TXG, DATAINIZ_DTC, IMPORTO__IMP) VALUES (@C, @FO, 'Fornitura carta', '2024-01-01', 1000);" +
+                    "INSERT INTO SYS_DMS_FILE (ID_______RGD, NOME_____TXG, DIMENS___ING) VALUES (@FI, 'Listino.PDF', 3145728);" +
+                    "INSERT INTO SYS_DMS_FPTR (ID_______RGD, IDFILE___UID, IDENTITY_UID) VALUES (@P, @FI, @FO)", "@C", aContract, "@FO", FO, "@FI", aFile, "@P", aPointer);
+                var aRow = Assert.Single(aSite.Page<CNT_FORNController>("cnt_forn_datalist1", FO));
+                Assert.Equal(new object[] { aContract, "", "Fornitura carta", "", "01/01/2024", "", "1.000,00" }, aRow.Take(7).Select(c => c.ToString()));
+                aRow = Assert.Single(aSite.Page<CNT_FORNController>("datalist_fptr_alfo", FO));
+                Assert.Equal(new object[] { aPointer, "Listino.PDF", "3 MB" }, new[] { aRow[0].ToString(), aRow[2], aRow[3] });
+                Assert.StartsWith("<i class=\"telnerex-icon telnerex-icon-", aRow[1].ToString());
+            }
+        }
+
+        [Fact]
+        public void AreaClientiFornitori_FattureAttivePassiveEAttivita()
+        {
+            using (var aSite = new WebSite())
+            {
+                string aCustomer = Id(), aSupplier = Id(), anInvoice = Id(), anOther = Id(), aDebit = Id(), aPassive = Id(), anActivity = Id(), aPointer = Id(), aFile = Id();
+                Exec("INSERT INTO MDL_CNT_CUST (ID_______RGD, IDCONTAT_UID) VALUES (@CU, @AZ);" +
+                    "INSERT INTO MDL_CNT_FORN (ID_______RGD, IDCONTAT_UID) VALUES (@SU, @AZ);" +
+                    "INSERT INTO SYS_DMS_FILE (ID_______RGD, NOME_____TXG) VALUES (@FI, 'FA-5.pdf');" +
+                    "INSERT INTO SYS_DMS_FPTR (ID_______RGD, IDFILE___UID, IDENTITY_UID) VALUES (@P, @FI, @A);" +
+                    "INSERT INTO MDL_CNT_FATT (ID_______RGD, CLIENTID_UID, TIPODOCM_TXC, NUMERO___ING, DATA_____DTC, IMPTOTAL_IMP, DOCFILID_FLG) VALUES " +
+                    "(@A, @CU, 'TD01', 5, '2024-05-01', 100, @P), (@B, @CU, 'TD01', 4, '2024-04-01', 50, NULL), (@D, @CU, 'TD05', 6, '2024-05-02', 10, NULL);" +
+                    "INSERT INTO MDL_CNT_FART (ID_______RGD, FATTIVID_UID, DATA_____DTC, IMPORTO__IMP) VALUES (@R, @A, DATEADD(day, 10, GETDATE()), 100), (NEWID(), @B, DATEADD(day, 10, GETDATE()), 50);" +
+                    "INSERT INTO MDL_CNT_INCA (ID_______RGD, IDRATAFA_UID, IMPORTO__IMP) VALUES (NEWID(), @R, 40);" +
+                    "INSERT INTO MDL_CNT_INCA (ID_______RGD, IDRATAFA_UID, IMPORTO__IMP) SELECT NEWID(), ID_______RGD, 50 FROM MDL_CNT_FART WHERE FATTIVID_UID = @B;" +
+                    "INSERT INTO MDL_CNT_FPAS (ID_______RGD, FORNID___UID, TIPODOCM_TXC, NUMERO___TXG, DATA_____DTC) VALUES (@PA, @SU, 'TD01', 'F-9', '2024-02-01');" +
+                    "INSERT INTO MDL_CNT_FPRT (ID_______RGD, FPASID___UID, DATA_____DTC, IMPORTO__IMP, IMDAPAGA_IMP) VALUES (NEWID(), @PA, '2024-03-01', 10, 10);" +
+                    "INSERT INTO MDL_CNT_ATEC (ID_______RGD, DIVISION_TXC, GRUPPO___TXC, TITOLO___TXG) VALUES (@AT, '62', '01', 'Produzione di software');" +
+                    "INSERT INTO MDL_CNT_FOAT (ID_______RGD, IDFORN___UID, IDATEC___UID) VALUES (NEWID(), @SU, @AT)",
+                    "@CU", aCustomer, "@SU", aSupplier, "@AZ", aSite.CompanyId, "@A", anInvoice, "@B", anOther, "@D", aDebit, "@R", Id(), "@PA", aPassive,
+                    "@AT", anActivity, "@P", aPointer, "@FI", aFile);
+                var myInvoices = aSite.Page<CNTController>("FATTT_datalist");
+                Assert.Equal(new[] { anInvoice, anOther }, myInvoices.Select(r => r[0].ToString()));
+                Assert.Equal(new object[] { "5", "01/05/2024", "Fattura", "", "", "100,00" }, myInvoices[0].Skip(1).Take(6));
+                Assert.Contains("FA-5.pdf</a>", myInvoices[0][8].ToString());
+                Assert.Equal(new[] { anInvoice }, aSite.Page<CNTController>("FATTS_datalist").Select(r => r[0].ToString()));
+                Assert.Equal(new[] { aPassive }, aSite.Page<CNTController>("FPAST_datalist").Select(r => r[0].ToString()));
+                Assert.Equal(new[] { aPassive }, aSite.Page<CNTController>("FPASS_datalist").Select(r => r[0].ToString()));
+                Assert.Equal(new object[] { "62.01", "Produzione di software" }, Assert.Single(aSite.Page<CNTController>("FOATA_datalist")).Skip(1).Take(2));
+                Assert.Empty(aSite.Page<CNTController>("FODOA_datalist"));
+                Assert.Empty(aSite.Page<CNTController>("FORQA_datalist"));
+            }
+        }
+
+        [Fact]
+        public void HomeAcquisti_ProcedimentiESuoiDocumenti()
+        {
+            using (var aSite = new WebSite())
+            {
+                string aProcedure = Id(), aThread = Id(), aRequest = Id(), aStatus = Id();
+                Exec("INSERT INTO SYS_WKF_PRCD (ID_______RGD, NUMERO___ING, OGGETTO__TXG) VALUES (@PR, 3, 'Acquisto carta');" +
+                    "INSERT INTO SYS_SEC_RECO (ID_______RGD, OWNER____OWN, SCHDNOME_TXG) VALUES (@PR, @ME, 'SYS_WKF_PRCD');" +
+                    "INSERT INTO SYS_WKF_STTO (ID_______RGD, CODICE___TXC, NOME_____TXG) VALUES (@ST, 'RINVI', 'Rinviata');" +
+                    "INSERT INTO MDL_ACQ_RDAC (ID_______RGD, NUMINPDA_TXC) VALUES (@RD, 'RDA-3');" +
+                    "INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDNOME_TXG, SCHDMODN_TXG, IDSTTOUL_UID, REGDATA__DTR) VALUES (@RD, 'MDL_ACQ_RDAC', 'MSTMDL-PRJ-ERP-ACQ-RDAC', @ST, '2024-04-01');" +
+                    "INSERT INTO SYS_WKF_SREC (ID_______RGD, IDRECO___UID, IDSTTO___UID, OWNER____OWN, REGDATA__DTR) VALUES (@SR, @RD, @ST, @U, '2024-04-02 10:30');" +
+                    "INSERT INTO SYS_WKF_THRD (ID_______RGD, IDSRECUL_UID, NOME_____TXG) VALUES (@TH, @SR, 'Carta');" +
+                    "INSERT INTO SYS_WKF_PRMT (ID_______RGD, IDPRCD___UID, IDTHRD___UID) VALUES (NEWID(), @PR, @TH)",
+                    "@PR", aProcedure, "@ME", aSite.UserId, "@ST", aStatus, "@RD", aRequest, "@SR", Id(), "@U", U, "@TH", aThread);
+                string[] myTypes = { "chkRdA", "chkOdA", "chkFat", "chkPag" };
+                Assert.Contains(aProcedure, aSite.Page<WKFController>("datalist1", theChecks: myTypes.Concat(new[] { "chkInteresse" }).ToArray()).Select(r => r[0].ToString()));
+                Assert.DoesNotContain(aProcedure, aSite.Page<WKFController>("datalist1", theChecks: new[] { "chkOdA", "chkFat" }).Select(r => r[0].ToString()));
+                var aDocument = Assert.Single(aSite.Page<WKFController>("datalist2", aProcedure));
+                Assert.Equal(aRequest, aDocument[0].ToString());
+                Assert.EndsWith("<br/>RDA-3", aDocument[1].ToString());
+                Assert.EndsWith("<strong class=\"float-left\">Rinviata</strong><br/><span class=\"mt-1\">Mario Rossi 02/04/2024 10:30</span>", aDocument[3].ToString());
+            }
+        }
     }
 }

@@ -158,6 +158,21 @@ namespace Enterprise.Tests.Lists026
                 Assert.Equal(new object[] { "62.01", "Produzione di software" }, Assert.Single(aSite.Page<CNTController>("FOATA_datalist")).Skip(1).Take(2));
                 Assert.Empty(aSite.Page<CNTController>("FODOA_datalist"));
                 Assert.Empty(aSite.Page<CNTController>("FORQA_datalist"));
+                // With document profiles the two lists are SQL built in 008: one profile asking for one document type, one question.
+                string aProfile = Id(), aType = Id(), aQuestion = Id();
+                Exec("INSERT INTO MDL_CNT_TPDO (ID_______RGD, NOME_____TXG) VALUES (@TD, 'DURC');" +
+                    "INSERT INTO MDL_CNT_PRTP (ID_______RGD, IDPRDO___UID, IDTPDO___UID, OBBLIGAT_SNG) VALUES (NEWID(), @PD, @TD, 1);" +
+                    "INSERT INTO MDL_CNT_FODO (ID_______RGD, IDFORN___UID, IDTPDO___UID, DATADOC__DTC) VALUES (NEWID(), @SU, @TD, '2024-06-30');" +
+                    "INSERT INTO MDL_CNT_QCAP (ID_______RGD, POSIZION_ING, TITOLO___TXG) VALUES (@CP, 1, 'Qualità');" +
+                    "INSERT INTO MDL_CNT_QCQS (ID_______RGD, IDQCAP___UID, POSIZION_ING, DOMANDA__TXX, TIPO_____ING) VALUES (@QS, @CP, 1, 'Fatturato', 4);" +
+                    "INSERT INTO MDL_CNT_PRQS (ID_______RGD, IDPRDO___UID, IDQCQS___UID) VALUES (NEWID(), @PD, @QS);" +
+                    "INSERT INTO MDL_CNT_FORQ (ID_______RGD, IDFORN___UID, IDQCQS___UID, VALDECIM_NMC, NONAPPL__SNG) VALUES (NEWID(), @SU, @QS, 1234567.5, 0)",
+                    "@TD", aType, "@PD", aProfile, "@SU", aSupplier, "@CP", Id(), "@QS", aQuestion);
+                var myProfiles = new SortedList { [aProfile] = "Fornitori" };
+                var anArea = aSite.Controller<CNTController>(new NameValueCollection());
+                string Built(string theMethod) => (string)typeof(CNTController).GetMethod(theMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(anArea, new object[] { aSupplier, myProfiles });
+                Assert.Equal(new object[] { true, "DURC", "30/06/2024" }, EnginePage(new DatalistDefinition { MSTDBViewName = Built("GetQueryDocumenti") }, null).Rows[0].ItemArray.Skip(1).Take(3));
+                Assert.Equal(new object[] { "Qualità", "Fatturato", "1.234.567,50" }, EnginePage(new DatalistDefinition { MSTDBViewName = Built("GetQueryQuesiti") }, null).Rows[0].ItemArray.Skip(1).Take(3));
             }
         }
 

@@ -15,6 +15,7 @@ namespace SqlServerStandIn
     {
         private readonly IList<TSqlParserToken> ourTokens;
         private readonly Dictionary<int, List<TSqlFragment>> ourSpecials = new Dictionary<int, List<TSqlFragment>>();
+        private readonly HashSet<int> ourRecursiveWiths = new HashSet<int>();
         private readonly Func<string, int> ourParameter;
 
         private static readonly Dictionary<string, string> ourFunctionNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -44,7 +45,12 @@ namespace SqlServerStandIn
             public Collector(Translator theOwner) { ourOwner = theOwner; }
             public override void Visit(TSqlFragment theNode)
             {
-                if (theNode is FunctionCall || theNode is ConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
+                // a CTE that reads itself: PostgreSQL wants WITH RECURSIVE
+                if (theNode is WithCtesAndXmlNamespaces aWith && aWith.CommonTableExpressions.Any(c =>
+                    { var aFinder = new TableFinder(); c.QueryExpression.Accept(aFinder);
+                      return aFinder.Tables.Any(t => t.SchemaObject.SchemaIdentifier == null && t.SchemaObject.BaseIdentifier.Value.Equals(c.ExpressionName.Value, StringComparison.OrdinalIgnoreCase)); }))
+                    ourOwner.ourRecursiveWiths.Add(aWith.FirstTokenIndex);
+                if (theNode is FunctionCall || theNode is ConvertCall || theNode is TryConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
                     || theNode is UpdateSpecification || theNode is ParameterlessCall || theNode is WithCtesAndXmlNamespaces || theNode is SelectScalarExpression || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
                 {
@@ -98,6 +104,7 @@ namespace SqlServerStandIn
             {
                 case TSqlTokenType.SingleLineComment: case TSqlTokenType.MultilineComment: return " ";
                 case TSqlTokenType.Semicolon: return "";
+                case TSqlTokenType.With when ourRecursiveWiths.Contains(theIndex): return "WITH RECURSIVE";
                 case TSqlTokenType.Variable: return "$" + ourParameter(aToken.Text);
                 case TSqlTokenType.UnicodeStringLiteral: return aToken.Text.Substring(1);
                 case TSqlTokenType.Like: return "ILIKE";
@@ -110,6 +117,9 @@ namespace SqlServerStandIn
                     if (aNext < ourTokens.Count && ourTokens[aNext].TokenType == TSqlTokenType.LeftParenthesis && aToken.TokenType == TSqlTokenType.Identifier)
                         return ourFunctionNames.TryGetValue(aName, out var aFunction) ? aFunction : aName.ToLowerInvariant();
                     if (aName.StartsWith("@@")) return "$" + ourParameter(aName);
+                    // OVER (PARTITION BY ...): PARTITION is no reserved word in T-SQL, so it comes as an identifier
+                    if (aNext < ourTokens.Count && ourTokens[aNext].TokenType == TSqlTokenType.By && aToken.TokenType == TSqlTokenType.Identifier
+                        && aName.Equals("PARTITION", StringComparison.OrdinalIgnoreCase)) return "PARTITION";
                     return Quote(aName);
                 }
                 default:
@@ -140,6 +150,9 @@ namespace SqlServerStandIn
                 case NamedTableReference aTable:
                     return Name(aTable.SchemaObject) + (aTable.Alias == null ? "" : " AS " + Quote(aTable.Alias.Value)) + " ";
                 case ConvertCall aConvert: return Convert(aConvert);
+                case TryConvertCall aTry when PgType(aTry.DataType) == "uuid":
+                    // TRY_CONVERT(uniqueidentifier, x): NULL where x is no GUID
+                    return "tsql_try_uuid(CAST(" + Emit(aTry.Parameter) + " AS text))";
                 case StatementWithCtesAndXmlNamespaces aStatement:
                 {
                     // OPTION (...) query hints: PostgreSQL has none

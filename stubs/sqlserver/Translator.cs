@@ -15,7 +15,6 @@ namespace SqlServerStandIn
     {
         private readonly IList<TSqlParserToken> ourTokens;
         private readonly Dictionary<int, List<TSqlFragment>> ourSpecials = new Dictionary<int, List<TSqlFragment>>();
-        private readonly HashSet<int> ourRecursiveWiths = new HashSet<int>();
         private readonly Func<string, int> ourParameter;
 
         private static readonly Dictionary<string, string> ourFunctionNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -45,11 +44,6 @@ namespace SqlServerStandIn
             public Collector(Translator theOwner) { ourOwner = theOwner; }
             public override void Visit(TSqlFragment theNode)
             {
-                // a CTE that reads itself: PostgreSQL wants WITH RECURSIVE
-                if (theNode is WithCtesAndXmlNamespaces aWith && aWith.CommonTableExpressions.Any(c =>
-                    { var aFinder = new TableFinder(); c.QueryExpression.Accept(aFinder);
-                      return aFinder.Tables.Any(t => t.SchemaObject.SchemaIdentifier == null && t.SchemaObject.BaseIdentifier.Value.Equals(c.ExpressionName.Value, StringComparison.OrdinalIgnoreCase)); }))
-                    ourOwner.ourRecursiveWiths.Add(aWith.FirstTokenIndex);
                 if (theNode is FunctionCall || theNode is ConvertCall || theNode is TryConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
                     || theNode is UpdateSpecification || theNode is ParameterlessCall || theNode is WithCtesAndXmlNamespaces || theNode is SelectScalarExpression || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
@@ -104,7 +98,6 @@ namespace SqlServerStandIn
             {
                 case TSqlTokenType.SingleLineComment: case TSqlTokenType.MultilineComment: return " ";
                 case TSqlTokenType.Semicolon: return "";
-                case TSqlTokenType.With when ourRecursiveWiths.Contains(theIndex): return "WITH RECURSIVE";
                 case TSqlTokenType.Variable: return "$" + ourParameter(aToken.Text);
                 case TSqlTokenType.UnicodeStringLiteral: return aToken.Text.Substring(1);
                 case TSqlTokenType.Like: return "ILIKE";

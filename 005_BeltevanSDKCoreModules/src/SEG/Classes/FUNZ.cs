@@ -26,7 +26,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 		///Abbreviazione di una Funzione aziendale
 		///</summary>
 		[FieldBinding("ABBREV___TXC", null, true, true, "Abbreviazione")]
-		[FieldRuleString("TXT", 0, 50, null, false, null)]
+		[FieldRuleString("TXC", 0, 50, null, false, null)]
 		[PartNumber("JN2376ND")]
 		public string ABBREV_TXC;
 		

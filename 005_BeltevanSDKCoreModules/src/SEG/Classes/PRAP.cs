@@ -29,7 +29,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 		///Indica il nome del Contatto Affidatario
 		///</summary>
 		[FieldBinding("NOMECOMP_TXC", null, false, true, "Nome Completo")]
-		[FieldRuleString("TXT", 0, 50, null, true, null)]
+		[FieldRuleString("TXC", 0, 50, null, true, null)]
 		[PartNumber("PN0366AD")]
 		public string NOMECOMP_TXC;
 		

@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
@@ -83,18 +84,29 @@ namespace Enterprise.Tests.CrmComSeg027
         /// <summary>A file and its pointer; returns the pointer's id.</summary>
         protected static Guid File(string theName, Guid? theEntity = null, string theRole = null)
         {
-            Guid aFile = Row("SYS_DMS_FILE", new { NOME_____TXG = theName, DATA_____DTC = new DateTime(2024, 3, 1) });
+            Guid aFile = Row("SYS_DMS_FILE", new { NOME_____TXG = theName, DATA_____DTC = new DateTime(2024, 3, 1), DIMENS___ING = 2048L });
             return Row("SYS_DMS_FPTR", new { IDFILE___UID = aFile, IDENTITY_UID = theEntity, RUOLO____TXC = theRole });
         }
 
-        /// <summary>The rows of the first page of a data list (or a link field's list), as the controller formats them.</summary>
-        protected List<List<object>> Page(ControllerDataBase theController, string theList, string theParent = null, string theLinkField = null, string theEntity = null)
+        /// <summary>The rows of the first page of a data list, as the controller formats them.</summary>
+        protected List<List<object>> Page(ControllerDataBase theController, string theList, string theParent = null)
+        {
+            return Page(theController, theList, theParent, null, null, null);
+        }
+
+        /// <summary>The rows of the first page of a link field's look-up list, for a record or the record that owns it.</summary>
+        protected List<List<object>> LinkPage(ControllerDataBase theController, string theField, string theOwner = null, string theEntity = null)
+        {
+            return Page(theController, null, null, theField, theOwner, theEntity);
+        }
+
+        private List<List<object>> Page(ControllerDataBase theController, string theList, string theParent, string theLinkField, string theOwner, string theEntity)
         {
             var aContext = new Context();
             aContext.TheRequest.TheForm.Add(new NameValueCollection
             {
                 { "BELTEVAN_DATALIST_NAME", theList }, { "BELTEVAN_PARENT_RECORD_ID", theParent }, { "BELTEVAN_LINKFIELD_NAME", theLinkField },
-                { "BELTEVAN_LINKFIELD_ENTITY_ID", theEntity }, { "draw", "1" }, { "start", "0" }, { "length", "50" },
+                { "BELTEVAN_LINKFIELD_ENTITY_ID", theEntity }, { "BELTEVAN_LINKFIELD_OWNER_ENTITY_ID", theOwner }, { "draw", "1" }, { "start", "0" }, { "length", "50" },
                 { "order[0][column]", "0" }, { "order[0][dir]", "asc" }, { "search[value]", "" }
             });
             aContext.TheSession["TELNEREX_SESSION_ACCOUNT_ID"] = ourAccount;
@@ -102,6 +114,10 @@ namespace Enterprise.Tests.CrmComSeg027
             aContext.TheSession["TELNEREX_SESSION_ROLE_CODES"] = ourRoles;
             aContext.TheSession["TELNEREX_SESSION_ID"] = Guid.NewGuid().ToString();
             aContext.TheSession["TELNEREX_ANAGRAFICHE_ALERT_OK"] = true;
+            // the back-office connection some forms read their records through, its domain being this one
+            var aConnection = (Connection)FormatterServices.GetUninitializedObject(typeof(Connection));
+            typeof(Connection).GetField("ourAppDomain", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(aConnection, AppDomain.CurrentDomain);
+            aContext.TheSession["BELTEVAN_CONNECTION"] = aConnection;
             theController.ControllerContext = new ControllerContext(aContext, new RouteData(), theController);
 
             ActionResult aResult = theController.TELNEREXGetDatalistPage();

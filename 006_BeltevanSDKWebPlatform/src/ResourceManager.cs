@@ -12,11 +12,12 @@ namespace Beltevan.SDK.Web.Platform
 
         /// <summary>
         /// The finally block runs whether or not the read above throws, so the cached field is
-        /// always reloaded from this session's connection before it is returned.
+        /// always reloaded from this session's connection (a Portal session has none: the request's
+        /// site) before it is returned.
         /// </summary>
         private static STTO GetSTTO(HttpSessionStateBase theSession)
         {
-            try { var aux = ourSTTOCache.ATTIVO_SNG; } catch { } finally  { ourSTTOCache = (STTO)SessionManager.GetConnection(theSession).GetBoundEntity(typeof(STTO)); }
+            try { var aux = ourSTTOCache.ATTIVO_SNG; } catch { } finally  { ourSTTOCache = (STTO)GetBoundEntity(theSession, typeof(STTO)); }
             return ourSTTOCache;
         }
 
@@ -26,8 +27,14 @@ namespace Beltevan.SDK.Web.Platform
         /// </summary>
         private static SALI GetSALI(HttpSessionStateBase theSession)
         {
-            try { var aux = ourSALICache.NOME_TXG; } catch { } finally { ourSALICache = (SALI)SessionManager.GetConnection(theSession).GetBoundEntity(typeof(SALI)); }
+            try { var aux = ourSALICache.NOME_TXG; } catch { } finally { ourSALICache = (SALI)GetBoundEntity(theSession, typeof(SALI)); }
             return ourSALICache;
+        }
+
+        private static Beltevan.SDK.Core.Platform.Data.BoundEntity GetBoundEntity(HttpSessionStateBase theSession, System.Type theType)
+        {
+            return SessionManager.GetConnection(theSession) != null ? SessionManager.GetConnection(theSession).GetBoundEntity(theType)
+                : Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(HttpContext.Current.Request), theType);
         }
 
 

@@ -90,7 +90,7 @@ namespace Beltevan.WEB.CRM.Controllers
                             string var_PARM_ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA = null;
                             // The setting is read through the session connection on every format
                             // pass, so a change applies the next time the form is formatted.
-                            Beltevan.SDK.Core.Modules.APP.Classes.PARM myPARM = (Beltevan.SDK.Core.Modules.APP.Classes.PARM)Beltevan.SDK.Web.Platform.Client.SessionManager.GetConnection(Session).GetBoundEntity(typeof(Beltevan.SDK.Core.Modules.APP.Classes.PARM));
+                            Beltevan.SDK.Core.Modules.APP.Classes.PARM myPARM = (Beltevan.SDK.Core.Modules.APP.Classes.PARM)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(Beltevan.SDK.Core.Modules.APP.Classes.PARM), Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session));
                             if (myPARM.GetValore("ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA", out var_PARM_ACQ_RDA_IMPUTAZIONE_CONTO_OBBLIGATORIA, out myErrorMessage) == false) { throw new Beltevan.SDK.Core.Platform.ErrorMessageException(myErrorMessage); }
                             // The check ignores case ("true", "TRUE" and "True" all count); a null
                             // or any other value leaves the field's required flag as it was

@@ -5,7 +5,9 @@ using System.Web.Mvc;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Web.Platform.Json;
@@ -76,12 +78,12 @@ namespace Beltevan.WEB.CRM.Controllers
             }
             else
             {
-                FPIM oImputazioniFatturaPassiva = (FPIM)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPIM));
+                FPIM oImputazioniFatturaPassiva = (FPIM)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPIM), SessionManager.GetAccountId(Session));
                 // Without an owner id, the current record is read first to find its parent FPIM
                 // id.
                 if (theOwnerEntityId == null || theOwnerEntityId == "")
                 {
-                    FPIC oFatturaPassivaImputazioneCostoCorrente = (FPIC)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPIC));
+                    FPIC oFatturaPassivaImputazioneCostoCorrente = (FPIC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPIC), SessionManager.GetAccountId(Session));
                     oFatturaPassivaImputazioneCostoCorrente.ID_RGD = theEntityId;
                     if (!oFatturaPassivaImputazioneCostoCorrente.Read(out theErrorMessage))
                     {

@@ -5,7 +5,9 @@ using System.Web.Mvc;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
 using Beltevan.SDK.Web.Platform.Json;
@@ -80,7 +82,7 @@ namespace Beltevan.WEB.CRM.Controllers
             }
             else
             {
-                FPRG oImputazioniOrdinePassivo = (FPRG)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPRG));
+                FPRG oImputazioniOrdinePassivo = (FPRG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPRG), SessionManager.GetAccountId(Session));
                 FPAS oAnagraficaReparto;
                 // The owner id, when present, is taken as the FPRG id; otherwise this FPIO record
                 // is read to find it.
@@ -90,7 +92,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 }
                 else
                 {
-                    FPIO oReparto = (FPIO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPIO));
+                    FPIO oReparto = (FPIO)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPIO), SessionManager.GetAccountId(Session));
                     oReparto.ID_RGD = theEntityId;
                     if (!oReparto.Read(out theErrorMessage))
                     {
@@ -104,7 +106,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
-                oAnagraficaReparto = (FPAS)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPAS));
+                oAnagraficaReparto = (FPAS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPAS), SessionManager.GetAccountId(Session));
                 oAnagraficaReparto.ID_RGD = oImputazioniOrdinePassivo.FPASID_UID;
                 if (!oAnagraficaReparto.Read(out theErrorMessage))
                 {

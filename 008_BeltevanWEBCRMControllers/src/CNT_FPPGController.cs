@@ -1,7 +1,8 @@
 using Beltevan.SDK.Core.Modules.ACQ.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform;
@@ -123,7 +124,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 // The button stays declared for everyone but is hidden unless the session passes
                 // the SHOW check for this operation; hiding it does not stop the click handler
                 // itself.
-                if (!Multiplexer.TryValidate(Session, "CNT_GENERAMODULOINFOFATTURA", "SHOW"))
+                if (!((Beltevan.SDK.Core.Modules.SEC.Classes.SESS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(Beltevan.SDK.Core.Modules.SEC.Classes.SESS), SessionManager.GetAccountId(Session))).InstanceTryValidate("CNT_GENERAMODULOINFOFATTURA", "SHOW"))
                 {
                     theButton.visible = false;
                 }
@@ -150,7 +151,7 @@ namespace Beltevan.WEB.CRM.Controllers
             if (l_FPPG.IDFPAS_UID != null)
             {
                 ErrorMessage l_ErrorMessage = null;
-                var l_FPAS = (FPAS) SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPAS));
+                var l_FPAS = (FPAS) Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPAS), SessionManager.GetAccountId(Session));
                 l_FPAS.ID_RGD = l_FPPG.IDFPAS_UID;
                 // A failed invoice read aborts building the computed fields rather than showing a
                 // blank reference.
@@ -177,8 +178,8 @@ namespace Beltevan.WEB.CRM.Controllers
             if ((theFieldName == "IDFPAS___UID" || theFieldName == "IDORDN___UID") && theOwnerEntityId != null && theOwnerEntityId != "")
             {
                 ErrorMessage l_ErrorMessage = null;
-                ORDN l_Ordine = (ORDN)SessionManager.GetConnection(Session).GetBoundEntity(typeof(ORDN));
-                FPAS l_Fattura = (FPAS)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPAS));
+                ORDN l_Ordine = (ORDN)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ORDN), SessionManager.GetAccountId(Session));
+                FPAS l_Fattura = (FPAS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPAS), SessionManager.GetAccountId(Session));
                 l_Ordine.ID_RGD = theOwnerEntityId;
                 l_Fattura.ID_RGD = theOwnerEntityId;
 
@@ -261,7 +262,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     // Calcolo l'importo associato consigliato
                     //
                     decimal l_ImportoAssociato = 0;
-                    var l_FPPG = (FPPG)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPPG));
+                    var l_FPPG = (FPPG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPPG), SessionManager.GetAccountId(Session));
                     // Argument order matters: here the selected invoice goes second and the order
                     // key third, the reverse of the payment handler.
                     if (!l_FPPG.GetImportoAssociatoConsigliato(null, theValue, l_logicalKeyRdA, out l_ImportoAssociato, out theErrorMessage))
@@ -306,7 +307,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     // Calcolo l'importo associato consigliato
                     //
                     decimal l_ImportoAssociato = 0;
-                    var l_FPPG = (FPPG)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPPG));
+                    var l_FPPG = (FPPG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPPG), SessionManager.GetAccountId(Session));
                     if (!l_FPPG.GetImportoAssociatoConsigliato(null, l_logicalKeyFattura, theValue, out l_ImportoAssociato, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);

@@ -2,7 +2,9 @@ using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Modules.APP.Classes;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
@@ -99,7 +101,7 @@ namespace Beltevan.WEB.CRM.Controllers
             FPRG myFPRG = (FPRG)theBoundEntity;
 
             ErrorMessage    myErrorMessage = null;
-            FPAS            myFPAS     = (FPAS)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPAS)); 
+            FPAS            myFPAS     = (FPAS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPAS), SessionManager.GetAccountId(Session)); 
             myFPAS.ID_RGD = myFPRG.FPASID_UID;
             // If the parent header cannot be read the title is left empty rather than failing the
             // whole form.
@@ -152,7 +154,7 @@ namespace Beltevan.WEB.CRM.Controllers
             bool disattiva_imputaz_rif = false;
 
             // Verifica se la funzione è stata disattivata tramite param
-            PARM  myPARM  = (PARM)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PARM)); 
+            PARM  myPARM  = (PARM)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PARM), SessionManager.GetAccountId(Session)); 
             // The same parameter is read again in the button formatter; both must agree, otherwise
             // the fields could hide while the button stays visible or the reverse.
             if (!myPARM.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", out myParmValue, out myErrorMessage))
@@ -247,7 +249,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         ErrorMessage myErrorMessage = null;
 
                         // Prelevo FPRG
-                        FPRG myFPRG = (FPRG)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPRG)); 
+                        FPRG myFPRG = (FPRG)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPRG), SessionManager.GetAccountId(Session)); 
                         myFPRG.ID_RGD = theParentRecordId;
                         if (!myFPRG.Read(out myErrorMessage))
                         {
@@ -255,7 +257,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         }
 
                         // Prelevo FPAS
-                        FPAS myFPAS = (FPAS)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPAS)); 
+                        FPAS myFPAS = (FPAS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPAS), SessionManager.GetAccountId(Session)); 
                         myFPAS.ID_RGD = myFPRG.FPASID_UID;
                         if (!myFPAS.Read(out myErrorMessage))
                         {
@@ -309,7 +311,7 @@ namespace Beltevan.WEB.CRM.Controllers
             bool disattiva_imputaz_rif = false;
 
             // Verifica se la funzione è stata disattivata tramite param
-            PARM  myPARM  = (PARM)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PARM)); 
+            PARM  myPARM  = (PARM)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PARM), SessionManager.GetAccountId(Session)); 
             if (!myPARM.GetValore("CNT_INIBISCI_IMPUTAZIONE_RIGHE_FATTURA_PASSIVA", out myParmValue, out myErrorMessage))
             {
                 throw new ErrorMessageException(myErrorMessage);
@@ -382,7 +384,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 {
                     // Prelevo codice IVA
                     FACI myFACI = null;
-                    FACI myFACI1 = (FACI)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FACI));
+                    FACI myFACI1 = (FACI)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FACI), SessionManager.GetAccountId(Session));
                     if(!myFACI1.UIFromCodice(theValue, out myFACI, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);

@@ -1,7 +1,9 @@
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
@@ -89,7 +91,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 if (theValue != null && theValue != "")
                 {
                     // Prelevo dati fattura passiva
-                    FPST myItemForm = (FPST)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPST)); 
+                    FPST myItemForm = (FPST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPST), SessionManager.GetAccountId(Session)); 
                                                          
                     decimal myIMPONTOT_IMP_FP, myNONIMTOT_IMP_FP, myIVATOTAL_IMP_FP, myTOTAIMPO_IMP_FP, myIMDARESI_IMP_FP, myIVADARESI_IMP_FP;
                     if (!myItemForm.UIGetImportiRigaFatturaPassiva(theValue, out myIMPONTOT_IMP_FP, out myNONIMTOT_IMP_FP, out myIVATOTAL_IMP_FP, out myTOTAIMPO_IMP_FP, out myIMDARESI_IMP_FP, out myIVADARESI_IMP_FP, out theErrorMessage))
@@ -142,7 +144,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 if (theValue != null && theValue != "")
                 {
                     // Prelevo dati nota di credito passiva
-                    FPST myItemForm = (FPST)SessionManager.GetConnection(Session).GetBoundEntity(typeof(FPST)); 
+                    FPST myItemForm = (FPST)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FPST), SessionManager.GetAccountId(Session)); 
                                                         
                     decimal myIMPONTOT_IMP_FP, myNONIMTOT_IMP_FP, myIVATOTAL_IMP_FP, myTOTAIMPO_IMP_FP, myIMDARESI_IMP_FP, myIVADARESI_IMP_FP;
                     if (!myItemForm.UIGetImportiRigaNotaCreditoPassiva(theValue, out myIMPONTOT_IMP_FP, out myNONIMTOT_IMP_FP, out myIVATOTAL_IMP_FP, out myTOTAIMPO_IMP_FP, out myIMDARESI_IMP_FP, out myIVADARESI_IMP_FP, out theErrorMessage))

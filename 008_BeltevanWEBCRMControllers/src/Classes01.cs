@@ -115,7 +115,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         {
                             // The FPAS entity is taken from the session's connection, so the
                             // import runs within the current user's session.
-                            SDK.Core.Modules.CNT.Classes.FPAS myFPAS = (SDK.Core.Modules.CNT.Classes.FPAS)SDK.Web.Platform.Client.SessionManager.GetConnection(Session).GetBoundEntity(typeof(SDK.Core.Modules.CNT.Classes.FPAS));
+                            SDK.Core.Modules.CNT.Classes.FPAS myFPAS = (SDK.Core.Modules.CNT.Classes.FPAS)SRV.Core.Endpoints.GetBoundEntity(SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(SDK.Core.Modules.CNT.Classes.FPAS), SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session));
                             Boolean myDataInvioPresente = false;
                             // The import is always called as a non-"cedolino" file; the out flags
                             // it returns are ignored here.

@@ -8,7 +8,9 @@ using System.Web.Mvc;
 using System.Collections.Generic;
 using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 namespace Beltevan.WEB.CRM.Controllers
 {
@@ -46,7 +48,7 @@ namespace Beltevan.WEB.CRM.Controllers
       // the entity id.
       if (theOwnerEntityId != null && theOwnerEntityId!="" || theEntityId != null && theEntityId != "")
       {
-        myPROTE = (PROTE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PROTE));
+        myPROTE = (PROTE)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PROTE), SessionManager.GetAccountId(Session));
         ErrorMessage myErrorMessage = null;
         // When opened from a protocol, the owner id is already the protocol id; otherwise the
         // assignee is read first to reach its protocol.
@@ -54,7 +56,7 @@ namespace Beltevan.WEB.CRM.Controllers
           myPROTE.ID_RGD = theOwnerEntityId;
         else
         {
-          PRAF myPRAF = (PRAF)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PRAF));
+          PRAF myPRAF = (PRAF)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PRAF), SessionManager.GetAccountId(Session));
           myPRAF.ID_RGD = theEntityId;
           // A failed read is raised as an exception, so the lookup is never built against a
           // missing record.

@@ -7,7 +7,9 @@ using Beltevan.SDK.Web.Platform.UI.Definitions;
 using System.Web.Mvc;
 using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 namespace Beltevan.WEB.CRM.Controllers
 {
@@ -44,13 +46,13 @@ namespace Beltevan.WEB.CRM.Controllers
           myReturn.TELNEREXDatalistDefinition.MSTDBViewName = "SEG_CONT_LOOKUP2";
           // The recipient is re-read by entity id so the link can open the existing contact in the
           // form that matches its type.
-          SEG.Classes.PRDS myPRDS = (SEG.Classes.PRDS)SessionManager.GetConnection(Session).GetBoundEntity(typeof(SEG.Classes.PRDS));
+          SEG.Classes.PRDS myPRDS = (SEG.Classes.PRDS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(SEG.Classes.PRDS), SessionManager.GetAccountId(Session));
           myPRDS.ID_RGD = theEntityId;
           // A failed read or an empty contact leaves the target form unset; the lookup is still
           // returned.
           if (myPRDS.Read(out myErrorMessage) && myPRDS.DESCONID_UID != null)
           {
-            CONT myCONT = (CONT)SessionManager.GetConnection(Session).GetBoundEntity(typeof(CONT));
+            CONT myCONT = (CONT)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CONT), SessionManager.GetAccountId(Session));
             myCONT.ID_RGD = myPRDS.DESCONID_UID;
             if (!myCONT.Read(out myErrorMessage))
               throw new ErrorMessageException(myErrorMessage);
@@ -90,7 +92,7 @@ namespace Beltevan.WEB.CRM.Controllers
         theServerFieldData = new serverFieldData();
         if (theValue != null && theValue != "")
         { 
-          SEG.Classes.PRDS myPRDS = (SEG.Classes.PRDS)SessionManager.GetConnection(Session).GetBoundEntity(typeof(SEG.Classes.PRDS));
+          SEG.Classes.PRDS myPRDS = (SEG.Classes.PRDS)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(SEG.Classes.PRDS), SessionManager.GetAccountId(Session));
           string RAJ40020UNDCONOME_TXT;
           string RAJ40020UNDCONINDIR_TXT;
           string RAJ40020UNDCONLOCA_TXT;

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
@@ -44,7 +46,7 @@ namespace Beltevan.WEB.CRM.Controllers
       PROTU myPROTU = null;
       if (theOwnerEntityId != null && theOwnerEntityId != "" || theEntityId != null && theEntityId != "")
       {
-        myPROTU = (PROTU)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PROTU));
+        myPROTU = (PROTU)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PROTU), SessionManager.GetAccountId(Session));
         ErrorMessage myErrorMessage = null;
 
         // The owner id wins whenever it is non-empty, even if an entity id is also given.
@@ -52,7 +54,7 @@ namespace Beltevan.WEB.CRM.Controllers
           myPROTU.ID_RGD = theOwnerEntityId;
         else
         {
-          PRES myPRES = (PRES)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PRES));
+          PRES myPRES = (PRES)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PRES), SessionManager.GetAccountId(Session));
           myPRES.ID_RGD = theEntityId;
           if (!myPRES.Read(out myErrorMessage))
             throw new ErrorMessageException(myErrorMessage);

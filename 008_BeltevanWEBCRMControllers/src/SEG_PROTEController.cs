@@ -8,7 +8,9 @@ using System.Web.Mvc;
 using System.Collections.Generic;
 using SEG = Beltevan.SDK.Core.Modules.SEG;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
-using Beltevan.SDK.Web.Platform.Client;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SRV.Core;
+using Beltevan.SDK.Web.Platform;
 using static Beltevan.SDK.Core.Modules.SEG.Classes.PROT;
 using System.Data;
 using System.IO;
@@ -209,11 +211,11 @@ namespace Beltevan.WEB.CRM.Controllers
 
           myReturn = new LinkFieldDefinition();
           myReturn.TELNEREXDatalistDefinition.MSTDBViewName = "SEG_CONT_LOOKUP2";
-          PROTE myPROTE = (PROTE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PROTE));
+          PROTE myPROTE = (PROTE)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PROTE), SessionManager.GetAccountId(Session));
           myPROTE.ID_RGD = theEntityId;
           if (myPROTE.Read(out myErrorMessage) && myPROTE.ENTCONID_UID != null)
           {
-            CONT myCONT = (CONT)SessionManager.GetConnection(Session).GetBoundEntity(typeof(CONT));
+            CONT myCONT = (CONT)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(CONT), SessionManager.GetAccountId(Session));
             myCONT.ID_RGD = myPROTE.ENTCONID_UID;
             if (!myCONT.Read(out myErrorMessage))
               throw new ErrorMessageException(myErrorMessage);
@@ -260,7 +262,7 @@ namespace Beltevan.WEB.CRM.Controllers
         theServerFieldData = new serverFieldData();
         if (theValue != null && theValue != "")
         {
-          PROTE myPROTE = (PROTE)SessionManager.GetConnection(Session).GetBoundEntity(typeof(PROTE));
+          PROTE myPROTE = (PROTE)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(PROTE), SessionManager.GetAccountId(Session));
           string PROTMITNOME_XML;
           string PROTMITINDIR_XML;
           string PROTMITLOCA_XML;

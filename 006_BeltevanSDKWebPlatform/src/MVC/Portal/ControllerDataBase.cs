@@ -558,7 +558,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         switch (_record.SCHDNOME_TXG)
         {
           case "SYS_DMS_GSDC":
-            GSDC gsdcRecord = new GSDC();
+            GSDC gsdcRecord = (GSDC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(GSDC), SessionManager.GetAccountId(Session));
             gsdcRecord.ID_RGD = theId;
             if (!gsdcRecord.Read(out errorMessage))
             {
@@ -567,7 +567,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
             idFile = gsdcRecord.DOCFILID_FLG;
             break;
           case "SYS_DMS_VADC":
-            VADC vadcRecord = new VADC();
+            VADC vadcRecord = (VADC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(VADC), SessionManager.GetAccountId(Session));
             vadcRecord.ID_RGD = theId;
             if (!vadcRecord.Read(out errorMessage))
             {

@@ -35,10 +35,10 @@ namespace System.Web.Mvc
             theText += @"</div>";
             theText += @"</div>";
             theText += @"<p class=""telnerex-workflowincharge"">Fase del procedimento assegnata a: <span class=""telnerex-workflowinchargetype""></span>&nbsp;<strong><span class=""telnerex-workflowinchargename""></span></strong>";
-            // The change-assignee button is emitted only when the session's active user passes the
-            // WKF_CHANGEINCHARGE/SHOW right check; this needs a connected session, since
-            // TryValidate reads the connection from it.
-            if (Beltevan.SDK.Web.Platform.Multiplexer.TryValidate(_viewContext.HttpContext.Session, "WKF_CHANGEINCHARGE", "SHOW"))
+            // The change-assignee button is emitted only when the site's session passes the
+            // WKF_CHANGEINCHARGE/SHOW right check (a Portal page has no Client connection).
+            if (((Beltevan.SDK.Core.Modules.SEC.Classes.SESS)Beltevan.SRV.Core.Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(_viewContext.HttpContext.Request),
+                typeof(Beltevan.SDK.Core.Modules.SEC.Classes.SESS), Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(_viewContext.HttpContext.Session))).InstanceTryValidate("WKF_CHANGEINCHARGE", "SHOW"))
             {
                 theText += @" | <button title=""Cambia assegnatario"" class=""btn btn-link px-0 pt-0 ml-0"" telnerex-controller=""WKF_SREC"" onclick=""TELNEREXOpenTransitionForm(this)"">cambia</button>";
             }

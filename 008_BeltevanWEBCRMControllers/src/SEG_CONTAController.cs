@@ -8,7 +8,7 @@ using System.Web.Mvc;
 namespace Beltevan.WEB.CRM.Controllers
 {
     /// <summary>
-    /// Controller per il file Beltevan/Content/SEG_CONTA/SEG_CONTA.cshtml
+    /// Controller per il file Views/SEG_CONTA/SEG_CONTA.cshtml
     /// </summary>
     public class SEG_CONTAController : ControllerFormBase
     {

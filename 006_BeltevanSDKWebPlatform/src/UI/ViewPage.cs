@@ -85,12 +85,12 @@ namespace Beltevan.SDK.Web.Platform.UI
                     {
                         CustomFormDefinition aDefinition = ((ControllerCustomFormBase)aController).TELNEREXOnRetrieveCustomFormDefinition(aCustomData);
                         WriteAlerts(aDefinition.TELNEREXAlertDeclarations);
-                        List<CustomFieldDefinition> aFields = (List<CustomFieldDefinition>)Call(aController, "TELNEREXOnRetrieveCustomFields", aCustomData, aParentRecordId, aRecordId);
+                        List<CustomFieldDefinition> aFields = (List<CustomFieldDefinition>)Probe(aController, "TELNEREXOnRetrieveCustomFields", aCustomData, aParentRecordId, aRecordId);
                         Write("<div class=\"row telnerex-fields\">");
                         foreach (CustomFieldDefinition aField in aFields ?? new List<CustomFieldDefinition>())
                         {
-                            bool aIsCombo = ((ControllerCustomFormBase)aController).GetComboFieldDefinition(aField.FieldName, aCustomData) != null;
-                            bool aIsLink = Call(aController, "GetLinkFieldDefinition", aField.FieldName, aCustomData, aParentRecordId, aRecordId) != null;
+                            bool aIsCombo = Probe(aController, "GetComboFieldDefinition", aField.FieldName, aCustomData) != null;
+                            bool aIsLink = Probe(aController, "GetLinkFieldDefinition", aField.FieldName, aCustomData, aParentRecordId, aRecordId) != null;
                             WriteField(aField.FieldName.Replace("CUSTOM_", "").Replace("_", " "), aField.FieldName, aIsCombo, aIsLink, false);
                         }
                         Write("</div>");
@@ -106,8 +106,8 @@ namespace Beltevan.SDK.Web.Platform.UI
                         Write("<div class=\"row telnerex-fields\">");
                         foreach (FieldBinding aField in BindingFigures.GetFieldDefinitions(aDefinition.TELNEREXEntityType))
                         {
-                            bool aIsCombo = Call(aController, "GetComboFieldDefinition", aField.FieldName, aParentRecordId, aRecordId) != null;
-                            bool aIsLink = Call(aController, "GetLinkFieldDefinition", aField.FieldName, null, aParentRecordId, aRecordId) != null;
+                            bool aIsCombo = Probe(aController, "GetComboFieldDefinition", aField.FieldName, aParentRecordId, aRecordId) != null;
+                            bool aIsLink = Probe(aController, "GetLinkFieldDefinition", aField.FieldName, null, aParentRecordId, aRecordId) != null;
                             WriteField(aField.FieldDescription ?? aField.FieldName, aField.FieldName, aIsCombo, aIsLink, IsFilePointer(aDefinition.TELNEREXEntityType, aField.FieldName));
                         }
                         Write("</div>");
@@ -208,6 +208,23 @@ namespace Beltevan.SDK.Web.Platform.UI
         private void Write(string theText)
         {
             ourHtml.ViewContext.Writer.Write(theText);
+        }
+
+        /// <summary>
+        /// A field hook that fails without the records it reads (a form opened with no owner or
+        /// custom data) leaves the layout its plain control or no fields; the form's own JSON action
+        /// reports the failure to the page.
+        /// </summary>
+        private static object Probe(object theController, string theMethodName, params object[] theArguments)
+        {
+            try
+            {
+                return Call(theController, theMethodName, theArguments);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         /// <summary>

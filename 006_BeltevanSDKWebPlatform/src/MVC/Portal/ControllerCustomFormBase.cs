@@ -359,7 +359,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 				// deserialize. The payload must be a JSON array, or the cast throws.
 				js.MaxJsonLength = int.MaxValue - 3;
 
-				object[] values = (object[])js.Deserialize(this.Request.Form["BELTEVAN_FORM_VALUES"], typeof(object[]));
+				// DeserializeObject gives nested arrays as object[], as the casts below expect (Mono's Deserialize to object[] leaves them ArrayList).
+				object[] values = (object[])js.DeserializeObject(this.Request.Form["BELTEVAN_FORM_VALUES"]);
 
 				// cfd is not checked for null here, so an unknown form fails only when building
 				// the result, after the execute hook has already run.

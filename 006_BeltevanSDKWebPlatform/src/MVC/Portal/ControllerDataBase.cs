@@ -171,10 +171,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         string linkfieldEntityId = Request.Form["BELTEVAN_LINKFIELD_ENTITY_ID"];
         string linkfieldOwnerEntityId = Request.Form["BELTEVAN_LINKFIELD_OWNER_ENTITY_ID"];
         string serializedParentKeys = Request.Form["BELTEVAN_PARENT_KEYS"];
-        Object[] parentKeys = (serializedParentKeys == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize(serializedParentKeys, typeof(Object[]));
+        // DeserializeObject gives nested arrays as object[], as the casts below expect (Mono's Deserialize to object[] leaves them ArrayList).
+        Object[] parentKeys = (serializedParentKeys == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(serializedParentKeys);
         string serializedcustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
         string serializedCustomChecks = Request.Form["BELTEVAN_CUSTOM_CHECKS"];
-        Object[] customChecks = (serializedCustomChecks == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize(serializedCustomChecks, typeof(Object[]));
+        Object[] customChecks = (serializedCustomChecks == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(serializedCustomChecks);
 
         if (!TELNEREXOnValidateForList(datalistName))
         {

@@ -496,7 +496,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 BoundEntity theEntityBoundToTheForm = GetContextBoundEntity(aFormDefinition, aRecordId, aParentRecordId,aParentField);
 
 
-                object[] aFormValuesList = new System.Web.Script.Serialization.JavaScriptSerializer() { MaxJsonLength = 2147483644 }.Deserialize<object[]>(aFormValues);
+                // DeserializeObject gives nested arrays as object[], as the casts below expect (Mono's Deserialize to object[] leaves them ArrayList).
+                object[] aFormValuesList = (object[])new System.Web.Script.Serialization.JavaScriptSerializer() { MaxJsonLength = 2147483644 }.DeserializeObject(aFormValues);
 
                 List<FPTR> aFilesToCreate = new List<FPTR>();
 
@@ -779,7 +780,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 string aLinkFieldOwnerEntityId = Request.Form["BELTEVAN_LINKFIELD_ENTITY_ID"];
                 string aParentFormEntityId = Request.Form["BELTEVAN_LINKFIELD_OWNER_ENTITY_ID"];
                 string aCustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
-                object[] aParentKeys = (object[])(new System.Web.Script.Serialization.JavaScriptSerializer()).Deserialize(Request.Form["BELTEVAN_PARENT_KEYS"], typeof(object[]));
+                object[] aParentKeys = (object[])(new System.Web.Script.Serialization.JavaScriptSerializer()).DeserializeObject(Request.Form["BELTEVAN_PARENT_KEYS"]);
 
                 LinkFieldDefinition aLinkFieldDefinition = GetLinkFieldDefinition(aLinkFieldName, aCustomData, aParentFormEntityId, aLinkFieldOwnerEntityId);
 
@@ -1068,7 +1069,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 string aParentRecordId = Request.Form["BELTEVAN_PARENT_RECORD_ID"];
                 string aParentField = Request.Form["BELTEVAN_PARENT_FIELD"];
                 string aFieldName = Request.Form["BELTEVAN_CONTROL_NAME"];
-                object[] aParentFields = (object[])(new System.Web.Script.Serialization.JavaScriptSerializer()).Deserialize(Request.Form["BELTEVAN_PARENT_KEYS"], typeof(object[]));
+                object[] aParentFields = (object[])(new System.Web.Script.Serialization.JavaScriptSerializer()).DeserializeObject(Request.Form["BELTEVAN_PARENT_KEYS"]);
 
                 ErrorMessage aErrorMessage = null;
 

@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.Script.Serialization;
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Beltevan.SRV.Core;
+using Beltevan.WEB.CRM.Controllers;
+using Enterprise.Tests.Schema005;
+using Xunit;
+
+namespace Enterprise.Tests.Screens008
+{
+    /// <summary>
+    /// The CRM screens' JSON actions through the real controllers and Portal bases, on a site started by
+    /// Endpoints (its own domain, signed in as the web app does) in a host domain laid out as the web root.
+    /// </summary>
+    public sealed class CrmSite : IDisposable
+    {
+        public const string HOST = "crm.screens";
+        public readonly Screen Screen;
+        private readonly AppDomain ourDomain;
+        private readonly string ourFolder;
+
+        public CrmSite()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            new SchemaDatabase();
+            string aHash = Convert.ToBase64String(SHA256.Create().ComputeHash(Encoding.Unicode.GetBytes("Screens-Test-1")));
+            ErrorMessage anError;
+            Assert.True(SqlServerDriver.ExecuteScript(
+                "DELETE FROM SYS_SEC_USER WHERE ID_______RGD = 'AA5C0000-0000-0000-0000-000000000001'\nGO\n" +
+                "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, PASSWORD_TXG, FULLNAME_TXG, ISADMIN__SNG, ISLOCKED_SNG, CHANGEPW_SNG, PASSCREA_DTC, USERCREA_DTR) " +
+                "VALUES ('AA5C0000-0000-0000-0000-000000000001', 'screens', '" + aHash + "', 'Screens', 1, 0, 0, GETDATE(), GETDATE())\nGO\n" +
+                "DELETE FROM MDL_CMS_SITW WHERE ID_______RGD = 'AA5C0000-0000-0000-0000-000000000002'\nGO\n" +
+                "INSERT INTO MDL_CMS_SITW (ID_______RGD, NOME_____TXG, HOSTHEAD_TXG, FORCESSL_SNG, OTPWEB___SNG, REGDATA__DTR) " +
+                "VALUES ('AA5C0000-0000-0000-0000-000000000002', 'Screens', '" + HOST + "', 0, 0, GETDATE())",
+                SchemaDatabase.ConnectionString, out anError), anError?.Message);
+
+            ourFolder = Path.Combine(Path.GetTempPath(), "screens008-" + Guid.NewGuid().ToString("N"));
+            string aBin = Path.Combine(ourFolder, "bin");
+            Directory.CreateDirectory(aBin);
+            foreach (string aFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+            {
+                File.Copy(aFile, Path.Combine(aBin, Path.GetFileName(aFile)));
+            }
+            string aConfig = Path.Combine(ourFolder, "web.config");
+            File.WriteAllText(aConfig, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSections>" +
+                "<section name=\"EndpointConfigurationsSection\" type=\"Beltevan.SRV.Core.EndpointConfigurationsSection, Beltevan.SRV.Core\" />" +
+                "</configSections><EndpointConfigurationsSection><EndpointConfigurations><EndpointConfiguration HostHeader=\"" + HOST + "\" ConnectionString=\"" +
+                SchemaDatabase.ConnectionString + "\" BeltevanUsername=\"screens\" BeltevanPassword=\"Screens-Test-1\" ActivateClientTracing=\"false\" />" +
+                "</EndpointConfigurations></EndpointConfigurationsSection></configuration>");
+            AppDomainSetup aSetup = new AppDomainSetup { ApplicationBase = ourFolder, PrivateBinPath = "bin", ConfigurationFile = aConfig };
+            ourDomain = AppDomain.CreateDomain("screens008-host", null, aSetup);
+            Screen = (Screen)ourDomain.CreateInstanceAndUnwrap(typeof(Screen).Assembly.FullName, typeof(Screen).FullName);
+            Assert.Equal("", Screen.Start());
+        }
+
+        public void Dispose()
+        {
+            Screen.Stop();
+            AppDomain.Unload(ourDomain);
+            Directory.Delete(ourFolder, true);
+        }
+    }
+
+    /// <summary>Runs in the host domain: starts the site and calls a controller's action as a signed-in account's request would.</summary>
+    public class Screen : MarshalByRefObject
+    {
+        private class Session : HttpSessionStateBase
+        {
+            private readonly Dictionary<string, object> ourItems = new Dictionary<string, object>();
+            public override object this[string theName]
+            {
+                get { object aValue; return ourItems.TryGetValue(theName, out aValue) ? aValue : null; }
+                set { ourItems[theName] = value; }
+            }
+            public override void Add(string theName, object theValue) { ourItems[theName] = theValue; }
+            public override void Remove(string theName) { ourItems.Remove(theName); }
+        }
+
+        private class Request : HttpRequestBase
+        {
+            public readonly NameValueCollection TheForm = new NameValueCollection();
+            public override Uri Url { get { return new Uri("http://" + CrmSite.HOST + "/"); } }
+            public override NameValueCollection Form { get { return TheForm; } }
+            public override NameValueCollection QueryString { get { return new NameValueCollection(); } }
+        }
+
+        private class Context : HttpContextBase
+        {
+            public readonly Request TheRequest = new Request();
+            public readonly Session TheSession = new Session();
+            public readonly StringWriter TheOutput = new StringWriter();
+            public override HttpRequestBase Request { get { return TheRequest; } }
+            public override HttpSessionStateBase Session { get { return TheSession; } }
+        }
+
+        public string Start()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            ErrorMessage anError;
+            return Endpoints.Start(null, out anError) ? "" : anError.Message;
+        }
+
+        public void Stop()
+        {
+            Endpoints.Stop();
+        }
+
+        private static Context SignedIn(Controller theController, string[] theForm)
+        {
+            Context aContext = new Context();
+            Beltevan.SDK.Web.Platform.Portal.SessionManager.CreateSession(aContext.TheSession, Guid.NewGuid().ToString(), "AA5C0000-0000-0000-0000-000000000003", "CRM_ADMIN", "", "Screens", "screens", "screens@localhost");
+            for (int i = 0; i < theForm.Length; i += 2)
+            {
+                aContext.TheRequest.TheForm.Add(theForm[i], theForm[i + 1]);
+            }
+            RouteData aRoute = new RouteData();
+            theController.ControllerContext = new ControllerContext(aContext, aRoute, theController);
+            return aContext;
+        }
+
+        /// <summary>The action's JSON, from a new controller of the given type; the form holds name, value pairs.</summary>
+        public string Post(string theController, string theAction, params string[] theForm)
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            Controller aController = (Controller)Activator.CreateInstance(typeof(CRMController).Assembly.GetType("Beltevan.WEB.CRM.Controllers." + theController + "Controller"));
+            SignedIn(aController, theForm);
+            JsonResult aResult = (JsonResult)aController.GetType().GetMethod(theAction, Type.EmptyTypes).Invoke(aController, null);
+            return new JavaScriptSerializer().Serialize(aResult.Data);
+        }
+
+        /// <summary>What a form's closing writes on a Portal page (HtmlForm.Dispose).</summary>
+        public string CloseForm()
+        {
+            Controller aController = new CRM_TICKController();
+            Context aContext = SignedIn(aController, new string[0]);
+            ViewContext aView = new ViewContext(aController.ControllerContext, new WebFormView(aController.ControllerContext, "x"), new ViewDataDictionary(), new TempDataDictionary(), aContext.TheOutput);
+            new HtmlForm(aView).Dispose();
+            return aContext.TheOutput.ToString();
+        }
+    }
+
+    [Collection("Database")]
+    public class ScreenTests : IClassFixture<CrmSite>
+    {
+        private readonly Screen ourScreen;
+
+        public ScreenTests(CrmSite theSite)
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            ourScreen = theSite.Screen;
+        }
+
+        private static dynamic Json(string theText)
+        {
+            return new JavaScriptSerializer().DeserializeObject(theText);
+        }
+
+        private static Dictionary<string, object> Field(dynamic theFormData, string theName)
+        {
+            foreach (Dictionary<string, object> aField in (object[])theFormData[1])
+            {
+                if ((string)aField["boundFieldName"] == theName) return aField;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void FormOpensNewSavesAndReopensTheRecord()
+        {
+            dynamic aNew = Json(ourScreen.Post("SEG_CONTA", "TELNEREXPrepareForm", "BELTEVAN_RECORD_ID", ""));
+            Assert.Equal(1, aNew["resultLevel"]);
+            Assert.Equal("Nuovo Contatto", aNew["data"][2]);
+            Assert.True((bool)Field(aNew["data"], "AZNDNOME_DNM")["editable"]);
+
+            dynamic aSaved = Json(ourScreen.Post("SEG_CONTA", "TELNEREXSaveForm", "BELTEVAN_RECORD_ID", "", "BELTEVAN_PARENT_RECORD_ID", "", "BELTEVAN_PARENT_FIELD", "",
+                "BELTEVAN_FORM_VALUES", "[[\"TIPO_____TXC\",\"A\"],[\"AZNDNOME_DNM\",\"Rossi S.p.A.\"]]"));
+            Assert.True((int)aSaved["resultLevel"] == 1, (string)aSaved["message"]);
+
+            dynamic aRead = Json(ourScreen.Post("SEG_CONTA", "TELNEREXPrepareForm", "BELTEVAN_RECORD_ID", (string)aSaved["data"][0]));
+            Assert.Equal("Rossi S.p.A.", aRead["data"][2]);
+            Assert.Equal("Rossi S.p.A.", Field(aRead["data"], "AZNDNOME_DNM")["value"]);
+        }
+
+        [Fact]
+        public void ChildListWaitsForItsOwnerAndNamesTheFormItOpens()
+        {
+            dynamic aList = Json(ourScreen.Post("SEG_CONTA", "TELNEREXPrepareDatalist", "BELTEVAN_DATALIST_NAME", "datalist_CNTT", "BELTEVAN_PARENT_RECORD_ID", ""));
+            Assert.Equal(1, aList["data"][0]);
+
+            dynamic aTarget = Json(ourScreen.Post("SEG_CONTA", "TELNEREXPrepareDatalistFormDialog", "BELTEVAN_DATALIST_NAME", "datalist_CNTT", "BELTEVAN_PARENT_RECORD_ID", ""));
+            Assert.Equal(new object[] { "DDB_CNTT", "IDRECORD_UID", null }, (object[])aTarget["data"]);
+        }
+
+        [Fact]
+        public void CustomFormExecuteReadsTheFileFieldAsThePageSendsIt()
+        {
+            // A file field's value: "<name>;data:<mime>;base64,<data>"; the import takes invoices only.
+            dynamic aResult = Json(ourScreen.Post("CNT_TOOL1", "TELNEREXCustomFormExecute", "BELTEVAN_CUSTOM_DATA", "", "BELTEVAN_RECORD_ID", "", "BELTEVAN_PARENT_RECORD_ID", "",
+                "BELTEVAN_FORM_VALUES", "[[\"CUSTOM_FILE_XML\",\"nota.txt;data:text/plain;base64,Q2lhbw==\"]]"));
+            Assert.Equal("Errore! Il File selezionato non è compatibile con il modello di Fattura Elettronica", aResult["message"]);
+        }
+
+        [Fact]
+        public void ClientSessionReadsTakeTheSitesSession()
+        {
+            // The site signs in as an administrator: its right checks pass.
+            Assert.Contains("Cambia assegnatario", ourScreen.CloseForm());
+            dynamic aForm = Json(ourScreen.Post("CNT_FPPG", "TELNEREXPrepareForm", "BELTEVAN_RECORD_ID", ""));
+            Assert.True((int)aForm["resultLevel"] == 1, (string)aForm["message"]);
+            Assert.Equal(true, ((Dictionary<string, object>)((object[])aForm["data"][4])[0])["visible"]);
+        }
+    }
+}

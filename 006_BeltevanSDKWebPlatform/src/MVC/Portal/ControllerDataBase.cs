@@ -171,10 +171,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         string linkfieldEntityId = Request.Form["BELTEVAN_LINKFIELD_ENTITY_ID"];
         string linkfieldOwnerEntityId = Request.Form["BELTEVAN_LINKFIELD_OWNER_ENTITY_ID"];
         string serializedParentKeys = Request.Form["BELTEVAN_PARENT_KEYS"];
-        Object[] parentKeys = (serializedParentKeys == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize(serializedParentKeys, typeof(Object[]));
+        // DeserializeObject gives nested arrays as object[], as the casts below expect (Mono's Deserialize to object[] leaves them ArrayList).
+        Object[] parentKeys = (serializedParentKeys == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(serializedParentKeys);
         string serializedcustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
         string serializedCustomChecks = Request.Form["BELTEVAN_CUSTOM_CHECKS"];
-        Object[] customChecks = (serializedCustomChecks == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize(serializedCustomChecks, typeof(Object[]));
+        Object[] customChecks = (serializedCustomChecks == null) ? null : (Object[])new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(serializedCustomChecks);
 
         if (!TELNEREXOnValidateForList(datalistName))
         {
@@ -558,7 +559,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         switch (_record.SCHDNOME_TXG)
         {
           case "SYS_DMS_GSDC":
-            GSDC gsdcRecord = new GSDC();
+            GSDC gsdcRecord = (GSDC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(GSDC), SessionManager.GetAccountId(Session));
             gsdcRecord.ID_RGD = theId;
             if (!gsdcRecord.Read(out errorMessage))
             {
@@ -567,7 +568,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
             idFile = gsdcRecord.DOCFILID_FLG;
             break;
           case "SYS_DMS_VADC":
-            VADC vadcRecord = new VADC();
+            VADC vadcRecord = (VADC)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(VADC), SessionManager.GetAccountId(Session));
             vadcRecord.ID_RGD = theId;
             if (!vadcRecord.Read(out errorMessage))
             {

@@ -45,7 +45,7 @@ namespace SqlServerStandIn
             {
                 if (theNode is FunctionCall || theNode is ConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
-                    || theNode is UpdateSpecification || theNode is ParameterlessCall || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
+                    || theNode is UpdateSpecification || theNode is ParameterlessCall || (theNode is BooleanIsNullExpression anIsNull && anIsNull.Expression is VariableReference) || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
                 {
                     if (!ourOwner.ourSpecials.TryGetValue(theNode.FirstTokenIndex, out var aList))
                         ourOwner.ourSpecials[theNode.FirstTokenIndex] = aList = new List<TSqlFragment>();
@@ -133,6 +133,9 @@ namespace SqlServerStandIn
                     while (ourTokens[anOption].TokenType != TSqlTokenType.Option) anOption--;
                     return EmitRange(aStatement.FirstTokenIndex, anOption - 1, aStatement);
                 }
+                case BooleanIsNullExpression anIsNull:
+                    // @v IS NULL: PostgreSQL cannot type a parameter that is only tested for NULL
+                    return "CAST(" + Emit(anIsNull.Expression) + " AS text) IS " + (anIsNull.IsNot ? "NOT " : "") + "NULL";
                 case IIfCall anIif:
                     return "CASE WHEN " + Emit(anIif.Predicate) + " THEN " + Emit(anIif.ThenExpression) + " ELSE " + Emit(anIif.ElseExpression) + " END";
                 case FunctionCall aCall: return Function(aCall);

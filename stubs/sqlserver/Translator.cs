@@ -279,6 +279,9 @@ namespace SqlServerStandIn
                 case "GETUTCDATE": return "CAST(now() AT TIME ZONE 'UTC' AS timestamp(3))";
                 case "SCOPE_IDENTITY": case "IDENT_CURRENT": return "$" + ourParameter("@@IDENTITY");
                 case "COUNT": return "CAST(" + Inner(theCall) + " AS integer)";
+                case "ISNULL" when anArguments.Count == 2 && anArguments[0] is ColumnReferenceExpression && anArguments[1] is IntegerLiteral aDefault:
+                    // ISNULL(bit column, 0): a quoted number takes the column's type (PostgreSQL matches no boolean with an integer)
+                    return "coalesce(" + Emit(anArguments[0]) + ", '" + aDefault.Value + "')";
                 case "HASHBYTES" when anArguments[0] is StringLiteral anAlgorithm && (anAlgorithm.Value.ToUpperInvariant() == "SHA2_256" || anAlgorithm.Value.ToUpperInvariant() == "SHA2_512"):
                 {
                     // SQL Server hashes an nvarchar/nchar value's UTF-16 bytes, a varchar value's own bytes

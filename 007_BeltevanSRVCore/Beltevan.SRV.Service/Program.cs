@@ -11,8 +11,8 @@ namespace Beltevan.SRV.Service
 {
 	/// <summary>
 	/// The application server: starts the log, the sites of its configuration (Endpoints), checks the licence, opens
-	/// the WCF services of every site (ServiceHosts) and runs until stopped (Ctrl+C); then stops everything in reverse
-	/// order. Exit code 0 after a stop, 1 when the sites do not start, 2 when the licence check refuses (the server then
+	/// the WCF services of every site (ServiceHosts), starts the sites' background workers (Workers) and runs until
+	/// stopped (Ctrl+C); then stops everything in reverse order. Exit code 0 after a stop, 1 when the sites do not start, 2 when the licence check refuses (the server then
 	/// never listens), 3 when the services do not open.
 	/// </summary>
 	public static class Program
@@ -79,12 +79,19 @@ namespace Beltevan.SRV.Service
 
 				try
 				{
-					// The background workers of the sites start here (a later issue).
-
-					ManualResetEvent aStopped = new ManualResetEvent(false);
-					Console.CancelKeyPress += (theSender, theArgs) => { theArgs.Cancel = true; aStopped.Set(); };
-					Logger.LogEvent(LogLevels.Normal, "{C6DD9682-B311-4B04-8856-BAD463FDB596}", 0, "APP_SERVER", "In ascolto; Ctrl+C arresta il server");
-					aStopped.WaitOne();
+					// The background workers of the sites (Workers: scheduler, maintenance, mail, DMS input folder).
+					Workers.Start();
+					try
+					{
+						ManualResetEvent aStopped = new ManualResetEvent(false);
+						Console.CancelKeyPress += (theSender, theArgs) => { theArgs.Cancel = true; aStopped.Set(); };
+						Logger.LogEvent(LogLevels.Normal, "{C6DD9682-B311-4B04-8856-BAD463FDB596}", 0, "APP_SERVER", "In ascolto; Ctrl+C arresta il server");
+						aStopped.WaitOne();
+					}
+					finally
+					{
+						Workers.Stop();
+					}
 				}
 				finally
 				{

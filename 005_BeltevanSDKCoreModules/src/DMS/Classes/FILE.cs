@@ -112,6 +112,37 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         private static InboundQueueManager ourDMSInputFolder;
 
         /// <summary>
+        /// Starts the watcher of the DMS input folder of this application domain (its DMSInputFolder setting), if one is
+        /// set and none runs (called by the application server on start, on an instance made in the site's domain):
+        /// each file dropped there is taken in as a stored file (Create, named as the file) and then removed from the
+        /// folder; a file that cannot be taken in stays there and is logged.
+        /// </summary>
+        public bool InstanceStartDMSInputFolder(out ErrorMessage theErrorMessage)
+        {
+            string aFolder = System.Configuration.ConfigurationManager.AppSettings["DMSInputFolder"];
+            theErrorMessage = null;
+            if (ourDMSInputFolder != null || string.IsNullOrEmpty(aFolder))
+            {
+                return true;
+            }
+            InboundQueueManager aWatcher = new InboundQueueManager();
+            aWatcher.NewDocumentEvent += (theDocument, theCount) =>
+            {
+                ErrorMessage anErrorMessage;
+                if (!new FILE().Create(theDocument.Path, out anErrorMessage) || !aWatcher.DeleteDocument(Path.GetFileName(theDocument.Path), out anErrorMessage))
+                {
+                    Taldaro.Logger.Core.Logger.LogEvent(Taldaro.Logger.Core.LogLevels.Error, "{5B0C6D1E-3F4A-4B8E-9C2D-7A1E6F3B8D40}", 0, "DMS_SERVER", theDocument.Path + ": " + anErrorMessage.Message);
+                }
+            };
+            if (!aWatcher.Start(aFolder, out theErrorMessage))
+            {
+                return false;
+            }
+            ourDMSInputFolder = aWatcher;
+            return true;
+        }
+
+        /// <summary>
         /// Stops the watcher of the DMS input folder of this application domain, if one runs (called by the host on
         /// shutdown, on an instance made in the site's domain).
         /// </summary>

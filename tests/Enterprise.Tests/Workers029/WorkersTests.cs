@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
@@ -49,11 +50,11 @@ namespace Enterprise.Tests.Workers029
 
             public void StopWorkers() { Workers.Stop(); }
 
-            /// <summary>Creates an entity of the site with the fields given; its id.</summary>
-            public string Create(Type theType, params object[] theFields)
+            /// <summary>Creates an entity of the site with the columns given; its id.</summary>
+            public string Create(Type theType, params object[] theColumns)
             {
                 BoundEntity anEntity = Endpoints.GetBoundEntity("localhost", theType);
-                for (int i = 0; i < theFields.Length; i += 2) theType.GetField((string)theFields[i]).SetValue(anEntity, theFields[i + 1]);
+                for (int i = 0; i < theColumns.Length; i += 2) anEntity.BindingFigures.SetFieldValue((string)theColumns[i], theColumns[i + 1]);
                 ErrorMessage anError;
                 Assert.True(anEntity.Create(out anError) == BoundEntity.CreateResult.Success, anError?.Message);
                 return anEntity.ID_RGD;
@@ -71,7 +72,7 @@ namespace Enterprise.Tests.Workers029
                 FILE aFILE = (FILE)Endpoints.GetBoundEntity("localhost", typeof(FILE));
                 ErrorMessage anError;
                 Assert.True(aMESS.Create(out anError) == BoundEntity.CreateResult.Success && aFILE.Create(theAttachment, theAttachmentName, new DateTime(2024, 3, 1), out anError), anError?.Message);
-                Create(typeof(FPTR), "IDENTITY_UID", aMESS.ID_RGD, "RUOLO_TXC", "ALMS", "IDFILE_UID", aFILE.ID_RGD);
+                Create(typeof(FPTR), "IDENTITY_UID", aMESS.ID_RGD, "RUOLO____TXC", "ALMS", "IDFILE___UID", aFILE.ID_RGD);
                 aMESS.STATO_TXC = "READY";
                 Assert.True(aMESS.Update(out anError) == BoundEntity.UpdateResult.Success, anError?.Message);
                 return aMESS.ID_RGD;
@@ -230,11 +231,11 @@ namespace Enterprise.Tests.Workers029
         public void QueuedMail_IsSentThroughTheSmtpServer_ThenDownloadedFromPop3WithItsAttachmentStored()
         {
             string aMailbox = "ufficio-" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.it";
-            string aServer = ourSite.Server.Create(typeof(SMTP), "NOME_TXG", "Stand-in", "SERVER_TXG", "127.0.0.1", "PORTA_ING", (long)ourSite.Mail.SmtpPort, "ATTIVO_SNG", true,
-                "RETRYMAX_ING", 1L, "ORDINALE_ING", 1L, "PRIOFROM_NMC", 1m, "PRIOTO_NMC", 5m);
-            ourSite.Server.Create(typeof(FAOR), "IDSMTP_UID", aServer, "ORARFROM_NMC", 0m, "ORARTO_NMC", 24m, "PRIOFROM_NMC", 1m, "PRIOTO_NMC", 5m);
-            ourSite.Server.Create(typeof(APOP), "NOME_TXG", "Ufficio", "SERVER_TXG", "127.0.0.1", "PORTA_ING", (long)ourSite.Mail.Pop3Port, "USERNAME_TXG", aMailbox,
-                "PASSWORD_TXE", "Pop-29", "EMAILADD_EML", aMailbox, "ATTIVO_SNG", true, "LASMSSRV_SNG", true);
+            string aServer = ourSite.Server.Create(typeof(SMTP), "NOME_____TXG", "Stand-in", "SERVER___TXG", "127.0.0.1", "PORTA____ING", (long)ourSite.Mail.SmtpPort, "ATTIVO___SNG", true,
+                "RETRYMAX_ING", 1L, "ORDINALE_ING", 1L, "PRIOFROM_NMC", 1m, "PRIOTO___NMC", 5m);
+            ourSite.Server.Create(typeof(FAOR), "IDSMTP___UID", aServer, "ORARFROM_NMC", 0m, "ORARTO___NMC", 24m, "PRIOFROM_NMC", 1m, "PRIOTO___NMC", 5m);
+            ourSite.Server.Create(typeof(APOP), "NOME_____TXG", "Ufficio", "SERVER___TXG", "127.0.0.1", "PORTA____ING", (long)ourSite.Mail.Pop3Port, "USERNAME_TXG", aMailbox,
+                "PASSWORD_TXE", "Pop-29", "EMAILADD_EML", aMailbox, "ATTIVO___SNG", true, "LASMSSRV_SNG", true);
             string aMessage = ourSite.Server.QueueMail("fatture@example.it", aMailbox, "fattura.txt", Encoding.UTF8.GetBytes("Fattura n. 29"));
 
             Assert.Equal("", ourSite.Server.Run("MailSender"));
@@ -247,6 +248,22 @@ namespace Enterprise.Tests.Workers029
             DataRowCollection aReceived = WorkersFixture.Rows("SELECT M.*, F.IDFILE___UID, F.RUOLO____TXC FROM SYS_SMT_MESE M INNER JOIN SYS_DMS_FPTR F ON F.IDENTITY_UID = M.ID_______RGD WHERE M.MAILDEST_EML = @0", aMailbox);
             Assert.Equal(new object[] { 1, "Fattura di marzo", "fatture@example.it", "AMSU" }, new[] { aReceived.Count, aReceived[0]["OGGETTO__TXG"], aReceived[0]["MAILMITT_EML"], aReceived[0]["RUOLO____TXC"] });
             Assert.Equal("Fattura n. 29", Encoding.UTF8.GetString(ourSite.Server.Content(aReceived[0]["IDFILE___UID"].ToString())));
+        }
+
+        [Fact]
+        public void MassMailingSend_MakesItsReadyMessage_AndIsRecordedAsWorked()
+        {
+            WorkersFixture.Run("UPDATE SYS_WKF_NINV SET LAVORATO_SNG = 1\nUPDATE SYS_WKF_PINV SET LAVORATO_SNG = 1\nUPDATE MDL_EML_INVI SET LAVORATO_SNG = 1");
+            string aSession = ourSite.Server.Create(typeof(Beltevan.SDK.Core.Modules.EML.Classes.SESS), "DATASPED_DTC", DateTime.Now.AddHours(-1), "OGGETTO__TXG", "Novità per [NOME]",
+                "TESTO____TXX", "Gentile [NOME] [COGNOME]", "EMLMITT__EML", "notizie@example.it", "MODELLO__SNG", false, "HTMLTEXT_SNG", true, "PRIORITA_NMC", 1m);
+            string aSend = ourSite.Server.Create(typeof(Beltevan.SDK.Core.Modules.EML.Classes.INVI), "IDSESS___UID", aSession, "DESTMAIL_EML", "anna.bianchi@example.it",
+                "DESTNOME_NOM", "Anna", "DESTCOGN_COG", "Bianchi");
+
+            Assert.Equal("", ourSite.Server.Run("NotificationSends"));
+            DataRow aWorked = WorkersFixture.Rows("SELECT * FROM MDL_EML_INVI WHERE ID_______RGD = @0", aSend)[0];
+            Assert.Equal(new object[] { true, true, false }, new[] { aWorked["LAVORATO_SNG"], aWorked["SUCCESS__SNG"], aWorked["FALLITO__SNG"] });
+            DataRow aMessage = Assert.Single(WorkersFixture.Rows("SELECT * FROM SYS_SMT_MESS WHERE IDENTITY_UID = @0", aSend).Cast<DataRow>());
+            Assert.Equal(new object[] { "READY", "Novità per Anna", "Gentile Anna Bianchi", "anna.bianchi@example.it" }, new[] { aMessage["STATO____TXC"], aMessage["OGGETTO__TXG"], aMessage["TESTO____TXX"], aMessage["MAILDEST_EML"] });
         }
 
         [Fact]

@@ -1,10 +1,8 @@
 using System;
-using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
-using System.Web;
 using System.Xml;
 using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
@@ -13,6 +11,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Core.Platform.Tracing;
 using Beltevan.SDK.Web.Platform;
 using Beltevan.SRV.Core;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.AppServer007
@@ -23,7 +22,7 @@ namespace Enterprise.Tests.AppServer007
     /// host's; the real 005 clients in another domain, both with Text encoding (Mono). A user is seeded with a
     /// password and a PIN; the site signs in with it.
     /// </summary>
-    public sealed class AppServerFixture : IDisposable
+    public sealed class AppServerFixture : HostFolder
     {
         public const string USER_ID = "28280000-0000-0000-0000-000000000001";
         public const string USERNAME = "appserver28";
@@ -31,7 +30,6 @@ namespace Enterprise.Tests.AppServer007
         public const string PIN = "280428";
         public const string SERVER = "http://127.0.0.1:6228/localhost";
 
-        public readonly string Folder;
         private readonly AppDomain ourServerDomain;
         private readonly Host ourHost;
         public readonly AppDomain ClientDomain;
@@ -70,19 +68,12 @@ namespace Enterprise.Tests.AppServer007
                 "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, PASSWORD_TXG, PIN______TXG, FULLNAME_TXG, ISADMIN__SNG, ISLOCKED_SNG, CHANGEPW_SNG) VALUES ('" +
                 USER_ID + "', '" + USERNAME + "', '" + USER.CreatePassword(PASSWORD) + "', '" + USER.CreatePIN(PIN) + "', 'Application Server', 1, 0, 0)", aConnectionString, out anError), anError?.Message);
 
-            Folder = Path.Combine(Path.GetTempPath(), "appserver28-" + Guid.NewGuid().ToString("N"));
-            string aBin = Path.Combine(Folder, "bin");
-            Directory.CreateDirectory(aBin);
-            foreach (string aFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
-            {
-                if (aFile.EndsWith(".dll") || aFile.EndsWith(".exe")) File.Copy(aFile, Path.Combine(aBin, Path.GetFileName(aFile)));
-            }
             WriteConfig("server.config", 6228, aConnectionString);
             WriteConfig("client.config", 0, null);
-            ourServerDomain = CreateDomain("server.config", Folder);
-            ourHost = (Host)ourServerDomain.CreateInstanceAndUnwrap(typeof(Host).Assembly.FullName, typeof(Host).FullName);
+            ourServerDomain = Domain("server.config");
+            ourHost = Create<Host>(ourServerDomain);
             Assert.Equal("", ourHost.Start());
-            ClientDomain = CreateDomain("client.config", Folder);
+            ClientDomain = Domain("client.config");
         }
 
         /// <summary>
@@ -95,48 +86,25 @@ namespace Enterprise.Tests.AppServer007
                 ? "<EndpointConfiguration HostHeader=\"127.0.0.1\" Server=\"" + SERVER + "\" />"
                 : "<EndpointConfiguration HostHeader=\"localhost\" ConnectionString=\"" + theConnectionString + "\" BeltevanUsername=\"" + USERNAME + "\" BeltevanPassword=\"" + PASSWORD +
                   "\" ActivateClientTracing=\"false\" ClientTracingBufferSize=\"77\" />";
-            File.WriteAllText(Path.Combine(Folder, theName), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSections>" +
-                "<section name=\"EndpointConfigurationsSection\" type=\"Beltevan.SRV.Core.EndpointConfigurationsSection, Beltevan.SRV.Core\" />" +
-                "<section name=\"ServiceHostConfigurationSection\" type=\"Beltevan.SRV.Core.ServiceHostConfigurationSection, Beltevan.SRV.Core\" />" +
-                "</configSections><EndpointConfigurationsSection><EndpointConfigurations>" + aSite + "</EndpointConfigurations></EndpointConfigurationsSection>" +
+            File.WriteAllText(Path.Combine(Folder, theName), Config(aSite,
+                "<section name=\"ServiceHostConfigurationSection\" type=\"Beltevan.SRV.Core.ServiceHostConfigurationSection, Beltevan.SRV.Core\" />",
                 "<ServiceHostConfigurationSection><HttpConfiguration Uri=\"http://127.0.0.1:" + thePort + "/\" /><HttpsConfiguration Uri=\"\" CertificateThumbprint=\"\" /></ServiceHostConfigurationSection>" +
                 "<appSettings><add key=\"MessageEncoding\" value=\"Text\" /><add key=\"LogPath\" value=\"" + Path.Combine(Folder, "log", theName) + "\" />" +
-                "<add key=\"TracingPath\" value=\"" + Path.Combine(Folder, "tracing") + "\" /><add key=\"FilesPath\" value=\"" + Path.Combine(Folder, "files") + "\" /></appSettings></configuration>");
+                "<add key=\"TracingPath\" value=\"" + Path.Combine(Folder, "tracing") + "\" /><add key=\"FilesPath\" value=\"" + Path.Combine(Folder, "files") + "\" /></appSettings>"));
         }
 
-        public AppDomain CreateDomain(string theConfigName, string theBase)
-        {
-            AppDomainSetup aSetup = new AppDomainSetup();
-            aSetup.ApplicationBase = theBase;
-            aSetup.PrivateBinPath = "bin";
-            aSetup.ConfigurationFile = Path.Combine(Folder, theConfigName);
-            return AppDomain.CreateDomain(theConfigName, null, aSetup);
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             ourHost.Stop();
             AppDomain.Unload(ClientDomain);
             AppDomain.Unload(ourServerDomain);
-            Directory.Delete(Folder, true);
+            base.Dispose();
         }
     }
 
     /// <summary>What the real clients do, run in the clients' domain; each call reports in one string.</summary>
     public class Client : MarshalByRefObject
     {
-        private class Request : HttpRequestBase
-        {
-            public override Uri Url { get { return new Uri("http://127.0.0.1/SEC_SMARTPIN/Login"); } }
-        }
-
-        private class Session : HttpSessionStateBase
-        {
-            private readonly Hashtable ourValues = new Hashtable();
-            public override object this[string theName] { get { return ourValues[theName]; } set { ourValues[theName] = value; } }
-            public override void Add(string theName, object theValue) { ourValues[theName] = theValue; }
-        }
-
         /// <summary>Connects, takes the connection data and signs in as BoundApplication does: the active session's user, else the error.</summary>
         public string SignIn(ClientBase.AuthenticationModes theMode, string theUser, string theSecret)
         {
@@ -204,9 +172,9 @@ namespace Enterprise.Tests.AppServer007
         public string SmartPinSignIn(string thePIN)
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            Session aSession = new Session();
+            TestSession aSession = new TestSession();
             string anError;
-            return Multiplexer.ConnectSmartSession(new Request(), aSession, AppServerFixture.USER_ID.ToLower(), thePIN, out anError)
+            return Multiplexer.ConnectSmartSession(new TestRequest { TheUrl = new Uri("http://127.0.0.1/SEC_SMARTPIN/Login") }, aSession, AppServerFixture.USER_ID.ToLower(), thePIN, out anError)
                 ? Multiplexer.SessionIsConnected(aSession) + " " + Beltevan.SDK.Web.Platform.Client.SessionManager.GetUserName(aSession) : anError;
         }
     }
@@ -268,7 +236,7 @@ namespace Enterprise.Tests.AppServer007
         public void HostProgram_LogsTheLicenceRefusalAndExits_WithoutListening()
         {
             ourServer.WriteConfig("host.config", 6229, Enterprise.Tests.Sql.SqlDatabase.ConnectionString);
-            AppDomain aDomain = ourServer.CreateDomain("host.config", Path.Combine(ourServer.Folder, "bin"));
+            AppDomain aDomain = ourServer.Domain("host.config", null, Path.Combine(ourServer.Folder, "bin"));
             int anExitCode = aDomain.ExecuteAssembly(Path.Combine(ourServer.Folder, "bin", "Beltevan.SRV.Service.exe"));
             AppDomain.Unload(aDomain);
 

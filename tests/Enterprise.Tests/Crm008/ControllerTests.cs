@@ -1,13 +1,11 @@
 using System;
-using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Threading;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using Beltevan.WEB.CRM.Controllers;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Crm008
@@ -15,28 +13,6 @@ namespace Enterprise.Tests.Crm008
     public class ControllerTests
     {
         public ControllerTests() { Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT"); }
-
-        class TestRequest : HttpRequestBase
-        {
-            public NameValueCollection TheForm = new NameValueCollection();
-            public Stream TheBody = new MemoryStream();
-            public override NameValueCollection Form => TheForm;
-            public override Stream InputStream => TheBody;
-            public override string UserHostAddress => "127.0.0.1";
-            public override string UserAgent => "xunit";
-        }
-
-        class TestContext : HttpContextBase
-        {
-            public TestRequest TheRequest = new TestRequest();
-            public override HttpRequestBase Request => TheRequest;
-        }
-
-        static T With<T>(T theController, TestContext theContext) where T : Controller
-        {
-            theController.ControllerContext = new ControllerContext(theContext, new RouteData(), theController);
-            return theController;
-        }
 
         [Fact]
         public void CambioPasswordRifiutaConfermaDiversaPrimaDellAccesso()
@@ -46,7 +22,7 @@ namespace Enterprise.Tests.Crm008
             aContext.TheRequest.TheForm.Add("txtPassword", "vecchia");
             aContext.TheRequest.TheForm.Add("txtNewPassword", "Nuova.2024");
             aContext.TheRequest.TheForm.Add("txtConfirmPassword", "Nuova.2025");
-            var aController = With(new LoginAndChangePasswordController(), aContext);
+            var aController = aContext.With(new LoginAndChangePasswordController());
 
             var aResult = Assert.IsType<ViewResult>(aController.Login((Guid?)null));
 
@@ -61,7 +37,7 @@ namespace Enterprise.Tests.Crm008
         {
             var aContext = new TestContext();
             aContext.TheRequest.TheBody = new MemoryStream(Encoding.ASCII.GetBytes(theBody));
-            var aController = With(new CRM_LICNController(), aContext);
+            var aController = aContext.With(new CRM_LICNController());
 
             var aResult = Assert.IsType<ContentResult>(aController.Activate());
 

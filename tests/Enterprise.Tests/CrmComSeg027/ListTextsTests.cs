@@ -3,12 +3,13 @@ using System.Collections;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.CrmComSeg027
 {
     [Collection("Database")]
-    public class ListTextsTests : PortalTest
+    public class ListTextsTests : WebSite
     {
         /// <summary>Each CRM, COM and SEG data-list text loads, follows the column protocol and runs (count, page, text search),
         /// with the parameters the 008 controllers bind.</summary>

@@ -8,8 +8,10 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Beltevan.WEB.CRM.Controllers;
+using Enterprise.Tests.Support;
 using Xunit;
-using static Enterprise.Tests.Lists026.WebSite;
+using static Enterprise.Tests.Support.Db;
+using static Enterprise.Tests.Support.WebSite;
 
 namespace Enterprise.Tests.Lists026
 {
@@ -20,8 +22,6 @@ namespace Enterprise.Tests.Lists026
     {
         private readonly string F = Id(), NC = Id(), FO = Id(), CO = Id(), R1 = Id(), RN = Id(), T = Id(), G = Id(), M = Id(), N1 = Id(), N2 = Id(),
             V = Id(), OD = Id(), RR = Id(), OP = Id(), E = Id(), U = Id(), FI = Id(), P = Id();
-
-        private static string Id() => Guid.NewGuid().ToString();
 
         public CntListsTests()
         {
@@ -86,26 +86,26 @@ namespace Enterprise.Tests.Lists026
             using (var aSite = new WebSite())
             {
                 string[] Ids(System.Collections.Generic.List<System.Collections.Generic.List<object>> thePage) => thePage.Select(r => r[0].ToString()).ToArray();
-                Assert.Equal(new[] { NC, F }, Ids(aSite.Page<CNT_FPPGController>(null, theLinkField: "IDFPAS___UID", theOwnerId: OD)));
-                Assert.Equal(new[] { OD }, Ids(aSite.Page<CNT_FPPGController>(null, theLinkField: "IDORDN___UID", theOwnerId: OD)));
-                Assert.Empty(aSite.Page<CNT_FPPGController>(null, theLinkField: "IDORDN___UID"));
+                Assert.Equal(new[] { NC, F }, Ids(aSite.LinkPage<CNT_FPPGController>("IDFPAS___UID", OD)));
+                Assert.Equal(new[] { OD }, Ids(aSite.LinkPage<CNT_FPPGController>("IDORDN___UID", OD)));
+                Assert.Empty(aSite.LinkPage<CNT_FPPGController>("IDORDN___UID"));
                 var aPaymentLink = (LinkFieldDefinition)typeof(CNT_FPPGController).GetMethod("TELNEREXOnRetrieveLinkFieldDefinition", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(aSite.Controller<CNT_FPPGController>(new NameValueCollection()), new object[] { "IDOPAG___UID", null, null, null });
                 var aPayments = EnginePage(aPaymentLink.TELNEREXDatalistDefinition, new SortedList { ["@IDORDN___UID"] = OD });
                 Assert.Equal(OP, Assert.Single(aPayments.Rows.Cast<DataRow>()).ItemArray[0].ToString());
                 Assert.Empty(EnginePage(aPaymentLink.TELNEREXDatalistDefinition, new SortedList { ["@IDORDN___UID"] = "" }).Rows);
-                var myCentres = Ids(aSite.Page<CNT_FPICController>(null, theLinkField: "IDCNCO___UID", theOwnerId: M));
+                var myCentres = Ids(aSite.LinkPage<CNT_FPICController>("IDCNCO___UID", M));
                 Assert.Contains(N2, myCentres);
                 Assert.DoesNotContain(N1, myCentres);
-                Assert.Empty(aSite.Page<CNT_FPICController>(null, theLinkField: "IDCNCO___UID"));
-                Assert.Equal(new[] { RR }, Ids(aSite.Page<CNT_FPIOController>(null, theLinkField: "IDORRGAC_UID", theOwnerId: R1)));
-                Assert.Contains(R1, Ids(aSite.Page<CNT_FPSTController>(null, theLinkField: "IDFPRG___UID")));
-                Assert.DoesNotContain(RN, Ids(aSite.Page<CNT_FPSTController>(null, theLinkField: "IDFPRG___UID")));
-                Assert.Contains(RN, Ids(aSite.Page<CNT_FPSTController>(null, theLinkField: "IDFPRGRF_UID")));
-                Assert.Contains(E, Ids(aSite.Page<CNT_FPCCController>(null, theLinkField: "IDEPER___UID")));
-                Assert.Contains(N1, Ids(aSite.Page<CNT_FPCCController>(null, theLinkField: "IDCNCO___UID")));
-                Assert.Contains(V, Ids(aSite.Page<CNT_FPIMController>(null, theLinkField: "CVOCID___UID")));
-                var aSupplier = aSite.Page<CNT_FPASController>(null, theLinkField: "FORNID___UID").Single(r => r[0].ToString() == FO);
+                Assert.Empty(aSite.LinkPage<CNT_FPICController>("IDCNCO___UID"));
+                Assert.Equal(new[] { RR }, Ids(aSite.LinkPage<CNT_FPIOController>("IDORRGAC_UID", R1)));
+                Assert.Contains(R1, Ids(aSite.LinkPage<CNT_FPSTController>("IDFPRG___UID")));
+                Assert.DoesNotContain(RN, Ids(aSite.LinkPage<CNT_FPSTController>("IDFPRG___UID")));
+                Assert.Contains(RN, Ids(aSite.LinkPage<CNT_FPSTController>("IDFPRGRF_UID")));
+                Assert.Contains(E, Ids(aSite.LinkPage<CNT_FPCCController>("IDEPER___UID")));
+                Assert.Contains(N1, Ids(aSite.LinkPage<CNT_FPCCController>("IDCNCO___UID")));
+                Assert.Contains(V, Ids(aSite.LinkPage<CNT_FPIMController>("CVOCID___UID")));
+                var aSupplier = aSite.LinkPage<CNT_FPASController>("FORNID___UID").Single(r => r[0].ToString() == FO);
                 Assert.Equal("Carta Srl", aSupplier[1]);
             }
         }

@@ -1,12 +1,9 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
@@ -14,8 +11,10 @@ using Beltevan.SDK.Core.Modules.DMS.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.WEB.CRM.Controllers;
+using Enterprise.Tests.Support;
 using Xunit;
-using static Enterprise.Tests.Lists026.WebSite;
+using static Enterprise.Tests.Support.Db;
+using static Enterprise.Tests.Support.WebSite;
 
 namespace Enterprise.Tests.Lists026
 {
@@ -24,8 +23,6 @@ namespace Enterprise.Tests.Lists026
     [Collection("Database")]
     public class DmsListsTests
     {
-        private static string Id() => Guid.NewGuid().ToString();
-
         public DmsListsTests()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
@@ -129,7 +126,7 @@ namespace Enterprise.Tests.Lists026
                 Assert.Equal(41, myNames.Count);
                 foreach (string aName in myNames)
                 {
-                    string aText = new StreamReader(anAssembly.GetManifestResourceStream(aName), Encoding.Unicode).ReadToEnd();
+                    string aText = Text(aName);
                     var myParameters = new SortedList { ["@ID"] = Id() };
                     foreach (Match aParameter in Regex.Matches(aText, @"@\w+")) myParameters[aParameter.Value] = Id();
                     var aView = Regex.Match(aName, @"Modules\.(\w+)\.Views\.(\w+)\.sql$");

@@ -9,6 +9,7 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Xunit;
 using static Enterprise.Tests.Org005.OrgData;
+using static Enterprise.Tests.Support.Db;
 
 namespace Enterprise.Tests.Org005
 {

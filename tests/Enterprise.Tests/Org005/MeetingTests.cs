@@ -9,6 +9,7 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Xunit;
 using static Enterprise.Tests.Org005.OrgData;
+using static Enterprise.Tests.Support.Db;
 
 namespace Enterprise.Tests.Org005
 {
@@ -20,14 +21,6 @@ namespace Enterprise.Tests.Org005
         public MeetingTests()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-        }
-
-        private static RCON Participant(string theId)
-        {
-            ErrorMessage anError;
-            var aRCON = new RCON { ID_RGD = theId };
-            Assert.True(aRCON.Read(out anError), anError?.Message);
-            return aRCON;
         }
 
         [Fact]
@@ -60,14 +53,14 @@ namespace Enterprise.Tests.Org005
                 Assert.Contains("Su un totale di n. 4 Convocati ne risultano presenti n. 1", aWarning);
 
                 decimal aHeads, aHeadsByProxy, aVotes, aVotesByProxy;
-                Assert.True(Participant(rossi).GetValoriPresenzaConvocato(null, new DateTime(2024, 3, 1, 9, 30, 0), out aHeads, out aHeadsByProxy, out aVotes, out aVotesByProxy, out anError), anError?.Message);
+                Assert.True(Read<RCON>(rossi).GetValoriPresenzaConvocato(null, new DateTime(2024, 3, 1, 9, 30, 0), out aHeads, out aHeadsByProxy, out aVotes, out aVotesByProxy, out anError), anError?.Message);
                 Assert.Equal(new[] { 0.8m, 0.8m, 80m, 80m }, new[] { aHeads, aHeadsByProxy, aVotes, aVotesByProxy });
-                Assert.True(Participant(rossi).GetValoriPresenzaConvocato(null, new DateTime(2024, 3, 1, 10, 30, 0), out aHeads, out aHeadsByProxy, out aVotes, out aVotesByProxy, out anError), anError?.Message);
+                Assert.True(Read<RCON>(rossi).GetValoriPresenzaConvocato(null, new DateTime(2024, 3, 1, 10, 30, 0), out aHeads, out aHeadsByProxy, out aVotes, out aVotesByProxy, out anError), anError?.Message);
                 Assert.Equal(new[] { 0.3m, 30m }, new[] { aHeads, aVotes });
-                Assert.True(Participant(bianchi).GetValoriVotazioneConvocato(null, out aHeads, out aHeadsByProxy, out aVotes, out aVotesByProxy, out anError), anError?.Message);
+                Assert.True(Read<RCON>(bianchi).GetValoriVotazioneConvocato(null, out aHeads, out aHeadsByProxy, out aVotes, out aVotesByProxy, out anError), anError?.Message);
                 Assert.Equal(new[] { 1.3m, 0.3m, 80m, 30m }, new[] { aHeads, aHeadsByProxy, aVotes, aVotesByProxy });
 
-                var aChairman = Participant(rossi);
+                var aChairman = Read<RCON>(rossi);
                 aChairman.PRESIDEN_SNG = true;
                 Assert.False(aChairman.Validate(null, out anError));
                 Assert.Contains("già un Delegante", anError.Message);

@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Org005
@@ -58,7 +57,7 @@ namespace Enterprise.Tests.Org005
             {
                 var aParts = aResource.Substring(aPrefix.Length).Split('.');
                 string aName = aParts[0] + "_" + aParts[2];
-                string aText = new StreamReader(anAssembly.GetManifestResourceStream(aResource), Encoding.Unicode).ReadToEnd();
+                string aText = Db.Text(aResource);
                 Assert.StartsWith("--", aText);
                 var myParameters = Parameters(aText);
                 try

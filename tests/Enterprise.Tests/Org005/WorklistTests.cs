@@ -7,6 +7,7 @@ using Beltevan.SDK.Core.Modules.HIS.Classes;
 using Beltevan.SDK.Core.Platform;
 using Xunit;
 using static Enterprise.Tests.Org005.OrgData;
+using static Enterprise.Tests.Support.Db;
 
 namespace Enterprise.Tests.Org005
 {

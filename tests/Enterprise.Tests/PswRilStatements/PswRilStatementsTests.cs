@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Beltevan.SDK.Core.Modules.PSW.Classes;
@@ -14,6 +12,7 @@ using RILE = Beltevan.SDK.Core.Modules.RIL.Classes.RILE;
 using GRUP = Beltevan.SDK.Core.Modules.RIL.Classes.GRUP;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.PswRilStatements
@@ -23,35 +22,9 @@ namespace Enterprise.Tests.PswRilStatements
     [Collection("Database")]
     public class PswRilStatementsTests
     {
-        private static readonly FieldInfo ourActiveSession = typeof(SESS).GetField("ourActiveSession", BindingFlags.NonPublic | BindingFlags.Static);
-
         public PswRilStatementsTests()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-        }
-
-        private static string[] Ids(int theCount) => Enumerable.Range(0, theCount).Select(i => Guid.NewGuid().ToString().ToUpper()).ToArray();
-
-        /// <summary>Runs seed SQL whose values are @P0, @P1, ...</summary>
-        private static void Seed(string theSql, params object[] theValues)
-        {
-            ErrorMessage anError;
-            Assert.True(SqlServerDriver.ExecuteCustomStatement(theSql, theValues.Select((v, i) => new SqlParameter("@P" + i, v ?? DBNull.Value)).ToList(), out anError), anError?.Message);
-        }
-
-        private static DataTable Read(string theName, params (string Name, object Value)[] theParameters)
-        {
-            DataTable aTable;
-            ErrorMessage anError;
-            Assert.True(SqlServerDriver.ReadCustomTable(theName, theParameters.Select(p => new SqlParameter(p.Name, p.Value ?? DBNull.Value)).ToList(), out aTable, out anError), theName + ": " + anError?.Message);
-            return aTable;
-        }
-
-        private static void AsUser(string theUserId, Action theAction)
-        {
-            ourActiveSession.SetValue(null, new SESS { IDUSER_UID = theUserId, ISADMIN_SNG = true });
-            try { theAction(); }
-            finally { ourActiveSession.SetValue(null, null); }
         }
 
         [Fact]
@@ -59,28 +32,28 @@ namespace Enterprise.Tests.PswRilStatements
         {
             // project 0 on model 1; incident type 2; article state 3, type 4, profile 5; test plan 6; versions 0.9 (7), 1.0.0 (8), 2.0.0 (9)
             // with a file each (pointers 10..12 to DMS files 13..15)
-            var i = Ids(16);
+            var i = Db.NewIds(16);
             string aModel = "PRJ-" + i[0].Substring(0, 8);
-            Seed("INSERT INTO MDL_PDM_MODL (ID_______RGD, MODLNUMB_TXC) VALUES (@P1, @P16);" +
-                "INSERT INTO MDL_PDM_PART (IDMODNUM_UID, MODLNMID_TXC, PARTNUMB_TXC) VALUES (@P1, @P16, 'A0000000');" +
-                "INSERT INTO MDL_PSW_PROJ (ID_______RGD, IDMODNUM_UID, MODELNUM_TXC, NOME_____TXG) VALUES (@P0, @P1, @P16, 'Alfa');" +
-                "INSERT INTO MDL_PSW_TINC (ID_______RGD, NOME_____TXG) VALUES (@P2, 'Anomalia');" +
-                "INSERT INTO MDL_PSW_KSTA (ID_______RGD, CODICE___TXC) VALUES (@P3, 'BOZZA');" +
-                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@P4, 'FAQ');" +
-                "INSERT INTO MDL_PSW_PROF (ID_______RGD, NOME_____TXG) VALUES (@P5, 'Utente');" +
-                "INSERT INTO MDL_PSW_PNTS (ID_______RGD, NOME_____TXG) VALUES (@P6, 'Piano')", i.Concat(new[] { aModel }).ToArray());
+            Db.Run("INSERT INTO MDL_PDM_MODL (ID_______RGD, MODLNUMB_TXC) VALUES (@1, @16);" +
+                "INSERT INTO MDL_PDM_PART (IDMODNUM_UID, MODLNMID_TXC, PARTNUMB_TXC) VALUES (@1, @16, 'A0000000');" +
+                "INSERT INTO MDL_PSW_PROJ (ID_______RGD, IDMODNUM_UID, MODELNUM_TXC, NOME_____TXG) VALUES (@0, @1, @16, 'Alfa');" +
+                "INSERT INTO MDL_PSW_TINC (ID_______RGD, NOME_____TXG) VALUES (@2, 'Anomalia');" +
+                "INSERT INTO MDL_PSW_KSTA (ID_______RGD, CODICE___TXC) VALUES (@3, 'BOZZA');" +
+                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@4, 'FAQ');" +
+                "INSERT INTO MDL_PSW_PROF (ID_______RGD, NOME_____TXG) VALUES (@5, 'Utente');" +
+                "INSERT INTO MDL_PSW_PNTS (ID_______RGD, NOME_____TXG) VALUES (@6, 'Piano')", i.Concat(new[] { aModel }).ToArray());
             string[] aTitles = { "Vecchio", "Setup", "Nuovo" };
             for (int k = 0; k < 3; k++)
-                Seed("INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, IDMODNUM_UID, MODELNUM_TXC, NOME_____TXG, MAJOR____ING, MINOR____ING, REVISION_ING) VALUES (@P0, @P1, @P2, @P3, @P4, @P5, @P6, 0);" +
-                    "INSERT INTO SYS_DMS_FILE (ID_______RGD, NOME_____TXG, DATA_____DTC) VALUES (@P7, @P4, GETDATE());" +
-                    "INSERT INTO SYS_DMS_FPTR (ID_______RGD, IDFILE___UID, IDENTITY_UID, CMPONOME_TXC) VALUES (@P8, @P7, @P0, 'FILEID___FLG');" +
-                    "INSERT INTO MDL_PSW_FILE (IDVERS___UID, FILEID___FLG, TITOLO___TXG, ARCHITET_TXG) VALUES (@P0, @P8, @P4, 'x64')",
+                Db.Run("INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, IDMODNUM_UID, MODELNUM_TXC, NOME_____TXG, MAJOR____ING, MINOR____ING, REVISION_ING) VALUES (@0, @1, @2, @3, @4, @5, @6, 0);" +
+                    "INSERT INTO SYS_DMS_FILE (ID_______RGD, NOME_____TXG, DATA_____DTC) VALUES (@7, @4, GETDATE());" +
+                    "INSERT INTO SYS_DMS_FPTR (ID_______RGD, IDFILE___UID, IDENTITY_UID, CMPONOME_TXC) VALUES (@8, @7, @0, 'FILEID___FLG');" +
+                    "INSERT INTO MDL_PSW_FILE (IDVERS___UID, FILEID___FLG, TITOLO___TXG, ARCHITET_TXG) VALUES (@0, @8, @4, 'x64')",
                     i[7 + k], i[0], i[1], aModel, aTitles[k], new[] { 0, 1, 2 }[k], new[] { 9, 0, 0 }[k], i[13 + k], i[10 + k]);
             ErrorMessage anError;
             var aProject = new PROJ { ID_RGD = i[0] };
             Assert.True(aProject.Read(out anError), anError?.Message);
 
-            AsUser(i[0], () =>
+            Db.InSession(i[0], true, () =>
             {
                 Func<BoundEntity, BoundEntity> Created = e => { var r = e.Create(out anError); Assert.True(r == BoundEntity.CreateResult.Success, r + ": " + anError?.Message); return e; };
                 // incidents: each the number after the last
@@ -108,7 +81,7 @@ namespace Enterprise.Tests.PswRilStatements
                 // version 1.1.0 copies the files of 1.0.0, the highest below it, onto new pointers to the same stored file
                 var aVersion = (VERS)Created(new VERS { OwnerEntity = aProject, IDPROGET_UID = i[0], MAJOR_ING = 1, MINOR_ING = 1 });
                 Assert.Equal(aModel + "-1-1-0", aVersion.MODELNUM_TXC);
-                var aCopies = Read("SELECT F.TITOLO___TXG, P.IDFILE___UID, P.ID_______RGD FROM MDL_PSW_FILE F INNER JOIN SYS_DMS_FPTR P ON P.ID_______RGD = F.FILEID___FLG WHERE F.IDVERS___UID = @V", ("@V", aVersion.ID_RGD));
+                var aCopies = Db.Read("SELECT F.TITOLO___TXG, P.IDFILE___UID, P.ID_______RGD FROM MDL_PSW_FILE F INNER JOIN SYS_DMS_FPTR P ON P.ID_______RGD = F.FILEID___FLG WHERE F.IDVERS___UID = @V", "@V", aVersion.ID_RGD);
                 var aCopy = aCopies.Rows.Cast<DataRow>().Single();
                 Assert.Equal(new object[] { "Setup", new Guid(i[14]) }, new[] { aCopy[0], aCopy[1] });
                 Assert.NotEqual(new Guid(i[11]), aCopy[2]);
@@ -120,38 +93,38 @@ namespace Enterprise.Tests.PswRilStatements
         {
             // project 0 (another, 1); functions A 2 (position 2), B 3 (1), A's children A1 4 (1), A2 5 (2), A1's child 6; article types 7, 8
             // (9 in project 1); versions 1.0.0 10 (released, public), 1.1.0 11, 2.0.0 12 (released); correlation types 13 (Italian name), 14
-            var i = Ids(15);
-            Seed("INSERT INTO MDL_PSW_PROJ (ID_______RGD, NOME_____TXG) VALUES (@P0, 'Alfa');" +
-                "INSERT INTO MDL_PSW_PROJ (ID_______RGD, NOME_____TXG) VALUES (@P1, 'Beta');" +
-                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, POSIZION_ING, NOME_____TXG) VALUES (@P2, @P0, 2, 'A');" +
-                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, POSIZION_ING, NOME_____TXG) VALUES (@P3, @P0, 1, 'B');" +
-                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, IDFUNREF_UID, POSIZION_ING, NOME_____TXG) VALUES (@P5, @P0, @P2, 2, 'A2');" +
-                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, IDFUNREF_UID, POSIZION_ING, NOME_____TXG) VALUES (@P4, @P0, @P2, 1, 'A1');" +
-                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, IDFUNREF_UID, POSIZION_ING, NOME_____TXG) VALUES (@P6, @P0, @P4, 1, 'A1a');" +
-                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@P7, 'T1');" +
-                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@P8, 'T2');" +
-                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@P9, 'T3');" +
-                "INSERT INTO MDL_PSW_KBAS (IDPROGET_UID, IDKTIP___UID, NUMERO___ING, NOME_____TXG) VALUES (@P0, @P8, 2, 'K2');" +
-                "INSERT INTO MDL_PSW_KBAS (IDPROGET_UID, IDKTIP___UID, NUMERO___ING, NOME_____TXG) VALUES (@P0, @P7, 1, 'K1');" +
-                "INSERT INTO MDL_PSW_KBAS (ID_______RGD, IDPROGET_UID, IDKTIP___UID, NUMERO___ING, NOME_____TXG) VALUES (@P14, @P1, @P9, 3, 'K3');" +
-                "INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING, DTRILASC_DTC, ISPUBLIC_SNG) VALUES (@P10, @P0, 1, 0, 0, GETDATE(), 1);" +
-                "INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING) VALUES (@P11, @P0, 1, 1, 0);" +
-                "INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING, DTRILASC_DTC) VALUES (@P12, @P0, 2, 0, 0, GETDATE());" +
-                "INSERT INTO MDL_PSW_VERS (IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING) VALUES (@P1, 1, 0, 0);" +
-                "INSERT INTO MDL_PSW_NRIL (IDVERS___UID, TITOLO___TXG) VALUES (@P10, 'N1');" +
-                "INSERT INTO MDL_PSW_NRIL (IDVERS___UID, TITOLO___TXG) VALUES (@P12, 'N3');" +
-                "INSERT INTO MDL_PSW_NRIL (IDVERS___UID, TITOLO___TXG) VALUES (@P11, 'N2');" +
-                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@P0, 'RISO', 'progetto');" +
-                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, CMPONOME_TXC, NOTE_____TXG) VALUES (@P0, 'DOCFILID_FLG', 'campo');" +
-                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@P2, 'RISO', 'funzione');" +
-                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@P14, 'RISO', 'articolo');" +
-                "INSERT INTO MDL_PSW_KCOR (ID_______RGD, CODICE___TXC) VALUES (@P13, 'VEDI');" +
-                "INSERT INTO MDL_PSW_KCOR (ID_______RGD, CODICE___TXC) VALUES (@P7, 'SOST');" +
-                "INSERT INTO MDL_CMS_CULT (ID_______RGD, CODICE___TXG) VALUES (@P8, 'it-IT');" +
-                "INSERT INTO MDL_CMS_CULT (ID_______RGD, CODICE___TXG) VALUES (@P9, 'en-GB');" +
-                "INSERT INTO MDL_PSW_CTXT (IDKCOR___UID, IDCMSCUL_UID, NOME_____TXG) VALUES (@P13, @P9, 'See also');" +
-                "INSERT INTO MDL_PSW_CTXT (IDKCOR___UID, IDCMSCUL_UID, NOME_____TXG) VALUES (@P13, @P8, 'Vedi anche');" +
-                "INSERT INTO MDL_PSW_CTXT (IDKCOR___UID, IDCMSCUL_UID, NOME_____TXG) VALUES (@P7, @P9, 'Replaces')", i);
+            var i = Db.NewIds(15);
+            Db.Run("INSERT INTO MDL_PSW_PROJ (ID_______RGD, NOME_____TXG) VALUES (@0, 'Alfa');" +
+                "INSERT INTO MDL_PSW_PROJ (ID_______RGD, NOME_____TXG) VALUES (@1, 'Beta');" +
+                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, POSIZION_ING, NOME_____TXG) VALUES (@2, @0, 2, 'A');" +
+                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, POSIZION_ING, NOME_____TXG) VALUES (@3, @0, 1, 'B');" +
+                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, IDFUNREF_UID, POSIZION_ING, NOME_____TXG) VALUES (@5, @0, @2, 2, 'A2');" +
+                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, IDFUNREF_UID, POSIZION_ING, NOME_____TXG) VALUES (@4, @0, @2, 1, 'A1');" +
+                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, IDFUNREF_UID, POSIZION_ING, NOME_____TXG) VALUES (@6, @0, @4, 1, 'A1a');" +
+                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@7, 'T1');" +
+                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@8, 'T2');" +
+                "INSERT INTO MDL_PSW_KTIP (ID_______RGD, CODICE___TXC) VALUES (@9, 'T3');" +
+                "INSERT INTO MDL_PSW_KBAS (IDPROGET_UID, IDKTIP___UID, NUMERO___ING, NOME_____TXG) VALUES (@0, @8, 2, 'K2');" +
+                "INSERT INTO MDL_PSW_KBAS (IDPROGET_UID, IDKTIP___UID, NUMERO___ING, NOME_____TXG) VALUES (@0, @7, 1, 'K1');" +
+                "INSERT INTO MDL_PSW_KBAS (ID_______RGD, IDPROGET_UID, IDKTIP___UID, NUMERO___ING, NOME_____TXG) VALUES (@14, @1, @9, 3, 'K3');" +
+                "INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING, DTRILASC_DTC, ISPUBLIC_SNG) VALUES (@10, @0, 1, 0, 0, GETDATE(), 1);" +
+                "INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING) VALUES (@11, @0, 1, 1, 0);" +
+                "INSERT INTO MDL_PSW_VERS (ID_______RGD, IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING, DTRILASC_DTC) VALUES (@12, @0, 2, 0, 0, GETDATE());" +
+                "INSERT INTO MDL_PSW_VERS (IDPROGET_UID, MAJOR____ING, MINOR____ING, REVISION_ING) VALUES (@1, 1, 0, 0);" +
+                "INSERT INTO MDL_PSW_NRIL (IDVERS___UID, TITOLO___TXG) VALUES (@10, 'N1');" +
+                "INSERT INTO MDL_PSW_NRIL (IDVERS___UID, TITOLO___TXG) VALUES (@12, 'N3');" +
+                "INSERT INTO MDL_PSW_NRIL (IDVERS___UID, TITOLO___TXG) VALUES (@11, 'N2');" +
+                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@0, 'RISO', 'progetto');" +
+                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, CMPONOME_TXC, NOTE_____TXG) VALUES (@0, 'DOCFILID_FLG', 'campo');" +
+                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@2, 'RISO', 'funzione');" +
+                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@14, 'RISO', 'articolo');" +
+                "INSERT INTO MDL_PSW_KCOR (ID_______RGD, CODICE___TXC) VALUES (@13, 'VEDI');" +
+                "INSERT INTO MDL_PSW_KCOR (ID_______RGD, CODICE___TXC) VALUES (@7, 'SOST');" +
+                "INSERT INTO MDL_CMS_CULT (ID_______RGD, CODICE___TXG) VALUES (@8, 'it-IT');" +
+                "INSERT INTO MDL_CMS_CULT (ID_______RGD, CODICE___TXG) VALUES (@9, 'en-GB');" +
+                "INSERT INTO MDL_PSW_CTXT (IDKCOR___UID, IDCMSCUL_UID, NOME_____TXG) VALUES (@13, @9, 'See also');" +
+                "INSERT INTO MDL_PSW_CTXT (IDKCOR___UID, IDCMSCUL_UID, NOME_____TXG) VALUES (@13, @8, 'Vedi anche');" +
+                "INSERT INTO MDL_PSW_CTXT (IDKCOR___UID, IDCMSCUL_UID, NOME_____TXG) VALUES (@7, @9, 'Replaces')", i);
             ErrorMessage anError;
             var aProject = new PROJ { ID_RGD = i[0] };
             var aFunction = new FUNZ { ID_RGD = i[2] };
@@ -197,7 +170,7 @@ namespace Enterprise.Tests.PswRilStatements
             // correlation types: the Italian name, else the code
             List<KeyValuePair<object, string>> aCorrelations = null;
             object aDefault;
-            AsUser(i[0], () => Assert.True(new KBKB { IDKBAS_UID = i[14] }.UIGetListaTipiCorrelazione(null, null, out aCorrelations, out aDefault, out anError), anError?.Message));
+            Db.InSession(i[0], true, () => Assert.True(new KBKB { IDKBAS_UID = i[14] }.UIGetListaTipiCorrelazione(null, null, out aCorrelations, out aDefault, out anError), anError?.Message));
             Assert.Equal(new[] { "SOST", "Vedi anche" }, aCorrelations.Where(c => c.Key.ToString().ToUpper() == i[7] || c.Key.ToString().ToUpper() == i[13]).Select(c => c.Value));
         }
 
@@ -206,23 +179,23 @@ namespace Enterprise.Tests.PswRilStatements
         {
             // questionnaire 0 (account 1); sections 2 (position 2), 3 (1); group 4 of section 2 with fields F1 5 (text, mandatory), Totale 6,
             // its sub-items Sub1 7 and Sub2 8 (whole numbers); responses 9 (closed, by account 1), 10, 11
-            var i = Ids(12);
+            var i = Db.NewIds(12);
             string aCode = "Q-" + i[0].Substring(0, 8);
-            Seed("INSERT INTO MDL_RIL_QUES (ID_______RGD, CODICE___TXG, NOME_____TXG) VALUES (@P0, @P12, 'Questionario');" +
-                "INSERT INTO MDL_RIL_SEZN (ID_______RGD, IDQUEST__UID, POSIZION_ING, TITOLO___TXG) VALUES (@P2, @P0, 2, 'Dati');" +
-                "INSERT INTO MDL_RIL_SEZN (ID_______RGD, IDQUEST__UID, POSIZION_ING, TITOLO___TXG) VALUES (@P3, @P0, 1, 'Intro');" +
-                "INSERT INTO MDL_RIL_GRUP (ID_______RGD, IDSEZION_UID, TIPOCAMP_TXC, POSIZION_ING, TITOLO___TXG) VALUES (@P4, @P2, 'G', 1, 'Gruppo');" +
-                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, OBBLIGAT_SNG) VALUES (@P5, @P4, 1, 1, 'F1', 1);" +
-                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC) VALUES (@P6, @P4, 2, 2, 'Totale', 'T');" +
-                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC, IDSPDSRF_UID) VALUES (@P7, @P4, 3, 2, 'Sub1', 'S1', @P6);" +
-                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC, IDSPDSRF_UID) VALUES (@P8, @P4, 4, 2, 'Sub2', 'S2', @P6);" +
-                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID, IDACCCMS_UID, DATACHIU_DTC) VALUES (@P9, @P0, @P1, GETDATE());" +
-                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID) VALUES (@P10, @P0);" +
-                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID) VALUES (@P11, @P0);" +
-                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING) VALUES (@P9, @P6, 10);" +
-                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING) VALUES (@P9, @P7, 12);" +
-                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING) VALUES (@P9, @P8, 5);" +
-                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@P0, 'ALLE', 'istruzioni')", i.Concat(new[] { aCode }).ToArray());
+            Db.Run("INSERT INTO MDL_RIL_QUES (ID_______RGD, CODICE___TXG, NOME_____TXG) VALUES (@0, @12, 'Questionario');" +
+                "INSERT INTO MDL_RIL_SEZN (ID_______RGD, IDQUEST__UID, POSIZION_ING, TITOLO___TXG) VALUES (@2, @0, 2, 'Dati');" +
+                "INSERT INTO MDL_RIL_SEZN (ID_______RGD, IDQUEST__UID, POSIZION_ING, TITOLO___TXG) VALUES (@3, @0, 1, 'Intro');" +
+                "INSERT INTO MDL_RIL_GRUP (ID_______RGD, IDSEZION_UID, TIPOCAMP_TXC, POSIZION_ING, TITOLO___TXG) VALUES (@4, @2, 'G', 1, 'Gruppo');" +
+                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, OBBLIGAT_SNG) VALUES (@5, @4, 1, 1, 'F1', 1);" +
+                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC) VALUES (@6, @4, 2, 2, 'Totale', 'T');" +
+                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC, IDSPDSRF_UID) VALUES (@7, @4, 3, 2, 'Sub1', 'S1', @6);" +
+                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC, IDSPDSRF_UID) VALUES (@8, @4, 4, 2, 'Sub2', 'S2', @6);" +
+                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID, IDACCCMS_UID, DATACHIU_DTC) VALUES (@9, @0, @1, GETDATE());" +
+                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID) VALUES (@10, @0);" +
+                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID) VALUES (@11, @0);" +
+                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING) VALUES (@9, @6, 10);" +
+                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING) VALUES (@9, @7, 12);" +
+                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING) VALUES (@9, @8, 5);" +
+                "INSERT INTO SYS_DMS_FPTR (IDENTITY_UID, RUOLO____TXC, NOTE_____TXG) VALUES (@0, 'ALLE', 'istruzioni')", i.Concat(new[] { aCode }).ToArray());
             ErrorMessage anError;
             var aQuestionnaire = new QUES { ID_RGD = i[0] };
             var aResponse = new RILE { ID_RGD = i[9] };
@@ -230,7 +203,7 @@ namespace Enterprise.Tests.PswRilStatements
 
             // the mandatory text is missing and a sub-item exceeds its total
             string aValidation = null;
-            AsUser(i[1], () => Assert.True(aQuestionnaire.LogicalValidation(i[9], out aValidation, out anError), anError?.Message));
+            Db.InSession(i[1], true, () => Assert.True(aQuestionnaire.LogicalValidation(i[9], out aValidation, out anError), anError?.Message));
             Assert.Contains("non è stato inserito un valore nel campo \"F1\"", aValidation);
             Assert.Contains("il valore \"S1 - Sub1\" non può essere maggiore del valore \"T - Totale\"", aValidation);
             Assert.DoesNotContain("Sub2", aValidation);
@@ -259,13 +232,13 @@ namespace Enterprise.Tests.PswRilStatements
             Assert.Equal(new[] { 10L, 12L, 5L }, aValues.Select(v => v.VALINTER_ING));
             List<KeyValuePair<object, string>> aTotals = null;
             object aDefault;
-            AsUser(i[1], () => Assert.True(aFields[2].UIGetListaCampiDiCui(null, new System.Collections.SortedList { { "TIPO_____ING", 2L } }, out aTotals, out aDefault, out anError), anError?.Message));
+            Db.InSession(i[1], true, () => Assert.True(aFields[2].UIGetListaCampiDiCui(null, new System.Collections.SortedList { { "TIPO_____ING", 2L } }, out aTotals, out aDefault, out anError), anError?.Message));
             Assert.Equal(new[] { "Totale", "Sub2" }, aTotals.Select(t => t.Value));
             List<Beltevan.SDK.Core.Modules.DMS.Classes.FPTR> anAttachments;
             Assert.True(aQuestionnaire.GetListaAllegati(out anAttachments, out anError), anError?.Message);
             Assert.Equal(new[] { "istruzioni" }, anAttachments.Select(a => a.NOTE_TXG));
             // the typed values the Excel export puts in the response's columns (the report it fills is not shipped)
-            var aTyped = Read("RIL_REPORTVALORISPECIFICHEQUESTIONARIOTYPED", ("@ID_QUESTIONARIO", i[0]));
+            var aTyped = Db.Read("RIL_REPORTVALORISPECIFICHEQUESTIONARIOTYPED", "@ID_QUESTIONARIO", i[0]);
             Assert.Equal(new[] { "Sub1 2 12 0 False", "Sub2 2 5 0 False", "Totale 2 10 0 False" }, aTyped.Rows.Cast<DataRow>()
                 .Select(r => r["SPECIFICA_DESCRITTIVA_NOME"] + " " + r["SPECIFICA_DESCRITTIVA_TIPO"] + " " + r["VALORE_TIPO2"] + " " + Convert.ToDecimal(r["VALORE_TIPO3"]).ToString("0.##") + " " + r["VALORE_TIPO5"]).OrderBy(t => t));
         }
@@ -275,35 +248,35 @@ namespace Enterprise.Tests.PswRilStatements
         {
             // notice 0 (category 1, priority 1) of questionnaire 2; contact 3 subscribed to notice 4 (same category, priority 2);
             // contact 5 subscribed to notice 6 (priority 0) and, terminated, to notice 0; response 7 of contact 3
-            var i = Ids(8);
-            Seed("INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, NOME_____TXG) VALUES (@P0, @P1, 1, 'Informativa');" +
-                "INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, NOME_____TXG) VALUES (@P4, @P1, 2, 'Estesa');" +
-                "INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, NOME_____TXG) VALUES (@P6, @P1, 0, 'Ridotta');" +
-                "INSERT INTO MDL_SEG_CONT (ID_______RGD) VALUES (@P3);" +
-                "INSERT INTO MDL_SEG_CONT (ID_______RGD) VALUES (@P5);" +
-                "INSERT INTO MDL_PRI_SOTT (IDCONTAT_UID, IDINFO___UID, DATASOTT_DTC) VALUES (@P3, @P4, GETDATE());" +
-                "INSERT INTO MDL_PRI_SOTT (IDCONTAT_UID, IDINFO___UID, DATASOTT_DTC) VALUES (@P5, @P6, GETDATE());" +
-                "INSERT INTO MDL_PRI_SOTT (IDCONTAT_UID, IDINFO___UID, DATASOTT_DTC, DATATERM_DTC) VALUES (@P5, @P0, GETDATE(), DATEADD(day, -1, GETDATE()));" +
-                "INSERT INTO MDL_RIL_QUES (ID_______RGD, IDINFORC_UID) VALUES (@P2, @P0);" +
-                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID, IDCONT___UID) VALUES (@P7, @P2, @P3)", i);
+            var i = Db.NewIds(8);
+            Db.Run("INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, NOME_____TXG) VALUES (@0, @1, 1, 'Informativa');" +
+                "INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, NOME_____TXG) VALUES (@4, @1, 2, 'Estesa');" +
+                "INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, NOME_____TXG) VALUES (@6, @1, 0, 'Ridotta');" +
+                "INSERT INTO MDL_SEG_CONT (ID_______RGD) VALUES (@3);" +
+                "INSERT INTO MDL_SEG_CONT (ID_______RGD) VALUES (@5);" +
+                "INSERT INTO MDL_PRI_SOTT (IDCONTAT_UID, IDINFO___UID, DATASOTT_DTC) VALUES (@3, @4, GETDATE());" +
+                "INSERT INTO MDL_PRI_SOTT (IDCONTAT_UID, IDINFO___UID, DATASOTT_DTC) VALUES (@5, @6, GETDATE());" +
+                "INSERT INTO MDL_PRI_SOTT (IDCONTAT_UID, IDINFO___UID, DATASOTT_DTC, DATATERM_DTC) VALUES (@5, @0, GETDATE(), DATEADD(day, -1, GETDATE()));" +
+                "INSERT INTO MDL_RIL_QUES (ID_______RGD, IDINFORC_UID) VALUES (@2, @0);" +
+                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID, IDCONT___UID) VALUES (@7, @2, @3)", i);
             ErrorMessage anError;
             var aResponse = new RILE { ID_RGD = i[7] };
             Assert.True(aResponse.Read(out anError), anError?.Message);
-            AsUser(i[3], () => Assert.True(aResponse.VerificaPrivacyReferenteCompilazioneSenzaInvio(null, i[0], out anError), anError?.Message));
-            Assert.Equal(1, Read("SELECT ID_______RGD FROM MDL_PRI_SOTT WHERE IDCONTAT_UID = @C", ("@C", i[3])).Rows.Count);
+            Db.InSession(i[3], true, () => Assert.True(aResponse.VerificaPrivacyReferenteCompilazioneSenzaInvio(null, i[0], out anError), anError?.Message));
+            Assert.Equal(1, Db.Read("SELECT ID_______RGD FROM MDL_PRI_SOTT WHERE IDCONTAT_UID = @C", "@C", i[3]).Rows.Count);
             // neither a lower priority nor a terminated subscription covers the notice
-            Assert.Empty(Read("RIL_GETSOTTOSCRIZIONIVALIDE", ("@ID_INFORMATIVA", i[0]), ("@ID_CATEGORIA_INFORMATIVA", i[1]), ("@PRIORITA_INFORMATIVA", 1L), ("@ID_CONTATTO", i[5])).Rows.Cast<DataRow>());
+            Assert.Empty(Db.Read("RIL_GETSOTTOSCRIZIONIVALIDE", "@ID_INFORMATIVA", i[0], "@ID_CATEGORIA_INFORMATIVA", i[1], "@PRIORITA_INFORMATIVA", 1L, "@ID_CONTATTO", i[5]).Rows.Cast<DataRow>());
         }
 
         [Fact]
         public void ATableGroup_InsertsRowsAndDeletesColumns_AndItsCellsAreNamedByTheirHeaders()
         {
             // group 0: a 3 x 3 table, row 1 the column headers, column 1 the row headers
-            var i = Ids(1);
-            Seed("INSERT INTO MDL_RIL_GRUP (ID_______RGD, TIPOCAMP_TXC, NUMRIGHE_ING, NUMCOLON_ING, TITOLO___TXG) VALUES (@P0, 'T', 3, 3, 'Tabella')", i[0]);
+            var i = Db.NewIds(1);
+            Db.Run("INSERT INTO MDL_RIL_GRUP (ID_______RGD, TIPOCAMP_TXC, NUMRIGHE_ING, NUMCOLON_ING, TITOLO___TXG) VALUES (@0, 'T', 3, 3, 'Tabella')", i[0]);
             string[,] aHeaders = { { null, "Anno 2023", "Anno 2024" }, { "Ricavi", null, null }, { "Costi", null, null } };
             ErrorMessage anError;
-            AsUser(i[0], () =>
+            Db.InSession(i[0], true, () =>
             {
                 for (int y = 1; y <= 3; y++)
                     for (int x = 1; x <= 3; x++)
@@ -313,7 +286,7 @@ namespace Enterprise.Tests.PswRilStatements
             Func<long, long, string> Summary = (x, y) =>
             {
                 var aCell = new CELL();
-                aCell.LoadFromDataRow(Read("SELECT * FROM MDL_RIL_CELL WHERE IDGRUPPO_UID = @G AND XORDINAL_ING = @X AND YORDINAL_ING = @Y", ("@G", i[0]), ("@X", x), ("@Y", y)).Rows[0]);
+                aCell.LoadFromDataRow(Db.Read("SELECT * FROM MDL_RIL_CELL WHERE IDGRUPPO_UID = @G AND XORDINAL_ING = @X AND YORDINAL_ING = @Y", "@G", i[0], "@X", x, "@Y", y).Rows[0]);
                 string aText;
                 Assert.True(aCell.GetSummary(null, out aText, out anError), anError?.Message);
                 return aText;
@@ -323,7 +296,7 @@ namespace Enterprise.Tests.PswRilStatements
             var aGroup = new GRUP { ID_RGD = i[0] };
             Assert.True(aGroup.Read(out anError), anError?.Message);
             int aCount = 0;
-            AsUser(i[0], () =>
+            Db.InSession(i[0], true, () =>
             {
                 Assert.True(aGroup.AggiungiRighe(1, 2, out aCount, out anError), anError?.Message);
                 Assert.Equal(1, aCount);
@@ -332,7 +305,7 @@ namespace Enterprise.Tests.PswRilStatements
                 Assert.Equal(1, aCount);
             });
             // a new empty row 2, the old rows 2 and 3 moved down; column 2 gone and column 3 moved left
-            var aCells = Read("SELECT YORDINAL_ING, XORDINAL_ING, INVARIAN_TXG FROM MDL_RIL_CELL WHERE IDGRUPPO_UID = @G ORDER BY YORDINAL_ING, XORDINAL_ING", ("@G", i[0]));
+            var aCells = Db.Read("SELECT YORDINAL_ING, XORDINAL_ING, INVARIAN_TXG FROM MDL_RIL_CELL WHERE IDGRUPPO_UID = @G ORDER BY YORDINAL_ING, XORDINAL_ING", "@G", i[0]);
             Assert.Equal(new[] { "1 1 ", "1 2 Anno 2024", "2 1 ", "2 2 ", "3 1 Ricavi", "3 2 ", "4 1 Costi", "4 2 " },
                 aCells.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1] + " " + r[2]));
             Assert.Equal("Anno 2024 > Costi", Summary(2, 4));
@@ -343,23 +316,23 @@ namespace Enterprise.Tests.PswRilStatements
         {
             // questionnaire 0 with field A 1 (yes/no) and B 2 (whole number) in group 3 of section 4; response 5 (A yes, B 7); report 6 with
             // conditions 7 (A is yes) and 8 (B between 10 and 20) and indicator 9 (B)
-            var i = Ids(10);
-            Seed("INSERT INTO MDL_RIL_QUES (ID_______RGD, NOME_____TXG) VALUES (@P0, 'Questionario');" +
-                "INSERT INTO MDL_RIL_SEZN (ID_______RGD, IDQUEST__UID, POSIZION_ING) VALUES (@P4, @P0, 1);" +
-                "INSERT INTO MDL_RIL_GRUP (ID_______RGD, IDSEZION_UID, POSIZION_ING) VALUES (@P3, @P4, 1);" +
-                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC) VALUES (@P1, @P3, 1, 5, 'A', 'A');" +
-                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC) VALUES (@P2, @P3, 2, 2, 'B', 'B');" +
-                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID) VALUES (@P5, @P0);" +
-                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALSINO__SNG, NOTAPPLI_SNG, NOTAVAIL_SNG) VALUES (@P5, @P1, 1, 0, 0);" +
-                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING, NOTAPPLI_SNG, NOTAVAIL_SNG) VALUES (@P5, @P2, 7, 0, 0);" +
-                "INSERT INTO MDL_RIL_REPO (ID_______RGD, IDQUES___UID, TITOLO___TXG) VALUES (@P6, @P0, 'Esito');" +
-                "INSERT INTO MDL_RIL_RCON (ID_______RGD, IDREPO___UID, IDSPDS___UID, TIPO_____TXC, NOME_____TXG, VALVALUT_SNG, VALBOOL__SNG) VALUES (@P7, @P6, @P1, 'DIRETTA', 'A sì', 1, 1);" +
-                "INSERT INTO MDL_RIL_RCON (ID_______RGD, IDREPO___UID, IDSPDS___UID, TIPO_____TXC, NOME_____TXG, VALVALUT_SNG, VALMINNM_NMC, VALMAXNM_NMC) VALUES (@P8, @P6, @P2, 'DIRETTA', 'B alto', 1, 10, 20);" +
-                "INSERT INTO MDL_RIL_RIND (ID_______RGD, IDREPO___UID, IDSPDS___UID, TIPO_____TXC, NOME_____TXG) VALUES (@P9, @P6, @P2, 'DIRETTO', 'Valore B')", i);
+            var i = Db.NewIds(10);
+            Db.Run("INSERT INTO MDL_RIL_QUES (ID_______RGD, NOME_____TXG) VALUES (@0, 'Questionario');" +
+                "INSERT INTO MDL_RIL_SEZN (ID_______RGD, IDQUEST__UID, POSIZION_ING) VALUES (@4, @0, 1);" +
+                "INSERT INTO MDL_RIL_GRUP (ID_______RGD, IDSEZION_UID, POSIZION_ING) VALUES (@3, @4, 1);" +
+                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC) VALUES (@1, @3, 1, 5, 'A', 'A');" +
+                "INSERT INTO MDL_RIL_SPDS (ID_______RGD, IDGRUPPO_UID, POSIZION_ING, TIPO_____ING, NOME_____TXG, CODICE___TXC) VALUES (@2, @3, 2, 2, 'B', 'B');" +
+                "INSERT INTO MDL_RIL_RILE (ID_______RGD, IDQUEST__UID) VALUES (@5, @0);" +
+                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALSINO__SNG, NOTAPPLI_SNG, NOTAVAIL_SNG) VALUES (@5, @1, 1, 0, 0);" +
+                "INSERT INTO MDL_RIL_SPEC (IDRILEV__UID, IDSPDS___UID, VALINTER_ING, NOTAPPLI_SNG, NOTAVAIL_SNG) VALUES (@5, @2, 7, 0, 0);" +
+                "INSERT INTO MDL_RIL_REPO (ID_______RGD, IDQUES___UID, TITOLO___TXG) VALUES (@6, @0, 'Esito');" +
+                "INSERT INTO MDL_RIL_RCON (ID_______RGD, IDREPO___UID, IDSPDS___UID, TIPO_____TXC, NOME_____TXG, VALVALUT_SNG, VALBOOL__SNG) VALUES (@7, @6, @1, 'DIRETTA', 'A sì', 1, 1);" +
+                "INSERT INTO MDL_RIL_RCON (ID_______RGD, IDREPO___UID, IDSPDS___UID, TIPO_____TXC, NOME_____TXG, VALVALUT_SNG, VALMINNM_NMC, VALMAXNM_NMC) VALUES (@8, @6, @2, 'DIRETTA', 'B alto', 1, 10, 20);" +
+                "INSERT INTO MDL_RIL_RIND (ID_______RGD, IDREPO___UID, IDSPDS___UID, TIPO_____TXC, NOME_____TXG) VALUES (@9, @6, @2, 'DIRETTO', 'Valore B')", i);
             ErrorMessage anError;
             var aResponse = new RILE { ID_RGD = i[5] };
             Assert.True(aResponse.Read(out anError), anError?.Message);
-            AsUser(i[0], () =>
+            Db.InSession(i[0], true, () =>
             {
                 // the report's layout, each piece at the next position: section 1 shown if A is yes, section 2 if B is high
                 Func<BoundEntity, BoundEntity> Created = e => { var r = e.Create(out anError); Assert.True(r == BoundEntity.CreateResult.Success, r + ": " + anError?.Message); return e; };
@@ -376,13 +349,13 @@ namespace Enterprise.Tests.PswRilStatements
                 for (int k = 0; k < 2; k++)
                     Assert.True(aResponse.CompilaReport(i[6], out anError), anError?.Message);
             });
-            var aCompilations = Read("SELECT ID_______RGD, TXTHTML__TXX FROM MDL_RIL_RREP WHERE IDRILE___UID = @R", ("@R", i[5]));
+            var aCompilations = Db.Read("SELECT ID_______RGD, TXTHTML__TXX FROM MDL_RIL_RREP WHERE IDRILE___UID = @R", "@R", i[5]);
             string anHtml = (string)aCompilations.Rows.Cast<DataRow>().Single()["TXTHTML__TXX"];
             Assert.Equal("<h2>Sezione 1</h2>" + Environment.NewLine + "<h3>Capitolo</h3>" + Environment.NewLine + "<p>B vale </p>7 pz", anHtml);
-            var aVerified = Read("SELECT IDRCON___UID FROM MDL_RIL_RRCO WHERE IDRREP___UID = @C", ("@C", aCompilations.Rows[0][0]));
+            var aVerified = Db.Read("SELECT IDRCON___UID FROM MDL_RIL_RRCO WHERE IDRREP___UID = @C", "@C", aCompilations.Rows[0][0]);
             Assert.Equal(new object[] { new Guid(i[7]) }, aVerified.Rows.Cast<DataRow>().Select(r => r[0]));
             // a second compilation of the same report for the response is refused
-            AsUser(i[0], () => Assert.NotEqual(BoundEntity.CreateResult.Success, new RREP { IDRILE_UID = i[5], IDREPO_UID = i[6] }.Create(out anError)));
+            Db.InSession(i[0], true, () => Assert.NotEqual(BoundEntity.CreateResult.Success, new RREP { IDRILE_UID = i[5], IDREPO_UID = i[6] }.Create(out anError)));
             Assert.Contains("Non può esistere più di uno stesso Report", anError.Message);
         }
 
@@ -390,15 +363,8 @@ namespace Enterprise.Tests.PswRilStatements
         public void EveryNameTheModulesSend_HasItsText_AndEveryTextRuns()
         {
             // the names that PSW and RIL callers send (005-008; these modules show no data lists), against the texts embedded in Beltevan.SDK.Core
-            var aFolder = new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!System.IO.Directory.Exists(System.IO.Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules"))) aFolder = aFolder.Parent;
-            var aCall = new Regex("(ReadCustomTable\\w*|ExecuteCustomStatement)\\(\\s*@?\"((PSW|RIL)_\\w+)\"");
             var myResources = new HashSet<string>(typeof(SESS).Assembly.GetManifestResourceNames());
-            var myNames = new SortedSet<string>();
-            foreach (string aPart in new[] { "005_BeltevanSDKCoreModules", "006_BeltevanSDKWebPlatform", "007_BeltevanSRVCore", "008_BeltevanWEBCRMControllers" })
-                foreach (string aFile in System.IO.Directory.GetFiles(System.IO.Path.Combine(aFolder.FullName, aPart), "*.*", System.IO.SearchOption.AllDirectories).Where(f => f.EndsWith(".cs", StringComparison.OrdinalIgnoreCase)))
-                    foreach (Match aMatch in aCall.Matches(System.IO.File.ReadAllText(aFile)))
-                        myNames.Add(aMatch.Groups[2].Value);
+            var myNames = new SortedSet<string>(Db.SourceMatches(new Regex("(ReadCustomTable\\w*|ExecuteCustomStatement)\\(\\s*@?\"((PSW|RIL)_\\w+)\"")).Select(m => m.Groups[2].Value));
             Assert.Equal(60, myNames.Count);
             Assert.Empty(myNames.Where(n => !myResources.Contains("Beltevan.SDK.Core.Modules." + n.Substring(0, 3) + ".Queries." + n.Substring(4) + ".sql")));
 
@@ -408,12 +374,10 @@ namespace Enterprise.Tests.PswRilStatements
                 ["@STARTVERSION"] = 100000000, ["@ENDVERSION"] = 200000000, ["@TYPEID"] = null, ["RIL_FINDQUESTIONARIO@CODICE"] = "Q1" };
             foreach (string aName in myNames)
             {
-                string aText;
-                using (var aReader = new System.IO.StreamReader(typeof(SESS).Assembly.GetManifestResourceStream("Beltevan.SDK.Core.Modules." + aName.Substring(0, 3) + ".Queries." + aName.Substring(4) + ".sql"), System.Text.Encoding.Unicode))
-                    aText = aReader.ReadToEnd();
+                string aText = Db.Text("Beltevan.SDK.Core.Modules." + aName.Substring(0, 3) + ".Queries." + aName.Substring(4) + ".sql");
                 var myParameters = Regex.Matches(aText, "@\\w+").Cast<Match>().Select(m => m.Value.ToUpper()).Distinct()
-                    .Select(p => (p, myValues.ContainsKey(aName + p) ? myValues[aName + p] : myValues.ContainsKey(p) ? myValues[p] : Guid.NewGuid().ToString())).ToArray();
-                Read(aName, myParameters);
+                    .SelectMany(p => new[] { p, myValues.ContainsKey(aName + p) ? myValues[aName + p] : myValues.ContainsKey(p) ? myValues[p] : Guid.NewGuid().ToString() }).ToArray();
+                Db.Read(aName, myParameters);
             }
         }
     }

@@ -7,6 +7,7 @@ using System.Threading;
 using Beltevan.SDK.Core.Modules.APP.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Schema005
@@ -19,9 +20,7 @@ namespace Enterprise.Tests.Schema005
         public SchemaDatabase()
         {
             SqlServerDriver.SetBaseConnectionString(ConnectionString);
-            var aFolder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules"))) aFolder = aFolder.Parent;
-            foreach (var aFile in Directory.GetFiles(Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules", "Schema"), "*.sql"))
+            foreach (var aFile in Directory.GetFiles(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Schema"), "*.sql"))
             {
                 var myStatements = Regex.Split(File.ReadAllText(aFile), "^\\s*GO\\s*$", RegexOptions.Multiline)
                     .Where(s => s.Trim() != "")

@@ -1,20 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using System.Web.Script.Serialization;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SRV.Core;
 using Beltevan.WEB.CRM.Controllers;
 using Enterprise.Tests.Schema005;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Screens008
@@ -23,12 +21,11 @@ namespace Enterprise.Tests.Screens008
     /// The CRM screens' JSON actions through the real controllers and Portal bases, on a site started by
     /// Endpoints (its own domain, signed in as the web app does) in a host domain laid out as the web root.
     /// </summary>
-    public sealed class CrmSite : IDisposable
+    public sealed class CrmSite : HostFolder
     {
         public const string HOST = "crm.screens";
         public readonly Screen Screen;
         private readonly AppDomain ourDomain;
-        private readonly string ourFolder;
 
         public CrmSite()
         {
@@ -45,65 +42,23 @@ namespace Enterprise.Tests.Screens008
                 "VALUES ('AA5C0000-0000-0000-0000-000000000002', 'Screens', '" + HOST + "', 0, 0, GETDATE())",
                 SchemaDatabase.ConnectionString, out anError), anError?.Message);
 
-            ourFolder = Path.Combine(Path.GetTempPath(), "screens008-" + Guid.NewGuid().ToString("N"));
-            string aBin = Path.Combine(ourFolder, "bin");
-            Directory.CreateDirectory(aBin);
-            foreach (string aFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
-            {
-                File.Copy(aFile, Path.Combine(aBin, Path.GetFileName(aFile)));
-            }
-            string aConfig = Path.Combine(ourFolder, "web.config");
-            File.WriteAllText(aConfig, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSections>" +
-                "<section name=\"EndpointConfigurationsSection\" type=\"Beltevan.SRV.Core.EndpointConfigurationsSection, Beltevan.SRV.Core\" />" +
-                "</configSections><EndpointConfigurationsSection><EndpointConfigurations><EndpointConfiguration HostHeader=\"" + HOST + "\" ConnectionString=\"" +
-                SchemaDatabase.ConnectionString + "\" BeltevanUsername=\"screens\" BeltevanPassword=\"Screens-Test-1\" ActivateClientTracing=\"false\" />" +
-                "</EndpointConfigurations></EndpointConfigurationsSection></configuration>");
-            AppDomainSetup aSetup = new AppDomainSetup { ApplicationBase = ourFolder, PrivateBinPath = "bin", ConfigurationFile = aConfig };
-            ourDomain = AppDomain.CreateDomain("screens008-host", null, aSetup);
-            Screen = (Screen)ourDomain.CreateInstanceAndUnwrap(typeof(Screen).Assembly.FullName, typeof(Screen).FullName);
+            ourDomain = Domain("web.config", Config("<EndpointConfiguration HostHeader=\"" + HOST + "\" ConnectionString=\"" + SchemaDatabase.ConnectionString +
+                "\" BeltevanUsername=\"screens\" BeltevanPassword=\"Screens-Test-1\" ActivateClientTracing=\"false\" />"));
+            Screen = Create<Screen>(ourDomain);
             Assert.Equal("", Screen.Start());
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Screen.Stop();
             AppDomain.Unload(ourDomain);
-            Directory.Delete(ourFolder, true);
+            base.Dispose();
         }
     }
 
     /// <summary>Runs in the host domain: starts the site and calls a controller's action as a signed-in account's request would.</summary>
     public class Screen : MarshalByRefObject
     {
-        private class Session : HttpSessionStateBase
-        {
-            private readonly Dictionary<string, object> ourItems = new Dictionary<string, object>();
-            public override object this[string theName]
-            {
-                get { object aValue; return ourItems.TryGetValue(theName, out aValue) ? aValue : null; }
-                set { ourItems[theName] = value; }
-            }
-            public override void Add(string theName, object theValue) { ourItems[theName] = theValue; }
-            public override void Remove(string theName) { ourItems.Remove(theName); }
-        }
-
-        private class Request : HttpRequestBase
-        {
-            public readonly NameValueCollection TheForm = new NameValueCollection();
-            public override Uri Url { get { return new Uri("http://" + CrmSite.HOST + "/"); } }
-            public override NameValueCollection Form { get { return TheForm; } }
-            public override NameValueCollection QueryString { get { return new NameValueCollection(); } }
-        }
-
-        private class Context : HttpContextBase
-        {
-            public readonly Request TheRequest = new Request();
-            public readonly Session TheSession = new Session();
-            public readonly StringWriter TheOutput = new StringWriter();
-            public override HttpRequestBase Request { get { return TheRequest; } }
-            public override HttpSessionStateBase Session { get { return TheSession; } }
-        }
-
         public string Start()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
@@ -116,17 +71,15 @@ namespace Enterprise.Tests.Screens008
             Endpoints.Stop();
         }
 
-        private static Context SignedIn(Controller theController, string[] theForm)
+        private static Controller SignedIn(Controller theController, string[] theForm)
         {
-            Context aContext = new Context();
+            TestContext aContext = new TestContext { TheRequest = { TheUrl = new Uri("http://" + CrmSite.HOST + "/") } };
             Beltevan.SDK.Web.Platform.Portal.SessionManager.CreateSession(aContext.TheSession, Guid.NewGuid().ToString(), "AA5C0000-0000-0000-0000-000000000003", "CRM_ADMIN", "", "Screens", "screens", "screens@localhost");
             for (int i = 0; i < theForm.Length; i += 2)
             {
                 aContext.TheRequest.TheForm.Add(theForm[i], theForm[i + 1]);
             }
-            RouteData aRoute = new RouteData();
-            theController.ControllerContext = new ControllerContext(aContext, aRoute, theController);
-            return aContext;
+            return aContext.With(theController);
         }
 
         /// <summary>The action's JSON, from a new controller of the given type; the form holds name, value pairs.</summary>
@@ -142,11 +95,11 @@ namespace Enterprise.Tests.Screens008
         /// <summary>What a form's closing writes on a Portal page (HtmlForm.Dispose).</summary>
         public string CloseForm()
         {
-            Controller aController = new CRM_TICKController();
-            Context aContext = SignedIn(aController, new string[0]);
-            ViewContext aView = new ViewContext(aController.ControllerContext, new WebFormView(aController.ControllerContext, "x"), new ViewDataDictionary(), new TempDataDictionary(), aContext.TheOutput);
+            Controller aController = SignedIn(new CRM_TICKController(), new string[0]);
+            StringWriter anOutput = new StringWriter();
+            ViewContext aView = new ViewContext(aController.ControllerContext, new WebFormView(aController.ControllerContext, "x"), new ViewDataDictionary(), new TempDataDictionary(), anOutput);
             new HtmlForm(aView).Dispose();
-            return aContext.TheOutput.ToString();
+            return anOutput.ToString();
         }
     }
 

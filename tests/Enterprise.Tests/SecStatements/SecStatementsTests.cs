@@ -13,6 +13,7 @@ using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.TAX.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.SecStatements
@@ -22,27 +23,9 @@ namespace Enterprise.Tests.SecStatements
     [Collection("Database")]
     public class SecStatementsTests
     {
-        private static readonly FieldInfo ourActiveSession = typeof(SESS).GetField("ourActiveSession", BindingFlags.NonPublic | BindingFlags.Static);
-
         public SecStatementsTests()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-        }
-
-        private static string[] Ids(int theCount) => Enumerable.Range(0, theCount).Select(i => Guid.NewGuid().ToString().ToUpper()).ToArray();
-
-        /// <summary>Runs seed SQL whose values are @P0, @P1, ...</summary>
-        private static void Seed(string theSql, params object[] theValues)
-        {
-            ErrorMessage anError;
-            Assert.True(SqlServerDriver.ExecuteCustomStatement(theSql, theValues.Select((v, i) => new SqlParameter("@P" + i, v ?? DBNull.Value)).ToList(), out anError), anError?.Message);
-        }
-
-        private static void AsUser(string theUserId, bool theIsAdmin, Action theAction)
-        {
-            ourActiveSession.SetValue(null, new SESS { IDUSER_UID = theUserId, ISADMIN_SNG = theIsAdmin });
-            try { theAction(); }
-            finally { ourActiveSession.SetValue(null, null); }
         }
 
         private static List<string> Sorted(IEnumerable<string> theIds) => theIds.OrderBy(s => s).ToList();
@@ -51,22 +34,22 @@ namespace Enterprise.Tests.SecStatements
         public void Rights_FollowTheGroupGrantsOfTheObjectClass_AndSecureTheObjectsEntity()
         {
             // user 0 in group 1; class 2 defines READ (3) and LIST (4) as class privileges 5 and 6; object 7 of class 2, READ granted
-            var i = Ids(8);
+            var i = Db.NewIds(8);
             string aCode = "MSTMDL-TST-SEC-" + i[7].Substring(0, 8);
-            Seed("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG) VALUES (@P0, @P0);" +
-                "INSERT INTO SYS_SEC_GRUP (ID_______RGD, NOME_____TXG) VALUES (@P1, @P1);" +
-                "INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@P1, @P0);" +
-                "INSERT INTO SYS_SEC_OBCL (ID_______RGD, NOME_____TXG) VALUES (@P2, 'Entità');" +
-                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@P3, 'READ');" +
-                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@P4, 'LIST');" +
-                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@P5, @P2, @P3);" +
-                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@P6, @P2, @P4);" +
-                "INSERT INTO SYS_SEC_OBJC (ID_______RGD, CODICE___TXG, IDCLASSE_UID) VALUES (@P7, @P8, @P2);" +
-                "INSERT INTO SYS_SEC_OBGR (IDOBJC___UID, IDGRUP___UID, IDPRIV___UID) VALUES (@P7, @P1, @P5)", i[0], i[1], i[2], i[3], i[4], i[5], i[6], i[7], aCode);
+            Db.Run("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG) VALUES (@0, @0);" +
+                "INSERT INTO SYS_SEC_GRUP (ID_______RGD, NOME_____TXG) VALUES (@1, @1);" +
+                "INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@1, @0);" +
+                "INSERT INTO SYS_SEC_OBCL (ID_______RGD, NOME_____TXG) VALUES (@2, 'Entità');" +
+                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@3, 'READ');" +
+                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@4, 'LIST');" +
+                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@5, @2, @3);" +
+                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@6, @2, @4);" +
+                "INSERT INTO SYS_SEC_OBJC (ID_______RGD, CODICE___TXG, IDCLASSE_UID) VALUES (@7, @8, @2);" +
+                "INSERT INTO SYS_SEC_OBGR (IDOBJC___UID, IDGRUP___UID, IDPRIV___UID) VALUES (@7, @1, @5)", i[0], i[1], i[2], i[3], i[4], i[5], i[6], i[7], aCode);
             // the list of secured entities is kept for five minutes: read it again
             typeof(SESS).GetField("ourSecureEntitiesAge", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.MinValue);
 
-            AsUser(i[0], false, () =>
+            Db.InSession(i[0], false, () =>
             {
                 Assert.True(SESS.TryValidate(aCode, "READ"));
                 Assert.False(SESS.TryValidate(aCode, "LIST"));
@@ -82,22 +65,22 @@ namespace Enterprise.Tests.SecStatements
         public void Offices_GiveTheSameOfficeDependentAndChiefUsersAndContacts()
         {
             // offices A (0), B (1) depending on A, C (2) depending on B, D (3); users 4..10, their contacts 11..17
-            var i = Ids(18);
+            var i = Db.NewIds(18);
             string[] aUsers = i.Skip(4).Take(7).ToArray(), aContacts = i.Skip(11).Take(7).ToArray();
             string aChiefA = aUsers[0], anA = aUsers[1], aChiefB = aUsers[2], aB = aUsers[3], aC = aUsers[4], anOldA = aUsers[5], aD = aUsers[6];
             string aCode = "U" + i[0].Substring(0, 8);
-            Seed("INSERT INTO SYS_SEC_UFFC (ID_______RGD, SIGLA____TXC, NOME_____TXG) VALUES (@P0, @P4, 'A');" +
-                "INSERT INTO SYS_SEC_UFFC (ID_______RGD, NOME_____TXG) VALUES (@P1, 'B');" +
-                "INSERT INTO SYS_SEC_UFFC (ID_______RGD, NOME_____TXG) VALUES (@P2, 'C');" +
-                "INSERT INTO SYS_SEC_UFFC (ID_______RGD, NOME_____TXG) VALUES (@P3, 'D');" +
-                "INSERT INTO SYS_SEC_UVER (IDUFFC___UID, IDUFFCDP_UID, DATAINIZ_DTC, DATAFINE_DTC) VALUES (@P1, @P0, DATEADD(day, -10, GETDATE()), '50001231');" +
-                "INSERT INTO SYS_SEC_UVER (IDUFFC___UID, IDUFFCDP_UID, DATAINIZ_DTC) VALUES (@P2, @P1, DATEADD(day, -10, GETDATE()));" +
-                "INSERT INTO SYS_SEC_UVER (IDUFFC___UID, IDUFFCDP_UID, DATAFINE_DTC) VALUES (@P3, @P2, DATEADD(day, -1, GETDATE()))", i[0], i[1], i[2], i[3], aCode);
+            Db.Run("INSERT INTO SYS_SEC_UFFC (ID_______RGD, SIGLA____TXC, NOME_____TXG) VALUES (@0, @4, 'A');" +
+                "INSERT INTO SYS_SEC_UFFC (ID_______RGD, NOME_____TXG) VALUES (@1, 'B');" +
+                "INSERT INTO SYS_SEC_UFFC (ID_______RGD, NOME_____TXG) VALUES (@2, 'C');" +
+                "INSERT INTO SYS_SEC_UFFC (ID_______RGD, NOME_____TXG) VALUES (@3, 'D');" +
+                "INSERT INTO SYS_SEC_UVER (IDUFFC___UID, IDUFFCDP_UID, DATAINIZ_DTC, DATAFINE_DTC) VALUES (@1, @0, DATEADD(day, -10, GETDATE()), '50001231');" +
+                "INSERT INTO SYS_SEC_UVER (IDUFFC___UID, IDUFFCDP_UID, DATAINIZ_DTC) VALUES (@2, @1, DATEADD(day, -10, GETDATE()));" +
+                "INSERT INTO SYS_SEC_UVER (IDUFFC___UID, IDUFFCDP_UID, DATAFINE_DTC) VALUES (@3, @2, DATEADD(day, -1, GETDATE()))", i[0], i[1], i[2], i[3], aCode);
             string[] anOffices = { i[0], i[0], i[1], i[1], i[2], i[0], i[3] }, aRoles = { "DIR", "COM", "PRT", "COM", "COM", "COM", "DIR" };
             for (int k = 0; k < 7; k++)
             {
-                Seed("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, IDCONTAT_UID) VALUES (@P0, @P0, @P1);" +
-                    "INSERT INTO SYS_SEC_UCOM (IDUFFC___UID, IDUSER___UID, RUOLO____TXC, DATAINIZ_DTC, DATAFINE_DTC) VALUES (@P2, @P0, @P3, DATEADD(day, -5, GETDATE()), " +
+                Db.Run("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, IDCONTAT_UID) VALUES (@0, @0, @1);" +
+                    "INSERT INTO SYS_SEC_UCOM (IDUFFC___UID, IDUSER___UID, RUOLO____TXC, DATAINIZ_DTC, DATAFINE_DTC) VALUES (@2, @0, @3, DATEADD(day, -5, GETDATE()), " +
                     (k == 5 ? "DATEADD(day, -1, GETDATE()))" : "'50001231')"), aUsers[k], aContacts[k], anOffices[k], aRoles[k]);
             }
             Func<string, string> Contact = u => aContacts[Array.IndexOf(aUsers, u)];
@@ -145,14 +128,14 @@ namespace Enterprise.Tests.SecStatements
             }
 
             // the data-list filter of a user who may list only what the users of the offices he heads own (group 0, class 1, privilege 2)
-            var g = Ids(4);
+            var g = Db.NewIds(4);
             string aListCode = "MSTMDL-TST-LST-" + g[3].Substring(0, 8);
-            Seed("INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@P0, @P4);" +
-                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@P2, 'LIST_CHIEF_DEPENDENTS');" +
-                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@P3, @P1, @P2);" +
-                "INSERT INTO SYS_SEC_OBJC (ID_______RGD, CODICE___TXG, IDCLASSE_UID) VALUES (@P2, @P5, @P1);" +
-                "INSERT INTO SYS_SEC_OBGR (IDOBJC___UID, IDGRUP___UID, IDPRIV___UID) VALUES (@P2, @P0, @P3)", g[0], g[1], g[2], g[3], aChiefA, aListCode);
-            AsUser(aChiefA, false, () => Assert.Equal(Sorted(new[] { aChiefB, aB, aC }), Sorted(SESS.GetRelatedUserByRightOnObject(null, "LIST", aListCode))));
+            Db.Run("INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@0, @4);" +
+                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@2, 'LIST_CHIEF_DEPENDENTS');" +
+                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@3, @1, @2);" +
+                "INSERT INTO SYS_SEC_OBJC (ID_______RGD, CODICE___TXG, IDCLASSE_UID) VALUES (@2, @5, @1);" +
+                "INSERT INTO SYS_SEC_OBGR (IDOBJC___UID, IDGRUP___UID, IDPRIV___UID) VALUES (@2, @0, @3)", g[0], g[1], g[2], g[3], aChiefA, aListCode);
+            Db.InSession(aChiefA, false, () => Assert.Equal(Sorted(new[] { aChiefB, aB, aC }), Sorted(SESS.GetRelatedUserByRightOnObject(null, "LIST", aListCode))));
 
             UFFC anOffice;
             Assert.True(new UFFC().GetUfficioByCodice(aCode, out anOffice, out anError), anError?.Message);
@@ -166,15 +149,15 @@ namespace Enterprise.Tests.SecStatements
         public void Users_AreFoundByNameGroupEmailAndContact_AndTheirPinSessionsAndLookUpAnswer()
         {
             // users 0 (contact 4, PIN 123456), 1 (locked, PIN), 2 (no PIN); group 3; sessions 5 (current), 6 (open), 7 (closed) of user 0
-            var i = Ids(8);
+            var i = Db.NewIds(8);
             string aName = "user-" + i[0].Substring(0, 8), anEmail = i[0].Substring(0, 8) + "@example.it";
-            Seed("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG, EMAIL____EML, IDCONTAT_UID, PIN______TXG) VALUES (@P0, @P3, @P3, @P4, @P5, @P6);" +
-                "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG, ISLOCKED_SNG, PIN______TXG) VALUES (@P1, @P1, @P3, 1, @P6);" +
-                "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG) VALUES (@P2, @P2);" +
-                "INSERT INTO SYS_SEC_GRUP (ID_______RGD, NOME_____TXG) VALUES (@P7, @P3);" +
-                "INSERT INTO SYS_SEC_SESS (ID_______RGD, IDUSER___UID, DATACREA_DTR) VALUES (@P8, @P0, GETDATE());" +
-                "INSERT INTO SYS_SEC_SESS (ID_______RGD, IDUSER___UID, DATACREA_DTR) VALUES (@P9, @P0, GETDATE());" +
-                "INSERT INTO SYS_SEC_SESS (ID_______RGD, IDUSER___UID, DATACREA_DTR, DATAFINE_DTC) VALUES (@P10, @P0, GETDATE(), GETDATE())",
+            Db.Run("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG, EMAIL____EML, IDCONTAT_UID, PIN______TXG) VALUES (@0, @3, @3, @4, @5, @6);" +
+                "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG, ISLOCKED_SNG, PIN______TXG) VALUES (@1, @1, @3, 1, @6);" +
+                "INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG) VALUES (@2, @2);" +
+                "INSERT INTO SYS_SEC_GRUP (ID_______RGD, NOME_____TXG) VALUES (@7, @3);" +
+                "INSERT INTO SYS_SEC_SESS (ID_______RGD, IDUSER___UID, DATACREA_DTR) VALUES (@8, @0, GETDATE());" +
+                "INSERT INTO SYS_SEC_SESS (ID_______RGD, IDUSER___UID, DATACREA_DTR) VALUES (@9, @0, GETDATE());" +
+                "INSERT INTO SYS_SEC_SESS (ID_______RGD, IDUSER___UID, DATACREA_DTR, DATAFINE_DTC) VALUES (@10, @0, GETDATE(), GETDATE())",
                 i[0], i[1], i[2], aName, anEmail, i[4], USER.CreatePIN("123456"), i[3], i[5], i[6], i[7]);
 
             ErrorMessage anError;
@@ -195,13 +178,13 @@ namespace Enterprise.Tests.SecStatements
             Assert.False(aSecond.Validate(null, out anError));
             Assert.Contains("stesso Contatto", anError.Message);
 
-            AsUser(i[0], false, () =>
+            Db.InSession(i[0], false, () =>
             {
                 Assert.Equal(SESS.PINValidationResultTypes.Validated, SESS.ValidateUserPIN("123456", out anError));
                 Assert.Equal(SESS.PINValidationResultTypes.InvalidPIN, SESS.ValidateUserPIN("654321", out anError));
             });
-            AsUser(i[1], false, () => Assert.Equal(SESS.PINValidationResultTypes.UserLocked, SESS.ValidateUserPIN("123456", out anError)));
-            AsUser(i[2], false, () => Assert.Equal(SESS.PINValidationResultTypes.InactivePIN, SESS.ValidateUserPIN("123456", out anError)));
+            Db.InSession(i[1], false, () => Assert.Equal(SESS.PINValidationResultTypes.UserLocked, SESS.ValidateUserPIN("123456", out anError)));
+            Db.InSession(i[2], false, () => Assert.Equal(SESS.PINValidationResultTypes.InactivePIN, SESS.ValidateUserPIN("123456", out anError)));
 
             DataTable aSessions;
             Assert.True(new SESS { ID_RGD = i[5], IDUSER_UID = i[0] }.GetOtherLastOpenSession(out aSessions, out anError), anError?.Message);
@@ -212,7 +195,7 @@ namespace Enterprise.Tests.SecStatements
             anEngine.Start((TELNEREXGetTextFilterHandler)null, null, null, null, null, null, null);
             int aCount = 0;
             DataTable aPage = null;
-            AsUser(i[2], false, () => aPage = anEngine.GetDataPage(0, 10, false, out aCount));
+            Db.InSession(i[2], false, () => aPage = anEngine.GetDataPage(0, 10, false, out aCount));
             Assert.Equal(1, aCount);
             Assert.Equal(i[0], aPage.Rows[0][0].ToString().ToUpper());
             Assert.Equal(aName, aPage.Rows[0]["Nome|0|6|1|0"]);
@@ -223,28 +206,28 @@ namespace Enterprise.Tests.SecStatements
         {
             // record 0 (model 12) owned by user 1, co-owned by group 2 of user 3; office 4 headed (DIR) by user 5; status 6 (current), 7;
             // object 13 of class 14, whose privilege 15 is 16
-            var i = Ids(17);
+            var i = Db.NewIds(17);
             string aModel = "MSTMDL-TST-REC-" + i[12].Substring(0, 8);
-            Seed("INSERT INTO SYS_SEC_RECO (ID_______RGD, OWNER____OWN, SCHDNOME_TXG, SCHDMODN_TXG, IDSTTOUL_UID, ISACL____SNG) VALUES (@P0, @P1, @P8, @P8, @P6, 0);" +
-                "INSERT INTO SYS_SEC_RCOW (IDRECORD_UID, GRUPID___UID) VALUES (@P0, @P2);" +
-                "INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@P2, @P3);" +
-                "INSERT INTO SYS_SEC_UCOM (IDUFFC___UID, IDUSER___UID, RUOLO____TXC) VALUES (@P4, @P5, 'DIR');" +
-                "INSERT INTO SYS_SEC_UCOM (IDUFFC___UID, IDUSER___UID, RUOLO____TXC) VALUES (@P4, @P3, 'COM');" +
-                "INSERT INTO SYS_WKF_SREC (IDRECO___UID, IDSTTO___UID, IDUSEINC_UID) VALUES (@P0, @P7, @P3);" +
-                "INSERT INTO SYS_WKF_SREC (IDRECO___UID, IDSTTO___UID, IDUFFINC_UID, INCRUOLO_TXC) VALUES (@P0, @P6, @P4, 'DIR');" +
-                "INSERT INTO SYS_SEC_GRUP (ID_______RGD, NOME_____TXG) VALUES (@P2, 'Gruppo');" +
-                "INSERT INTO SYS_SEC_OBJC (ID_______RGD, CODICE___TXG, IDCLASSE_UID) VALUES (@P9, @P8, @P10);" +
-                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@P11, @P10, @P12);" +
-                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@P12, 'READ')",
+            Db.Run("INSERT INTO SYS_SEC_RECO (ID_______RGD, OWNER____OWN, SCHDNOME_TXG, SCHDMODN_TXG, IDSTTOUL_UID, ISACL____SNG) VALUES (@0, @1, @8, @8, @6, 0);" +
+                "INSERT INTO SYS_SEC_RCOW (IDRECORD_UID, GRUPID___UID) VALUES (@0, @2);" +
+                "INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@2, @3);" +
+                "INSERT INTO SYS_SEC_UCOM (IDUFFC___UID, IDUSER___UID, RUOLO____TXC) VALUES (@4, @5, 'DIR');" +
+                "INSERT INTO SYS_SEC_UCOM (IDUFFC___UID, IDUSER___UID, RUOLO____TXC) VALUES (@4, @3, 'COM');" +
+                "INSERT INTO SYS_WKF_SREC (IDRECO___UID, IDSTTO___UID, IDUSEINC_UID) VALUES (@0, @7, @3);" +
+                "INSERT INTO SYS_WKF_SREC (IDRECO___UID, IDSTTO___UID, IDUFFINC_UID, INCRUOLO_TXC) VALUES (@0, @6, @4, 'DIR');" +
+                "INSERT INTO SYS_SEC_GRUP (ID_______RGD, NOME_____TXG) VALUES (@2, 'Gruppo');" +
+                "INSERT INTO SYS_SEC_OBJC (ID_______RGD, CODICE___TXG, IDCLASSE_UID) VALUES (@9, @8, @10);" +
+                "INSERT INTO SYS_SEC_CLPR (ID_______RGD, IDCLASOB_UID, IDPRIVI__UID) VALUES (@11, @10, @12);" +
+                "INSERT INTO SYS_SEC_PRIV (ID_______RGD, CODICE___TXG) VALUES (@12, 'READ')",
                 i[0], i[1], i[2], i[3], i[4], i[5], i[6], i[7], aModel, i[13], i[14], i[15], i[16]);
             var aRecord = new RECO { ID_RGD = i[0] };
             ErrorMessage anError = null;
-            Func<string, bool> IsOwner = u => { bool b = false; AsUser(u, false, () => Assert.True(aRecord.CurrentUserIsOwner(null, out b, out anError), anError?.Message)); return b; };
-            Func<string, bool> IsInCharge = u => { bool b = false; AsUser(u, false, () => Assert.True(aRecord.CurrentUserIsInCharge(null, out b, out anError), anError?.Message)); return b; };
+            Func<string, bool> IsOwner = u => { bool b = false; Db.InSession(u, false, () => Assert.True(aRecord.CurrentUserIsOwner(null, out b, out anError), anError?.Message)); return b; };
+            Func<string, bool> IsInCharge = u => { bool b = false; Db.InSession(u, false, () => Assert.True(aRecord.CurrentUserIsInCharge(null, out b, out anError), anError?.Message)); return b; };
             Assert.Equal(new[] { true, true, false }, new[] { IsOwner(i[1]), IsOwner(i[3]), IsOwner(i[5]) });
             Assert.Equal(new[] { false, true }, new[] { IsInCharge(i[3]), IsInCharge(i[5]) });
 
-            AsUser(i[1], true, () =>
+            Db.InSession(i[1], true, () =>
             {
                 // access control on creates the record's security object, off finds it and deletes it
                 Func<int> Objects = () => { DataTable t; Assert.True(SqlServerDriver.ReadCustomTable("SELECT ID_______RGD FROM SYS_SEC_OBJC WHERE CODICE___TXG = @C",
@@ -269,8 +252,8 @@ namespace Enterprise.Tests.SecStatements
             // signature requests by the native status of their master record
             string[] aStatuses = { "ATTES", "ATTES", "FIRMA", "INPRE", "BOZZA" };
             for (int k = 0; k < 5; k++)
-                Seed("INSERT INTO SYS_SEC_FIRM (ID_______RGD, IDUSER___UID, DATASCAD_DTC) VALUES (@P0, @P1, DATEADD(day, @P2, GETDATE()));" +
-                    "INSERT INTO SYS_SEC_RECO (ID_______RGD, STNATIVO_TXC, OWNER____OWN) VALUES (@P0, @P3, @P1)", i[k + 6], k == 0 ? i[1] : i[3], k == 0 ? -1 : 1, aStatuses[k]);
+                Db.Run("INSERT INTO SYS_SEC_FIRM (ID_______RGD, IDUSER___UID, DATASCAD_DTC) VALUES (@0, @1, DATEADD(day, @2, GETDATE()));" +
+                    "INSERT INTO SYS_SEC_RECO (ID_______RGD, STNATIVO_TXC, OWNER____OWN) VALUES (@0, @3, @1)", i[k + 6], k == 0 ? i[1] : i[3], k == 0 ? -1 : 1, aStatuses[k]);
             var myFound = new Dictionary<string, List<FIRM>>();
             List<FIRM> aFirms;
             var aFirm = new FIRM();
@@ -287,11 +270,11 @@ namespace Enterprise.Tests.SecStatements
             Assert.Equal(new[] { i[7] }, Mine("inattesautente"));
 
             // archiving policies of the model by priority; records of the model marked as garbage over a day ago
-            Seed("INSERT INTO ERP_ARC_PLCY (NOME_____TXG, MODELNUM_TXG, ATTIVA___SNG, PRIORITA_ING) VALUES ('Seconda', @P0, 1, 2);" +
-                "INSERT INTO ERP_ARC_PLCY (NOME_____TXG, MODELNUM_TXG, ATTIVA___SNG, PRIORITA_ING) VALUES ('Prima', @P0, 1, 1);" +
-                "INSERT INTO ERP_ARC_PLCY (NOME_____TXG, MODELNUM_TXG, ATTIVA___SNG, PRIORITA_ING) VALUES ('Spenta', @P0, 0, 0);" +
-                "INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, DTGARBAG_DTC) VALUES (@P1, @P0, DATEADD(hour, -30, GETDATE()));" +
-                "INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, DTGARBAG_DTC) VALUES (@P2, @P0, GETDATE())", aModel, i[11], i[12]);
+            Db.Run("INSERT INTO ERP_ARC_PLCY (NOME_____TXG, MODELNUM_TXG, ATTIVA___SNG, PRIORITA_ING) VALUES ('Seconda', @0, 1, 2);" +
+                "INSERT INTO ERP_ARC_PLCY (NOME_____TXG, MODELNUM_TXG, ATTIVA___SNG, PRIORITA_ING) VALUES ('Prima', @0, 1, 1);" +
+                "INSERT INTO ERP_ARC_PLCY (NOME_____TXG, MODELNUM_TXG, ATTIVA___SNG, PRIORITA_ING) VALUES ('Spenta', @0, 0, 0);" +
+                "INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, DTGARBAG_DTC) VALUES (@1, @0, DATEADD(hour, -30, GETDATE()));" +
+                "INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, DTGARBAG_DTC) VALUES (@2, @0, GETDATE())", aModel, i[11], i[12]);
             List<KeyValuePair<object, string>> aPolicies;
             object aDefault;
             Assert.True(new RECO { SCHDMODN_TXG = aModel }.UIGetListaPolicyArchiviazione(null, null, out aPolicies, out aDefault, out anError), anError?.Message);
@@ -301,10 +284,10 @@ namespace Enterprise.Tests.SecStatements
             Assert.Equal(new[] { i[11] }, aGarbage.Rows.Cast<DataRow>().Select(r => r["ID_______RGD"].ToString().ToUpper()));
 
             // signature profiles for the model's files of field CAMPO1: by field, and for any file
-            Seed("INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG, CMPOAPPL_TXC) VALUES ('Per campo', @P0, 1, 'CAMPO1');" +
-                "INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG, RUOLAPPL_TXC) VALUES ('Per ruolo', @P0, 1, 'RUOL');" +
-                "INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG) VALUES ('Per tutti', @P0, 1);" +
-                "INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG) VALUES ('Spento', @P0, 0)", aModel);
+            Db.Run("INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG, CMPOAPPL_TXC) VALUES ('Per campo', @0, 1, 'CAMPO1');" +
+                "INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG, RUOLAPPL_TXC) VALUES ('Per ruolo', @0, 1, 'RUOL');" +
+                "INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG) VALUES ('Per tutti', @0, 1);" +
+                "INSERT INTO SYS_SEC_PRFI (NOME_____TXG, MODELMUN_TXC, ATTIVO___SNG) VALUES ('Spento', @0, 0)", aModel);
             List<KeyValuePair<string, string>> aProfiles;
             Assert.True(new PRFI().TELNEREXGetProfiliApplicabili(aModel, "CAMPO1", null, out aProfiles, out anError), anError?.Message);
             Assert.Equal(new[] { "Per campo", "Per tutti" }, aProfiles.Select(p => p.Value));
@@ -314,21 +297,21 @@ namespace Enterprise.Tests.SecStatements
         public void PartsSerialsAndTaxes_TakeTheirNumbersAndAmounts()
         {
             // model 0, part 1, serial 2; tax 3 with instalments 4, 5 and another tax 6
-            var i = Ids(7);
-            Seed("INSERT INTO MDL_PDM_MODL (ID_______RGD, MODLNUMB_TXC) VALUES (@P0, 'MSTMDL-TST');" +
-                "INSERT INTO MDL_PDM_PART (ID_______RGD, IDMODNUM_UID, PARTNUMB_TXC) VALUES (@P1, @P0, 'C4900000');" +
-                "INSERT INTO MDL_PDM_SERL (ID_______RGD, IDPARTNM_UID, SERLNUMB_TXC) VALUES (@P2, @P1, 'A00000000');" +
-                "INSERT INTO MDL_TAX_IMPO (ID_______RGD, IMPORTO__IMP) VALUES (@P3, 1000);" +
-                "INSERT INTO MDL_TAX_IMPO (ID_______RGD, IMPORTO__IMP) VALUES (@P6, 500);" +
-                "INSERT INTO MDL_TAX_RATA (ID_______RGD, IDIMPO___UID, NUMERO___ING, IMPORTO__IMP) VALUES (@P4, @P3, 1, 600);" +
-                "INSERT INTO MDL_TAX_RATA (ID_______RGD, IDIMPO___UID, NUMERO___ING, IMPORTO__IMP) VALUES (@P5, @P3, 2, 400);" +
-                "INSERT INTO MDL_CNT_INCA (IDRATATX_UID, IMPORTO__IMP) VALUES (@P4, 150.25);" +
-                "INSERT INTO MDL_CNT_INCA (IDRATATX_UID, IMPORTO__IMP) VALUES (@P5, 49.75);" +
-                "INSERT INTO MDL_TAX_STOR (IDIMPNEW_UID, IDIMPOLD_UID, IMPORTO__IMP) VALUES (@P6, @P3, 200);" +
-                "INSERT INTO MDL_TAX_COMP (IDIMPNTE_UID, IDIMPATA_UID, IMPORTO__IMP) VALUES (@P3, @P6, 70);" +
-                "INSERT INTO MDL_TAX_COMP (IDIMPNTE_UID, IDIMPATA_UID, IMPORTO__IMP) VALUES (@P6, @P3, 30)", i[0], i[1], i[2], i[3], i[4], i[5], i[6]);
+            var i = Db.NewIds(7);
+            Db.Run("INSERT INTO MDL_PDM_MODL (ID_______RGD, MODLNUMB_TXC) VALUES (@0, 'MSTMDL-TST');" +
+                "INSERT INTO MDL_PDM_PART (ID_______RGD, IDMODNUM_UID, PARTNUMB_TXC) VALUES (@1, @0, 'C4900000');" +
+                "INSERT INTO MDL_PDM_SERL (ID_______RGD, IDPARTNM_UID, SERLNUMB_TXC) VALUES (@2, @1, 'A00000000');" +
+                "INSERT INTO MDL_TAX_IMPO (ID_______RGD, IMPORTO__IMP) VALUES (@3, 1000);" +
+                "INSERT INTO MDL_TAX_IMPO (ID_______RGD, IMPORTO__IMP) VALUES (@6, 500);" +
+                "INSERT INTO MDL_TAX_RATA (ID_______RGD, IDIMPO___UID, NUMERO___ING, IMPORTO__IMP) VALUES (@4, @3, 1, 600);" +
+                "INSERT INTO MDL_TAX_RATA (ID_______RGD, IDIMPO___UID, NUMERO___ING, IMPORTO__IMP) VALUES (@5, @3, 2, 400);" +
+                "INSERT INTO MDL_CNT_INCA (IDRATATX_UID, IMPORTO__IMP) VALUES (@4, 150.25);" +
+                "INSERT INTO MDL_CNT_INCA (IDRATATX_UID, IMPORTO__IMP) VALUES (@5, 49.75);" +
+                "INSERT INTO MDL_TAX_STOR (IDIMPNEW_UID, IDIMPOLD_UID, IMPORTO__IMP) VALUES (@6, @3, 200);" +
+                "INSERT INTO MDL_TAX_COMP (IDIMPNTE_UID, IDIMPATA_UID, IMPORTO__IMP) VALUES (@3, @6, 70);" +
+                "INSERT INTO MDL_TAX_COMP (IDIMPNTE_UID, IDIMPATA_UID, IMPORTO__IMP) VALUES (@6, @3, 30)", i[0], i[1], i[2], i[3], i[4], i[5], i[6]);
             ErrorMessage anError;
-            AsUser(i[0], true, () =>
+            Db.InSession(i[0], true, () =>
             {
                 var aPart = new PART { IDMODNUM_UID = i[0], MODLNMID_TXC = "MSTMDL-TST", NOME_TXG = "Parte" };
                 var aResult = aPart.Create(out anError);
@@ -361,34 +344,28 @@ namespace Enterprise.Tests.SecStatements
         public void EveryNameTheModulesSend_HasItsText_AndTheTextsNoCallerHereReachesRun()
         {
             // the names that SEC, PDM and TAX callers send (005-008), against the texts embedded in Beltevan.SDK.Core
-            var aFolder = new System.IO.DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!System.IO.Directory.Exists(System.IO.Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules"))) aFolder = aFolder.Parent;
             var aCall = new System.Text.RegularExpressions.Regex("(ReadCustomTable\\w*|ExecuteCustomStatement)\\(\\s*@?\"((SEC|PDM|TAX)_\\w+)\"|MSTDBViewName = \"((SEC|PDM|TAX)_\\w+)\"");
             var myResources = new HashSet<string>(typeof(SESS).Assembly.GetManifestResourceNames());
             var myMissing = new List<string>();
             int aCount = 0;
-            foreach (string aPart in new[] { "005_BeltevanSDKCoreModules", "006_BeltevanSDKWebPlatform", "007_BeltevanSRVCore", "008_BeltevanWEBCRMControllers" })
-                foreach (string aFile in System.IO.Directory.GetFiles(System.IO.Path.Combine(aFolder.FullName, aPart), "*.*", System.IO.SearchOption.AllDirectories).Where(f => f.EndsWith(".cs", StringComparison.OrdinalIgnoreCase)))
-                    foreach (System.Text.RegularExpressions.Match aMatch in aCall.Matches(System.IO.File.ReadAllText(aFile)))
-                    {
-                        bool isView = aMatch.Groups[4].Success;
-                        string aName = isView ? aMatch.Groups[4].Value : aMatch.Groups[2].Value;
-                        // the sign-in family and the OTP look-ups are written under issues 28 and 19
-                        if (System.Text.RegularExpressions.Regex.IsMatch(aName, "^SEC_(STATELESS|LOCALAUTHENTICATE|WINDOWSAUTHENTICATE|WINDOWSEMERGENCYAUTHENTICATE|VERIFYSESSION|COUNTACTIVEUSERS|FINDOTPA)")) continue;
-                        aCount++;
-                        if (!myResources.Contains("Beltevan.SDK.Core.Modules." + aName.Substring(0, 3) + (isView ? ".Views." : ".Queries.") + aName.Substring(4) + ".sql")) myMissing.Add(aName);
-                    }
+            foreach (System.Text.RegularExpressions.Match aMatch in Db.SourceMatches(aCall))
+            {
+                bool isView = aMatch.Groups[4].Success;
+                string aName = isView ? aMatch.Groups[4].Value : aMatch.Groups[2].Value;
+                aCount++;
+                if (!myResources.Contains("Beltevan.SDK.Core.Modules." + aName.Substring(0, 3) + (isView ? ".Views." : ".Queries.") + aName.Substring(4) + ".sql")) myMissing.Add(aName);
+            }
             Assert.True(aCount > 50, aCount.ToString());
             Assert.Empty(myMissing);
 
             // Windows sign-in, the owner check of an import, the signers of a profile, the budgets an office assignment charges
-            var i = Ids(6);
-            Seed("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG, TRUSTED__TXG, ISADMIN__SNG) VALUES (@P0, @P0, 'Rossi', @P1, 1);" +
-                "INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@P2, @P0);" +
-                "INSERT INTO SYS_SEC_PRFG (IDGRUP___UID, IDPRFI___UID) VALUES (@P2, @P3);" +
-                "INSERT INTO SYS_SEC_UCOM (ID_______RGD, IDUFFC___UID, IDUSER___UID, RUOLO____TXC) VALUES (@P4, @P5, @P0, 'COM');" +
-                "INSERT INTO MDL_GES_ARUF (IDUFFC___UID, IDAREA___UID) VALUES (@P5, @P5);" +
-                "INSERT INTO MDL_GES_BUAR (ID_______RGD, IDAREA___UID) VALUES (@P3, @P5)", i[0], "DOMINIO\\" + i[0], i[2], i[3], i[4], i[5]);
+            var i = Db.NewIds(6);
+            Db.Run("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, FULLNAME_TXG, TRUSTED__TXG, ISADMIN__SNG) VALUES (@0, @0, 'Rossi', @1, 1);" +
+                "INSERT INTO SYS_SEC_USGR (IDGRUPPO_UID, IDUSER___UID) VALUES (@2, @0);" +
+                "INSERT INTO SYS_SEC_PRFG (IDGRUP___UID, IDPRFI___UID) VALUES (@2, @3);" +
+                "INSERT INTO SYS_SEC_UCOM (ID_______RGD, IDUFFC___UID, IDUSER___UID, RUOLO____TXC) VALUES (@4, @5, @0, 'COM');" +
+                "INSERT INTO MDL_GES_ARUF (IDUFFC___UID, IDAREA___UID) VALUES (@5, @5);" +
+                "INSERT INTO MDL_GES_BUAR (ID_______RGD, IDAREA___UID) VALUES (@3, @5)", i[0], "DOMINIO\\" + i[0], i[2], i[3], i[4], i[5]);
             ErrorMessage anError;
             // SESS.LoginWindowsUser asks for it on a Windows-authenticated connection, which Mono does not open
             DataTable aLogin;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SRV.Core;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Srv007
@@ -40,40 +41,17 @@ namespace Enterprise.Tests.Srv007
             }
         }
 
-        private static Runner CreateHost(out string theFolder, out AppDomain theDomain)
-        {
-            theFolder = Path.Combine(Path.GetTempPath(), "srv007-" + Guid.NewGuid().ToString("N"));
-            string aBin = Path.Combine(theFolder, "bin");
-            Directory.CreateDirectory(aBin);
-            foreach (string aFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
-            {
-                File.Copy(aFile, Path.Combine(aBin, Path.GetFileName(aFile)));
-            }
-            string aConfig = Path.Combine(theFolder, "web.config");
-            File.WriteAllText(aConfig, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSections>" +
-                "<section name=\"EndpointConfigurationsSection\" type=\"Beltevan.SRV.Core.EndpointConfigurationsSection, Beltevan.SRV.Core\" />" +
-                "</configSections><EndpointConfigurationsSection><EndpointConfigurations>" + SITES +
-                "</EndpointConfigurations></EndpointConfigurationsSection></configuration>");
-
-            AppDomainSetup aSetup = new AppDomainSetup();
-            aSetup.ApplicationBase = theFolder;
-            aSetup.PrivateBinPath = "bin";
-            aSetup.ConfigurationFile = aConfig;
-            theDomain = AppDomain.CreateDomain("srv007-host", null, aSetup);
-            return (Runner)theDomain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-        }
-
         [Fact]
         public void SitesAreReadFromTheConfigurationSectionWithTheirDefaults()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            string aFolder;
-            AppDomain aDomain;
-            Runner aRunner = CreateHost(out aFolder, out aDomain);
-
-            string aSites = aRunner.ReadSites();
-            AppDomain.Unload(aDomain);
-            Directory.Delete(aFolder, true);
+            string aSites;
+            using (var aHost = new HostFolder())
+            {
+                AppDomain aDomain = aHost.Domain("web.config", HostFolder.Config(SITES));
+                aSites = HostFolder.Create<Runner>(aDomain).ReadSites();
+                AppDomain.Unload(aDomain);
+            }
 
             Assert.Equal("Site1,Site2|2|admin|False|True|50|http://127.0.0.1:1/site2|1000|True", aSites);
         }
@@ -82,14 +60,15 @@ namespace Enterprise.Tests.Srv007
         public void StartWithoutADatabaseFailsAtTheSiteLoginAfterWritingTheSiteSettings()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            string aFolder;
-            AppDomain aDomain;
-            Runner aRunner = CreateHost(out aFolder, out aDomain);
-
-            string[] aResult = aRunner.Start().Split(new[] { '|' }, 2);
-            string aSiteSettings = File.ReadAllText(Path.Combine(aFolder, "Site1.web.config"));
-            AppDomain.Unload(aDomain);
-            Directory.Delete(aFolder, true);
+            string[] aResult;
+            string aSiteSettings;
+            using (var aHost = new HostFolder())
+            {
+                AppDomain aDomain = aHost.Domain("web.config", HostFolder.Config(SITES));
+                aResult = HostFolder.Create<Runner>(aDomain).Start().Split(new[] { '|' }, 2);
+                aSiteSettings = File.ReadAllText(Path.Combine(aHost.Folder, "Site1.web.config"));
+                AppDomain.Unload(aDomain);
+            }
 
             Assert.Equal("False", aResult[0]);
             Assert.NotEqual("", aResult[1]);

@@ -8,7 +8,7 @@ using Beltevan.SDK.Core.Modules.PRI.Classes;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Enterprise.Tests.Workflow022;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Statements025
@@ -35,7 +35,7 @@ namespace Enterprise.Tests.Statements025
         public void Subscription_GivesConsents_StateAndAuthorisedTreatments_AndANewerOneClosesIt()
         {
             // notice 0 (category 1) with a mandatory treatment 2 (purpose 4) and an optional one 3 (purpose 5); contact 6
-            string[] i = Enumerable.Range(0, 7).Select(k => Db.NewId()).ToArray();
+            string[] i = Db.NewIds(7);
             Db.Run("INSERT INTO MDL_PRI_ICAT (ID_______RGD, NOME_____TXG) VALUES (@1, 'Clienti');" +
                 "INSERT INTO MDL_PRI_INFO (ID_______RGD, IDICAT___UID, PRIORITA_ING, GGTERMIN_ING, NOME_____TXG) VALUES (@0, @1, 1, 0, 'Informativa clienti');" +
                 "INSERT INTO MDL_PRI_SCTR (ID_______RGD, CODICE___TXC) VALUES (@4, 'CONTR'), (@5, 'MARKT');" +

@@ -7,7 +7,7 @@ using Beltevan.SDK.Core.Modules.SHD.Classes;
 using Beltevan.SDK.Core.Modules.SHD.Queues;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Schedule;
-using Enterprise.Tests.Workflow022;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Statements025
@@ -22,16 +22,13 @@ namespace Enterprise.Tests.Statements025
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
         }
 
-        private static List<string> Ids(DataTable theTable, string theColumn = "ID_______RGD") =>
-            theTable.Rows.Cast<DataRow>().Select(r => r[theColumn].ToString().ToUpper()).ToList();
-
         [Fact]
         public void Scheduler_FindsActivationsJobsRetryRulesAndTasksByStatus()
         {
             // queue 0 (retain 1 h), plan 1; activations 2 (every day, all day), 3 (no day); retry rules 4 (1-2) and 5 (3-9);
             // jobs 6 (priority 5), 7 (5, condition finding nothing), 8 (5, inactive), 9 (50); tasks 10 ready, 11 running,
             // 12 retrying, 13 succeeded 2 h ago, 14 succeeded now, 15 ready but scheduled tomorrow, 16 failed
-            string[] i = Enumerable.Range(0, 17).Select(k => Db.NewId()).ToArray();
+            string[] i = Db.NewIds(17);
             Db.Run("INSERT INTO ERP_SHD_QUEU (ID_______RGD, NOME_____TXG, CLASSE___TXG, RETRYMAX_ING, HRETAIN__ING) VALUES (@0, 'Lavori', 'JOBB', 9, 1);" +
                 "INSERT INTO ERP_SHD_PLAN (ID_______RGD, IDQUEU___UID, NOME_____TXG, ATTIVA___SNG) VALUES (@1, @0, 'Notte', 1);" +
                 "INSERT INTO ERP_SHD_PATT (ID_______RGD, IDPLAN___UID, PRISTART_ING, PRIEND___ING, GGLUN____SNG, GGMAR____SNG, GGMER____SNG, GGGIO____SNG, GGVEN____SNG, GGSAB____SNG, GGDOM____SNG, " +
@@ -51,8 +48,8 @@ namespace Enterprise.Tests.Statements025
             ErrorMessage anError;
             DataTable aTable;
             Assert.True(new PATT().GetAttivazioniAttive(out aTable, out anError), anError?.Message);
-            Assert.Contains(i[2], Ids(aTable));
-            Assert.DoesNotContain(i[3], Ids(aTable));
+            Assert.Contains(i[2], Db.Ids(aTable));
+            Assert.DoesNotContain(i[3], Db.Ids(aTable));
 
             List<QueueItem> myItems;
             Assert.True(new JOBB().Enque(1, 9, out myItems, out anError), anError?.Message);
@@ -64,15 +61,15 @@ namespace Enterprise.Tests.Statements025
 
             var aQueue = new QUEU { ID_RGD = i[0], NOME_TXG = "Lavori" };
             Assert.True(aQueue.GetSpecificRetry(4, out aTable, out anError), anError?.Message);
-            Assert.Equal(new[] { i[5] }, Ids(aTable));
+            Assert.Equal(new[] { i[5] }, Db.Ids(aTable));
             Assert.False(aQueue.GetSpecificRetry(10, out aTable, out anError));
             Assert.Contains("Nessuna Regola di Retry", anError.Message);
 
             Assert.True(new TASK().GetTaskLavorabili(out aTable, out anError), anError?.Message);
-            var myWorkable = Ids(aTable).Intersect(i).OrderBy(s => s);
+            var myWorkable = Db.Ids(aTable).Intersect(i).OrderBy(s => s);
             Assert.Equal(new[] { i[10], i[12] }.OrderBy(s => s), myWorkable);
             Assert.True(new TASK().GetTaskInLavorazione("B", i[0], out aTable, out anError), anError?.Message);
-            Assert.Equal(new[] { i[11] }, Ids(aTable));
+            Assert.Equal(new[] { i[11] }, Db.Ids(aTable));
 
             List<TASK> myTasks;
             Assert.True(new TASK().GetListaTaskAfterRetain(out myTasks, out anError), anError?.Message);

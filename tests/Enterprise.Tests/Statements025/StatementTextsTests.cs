@@ -2,13 +2,12 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Statements025
@@ -35,8 +34,7 @@ namespace Enterprise.Tests.Statements025
             Assert.Equal(theCount, myNames.Count);
             foreach (var aName in myNames)
             {
-                string aText;
-                using (var aReader = new StreamReader(anAssembly.GetManifestResourceStream(aName), Encoding.Unicode)) aText = aReader.ReadToEnd();
+                string aText = Db.Text(aName);
                 Assert.StartsWith("--", aText);
                 // each parameter once: a number for priorities and retries, an id for the rest
                 var myParameters = Regex.Matches(aText, "@\\w+").Cast<Match>().Select(m => m.Value).Distinct(StringComparer.OrdinalIgnoreCase)

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
-using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using Beltevan.SDK.Web.Platform.MVC.Portal;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Web006
@@ -24,35 +24,9 @@ namespace Enterprise.Tests.Web006
             }
         }
 
-        private class Session : HttpSessionStateBase
-        {
-            private readonly Dictionary<string, object> ourItems = new Dictionary<string, object>();
-            public override object this[string theName]
-            {
-                get { object aValue; return ourItems.TryGetValue(theName, out aValue) ? aValue : null; }
-                set { ourItems[theName] = value; }
-            }
-            public override void Add(string theName, object theValue) { ourItems[theName] = theValue; }
-            public override void Remove(string theName) { ourItems.Remove(theName); }
-        }
-
-        private class Request : HttpRequestBase
-        {
-            public override Uri Url { get { return new Uri("https://crm.example/CRM/TICKZ"); } }
-            public override string Path { get { return "/CRM/TICKZ"; } }
-        }
-
-        private class Context : HttpContextBase
-        {
-            private readonly HttpSessionStateBase ourSession = new Session();
-            private readonly HttpRequestBase ourRequest = new Request();
-            public override HttpSessionStateBase Session { get { return ourSession; } }
-            public override HttpRequestBase Request { get { return ourRequest; } }
-        }
-
         private static ActionExecutingContext Enter(Page thePage, ActionResult theResult)
         {
-            thePage.ControllerContext = new ControllerContext(new Context(), new RouteData(), thePage);
+            new TestContext { TheRequest = { TheUrl = new Uri("https://crm.example/CRM/TICKZ") } }.With(thePage);
             // The portal data in the view bag counts as loaded, so no site configuration is read.
             thePage.ViewData["CRMVersion"] = "1";
             ActionExecutingContext aContext = new ActionExecutingContext(thePage.ControllerContext, new FakeDescriptor(), new Dictionary<string, object>());

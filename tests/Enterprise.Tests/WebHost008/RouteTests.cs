@@ -1,6 +1,7 @@
-using System.Web;
+using System;
 using System.Web.Routing;
 using Beltevan.WEB.CRM;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.WebHost008
@@ -11,48 +12,13 @@ namespace Enterprise.Tests.WebHost008
     /// </summary>
     public class RouteTests
     {
-        private class PathRequest : HttpRequestBase
-        {
-            private readonly string ourPath;
-
-            public PathRequest(string thePath)
-            {
-                ourPath = thePath;
-            }
-
-            public override string AppRelativeCurrentExecutionFilePath
-            {
-                get { return ourPath; }
-            }
-
-            public override string PathInfo
-            {
-                get { return ""; }
-            }
-        }
-
-        private class PathContext : HttpContextBase
-        {
-            private readonly HttpRequestBase ourRequest;
-
-            public PathContext(string thePath)
-            {
-                ourRequest = new PathRequest(thePath);
-            }
-
-            public override HttpRequestBase Request
-            {
-                get { return ourRequest; }
-            }
-        }
-
         private static RouteData GetRouteData(string thePath)
         {
             RouteCollection aRoutes = new RouteCollection();
 
             MvcApplication.RegisterRoutes(aRoutes);
 
-            return aRoutes.GetRouteData(new PathContext(thePath));
+            return aRoutes.GetRouteData(new TestContext { TheRequest = { TheUrl = new Uri("http://localhost" + thePath.Substring(1)) } });
         }
 
         [Theory]

@@ -7,6 +7,7 @@ using Beltevan.SDK.Core.Modules.APP.Classes;
 using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Platform;
+using Enterprise.Tests.Support;
 using Xunit;
 using NOTI = Beltevan.SDK.Core.Modules.WKF.Classes.NOTI;
 
@@ -21,8 +22,6 @@ namespace Enterprise.Tests.Workflow022
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
         }
-
-        private static List<string> Ids(DataTable theTable) => theTable.Rows.Cast<DataRow>().Select(r => r["ID_______RGD"].ToString().ToUpper()).ToList();
 
         [Fact]
         public void Queues_GiveSendsToWork_RemindersDue_AndMessagesToDrop()
@@ -40,24 +39,24 @@ namespace Enterprise.Tests.Workflow022
                 aStep, aNotification, aDue, aRecent, aWaiting, aDraftMessage, aReadyMessage, aProceedingSend, aProceedingMessage);
 
             Assert.True(new NINV().GetInviiLavorabili(out aTable, out anError), anError?.Message);
-            Assert.Contains(aWaiting, Ids(aTable));
-            Assert.DoesNotContain(aDue, Ids(aTable));
+            Assert.Contains(aWaiting, Db.Ids(aTable));
+            Assert.DoesNotContain(aDue, Db.Ids(aTable));
             Assert.True(new PINV().GetInviiLavorabili(out aTable, out anError), anError?.Message);
-            Assert.Contains(aProceedingSend, Ids(aTable));
+            Assert.Contains(aProceedingSend, Db.Ids(aTable));
 
             // Two hours after the send a reminder is due; once the one reminder allowed went, no more.
             Assert.True(new NINV().GetInviiSollecitabili(out aTable, out anError), anError?.Message);
-            Assert.Contains(aDue, Ids(aTable));
-            Assert.DoesNotContain(aRecent, Ids(aTable));
+            Assert.Contains(aDue, Db.Ids(aTable));
+            Assert.DoesNotContain(aRecent, Db.Ids(aTable));
             Db.Run("INSERT INTO SYS_WKF_NINV (IDSREC___UID, IDNOTIF__UID, DESTINAT_EML, LAVORATO_SNG, SUCCESSO_SNG, SOLLECIT_SNG) VALUES (@0, @1, 'a@b.it', 1, 1, 1)", aStep, aNotification);
             Assert.True(new NINV().GetInviiSollecitabili(out aTable, out anError), anError?.Message);
-            Assert.DoesNotContain(aDue, Ids(aTable));
+            Assert.DoesNotContain(aDue, Db.Ids(aTable));
 
             // A send's messages never made ready are the ones to drop.
             Assert.True(new NINV { ID_RGD = aDue }.GetMessaggiDaEliminare(out aTable, out anError), anError?.Message);
-            Assert.Equal(new[] { aDraftMessage }, Ids(aTable));
+            Assert.Equal(new[] { aDraftMessage }, Db.Ids(aTable));
             Assert.True(new PINV { ID_RGD = aProceedingSend }.GetMessaggiDaEliminare(out aTable, out anError), anError?.Message);
-            Assert.Equal(new[] { aProceedingMessage }, Ids(aTable));
+            Assert.Equal(new[] { aProceedingMessage }, Db.Ids(aTable));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using Beltevan.SDK.Core.Modules.APP.Classes;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Workflow022

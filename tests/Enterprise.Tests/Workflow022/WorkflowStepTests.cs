@@ -8,6 +8,7 @@ using Beltevan.SDK.Core.Modules.SEC.Classes;
 using Beltevan.SDK.Core.Modules.WKF.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Workflow022

@@ -9,7 +9,7 @@ using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Modules.WKS.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
-using Enterprise.Tests.Workflow022;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Workspace022

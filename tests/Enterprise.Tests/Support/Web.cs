@@ -138,7 +138,7 @@ namespace Enterprise.Tests.Support
             {
                 { "BELTEVAN_DATALIST_NAME", theList }, { "BELTEVAN_PARENT_RECORD_ID", theParentId }, { "BELTEVAN_LINKFIELD_NAME", theLinkField },
                 { "BELTEVAN_LINKFIELD_ENTITY_ID", theEntityId }, { "BELTEVAN_LINKFIELD_OWNER_ENTITY_ID", theOwnerId }, { "draw", "1" }, { "start", "0" },
-                { "length", "50" }, { "order[0][column]", "0" }, { "order[0][dir]", "asc" }, { "search[value]", "" }
+                { "length", "1000" }, { "order[0][column]", "0" }, { "order[0][dir]", "asc" }, { "search[value]", "" }
             };
             if (theChecks != null) aForm.Add("BELTEVAN_CUSTOM_CHECKS", "[" + string.Join(",", theChecks.Select(c => "\"" + c + "\"")) + "]");
             ActionResult aResult = Controller<T>(aForm).TELNEREXGetDatalistPage();

@@ -13,6 +13,7 @@ using Beltevan.SDK.Core.Modules.SMT.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SRV.Core;
+using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Workers029
@@ -22,10 +23,9 @@ namespace Enterprise.Tests.Workers029
     /// started by Endpoints in a domain laid out as the host's, where the tests run the workers' passes; the mail
     /// stand-in (stubs/mail) in this domain. A user the site signs in with is seeded.
     /// </summary>
-    public sealed class WorkersFixture : IDisposable
+    public sealed class WorkersFixture : HostFolder
     {
         public const string USER_ID = "29290000-0000-0000-0000-000000000001";
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "workers29-" + Guid.NewGuid().ToString("N"));
         public readonly MailStandIn.MailStandIn Mail = new MailStandIn.MailStandIn(0, 0);
         public readonly Runner Server;
         private readonly AppDomain ourDomain;
@@ -94,60 +94,34 @@ namespace Enterprise.Tests.Workers029
         public WorkersFixture()
         {
             string aConnectionString = Enterprise.Tests.Sql.SqlDatabase.ConnectionString;
-            Run("DELETE FROM SYS_SEC_USER WHERE ID_______RGD = @0", USER_ID);
-            Run("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, PASSWORD_TXG, FULLNAME_TXG, ISADMIN__SNG, ISLOCKED_SNG, CHANGEPW_SNG) VALUES (@0, 'workers29', @1, 'Workers', 1, 0, 0)",
+            Db.Run("DELETE FROM SYS_SEC_USER WHERE ID_______RGD = @0", USER_ID);
+            Db.Run("INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, PASSWORD_TXG, FULLNAME_TXG, ISADMIN__SNG, ISLOCKED_SNG, CHANGEPW_SNG) VALUES (@0, 'workers29', @1, 'Workers', 1, 0, 0)",
                 USER_ID, Beltevan.SDK.Core.Modules.SEC.Classes.USER.CreatePassword("Workers-29"));
             // Only this fixture's scheduler rows, mail servers and POP3 accounts are in force.
-            Run("DELETE FROM ERP_SHD_TJOB\nDELETE FROM ERP_SHD_TASK\nDELETE FROM ERP_SHD_PATT\nDELETE FROM ERP_SHD_PLAN\nDELETE FROM ERP_SHD_QRET\nDELETE FROM ERP_SHD_QUEU\nDELETE FROM ERP_SHD_JBAT\n" +
+            Db.Run("DELETE FROM ERP_SHD_TJOB\nDELETE FROM ERP_SHD_TASK\nDELETE FROM ERP_SHD_PATT\nDELETE FROM ERP_SHD_PLAN\nDELETE FROM ERP_SHD_QRET\nDELETE FROM ERP_SHD_QUEU\nDELETE FROM ERP_SHD_JBAT\n" +
                 "UPDATE SYS_SMT_SMTP SET ATTIVO___SNG = 0\nUPDATE SYS_SMT_APOP SET ATTIVO___SNG = 0");
 
-            string aBin = Path.Combine(Folder, "bin");
-            Directory.CreateDirectory(aBin);
             Directory.CreateDirectory(Path.Combine(Folder, "input"));
-            foreach (string aFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
-            {
-                if (aFile.EndsWith(".dll") || aFile.EndsWith(".exe")) File.Copy(aFile, Path.Combine(aBin, Path.GetFileName(aFile)));
-            }
-            File.WriteAllText(Path.Combine(Folder, "server.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><configSections>" +
-                "<section name=\"EndpointConfigurationsSection\" type=\"Beltevan.SRV.Core.EndpointConfigurationsSection, Beltevan.SRV.Core\" />" +
-                "</configSections><EndpointConfigurationsSection><EndpointConfigurations>" +
+            ourDomain = Domain("server.config", Config(
                 "<EndpointConfiguration HostHeader=\"localhost\" ConnectionString=\"" + aConnectionString + "\" BeltevanUsername=\"workers29\" BeltevanPassword=\"Workers-29\" ActivateClientTracing=\"false\"" +
                 " SymmetricKey=\"" + Convert.ToBase64String(new byte[32]) + "\" InitializationVector=\"" + Convert.ToBase64String(new byte[16]) + "\" DMSInputFolder=\"" + Path.Combine(Folder, "input") + "\"" +
-                " StartQueueServer=\"false\" StartMaintenanceServer=\"false\" StartMailServer=\"false\" />" +
-                "</EndpointConfigurations></EndpointConfigurationsSection><appSettings><add key=\"LogPath\" value=\"" + Path.Combine(Folder, "log") + "\" />" +
-                "<add key=\"FilesPath\" value=\"" + Path.Combine(Folder, "files") + "\" /><add key=\"TempPath\" value=\"" + Path.Combine(Folder, "temp") + "\" /></appSettings></configuration>");
-            AppDomainSetup aSetup = new AppDomainSetup { ApplicationBase = Folder, PrivateBinPath = "bin", ConfigurationFile = Path.Combine(Folder, "server.config") };
-            ourDomain = AppDomain.CreateDomain("workers29", null, aSetup);
-            Server = (Runner)ourDomain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                " StartQueueServer=\"false\" StartMaintenanceServer=\"false\" StartMailServer=\"false\" />", "",
+                "<appSettings><add key=\"LogPath\" value=\"" + Path.Combine(Folder, "log") + "\" />" +
+                "<add key=\"FilesPath\" value=\"" + Path.Combine(Folder, "files") + "\" /><add key=\"TempPath\" value=\"" + Path.Combine(Folder, "temp") + "\" /></appSettings>"));
+            Server = Create<Runner>(ourDomain);
             Assert.Equal("", Server.Start());
         }
 
-        /// <summary>Runs a statement on the test database; @0, @1, ... take the values in order.</summary>
-        public static void Run(string theSql, params object[] theValues)
-        {
-            var myParameters = new List<SqlParameter>();
-            for (int i = 0; i < theValues.Length; i++) myParameters.Add(new SqlParameter("@" + i, theValues[i] ?? DBNull.Value));
-            ErrorMessage anError;
-            Assert.True(SqlServerDriver.ExecuteCustomStatement(theSql, myParameters, out anError), anError?.Message);
-        }
-
         /// <summary>The rows of a query on the test database; @0, @1, ... take the values in order.</summary>
-        public static DataRowCollection Rows(string theSql, params object[] theValues)
-        {
-            var myParameters = new List<SqlParameter>();
-            for (int i = 0; i < theValues.Length; i++) myParameters.Add(new SqlParameter("@" + i, theValues[i]));
-            DataTable aTable;
-            ErrorMessage anError;
-            Assert.True(SqlServerDriver.ReadCustomTable(theSql, myParameters, out aTable, out anError), anError?.Message);
-            return aTable.Rows;
-        }
+        public static DataRowCollection Rows(string theSql, params object[] theValues) =>
+            Db.Read(theSql, theValues.SelectMany((v, i) => new[] { "@" + i, v }).ToArray()).Rows;
 
-        public void Dispose()
+        public override void Dispose()
         {
             Server.Stop();
             AppDomain.Unload(ourDomain);
             Mail.Stop();
-            Directory.Delete(Folder, true);
+            base.Dispose();
         }
     }
 
@@ -197,7 +171,7 @@ namespace Enterprise.Tests.Workers029
             string aPlan = Guid.NewGuid().ToString().ToUpper();
             string aGood = Guid.NewGuid().ToString().ToUpper();
             string aBad = Guid.NewGuid().ToString().ToUpper();
-            WorkersFixture.Run("INSERT INTO ERP_SHD_QUEU (ID_______RGD, NOME_____TXG, CLASSE___TXG, RETRYMAX_ING, HRETAIN__ING) VALUES (@0, 'Batch', 'Beltevan.SDK.Core.Modules.SHD.Queues.JOBB', 1, 0)\n" +
+            Db.Run("INSERT INTO ERP_SHD_QUEU (ID_______RGD, NOME_____TXG, CLASSE___TXG, RETRYMAX_ING, HRETAIN__ING) VALUES (@0, 'Batch', 'Beltevan.SDK.Core.Modules.SHD.Queues.JOBB', 1, 0)\n" +
                 "INSERT INTO ERP_SHD_QRET (IDQUEU___UID, START____ING, END______ING, MINUTES__ING) VALUES (@0, 1, 5, 30)\n" +
                 "INSERT INTO ERP_SHD_PLAN (ID_______RGD, IDQUEU___UID, NOME_____TXG, ATTIVA___SNG) VALUES (@1, @0, 'Sempre', 1)\n" +
                 "INSERT INTO ERP_SHD_PATT (IDPLAN___UID, PRISTART_ING, PRIEND___ING, GGLUN____SNG, GGMAR____SNG, GGMER____SNG, GGGIO____SNG, GGVEN____SNG, GGSAB____SNG, GGDOM____SNG, " +
@@ -214,14 +188,14 @@ namespace Enterprise.Tests.Workers029
             Assert.InRange(aScheduled, DateTime.Now.AddMinutes(29), DateTime.Now.AddMinutes(30));
 
             // Second pass, the retry's time come: the activation waits its pause; the retry runs again, the last the queue allows.
-            WorkersFixture.Run("UPDATE ERP_SHD_TASK SET DTSCHED__DTC = DATEADD(minute, -31, DTSCHED__DTC) WHERE SUBJECT__TXX = @0", aBad);
+            Db.Run("UPDATE ERP_SHD_TASK SET DTSCHED__DTC = DATEADD(minute, -31, DTSCHED__DTC) WHERE SUBJECT__TXX = @0", aBad);
             Script(aBad, 3);
             Assert.Equal("", ourSite.Server.Run("Scheduler"));
             Assert.Equal("SUCCE 0:True:", Task(aGood));
             Assert.Equal("FAILE 0:False:Unexpected error executing process 1:False:Unexpected error executing process", Task(aBad));
 
             // Retain: a success older than its queue's hours is deleted with its jobs.
-            WorkersFixture.Run("UPDATE ERP_SHD_QUEU SET HRETAIN__ING = 1 WHERE ID_______RGD = @0\nUPDATE ERP_SHD_TASK SET DTREADY__DTC = DATEADD(hour, -2, DTREADY__DTC), DTRUNNIN_DTC = DATEADD(hour, -2, DTRUNNIN_DTC), DTSUCCES_DTC = DATEADD(hour, -2, DTSUCCES_DTC) WHERE SUBJECT__TXX = @1", aQueue, aGood);
+            Db.Run("UPDATE ERP_SHD_QUEU SET HRETAIN__ING = 1 WHERE ID_______RGD = @0\nUPDATE ERP_SHD_TASK SET DTREADY__DTC = DATEADD(hour, -2, DTREADY__DTC), DTRUNNIN_DTC = DATEADD(hour, -2, DTRUNNIN_DTC), DTSUCCES_DTC = DATEADD(hour, -2, DTSUCCES_DTC) WHERE SUBJECT__TXX = @1", aQueue, aGood);
             Assert.Equal("", ourSite.Server.Run("Maintenance"));
             Assert.Equal(0, WorkersFixture.Rows("SELECT * FROM ERP_SHD_TASK WHERE SUBJECT__TXX = @0", aGood).Count);
             Assert.Equal(1, WorkersFixture.Rows("SELECT * FROM ERP_SHD_TASK WHERE SUBJECT__TXX = @0", aBad).Count);
@@ -253,7 +227,7 @@ namespace Enterprise.Tests.Workers029
         [Fact]
         public void MassMailingSend_MakesItsReadyMessage_AndIsRecordedAsWorked()
         {
-            WorkersFixture.Run("UPDATE SYS_WKF_NINV SET LAVORATO_SNG = 1\nUPDATE SYS_WKF_PINV SET LAVORATO_SNG = 1\nUPDATE MDL_EML_INVI SET LAVORATO_SNG = 1");
+            Db.Run("UPDATE SYS_WKF_NINV SET LAVORATO_SNG = 1\nUPDATE SYS_WKF_PINV SET LAVORATO_SNG = 1\nUPDATE MDL_EML_INVI SET LAVORATO_SNG = 1");
             string aSession = ourSite.Server.Create(typeof(Beltevan.SDK.Core.Modules.EML.Classes.SESS), "DATASPED_DTC", DateTime.Now.AddHours(-1), "OGGETTO__TXG", "Novità per [NOME]",
                 "TESTO____TXX", "Gentile [NOME] [COGNOME]", "EMLMITT__EML", "notizie@example.it", "MODELLO__SNG", false, "HTMLTEXT_SNG", true, "PRIORITA_NMC", 1m);
             string aSend = ourSite.Server.Create(typeof(Beltevan.SDK.Core.Modules.EML.Classes.INVI), "IDSESS___UID", aSession, "DESTMAIL_EML", "anna.bianchi@example.it",

@@ -253,7 +253,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         {
             if (FileClient.Current == null)
             {
-                return Open(out byte[] aContent, out theErrorMessage) && Write(aContent, () => new FileStream(theTargetPath, FileMode.CreateNew), out theErrorMessage);
+                return Open(out byte[] aContent, out theErrorMessage) && Write(aContent, theTargetPath, null, out theErrorMessage);
             }
             return FileClient.Open(ActiveSessionId, ID_RGD, theTargetPath, out theErrorMessage);
         }
@@ -265,24 +265,28 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         {
             if (FileClient.Current == null)
             {
-                return Open(out byte[] aContent, out theErrorMessage) && Write(aContent, () => theTargetStream, out theErrorMessage);
+                return Open(out byte[] aContent, out theErrorMessage) && Write(aContent, null, theTargetStream, out theErrorMessage);
             }
             return FileClient.Open(ActiveSessionId, ID_RGD, theTargetStream, out theErrorMessage);
         }
 
         /// <summary>
-        /// Writes content kept here into a stream (disposed when it is a new file's, left open when it is the
-        /// caller's).
+        /// Writes content kept here into a new file at the given path, or else into the caller's stream (left open).
         /// </summary>
-        private static bool Write(byte[] theContent, Func<Stream> theTarget, out ErrorMessage theErrorMessage)
+        private static bool Write(byte[] theContent, string theTargetPath, Stream theTargetStream, out ErrorMessage theErrorMessage)
         {
             try
             {
-                Stream aStream = theTarget();
-                aStream.Write(theContent, 0, theContent.Length);
-                if (aStream is FileStream)
+                if (theTargetPath != null)
                 {
-                    aStream.Dispose();
+                    using (FileStream aStream = new FileStream(theTargetPath, FileMode.CreateNew))
+                    {
+                        aStream.Write(theContent, 0, theContent.Length);
+                    }
+                }
+                else
+                {
+                    theTargetStream.Write(theContent, 0, theContent.Length);
                 }
                 theErrorMessage = null;
                 return true;

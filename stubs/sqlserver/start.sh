@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Stand-in for SQL Server (not the real server): starts PostgreSQL (Debian package `postgresql`) with the
-# role and database of appsettings.json, then the TDS listener in the background, waits until it
-# accepts connections, and loads 005's schema and seed through it (load-schema.csx). Run as root: bash stubs/sqlserver/start.sh
+# role of appsettings.json and two databases, the site's (Database) and the tests' (Database_tests), or those named as
+# arguments, then the TDS listener in the background, waits until it accepts connections, and loads 005's schema and
+# seed into each through it (load-schema.csx). Run as root: bash stubs/sqlserver/start.sh [database ...]
 set -euo pipefail
 cd "$(dirname "$0")"
 setting() { sed -n "s/^ *\"$1\": *\"\{0,1\}\([^\",]*\).*/\1/p" appsettings.json; }
@@ -13,9 +14,12 @@ VERSION=$(ls /usr/lib/postgresql | sort -n | tail -1)
 pg_ctlcluster "$VERSION" main status >/dev/null 2>&1 || pg_ctlcluster "$VERSION" main start
 psql_su() { (cd / && su postgres -c "PGOPTIONS='-c client_min_messages=warning' psql -v ON_ERROR_STOP=1 -q -tA -p $PG_PORT $*"); }
 [ "$(psql_su "-c \"SELECT 1 FROM pg_roles WHERE rolname = '$ROLE'\"")" = 1 ] || psql_su "-c \"CREATE ROLE $ROLE LOGIN PASSWORD '$ROLE_PASSWORD'\""
-[ "$(psql_su "-c \"SELECT 1 FROM pg_database WHERE datname = '$DB'\"")" = 1 ] || psql_su "-c \"CREATE DATABASE $DB OWNER $ROLE\""
-psql_su "-d $DB" < compat.sql >/dev/null
-psql_su "-d $DB -c \"ALTER SCHEMA dbo OWNER TO $ROLE; GRANT USAGE ON SCHEMA sys TO $ROLE; GRANT SELECT ON ALL TABLES IN SCHEMA sys TO $ROLE; ALTER DATABASE $DB SET search_path TO dbo, public\"" >/dev/null
+[ $# -gt 0 ] && DATABASES="$*" || DATABASES="$DB ${DB}_tests"
+for DB in $DATABASES; do
+  [ "$(psql_su "-c \"SELECT 1 FROM pg_database WHERE datname = '$DB'\"")" = 1 ] || psql_su "-c \"CREATE DATABASE $DB OWNER $ROLE\""
+  psql_su "-d $DB" < compat.sql >/dev/null
+  psql_su "-d $DB -c \"ALTER SCHEMA dbo OWNER TO $ROLE; GRANT USAGE ON SCHEMA sys TO $ROLE; GRANT SELECT ON ALL TABLES IN SCHEMA sys TO $ROLE; ALTER DATABASE $DB SET search_path TO dbo, public\"" >/dev/null
+done
 
 listening() { (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null; }
 if ! listening; then
@@ -25,5 +29,7 @@ if ! listening; then
 fi
 listening || { cat /tmp/sqlserver-standin.log; exit 1; }
 # 005's schema and the first site's seed, through the listener (tables and rows already there are kept)
-STANDIN_SQL="Server=127.0.0.1,$PORT;Database=$DB;User Id=$(setting Login);Password=$(setting Password);Encrypt=false" csharp -r:System.Data load-schema.csx
-echo "SQL Server stand-in on 127.0.0.1,$PORT (PostgreSQL database $DB)"
+for DB in $DATABASES; do
+  STANDIN_SQL="Server=127.0.0.1,$PORT;Database=$DB;User Id=$(setting Login);Password=$(setting Password);Encrypt=false" csharp -r:System.Data load-schema.csx
+  echo "SQL Server stand-in on 127.0.0.1,$PORT (PostgreSQL database $DB)"
+done

@@ -27,11 +27,12 @@ namespace Enterprise.Tests.Sql
         public DateTime? DATA_DTR;
     }
 
-    /// <summary>The test table on the database that .ci/run starts (stubs/sqlserver/start.sh); ENTERPRISE_TEST_SQL names another.</summary>
+    /// <summary>The test table on the tests' own database that .ci/run starts (stubs/sqlserver/start.sh makes enterprise_tests beside the
+    /// site's enterprise); ENTERPRISE_TEST_SQL names another.</summary>
     public sealed class SqlDatabase
     {
         public static readonly string ConnectionString = Environment.GetEnvironmentVariable("ENTERPRISE_TEST_SQL")
-            ?? "Server=127.0.0.1,14330;Database=enterprise;User Id=sa;Password=StandIn-2024;Encrypt=false";
+            ?? "Server=127.0.0.1,14330;Database=enterprise_tests;User Id=sa;Password=StandIn-2024;Encrypt=false";
 
         public SqlDatabase()
         {

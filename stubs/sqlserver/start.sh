@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Stand-in for SQL Server (not the real server): starts PostgreSQL (Debian package `postgresql`) with the
-# role of appsettings.json and two databases, the site's (Database) and the tests' (Database_tests), or those named as
-# arguments, then the TDS listener in the background, waits until it accepts connections, and loads 005's schema and
-# seed into each through it (load-schema.csx). Run as root: bash stubs/sqlserver/start.sh [database ...]
+# role of appsettings.json and two databases, the site's (Database) and the tests' (Database_tests, made anew), or
+# those named as arguments, then the TDS listener in the background, waits until it accepts connections, and loads
+# 005's schema and seed into each through it (load-schema.csx). Run as root: bash stubs/sqlserver/start.sh [database ...]
 set -euo pipefail
 cd "$(dirname "$0")"
 setting() { sed -n "s/^ *\"$1\": *\"\{0,1\}\([^\",]*\).*/\1/p" appsettings.json; }
@@ -14,7 +14,8 @@ VERSION=$(ls /usr/lib/postgresql | sort -n | tail -1)
 pg_ctlcluster "$VERSION" main status >/dev/null 2>&1 || pg_ctlcluster "$VERSION" main start
 psql_su() { (cd / && su postgres -c "PGOPTIONS='-c client_min_messages=warning' psql -v ON_ERROR_STOP=1 -q -tA -p $PG_PORT $*"); }
 [ "$(psql_su "-c \"SELECT 1 FROM pg_roles WHERE rolname = '$ROLE'\"")" = 1 ] || psql_su "-c \"CREATE ROLE $ROLE LOGIN PASSWORD '$ROLE_PASSWORD'\""
-[ $# -gt 0 ] && DATABASES="$*" || DATABASES="$DB ${DB}_tests"
+# the tests' database is made anew at each start, so every test run begins from the schema and seed alone
+[ $# -gt 0 ] && DATABASES="$*" || { DATABASES="$DB ${DB}_tests"; psql_su "-c \"DROP DATABASE IF EXISTS ${DB}_tests WITH (FORCE)\""; }
 for DB in $DATABASES; do
   [ "$(psql_su "-c \"SELECT 1 FROM pg_database WHERE datname = '$DB'\"")" = 1 ] || psql_su "-c \"CREATE DATABASE $DB OWNER $ROLE\""
   psql_su "-d $DB" < compat.sql >/dev/null

@@ -401,7 +401,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
             if (!loEntity.RequireCreate())
             {
-                lsIntestazione = "Ticket n. " + loEntity.NUMERO_ING.ToString("#,##0");
+                lsIntestazione = "Ticket n. " + ((Int64)loEntity.NUMERO_ING).ToString("#,##0");
                 DateTime? lldDataApertura = loEntity.DTACCODA_DTC;
                 if (lldDataApertura.HasValue) lsIntestazione += " aperto il " + lldDataApertura.Value.ToString("dd/MM/yyyy") + " alle " + lldDataApertura.Value.ToString("HH:mm");
                 lsIntestazione += " - " + loEntity.GetNativeStatusName().ToUpper();

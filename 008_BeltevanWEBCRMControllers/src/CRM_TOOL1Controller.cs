@@ -207,18 +207,18 @@ namespace Beltevan.WEB.CRM.Controllers
                 v_EVEN = (EVEN)Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(EVEN), SessionManager.GetAccountId(Session));
 
                 v_EVEN.ID_RGD = null;
-                 v_EVEN.REGDATA_DTR = null;
+                 v_EVEN.BindingFigures.SetFieldValue("REGDATA__DTR", null);
                 v_EVEN.INSMINUT_ING = 0;
                 v_EVEN.TESTO_TXC = v_TESTO_TXC;
-                v_EVEN.DTINIATT_DTC = null;
+                v_EVEN.BindingFigures.SetFieldValue("DTINIATT_DTC", null);
                 // The event type depends on the ticket's current native status: a completed ticket
                 // gets a reopening event, any other status an update.
                 v_EVEN.TIPOEVEN_TXC = ((v_TICK.GetNativeStatusCode() == "COMPL") ? "Riapertura" : "Aggiornamento");
                 v_EVEN.OWNER_OWN = null;                
                 // The event is tied to the logged-in account, not to the ticket owner.
                 v_EVEN.IDACCCMS_UID = p_ID_ACCOUNT;
-                v_EVEN.STDTRILA_DTC = null;
-                v_EVEN.STDTSCAD_DTC = null;
+                v_EVEN.BindingFigures.SetFieldValue("STDTRILA_DTC", null);
+                v_EVEN.BindingFigures.SetFieldValue("STDTSCAD_DTC", null);
                 v_EVEN.STDURMIN_ING = 0;
                 v_EVEN.STDURMAX_ING = 0;
                 // The ticket id comes from the record just read, so it matches the stored entity.

@@ -557,9 +557,9 @@ namespace Beltevan.WEB.CRM.Controllers
                     // bound entity instance goes into the new order. Totals start at zero, and the
                     // order is tied to this customer, market and logged-in account.
                     aCRM_ORDN.ID_RGD = null;
-                    aCRM_ORDN.REGDATA_DTR = null;
-                    aCRM_ORDN.DATACONF_DTC = null;
-                    aCRM_ORDN.DATAINVI_DTC = null;
+                    aCRM_ORDN.BindingFigures.SetFieldValue("REGDATA__DTR", null);
+                    aCRM_ORDN.BindingFigures.SetFieldValue("DATACONF_DTC", null);
+                    aCRM_ORDN.BindingFigures.SetFieldValue("DATAINVI_DTC", null);
                     aCRM_ORDN.NUMERO_ING = 0;
                     aCRM_ORDN.STATOORD_TXC = null;
                     aCRM_ORDN.PRTOTART_IMP = 0;
@@ -635,10 +635,10 @@ namespace Beltevan.WEB.CRM.Controllers
                 // free-text fields are cleared so the insert gets no values from earlier use, and
                 // the extra discount starts at zero.
                 aCRM_ORRG.ID_RGD = null;
-                aCRM_ORRG.REGDATA_DTR = null;
-                aCRM_ORRG.DATAACCE_DTC = null;
-                aCRM_ORRG.DATACONS_DTC = null;
-                aCRM_ORRG.DATAANNU_DTC = null;
+                aCRM_ORRG.BindingFigures.SetFieldValue("REGDATA__DTR", null);
+                aCRM_ORRG.BindingFigures.SetFieldValue("DATAACCE_DTC", null);
+                aCRM_ORRG.BindingFigures.SetFieldValue("DATACONS_DTC", null);
+                aCRM_ORRG.BindingFigures.SetFieldValue("DATAANNU_DTC", null);
                 aCRM_ORRG.STATORIG_TXC = null;
                 aCRM_ORRG.MNPRODOT_TXC = null;
                 aCRM_ORRG.PNARTIC_TXC = null;

@@ -143,7 +143,7 @@ namespace Beltevan.WEB.CRM.Controllers
           // The field's type comes from its IDTIPCAM_UID, so the field has to be read first.
           TCMP myType = (TCMP)MX.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(TCMP),SessionManager.GetAccountId(Session)); myType.ID_RGD = myField.IDTIPCAM_UID; if (!myType.Read(out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage);}
 
-          string myCODICE = myType.CODICE_ING.ToString();
+          string myCODICE = ((long)myType.CODICE_ING).ToString();
           string myCARDINAL = myField.CARDINAL_TXC;
           theServerFieldData.data= new String[]{myCODICE, myCARDINAL};
       

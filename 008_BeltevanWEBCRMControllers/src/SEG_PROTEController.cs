@@ -187,7 +187,7 @@ namespace Beltevan.WEB.CRM.Controllers
     private bool myFormDefinition1_TELNEREXOnButtonClickFunction(BoundEntity theBoundEntity, out buttonResult theButtonResult, out ErrorMessage theErrorMessage)
     {
       PROTE myPROTE = (PROTE)theBoundEntity;
-      myPROTE.PROTANNU_DTC = DateTime.Now;
+      myPROTE.BindingFigures.SetFieldValue("PROTANNU_DTC", DateTime.Now);
       // Any result other than Success is raised as an exception, and no success message is
       // returned.
       if (myPROTE.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)

@@ -249,7 +249,7 @@ namespace Beltevan.WEB.CRM.Controllers
         {
             PROTU myEntity = (PROTU)theBoundEntity;
 
-            myEntity.PROTANNU_DTC = DateTime.Now;
+            myEntity.BindingFigures.SetFieldValue("PROTANNU_DTC", DateTime.Now);
 
             if (myEntity.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
             {

@@ -44,7 +44,7 @@ namespace Beltevan.WEB.CRM.Controllers
             PRCD TheEntity = (PRCD)theBoundEntity;
             // Pads the number to five digits: 42 becomes "Procedimento n. 00042". Longer numbers
             // are kept whole, so 123456 stays "123456".
-            return "Procedimento n. " + TheEntity.NUMERO_ING.ToString("00000");
+            return "Procedimento n. " + ((long)TheEntity.NUMERO_ING).ToString("00000");
         }
     }
 }

@@ -162,7 +162,7 @@ namespace Beltevan.WEB.CRM.Controllers
                             SDK.Web.Platform.Json.file jsonFile = new SDK.Web.Platform.Json.file();
 
                             jsonFile.id = (file).ID_RGD;
-                            jsonFile.date = file.DATA_DTC.Value.ToString("dd/MM/yyyy");
+                            jsonFile.date = ((DateTime?)file.DATA_DTC).Value.ToString("dd/MM/yyyy");
                             jsonFile.name = file.NOME_TXG;
 
                             Int64 fileSize = file.DIMENS_ING;

@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CMS.Queries
@@ -22,7 +23,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Queries
         {
             get
             {
-                return @"SELECT PAGED.*
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(@"SELECT PAGED.*
 FROM (
   SELECT
     MDL_AGE_APPU.*,
@@ -54,7 +55,7 @@ FROM (
 WHERE
   @PAGE IS NULL OR @PAGE <= 0 OR PAGED.ROWNUMBER BETWEEN @FIRST AND @FIRST + @PAGE - 1
 ORDER BY
-  PAGED.ROWNUMBER";
+  PAGED.ROWNUMBER"));
             }
         }
 

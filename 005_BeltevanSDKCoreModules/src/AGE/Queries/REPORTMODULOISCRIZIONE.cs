@@ -3,6 +3,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Queries
 	using System;
 	using System.Data;
 	using System.Data.SqlClient;
+	using System.Text;
 	using Beltevan.SDK.Core.Platform.Data;
 
 
@@ -23,7 +24,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Queries
         {
             get
             {
-                return @"SELECT
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(@"SELECT
   MDL_AGE_APIS.ID_______RGD AS ISCRIZIONE_ID,
   MDL_AGE_APIS.TIPOPART_TXC AS ISCRIZIONE_TIPO_PARTECIPAZIONE,
   MDL_AGE_APIS.NOTE_____TXX AS ISCRIZIONE_NOTE,
@@ -60,7 +61,7 @@ FROM
   INNER JOIN MDL_AGE_APPU ON MDL_AGE_APIS.IDAPPUNT_UID = MDL_AGE_APPU.ID_______RGD
   LEFT OUTER JOIN MDL_AGE_TPAP ON MDL_AGE_APPU.IDTIPOAP_UID = MDL_AGE_TPAP.ID_______RGD
 WHERE
-  MDL_AGE_APIS.ID_______RGD = @ID_ISCRIZIONE";
+  MDL_AGE_APIS.ID_______RGD = @ID_ISCRIZIONE"));
             }
         }
 

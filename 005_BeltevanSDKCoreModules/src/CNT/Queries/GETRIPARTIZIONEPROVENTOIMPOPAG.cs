@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -19,9 +20,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         {
             get
             {
-                return "SELECT ISNULL(SUM(MDL_CNT_INCA.IMPORTO__IMP), 0) AS IMPORTO_INCASSATO " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("SELECT ISNULL(SUM(MDL_CNT_INCA.IMPORTO__IMP), 0) AS IMPORTO_INCASSATO " +
                     "FROM MDL_CNT_INCA " +
-                    "WHERE MDL_CNT_INCA.IDRPRO___UID = @ID_RPRO";
+                    "WHERE MDL_CNT_INCA.IDRPRO___UID = @ID_RPRO"));
             }
         }
 

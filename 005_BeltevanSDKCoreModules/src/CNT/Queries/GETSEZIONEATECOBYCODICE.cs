@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,17 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class GETSEZIONEATECOBYCODICE : SqlQueryBase
     {
         /// <summary>
-        /// The ATECO sections (MDL_CNT_ATES) whose code equals @CODICE; ATES reads ID_______RGD of the single match.
+        /// The id of the ATECO section (MDL_CNT_ATES) whose code equals @CODICE, as ATES reads it (ID_______RGD of the single match).
+        /// Base64 of the UTF-8 text, as the driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_ATES.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_ATES.ID_______RGD " +
                     "FROM MDL_CNT_ATES " +
-                    "WHERE MDL_CNT_ATES.CODICE___TXC = @CODICE";
+                    "WHERE MDL_CNT_ATES.CODICE___TXC = @CODICE"));
             }
         }
 

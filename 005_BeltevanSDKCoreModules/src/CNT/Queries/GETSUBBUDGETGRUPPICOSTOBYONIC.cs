@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -19,7 +20,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         {
             get
             {
-                return "SELECT MDL_GES_SBGC.ID_______RGD AS ID_SUB_BUDGET_GRUPPO_COSTO, " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("SELECT MDL_GES_SBGC.ID_______RGD AS ID_SUB_BUDGET_GRUPPO_COSTO, " +
                     "DATEDIFF(day, MDL_CNT_ONER.RIFPERIN_DTC, MDL_CNT_ONER.RIFPERFI_DTC) + 1 AS GIORNI_ONERE, " +
                     "DATEDIFF(day, CASE WHEN MDL_CNT_ONER.RIFPERIN_DTC > MDL_GES_EPER.DATAINIZ_DTC THEN MDL_CNT_ONER.RIFPERIN_DTC ELSE MDL_GES_EPER.DATAINIZ_DTC END, CASE WHEN MDL_CNT_ONER.RIFPERFI_DTC < MDL_GES_EPER.DATAFINE_DTC THEN MDL_CNT_ONER.RIFPERFI_DTC ELSE MDL_GES_EPER.DATAFINE_DTC END) + 1 AS GIORNI_INTERSEZIONE " +
                     "FROM MDL_CNT_ONIC " +
@@ -32,7 +33,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
                     "INNER JOIN MDL_GES_SBGC ON MDL_GES_SBGC.IDBUCO___UID = MDL_GES_BUCO.ID_______RGD AND MDL_GES_SBGC.IDCGRU___UID = MDL_CNT_CMVC.IDCGRU___UID " +
                     "WHERE MDL_CNT_ONIC.ID_______RGD = @ID_ONIC " +
                     "AND MDL_CNT_ONER.RIFPERIN_DTC <= MDL_GES_EPER.DATAFINE_DTC " +
-                    "AND MDL_CNT_ONER.RIFPERFI_DTC >= MDL_GES_EPER.DATAINIZ_DTC";
+                    "AND MDL_CNT_ONER.RIFPERFI_DTC >= MDL_GES_EPER.DATAINIZ_DTC"));
             }
         }
 

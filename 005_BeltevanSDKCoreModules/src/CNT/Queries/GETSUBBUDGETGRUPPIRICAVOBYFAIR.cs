@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -19,7 +20,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         {
             get
             {
-                return "SELECT MDL_GES_SBGR.ID_______RGD AS ID_SUB_BUDGET_GRUPPO_RICAVO, " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("SELECT MDL_GES_SBGR.ID_______RGD AS ID_SUB_BUDGET_GRUPPO_RICAVO, " +
                     "DATEDIFF(day, MDL_CNT_FARG.DATAINRF_DTC, MDL_CNT_FARG.DATAFNRF_DTC) + 1 AS GIORNI_FATTURA, " +
                     "DATEDIFF(day, CASE WHEN MDL_CNT_FARG.DATAINRF_DTC > MDL_GES_EPER.DATAINIZ_DTC THEN MDL_CNT_FARG.DATAINRF_DTC ELSE MDL_GES_EPER.DATAINIZ_DTC END, CASE WHEN MDL_CNT_FARG.DATAFNRF_DTC < MDL_GES_EPER.DATAFINE_DTC THEN MDL_CNT_FARG.DATAFNRF_DTC ELSE MDL_GES_EPER.DATAFINE_DTC END) + 1 AS GIORNI_INTERSEZIONE " +
                     "FROM MDL_CNT_FAIR " +
@@ -32,7 +33,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
                     "INNER JOIN MDL_GES_SBGR ON MDL_GES_SBGR.IDBURI___UID = MDL_GES_BURI.ID_______RGD AND MDL_GES_SBGR.IDRGRU___UID = MDL_CNT_RMVC.IDRGRU___UID " +
                     "WHERE MDL_CNT_FAIR.ID_______RGD = @ID_FAIR " +
                     "AND MDL_CNT_FARG.DATAINRF_DTC <= MDL_GES_EPER.DATAFINE_DTC " +
-                    "AND MDL_CNT_FARG.DATAFNRF_DTC >= MDL_GES_EPER.DATAINIZ_DTC";
+                    "AND MDL_CNT_FARG.DATAFNRF_DTC >= MDL_GES_EPER.DATAINIZ_DTC"));
             }
         }
 

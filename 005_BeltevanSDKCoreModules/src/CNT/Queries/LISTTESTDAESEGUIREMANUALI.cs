@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -19,7 +20,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         {
             get
             {
-                return "WITH DISP_TEST AS (SELECT MDL_ASS_TEST.ID_______RGD AS ID_TEST, MDL_ASS_DISP.ID_______RGD AS ID_DISPOSITIVO " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("WITH DISP_TEST AS (SELECT MDL_ASS_TEST.ID_______RGD AS ID_TEST, MDL_ASS_DISP.ID_______RGD AS ID_DISPOSITIVO " +
                     "FROM MDL_ASS_DISP " +
                     "INNER JOIN MDL_ASS_SITO ON MDL_ASS_SITO.ID_______RGD = MDL_ASS_DISP.SITOID___UID " +
                     "INNER JOIN MDL_ASS_AREA ON MDL_ASS_AREA.ID_______RGD = MDL_ASS_SITO.IDAREA___UID " +
@@ -50,7 +51,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
                     "WHERE MDL_ASS_COMP.ATTIVO___SNG = 1 AND NOT (@ID_TIPO_COMPONENTE IS NULL AND @ID_PRODOTT_TIPO_COMP IS NULL AND @ID_COMPONENTE IS NULL) " +
                     "AND (@ID_TIPO_COMPONENTE IS NULL OR MDL_ASS_PRTC.IDTPCM___UID = @ID_TIPO_COMPONENTE) " +
                     "AND (@ID_PRODOTT_TIPO_COMP IS NULL OR MDL_ASS_COMP.IDPRTC___UID = @ID_PRODOTT_TIPO_COMP) " +
-                    "AND (@ID_COMPONENTE IS NULL OR MDL_ASS_COMP.ID_______RGD = @ID_COMPONENTE)";
+                    "AND (@ID_COMPONENTE IS NULL OR MDL_ASS_COMP.ID_______RGD = @ID_COMPONENTE)"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -19,7 +20,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         {
             get
             {
-                return "SELECT MDL_CNT_FPDR.IVA______ALI AS ALIQUOTA_IVA, " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("SELECT MDL_CNT_FPDR.IVA______ALI AS ALIQUOTA_IVA, " +
                     "MDL_CNT_FPDR.NATURA___TXC AS NATURA, " +
                     "SUM(MDL_CNT_FPDR.IMPONIB__IMP) AS TOTALE_IMPONIBILE, " +
                     "SUM(MDL_CNT_FPDR.IMPOSTA__IMP) AS TOTALE_IMPOSTA " +
@@ -28,7 +29,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
                     "INNER JOIN MDL_CNT_FPDR ON MDL_CNT_FPDR.IDFPAS___UID = MDL_CNT_FPAS.ID_______RGD " +
                     "WHERE MDL_CNT_DIVA.ID_______RGD = @ID_DIVA " +
                     "GROUP BY MDL_CNT_FPDR.IVA______ALI, MDL_CNT_FPDR.NATURA___TXC " +
-                    "ORDER BY MDL_CNT_FPDR.IVA______ALI, MDL_CNT_FPDR.NATURA___TXC";
+                    "ORDER BY MDL_CNT_FPDR.IVA______ALI, MDL_CNT_FPDR.NATURA___TXC"));
             }
         }
 

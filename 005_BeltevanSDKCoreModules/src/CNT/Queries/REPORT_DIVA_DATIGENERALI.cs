@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,13 +14,14 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_DIVA_DATIGENERALI : SqlQueryBase
     {
         /// <summary>
-        /// One row for VAT return @ID_DIVA: its columns and the totals of its period (PERINIZ__DTC to PERFINE__DTC, by invoice date): purchases from the cost allocations of the purchase invoice rows (deductible and non-deductible taxable amount, deductible and non-deductible VAT), sales from the sales invoice rows (taxable amount and VAT), and RIEPILOGO_IVA = deductible purchase VAT minus sales VAT (negative: VAT payable).
+        /// One row for VAT return @ID_DIVA: its period (PERIODO_INIZIO, PERIODO_FINE) and the totals of that period (PERINIZ__DTC to PERFINE__DTC, by invoice date): purchases from the cost allocations of the purchase invoice rows (deductible and non-deductible taxable amount, deductible and non-deductible VAT), sales from the sales invoice rows (taxable amount and VAT), and RIEPILOGO_IVA = deductible purchase VAT minus sales VAT (negative: VAT payable).
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_DIVA.*, " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_DIVA.PERINIZ__DTC AS PERIODO_INIZIO, MDL_CNT_DIVA.PERFINE__DTC AS PERIODO_FINE, " +
                     "(SELECT ISNULL(SUM(MDL_CNT_FPIM.DEDUCCOS_IMP), 0) FROM MDL_CNT_FPIM INNER JOIN MDL_CNT_FPRG ON MDL_CNT_FPRG.ID_______RGD = MDL_CNT_FPIM.FPRGID___UID INNER JOIN MDL_CNT_FPAS ON MDL_CNT_FPAS.ID_______RGD = MDL_CNT_FPRG.FPASID___UID WHERE MDL_CNT_FPAS.DATA_____DTC BETWEEN MDL_CNT_DIVA.PERINIZ__DTC AND MDL_CNT_DIVA.PERFINE__DTC) AS ACQUISTI_DEDUCIBILE_TOTALE_IMPONIBILE, " +
                     "(SELECT ISNULL(SUM(MDL_CNT_FPIM.IMPONIBI_IMP - MDL_CNT_FPIM.DEDUCCOS_IMP), 0) FROM MDL_CNT_FPIM INNER JOIN MDL_CNT_FPRG ON MDL_CNT_FPRG.ID_______RGD = MDL_CNT_FPIM.FPRGID___UID INNER JOIN MDL_CNT_FPAS ON MDL_CNT_FPAS.ID_______RGD = MDL_CNT_FPRG.FPASID___UID WHERE MDL_CNT_FPAS.DATA_____DTC BETWEEN MDL_CNT_DIVA.PERINIZ__DTC AND MDL_CNT_DIVA.PERFINE__DTC) AS ACQUISTI_INDEDUCIBILE_TOTALE_IMPONIBILE, " +
                     "(SELECT ISNULL(SUM(MDL_CNT_FPIM.DETRAIVA_IMP), 0) FROM MDL_CNT_FPIM INNER JOIN MDL_CNT_FPRG ON MDL_CNT_FPRG.ID_______RGD = MDL_CNT_FPIM.FPRGID___UID INNER JOIN MDL_CNT_FPAS ON MDL_CNT_FPAS.ID_______RGD = MDL_CNT_FPRG.FPASID___UID WHERE MDL_CNT_FPAS.DATA_____DTC BETWEEN MDL_CNT_DIVA.PERINIZ__DTC AND MDL_CNT_DIVA.PERFINE__DTC) AS ACQUISTI_DETRAIBILE_TOTALE_IVA, " +
@@ -28,7 +30,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
                     "(SELECT ISNULL(SUM(MDL_CNT_FARG.IVATOTAL_IMP), 0) FROM MDL_CNT_FARG INNER JOIN MDL_CNT_FATT ON MDL_CNT_FATT.ID_______RGD = MDL_CNT_FARG.FATTIVID_UID WHERE MDL_CNT_FATT.DATA_____DTC BETWEEN MDL_CNT_DIVA.PERINIZ__DTC AND MDL_CNT_DIVA.PERFINE__DTC) AS VENDITE_TOTALE_IVA, " +
                     "(SELECT ISNULL(SUM(MDL_CNT_FPIM.DETRAIVA_IMP), 0) FROM MDL_CNT_FPIM INNER JOIN MDL_CNT_FPRG ON MDL_CNT_FPRG.ID_______RGD = MDL_CNT_FPIM.FPRGID___UID INNER JOIN MDL_CNT_FPAS ON MDL_CNT_FPAS.ID_______RGD = MDL_CNT_FPRG.FPASID___UID WHERE MDL_CNT_FPAS.DATA_____DTC BETWEEN MDL_CNT_DIVA.PERINIZ__DTC AND MDL_CNT_DIVA.PERFINE__DTC) - (SELECT ISNULL(SUM(MDL_CNT_FARG.IVATOTAL_IMP), 0) FROM MDL_CNT_FARG INNER JOIN MDL_CNT_FATT ON MDL_CNT_FATT.ID_______RGD = MDL_CNT_FARG.FATTIVID_UID WHERE MDL_CNT_FATT.DATA_____DTC BETWEEN MDL_CNT_DIVA.PERINIZ__DTC AND MDL_CNT_DIVA.PERFINE__DTC) AS RIEPILOGO_IVA " +
                     "FROM MDL_CNT_DIVA " +
-                    "WHERE MDL_CNT_DIVA.ID_______RGD = @ID_DIVA";
+                    "WHERE MDL_CNT_DIVA.ID_______RGD = @ID_DIVA"));
             }
         }
 

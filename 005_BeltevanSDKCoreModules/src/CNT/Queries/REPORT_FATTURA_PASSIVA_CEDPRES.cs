@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,30 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_FATTURA_PASSIVA_CEDPRES : SqlQueryBase
     {
         /// <summary>
-        /// Rows of MDL_CNT_FPAS belonging to purchase invoice @ID_FATTURA_PASSIVA, with all their columns, for the report dataset of the same name.
+        /// The supplier (cedente/prestatore) of purchase invoice @ID_FATTURA_PASSIVA as the invoice stores it (its FORN* columns),
+        /// one row, for the report dataset FATTURA_PASSIVA_CEDENTEPRESTATORE. Base64 of the UTF-8 text, as the driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_FPAS.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_FPAS.FORNNOME_TXG AS DENOMINAZIONE, " +
+                    "MDL_CNT_FPAS.FORNCODI_TXG AS CODICE_FORNITORE, " +
+                    "MDL_CNT_FPAS.FORNIDPS_TXC AS ID_PAESE, " +
+                    "MDL_CNT_FPAS.FORNPIVA_IVA AS PARTITA_IVA, " +
+                    "MDL_CNT_FPAS.FORNCFIS_CFS AS CODICE_FISCALE, " +
+                    "MDL_CNT_FPAS.FORNREGF_TXC AS REGIME_FISCALE, " +
+                    "MDL_CNT_FPAS.FORNINDI_IND AS INDIRIZZO, " +
+                    "MDL_CNT_FPAS.FORNCAP__CAP AS CAP, " +
+                    "MDL_CNT_FPAS.FORNCITT_CIT AS COMUNE, " +
+                    "MDL_CNT_FPAS.FORNPROV_TXC AS PROVINCIA, " +
+                    "MDL_CNT_FPAS.FORNNAZI_NZE AS NAZIONE, " +
+                    "MDL_CNT_FPAS.FORNTELE_TEL AS TELEFONO, " +
+                    "MDL_CNT_FPAS.FORNTFAX_FAX AS FAX, " +
+                    "MDL_CNT_FPAS.FORNMAIL_EML AS EMAIL " +
                     "FROM MDL_CNT_FPAS " +
-                    "WHERE MDL_CNT_FPAS.ID_______RGD = @ID_FATTURA_PASSIVA";
+                    "WHERE MDL_CNT_FPAS.ID_______RGD = @ID_FATTURA_PASSIVA"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,25 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_FATTURA_PASSIVA_DATIRIE : SqlQueryBase
     {
         /// <summary>
-        /// Rows of MDL_CNT_FPDR belonging to purchase invoice @ID_FATTURA_PASSIVA, with all their columns, for the report dataset of the same name.
+        /// The summary by VAT rate and nature (MDL_CNT_FPDR) of purchase invoice @ID_FATTURA_PASSIVA, for the report dataset
+        /// FATTURA_PASSIVA_DATI_RIEPILOGO. Base64 of the UTF-8 text, as the driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_FPDR.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_FPDR.IVA______ALI AS ALIQUOTA_IVA, " +
+                    "MDL_CNT_FPDR.NATURA___TXC AS NATURA, " +
+                    "MDL_CNT_FPDR.IMPONIB__IMP AS IMPONIBILE, " +
+                    "MDL_CNT_FPDR.IMPOSTA__IMP AS IMPOSTA, " +
+                    "MDL_CNT_FPDR.ESIGIVA__TXC AS ESIGIBILITA_IVA, " +
+                    "MDL_CNT_FPDR.RIFNORMA_TXC AS RIFERIMENTO_NORMATIVO, " +
+                    "MDL_CNT_FPDR.SPESEACC_IMP AS SPESE_ACCESSORIE, " +
+                    "MDL_CNT_FPDR.ARROTOND_IMP AS ARROTONDAMENTO " +
                     "FROM MDL_CNT_FPDR " +
-                    "WHERE MDL_CNT_FPDR.IDFPAS___UID = @ID_FATTURA_PASSIVA";
+                    "WHERE MDL_CNT_FPDR.IDFPAS___UID = @ID_FATTURA_PASSIVA " +
+                    "ORDER BY MDL_CNT_FPDR.IVA______ALI, MDL_CNT_FPDR.NATURA___TXC"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,23 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_FATTURA_PASSIVA_ORDASS : SqlQueryBase
     {
         /// <summary>
-        /// Rows of MDL_CNT_FPPG belonging to purchase invoice @ID_FATTURA_PASSIVA, with all their columns, for the report dataset of the same name.
+        /// The purchase orders linked to purchase invoice @ID_FATTURA_PASSIVA (MDL_CNT_FPPG, with the order's number, date and subject),
+        /// for the report dataset FATTURA_PASSIVA_ORDINIASSOCIATI. Base64 of the UTF-8 text, as the driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_FPPG.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_ACQ_ORDN.NUMINPDA_TXC AS ORDINE_NUMERO, " +
+                    "MDL_ACQ_ORDN.DATAEMIS_DTC AS ORDINE_DATA, " +
+                    "MDL_ACQ_ORDN.OGGETTO__TXG AS ORDINE_OGGETTO, " +
+                    "MDL_CNT_FPPG.IMPORTO__IMP AS IMPORTO, " +
+                    "MDL_CNT_FPPG.COMPLPAG_SNG AS PAGAMENTO_COMPLETO " +
                     "FROM MDL_CNT_FPPG " +
-                    "WHERE MDL_CNT_FPPG.IDFPAS___UID = @ID_FATTURA_PASSIVA";
+                    "LEFT OUTER JOIN MDL_ACQ_ORDN ON MDL_ACQ_ORDN.ID_______RGD = MDL_CNT_FPPG.IDORDN___UID " +
+                    "WHERE MDL_CNT_FPPG.IDFPAS___UID = @ID_FATTURA_PASSIVA " +
+                    "ORDER BY MDL_ACQ_ORDN.DATAEMIS_DTC"));
             }
         }
 

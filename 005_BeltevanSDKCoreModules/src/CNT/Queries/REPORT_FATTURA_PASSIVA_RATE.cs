@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,24 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_FATTURA_PASSIVA_RATE : SqlQueryBase
     {
         /// <summary>
-        /// Rows of MDL_CNT_FPRT belonging to purchase invoice @ID_FATTURA_PASSIVA, with all their columns, for the report dataset of the same name.
+        /// The instalments (MDL_CNT_FPRT) of purchase invoice @ID_FATTURA_PASSIVA by due date, for the report dataset FATTURA_PASSIVA_RATE.
+        /// Base64 of the UTF-8 text, as the driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_FPRT.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_FPRT.DATA_____DTC AS DATA_SCADENZA, " +
+                    "MDL_CNT_FPRT.IMPORTO__IMP AS IMPORTO, " +
+                    "MDL_CNT_FPRT.MODPAGAM_TXC AS MODALITA_PAGAMENTO, " +
+                    "MDL_CNT_FPRT.BENEFIC__TXC AS BENEFICIARIO, " +
+                    "MDL_CNT_FPRT.ISTFINAN_TXC AS ISTITUTO_FINANZIARIO, " +
+                    "MDL_CNT_FPRT.IBAN_____IBA AS IBAN, " +
+                    "MDL_CNT_FPRT.BIC______TXC AS BIC " +
                     "FROM MDL_CNT_FPRT " +
-                    "WHERE MDL_CNT_FPRT.FPASID___UID = @ID_FATTURA_PASSIVA";
+                    "WHERE MDL_CNT_FPRT.FPASID___UID = @ID_FATTURA_PASSIVA " +
+                    "ORDER BY MDL_CNT_FPRT.DATA_____DTC"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,21 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_FATTURA_PASSIVA_TERZOIN : SqlQueryBase
     {
         /// <summary>
-        /// Rows of MDL_CNT_FPAS belonging to purchase invoice @ID_FATTURA_PASSIVA, with all their columns, for the report dataset of the same name.
+        /// The third party or issuing subject (terzo intermediario o soggetto emittente) of purchase invoice @ID_FATTURA_PASSIVA,
+        /// one row; PubblicaFatturaPdf shows its section when DENOMINAZIONE is not NULL. Base64 of the UTF-8 text, as the driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_FPAS.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_FPAS.TISENOME_TXG AS DENOMINAZIONE, " +
+                    "MDL_CNT_FPAS.TISEIDPS_TXC AS ID_PAESE, " +
+                    "MDL_CNT_FPAS.TISEPIVA_IVA AS PARTITA_IVA, " +
+                    "MDL_CNT_FPAS.TISECFIS_CFS AS CODICE_FISCALE, " +
+                    "MDL_CNT_FPAS.SOGGEMIT_TXC AS SOGGETTO_EMITTENTE " +
                     "FROM MDL_CNT_FPAS " +
-                    "WHERE MDL_CNT_FPAS.ID_______RGD = @ID_FATTURA_PASSIVA";
+                    "WHERE MDL_CNT_FPAS.ID_______RGD = @ID_FATTURA_PASSIVA"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -13,15 +14,25 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
     public class REPORT_FATTURA_PASS_CASSA_PREV : SqlQueryBase
     {
         /// <summary>
-        /// Rows of MDL_CNT_FPCP belonging to purchase invoice @ID_FATTURA_PASSIVA, with all their columns, for the report dataset of the same name.
+        /// The pension fund contributions (MDL_CNT_FPCP) of purchase invoice @ID_FATTURA_PASSIVA, for the report dataset
+        /// FATTURA_PASSIVA_CASSA_PREVIDENZIALE; PubblicaFatturaPdf shows that section when there is a row. Base64 of the UTF-8 text, as the
+        /// driver reads it.
         /// </summary>
         public override string QueryText
         {
             get
             {
-                return "SELECT MDL_CNT_FPCP.* " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+                    "SELECT MDL_CNT_FPCP.TIPO_____TXC AS TIPO_CASSA, " +
+                    "MDL_CNT_FPCP.ALCASSA__NMC AS ALIQUOTA_CASSA, " +
+                    "MDL_CNT_FPCP.IMPONCAS_NMC AS IMPONIBILE_CASSA, " +
+                    "MDL_CNT_FPCP.IMPCONTR_NMC AS IMPORTO_CONTRIBUTO, " +
+                    "MDL_CNT_FPCP.ALIQIVA__NMC AS ALIQUOTA_IVA, " +
+                    "MDL_CNT_FPCP.NATURABN_TXC AS NATURA, " +
+                    "MDL_CNT_FPCP.RITENUTA_SNG AS RITENUTA, " +
+                    "MDL_CNT_FPCP.RIFAMMIN_TXC AS RIFERIMENTO_AMMINISTRAZIONE " +
                     "FROM MDL_CNT_FPCP " +
-                    "WHERE MDL_CNT_FPCP.IDFPAS___UID = @ID_FATTURA_PASSIVA";
+                    "WHERE MDL_CNT_FPCP.IDFPAS___UID = @ID_FATTURA_PASSIVA"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.CNT.Queries
@@ -19,11 +20,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Queries
         {
             get
             {
-                return "SELECT MDL_CNT_FOAT.ID_______RGD " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("SELECT MDL_CNT_FOAT.ID_______RGD " +
                     "FROM MDL_CNT_FOAT " +
                     "INNER JOIN MDL_CNT_ATEC ON MDL_CNT_ATEC.ID_______RGD = MDL_CNT_FOAT.IDATEC___UID " +
                     "WHERE MDL_CNT_FOAT.IDFORN___UID = @ID_FORNITORE " +
-                    "AND ISNULL(MDL_CNT_ATEC.DIVISION_TXC, '') + ISNULL('.' + MDL_CNT_ATEC.GRUPPO___TXC, '') + ISNULL(MDL_CNT_ATEC.CLASSE___TXC, '') + ISNULL('.' + MDL_CNT_ATEC.CATEGOR__TXC, '') + ISNULL(MDL_CNT_ATEC.SOTTOCAT_TXC, '') LIKE @CODICE_ATECO + '%'";
+                    "AND ISNULL(MDL_CNT_ATEC.DIVISION_TXC, '') + ISNULL('.' + MDL_CNT_ATEC.GRUPPO___TXC, '') + ISNULL(MDL_CNT_ATEC.CLASSE___TXC, '') + ISNULL('.' + MDL_CNT_ATEC.CATEGOR__TXC, '') + ISNULL(MDL_CNT_ATEC.SOTTOCAT_TXC, '') LIKE @CODICE_ATECO + '%'"));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.COM.Queries
@@ -19,13 +20,13 @@ namespace Beltevan.SDK.Core.Modules.COM.Queries
         {
             get
             {
-                return "SELECT DISTINCT MDL_LIC_SUIT.ID_______RGD AS ID_RECO, MDL_LIC_SUIT.NOME_____TXG AS NOME " +
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes("SELECT DISTINCT MDL_LIC_SUIT.ID_______RGD AS ID_RECO, MDL_LIC_SUIT.NOME_____TXG AS NOME " +
                     "FROM MDL_LIC_SUIT " +
                     "INNER JOIN MDL_LIC_PLAN ON MDL_LIC_PLAN.ID_______RGD = MDL_LIC_SUIT.IDPIALIC_UID " +
                     "WHERE MDL_LIC_PLAN.IDPRODOT_UID = @ID_PRODOTTO " +
                     "AND MDL_LIC_SUIT.IDMERCAT_UID = @ID_MERCATO " +
                     "AND MDL_LIC_SUIT.ISACTIVE_SNG = 1 " +
-                    "ORDER BY MDL_LIC_SUIT.NOME_____TXG";
+                    "ORDER BY MDL_LIC_SUIT.NOME_____TXG"));
             }
         }
 

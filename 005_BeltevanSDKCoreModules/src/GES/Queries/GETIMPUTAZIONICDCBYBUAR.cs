@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.GES.Queries
@@ -19,12 +20,12 @@ namespace Beltevan.SDK.Core.Modules.GES.Queries
     {
       get
       {
-        return
+        return Convert.ToBase64String(Encoding.UTF8.GetBytes(
           "SELECT ISNULL(SUM(BUCO.ONERI____IMP), 0) AS TOTALE_ONERI_CC " +
           "FROM MDL_GES_BUAR BUAR " +
           "  INNER JOIN MDL_GES_ARCO ARCO ON ARCO.IDAREA___UID = BUAR.IDAREA___UID " +
           "  INNER JOIN MDL_GES_BUCO BUCO ON BUCO.IDCNCO___UID = ARCO.IDCNCO___UID AND BUCO.IDEPER___UID = BUAR.IDEPER___UID " +
-          "WHERE BUAR.ID_______RGD = @ID_BUDGET_AREA";
+          "WHERE BUAR.ID_______RGD = @ID_BUDGET_AREA"));
       }
     }
 

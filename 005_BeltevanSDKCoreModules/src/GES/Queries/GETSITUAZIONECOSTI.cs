@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Text;
 using Beltevan.SDK.Core.Platform.Data;
 
 namespace Beltevan.SDK.Core.Modules.GES.Queries
@@ -20,7 +21,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Queries
     {
       get
       {
-        return
+        return Convert.ToBase64String(Encoding.UTF8.GetBytes(
           "SELECT " +
           "  ISNULL((SELECT SUM(RDCC.IMPORTO__IMP) FROM MDL_ACQ_RDCC RDCC " +
           "    LEFT JOIN MDL_CNT_CVOC CVOC ON CVOC.ID_______RGD = RDCC.IDCVOC___UID " +
@@ -33,7 +34,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Queries
           "    LEFT JOIN MDL_CNT_CMVC CMVC ON CMVC.ID_______RGD = CVOC.IDCMVC___UID " +
           "    WHERE FPCC.IDCNCO___UID = @IDCNCO AND FPCC.IDEPER___UID = @IDEPER " +
           "      AND (@IDCVOC IS NULL OR FPCC.IDCVOC___UID = @IDCVOC) " +
-          "      AND (@IDCGRU IS NULL OR CMVC.IDCGRU___UID = @IDCGRU)), 0) AS IMPORTO_EFFETTIVO";
+          "      AND (@IDCGRU IS NULL OR CMVC.IDCGRU___UID = @IDCGRU)), 0) AS IMPORTO_EFFETTIVO"));
       }
     }
 

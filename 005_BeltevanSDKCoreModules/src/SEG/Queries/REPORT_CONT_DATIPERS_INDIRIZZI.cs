@@ -2,6 +2,7 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data.SqlClient;
+using System.Text;
 namespace Beltevan.SDK.Core.Modules.SEG.Queries
 {
     /// <summary>
@@ -12,14 +13,15 @@ namespace Beltevan.SDK.Core.Modules.SEG.Queries
     public class REPORT_CONT_DATIPERS_INDIRIZZI : SqlQueryBase
 	{
 		/// <summary>
-		/// Plain SQL taking the contact as a parameter.
+		/// The addresses of contact @ID_CONTATTO (MDL_DDB_INDI) in their order. Base64 of the UTF-8 text, as the driver reads it.
 		/// </summary>
 		public override string QueryText
 		{
 			get
 			{
-				return
-					"SELECT INDI.* FROM MDL_DDB_INDI INDI WHERE INDI.IDRECORD_UID = @ID_CONTATTO ORDER BY INDI.INDICE___ING";
+				return Convert.ToBase64String(Encoding.UTF8.GetBytes(
+					"SELECT INDI.DESCRIZ__TXG, INDI.VIAPIAZZ_IND, INDI.CAP______CAP, INDI.COMUNE___CIT, INDI.PROVINC__TXC, INDI.REGIONE__TXC, INDI.NAZIONE__NZE, INDI.STATO____NZE " +
+					"FROM MDL_DDB_INDI INDI WHERE INDI.IDRECORD_UID = @ID_CONTATTO ORDER BY INDI.INDICE___ING"));
 			}
 		}
 		/// <summary>

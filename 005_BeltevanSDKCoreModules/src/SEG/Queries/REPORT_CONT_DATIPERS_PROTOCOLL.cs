@@ -2,6 +2,7 @@ using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using System;
 using System.Data.SqlClient;
+using System.Text;
 namespace Beltevan.SDK.Core.Modules.SEG.Queries
 {
     /// <summary>
@@ -12,18 +13,18 @@ namespace Beltevan.SDK.Core.Modules.SEG.Queries
     public class REPORT_CONT_DATIPERS_PROTOCOLL : SqlQueryBase
 	{
 		/// <summary>
-		/// Plain SQL taking the contact as a parameter.
+		/// The protocol entries where contact @ID_CONTATTO is sender or recipient (MDL_SEG_PROT, MDL_SEG_PRDS), by date. Base64 of the UTF-8 text, as the driver reads it.
 		/// </summary>
 		public override string QueryText
 		{
 			get
 			{
-				return
+				return Convert.ToBase64String(Encoding.UTF8.GetBytes(
 					"SELECT PROT.PROTNUME_ING, PROT.PROTDATA_DTR, PROT.PROTTIPO_TXC, PROT.DOCOGGET_TXG, PROT.DOCDATA__DTC " +
 					"FROM MDL_SEG_PROT PROT " +
 					"WHERE PROT.ENTCONID_UID = @ID_CONTATTO " +
 					"OR PROT.ID_______RGD IN (SELECT PRDS.PROTID___UID FROM MDL_SEG_PRDS PRDS WHERE PRDS.DESCONID_UID = @ID_CONTATTO) " +
-					"ORDER BY PROT.PROTDATA_DTR";
+					"ORDER BY PROT.PROTDATA_DTR"));
 			}
 		}
 		/// <summary>

@@ -32,6 +32,11 @@ CREATE OR REPLACE FUNCTION format(numeric, text, text DEFAULT 'en-us') RETURNS t
   FROM (SELECT to_char($1, 'FM' || CASE WHEN position(',' IN $2) > 0 THEN '999,999,999,999,990' ELSE '9999999999999990' END
     || CASE WHEN position('.' IN $2) > 0 THEN '.' || repeat('0', length(substr($2, position('.' IN $2) + 1))) ELSE '' END) AS s) AS f
 $$ LANGUAGE sql IMMUTABLE;
+-- FORMAT(date, '.NET custom pattern', culture): dd, MM, yyyy, yy, HH, hh, mm, ss and the separators as written
+CREATE OR REPLACE FUNCTION format(timestamp, text, text DEFAULT 'en-us') RETURNS text AS $$
+  SELECT to_char($1, replace(replace(replace(replace(replace(replace(replace(replace($2,
+    'yyyy', 'YYYY'), 'yy', 'YY'), 'dd', 'DD'), 'HH', 'HH24'), 'hh', 'HH12'), 'mm', 'MI'), 'ss', 'SS'), 'tt', 'AM'))
+$$ LANGUAGE sql IMMUTABLE;
 -- TRY_CONVERT(uniqueidentifier, text): NULL where the text is no GUID
 CREATE OR REPLACE FUNCTION tsql_try_uuid(text) RETURNS uuid
   AS $$SELECT CASE WHEN $1 ~* '^\s*\{?[0-9a-f]{8}-?[0-9a-f]{4}-?[0-9a-f]{4}-?[0-9a-f]{4}-?[0-9a-f]{12}\}?\s*$' THEN trim($1)::uuid END$$ LANGUAGE sql IMMUTABLE;

@@ -36,6 +36,15 @@ function TELNEREXPost(theController, theAction, theData, theDone, theQuiet) {
         });
 }
 
+// A list page that fails (the Portal bases answer HTTP 500 with the message as status text) shows the message as
+// TELNEREXPost does, instead of DataTables' alert: bound to a table's xhr event, which DataTables fires with no JSON.
+function TELNEREXListPageFailed(e, theSettings, theJson, theXhr) {
+    if (theJson !== null) return;
+    if (theXhr.readyState == 4 && theXhr.status == 200) window.location.href = '/Login/Login';
+    else if (theXhr.readyState == 4) TELNEREXMessage(4, theXhr.statusText || 'error');
+    return true;
+}
+
 function TELNEREXControllerOf(theElement) {
     var aOwner = $(theElement).closest('[telnerex-controller]');
     return (aOwner.length ? aOwner : $('[telnerex-controller]').first()).attr('telnerex-controller');
@@ -266,7 +275,7 @@ function TELNEREXLinkFieldBrowse(theElement) {
     TELNEREXPost(aController, 'TELNEREXPrepareLinkFieldListDialog', $.extend({ BELTEVAN_CONTROL_NAME: aName, BELTEVAN_CONTROL_LABEL: aControl.closest('.form-group').find('label').first().text() }, aLink), function (r) {
         var aModal = TELNEREXModal(r.data[2]);
         var aTable = $('<table class="table table-bordered table-hover" width="100%"></table>').appendTo(aModal.find('.modal-body'));
-        var aDataTable = aTable.DataTable({
+        var aDataTable = aTable.on('xhr.dt', TELNEREXListPageFailed).DataTable({
             serverSide: true, processing: true, pageLength: r.data[1].pageLength || 10, language: TELNEREXDataTablesLanguage,
             columns: $.map(r.data[0], function (theColumn) { return { title: theColumn.title, visible: theColumn.visible, className: theColumn.className }; }),
             ajax: { url: '/' + aController + '/TELNEREXGetDatalistPage', type: 'POST', data: function (q) { $.extend(q, aLink); } }
@@ -526,7 +535,7 @@ function TELNEREXInitList(theTable, theParentRecordId) {
                     (aOptions.showDeleteButton ? '<button type="button" class="btn btn-sm btn-outline-danger telnerex-row-delete" title="Elimina"><i class="fas fa-trash"></i></button>' : '');
             } });
         }
-        var aDataTable = theTable.DataTable({
+        var aDataTable = theTable.off('xhr.telnerex').on('xhr.dt.telnerex', TELNEREXListPageFailed).DataTable({
             serverSide: true, processing: true, pageLength: aOptions.pageLength || 10, language: TELNEREXDataTablesLanguage, columns: aColumns,
             ajax: { url: '/' + aController + '/TELNEREXGetDatalistPage', type: 'POST', data: function (q) {
                 q.BELTEVAN_DATALIST_NAME = aName; q.BELTEVAN_PARENT_RECORD_ID = aParentId; q.BELTEVAN_CUSTOM_DATA = aCustomData;

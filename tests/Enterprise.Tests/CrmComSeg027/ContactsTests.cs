@@ -39,8 +39,8 @@ namespace Enterprise.Tests.CrmComSeg027
             Row("MDL_SEG_RAPP", new { IDAZIEND_UID = aCompany, IDPRIVAT_UID = aSecond, QUALIFIC_TXG = "Seconda" });
             Row("MDL_SEG_RAPP", new { IDAZIEND_UID = Guid.NewGuid(), IDPRIVAT_UID = aStranger });
             Row("MDL_SEG_RAPP", new { IDAZIEND_UID = Guid.NewGuid(), IDPRIVAT_UID = aSecond });
-            Guid anEmail = Row("MDL_DDB_TCON", new { CODICE___TXC = "APEML1", NOME_____TXG = "Email", ORDINALE_ING = 1L });
-            Guid aMobile = Row("MDL_DDB_TCON", new { CODICE___TXC = "APCEL1", NOME_____TXG = "Cellulare", ORDINALE_ING = 2L });
+            // the contact types of 005's catalogue seed (Seed/Catalogue.sql), which the code names by id
+            Guid anEmail = new Guid("6E33E618-C4FF-441F-AC3E-5C71B9525DD1"), aMobile = new Guid("79483161-E115-4E56-839D-FE1F3D57D8F6");
             Row("MDL_DDB_CNTT", new { IDRECORD_UID = aFirst, IDTCON___UID = anEmail, PECEMAIL_EML = "ada.rossi@alfa.it" });
             Row("MDL_DDB_CNTT", new { IDRECORD_UID = aFirst, IDTCON___UID = aMobile, TELEFONO_TEL = "333 1234567" });
 
@@ -53,7 +53,7 @@ namespace Enterprise.Tests.CrmComSeg027
             Guid aCompanyEmail = Row("MDL_DDB_CNTT", new { IDRECORD_UID = aCompany, IDTCON___UID = anEmail, PECEMAIL_EML = "info@alfa.it" });
             var myMeans = Page<SEG_CONTAController>("datalist_CNTT", CompanyId);
             Assert.Equal(new[] { aCompanyEmail, aCompanyMobile }, Ids(myMeans));
-            Assert.Equal(new object[] { "Email", "info@alfa.it" }, new[] { myMeans[0][1], myMeans[0][2] });
+            Assert.Equal(new object[] { "Email 1", "info@alfa.it" }, new[] { myMeans[0][1], myMeans[0][2] });
             Guid anAddress = Row("MDL_DDB_INDI", new { IDRECORD_UID = aCompany, VIAPIAZZ_IND = "Via Roma 1", COMUNE___CIT = "Milano" });
             Assert.Equal(new[] { anAddress }, Ids(Page<SEG_CONTAController>("datalist1", CompanyId)));
             var myLinks = Page<SEG_CONTAController>("datalist2", CompanyId);

@@ -126,7 +126,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     myDatalistDefinition.TELNEREXBoundEntityToValidate = typeof(FPAS);
                     // The supplier id goes into the quoted SQL literal only after its quotes are
                     // doubled.
-                    myDatalistDefinition.TELNEREXOffsetWhereClause = myNoteDiCreditoDaEsporreClause + " AND ID_FORNITORE = '" + EscapeSqlValue(myCurrentFORNRecord != null ? myIdFornitore : Guid.NewGuid().ToString()) + "'";
+                    myDatalistDefinition.TELNEREXOffsetWhereClause = myNoteDiCreditoDaEsporreClause + " AND ID_FORNITORE = '" + EscapeSqlValue(myIdFornitore != null ? myIdFornitore : Guid.NewGuid().ToString()) + "'";
                     myDatalistDefinition.TELNEREXOnFormattingRowFunction = myDatalistDefinition_FPAS_TELNEREXOnFormattingRowFunction;
                     break;
                 case "FPASS_datalist":
@@ -137,7 +137,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     myDatalistDefinition.TELNEREXShowEditButton = false;
                     myDatalistDefinition.TELNEREXPageLength = 50;
                     myDatalistDefinition.TELNEREXBoundEntityToValidate = typeof(FPAS);
-                    myDatalistDefinition.TELNEREXOffsetWhereClause = myNoteDiCreditoDaEsporreClause + " AND ID_FORNITORE = '" + EscapeSqlValue(myCurrentFORNRecord != null ? myIdFornitore : Guid.NewGuid().ToString()) + "' AND SCADUTA_INSCADENZA = 1";
+                    myDatalistDefinition.TELNEREXOffsetWhereClause = myNoteDiCreditoDaEsporreClause + " AND ID_FORNITORE = '" + EscapeSqlValue(myIdFornitore != null ? myIdFornitore : Guid.NewGuid().ToString()) + "' AND SCADUTA_INSCADENZA = 1";
                     myDatalistDefinition.TELNEREXOnFormattingRowFunction = myDatalistDefinition_FPAS_TELNEREXOnFormattingRowFunction;
                     break;
                 case "FOATA_datalist":
@@ -151,7 +151,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     myDatalistDefinition.TELNEREXBoundEntityToValidate = typeof(FOAT);
                     // Supplier certificates can be added and deleted through the CNT_FOAT form,
                     // but not edited from the list.
-                    myDatalistDefinition.TELNEREXOffsetWhereClause = "ID_FORNITORE = '" + EscapeSqlValue(myCurrentFORNRecord != null ? myIdFornitore : Guid.NewGuid().ToString()) + "'";
+                    myDatalistDefinition.TELNEREXOffsetWhereClause = "ID_FORNITORE = '" + EscapeSqlValue(myIdFornitore != null ? myIdFornitore : Guid.NewGuid().ToString()) + "'";
                     break;
                 case "FODOA_datalist":
                     myDatalistDefinition = new UI.Definitions.DatalistDefinition();
@@ -165,7 +165,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     else
                     {
                         myDatalistDefinition.MSTDBViewName = "CNT_WEBCRM_FODO_AREA";
-                        myDatalistDefinition.TELNEREXOffsetWhereClause = "ID_FORNITORE = '" + EscapeSqlValue(myCurrentFORNRecord != null ? myIdFornitore : Guid.NewGuid().ToString()) + "' AND 1=2";
+                        myDatalistDefinition.TELNEREXOffsetWhereClause = "ID_FORNITORE = '" + EscapeSqlValue(myIdFornitore != null ? myIdFornitore : Guid.NewGuid().ToString()) + "' AND 1=2";
                     }
                     myDatalistDefinition.TELNEREXShowAddButton = true;
                     myDatalistDefinition.TELNEREXShowDeleteButton = true;

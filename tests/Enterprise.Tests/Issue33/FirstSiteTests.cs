@@ -31,10 +31,6 @@ namespace Enterprise.Tests.Issue33
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
             new SchemaDatabase();
-            // Contact types that runs of CrmComSeg027 before the catalogue shipped made with its codes: the code takes a type
-            // by its code only where one row has it.
-            Db.Exec("DELETE FROM MDL_DDB_TCON WHERE CODICE___TXC IN ('APEML1', 'APCEL1') AND ID_______RGD NOT IN (@EMAIL, @MOBILE)",
-                "@EMAIL", "6E33E618-C4FF-441F-AC3E-5C71B9525DD1", "@MOBILE", "79483161-E115-4E56-839D-FE1F3D57D8F6");
             foreach (string aFile in Directory.GetFiles(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Seed"), "*.sql").OrderBy(f => f))
             {
                 ErrorMessage anError;
@@ -92,6 +88,9 @@ namespace Enterprise.Tests.Issue33
 
         /// <summary>The session's company: id|name.</summary>
         public string Company() => SessionManager.GetCompanyId(ourContext.TheSession)?.ToUpper() + "|" + SessionManager.GetCompanyName(ourContext.TheSession);
+
+        /// <summary>Sets the session's company, as the company step does.</summary>
+        public void Company(string theId, string theName) => SessionManager.SetCompany(ourContext.TheSession, theId, theName);
 
         /// <summary>A data list's first page as the list asks it: its rows' cells, or the failed answer's status text.</summary>
         public string[][] Page(string theController, string theList, string theParentId = "")
@@ -162,6 +161,18 @@ namespace Enterprise.Tests.Issue33
             // Without a company their where clauses compare the customer and supplier ids with '' and fail.
             Assert.DoesNotContain(ourAccount.Page("COM", "OFFRT_datalist"), r => r.Length == 1);
             Assert.DoesNotContain(ourAccount.Page("CNT", "FPAST_datalist"), r => r.Length == 1);
+            // A company that is no supplier: the supplier lists compare with an id no supplier has, and are empty.
+            string aCustomerOnly = Db.Row("MDL_SEG_CONT", new { TIPO_____TXC = "A", AZNDNOME_DNM = "Solo Cliente S.r.l." }).ToString();
+            try
+            {
+                ourAccount.Company(aCustomerOnly, "Solo Cliente S.r.l.");
+                Assert.Empty(ourAccount.Page("CNT", "FPAST_datalist"));
+                Assert.Empty(ourAccount.Page("CNT", "FODOA_datalist"));
+            }
+            finally
+            {
+                ourAccount.Company("5EED0033-0000-0000-0000-000000000001", "Azienda Esempio S.r.l.");
+            }
         }
 
         [Fact]

@@ -4,6 +4,8 @@
 # Installs nothing. Needs the Debian packages mono-fastcgi-server4 and nginx, a built 008
 # (`dotnet build Beltevan.WEB.CRM.csproj` fills the web root's bin/) and, for the sites to start,
 # the SQL Server stand-in (stubs/sqlserver/start.sh) that Web.config points at.
+# The FastCGI server runs with LANG=it_IT.UTF-8: on Mono each site's AppDomain takes its culture from it (Web.config's
+# globalization reaches only the web app's own domain), and the code reads numbers as it-IT.
 # The first request runs Application_Start; a failing site start retries 10 x 60 s (Endpoints.StartSafe)
 # before the request is answered.
 #   run-web.sh        start, then wait until the site answers
@@ -58,7 +60,7 @@ http {
 }
 EOF
 
-fastcgi-mono-server4 --applications=/:"$WEBROOT" --socket=tcp:127.0.0.1:$FASTCGI_PORT \
+LANG=it_IT.UTF-8 fastcgi-mono-server4 --applications=/:"$WEBROOT" --socket=tcp:127.0.0.1:$FASTCGI_PORT \
   --printlog --loglevels=Standard > "$RUNDIR/logs/fastcgi.log" 2>&1 &
 echo $! > "$RUNDIR/fastcgi.pid"
 

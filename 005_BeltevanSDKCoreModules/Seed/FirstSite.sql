@@ -143,3 +143,19 @@ GO
 UPDATE MDL_CRM_WBCF SET IDGRUORG_UID = '5EED0033-0000-0000-0000-000000000005'
 WHERE ID_______RGD = '5EED0000-0000-0000-0000-000000000004' AND IDGRUORG_UID IS NULL
 GO
+-- The site's fiscal header (CNT INFS), in force from 2000-01-01 to 9999-12-31 (the header in force is the one whose
+-- validity dates hold today, CNT INTESTAZIONEFISCALEATTIVA): the business the site keeps its books for, the
+-- Cessionario/Committente that a supplier's invoice must name to be imported (FPAS_V_1_2_1, FPAS_V_1_2: by its tax
+-- code when the invoice gives one, else by its VAT number). Placeholder data, that of the invoice examples/einvoice
+-- writes (Mario Rossi, tax code RSSMRA80A01F205X; VAT number 98765432103): replace it with the real one. With its
+-- master record, as BoundEntity.Create makes it (the READ right check of a session that does not bypass it reads it).
+INSERT INTO MDL_CNT_INFS (ID_______RGD, PFNOME___NOM, PFCOGNOM_COG, IDCODFIS_CFS, IDFISIVA_IVA, IDPAESE__TXC, REGIMEFS_TXC,
+	SEDINDIR_IND, SEDCAP___CAP, SEDCOMUN_CIT, SEDNAZIO_NZE, DATAINIZ_DTC, DATAFINE_DTC, REGDATA__DTR)
+SELECT '5EED0035-0000-0000-0000-000000000001', 'Mario', 'Rossi', 'RSSMRA80A01F205X', '98765432103', 'IT', 'RF01',
+	'Via Po', '10100', 'Torino', 'IT', '2000-01-01', '9999-12-31', GETDATE()
+WHERE NOT EXISTS (SELECT 1 FROM MDL_CNT_INFS WHERE ID_______RGD = '5EED0035-0000-0000-0000-000000000001')
+GO
+INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, SCHDNOME_TXG, ISACL____SNG, DELETE___SNG, OWNER____OWN, REGDATA__DTR, DTULTMOD_DTC)
+SELECT '5EED0035-0000-0000-0000-000000000001', 'MSTMDL-PRJ-ERP-CNT-INFS', 'MDL_CNT_INFS', 0, 0, '5EED0000-0000-0000-0000-000000000001', GETDATE(), GETDATE()
+WHERE NOT EXISTS (SELECT 1 FROM SYS_SEC_RECO WHERE ID_______RGD = '5EED0035-0000-0000-0000-000000000001')
+GO

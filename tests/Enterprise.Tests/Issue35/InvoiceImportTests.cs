@@ -1,133 +1,26 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using System.Web.Mvc;
-using System.Web.Script.Serialization;
-using System.Xml.Linq;
-using Beltevan.SDK.Core.Platform;
-using Beltevan.SDK.Core.Platform.Data;
-using Beltevan.SDK.Web.Platform.Json;
-using Beltevan.SDK.Web.Platform.Portal;
-using Beltevan.SRV.Core;
-using Beltevan.WEB.CRM.Controllers;
-using Enterprise.Tests.Schema005;
 using Enterprise.Tests.Support;
 using Xunit;
 
 namespace Enterprise.Tests.Issue35
 {
     /// <summary>
-    /// The first site from 005's seed (Seed/*.sql in name order, its fiscal header included), started from the web root's
-    /// Web.config in a host domain as the web host starts it (LANG it_IT.UTF-8, as run-web.sh: on Mono a new domain takes
-    /// its culture from it, and the site's domain reads the invoice's amounts), its stored files in the host folder, the
-    /// seeded account signed in through its pages.
-    /// </summary>
-    public sealed class ImportSite : HostFolder
-    {
-        public readonly Importer Importer;
-        private readonly AppDomain ourDomain;
-        private readonly string ourLang = Environment.GetEnvironmentVariable("LANG");
-
-        public ImportSite()
-        {
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            Environment.SetEnvironmentVariable("LANG", "it_IT.UTF-8");
-            new SchemaDatabase();
-            foreach (string aFile in Directory.GetFiles(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Seed"), "*.sql").OrderBy(f => f))
-            {
-                ErrorMessage anError;
-                Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(aFile), SchemaDatabase.ConnectionString, out anError), aFile + ": " + anError?.Message);
-            }
-            XDocument aConfig = XDocument.Load(Path.Combine(Db.Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM", "Web.config"));
-            aConfig.Descendants("EndpointConfiguration").Single().SetAttributeValue("ConnectionString", SchemaDatabase.ConnectionString);
-            aConfig.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", "FilesPath"), new XAttribute("value", Path.Combine(Folder, "files"))));
-            aConfig.Save(Path.Combine(Folder, "web.config"));
-            ourDomain = Domain("web.config");
-            Importer = Create<Importer>(ourDomain);
-            Assert.Equal("", Importer.SignIn());
-        }
-
-        public override void Dispose()
-        {
-            Importer.Stop();
-            AppDomain.Unload(ourDomain);
-            Environment.SetEnvironmentVariable("LANG", ourLang);
-            base.Dispose();
-        }
-    }
-
-    /// <summary>Runs in the host domain: the seeded account's requests, on one session, as its pages make them.</summary>
-    public class Importer : MarshalByRefObject
-    {
-        private readonly TestContext ourContext = new TestContext { TheRequest = { TheUrl = new Uri("http://localhost/") } };
-
-        private T With<T>(T theController, params string[] theForm) where T : Controller
-        {
-            ourContext.TheRequest.TheForm.Clear();
-            for (int i = 0; i < theForm.Length; i += 2)
-            {
-                ourContext.TheRequest.TheForm.Add(theForm[i], theForm[i + 1]);
-            }
-            return ourContext.With(theController);
-        }
-
-        /// <summary>Starts the site, signs in as admin and takes the company step; "" or what failed.</summary>
-        public string SignIn()
-        {
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            ErrorMessage anError;
-            if (!Endpoints.Start(typeof(Beltevan.SDK.Web.Platform.Portal.CRM.BoundApplication), out anError))
-            {
-                return "start: " + anError?.Message;
-            }
-            With(new LoginController(), "txtUsername", "admin", "txtPassword", "Crm-Admin-1").Login((Guid?)null);
-            With(new SessionController()).SelectCompany();
-            return SessionManager.VerifySession(ourContext.TheSession) ? "" : "no session";
-        }
-
-        public void Stop()
-        {
-            Endpoints.Stop();
-        }
-
-        /// <summary>"Importa fattura" (CNT_TOOL1) executed with the file as the page sends its file field; the answer's message.</summary>
-        public string Import(string theFileName, string theXml)
-        {
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            string aField = theFileName + ";data:text/xml;base64," + Convert.ToBase64String(Encoding.UTF8.GetBytes(theXml));
-            ActionResult aResult = With(new CNT_TOOL1Controller(), "BELTEVAN_CUSTOM_DATA", "", "BELTEVAN_RECORD_ID", "", "BELTEVAN_PARENT_RECORD_ID", "",
-                "BELTEVAN_FORM_VALUES", new JavaScriptSerializer().Serialize(new[] { new[] { "CUSTOM_FILE_XML", aField } })).TELNEREXCustomFormExecute();
-            return ((ajaxResult)((JsonResult)aResult).Data).message;
-        }
-
-        /// <summary>The account's "Fatture passive" list: each row's number and total as shown.</summary>
-        public string[] PassiveInvoices()
-        {
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            ActionResult aResult = With(new CNTController(), "BELTEVAN_DATALIST_NAME", "FPAST_datalist", "BELTEVAN_PARENT_RECORD_ID", "", "draw", "1", "start", "0", "length", "1000",
-                "order[0][column]", "0", "order[0][dir]", "asc", "search[value]", "", "BELTEVAN_CUSTOM_DATA", "", "BELTEVAN_CUSTOM_CHECKS", "[]").TELNEREXGetDatalistPage();
-            if (!(aResult is JsonResult)) return new[] { ((HttpStatusCodeResult)aResult).StatusDescription };
-            object aData = ((JsonResult)aResult).Data;
-            return ((List<List<object>>)aData.GetType().GetProperty("data").GetValue(aData)).Select(r => r[1] + " " + r[6]).ToArray();
-        }
-    }
-
-    /// <summary>
     /// A supplier's FatturaPA file imported from "Importa fattura" (CNT_TOOL1, FPAS.ImportaFatturaDaFileXmlP7m) on the
     /// first site, whose fiscal header (the seed's) is the invoices' Cessionario/Committente.
     /// </summary>
     [Collection("Database")]
-    public class InvoiceImportTests : IClassFixture<ImportSite>
+    public class InvoiceImportTests : IClassFixture<FirstSite>
     {
         private const string IMPORTED = "Fattura importata con successo!";
-        private readonly ImportSite ourSite;
+        private readonly FirstSite ourSite;
 
-        public InvoiceImportTests(ImportSite theSite)
+        public InvoiceImportTests(FirstSite theSite)
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
             ourSite = theSite;
@@ -161,7 +54,7 @@ namespace Enterprise.Tests.Issue35
             string aVat = new Random().Next(100000000, 999999999) + "01";
             string aNumber = Number();
             string anInvoice = Invoice(aVat, "Forniture Bianchi Srl", aNumber, "2024-05-20", "RSSMRA80A01F205X");
-            Assert.Equal(IMPORTED, ourSite.Importer.Import("IT" + aVat + "_00001.xml", anInvoice));
+            Assert.Equal(IMPORTED, ourSite.Account.Import("IT" + aVat + "_00001.xml", anInvoice));
 
             DataRow aContact = Db.Read("SELECT ID_______RGD, TIPO_____TXC, AZNDNOME_DNM, CITTA1___CIT FROM MDL_SEG_CONT WHERE IVAPART__IVA = @IVA", "@IVA", aVat).Rows.Cast<DataRow>().Single();
             Assert.Equal("A|Forniture Bianchi Srl|Bologna", aContact["TIPO_____TXC"] + "|" + aContact["AZNDNOME_DNM"] + "|" + aContact["CITTA1___CIT"]);
@@ -184,7 +77,7 @@ namespace Enterprise.Tests.Issue35
             Assert.Contains("Assistenza", aPdf);
 
             Assert.Equal("Impossibile importare la Fattura dal file XML. E' stata trovata almeno una Fattura avente lo stesso Numero e Data.",
-                ourSite.Importer.Import("IT" + aVat + "_00001.xml", anInvoice));
+                ourSite.Account.Import("IT" + aVat + "_00001.xml", anInvoice));
             Assert.Single(Db.Read("SELECT ID_______RGD FROM MDL_CNT_FPAS WHERE NUMERO___TXG = @N", "@N", aNumber).Rows);
         }
 
@@ -193,14 +86,14 @@ namespace Enterprise.Tests.Issue35
         {
             // A 1.2 invoice (dated before October 2020: FPAS_V_1_2) from the VAT number of the seed's company, which has a supplier record.
             string aNumber = Number();
-            Assert.Equal(IMPORTED, ourSite.Importer.Import("IT12345678903_00001.xml", Invoice("12345678903", "Azienda Esempio S.r.l.", aNumber, "2019-06-10", "RSSMRA80A01F205X")));
+            Assert.Equal(IMPORTED, ourSite.Account.Import("IT12345678903_00001.xml", Invoice("12345678903", "Azienda Esempio S.r.l.", aNumber, "2019-06-10", "RSSMRA80A01F205X")));
             Assert.Equal("5EED0033-0000-0000-0000-000000000004", Db.Read("SELECT FORNID___UID FROM MDL_CNT_FPAS WHERE NUMERO___TXG = @N", "@N", aNumber).Rows.Cast<DataRow>().Single()[0].ToString().ToUpper());
             Assert.Single(Db.Read("SELECT ID_______RGD FROM MDL_SEG_CONT WHERE IVAPART__IVA = '12345678903'").Rows);
-            Assert.Contains(aNumber + " 244,00", ourSite.Importer.PassiveInvoices());
+            Assert.Contains(aNumber + " 244,00", ourSite.Account.Page("CNT", "FPAST_datalist").Select(r => r[1] + " " + r[6]));
 
             string anOther = Number();
             Assert.Equal("Impossibile importare la Fattura dal file XML. Il Codice Fiscale del Cessionario/Committente in Intestazione Fiscale non corrisponde al Codice Fiscale del Cessionario/Committente della Fattura.",
-                ourSite.Importer.Import("IT12345678903_00002.xml", Invoice("12345678903", "Azienda Esempio S.r.l.", anOther, "2024-05-20", "VRDGPP80A01L219K")));
+                ourSite.Account.Import("IT12345678903_00002.xml", Invoice("12345678903", "Azienda Esempio S.r.l.", anOther, "2024-05-20", "VRDGPP80A01L219K")));
             Assert.Empty(Db.Read("SELECT ID_______RGD FROM MDL_CNT_FPAS WHERE NUMERO___TXG = @N", "@N", anOther).Rows);
         }
     }

@@ -167,7 +167,7 @@ namespace Enterprise.Tests.Issue37
             var aTicket = Read<TICK>(aResult[1]);
             Assert.Equal(aClient.ToString(), aTicket.IDCLIENT_UID, StringComparer.OrdinalIgnoreCase);
             Assert.Contains(new Guid(aResult[1]).ToString(), aResult[2].Split(','));
-            Assert.Equal("Ticket n. " + aTicket.NUMERO_ING.ToString("#,##0") + " - IN BOZZA", aResult[3]);
+            Assert.Equal("Ticket n. " + ((long)aTicket.NUMERO_ING).ToString("#,##0") + " - IN BOZZA", aResult[3]);
             Assert.Equal("La stampante non stampa", aResult[4]);
             Assert.Equal(aResult[1] + "|5EED0000-0000-0000-0000-000000000006", aResult[5], StringComparer.OrdinalIgnoreCase);
             Assert.Equal("Evento creato con successo!", aResult[6]);

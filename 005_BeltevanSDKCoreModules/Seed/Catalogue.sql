@@ -11,6 +11,8 @@
 -- - DDB NAZI countries and their DDB STAT states: Italia and "Non riconosciuta" (SEG CONT.3, CONT.6, CONT.7, DDB
 --   INDI: Italian addresses by catalogue ids, any other country name as text under "Non riconosciuta"; ACQ MISS:
 --   Italia the default country).
+-- - COM MERC market Italia, code IT: the market of the CRM's catalogue orders (CRM_TOOL2: products, articles, prices
+--   and the cart order are looked up for the market of code IT).
 -- Each row has its master record flagged as a system record, as the catalogue classes expect (their code and name
 -- cannot be changed, nor the rows deleted).
 INSERT INTO MDL_DDB_RCON (ID_______RGD, CODICE___TXC, NOME_____TXG, ATTIVO___SNG)
@@ -109,6 +111,10 @@ INSERT INTO MDL_DDB_STAT (ID_______RGD, IDNAZION_UID, NOME_____TXG, CODICE___TXC
 SELECT '9E5F625D-EB5F-4657-A292-290786ABAD47', '8AECA51D-024A-4A59-8A78-DEE80F3CD109', 'Non riconosciuta', 'ZZ', 1, 1
 WHERE NOT EXISTS (SELECT 1 FROM MDL_DDB_STAT WHERE ID_______RGD = '9E5F625D-EB5F-4657-A292-290786ABAD47')
 GO
+INSERT INTO MDL_COM_MERC (ID_______RGD, REGDATE__DTR, NOME_____TXG, CODICE___TXC)
+SELECT '5EED0040-0000-0000-0000-000000000001', GETDATE(), 'Italia', 'IT'
+WHERE NOT EXISTS (SELECT 1 FROM MDL_COM_MERC WHERE ID_______RGD = '5EED0040-0000-0000-0000-000000000001')
+GO
 -- The master records of the rows above (a catalogue row without one is a row of this file).
 INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, SCHDNOME_TXG, ISACL____SNG, DELETE___SNG, SISTEMA__SNG, REGDATA__DTR, DTULTMOD_DTC)
 SELECT ID_______RGD, 'MSTMDL-PRJ-ERP-DDB-RCON', 'MDL_DDB_RCON', 0, 0, 1, GETDATE(), GETDATE() FROM MDL_DDB_RCON
@@ -133,4 +139,9 @@ GO
 INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, SCHDNOME_TXG, ISACL____SNG, DELETE___SNG, SISTEMA__SNG, REGDATA__DTR, DTULTMOD_DTC)
 SELECT ID_______RGD, 'MSTMDL-PRJ-ERP-DDB-STAT', 'MDL_DDB_STAT', 0, 0, 1, GETDATE(), GETDATE() FROM MDL_DDB_STAT
 WHERE NOT EXISTS (SELECT 1 FROM SYS_SEC_RECO WHERE SYS_SEC_RECO.ID_______RGD = MDL_DDB_STAT.ID_______RGD)
+GO
+INSERT INTO SYS_SEC_RECO (ID_______RGD, SCHDMODN_TXG, SCHDNOME_TXG, ISACL____SNG, DELETE___SNG, SISTEMA__SNG, REGDATA__DTR, DTULTMOD_DTC)
+SELECT ID_______RGD, 'MSTMDL-PRJ-ERP-COM-MERC', 'MDL_COM_MERC', 0, 0, 1, GETDATE(), GETDATE() FROM MDL_COM_MERC
+WHERE ID_______RGD = '5EED0040-0000-0000-0000-000000000001'
+AND NOT EXISTS (SELECT 1 FROM SYS_SEC_RECO WHERE SYS_SEC_RECO.ID_______RGD = MDL_COM_MERC.ID_______RGD)
 GO

@@ -54,13 +54,16 @@ function TELNEREXFormOf(theElement) {
     return $(theElement).closest('form.telnerex-form');
 }
 
+// A custom form without a record sends no record id: the bases read a record for any id posted, an empty one too.
 function TELNEREXFormData(theForm) {
-    return {
+    var aData = {
         BELTEVAN_RECORD_ID: theForm.attr('telnerex-record-id') || '',
         BELTEVAN_PARENT_RECORD_ID: TELNEREXQuery('parent'),
         BELTEVAN_PARENT_FIELD: TELNEREXQuery('field'),
         BELTEVAN_CUSTOM_DATA: TELNEREXQuery('data')
     };
+    if (!aData.BELTEVAN_RECORD_ID && theForm.hasClass('telnerex-customform')) delete aData.BELTEVAN_RECORD_ID;
+    return aData;
 }
 
 function TELNEREXOpenPage(theForm, theRecordId, theParentRecordId, theParentField, theCustomData) {

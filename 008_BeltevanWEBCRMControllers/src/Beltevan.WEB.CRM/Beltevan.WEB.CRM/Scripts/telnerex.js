@@ -408,8 +408,11 @@ function TELNEREXFormApplyClicked(theButton) {
     TELNEREXSaveForm(TELNEREXFormOf(theButton), false);
 }
 
+// A required field left empty is refused as a form's save refuses it, naming the field's caption, and nothing is posted.
 function TELNEREXCustomFormOkClicked(theButton) {
     var aForm = TELNEREXFormOf(theButton);
+    var aEmpty = $.grep(aForm.data('telnerex-fields') || [], function (theField) { return theField.required && TELNEREXGetValue(TELNEREXField(aForm, theField.boundFieldName)) === ''; });
+    if (aEmpty.length) return TELNEREXMessage(2, 'Inserire un valore per il campo "' + TELNEREXField(aForm, aEmpty[0].boundFieldName).closest('.form-group, .form-check').find('label').first().text() + '"');
     var aData = TELNEREXFormData(aForm);
     aData.BELTEVAN_FORM_VALUES = JSON.stringify(TELNEREXFieldValues(aForm, false));
     TELNEREXPost(aForm.attr('telnerex-controller'), 'TELNEREXCustomFormExecute', aData, function (r) {

@@ -124,6 +124,15 @@ namespace Enterprise.Tests.Support
             return ((List<List<object>>)aData.GetType().GetProperty("data").GetValue(aData)).Select(r => r.Select(c => Convert.ToString(c)).ToArray()).ToArray();
         }
 
+        /// <summary>A JSON action of a CRM controller posted with the given form fields (name, value pairs); its answer as JSON.</summary>
+        public string Post(string theController, string theAction, params string[] theForm)
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            var aController = (Controller)Activator.CreateInstance(typeof(CRMController).Assembly.GetType("Beltevan.WEB.CRM.Controllers." + theController + "Controller"));
+            var aResult = (JsonResult)aController.GetType().GetMethod(theAction, Type.EmptyTypes).Invoke(With(aController, theForm), null);
+            return new JavaScriptSerializer().Serialize(aResult.Data);
+        }
+
         private dynamic Form(string theAction, string theRecordId, string theValues = null)
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");

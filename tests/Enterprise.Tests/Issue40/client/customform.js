@@ -42,24 +42,24 @@ function open(theRecordId) {
     const { $, aForm, aPosts, aWindow } = open(null);
     const aOnRecord = open('5EED0000-0000-0000-0000-00000000AAAA');
     setTimeout(function () {
-    aForm.find('[telnerex-fieldname="TIPOARTI_TXC"]').val('LICN').trigger('change');
-    aWindow.TELNEREXFormFieldValueChange(aForm.find('[telnerex-fieldname="CUSTOM_QUANTITA"]').val('2')[0]);
-    setTimeout(function () {
-        assert.deepStrictEqual(aPosts.map(p => p.action), ['TELNEREXPrepareForm', 'TELNEREXGetComboItems', 'TELNEREXGetDataForControlValueChange']);
-        aPosts.forEach(p => assert.ok(!('BELTEVAN_RECORD_ID' in p.data), p.action + ' posts a record id'));
-        assert.strictEqual(aPosts[1].data.BELTEVAN_PARENT_KEYS, '[["TIPOARTI_TXC","LICN"]]');
+        aForm.find('[telnerex-fieldname="TIPOARTI_TXC"]').val('LICN').trigger('change');
+        aWindow.TELNEREXFormFieldValueChange(aForm.find('[telnerex-fieldname="CUSTOM_QUANTITA"]').val('2')[0]);
+        setTimeout(function () {
+            assert.deepStrictEqual(aPosts.map(p => p.action), ['TELNEREXPrepareForm', 'TELNEREXGetComboItems', 'TELNEREXGetDataForControlValueChange']);
+            aPosts.forEach(p => assert.ok(!('BELTEVAN_RECORD_ID' in p.data), p.action + ' posts a record id'));
+            assert.strictEqual(aPosts[1].data.BELTEVAN_PARENT_KEYS, '[["TIPOARTI_TXC","LICN"]]');
 
-        // Ok with the product empty: refused naming its caption, nothing posted; once chosen, the form posts.
-        aForm.find('.telnerex-button-ok').each(function () { aWindow.TELNEREXCustomFormOkClicked(this); });
-        assert.strictEqual(aPosts.length, 3);
-        assert.match($('#telnerex-messages .alert-warning').text(), /^Inserire un valore per il campo "IDPRODOT UID"/);
-        aForm.find('[telnerex-fieldname="IDPRODOT_UID"]').val('P1');
-        aForm.find('.telnerex-button-ok').each(function () { aWindow.TELNEREXCustomFormOkClicked(this); });
-        assert.strictEqual(aPosts[3].action, 'TELNEREXCustomFormExecute');
-        assert.strictEqual(aPosts[3].data.BELTEVAN_FORM_VALUES, '[["TIPOARTI_TXC","LICN"],["IDPRODOT_UID","P1"],["CUSTOM_QUANTITA","2"]]');
+            // Ok with the product empty: refused naming its caption, nothing posted; once chosen, the form posts.
+            aForm.find('.telnerex-button-ok').each(function () { aWindow.TELNEREXCustomFormOkClicked(this); });
+            assert.strictEqual(aPosts.length, 3);
+            assert.match($('#telnerex-messages .alert-warning').text(), /^Inserire un valore per il campo "IDPRODOT UID"/);
+            aForm.find('[telnerex-fieldname="IDPRODOT_UID"]').val('P1');
+            aForm.find('.telnerex-button-ok').each(function () { aWindow.TELNEREXCustomFormOkClicked(this); });
+            assert.strictEqual(aPosts[3].action, 'TELNEREXCustomFormExecute');
+            assert.strictEqual(aPosts[3].data.BELTEVAN_FORM_VALUES, '[["TIPOARTI_TXC","LICN"],["IDPRODOT_UID","P1"],["CUSTOM_QUANTITA","2"]]');
 
-        assert.strictEqual(aOnRecord.aPosts[0].data.BELTEVAN_RECORD_ID, '5EED0000-0000-0000-0000-00000000AAAA');
-        console.log('ok');
-    }, 400);
+            assert.strictEqual(aOnRecord.aPosts[0].data.BELTEVAN_RECORD_ID, '5EED0000-0000-0000-0000-00000000AAAA');
+            console.log('ok');
+        }, 400);
     }, 100);
 }

@@ -90,7 +90,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     myDatalistDefinition = new DatalistDefinition();
                     myDatalistDefinition.MSTDBViewName = "CNT_FPPG_FPCC_LIST";
                     myDatalistDefinition.TELNEREXTargetFormName = "CNT_FPCC";
-                    myDatalistDefinition.TELNEREXTargetFormParentFieldName = "IDFPPG___UID";
+                    myDatalistDefinition.TELNEREXTargetFormParentFieldName = "IDRECO___UID";
                     myDatalistDefinition.TELNEREXParentRecordIdParameterName = "@ID";
                     // The list shows only allocations whose parent key equals the current record
                     // id.

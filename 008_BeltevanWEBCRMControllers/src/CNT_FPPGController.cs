@@ -301,7 +301,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     //
                     // Lavoro su tipi fortemente tipizzati;
                     //
-                    var l_logicalKeyFattura = (string)((object[])theClientData)[0];
+                    var l_logicalKeyFattura = (string)((object[])theClientData)[1];
 
                     //
                     // Calcolo l'importo associato consigliato

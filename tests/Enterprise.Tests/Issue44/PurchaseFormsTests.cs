@@ -64,5 +64,20 @@ namespace Enterprise.Tests.Issue44
             Assert.Equal("Riga dell'Ordine di Acquisto: Assistenza marzo", Open("ACQ_ORRG", 3, "DESCRIZ__TXX"));
             Assert.Equal("Pagamento dell'Ordine: Saldo alla consegna", Open("ACQ_OPAG", 4, "SALDESCR_TXG"));
         }
+
+        [Fact]
+        public void ChoosingTheOrdersPaymentOnAnInvoicesPayment_SuggestsTheAmountStillOpenOnBoth()
+        {
+            Rows();
+            string anInvoice = Db.Insert("MDL_CNT_FPAS", "FORNID___UID", SUPPLIER, "NUMERO___TXG", "FT-44", "DATA_____DTC", new DateTime(2024, 3, 15), "IMPTOTAL_IMP", 200m);
+            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anInvoice, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-FPAS", SCHDNOME_TXG = "MDL_CNT_FPAS", DELETE___SNG = false });
+            // the page's client data: every field's value in the form's order (payment, invoice, order, document, amount, complete, pdf)
+            dynamic anAnswer = new JavaScriptSerializer().DeserializeObject(ourSite.Account.Post("CNT_FPPG", "TELNEREXGetDataForControlValueChange",
+                "BELTEVAN_RECORD_ID", "", "BELTEVAN_PARENT_RECORD_ID", anInvoice, "BELTEVAN_PARENT_FIELD", "IDFPAS___UID", "BELTEVAN_CUSTOM_DATA", "",
+                "BELTEVAN_CONTROL_NAME", "IDOPAG___UID", "BELTEVAN_CONTROL_VALUE", Id(4),
+                "BELTEVAN_CLIENT_DATA", new JavaScriptSerializer().Serialize(new[] { Id(4), anInvoice, Id(2), "", "", "False", "" })));
+            Assert.True(anAnswer["resultLevel"] == 1, (string)anAnswer["message"]);
+            Assert.Equal("152,5", (string)anAnswer["data"]["data"][0]);
+        }
     }
 }

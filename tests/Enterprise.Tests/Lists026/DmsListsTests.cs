@@ -123,7 +123,7 @@ namespace Enterprise.Tests.Lists026
             {
                 var anAssembly = typeof(SqlDataViewEngine).Assembly;
                 var myNames = anAssembly.GetManifestResourceNames().Where(n => Regex.IsMatch(n, @"\.Modules\.(ACQ|CNT|GES|DMS)\.Views\.\w+\.sql$")).ToList();
-                Assert.Equal(41, myNames.Count);
+                Assert.Equal(43, myNames.Count);
                 foreach (string aName in myNames)
                 {
                     string aText = Text(aName);

@@ -24,16 +24,22 @@ namespace Enterprise.Tests.Issue40
             }
         }
 
-        [Fact]
-        public void CustomFormPostsNoEmptyRecordIdAndRefusesAnEmptyRequiredField()
+        /// <summary>Runs one script of client/ by Node.js (npm installs jsdom there first) and asserts it passed.</summary>
+        internal static void RunClientScript(string theScript)
         {
             string aFolder = Path.Combine(Db.Root, "tests", "Enterprise.Tests", "Issue40", "client");
             if (!Directory.Exists(Path.Combine(aFolder, "node_modules", "jsdom")))
             {
                 Assert.EndsWith("exit 0", Run(aFolder, "npm", "ci --no-audit --no-fund"));
             }
-            string aResult = Run(aFolder, "node", "customform.js");
+            string aResult = Run(aFolder, "node", theScript);
             Assert.True(aResult.StartsWith("ok") && aResult.EndsWith("exit 0"), aResult);
+        }
+
+        [Fact]
+        public void CustomFormPostsNoEmptyRecordIdAndRefusesAnEmptyRequiredField()
+        {
+            RunClientScript("customform.js");
         }
     }
 }

@@ -214,11 +214,11 @@ function TELNEREXApplyServerData(theForm, theData) {
     }
 }
 
-function TELNEREXFieldValues(theForm, theEditableOnly) {
+// Every field's value, those the user can't edit too (a save sends back what the controller gave them).
+function TELNEREXFieldValues(theForm) {
     var aValues = [];
     $.each(theForm.data('telnerex-fields') || [], function (i, theField) {
-        if (!theEditableOnly || (theField.editable && !theField.forceReadOnly))
-            aValues.push([theField.boundFieldName, TELNEREXGetValue(TELNEREXField(theForm, theField.boundFieldName))]);
+        aValues.push([theField.boundFieldName, TELNEREXGetValue(TELNEREXField(theForm, theField.boundFieldName))]);
     });
     return aValues;
 }
@@ -249,7 +249,7 @@ function TELNEREXFormFieldValueChange(theControl) {
         var aData = TELNEREXFormData(aForm);
         aData.BELTEVAN_CONTROL_NAME = aField.boundFieldName;
         aData.BELTEVAN_CONTROL_VALUE = TELNEREXGetValue(aControl);
-        aData.BELTEVAN_CLIENT_DATA = JSON.stringify($.map(TELNEREXFieldValues(aForm, false), function (theValue) { return theValue[1]; }));
+        aData.BELTEVAN_CLIENT_DATA = JSON.stringify($.map(TELNEREXFieldValues(aForm), function (theValue) { return theValue[1]; }));
         TELNEREXPost(aForm.attr('telnerex-controller'), 'TELNEREXGetDataForControlValueChange', aData, function (r) { TELNEREXApplyServerData(aForm, r.data); });
     }, 300));
 }
@@ -389,7 +389,7 @@ function TELNEREXLoadForm(theForm) {
 function TELNEREXSaveForm(theForm, theClose, theAfter) {
     var aController = theForm.attr('telnerex-controller');
     var aData = TELNEREXFormData(theForm);
-    aData.BELTEVAN_FORM_VALUES = JSON.stringify(TELNEREXFieldValues(theForm, true));
+    aData.BELTEVAN_FORM_VALUES = JSON.stringify(TELNEREXFieldValues(theForm));
     TELNEREXPost(aController, 'TELNEREXSaveForm', aData, function (r) {
         var aId = r.data[0], aWasNew = !theForm.attr('telnerex-record-id');
         TELNEREXMessage(r.message ? 2 : 1, r.message || 'Scheda salvata');
@@ -414,7 +414,7 @@ function TELNEREXCustomFormOkClicked(theButton) {
     var aEmpty = $.grep(aForm.data('telnerex-fields') || [], function (theField) { return theField.required && TELNEREXGetValue(TELNEREXField(aForm, theField.boundFieldName)) === ''; });
     if (aEmpty.length) return TELNEREXMessage(2, 'Inserire un valore per il campo "' + TELNEREXField(aForm, aEmpty[0].boundFieldName).closest('.form-group, .form-check').find('label').first().text() + '"');
     var aData = TELNEREXFormData(aForm);
-    aData.BELTEVAN_FORM_VALUES = JSON.stringify(TELNEREXFieldValues(aForm, false));
+    aData.BELTEVAN_FORM_VALUES = JSON.stringify(TELNEREXFieldValues(aForm));
     TELNEREXPost(aForm.attr('telnerex-controller'), 'TELNEREXCustomFormExecute', aData, function (r) {
         // data: [server data, success URL]
         if (r.data && r.data[1]) window.location.href = r.data[1];

@@ -187,8 +187,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 		/// <summary>
 		/// Metodo di verifica degli Omonimi del Contatto.
 		/// </summary>
-		/// <param name="theSessionId">Username dell'utente.</param>
-		/// <param name="theUsername">SessionId dell'utente.</param>
+		/// <param name="theSessionId">SessionId dell'utente.</param>
+		/// <param name="theUsername">Username dell'utente.</param>
 		/// <param name="thePresenzaOmonimi">Flag di presenza omonimi.</param>
 		/// <param name="theErrorMessage"></param>
 		/// <returns></returns>
@@ -201,8 +201,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				Queries.GETCONTATTIOMONIMIVISIBILI wG_Query = new Queries.GETCONTATTIOMONIMIVISIBILI();
 				wG_Query.INPUT_COGNOME.Value = this.PERSCOGN_COG == null ? (object)System.DBNull.Value : (object)this.PERSCOGN_COG;
 				wG_Query.INPUT_NOME.Value = this.PERSNOME_NOM == null ? (object)System.DBNull.Value : (object)this.PERSNOME_NOM;
-				wG_Query.INPUT_USERNAME.Value = theSessionId;
-				wG_Query.INPUT_ID_SESSIONE.Value = theUsername;
+				wG_Query.INPUT_USERNAME.Value = theUsername;
+				wG_Query.INPUT_ID_SESSIONE.Value = theSessionId;
 				if (!SqlServerDriver.ReadCustomTable(wG_Query, out wG_OmonimiDT, out theErrorMessage))
 				{
 					throw new ErrorMessageException(theErrorMessage);

@@ -11,8 +11,9 @@ namespace Enterprise.Tests.Issue43
 {
     /// <summary>
     /// Contact persons (SEG_CONTP) and a supplier's documents and questionnaire (CNT_FODO, CNT_FORQ) on the first site,
-    /// with the README's rows, each form saved with the values the client script posts (every field's, those the user
-    /// can't edit too: Issue40/client/saveform.js checks the script does so).
+    /// with the README's rows (the supplier's under other ids: the test turns its profile off after), each form saved with
+    /// the values the client script posts (every field's, those the user can't edit too: Issue40/client/saveform.js checks
+    /// the script does so).
     /// </summary>
     [Collection("Database")]
     public class ContactAndSupplierFormsTests : IClassFixture<FirstSite>
@@ -78,27 +79,35 @@ namespace Enterprise.Tests.Issue43
         [Fact]
         public void ASupplierDocumentAndAnAnswer_SavedThroughTheirForms_AreListedWithTheSupplier()
         {
-            string aType = Id("D0C0", 2), aQuestion = Id("D0C0", 7);
-            if (Db.Read("SELECT 1 FROM MDL_CNT_PRDO WHERE ID_______RGD = @P", "@P", Id("D0C0", 1)).Rows.Count == 0)
+            string aType = Id("D0C1", 2), aQuestion = Id("D0C1", 7);
+            if (Db.Read("SELECT 1 FROM MDL_CNT_PRDO WHERE ID_______RGD = @P", "@P", Id("D0C1", 1)).Rows.Count == 0)
             {
-                Db.Row("MDL_CNT_PRDO", new { ID_______RGD = Id("D0C0", 1), ATTIVO___SNG = true, NOME_____TXG = "Fornitori italiani", ITALIA___SNG = true, COMUNIT__SNG = false, EXTRAUE__SNG = false, FORNSTRG_SNG = false, FORNNOST_SNG = true });
+                Db.Row("MDL_CNT_PRDO", new { ID_______RGD = Id("D0C1", 1), ATTIVO___SNG = false, NOME_____TXG = "Fornitori italiani", ITALIA___SNG = true, COMUNIT__SNG = false, EXTRAUE__SNG = false, FORNSTRG_SNG = false, FORNNOST_SNG = true });
                 Db.Row("MDL_CNT_TPDO", new { ID_______RGD = aType, ATTIVO___SNG = true, NOME_____TXG = "DURC", DURATAGG_ING = 120L });
-                Db.Row("MDL_CNT_PRTP", new { ID_______RGD = Id("D0C0", 4), IDPRDO___UID = Id("D0C0", 1), IDTPDO___UID = aType, OBBLIGAT_SNG = false });
-                Db.Row("MDL_CNT_QCAP", new { ID_______RGD = Id("D0C0", 6), POSIZION_ING = 1L, TITOLO___TXG = "Dati economici" });
-                Db.Row("MDL_CNT_QCQS", new { ID_______RGD = aQuestion, IDQCAP___UID = Id("D0C0", 6), POSIZION_ING = 1L, DOMANDA__TXX = "Fatturato dell'ultimo esercizio", TIPO_____ING = 4L, NAADMIT__SNG = false });
-                Db.Row("MDL_CNT_PRQS", new { ID_______RGD = Id("D0C0", 9), IDPRDO___UID = Id("D0C0", 1), IDQCQS___UID = aQuestion, OBBLIGAT_SNG = false });
+                Db.Row("MDL_CNT_PRTP", new { ID_______RGD = Id("D0C1", 4), IDPRDO___UID = Id("D0C1", 1), IDTPDO___UID = aType, OBBLIGAT_SNG = false });
+                Db.Row("MDL_CNT_QCAP", new { ID_______RGD = Id("D0C1", 6), POSIZION_ING = 1L, TITOLO___TXG = "Dati economici" });
+                Db.Row("MDL_CNT_QCQS", new { ID_______RGD = aQuestion, IDQCAP___UID = Id("D0C1", 6), POSIZION_ING = 1L, DOMANDA__TXX = "Fatturato dell'ultimo esercizio", TIPO_____ING = 4L, NAADMIT__SNG = false });
+                Db.Row("MDL_CNT_PRQS", new { ID_______RGD = Id("D0C1", 9), IDPRDO___UID = Id("D0C1", 1), IDQCQS___UID = aQuestion, OBBLIGAT_SNG = false });
                 Db.Row("SYS_SEC_RECO", new { ID_______RGD = aType, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-TPDO", SCHDNOME_TXG = "MDL_CNT_TPDO", ISACL____SNG = false, DELETE___SNG = false });
                 Db.Row("SYS_SEC_RECO", new { ID_______RGD = aQuestion, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-QCQS", SCHDNOME_TXG = "MDL_CNT_QCQS", ISACL____SNG = false, DELETE___SNG = false });
             }
-            Db.Run("DELETE FROM MDL_CNT_FODO WHERE IDTPDO___UID = @0; DELETE FROM MDL_CNT_FORQ WHERE IDQCQS___UID = @1", aType, aQuestion);
-
-            // the lists' rows open the type and the question; their forms give the supplier to a field the user can't edit
-            dynamic aDocument = Save("CNT_FODO", aType, "DATADOC__DTC", "01/12/2026"), anAnswer = Save("CNT_FORQ", aQuestion, "CUSTOM_VALDECIMALE", "1.234.567,50");
-            Assert.True(aDocument["resultLevel"] == 1, (string)aDocument["message"]);
-            Assert.True(anAnswer["resultLevel"] == 1, (string)anAnswer["message"]);
-            Assert.Equal("DURC|01/12/2026|30/03/2027||" + SUPPLIER, string.Join("|", ourSite.Account.Page("CNT", "FODOA_datalist").Single(r => r[0] == ((string)aDocument["data"][0]).ToLower()).Skip(2).Take(5)));
-            Assert.Equal("Fatturato dell'ultimo esercizio|1.234.567,50|Valuta|" + SUPPLIER, string.Join("|", ourSite.Account.Page("CNT", "FORQA_datalist").Single(r => r[0] == ((string)anAnswer["data"][0]).ToLower())
-                .Where((c, i) => i == 2 || i == 3 || i == 6 || i == 7)));
+            // the profile is active only here: every supplier is given the active profiles, and other tests' suppliers have none
+            Db.Run("UPDATE MDL_CNT_PRDO SET ATTIVO___SNG = 1 WHERE ID_______RGD = @0; DELETE FROM MDL_CNT_FODO WHERE IDTPDO___UID = @1; DELETE FROM MDL_CNT_FORQ WHERE IDQCQS___UID = @2",
+                Id("D0C1", 1), aType, aQuestion);
+            try
+            {
+                // the lists' rows open the type and the question; their forms give the supplier to a field the user can't edit
+                dynamic aDocument = Save("CNT_FODO", aType, "DATADOC__DTC", "01/12/2026"), anAnswer = Save("CNT_FORQ", aQuestion, "CUSTOM_VALDECIMALE", "1.234.567,50");
+                Assert.True(aDocument["resultLevel"] == 1, (string)aDocument["message"]);
+                Assert.True(anAnswer["resultLevel"] == 1, (string)anAnswer["message"]);
+                Assert.Equal("DURC|01/12/2026|30/03/2027||" + SUPPLIER, string.Join("|", ourSite.Account.Page("CNT", "FODOA_datalist").Single(r => r[0] == ((string)aDocument["data"][0]).ToLower()).Skip(2).Take(5)));
+                Assert.Equal("Fatturato dell'ultimo esercizio|1.234.567,50|Valuta|" + SUPPLIER, string.Join("|", ourSite.Account.Page("CNT", "FORQA_datalist").Single(r => r[0] == ((string)anAnswer["data"][0]).ToLower())
+                    .Where((c, i) => i == 2 || i == 3 || i == 6 || i == 7)));
+            }
+            finally
+            {
+                Db.Run("UPDATE MDL_CNT_PRDO SET ATTIVO___SNG = 0 WHERE ID_______RGD = @0", Id("D0C1", 1));
+            }
         }
     }
 }

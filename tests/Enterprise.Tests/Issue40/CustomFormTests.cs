@@ -24,13 +24,17 @@ namespace Enterprise.Tests.Issue40
             }
         }
 
-        /// <summary>Runs one script of client/ by Node.js (npm installs jsdom there first) and asserts it passed.</summary>
+        /// <summary>Runs one script of client/ by Node.js (npm installs jsdom there first, once for the tests running in
+        /// parallel) and asserts it passed.</summary>
         internal static void RunClientScript(string theScript)
         {
             string aFolder = Path.Combine(Db.Root, "tests", "Enterprise.Tests", "Issue40", "client");
-            if (!Directory.Exists(Path.Combine(aFolder, "node_modules", "jsdom")))
+            lock (typeof(CustomFormTests))
             {
-                Assert.EndsWith("exit 0", Run(aFolder, "npm", "ci --no-audit --no-fund"));
+                if (!Directory.Exists(Path.Combine(aFolder, "node_modules", "jsdom")))
+                {
+                    Assert.EndsWith("exit 0", Run(aFolder, "npm", "ci --no-audit --no-fund"));
+                }
             }
             string aResult = Run(aFolder, "node", theScript);
             Assert.True(aResult.StartsWith("ok") && aResult.EndsWith("exit 0"), aResult);

@@ -1,9 +1,10 @@
 -- First site of the CRM web application (008), after the schema (Schema/*.sql); inserts only rows not there yet.
 -- Passwords are stored as USER.CreatePassword / ACCN.CreatePassword store them: Base64(SHA-256(UTF-16LE(text))).
 -- The first passwords are in the README; change them once signed in.
--- The site's SEC user (Web.config BeltevanUsername/BeltevanPassword), administrator: the site signs in with it.
+-- The site's SEC user (Web.config BeltevanUsername/BeltevanPassword), administrator: the site signs in with it, under the
+-- name the CRM code gives it (SEG_CONTP's homonyms check, CONT's delete and data checks, ORG_COMP's look-up).
 INSERT INTO SYS_SEC_USER (ID_______RGD, USERNAME_TXG, PASSWORD_TXG, FULLNAME_TXG, ISADMIN__SNG, ISLOCKED_SNG, CHANGEPW_SNG, PASSCREA_DTC, USERCREA_DTR)
-SELECT '5EED0000-0000-0000-0000-000000000001', 'portal', 'FYmTSne+M6+/eFq8xxbK0e+fM3g7/JDAhjCgtztFhTQ=', 'Portale CRM', 1, 0, 0, GETDATE(), GETDATE()
+SELECT '5EED0000-0000-0000-0000-000000000001', 'beltevan.crm', 'FYmTSne+M6+/eFq8xxbK0e+fM3g7/JDAhjCgtztFhTQ=', 'Portale CRM', 1, 0, 0, GETDATE(), GETDATE()
 WHERE NOT EXISTS (SELECT 1 FROM SYS_SEC_USER WHERE ID_______RGD = '5EED0000-0000-0000-0000-000000000001')
 GO
 -- The web site: the request hosts it answers for (';' list, without port).

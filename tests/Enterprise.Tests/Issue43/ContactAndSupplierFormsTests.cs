@@ -71,8 +71,10 @@ namespace Enterprise.Tests.Issue43
             Assert.Equal(COMPANY + "|" + Id("C0A7", 1) + "|" + Id("C0A7", 3), string.Join("|", Db.Read("SELECT IDAZIEND_UID, IDPRCL___UID, IDFUNZ___UID FROM MDL_SEG_RAPP WHERE IDPRIVAT_UID = @P", "@P", anId)
                 .Rows.Cast<System.Data.DataRow>().Single().ItemArray.Select(v => v.ToString().ToUpper())));
 
-            // the same surname and name again: refused by the homonyms check, nothing saved
-            Assert.Equal(2, (int)Save("SEG_CONTP", "", myPerson)["resultLevel"]);
+            // the same surname and name again: refused by the check of the company's CRM contacts, nothing saved
+            dynamic aRefused = Save("SEG_CONTP", "", myPerson);
+            Assert.Equal(2, (int)aRefused["resultLevel"]);
+            Assert.StartsWith("Non è possibile inserire i dati anagrafici indicati in quanto già presenti", (string)aRefused["message"]);
             Assert.Single(Db.Read("SELECT 1 FROM MDL_SEG_CONT WHERE PERSNOME_NOM = @P", "@P", aName).Rows.Cast<object>());
         }
 

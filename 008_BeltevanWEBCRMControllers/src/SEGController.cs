@@ -47,7 +47,7 @@ namespace Beltevan.WEB.CRM.Controllers
                 aDatalistDefinition.TELNEREXOffsetWhereClauseParameters = new System.Collections.SortedList();
                 aDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@ID_AZIENDA", SessionManager.GetCompanyId(Session));
                 aDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@ID_SESSIONE", SessionManager.GetSessionId(Session));
-                aDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@USERNAME", "portal.user");
+                aDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@USERNAME", "beltevan.crm");
                 aDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@CODICECONTATTOMOBILE", "APCEL1");
                 aDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@CODICECONTATTOEMAIL", "APEML1");
 

@@ -32,7 +32,8 @@ namespace Enterprise.Tests.CrmComSeg027
         {
             Guid aCompany = Entity("MDL_SEG_CONT", "COMPL", new { TIPO_____TXC = "A", AZNDNOME_DNM = "Alfa Srl" });
             CompanyId = aCompany.ToString();
-            Guid aFirst = Person("Rossi", "COMPL", Row("SYS_SEC_USER", new { USERNAME_TXG = "portal.user" })), aSecond = Person("Bianchi"), aStranger = Person("Verdi");
+            // the first person is the site's: owned by the seeded SEC user beltevan.crm, the user the list names
+            Guid aFirst = Person("Rossi", "COMPL", new Guid("5EED0000-0000-0000-0000-000000000001")), aSecond = Person("Bianchi"), aStranger = Person("Verdi");
             Guid aFunction = Row("MDL_SEG_FUNZ", new { NOME_____TXG = "Tecnico" });
             Guid aLink = Row("MDL_SEG_RAPP", new { IDAZIEND_UID = aCompany, IDPRIVAT_UID = aFirst, IDFUNZ___UID = aFunction, QUALIFIC_TXG = "Ingegnere" });
             Row("MDL_SEG_RAPP", new { IDAZIEND_UID = aCompany, IDPRIVAT_UID = aSecond });

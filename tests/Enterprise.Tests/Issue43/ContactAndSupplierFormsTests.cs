@@ -67,7 +67,8 @@ namespace Enterprise.Tests.Issue43
             dynamic aSaved = Save("SEG_CONTP", "", myPerson);
             Assert.True(aSaved["resultLevel"] == 1, (string)aSaved["message"]);
             string anId = ((string)aSaved["data"][0]).ToLower();
-            Assert.Equal("Bianchi|" + aName + "||luca.bianchi@example.com|3331234567", string.Join("|", ourSite.Account.Page("SEG", "datalist_contp").Single(r => r[0] == anId).Skip(1).Take(5)));
+            // the last column: created by the site's SEC user ("Inserita dal referente")
+            Assert.Equal("Bianchi|" + aName + "||luca.bianchi@example.com|3331234567|No|Si", string.Join("|", ourSite.Account.Page("SEG", "datalist_contp").Single(r => r[0] == anId).Skip(1).Take(7)));
             Assert.Equal(COMPANY + "|" + Id("C0A7", 1) + "|" + Id("C0A7", 3), string.Join("|", Db.Read("SELECT IDAZIEND_UID, IDPRCL___UID, IDFUNZ___UID FROM MDL_SEG_RAPP WHERE IDPRIVAT_UID = @P", "@P", anId)
                 .Rows.Cast<System.Data.DataRow>().Single().ItemArray.Select(v => v.ToString().ToUpper())));
 

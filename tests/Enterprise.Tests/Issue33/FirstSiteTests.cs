@@ -43,13 +43,13 @@ namespace Enterprise.Tests.Issue33
         [Fact]
         public void ACompanyContactWithAddressEmailAndPhoneSavesAndReadsBack()
         {
-            string anId = ourAccount.Save("", "AZNDNOME_DNM", "Cliente Prova S.p.A.", "INDIR1___IND", "Via Roma 1", "CAP1_____CAP", "20121", "CITTA1___CIT", "Milano",
+            string anId = ourAccount.Save("SEG_CONTA", "", "", "", "AZNDNOME_DNM", "Cliente Prova S.p.A.", "INDIR1___IND", "Via Roma 1", "CAP1_____CAP", "20121", "CITTA1___CIT", "Milano",
                 "NAZIONE1_NZE", "Italia", "EMAIL1___EML", "info@clienteprova.example.com", "TELEF1___TEL", "02 1234567");
             Assert.True(Guid.TryParse(anId, out _), anId);
             Assert.Equal("Cliente Prova S.p.A.|Via Roma 1|Milano|Italia|info@clienteprova.example.com|02 1234567",
                 ourAccount.Read(anId, "AZNDNOME_DNM", "INDIR1___IND", "CITTA1___CIT", "NAZIONE1_NZE", "EMAIL1___EML", "TELEF1___TEL"));
             // The contact's rows, one per type: created by the types' codes, updated by their fixed ids.
-            Assert.Equal(anId, ourAccount.Save(anId, "TELEF1___TEL", "02 7654321"));
+            Assert.Equal(anId, ourAccount.Save("SEG_CONTA", anId, "", "", "TELEF1___TEL", "02 7654321"));
             Assert.Equal(new[] { "Email 1|info@clienteprova.example.com", "Telefono 1|02 7654321" },
                 ourAccount.Page("SEG_CONTA", "datalist_CNTT", anId).Select(r => r[1] + "|" + r[2]).OrderBy(r => r));
             Assert.Equal(new[] { "Indirizzo fatturazione|Via Roma 1|20121|Milano" },

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -31,18 +30,8 @@ namespace Enterprise.Tests.Issue43
 
         private static dynamic Json(string theText) => new JavaScriptSerializer().DeserializeObject(theText);
 
-        /// <summary>Opens a form on the record (or new) and saves it as the client script does: every field's value as the
-        /// form gave it, the given ones changed; the answer.</summary>
-        private dynamic Save(string theForm, string theRecordId, params string[] theFieldsAndValues)
-        {
-            string[] aRequest = { "BELTEVAN_RECORD_ID", theRecordId, "BELTEVAN_PARENT_RECORD_ID", "", "BELTEVAN_PARENT_FIELD", "", "BELTEVAN_CUSTOM_DATA", "" };
-            var myValues = ((object[])Json(ourSite.Account.Post(theForm, "TELNEREXPrepareForm", aRequest))["data"][1]).Cast<Dictionary<string, object>>().Select(f =>
-            {
-                int anIndex = Array.IndexOf(theFieldsAndValues, (string)f["boundFieldName"]);
-                return new[] { (string)f["boundFieldName"], anIndex >= 0 ? theFieldsAndValues[anIndex + 1] : Convert.ToString(f["value"]) };
-            });
-            return Json(ourSite.Account.Post(theForm, "TELNEREXSaveForm", aRequest.Concat(new[] { "BELTEVAN_FORM_VALUES", new JavaScriptSerializer().Serialize(myValues) }).ToArray()));
-        }
+        /// <summary>A form on the record (or new) saved as the client script saves it (Account.SaveForm); the answer.</summary>
+        private dynamic Save(string theForm, string theRecordId, params string[] theFieldsAndValues) => Json(ourSite.Account.SaveForm(theForm, theRecordId, "", "", theFieldsAndValues));
 
         [Fact]
         public void FormSave_PostsTheFieldsTheUserCannotEdit()

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -25,22 +24,14 @@ namespace Enterprise.Tests.Issue44
             ourSite = theSite;
         }
 
-        /// <summary>A form action on a record (or a new one under theParentId) as the page posts it; its answer.</summary>
-        private dynamic Form(string theController, string theAction, string theRecordId, string theParentId, string theParentField, string theValues = "[]") =>
-            new JavaScriptSerializer().DeserializeObject(ourSite.Account.Post(theController, theAction, "BELTEVAN_RECORD_ID", theRecordId, "BELTEVAN_PARENT_RECORD_ID", theParentId,
-                "BELTEVAN_PARENT_FIELD", theParentField, "BELTEVAN_CUSTOM_DATA", "", "BELTEVAN_FORM_VALUES", theValues));
+        /// <summary>A form opened on a record as the page opens it: its title.</summary>
+        private string Title(string theController, string theRecordId, string theParentId, string theParentField) =>
+            (string)((dynamic)new JavaScriptSerializer().DeserializeObject(ourSite.Account.Post(theController, "TELNEREXPrepareForm", "BELTEVAN_RECORD_ID", theRecordId,
+                "BELTEVAN_PARENT_RECORD_ID", theParentId, "BELTEVAN_PARENT_FIELD", theParentField, "BELTEVAN_CUSTOM_DATA", "")))["data"][2];
 
-        /// <summary>A new record saved with every field of the opened form (the controller's values, the given ones set); its id, or the message.</summary>
-        private string New(string theController, string theParentId, string theParentField, params string[] theFieldsAndValues)
-        {
-            var myValues = ((object[])Form(theController, "TELNEREXPrepareForm", "", theParentId, theParentField)["data"][1]).Cast<Dictionary<string, object>>().Select(f =>
-            {
-                int anIndex = Array.IndexOf(theFieldsAndValues, f["boundFieldName"]);
-                return new[] { (string)f["boundFieldName"], anIndex >= 0 ? theFieldsAndValues[anIndex + 1] : Convert.ToString(f["value"]) };
-            });
-            dynamic aSaved = Form(theController, "TELNEREXSaveForm", "", theParentId, theParentField, new JavaScriptSerializer().Serialize(myValues));
-            return aSaved["resultLevel"] == 1 ? (string)aSaved["data"][0] : (string)aSaved["message"];
-        }
+        /// <summary>A new record saved as the page saves it (Account.Save); its id, or the message.</summary>
+        private string New(string theController, string theParentId, string theParentField, params string[] theFieldsAndValues) =>
+            ourSite.Account.Save(theController, "", theParentId, theParentField, theFieldsAndValues);
 
         /// <summary>The row of theId in a list's first page, its shown cells (no id, no row number); "" when absent.</summary>
         private string Row(string theController, string theList, string theParentId, string theId) =>
@@ -60,7 +51,7 @@ namespace Enterprise.Tests.Issue44
             string anId = New("CNT_FOAT", "", "", "IDATEC___UID", ATECO);
 
             Assert.Equal("62.01|Produzione di software non connesso all'edizione|5eed0033-0000-0000-0000-000000000004", Row("CNT", "FOATA_datalist", "", anId));
-            Assert.Equal("Codice ATECO", Form("CNT_FOAT", "TELNEREXPrepareForm", anId, "", "")["data"][2]);
+            Assert.Equal("Codice ATECO", Title("CNT_FOAT", anId, "", ""));
             Assert.Contains("\"resultLevel\":1", ourSite.Account.Post("CNT", "TELNEREXDeleteRecord", "BELTEVAN_DATALIST_NAME", "FOATA_datalist", "BELTEVAN_RECORD_ID", anId, "BELTEVAN_PARENT_RECORD_ID", ""));
             Assert.Equal("", Row("CNT", "FOATA_datalist", "", anId));
         }
@@ -78,7 +69,7 @@ namespace Enterprise.Tests.Issue44
             string aFiling = New("DMS_FADO", aDocument, "IDDOCUM__UID", "IDFASCIC_UID", aFile);
             Assert.StartsWith(aCode + "|FORN-2024|Contratti fornitori 2024|1|", Row("DMS_GSDC", "datalist_fado", aDocument, aFiling));
             Assert.Equal("1", ourSite.Account.Page("DMS_TITL", "datalist_fasc", aTitle).Single()[5]);
-            Assert.Equal("Archiviazione nel Fascicolo", Form("DMS_FADO", "TELNEREXPrepareForm", aFiling, aDocument, "IDDOCUM__UID")["data"][2]);
+            Assert.Equal("Archiviazione nel Fascicolo", Title("DMS_FADO", aFiling, aDocument, "IDDOCUM__UID"));
             // the entity's check: a position taken in the file is refused
             Assert.Equal("Attenzione! Posizione del Documento nel Fascicolo non assegnabile in quanto già presente.",
                 New("DMS_FADO", aDocument, "IDDOCUM__UID", "IDFASCIC_UID", aFile, "POSIZION_ING", "1"));

@@ -133,38 +133,36 @@ namespace Enterprise.Tests.Support
             return new JavaScriptSerializer().Serialize(aResult.Data);
         }
 
-        private dynamic Form(string theAction, string theRecordId, string theValues = null)
-        {
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-            var aController = With(new SEG_CONTAController(), "BELTEVAN_RECORD_ID", theRecordId, "BELTEVAN_PARENT_RECORD_ID", "", "BELTEVAN_PARENT_FIELD", "", "BELTEVAN_CUSTOM_DATA", "",
-                "BELTEVAN_FORM_VALUES", theValues);
-            var aResult = (JsonResult)(theAction == "TELNEREXSaveForm" ? aController.TELNEREXSaveForm() : aController.TELNEREXPrepareForm());
-            return new JavaScriptSerializer().DeserializeObject(new JavaScriptSerializer().Serialize(aResult.Data));
-        }
+        private dynamic Form(string theController, string theAction, string theRecordId, string theParentId = "", string theParentField = "", string theValues = null) =>
+            new JavaScriptSerializer().DeserializeObject(Post(theController, theAction, "BELTEVAN_RECORD_ID", theRecordId, "BELTEVAN_PARENT_RECORD_ID", theParentId,
+                "BELTEVAN_PARENT_FIELD", theParentField, "BELTEVAN_CUSTOM_DATA", "", "BELTEVAN_FORM_VALUES", theValues));
 
         /// <summary>
-        /// Saves a company contact from SEG_CONTA as the page does (every editable field of the opened form, the given ones
-        /// changed); the saved record's id, or the message.
+        /// Saves a form on a record (or a new one under theParentId) as the page does: every field of the opened form, those
+        /// the user can't edit too, the given ones changed. The answer as JSON.
         /// </summary>
-        public string Save(string theRecordId, params string[] theFieldsAndValues)
+        public string SaveForm(string theController, string theRecordId, string theParentId, string theParentField, params string[] theFieldsAndValues)
         {
-            var myValues = new List<string[]>();
-            foreach (Dictionary<string, object> aField in (object[])Form("TELNEREXPrepareForm", theRecordId)["data"][1])
+            var myValues = ((object[])Form(theController, "TELNEREXPrepareForm", theRecordId, theParentId, theParentField)["data"][1]).Cast<Dictionary<string, object>>().Select(f =>
             {
-                if ((bool)aField["editable"] && !(bool)aField["forceReadOnly"])
-                {
-                    int anIndex = Array.IndexOf(theFieldsAndValues, aField["boundFieldName"]);
-                    myValues.Add(new[] { (string)aField["boundFieldName"], anIndex >= 0 ? theFieldsAndValues[anIndex + 1] : Convert.ToString(aField["value"]) });
-                }
-            }
-            dynamic aSaved = Form("TELNEREXSaveForm", theRecordId, new JavaScriptSerializer().Serialize(myValues));
+                int anIndex = Array.IndexOf(theFieldsAndValues, (string)f["boundFieldName"]);
+                return new[] { (string)f["boundFieldName"], anIndex >= 0 ? theFieldsAndValues[anIndex + 1] : Convert.ToString(f["value"]) };
+            });
+            return Post(theController, "TELNEREXSaveForm", "BELTEVAN_RECORD_ID", theRecordId, "BELTEVAN_PARENT_RECORD_ID", theParentId, "BELTEVAN_PARENT_FIELD", theParentField,
+                "BELTEVAN_CUSTOM_DATA", "", "BELTEVAN_FORM_VALUES", new JavaScriptSerializer().Serialize(myValues));
+        }
+
+        /// <summary>Saves a form as SaveForm does; the saved record's id, or the message.</summary>
+        public string Save(string theController, string theRecordId, string theParentId, string theParentField, params string[] theFieldsAndValues)
+        {
+            dynamic aSaved = new JavaScriptSerializer().DeserializeObject(SaveForm(theController, theRecordId, theParentId, theParentField, theFieldsAndValues));
             return aSaved["resultLevel"] == 1 ? (string)aSaved["data"][0] : (string)aSaved["message"];
         }
 
         /// <summary>The named fields of a company contact as SEG_CONTA shows them.</summary>
         public string Read(string theRecordId, params string[] theFields)
         {
-            var aFields = ((object[])Form("TELNEREXPrepareForm", theRecordId)["data"][1]).Cast<Dictionary<string, object>>();
+            var aFields = ((object[])Form("SEG_CONTA", "TELNEREXPrepareForm", theRecordId)["data"][1]).Cast<Dictionary<string, object>>();
             return string.Join("|", theFields.Select(n => Convert.ToString(aFields.Single(f => (string)f["boundFieldName"] == n)["value"])));
         }
     }

@@ -1,0 +1,66 @@
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Web.Script.Serialization;
+using Enterprise.Tests.Support;
+using Xunit;
+
+namespace Enterprise.Tests.Issue50
+{
+    /// <summary>
+    /// A committee of the account's company (ORG_COMM) on the first site, with the README's kind of rows (an organ, a
+    /// committee granting CRM_ADMIN its functions, a person related to the company): a representative saved through
+    /// ORG_COMP as the page posts it and removed through "Elimina Componente" (ORG_TOOL1).
+    /// </summary>
+    [Collection("Database")]
+    public class CommitteeTests : IClassFixture<FirstSite>
+    {
+        private const string COMPANY = "5EED0033-0000-0000-0000-000000000001", CRM_ADMIN = "5EED0000-0000-0000-0000-000000000007";
+        private readonly FirstSite ourSite;
+
+        public CommitteeTests(FirstSite theSite)
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            ourSite = theSite;
+        }
+
+        private static dynamic Json(string theText) => new JavaScriptSerializer().DeserializeObject(theText);
+
+        private static string Recorded(string theTable, string theModel, params object[] theColumnsAndValues)
+        {
+            string anId = Db.Insert(theTable, theColumnsAndValues);
+            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anId, SCHDMODN_TXG = theModel, SCHDNOME_TXG = theTable, DELETE___SNG = false });
+            return anId;
+        }
+
+        [Fact]
+        public void ARepresentativeSavedThroughTheForm_IsListedInComponenti_AndRemovedThroughEliminaComponente()
+        {
+            string anOrgan = Db.Insert("MDL_ORG_ORGN", "NOME_____TXG", "Consiglio", "PLURNOME_TXG", "Consigli");
+            string aCommittee = Recorded("MDL_ORG_COMM", "MSTMDL-PRJ-ERP-ORG-COMM", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Consiglio direttivo", "RAPPRWAR_ING", 2L, "RAPPRLIM_ING", 3L, "CONGESCM_SNG", false);
+            string aFunction = Recorded("MDL_ORG_FUNZ", "MSTMDL-PRJ-ERP-ORG-FUNZ", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Consigliere", "CODICE___TXG", "CONS", "PLURNOME_TXG", "Consiglieri",
+                "PERCORSO_TXG", "\\", "POSIZION_ING", 1L, "RAMO_____SNG", false, "FOGLIA___SNG", true, "MAXCOMFN_ING", 0L);
+            string aRole = Db.Insert("MDL_ORG_RUCO", "IDCOMM___UID", aCommittee, "IDRUOL___UID", CRM_ADMIN);
+            Db.Insert("MDL_ORG_RUFU", "IDRUCO___UID", aRole, "IDFUNZ___UID", aFunction);
+            string aPerson = Db.Insert("MDL_SEG_CONT", "TIPO_____TXC", "P", "PERSCOGN_COG", "Neri", "PERSNOME_NOM", "Carla");
+            string aRelationship = Db.Insert("MDL_SEG_RAPP", "IDPRIVAT_UID", aPerson, "IDAZIEND_UID", COMPANY);
+
+            // "Nuovo" in "Componenti": function and person (the relationship is hidden on a new one), then reopened with it
+            dynamic aSaved = Json(ourSite.Account.SaveForm("ORG_COMP", "", aCommittee, "IDCOMMIS_UID", "IDFUNZ___UID", aFunction, "IDCONPER_UID", aPerson));
+            Assert.True(aSaved["resultLevel"] == 1, (string)aSaved["message"]);
+            string aComponent = ((string)aSaved["data"][0]).ToLower();
+            aSaved = Json(ourSite.Account.SaveForm("ORG_COMP", aComponent, aCommittee, "IDCOMMIS_UID", "IDRAPPER_UID", aRelationship));
+            Assert.True(aSaved["resultLevel"] == 1, (string)aSaved["message"]);
+            Assert.Equal("Neri|Carla|Consigliere", string.Join("|", ourSite.Account.Page("ORG_COMM", "datalist_comp", aCommittee).Single(r => r[0] == aComponent).Skip(1).Take(3)));
+
+            // "Elimina Componente", removed from this committee only
+            var myAnswers = new[] { "CUSTOM_MONOCOMMISSIONE", "CUSTOM_A_TERMRAPPAZIENDA", "CUSTOM_B_ALTRO", "CUSTOM_C_RIMDAQUESTOORGANO", "CUSTOM_D_RIMDATUTTIORGANI", "CUSTOM_E_TERMRAPPAZIENDA", "CUSTOM_F_ALTRO" }
+                .Select(n => new[] { n, n == "CUSTOM_C_RIMDAQUESTOORGANO" ? "True" : n == "CUSTOM_MONOCOMMISSIONE" ? "TRUE" : "False" });
+            dynamic aRemoved = Json(ourSite.Account.Post("ORG_TOOL1", "TELNEREXCustomFormExecute", "BELTEVAN_RECORD_ID", aComponent, "BELTEVAN_PARENT_RECORD_ID", "", "BELTEVAN_CUSTOM_DATA", "",
+                "BELTEVAN_FORM_VALUES", new JavaScriptSerializer().Serialize(myAnswers)));
+            Assert.Equal("1|Rappresentante eliminato con successo.", aRemoved["resultLevel"] + "|" + aRemoved["message"]);
+            Assert.Empty(ourSite.Account.Page("ORG_COMM", "datalist_comp", aCommittee));
+            Assert.Empty(Db.Read("SELECT 1 FROM MDL_ORG_COMP WHERE ID_______RGD = @C", "@C", aComponent).Rows);
+        }
+    }
+}

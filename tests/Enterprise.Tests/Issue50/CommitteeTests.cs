@@ -62,5 +62,14 @@ namespace Enterprise.Tests.Issue50
             Assert.Empty(ourSite.Account.Page("ORG_COMM", "datalist_comp", aCommittee));
             Assert.Empty(Db.Read("SELECT 1 FROM MDL_ORG_COMP WHERE ID_______RGD = @C", "@C", aComponent).Rows);
         }
+
+        [Fact]
+        public void AnEmptySave_OnACommitteeWithNoOrgan_AnswersTheEntitysMessage()
+        {
+            // COMP's own text crosses from the site's domain to the page (it was lost there, and the page showed nothing)
+            string aCommittee = Recorded("MDL_ORG_COMM", "MSTMDL-PRJ-ERP-ORG-COMM", "NOME_____TXG", "Commissione tecnica", "CONGESCM_SNG", true);
+            dynamic aSaved = Json(ourSite.Account.SaveForm("ORG_COMP", "", aCommittee, "IDCOMMIS_UID"));
+            Assert.Equal("4|Record not found (M/N: MSTMDL-PRJ-ERP-ORG-ORGN - GUID: )", aSaved["resultLevel"] + "|" + aSaved["message"]);
+        }
     }
 }

@@ -29,7 +29,8 @@ namespace Beltevan.SDK.Core.Platform
         public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {
             // Only the type and one payload are written: the text for LogicalViolation, the
-            // exception otherwise. These keys must match the reading constructor below.
+            // exception otherwise (one made of the text when there is none, so the text is not lost).
+            // These keys must match the reading constructor below.
             info.AddValue("ErrorMessageType", ErrorMessage.ErrorMessageType, typeof(ErrorMessage.ErrorMessageTypes));
 
             if (this.ErrorMessage.ErrorMessageType == ErrorMessage.ErrorMessageTypes.LogicalViolation)
@@ -38,7 +39,7 @@ namespace Beltevan.SDK.Core.Platform
             }
             else
             {
-                info.AddValue("ErrorMessageException", this.ErrorMessage.Exception, typeof(Exception));
+                info.AddValue("ErrorMessageException", this.ErrorMessage.Exception ?? new Exception(this.ErrorMessage.Message), typeof(Exception));
             }
         }
         #endregion

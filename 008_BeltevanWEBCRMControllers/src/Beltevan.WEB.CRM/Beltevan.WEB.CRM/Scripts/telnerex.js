@@ -202,14 +202,14 @@ function TELNEREXSetField(theForm, theField) {
 }
 
 // A field's server data: its message, and values for the fields a view names in TELNEREXServerDataTargets
-// (field name -> the fields that data[0], data[1], ... go to).
+// (field name -> the fields that data[0], data[1], ... go to; a null value empties its field).
 function TELNEREXApplyServerData(theForm, theData) {
     if (!theData) return;
     if (theData.message) TELNEREXMessage(theData.status == 'danger' ? 4 : 2, theData.message);
     var aTargets = (window.TELNEREXServerDataTargets || {})[theData.fieldName];
     if (aTargets && theData.data) {
         $.each(aTargets, function (i, theName) {
-            if (theData.data[i] != null) TELNEREXSetValue(TELNEREXField(theForm, theName), theData.data[i]);
+            if (i < theData.data.length) TELNEREXSetValue(TELNEREXField(theForm, theName), theData.data[i]);
         });
     }
 }

@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Enterprise.Tests.Issue48
+{
+    /// <summary>
+    /// A field's change answered with other fields' values (Issue40/client/fieldanswers.js, with each form's view script, in
+    /// jsdom): a payment's suggested amount reaches its amount (CNT_FPPG), the sender's values their fields (SEG_PROTE), the
+    /// recipient's values theirs (SEG_PRDS).
+    /// </summary>
+    public class FieldAnswersTests
+    {
+        [Fact]
+        public void AnswersFillTheAmountTheSenderAndTheRecipient()
+        {
+            Issue40.CustomFormTests.RunClientScript("fieldanswers.js");
+        }
+    }
+}

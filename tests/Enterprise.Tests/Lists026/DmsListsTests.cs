@@ -44,11 +44,12 @@ namespace Enterprise.Tests.Lists026
                     "INSERT INTO SYS_DMS_FILE (ID_______RGD, NOME_____TXG) VALUES (@F1, 'contratto.pdf'), (@F2, 'allegato.pdf');" +
                     "INSERT INTO SYS_DMS_FPTR (ID_______RGD, IDFILE___UID, IDENTITY_UID) VALUES (@P1, @F1, @GS), (@P2, @F2, @GS);" +
                     "INSERT INTO SYS_DMS_GSDC (ID_______RGD, IDCLADOC_UID, IDULTSTA_UID, DOCFILID_FLG, INTESTAZ_TXX) VALUES (@GS, @CL, @SC, @P1, 'Contratto carta');" +
-                    "INSERT INTO SYS_DMS_CMPO (ID_______RGD, IDCLADOC_UID, NOME_____TXG, POSIZ____ING) VALUES (@CM, @CL, 'Importo', 1);" +
+                    "INSERT INTO SYS_DMS_TCMP (ID_______RGD, CODICE___ING, NOME_____TXG) VALUES (@TC, 4, 'Valuta');" +
+                    "INSERT INTO SYS_DMS_CMPO (ID_______RGD, IDCLADOC_UID, IDTIPCAM_UID, NOME_____TXG, POSIZ____ING) VALUES (@CM, @CL, @TC, 'Importo', 1);" +
                     "INSERT INTO SYS_DMS_VADC (ID_______RGD, IDGESDOC_UID, IDCAMPO__UID, VALVALUT_IMP, VALFILE__UID) VALUES (NEWID(), @GS, @CM, 10.5, @P2);" +
                     "INSERT INTO SYS_DMS_FADO (ID_______RGD, IDDOCUM__UID, IDFASCIC_UID, POSIZION_ING) VALUES (NEWID(), @GS, @FA, 1)",
                     "@AZ", aSite.CompanyId, "@T0", aRoot, "@C0", "A" + aRoot.Substring(0, 8), "@T1", aLeaf, "@FA", aFolder, "@CL", aClass, "@SG", aState, "@SC", Id(),
-                    "@F1", Id(), "@F2", Id(), "@P1", aPointer, "@P2", anAttachment, "@GS", aDocument, "@CM", aField);
+                    "@F1", Id(), "@F2", Id(), "@P1", aPointer, "@P2", anAttachment, "@GS", aDocument, "@CM", aField, "@TC", Id());
                 Assert.Contains(aRoot, aSite.Page<DMSController>("TITLP_datalist").Select(r => r[0].ToString()));
                 Assert.Equal(new object[] { aLeaf, "1.1", "Contratti", "Fascicoli", "1" }, Assert.Single(aSite.Page<DMSController>("TITLP_datalist", aRoot)).Take(5).Select(c => c.ToString()));
                 Assert.Equal(new object[] { aFolder, "1", "1.1/1", "Fornitori 2024" }, Assert.Single(aSite.Page<DMSController>("TITLP_datalist", aLeaf)).Take(4).Select(c => c.ToString()));

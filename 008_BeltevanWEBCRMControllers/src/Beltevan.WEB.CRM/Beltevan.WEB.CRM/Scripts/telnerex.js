@@ -202,12 +202,13 @@ function TELNEREXSetField(theForm, theField) {
 }
 
 // A field's server data: its message, and values for the fields a view names in TELNEREXServerDataTargets
-// (field name -> the fields that data[0], data[1], ... go to).
+// (field name -> the fields that data[0], data[1], ... go to, or a function given the form and the data).
 function TELNEREXApplyServerData(theForm, theData) {
     if (!theData) return;
     if (theData.message) TELNEREXMessage(theData.status == 'danger' ? 4 : 2, theData.message);
     var aTargets = (window.TELNEREXServerDataTargets || {})[theData.fieldName];
-    if (aTargets && theData.data) {
+    if (typeof aTargets == 'function') aTargets(theForm, theData.data || []);
+    else if (aTargets && theData.data) {
         $.each(aTargets, function (i, theName) {
             if (theData.data[i] != null) TELNEREXSetValue(TELNEREXField(theForm, theName), theData.data[i]);
         });

@@ -179,3 +179,14 @@ CREATE TABLE MDL_GES_USCC (
 	DATAINIZ_DTC datetime2(7) NULL
 )
 GO
+-- The days two periods have in common, both ends counted (a period that ends on the day the other starts shares that
+-- day, a one-day period inside the other has 1); 0 when they don't meet or a date is missing. Days by calendar date.
+CREATE OR ALTER FUNCTION dbo.ERP_GES_GGINTERSEZ2P (@DATAINI1 datetime2(7), @DATAFIN1 datetime2(7), @DATAINI2 datetime2(7), @DATAFIN2 datetime2(7))
+RETURNS int
+AS
+BEGIN
+	RETURN CASE WHEN DATEDIFF(day, @DATAINI1, @DATAFIN2) >= 0 AND DATEDIFF(day, @DATAINI2, @DATAFIN1) >= 0
+		THEN DATEDIFF(day, CASE WHEN @DATAINI1 > @DATAINI2 THEN @DATAINI1 ELSE @DATAINI2 END, CASE WHEN @DATAFIN1 < @DATAFIN2 THEN @DATAFIN1 ELSE @DATAFIN2 END) + 1
+		ELSE 0 END
+END
+GO

@@ -584,6 +584,7 @@ namespace SqlServerStandIn
                         Forget();
                         break;
                     case CreateIndexStatement anIndex: Run(() => ourTranslator.CreateIndex(anIndex), c => c.ExecuteNonQuery()); break;
+                    case FunctionStatementBody aFunction: Run(() => ourTranslator.CreateFunction(aFunction), c => c.ExecuteNonQuery()); break;
                     default:
                         Run(() => ourTranslator.Emit(theStatement), c => c.ExecuteNonQuery());
                         if (theStatement.GetType().Name.StartsWith("Alter") || theStatement.GetType().Name.StartsWith("Drop")) Forget();

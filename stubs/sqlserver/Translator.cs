@@ -15,7 +15,7 @@ namespace SqlServerStandIn
     {
         private readonly IList<TSqlParserToken> ourTokens;
         private readonly Dictionary<int, List<TSqlFragment>> ourSpecials = new Dictionary<int, List<TSqlFragment>>();
-        private readonly Func<string, int> ourParameter;
+        private Func<string, int> ourParameter;
 
         private static readonly Dictionary<string, string> ourFunctionNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -240,6 +240,25 @@ namespace SqlServerStandIn
                 case DefaultConstraintDefinition aDefault: return aName + "DEFAULT " + Emit(aDefault.Expression);
                 default: return Emit(theConstraint);
             }
+        }
+
+        /// <summary>CREATE [OR ALTER] FUNCTION of one RETURN (a scalar function): a PostgreSQL SQL function, its parameters $1, $2...</summary>
+        public string CreateFunction(FunctionStatementBody theStatement)
+        {
+            var aBody = theStatement.StatementList?.Statements;
+            if (aBody?.Count == 1 && aBody[0] is BeginEndBlockStatement aBlock) aBody = aBlock.StatementList.Statements;
+            if (!(aBody?.Count == 1 && aBody[0] is ReturnStatement aReturn))
+                throw new SqlError(156, "The stand-in translates only a function of one RETURN statement.");
+            var aNames = theStatement.Parameters.Select(p => p.VariableName.Value.ToUpperInvariant()).ToList();
+            var aCaller = ourParameter;
+            ourParameter = n => aNames.IndexOf(n.ToUpperInvariant()) + 1;
+            try
+            {
+                return (theStatement is CreateFunctionStatement ? "CREATE" : "CREATE OR REPLACE") + " FUNCTION " + Name(theStatement.Name)
+                    + "(" + string.Join(", ", theStatement.Parameters.Select(p => PgType(p.DataType))) + ") RETURNS "
+                    + PgType(((ScalarFunctionReturnType)theStatement.ReturnType).DataType) + " AS $$SELECT " + Emit(aReturn.Expression) + "$$ LANGUAGE sql";
+            }
+            finally { ourParameter = aCaller; }
         }
 
         /// <summary>CREATE [UNIQUE] INDEX without SQL Server's storage options.</summary>

@@ -24,7 +24,7 @@ namespace Enterprise.Tests.Schema005
             {
                 var myStatements = Regex.Split(File.ReadAllText(aFile), "^\\s*GO\\s*$", RegexOptions.Multiline)
                     .Where(s => s.Trim() != "")
-                    .Select(s => "IF OBJECT_ID('" + Regex.Match(s, "CREATE TABLE (\\w+)").Groups[1].Value + "') IS NULL\n" + s.Trim());
+                    .Select(s => (Regex.IsMatch(s, "CREATE TABLE") ? "IF OBJECT_ID('" + Regex.Match(s, "CREATE TABLE (\\w+)").Groups[1].Value + "') IS NULL\n" : "") + s.Trim());
                 ErrorMessage anError;
                 Assert.True(SqlServerDriver.ExecuteScript(string.Join("\nGO\n", myStatements), ConnectionString, out anError), aFile + ": " + anError?.Message);
             }

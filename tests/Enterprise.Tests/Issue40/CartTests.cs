@@ -44,8 +44,8 @@ namespace Enterprise.Tests.Issue40
             Db.Row("MDL_SUP_SUPP", new { ID_______RGD = Id(9), IDPRODOT_UID = Id(2), NOME_____TXG = "Assistenza Gestionale" });
             Db.Row("MDL_SUP_PACK", new { ID_______RGD = Id(11), IDPIASUP_UID = Id(9), IDMERCAT_UID = MARKET, IDPARTNU_UID = Id(10), ISACTIVE_SNG = true, ISTRIAL__SNG = false,
                 NOME_____TXG = "Assistenza annuale", UTENZA1__UID = Id(7), CANALE1__UID = Id(3), PRLIPACK_IMP = 50m, PRUT1CN1_IMP = 45m });
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = Id(8), SCHDMODN_TXG = "MSTMDL-PRJ-ERP-LIC-SUIT", SCHDNOME_TXG = "MDL_LIC_SUIT", ISACL____SNG = false, DELETE___SNG = false });
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = Id(11), SCHDMODN_TXG = "MSTMDL-PRJ-ERP-SUP-PACK", SCHDNOME_TXG = "MDL_SUP_PACK", ISACL____SNG = false, DELETE___SNG = false });
+            Db.MasterRecord(Id(8), "MDL_LIC_SUIT");
+            Db.MasterRecord(Id(11), "MDL_SUP_PACK");
         }
 
         /// <summary>A CRM_TOOL2 action posted as the page posts it (a custom form without a record: no record id).</summary>

@@ -80,8 +80,8 @@ namespace Enterprise.Tests.Issue43
                 Db.Row("MDL_CNT_QCAP", new { ID_______RGD = Id("D0C1", 6), POSIZION_ING = 1L, TITOLO___TXG = "Dati economici" });
                 Db.Row("MDL_CNT_QCQS", new { ID_______RGD = aQuestion, IDQCAP___UID = Id("D0C1", 6), POSIZION_ING = 1L, DOMANDA__TXX = "Fatturato dell'ultimo esercizio", TIPO_____ING = 4L, NAADMIT__SNG = false });
                 Db.Row("MDL_CNT_PRQS", new { ID_______RGD = Id("D0C1", 9), IDPRDO___UID = Id("D0C1", 1), IDQCQS___UID = aQuestion, OBBLIGAT_SNG = false });
-                Db.Row("SYS_SEC_RECO", new { ID_______RGD = aType, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-TPDO", SCHDNOME_TXG = "MDL_CNT_TPDO", ISACL____SNG = false, DELETE___SNG = false });
-                Db.Row("SYS_SEC_RECO", new { ID_______RGD = aQuestion, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-QCQS", SCHDNOME_TXG = "MDL_CNT_QCQS", ISACL____SNG = false, DELETE___SNG = false });
+                Db.MasterRecord(aType, "MDL_CNT_TPDO");
+                Db.MasterRecord(aQuestion, "MDL_CNT_QCQS");
             }
             // the profile is active only here: every supplier is given the active profiles, and other tests' suppliers have none
             Db.Run("UPDATE MDL_CNT_PRDO SET ATTIVO___SNG = 1 WHERE ID_______RGD = @0; DELETE FROM MDL_CNT_FODO WHERE IDTPDO___UID = @1; DELETE FROM MDL_CNT_FORQ WHERE IDQCQS___UID = @2",

@@ -38,7 +38,7 @@ namespace Enterprise.Tests.Issue44
             Db.Row("MDL_ACQ_OPAG", new { ID_______RGD = Id(4), IDORDN___UID = Id(2), IDTPAG___UID = Id(5), MODFATT__TXC = "C", SALDESCR_TXG = "Saldo alla consegna", DTPAGAM__DTC = new DateTime(2024, 3, 31), IMPNETTO_IMP = 125m, RATEOIVA_ALI = 22m, IVATOTAL_IMP = 27.5m, IMPORTO__IMP = 152.5m });
             foreach (string aName in new[] { "1CNTR", "2ORDN", "3ORRG", "4OPAG" })
             {
-                Db.Row("SYS_SEC_RECO", new { ID_______RGD = Id(aName[0] - '0'), SCHDMODN_TXG = "MSTMDL-PRJ-ERP-ACQ-" + aName.Substring(1), SCHDNOME_TXG = "MDL_ACQ_" + aName.Substring(1), ISACL____SNG = false, DELETE___SNG = false });
+                Db.MasterRecord(Id(aName[0] - '0'), "MDL_ACQ_" + aName.Substring(1));
             }
         }
 
@@ -70,7 +70,7 @@ namespace Enterprise.Tests.Issue44
         {
             Rows();
             string anInvoice = Db.Insert("MDL_CNT_FPAS", "FORNID___UID", SUPPLIER, "NUMERO___TXG", "FT-44", "DATA_____DTC", new DateTime(2024, 3, 15), "IMPTOTAL_IMP", 200m);
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anInvoice, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-FPAS", SCHDNOME_TXG = "MDL_CNT_FPAS", DELETE___SNG = false });
+            Db.MasterRecord(anInvoice, "MDL_CNT_FPAS");
             // the page's client data: every field's value in the form's order (payment, invoice, order, document, amount, complete, pdf)
             dynamic anAnswer = new JavaScriptSerializer().DeserializeObject(ourSite.Account.Post("CNT_FPPG", "TELNEREXGetDataForControlValueChange",
                 "BELTEVAN_RECORD_ID", "", "BELTEVAN_PARENT_RECORD_ID", anInvoice, "BELTEVAN_PARENT_FIELD", "IDFPAS___UID", "BELTEVAN_CUSTOM_DATA", "",

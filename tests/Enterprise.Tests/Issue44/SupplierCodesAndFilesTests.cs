@@ -45,7 +45,7 @@ namespace Enterprise.Tests.Issue44
                 Db.Row("MDL_CNT_ATES", new { ID_______RGD = "A7EC0000-0000-0000-0000-000000000001", ATTIVA___SNG = true, CODICE___TXC = "J", TITOLO___TXG = "Servizi di informazione e comunicazione" });
                 Db.Row("MDL_CNT_ATEC", new { ID_______RGD = ATECO, IDATES___UID = "A7EC0000-0000-0000-0000-000000000001", ATTIVO___SNG = true,
                     TITOLO___TXG = "Produzione di software non connesso all'edizione", DIVISION_TXC = "62", GRUPPO___TXC = "0", CLASSE___TXC = "1" });
-                Db.Row("SYS_SEC_RECO", new { ID_______RGD = ATECO, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-ATEC", SCHDNOME_TXG = "MDL_CNT_ATEC", ISACL____SNG = false, DELETE___SNG = false });
+                Db.MasterRecord(ATECO, "MDL_CNT_ATEC");
             }
             Assert.Equal("Inserire un valore per il campo \"Id Codice ATECO\"", New("CNT_FOAT", "", ""));
             string anId = New("CNT_FOAT", "", "", "IDATEC___UID", ATECO);
@@ -63,7 +63,7 @@ namespace Enterprise.Tests.Issue44
             string aTitle = New("DMS_TITL", "", "", "CODICE___TXG", aCode, "NOME_____TXG", "Amministrazione");
             string aFile = New("DMS_FASC", aTitle, "IDTITOLO_UID", "CODICE___TXG", "FORN-2024", "DESCRIZ__TXG", "Contratti fornitori 2024");
             Guid aClass = Db.Row("SYS_DMS_CLDC", new { CODICE___TXG = "CONTR", NOME_____TXG = "Contratti", ATTIVA___SNG = true });
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = aClass, SCHDMODN_TXG = "MSTSYS-PRJ-ERP-DMS-CLDC", SCHDNOME_TXG = "SYS_DMS_CLDC", ISACL____SNG = false, DELETE___SNG = false });
+            Db.MasterRecord(aClass, "SYS_DMS_CLDC");
             string aDocument = New("DMS_GSDC", aClass.ToString(), "IDCLADOC_UID");
 
             string aFiling = New("DMS_FADO", aDocument, "IDDOCUM__UID", "IDFASCIC_UID", aFile);

@@ -32,7 +32,7 @@ namespace Enterprise.Tests.Issue45
         public void AnAllocationSavedUnderAPayment_HasThePaymentAsOwner_AndIsListedInItsAllocations()
         {
             string anInvoice = Db.Insert("MDL_CNT_FPAS", "FORNID___UID", "5EED0033-0000-0000-0000-000000000004", "NUMERO___TXG", "FT-45", "DATA_____DTC", new DateTime(2024, 3, 15), "TIPODOCM_TXC", "TD01");
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anInvoice, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-FPAS", SCHDNOME_TXG = "MDL_CNT_FPAS", DELETE___SNG = false });
+            Db.MasterRecord(anInvoice, "MDL_CNT_FPAS");
             string aPayment = (string)Save("CNT_FPPG", anInvoice, "IDFPAS___UID", new[] { "IDOPAG___UID", "" }, new[] { "IDFPAS___UID", anInvoice }, new[] { "IDORDN___UID", "" },
                 new[] { "IDDOCCON_UID", "" }, new[] { "IMPORTO__IMP", "152,50" }, new[] { "COMPLPAG_SNG", "False" }, new[] { "CUSTOM_PDFFATTURA", "" })["data"][0];
             string aYear = Db.Insert("MDL_GES_ESER", "NOME_____TXG", "Esercizio 2024");

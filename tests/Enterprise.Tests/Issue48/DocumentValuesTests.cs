@@ -31,7 +31,7 @@ namespace Enterprise.Tests.Issue48
         public void ADateValue_IsListedAsThatDate()
         {
             var aClass = Db.Row("SYS_DMS_CLDC", new { CODICE___TXG = "CONTR", NOME_____TXG = "Contratti", ATTIVA___SNG = true });
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = aClass, SCHDMODN_TXG = "MSTSYS-PRJ-ERP-DMS-CLDC", SCHDNOME_TXG = "SYS_DMS_CLDC", ISACL____SNG = false, DELETE___SNG = false });
+            Db.MasterRecord(aClass, "SYS_DMS_CLDC");
             var aType = Db.Row("SYS_DMS_TCMP", new { CODICE___ING = 5L, NOME_____TXG = "Data" });
             var aField = Db.Row("SYS_DMS_CMPO", new { IDCLADOC_UID = aClass, IDTIPCAM_UID = aType, NOME_____TXG = "Scadenza", CARDINAL_TXC = "0N", POSIZ____ING = 1L });
             string aDocument = ourSite.Account.Save("DMS_GSDC", "", aClass.ToString(), "IDCLADOC_UID");

@@ -35,9 +35,9 @@ namespace Enterprise.Tests.Issue49
         public void ACostCentreSavedUnderACostItemOfALine_IsListedWithItsAmount()
         {
             string anInvoice = Db.Insert("MDL_CNT_FPAS", "FORNID___UID", "5EED0033-0000-0000-0000-000000000004", "NUMERO___TXG", "FT-" + Db.NewId().Substring(0, 8), "DATA_____DTC", new DateTime(2024, 3, 15), "TIPODOCM_TXC", "TD01");
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anInvoice, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-FPAS", SCHDNOME_TXG = "MDL_CNT_FPAS", DELETE___SNG = false });
+            Db.MasterRecord(anInvoice, "MDL_CNT_FPAS");
             string aLine = Db.Insert("MDL_CNT_FPRG", "FPASID___UID", anInvoice, "NUMERO___ING", 1L, "IMPONTOT_IMP", 125m, "IVATOTAL_IMP", 27.50m, "DATAINRF_DTC", new DateTime(2024, 3, 1), "DATAFNRF_DTC", new DateTime(2024, 3, 31));
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = aLine, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CNT-FPRG", SCHDNOME_TXG = "MDL_CNT_FPRG", DELETE___SNG = false });
+            Db.MasterRecord(aLine, "MDL_CNT_FPRG");
             string anItem = ourSite.Account.Save("CNT_FPIM", "", aLine, "FPRGID___UID", "CVOCID___UID", Db.Insert("MDL_CNT_CVOC", "CODICE___TXC", "CV-49", "NOME_____TXG", "Servizi", "ATTIVO___SNG", true));
             string aCentre = Db.Insert("MDL_GES_CNCO", "CODICE___TXC", "CC-49", "NOME_____TXG", "Amministrazione", "ATTIVO___SNG", true);
 

@@ -26,10 +26,10 @@ namespace Enterprise.Tests.Issue50
 
         private static dynamic Json(string theText) => new JavaScriptSerializer().DeserializeObject(theText);
 
-        private static string Recorded(string theTable, string theModel, params object[] theColumnsAndValues)
+        private static string Recorded(string theTable, params object[] theColumnsAndValues)
         {
             string anId = Db.Insert(theTable, theColumnsAndValues);
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anId, SCHDMODN_TXG = theModel, SCHDNOME_TXG = theTable, DELETE___SNG = false });
+            Db.MasterRecord(anId, theTable);
             return anId;
         }
 
@@ -37,8 +37,8 @@ namespace Enterprise.Tests.Issue50
         public void ARepresentativeSavedThroughTheForm_IsListedInComponenti_AndRemovedThroughEliminaComponente()
         {
             string anOrgan = Db.Insert("MDL_ORG_ORGN", "NOME_____TXG", "Consiglio", "PLURNOME_TXG", "Consigli");
-            string aCommittee = Recorded("MDL_ORG_COMM", "MSTMDL-PRJ-ERP-ORG-COMM", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Consiglio direttivo", "RAPPRWAR_ING", 2L, "RAPPRLIM_ING", 3L, "CONGESCM_SNG", false);
-            string aFunction = Recorded("MDL_ORG_FUNZ", "MSTMDL-PRJ-ERP-ORG-FUNZ", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Consigliere", "CODICE___TXG", "CONS", "PLURNOME_TXG", "Consiglieri",
+            string aCommittee = Recorded("MDL_ORG_COMM", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Consiglio direttivo", "RAPPRWAR_ING", 2L, "RAPPRLIM_ING", 3L, "CONGESCM_SNG", false);
+            string aFunction = Recorded("MDL_ORG_FUNZ", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Consigliere", "CODICE___TXG", "CONS", "PLURNOME_TXG", "Consiglieri",
                 "PERCORSO_TXG", "\\", "POSIZION_ING", 1L, "RAMO_____SNG", false, "FOGLIA___SNG", true, "MAXCOMFN_ING", 0L);
             string aRole = Db.Insert("MDL_ORG_RUCO", "IDCOMM___UID", aCommittee, "IDRUOL___UID", CRM_ADMIN);
             Db.Insert("MDL_ORG_RUFU", "IDRUCO___UID", aRole, "IDFUNZ___UID", aFunction);
@@ -67,7 +67,7 @@ namespace Enterprise.Tests.Issue50
         public void AnEmptySave_OnACommitteeWithNoOrgan_AnswersTheEntitysMessage()
         {
             // COMP's own text crosses from the site's domain to the page (it was lost there, and the page showed nothing)
-            string aCommittee = Recorded("MDL_ORG_COMM", "MSTMDL-PRJ-ERP-ORG-COMM", "NOME_____TXG", "Commissione tecnica", "CONGESCM_SNG", true);
+            string aCommittee = Recorded("MDL_ORG_COMM", "NOME_____TXG", "Commissione tecnica", "CONGESCM_SNG", true);
             dynamic aSaved = Json(ourSite.Account.SaveForm("ORG_COMP", "", aCommittee, "IDCOMMIS_UID"));
             Assert.Equal("4|Record not found (M/N: MSTMDL-PRJ-ERP-ORG-ORGN - GUID: )", aSaved["resultLevel"] + "|" + aSaved["message"]);
         }

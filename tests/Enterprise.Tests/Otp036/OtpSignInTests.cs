@@ -118,7 +118,7 @@ namespace Enterprise.Tests.Otp036
                 USERNAME_TXG = aUsername, PASSWORD_TXG = ACCN.CreatePassword("Mario-Rossi-1"), NOME_____TXG = "Mario", COGNOME__TXG = "Rossi", EMAIL____EML = "mario.rossi@example.com",
                 IDCONTAT_UID = aContact, IDCONTUT_UID = aContact, IDCULTUR_UID = new Guid("5EED0000-0000-0000-0000-000000000005"), DATAIDEN_DTC = DateTime.Now, DATAPASS_DTC = DateTime.Now, FAILSNUM_ING = 0L
             });
-            Db.Row("SYS_SEC_RECO", new { ID_______RGD = anAccount, SCHDMODN_TXG = "MSTMDL-PRJ-ERP-CMS-ACCN", SCHDNOME_TXG = "MDL_CMS_ACCN", ISACL____SNG = false, DELETE___SNG = false });
+            Db.MasterRecord(anAccount, "MDL_CMS_ACCN");
             Guid aProfile = Db.Row("MDL_CMS_INPR", new { NOME_____TXG = "Clienti", SCADGIOR_ING = 30L, ATTIVO___SNG = true, USNAFREE_SNG = true });
             Guid anInvite = Db.Entity("MDL_CMS_INVI", "INVIA", new { IDCONT___UID = aContact, IDINPR___UID = aProfile, DTINVIO__DTC = DateTime.Now, DATASCAD_DTC = DateTime.Now.AddDays(30) });
 

@@ -85,6 +85,14 @@ namespace Enterprise.Tests.Support
             return anId;
         }
 
+        /// <summary>A row's master record, as a record of its table (model number from the table's name: MDL_CNT_FPAS is
+        /// MSTMDL-PRJ-ERP-CNT-FPAS), with no access control and not deleted.</summary>
+        public static void MasterRecord(object theId, string theTable)
+        {
+            string[] aParts = theTable.Split('_');
+            Row("SYS_SEC_RECO", new { ID_______RGD = theId, SCHDMODN_TXG = "MST" + aParts[0] + "-PRJ-ERP-" + aParts[1] + "-" + aParts[2], SCHDNOME_TXG = theTable, ISACL____SNG = false, DELETE___SNG = false });
+        }
+
         /// <summary>A stored file and its pointer; returns the pointer's id.</summary>
         public static Guid DmsFile(string theName, Guid? theEntity = null, string theRole = null)
         {

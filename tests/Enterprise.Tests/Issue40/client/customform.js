@@ -2,22 +2,16 @@
 // DataTables, Inputmask, telnerex.js, which loads the form once the page is ready) in jsdom; the JSON actions answer
 // from the table below and every post is recorded. Exits non-zero on a failed check.
 const assert = require('assert');
-const fs = require('fs');
-const path = require('path');
-const { JSDOM } = require('jsdom');
+const page = require('./page');
 
-const theScripts = path.resolve(__dirname, '../../../../008_BeltevanWEBCRMControllers/src/Beltevan.WEB.CRM/Beltevan.WEB.CRM/Scripts');
 const theField = (theName, theCaption, theControl) => '<div class="col-md-6"><div class="form-group"><label>' + theCaption + '</label>' + theControl.replace('>', ' telnerex-fieldname="' + theName + '" onchange="TELNEREXFormFieldValueChange(this);">') + '</div></div>';
 
 function open(theRecordId) {
-    const aDom = new JSDOM('<main><form class="telnerex-form telnerex-customform" telnerex-controller="CRM_TOOL2"' + (theRecordId ? ' telnerex-record-id="' + theRecordId + '"' : '') + '><div class="row telnerex-fields">' +
+    const aWindow = page.open('/CRM_TOOL2/CRM_TOOL2?data=&id=' + (theRecordId || ''), '<main><form class="telnerex-form telnerex-customform" telnerex-controller="CRM_TOOL2"' + (theRecordId ? ' telnerex-record-id="' + theRecordId + '"' : '') + '><div class="row telnerex-fields">' +
         theField('TIPOARTI_TXC', 'TIPOARTI TXC', '<select class="form-control telnerex-field"></select>') +
         theField('IDPRODOT_UID', 'IDPRODOT UID', '<select class="form-control telnerex-field"></select>') +
         theField('CUSTOM_QUANTITA', 'QUANTITA', '<input type="text" class="form-control telnerex-field">') +
-        '</div><button type="button" class="telnerex-button-ok">Ok</button></form></main>',
-        { url: 'http://127.0.0.1:8080/CRM_TOOL2/CRM_TOOL2?data=&id=' + (theRecordId || ''), runScripts: 'dangerously' });
-    const aWindow = aDom.window;
-    ['jquery.min.js', 'bootstrap.bundle.min.js', 'jquery.dataTables.min.js', 'dataTables.bootstrap4.min.js', 'jquery.inputmask.min.js', 'telnerex.js'].forEach(n => aWindow.eval(fs.readFileSync(path.join(theScripts, n), 'utf8')));
+        '</div><button type="button" class="telnerex-button-ok">Ok</button></form></main>');
     const $ = aWindow.$, aPosts = [];
     const aFields = [
         { boundFieldName: 'TIPOARTI_TXC', required: true, editable: true, values: [{ Key: 'LICN', Value: 'Licenza' }, { Key: 'SOTT', Value: 'Abbonamento' }] },

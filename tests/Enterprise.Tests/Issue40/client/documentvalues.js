@@ -2,20 +2,14 @@
 // form: the field's server data (its type's code and cardinality) leaves only the input of that type's value showing, on
 // opening (a date) and on choosing another field (a text). Exits non-zero on a failed check.
 const assert = require('assert');
-const fs = require('fs');
-const path = require('path');
-const { JSDOM } = require('jsdom');
+const page = require('./page');
 
-const theWebRoot = path.resolve(__dirname, '../../../../008_BeltevanWEBCRMControllers/src/Beltevan.WEB.CRM/Beltevan.WEB.CRM');
 const theValues = ['VALLINK__TXG', 'VALINTER_ING', 'VALLKDES_TXG', 'VALTESLU_TXX', 'VALFLDES_TXG', 'VALTESTO_TXG', 'VALEMAIL_TXG', 'VALVALUT_IMP', 'VALDATA__DTC', 'VALHTML__TXX', 'VALSINO__SNG'];
 const theCell = (theName) => '<div class="col-md-6"><div class="form-group"><label>' + theName + '</label><input type="text" class="form-control telnerex-field" telnerex-fieldname="' + theName + '" onchange="TELNEREXFormFieldValueChange(this);"></div></div>';
 
-const aDom = new JSDOM('<main><form class="telnerex-form" telnerex-controller="DMS_VADC" telnerex-record-id="5EED0000-0000-0000-0000-00000000CCCC"><div class="row telnerex-fields">' +
+const aWindow = page.open('/DMS_VADC/DMS_VADC/5EED0000-0000-0000-0000-00000000CCCC', '<main><form class="telnerex-form" telnerex-controller="DMS_VADC" telnerex-record-id="5EED0000-0000-0000-0000-00000000CCCC"><div class="row telnerex-fields">' +
     '<div class="col-md-6"><div class="form-group"><label>Id Campo</label><select class="form-control telnerex-field" telnerex-fieldname="IDCAMPO__UID" onchange="TELNEREXFormFieldValueChange(this);"></select></div></div>' +
-    theValues.map(theCell).join('') + '</div></form></main>', { url: 'http://127.0.0.1:8080/DMS_VADC/DMS_VADC/5EED0000-0000-0000-0000-00000000CCCC', runScripts: 'dangerously' });
-const aWindow = aDom.window;
-aWindow.eval((fs.readFileSync(path.join(theWebRoot, 'Views/DMS_VADC/DMS_VADC.cshtml'), 'utf8').match(/<script>([\s\S]*?)<\/script>/) || ['', ''])[1]);
-['jquery.min.js', 'bootstrap.bundle.min.js', 'jquery.dataTables.min.js', 'dataTables.bootstrap4.min.js', 'jquery.inputmask.min.js', 'telnerex.js'].forEach(n => aWindow.eval(fs.readFileSync(path.join(theWebRoot, 'Scripts', n), 'utf8')));
+    theValues.map(theCell).join('') + '</div></form></main>', 'DMS_VADC');
 const $ = aWindow.$;
 const aFields = [{ boundFieldName: 'IDCAMPO__UID', editable: true, required: true, serverEvents: 'c', value: 'SCADENZA', values: [{ Key: 'SCADENZA', Value: 'Scadenza' }, { Key: 'NOTE', Value: 'Note' }] }]
     .concat(theValues.map(n => ({ boundFieldName: n, editable: true, value: '' })));

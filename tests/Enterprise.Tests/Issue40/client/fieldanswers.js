@@ -2,22 +2,14 @@
 // its view's script, driven in jsdom as customform.js drives a custom form; the change is answered with the controller's
 // data (in the order its method gives the values) and each target field must show its value. Exits non-zero on a failed check.
 const assert = require('assert');
-const fs = require('fs');
-const path = require('path');
-const { JSDOM } = require('jsdom');
+const page = require('./page');
 
-const theRoot = path.resolve(__dirname, '../../../../008_BeltevanWEBCRMControllers/src/Beltevan.WEB.CRM/Beltevan.WEB.CRM');
 const theAmount = '<input type="text" class="form-control telnerex-field telnerex-amountfield" telnerex-fieldname="IMPORTO__IMP" data-inputmask="\'alias\': \'decimal\', \'radixPoint\': \',\', \'groupSeparator\': \'.\', \'autoGroup\': true, \'digits\': 2, \'digitsOptional\': false, \'prefix\': \'€ \', \'placeholder\': \'0\'">';
 
 // theValues: field name -> value the form opens with; the change of theField is answered with theData; theExpected: field
 // name -> the value it must then hold (as the save posts it).
 function check(theController, theMarkup, theValues, theField, theData, theExpected) {
-    const aView = fs.readFileSync(path.join(theRoot, 'Views', theController, theController + '.cshtml'), 'utf8');
-    const aDom = new JSDOM('<main><form class="telnerex-form" telnerex-controller="' + theController + '">' + theMarkup + '</form></main>',
-        { url: 'http://127.0.0.1:8080/' + theController + '/' + theController, runScripts: 'dangerously' });
-    const aWindow = aDom.window;
-    (aView.match(/<script>[\s\S]*?<\/script>/g) || []).forEach(s => aWindow.eval(s.replace(/<\/?script>/g, '')));
-    ['jquery.min.js', 'bootstrap.bundle.min.js', 'jquery.dataTables.min.js', 'dataTables.bootstrap4.min.js', 'jquery.inputmask.min.js', 'telnerex.js'].forEach(n => aWindow.eval(fs.readFileSync(path.join(theRoot, 'Scripts', n), 'utf8')));
+    const aWindow = page.open('/' + theController + '/' + theController, '<main><form class="telnerex-form" telnerex-controller="' + theController + '">' + theMarkup + '</form></main>', theController);
     const $ = aWindow.$;
     const aFields = Object.keys(theValues).map(n => ({ boundFieldName: n, editable: n == theField, value: theValues[n], serverEvents: n == theField ? 'c' : '' }));
     $.ajax = function (theOptions) {

@@ -2,18 +2,12 @@
 // controller gives the supplier to a field the user can't edit, and the save posts it back with the rest.
 // Exits non-zero on a failed check.
 const assert = require('assert');
-const fs = require('fs');
-const path = require('path');
-const { JSDOM } = require('jsdom');
+const page = require('./page');
 
-const theScripts = path.resolve(__dirname, '../../../../008_BeltevanWEBCRMControllers/src/Beltevan.WEB.CRM/Beltevan.WEB.CRM/Scripts');
 const theField = (theName) => '<div class="form-group"><label>' + theName + '</label><input type="text" class="form-control telnerex-field" telnerex-fieldname="' + theName + '"></div>';
 
-const aDom = new JSDOM('<main><form class="telnerex-form" telnerex-controller="CNT_FODO" telnerex-record-id="5EED0000-0000-0000-0000-00000000BBBB">' +
-    theField('IDFORN___UID') + theField('DATADOC__DTC') + theField('CUSTOM_TIPODOC') + '<button type="button" class="telnerex-button-ok">Ok</button></form></main>',
-    { url: 'http://127.0.0.1:8080/CNT_FODO/CNT_FODO/5EED0000-0000-0000-0000-00000000BBBB', runScripts: 'dangerously' });
-const aWindow = aDom.window;
-['jquery.min.js', 'bootstrap.bundle.min.js', 'jquery.dataTables.min.js', 'dataTables.bootstrap4.min.js', 'jquery.inputmask.min.js', 'telnerex.js'].forEach(n => aWindow.eval(fs.readFileSync(path.join(theScripts, n), 'utf8')));
+const aWindow = page.open('/CNT_FODO/CNT_FODO/5EED0000-0000-0000-0000-00000000BBBB', '<main><form class="telnerex-form" telnerex-controller="CNT_FODO" telnerex-record-id="5EED0000-0000-0000-0000-00000000BBBB">' +
+    theField('IDFORN___UID') + theField('DATADOC__DTC') + theField('CUSTOM_TIPODOC') + '<button type="button" class="telnerex-button-ok">Ok</button></form></main>');
 const $ = aWindow.$, aPosts = [];
 const aFields = [
     { boundFieldName: 'IDFORN___UID', editable: false, value: '5EED0033-0000-0000-0000-000000000004' },

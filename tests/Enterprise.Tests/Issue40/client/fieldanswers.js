@@ -29,6 +29,27 @@ function check(theController, theMarkup, theValues, theField, theData, theExpect
     });
 }
 
+// A saved payment opens with its stored amount, though the answer given with the form (its order payment's, all matched)
+// would make it 0; a save without changes posts that amount.
+function saved() {
+    const aWindow = page.open('/CNT_FPPG/CNT_FPPG/5EED0000-0000-0000-0000-00000000DDDD', '<main><form class="telnerex-form" telnerex-controller="CNT_FPPG" telnerex-record-id="5EED0000-0000-0000-0000-00000000DDDD">' + theAmount + '</form></main>', 'CNT_FPPG');
+    const $ = aWindow.$, aSaves = [];
+    $.ajax = function (theOptions) {
+        const aAction = theOptions.url.split('/')[2];
+        if (aAction == 'TELNEREXSaveForm') aSaves.push(theOptions.data.BELTEVAN_FORM_VALUES);
+        const aData = aAction == 'TELNEREXPrepareForm' ? [2, [{ boundFieldName: 'IDOPAG___UID', editable: true, value: '5EED0033-0000-0000-0000-000000000001', serverEvents: 'c' }, { boundFieldName: 'IMPORTO__IMP', editable: true, value: '152,5' }], '', [{ fieldName: 'IDOPAG___UID', data: ['0'] }], [], null, [], true] : ['5EED0000-0000-0000-0000-00000000DDDD'];
+        return $.Deferred().resolve({ resultLevel: 1, message: '', data: aData }).promise();
+    };
+    aWindow.scrollTo = function () { };
+    return new Promise(function (theDone) {
+        setTimeout(function () {
+            aWindow.TELNEREXSaveForm($('form'), false);
+            assert.strictEqual(aSaves[0], '[["IDOPAG___UID","5EED0033-0000-0000-0000-000000000001"],["IMPORTO__IMP","152,50"]]');
+            theDone();
+        }, 100);
+    });
+}
+
 const theSender = ['ENTDENOM_DNM', 'ENTCOGN__COG', 'ENTNOME__NOM', 'ENTTITOL_TXG', 'ENTINDIR_IND', 'ENTCITTA_CIT', 'PROVINC__TXC', 'ENTCAP___CAP', 'ENTNAZ___NZE'];
 const theRecipient = ['AZNDDENM_DNM', 'AZNDSIGL_TXG', 'PERSCOGN_COG', 'PERSNOME_NOM', 'PERSTITO_TXG', 'INDIRIZZ_IND', 'CITTA____CIT', 'PROVINC__TXC', 'CAP______CAP', 'NAZIONE__NZE', 'EMAIL1___EML', 'EMAIL2___EML', 'FAX1_____FAX', 'FAX2_____FAX'];
 const theOpened = (theNames, theField) => theNames.reduce((o, n) => (o[n] = '', o), { [theField]: '' });
@@ -42,4 +63,4 @@ check('CNT_FPPG', theAmount, { IDOPAG___UID: '', IMPORTO__IMP: '0' }, 'IDOPAG___
     check('SEG_PROTE', '', Object.assign(theOpened(theSender, 'ENTCONID_UID'), { ENTCOGN__COG: 'Bianchi', ENTNOME__NOM: 'Luca' }), 'ENTCONID_UID',
         aSender, theFilled(theSender, aSender.map(v => v || '')))).then(() =>
     // The recipient, a person.
-    check('SEG_PRDS', '', theOpened(theRecipient, 'DESCONID_UID'), 'DESCONID_UID', aRecipient, theFilled(theRecipient, aRecipient.map(v => v || '')))).then(() => console.log('ok'));
+    check('SEG_PRDS', '', theOpened(theRecipient, 'DESCONID_UID'), 'DESCONID_UID', aRecipient, theFilled(theRecipient, aRecipient.map(v => v || '')))).then(saved).then(() => console.log('ok'));

@@ -203,13 +203,13 @@ function TELNEREXSetField(theForm, theField) {
 
 // A field's server data: its message, and values for the fields a view names in TELNEREXServerDataTargets
 // (field name -> the fields that data[0], data[1], ... go to, a null value emptying its field, or a function given the
-// form and the data).
-function TELNEREXApplyServerData(theForm, theData) {
+// form and the data). theKeepValues (a saved record opening): only a function runs, the stored values stay.
+function TELNEREXApplyServerData(theForm, theData, theKeepValues) {
     if (!theData) return;
     if (theData.message) TELNEREXMessage(theData.status == 'danger' ? 4 : 2, theData.message);
     var aTargets = (window.TELNEREXServerDataTargets || {})[theData.fieldName];
     if (typeof aTargets == 'function') aTargets(theForm, theData.data || []);
-    else if (aTargets && theData.data) {
+    else if (aTargets && theData.data && !theKeepValues) {
         $.each(aTargets, function (i, theName) {
             if (i < theData.data.length) TELNEREXSetValue(TELNEREXField(theForm, theName), theData.data[i]);
         });
@@ -372,7 +372,7 @@ function TELNEREXLoadForm(theForm) {
         theForm.data('telnerex-fields', d[1]);
         if (d[2]) theForm.prev('.telnerex-form-title').text(d[2]);
         $.each(d[1] || [], function (i, theField) { TELNEREXSetField(theForm, theField); });
-        $.each((aCustom ? d[4] : d[3]) || [], function (i, theData) { TELNEREXApplyServerData(theForm, theData); });
+        $.each((aCustom ? d[4] : d[3]) || [], function (i, theData) { TELNEREXApplyServerData(theForm, theData, !aCustom && !!theForm.attr('telnerex-record-id')); });
         TELNEREXSetButtons(theForm, aCustom ? d[5] : d[4]);
         TELNEREXSetAlerts(theForm, d[6]);
         if (aCustom) {

@@ -1,6 +1,12 @@
+using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Web;
+using System.Web.Hosting;
 using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
@@ -10,7 +16,8 @@ namespace Enterprise.Tests.Issue50
     /// <summary>
     /// A committee of the account's company (ORG_COMM) on the first site, with the README's kind of rows (an organ, a
     /// committee granting CRM_ADMIN its functions, a person related to the company): a representative saved through
-    /// ORG_COMP as the page posts it and removed through "Elimina Componente" (ORG_TOOL1).
+    /// ORG_COMP as the page posts it and removed through "Elimina Componente" (ORG_TOOL1), whose page, as the web root
+    /// serves it, shows its answers as check boxes.
     /// </summary>
     [Collection("Database")]
     public class CommitteeTests : IClassFixture<FirstSite>
@@ -22,6 +29,53 @@ namespace Enterprise.Tests.Issue50
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
             ourSite = theSite;
+        }
+
+        /// <summary>
+        /// Runs in the web root's domain, served by ASP.NET in this process (a copy in the site's host folder, on the test
+        /// database): the site's pages asked on one session as a browser asks them (a form given: posted); the answer's body.
+        /// </summary>
+        public class Browser : MarshalByRefObject
+        {
+            private string ourCookies = "";
+
+            private class Request : SimpleWorkerRequest
+            {
+                private readonly byte[] ourForm;
+                private readonly Browser ourBrowser;
+                public readonly ManualResetEvent TheEnd = new ManualResetEvent(false);
+
+                public Request(Browser theBrowser, string thePage, string theQuery, string theForm, TextWriter theOutput) : base(thePage, theQuery, theOutput)
+                {
+                    ourBrowser = theBrowser;
+                    ourForm = theForm == null ? null : Encoding.UTF8.GetBytes(theForm);
+                }
+
+                public override string GetHttpVerbName() => ourForm == null ? "GET" : "POST";
+                public override string GetKnownRequestHeader(int theIndex) => theIndex == HeaderCookie ? ourBrowser.ourCookies : ourForm == null ? null :
+                    theIndex == HeaderContentType ? "application/x-www-form-urlencoded" : theIndex == HeaderContentLength ? ourForm.Length.ToString() : null;
+                public override byte[] GetPreloadedEntityBody() => ourForm;
+                public override bool IsEntireEntityBodyIsPreloaded() => true;
+                public override void SendKnownResponseHeader(int theIndex, string theValue) => SendUnknownResponseHeader(GetKnownResponseHeaderName(theIndex), theValue);
+                public override void SendUnknownResponseHeader(string theName, string theValue)
+                {
+                    if (theName == "Set-Cookie") ourBrowser.ourCookies += theValue.Split(';')[0] + "; ";
+                }
+                public override void EndOfRequest() => TheEnd.Set();
+            }
+
+            /// <summary>A page (path under the site, query) asked, or posted with theForm (URL-encoded); its body once answered.</summary>
+            public string Ask(string thePage, string theQuery = "", string theForm = null)
+            {
+                var anOutput = new StringWriter();
+                var aRequest = new Request(this, thePage, theQuery, theForm, anOutput);
+                HttpRuntime.ProcessRequest(aRequest);
+                aRequest.TheEnd.WaitOne();
+                return anOutput.ToString();
+            }
+
+            /// <summary>Ends the web application (its sites stop) and its domain.</summary>
+            public void Stop() => HttpRuntime.UnloadAppDomain();
         }
 
         private static dynamic Json(string theText) => new JavaScriptSerializer().DeserializeObject(theText);
@@ -53,9 +107,24 @@ namespace Enterprise.Tests.Issue50
             Assert.True(aSaved["resultLevel"] == 1, (string)aSaved["message"]);
             Assert.Equal("Neri|Carla|Consigliere", string.Join("|", ourSite.Account.Page("ORG_COMM", "datalist_comp", aCommittee).Single(r => r[0] == aComponent).Skip(1).Take(3)));
 
-            // "Elimina Componente", removed from this committee only
-            var myAnswers = new[] { "CUSTOM_MONOCOMMISSIONE", "CUSTOM_A_TERMRAPPAZIENDA", "CUSTOM_B_ALTRO", "CUSTOM_C_RIMDAQUESTOORGANO", "CUSTOM_D_RIMDATUTTIORGANI", "CUSTOM_E_TERMRAPPAZIENDA", "CUSTOM_F_ALTRO" }
-                .Select(n => new[] { n, n == "CUSTOM_C_RIMDAQUESTOORGANO" ? "True" : n == "CUSTOM_MONOCOMMISSIONE" ? "TRUE" : "False" });
+            // "Elimina Componente" as the site serves it: its answers are check boxes; C ticked (the client script posts a box
+            // as True or False, MONOCOMMISSIONE ticked by its TRUE), removed from this committee only
+            string aWebRoot = Path.Combine(Db.Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM");
+            File.Copy(Path.Combine(aWebRoot, "Global.asax"), Path.Combine(ourSite.Folder, "Global.asax"), true);
+            foreach (string aView in Directory.GetFiles(Path.Combine(aWebRoot, "Views"), "*", SearchOption.AllDirectories))
+            {
+                string aCopy = Path.Combine(ourSite.Folder, aView.Substring(aWebRoot.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(aCopy));
+                File.Copy(aView, aCopy, true);
+            }
+            var aBrowser = (Browser)ApplicationHost.CreateApplicationHost(typeof(Browser), "/", ourSite.Folder);
+            aBrowser.Ask("Login/Login", "", "txtUsername=admin&txtPassword=Crm-Admin-1");
+            aBrowser.Ask("Session/SelectCompany");
+            string aPage = aBrowser.Ask("ORG_TOOL1/ORG_TOOL1", "data=&id=" + aComponent);
+            aBrowser.Stop();
+            var myAnswers = Regex.Matches(aPage, "<input type=\"checkbox\"[^>]* telnerex-fieldname=\"(CUSTOM_\\w+)\"").Cast<Match>().Select(m => m.Groups[1].Value)
+                .Select(n => new[] { n, n == "CUSTOM_C_RIMDAQUESTOORGANO" || n == "CUSTOM_MONOCOMMISSIONE" ? "True" : "False" }).ToArray();
+            Assert.Equal("MONOCOMMISSIONE A_TERMRAPPAZIENDA B_ALTRO C_RIMDAQUESTOORGANO D_RIMDATUTTIORGANI E_TERMRAPPAZIENDA F_ALTRO", string.Join(" ", myAnswers.Select(a => a[0].Substring(7))));
             dynamic aRemoved = Json(ourSite.Account.Post("ORG_TOOL1", "TELNEREXCustomFormExecute", "BELTEVAN_RECORD_ID", aComponent, "BELTEVAN_PARENT_RECORD_ID", "", "BELTEVAN_CUSTOM_DATA", "",
                 "BELTEVAN_FORM_VALUES", new JavaScriptSerializer().Serialize(myAnswers)));
             Assert.Equal("1|Rappresentante eliminato con successo.", aRemoved["resultLevel"] + "|" + aRemoved["message"]);

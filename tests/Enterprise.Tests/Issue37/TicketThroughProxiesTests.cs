@@ -147,7 +147,7 @@ namespace Enterprise.Tests.Issue37
             Row("MDL_COM_CVER", new { IDCVAT___UID = aRate, IDEVER___UID = Row("MDL_CRM_EVER", new { NOME_____TXG = "Remoto", ATTIVO___SNG = true }), INDICE___ING = 1L });
 
             // The web root's configuration, its site on the test database and its files in the host folder.
-            XDocument aConfig = XDocument.Load(Path.Combine(Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM", "Web.config"));
+            XDocument aConfig = XDocument.Load(Path.Combine(Db.WebRoot, "Web.config"));
             aConfig.Descendants("EndpointConfiguration").Single().SetAttributeValue("ConnectionString", SchemaDatabase.ConnectionString);
             string[] aResult;
             string myStored;

@@ -109,7 +109,7 @@ namespace Enterprise.Tests.Issue50
 
             // "Elimina Componente" as the site serves it: its answers are check boxes; C ticked (the client script posts a box
             // as True or False, MONOCOMMISSIONE ticked by its TRUE), removed from this committee only
-            string aWebRoot = Path.Combine(Db.Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM");
+            string aWebRoot = Db.WebRoot;
             File.Copy(Path.Combine(aWebRoot, "Global.asax"), Path.Combine(ourSite.Folder, "Global.asax"), true);
             foreach (string aView in Directory.GetFiles(Path.Combine(aWebRoot, "Views"), "*", SearchOption.AllDirectories))
             {

@@ -123,7 +123,7 @@ namespace Enterprise.Tests.Otp036
             Guid anInvite = Db.Entity("MDL_CMS_INVI", "INVIA", new { IDCONT___UID = aContact, IDINPR___UID = aProfile, DTINVIO__DTC = DateTime.Now, DATASCAD_DTC = DateTime.Now.AddDays(30) });
 
             // The web root's configuration and its built ZXingPath setting, the site on the test database, laid out as under the web host.
-            string aWebRoot = Path.Combine(Db.Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM");
+            string aWebRoot = Db.WebRoot;
             XDocument aConfig = XDocument.Load(Path.Combine(aWebRoot, "Web.config"));
             aConfig.Descendants("EndpointConfiguration").Single().SetAttributeValue("ConnectionString", SchemaDatabase.ConnectionString);
             object anOtpWeb = Db.Read("SELECT OTPWEB___SNG FROM MDL_CRM_WBCF WHERE ID_______RGD = @ID", "@ID", WBCF).Rows[0][0];

@@ -173,6 +173,9 @@ namespace Enterprise.Tests.Support
             }
         }
 
+        /// <summary>The CRM web app's web root (008).</summary>
+        public static string WebRoot => Path.Combine(Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM");
+
         /// <summary>The matches of theCall in the C# sources of 005-008.</summary>
         public static IEnumerable<Match> SourceMatches(Regex theCall) =>
             new[] { "005_BeltevanSDKCoreModules", "006_BeltevanSDKWebPlatform", "007_BeltevanSRVCore", "008_BeltevanWEBCRMControllers" }

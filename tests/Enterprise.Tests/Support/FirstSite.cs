@@ -41,7 +41,7 @@ namespace Enterprise.Tests.Support
                 ErrorMessage anError;
                 Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(aFile), SchemaDatabase.ConnectionString, out anError), aFile + ": " + anError?.Message);
             }
-            XDocument aConfig = XDocument.Load(Path.Combine(Db.Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM", "Web.config"));
+            XDocument aConfig = XDocument.Load(Path.Combine(Db.WebRoot, "Web.config"));
             aConfig.Descendants("EndpointConfiguration").Single().SetAttributeValue("ConnectionString", SchemaDatabase.ConnectionString);
             aConfig.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", "FilesPath"), new XAttribute("value", Path.Combine(Folder, "files"))));
             aConfig.Save(Path.Combine(Folder, "web.config"));

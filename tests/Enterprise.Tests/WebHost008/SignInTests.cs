@@ -73,7 +73,7 @@ namespace Enterprise.Tests.WebHost008
                 SchemaDatabase.ConnectionString, out anError), anError?.Message);
 
             // The web root's configuration, its site on the test database, laid out as under the web host.
-            XDocument aConfig = XDocument.Load(Path.Combine(Db.Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM", "Web.config"));
+            XDocument aConfig = XDocument.Load(Path.Combine(Db.WebRoot, "Web.config"));
             aConfig.Descendants("EndpointConfiguration").Single().SetAttributeValue("ConnectionString", SchemaDatabase.ConnectionString);
             string aResult;
             using (var aHost = new HostFolder())

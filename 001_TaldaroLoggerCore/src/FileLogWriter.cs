@@ -157,7 +157,8 @@ namespace Taldaro.Logger.Core
 
                 // Case-insensitive comparison so a configured folder differing only in case does
                 // not force a new file each write.
-                if (Path.GetDirectoryName(ActiveLogStream.Name).ToLower() != LogFolder.ToLower())
+                if (Path.GetFullPath(Path.GetDirectoryName(ActiveLogStream.Name)).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).ToLower()
+                    != Path.GetFullPath(LogFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).ToLower())
                 {
                     aShouldClose = true;
                 }

@@ -149,6 +149,7 @@ namespace Taldaro.Logger.Core
                 ourMessagesQueue = new Queue();
                 ourDispatcherRun = true;
                 ourMessageDispatcherThread = new Thread(new ThreadStart(MessageDispatcher));
+                ourMessageDispatcherThread.IsBackground = true;
                 ourMessageDispatcherThread.Start();
                 // First cleanup after 30 seconds, then every 5 minutes.
                 ourGarbageTimer = new Timer(new TimerCallback(PerformGarbage), null, 30000, 300000);

@@ -120,7 +120,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                 }
                 // Inizializzo il tempRelevantDocumentsValue
                 List<RelevantDocument> tempRelevantDocumentsValue = new List<RelevantDocument>();
-                foreach (XmlNode tempNode in tempRelevantDocuments)
+                foreach (XmlNode tempNode in tempRelevantDocuments ?? new List<XmlNode>())
                 {
                     RelevantDocument tempRelevantDocument = null;
                     if (!RelevantDocument.Create(tempNode, out tempRelevantDocument, out theErrorMessage))

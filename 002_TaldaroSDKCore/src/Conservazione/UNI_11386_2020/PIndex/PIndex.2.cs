@@ -133,7 +133,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                 }
 
                 List<Holder> aHolderList = new List<Holder>();
-                foreach (XmlNode aHolderNode in aHolderNodeList)
+                foreach (XmlNode aHolderNode in aHolderNodeList ?? new List<XmlNode>())
                 {
                     Holder theHolder = null;
                     if (!Holder.Create(aHolderNode, out theHolder, out theErrorMessage))
@@ -145,7 +145,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                 }
 
                 List<AuthorizedSigner> anAuthorizedSignerList = new List<AuthorizedSigner>();
-                foreach (XmlNode anAuthorizedSignerNode in anAuthorizedSignerNodeList)
+                foreach (XmlNode anAuthorizedSignerNode in anAuthorizedSignerNodeList ?? new List<XmlNode>())
                 {
                     AuthorizedSigner theAuthorizedSigner = null;
                     if (!AuthorizedSigner.Create(anAuthorizedSignerNode, out theAuthorizedSigner, out theErrorMessage))
@@ -671,13 +671,13 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
 
                 //elaborate label
                 string theLabel = null;
-                // Label and Description are read directly from their child nodes. If either child
-                // is missing, the null dereference is caught below and the call returns false.
-                theLabel = theLabelChildNode.InnerText;
+                // Label and Description are read from their child nodes. If either child is
+                // missing, its value stays null.
+                theLabel = theLabelChildNode != null ? theLabelChildNode.InnerText : null;
 
                 //elaborate description
                 string theDescription = null;
-                theDescription = theDescriptionChildNode.InnerText;
+                theDescription = theDescriptionChildNode != null ? theDescriptionChildNode.InnerText : null;
 
                 thePVolumeGroup.Identifier = theIdentifier;
                 thePVolumeGroup.Label = theLabel;

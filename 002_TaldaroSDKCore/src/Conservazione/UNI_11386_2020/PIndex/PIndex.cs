@@ -261,6 +261,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                 // inside Language, SincroVersion or Uri makes LoadXml throw and the method returns
                 // false.
                 string myOpeningTag = "sincro:PIndex sincro:language=\"" + Language + "\" sincro:sincroVersion=\"" + SincroVersion + "\" sincro:uri=\"" + Uri + "\"";
+                if (SecondLanguage != null) { myOpeningTag += " sincro:secondLanguage=\"" + SecondLanguage + "\""; }
                 // The schemaLocation namespace has no trailing slash, unlike the xmlns:sincro
                 // declaration.
                 myOpeningTag += " xsi:schemaLocation=\"http://www.uni.com/U3011/sincro-v2 PIndex.xsd\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:sincro=\"http://www.uni.com/U3011/sincro-v2/\"";

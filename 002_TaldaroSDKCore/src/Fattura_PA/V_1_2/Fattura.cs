@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
@@ -539,11 +540,14 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 				ComuneCessionario.InnerText = this.CessionarioCommittente.Sede.Comune;
 				SedeCessionario.AppendChild(ComuneCessionario);
 				errorCheckPoint = 213;
-				// Provincia and Nazione of the buyer are always written, whatever the country; a
-				// null value gives an empty element.
-				XmlNode ProvinciaCessionario = theXmlDocument.CreateElement("Provincia");
-				ProvinciaCessionario.InnerText = this.CessionarioCommittente.Sede.Provincia;
-				SedeCessionario.AppendChild(ProvinciaCessionario);
+				// Provincia of the buyer is written only when filled; Nazione is always written,
+				// and a null value gives an empty element.
+				if (StringaCompilata(this.CessionarioCommittente.Sede.Provincia))
+				{
+					XmlNode ProvinciaCessionario = theXmlDocument.CreateElement("Provincia");
+					ProvinciaCessionario.InnerText = this.CessionarioCommittente.Sede.Provincia;
+					SedeCessionario.AppendChild(ProvinciaCessionario);
+				}
 				errorCheckPoint = 214;
 				XmlNode NazioneCessionario = theXmlDocument.CreateElement("Nazione");
 				NazioneCessionario.InnerText = this.CessionarioCommittente.Sede.Nazione;
@@ -989,8 +993,8 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 					errorCheckPoint = 421;
 					if (theDettaglioLinee.ListaScontiMaggiorazioni != null)
 					{
-						// Each ScontoMaggiorazione always writes Tipo, Percentuale and Importo,
-						// all three, with two decimals on the numbers.
+						// Each ScontoMaggiorazione always writes Tipo; Percentuale and Importo
+						// are written only when set, with two decimals on the numbers.
 						foreach (ScontoMaggiorazione theScontoMaggiorazione in theDettaglioLinee.ListaScontiMaggiorazioni)
 						{
 							XmlNode ScontoMaggiorazione = theXmlDocument.CreateElement("ScontoMaggiorazione");
@@ -1000,13 +1004,19 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 							Tipo.InnerText = Taldaro.SDK.Core.Fattura_PA.V_1_2.ScontoMaggiorazione.ConvertiTipo(theScontoMaggiorazione.Tipo);
 							ScontoMaggiorazione.AppendChild(Tipo);
 							errorCheckPoint = 423;
-							XmlNode Percentuale = theXmlDocument.CreateElement("Percentuale");
-							Percentuale.InnerText = ((decimal)theScontoMaggiorazione.Percentuale).ToString("0.00").Replace(",", ".");
-							ScontoMaggiorazione.AppendChild(Percentuale);
+							if (theScontoMaggiorazione.Percentuale != null)
+							{
+								XmlNode Percentuale = theXmlDocument.CreateElement("Percentuale");
+								Percentuale.InnerText = ((decimal)theScontoMaggiorazione.Percentuale).ToString("0.00").Replace(",", ".");
+								ScontoMaggiorazione.AppendChild(Percentuale);
+							}
 							errorCheckPoint = 424;
-							XmlNode Importo = theXmlDocument.CreateElement("Importo");
-							Importo.InnerText = ((decimal)theScontoMaggiorazione.Importo).ToString("0.00").Replace(",", ".");
-							ScontoMaggiorazione.AppendChild(Importo);
+							if (theScontoMaggiorazione.Importo != null)
+							{
+								XmlNode Importo = theXmlDocument.CreateElement("Importo");
+								Importo.InnerText = ((decimal)theScontoMaggiorazione.Importo).ToString("0.00").Replace(",", ".");
+								ScontoMaggiorazione.AppendChild(Importo);
+							}
 							errorCheckPoint = 425;
 						}
 					}
@@ -1247,7 +1257,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 								// controllo del dato opzionale CodiceUfficioPostale
 								if (theDatiPagamento.DettagliPagamento.ModalitaPagamento == Documento.ModalitaPagamenti.DomiciliazionePostale && theDatiPagamento.DettagliPagamento.CodiceUfficioPostale != null)
 								{
-									XmlNode CodiceUfficioPostale = theXmlDocument.CreateElement("CodiceUfficioPostale");
+									XmlNode CodiceUfficioPostale = theXmlDocument.CreateElement("CodUfficioPostale");
 									CodiceUfficioPostale.InnerText = theDatiPagamento.DettagliPagamento.CodiceUfficioPostale;
 									DettaglioPagamento.AppendChild(CodiceUfficioPostale);
 								}
@@ -1803,7 +1813,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 					if (XmlNumeroREACedente != null && XmlNumeroREACedente.InnerText != null && XmlNumeroREACedente.InnerText != "")
 					{ CedentePrestatore.IscrizioneREA.NumeroREA = XmlNumeroREACedente.InnerText; }
 					if (XmlCapitaleSocialeCedente != null && XmlCapitaleSocialeCedente.InnerText != null && XmlCapitaleSocialeCedente.InnerText != "")
-					{ CedentePrestatore.IscrizioneREA.CapitaleSociale = Convert.ToDecimal(XmlCapitaleSocialeCedente.InnerText.Replace(".", ",")); }
+					{ CedentePrestatore.IscrizioneREA.CapitaleSociale = Convert.ToDecimal(XmlCapitaleSocialeCedente.InnerText, CultureInfo.InvariantCulture); }
 					if (XmlSocioUnicoCedente != null && XmlSocioUnicoCedente.InnerText != null && XmlSocioUnicoCedente.InnerText != "")
 					{ CedentePrestatore.IscrizioneREA.SocioUnico = IscrizioneREA.ConvertiStringaSocioUnico(XmlSocioUnicoCedente.InnerText); }
 					if (XmlStatoLiquidazioneCedente != null && XmlStatoLiquidazioneCedente.InnerText != null && XmlStatoLiquidazioneCedente.InnerText != "")
@@ -1934,8 +1944,8 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 				// OR ALTERNATIVAMENTE "CodiceFiscale" 
 				errorCheckPoint = 445;
 				// The third-party section is read only when its DatiAnagrafici exists and follows
-				// the same rules as the buyer. When it is absent the property keeps its previous
-				// value.
+				// the same rules as the buyer. When it is absent the property is set to null.
+				TerzoIntermediarioOSoggettoEmittente = null;
 				if (XmlDatiAnagraficiTerzoIntermediario != null)
 				{
 					XmlNode XmlIdFiscaleIVATerzoIntermediario = theXmlDocument.SelectSingleNode("//FatturaElettronicaHeader/TerzoIntermediarioOSoggettoEmittente/DatiAnagrafici/IdFiscaleIVA");
@@ -2106,10 +2116,10 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 				{
 					DatiGenerali.DatiGeneraliDocumento.DatiBollo.BolloVirtuale = XmlBolloVirtuale.InnerText;
 					// ImportoBollo is required here because the DatiBollo check above demanded it.
-					DatiGenerali.DatiGeneraliDocumento.DatiBollo.ImportoBollo = Convert.ToDecimal(XmlImportoBollo.InnerText.Replace(".", ","));
+					DatiGenerali.DatiGeneraliDocumento.DatiBollo.ImportoBollo = Convert.ToDecimal(XmlImportoBollo.InnerText, CultureInfo.InvariantCulture);
 				}
-				if (XmlImportoTotaleDocumento != null && XmlImportoTotaleDocumento.InnerText != null && XmlImportoTotaleDocumento.InnerText != "") { DatiGenerali.DatiGeneraliDocumento.ImportoTotaleDocumento = Convert.ToDecimal(XmlImportoTotaleDocumento.InnerText.Replace(".", ",")); }
-				if (XmlArrotondamento != null && XmlArrotondamento.InnerText != null && XmlArrotondamento.InnerText != "") { DatiGenerali.DatiGeneraliDocumento.Arrotondamento = Convert.ToDecimal(XmlArrotondamento.InnerText.Replace(".", ",")); }
+				if (XmlImportoTotaleDocumento != null && XmlImportoTotaleDocumento.InnerText != null && XmlImportoTotaleDocumento.InnerText != "") { DatiGenerali.DatiGeneraliDocumento.ImportoTotaleDocumento = Convert.ToDecimal(XmlImportoTotaleDocumento.InnerText, CultureInfo.InvariantCulture); }
+				if (XmlArrotondamento != null && XmlArrotondamento.InnerText != null && XmlArrotondamento.InnerText != "") { DatiGenerali.DatiGeneraliDocumento.Arrotondamento = Convert.ToDecimal(XmlArrotondamento.InnerText, CultureInfo.InvariantCulture); }
 				if (XmlListaCausali != null) { foreach (XmlNode theCausaleNode in XmlListaCausali) { if (theCausaleNode.InnerText != null && theCausaleNode.InnerText != "") { DatiGenerali.DatiGeneraliDocumento.Causali.Add(theCausaleNode.InnerText); } } }
 				if (XmlArt73 != null && XmlArt73.InnerText != null && XmlArt73.InnerText != "") { DatiGenerali.DatiGeneraliDocumento.Art73 = XmlArt73.InnerText; }
 
@@ -2338,13 +2348,13 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 						errorCheckPoint = 1060;
 						if (theDatoDettaglio.Name == "NumeroLinea") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.NumeroLinea = Convert.ToInt32(theDatoDettaglio.InnerText); } }
 						if (theDatoDettaglio.Name == "Descrizione") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.Descrizione = theDatoDettaglio.InnerText; } }
-						if (theDatoDettaglio.Name == "Quantita") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.Quantita = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
+						if (theDatoDettaglio.Name == "Quantita") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.Quantita = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
 						if (theDatoDettaglio.Name == "UnitaMisura") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.UnitaMisura = theDatoDettaglio.InnerText; } }
 						if (theDatoDettaglio.Name == "DataInizioPeriodo") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.DataInizioPeriodo = Convert.ToDateTime(theDatoDettaglio.InnerText); } }
 						if (theDatoDettaglio.Name == "DataFinePeriodo") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.DataFinePeriodo = Convert.ToDateTime(theDatoDettaglio.InnerText); } }
-						if (theDatoDettaglio.Name == "PrezzoUnitario") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.PrezzoUnitario = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
-						if (theDatoDettaglio.Name == "PrezzoTotale") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.PrezzoTotale = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
-						if (theDatoDettaglio.Name == "AliquotaIVA") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.AliquotaIVA = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
+						if (theDatoDettaglio.Name == "PrezzoUnitario") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.PrezzoUnitario = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
+						if (theDatoDettaglio.Name == "PrezzoTotale") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.PrezzoTotale = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
+						if (theDatoDettaglio.Name == "AliquotaIVA") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.AliquotaIVA = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
 						if (theDatoDettaglio.Name == "Ritenuta") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.Ritenuta = theDatoDettaglio.InnerText; } }
 						if (theDatoDettaglio.Name == "Natura") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.Natura = Documento.ConvertiStringaNatura(theDatoDettaglio.InnerText); } }
 						if (theDatoDettaglio.Name == "RiferimentoAmministrazione") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDettaglioLinee.RiferimentoAmministrazione = theDatoDettaglio.InnerText; } }
@@ -2359,8 +2369,8 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 								// validation pass above has already rejected empty values that are
 								// present.
 								if (theScontoMaggiorazioneNode.Name == "Tipo") { theScontoMaggiorazione.Tipo = ScontoMaggiorazione.ConvertiStringaTipo(theScontoMaggiorazioneNode.InnerText); }
-								if (theScontoMaggiorazioneNode.Name == "Percentuale") { theScontoMaggiorazione.Percentuale = Convert.ToDecimal(theScontoMaggiorazioneNode.InnerText.ToString().Replace(".", ",")); }
-								if (theScontoMaggiorazioneNode.Name == "Importo") { theScontoMaggiorazione.Importo = Convert.ToDecimal(theScontoMaggiorazioneNode.InnerText.ToString().Replace(".", ",")); }
+								if (theScontoMaggiorazioneNode.Name == "Percentuale") { theScontoMaggiorazione.Percentuale = Convert.ToDecimal(theScontoMaggiorazioneNode.InnerText, CultureInfo.InvariantCulture); }
+								if (theScontoMaggiorazioneNode.Name == "Importo") { theScontoMaggiorazione.Importo = Convert.ToDecimal(theScontoMaggiorazioneNode.InnerText, CultureInfo.InvariantCulture); }
 							}
 							theDettaglioLinee.ListaScontiMaggiorazioni.Add(theScontoMaggiorazione);
 						}
@@ -2385,7 +2395,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 							{
 								if (theAltriDatiGestionaliNode.Name == "TipoDato") { theAltriDatiGestionali.TipoDato = theAltriDatiGestionaliNode.InnerText; }
 								if (theAltriDatiGestionaliNode.Name == "RiferimentoTesto") { theAltriDatiGestionali.RiferimentoTesto = theAltriDatiGestionaliNode.InnerText; }
-								if (theAltriDatiGestionaliNode.Name == "RiferimentoNumero") { theAltriDatiGestionali.RiferimentoNumero = Convert.ToDecimal(theAltriDatiGestionaliNode.InnerText.ToString().Replace(".", ",")); }
+								if (theAltriDatiGestionaliNode.Name == "RiferimentoNumero") { theAltriDatiGestionali.RiferimentoNumero = Convert.ToDecimal(theAltriDatiGestionaliNode.InnerText, CultureInfo.InvariantCulture); }
 								if (theAltriDatiGestionaliNode.Name == "RiferimentoData") { theAltriDatiGestionali.RiferimentoData = Convert.ToDateTime(theAltriDatiGestionaliNode.InnerText); }
 							}
 							theDettaglioLinee.ListaAltriDatiGestionali.Add(theAltriDatiGestionali);
@@ -2406,12 +2416,12 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 					foreach (XmlNode theDatoDettaglio in theXmlNode.ChildNodes)
 					{
 						errorCheckPoint = 1210;
-						if (theDatoDettaglio.Name == "AliquotaIVA") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.AliquotaIVA = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
+						if (theDatoDettaglio.Name == "AliquotaIVA") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.AliquotaIVA = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
 						if (theDatoDettaglio.Name == "Natura") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.Natura = Documento.ConvertiStringaNatura(theDatoDettaglio.InnerText); } }
-						if (theDatoDettaglio.Name == "SpeseAccessorie") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.SpeseAccessorie = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
-						if (theDatoDettaglio.Name == "Arrotondamento") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.Arrotondamento = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
-						if (theDatoDettaglio.Name == "ImponibileImporto") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.ImponibileImporto = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
-						if (theDatoDettaglio.Name == "Imposta") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.Imposta = Convert.ToDecimal(theDatoDettaglio.InnerText.ToString().Replace(".", ",")); } }
+						if (theDatoDettaglio.Name == "SpeseAccessorie") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.SpeseAccessorie = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
+						if (theDatoDettaglio.Name == "Arrotondamento") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.Arrotondamento = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
+						if (theDatoDettaglio.Name == "ImponibileImporto") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.ImponibileImporto = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
+						if (theDatoDettaglio.Name == "Imposta") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.Imposta = Convert.ToDecimal(theDatoDettaglio.InnerText, CultureInfo.InvariantCulture); } }
 						if (theDatoDettaglio.Name == "EsigibilitaIVA") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.TipoEsigibilitaIVA = DatiRiepilogo.ConvertiStringaEsigibilitaIVA(theDatoDettaglio.InnerText); } }
 						if (theDatoDettaglio.Name == "RiferimentoNormativo") { if (theDatoDettaglio.InnerText != null && theDatoDettaglio.InnerText != "") { theDatiRiepilogoDaAggiungere.RiferimentoNormativo = theDatoDettaglio.InnerText; } }
 						errorCheckPoint = 1220;
@@ -2493,8 +2503,8 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 									if (theDatoDettaglioPagamento.Name == "DataRiferimentoTerminiPagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.DataRiferimentoTerminiPagamento = Convert.ToDateTime(theDatoDettaglioPagamento.InnerText); } }
 									if (theDatoDettaglioPagamento.Name == "GiorniTerminiPagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.GiorniTerminiPagamento = Convert.ToInt32(theDatoDettaglioPagamento.InnerText); } }
 									if (theDatoDettaglioPagamento.Name == "DataScadenzaPagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.DataScadenzaPagamento = Convert.ToDateTime(theDatoDettaglioPagamento.InnerText); } }
-									if (theDatoDettaglioPagamento.Name == "ImportoPagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.ImportoPagamento = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText.ToString().Replace(".", ",")); } }
-									if (theDatoDettaglioPagamento.Name == "CodiceUfficioPostale") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CodiceUfficioPostale = theDatoDettaglioPagamento.InnerText; } }
+									if (theDatoDettaglioPagamento.Name == "ImportoPagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.ImportoPagamento = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText, CultureInfo.InvariantCulture); } }
+									if (theDatoDettaglioPagamento.Name == "CodUfficioPostale" || theDatoDettaglioPagamento.Name == "CodiceUfficioPostale") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CodiceUfficioPostale = theDatoDettaglioPagamento.InnerText; } }
 									if (theDatoDettaglioPagamento.Name == "CognomeQuietanzante") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CognomeQuietanzante = theDatoDettaglioPagamento.InnerText; } }
 									if (theDatoDettaglioPagamento.Name == "NomeQuietanzante") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.NomeQuietanzante = theDatoDettaglioPagamento.InnerText; } }
 									if (theDatoDettaglioPagamento.Name == "CFQuietanzante") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CFQuietanzante = theDatoDettaglioPagamento.InnerText; } }
@@ -2504,9 +2514,9 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2
 									if (theDatoDettaglioPagamento.Name == "ABI") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.ABI = theDatoDettaglioPagamento.InnerText; } }
 									if (theDatoDettaglioPagamento.Name == "CAB") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CAB = theDatoDettaglioPagamento.InnerText; } }
 									if (theDatoDettaglioPagamento.Name == "BIC") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.BIC = theDatoDettaglioPagamento.InnerText; } }
-									if (theDatoDettaglioPagamento.Name == "ScontoPagamentoAnticipato") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.ScontoPagamentoAnticipato = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText.ToString().Replace(".", ",")); } }
+									if (theDatoDettaglioPagamento.Name == "ScontoPagamentoAnticipato") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.ScontoPagamentoAnticipato = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText, CultureInfo.InvariantCulture); } }
 									if (theDatoDettaglioPagamento.Name == "DataLimitePagamentoAnticipato") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.DataLimitePagamentoAnticipato = Convert.ToDateTime(theDatoDettaglioPagamento.InnerText); } }
-									if (theDatoDettaglioPagamento.Name == "PenalitaPagamentiRitardati") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText.ToString().Replace(".", ",")); } }
+									if (theDatoDettaglioPagamento.Name == "PenalitaPagamentiRitardati") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatoDettaglioPagamento.InnerText, CultureInfo.InvariantCulture); } }
 									if (theDatoDettaglioPagamento.Name == "DataDecorrenzaPenale") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.DataDecorrenzaPenale = Convert.ToDateTime(theDatoDettaglioPagamento.InnerText); } }
 									if (theDatoDettaglioPagamento.Name == "CodicePagamento") { if (theDatoDettaglioPagamento.InnerText != null && theDatoDettaglioPagamento.InnerText != "") { theDatiPagamento.DettagliPagamento.CodicePagamento = theDatoDettaglioPagamento.InnerText; } }
 								}

@@ -71,8 +71,8 @@ namespace D360V4.Core.Data.IO
                 }
                 else if (aTag.ToString() == TAG_PixelData && aValueLength == 0xFFFFFFFF && theExcludePixelData == false)
                 {
-                    // Fragments are read only when pixel data is kept; excluded pixel data goes to
-                    // the seek branch below.
+                    // Fragments are kept only when pixel data is kept; excluded pixel data goes to
+                    // the branch below.
                     List<SequenceFragment> aSequenceFragmentList = ReadSequenceFragments(aValueLength);
                     aDataElement = new DataElement(aTag, aValueRepresentation, aSequenceFragmentList);
                 }
@@ -82,9 +82,17 @@ namespace D360V4.Core.Data.IO
                     if (theExcludePixelData == true && aTag.ToString() == TAG_PixelData)
                     {
                         aValue = new byte[0];
-                        // The seek needs a seekable stream; the Position setter throws
-                        // NotSupportedException otherwise.
-                        ActiveStream.Position = ActiveStream.Position + aValueLength;
+                        if (aValueLength == 0xFFFFFFFF)
+                        {
+                            // Undefined length: the fragments are read through to their delimiter and dropped.
+                            ReadSequenceFragments(aValueLength);
+                        }
+                        else
+                        {
+                            // The seek needs a seekable stream; the Position setter throws
+                            // NotSupportedException otherwise.
+                            ActiveStream.Position = ActiveStream.Position + aValueLength;
+                        }
                     }
                     else
                     {

@@ -152,7 +152,7 @@ namespace D360V4.Core.Data.VR
 		{ _Value = FromString(theValue); }
 
 		public DA(byte[] theValue)
-		{ _Value = FromString(ToString(theValue)); }
+		{ _Value = FromStringArray(ToStringArray(theValue)); }
 
 		public DA(DateTime theValue)
 		{ _Value = FromString(theValue.ToString("yyyyMMdd")); }

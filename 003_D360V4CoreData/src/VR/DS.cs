@@ -97,8 +97,11 @@ namespace D360V4.Core.Data.VR
             {
                 return null;
             }
-            // validate the string value to ensure no > max of 16
-            Validate(theValue);
+            // validate each value to ensure no > max of 16
+            foreach (string v in theValue.Split(new char[] { '\\' }))
+            {
+                Validate(v);
+            }
             string sValue;
             sValue = theValue;
             // odd check

@@ -89,12 +89,12 @@ namespace D360V4.Core.Data.VR
 			}
 			// Pads to an even length with one space. Example: "DOE^JOHN" (8 characters) stays as
 			// is, while "DOE^JON" becomes "DOE^JON ".
-			if ((_stringToConvert.Length % 2) != 0)
-				_stringToConvert += " ";
+			byte[] _bytes = VREncoding.GetEncoding(theEncoding).GetBytes(_stringToConvert);
+			if ((_bytes.Length % 2) != 0)
+				_bytes = VREncoding.GetEncoding(theEncoding).GetBytes(_stringToConvert + " ");
 
-			// The even-length check counts characters, not bytes. A multi-byte encoding can still
-			// give an odd byte count.
-			return VREncoding.GetEncoding(theEncoding).GetBytes(_stringToConvert);
+			// The even-length check counts encoded bytes, so multi-byte encodings are padded too.
+			return _bytes;
 		}
 
 

@@ -201,7 +201,7 @@ namespace D360V4.Core.Data.VR
 		{ _Value = FromString(theValue); }
 
 		public TM(byte[] theValue)
-		{ _Value = FromString(ToString(theValue)); }
+		{ _Value = FromStringArray(ToStringArray(theValue)); }
 
 		/// <summary>
 		/// The "FFFFFF" format drops trailing zeros and the point itself when the fraction is zero,

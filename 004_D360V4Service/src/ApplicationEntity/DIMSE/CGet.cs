@@ -122,8 +122,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
                 ourRequestorRequest = theCGetRequest;
 
-                // The command is marked as not being the last fragment, because a C-GET request is
-                // always followed by its identifier data set.
+                // The command goes whole in one fragment, so it is marked as its last fragment; the
+                // identifier data set follows in fragments of its own.
                 var aMessageCommand = new MessageCommand2(true, ourRequestorRequest.ToDataset());
                 var aPresentationDataValueItems = new List<PresentationDataValueItem>();
 
@@ -155,9 +155,13 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                         return false;
                     }
                 }
+                else
+                {
+                    return false;
+                }
 
-                // When the command P-DATA could not be sent, nothing else is sent and true is
-                // still returned.
+                // When the command P-DATA could not be sent, nothing else is sent and false is
+                // returned above.
                 return true;
             }
             catch (Exception anException)

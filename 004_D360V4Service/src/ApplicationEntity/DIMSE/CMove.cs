@@ -235,7 +235,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                         return false;
                 }
                 else
-                    return true;
+                    return false;
             }
             catch (Exception theException)
             {
@@ -781,8 +781,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
                 ourAcceptorResponse = theCMoveResponse;
 
-                // The command's no-dataset flag is the inverse of whether this response carries an
-                // identifier. Only the final response with failures carries one.
+                // The command's last-fragment flag is set only when no identifier follows, as in
+                // the C-GET response. Only the final response with failures carries one.
                 bool aDatasetPresence = !(ourAcceptorResponse.Data == null);
 
                 List<PresentationDataValueItem> aDataValueItemList = new List<PresentationDataValueItem>();

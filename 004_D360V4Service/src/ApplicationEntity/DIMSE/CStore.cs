@@ -100,6 +100,15 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 Logger.LogEvent(LogLevels.Event_Informational, "{DFA6016E-93F5-4bdd-AF5D-D10A12583335}", LogCodes.METHOD_DESCRIPTION, LogModules.C_STORE, "Resetting requestor state");
 
                 // Use for some basic state integrity protection
+                lock (StreamLock)
+                {
+                    if (MyBinaryWriter != null)
+                    {
+                        BinaryWriter MyOpenWriter = MyBinaryWriter;
+                        MyBinaryWriter = null;
+                        MyOpenWriter.Close();
+                    }
+                }
                 ourRequestorRequest = null;
                 ourRequestorConfirmation = null;
 
@@ -148,8 +157,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 Byte MyRetrievePresentationContextId = RaiseRetrievePresentationContextId(theAffectedSOPClassUID, thePreferredTransferSyntaxUID);
                 MyPresentationDataValueItems.Add(new PresentationDataValueItem(MyRetrievePresentationContextId, MyMessageCommand));
 
-                // If the command could not be sent, no data is sent, yet the method still returns
-                // true; false comes only from SendPDUs or an exception.
+                // If the command could not be sent, no data is sent and the method returns false;
+                // false also comes from SendPDUs or an exception.
                 if (RaisePDataRequest(MyPresentationDataValueItems) == true)
                 {
                     MemoryStream MyMemoryStream = new MemoryStream();
@@ -164,6 +173,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                     MyMemoryStream.Position = 0;
                     if (SendPDUs(MyMemoryStream, thePreferredTransferSyntaxUID) == false) return false;
                 }
+                else return false;
                 return true;
             }
             catch (Exception KnownException)
@@ -210,6 +220,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                     // syntax.
                     if (SendPDUs(theDataset, thePreferredTransferSyntaxUID) == false) return false;
                 }
+                else return false;
                 return true;
             }
             catch (Exception KnownException)
@@ -317,9 +328,15 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                         MyBinaryWriter = new BinaryWriter(MyStreamReturn);
 
                         // The meta information is written directly to the target stream before any
-                        // dataset bytes, so it forms the file header. Its boolean result is not
-                        // checked here.
-                        WriteFileMetaInformation(MyStreamReturn, MyFileMetaInformation);
+                        // dataset bytes, so it forms the file header. A failure refuses the store.
+                        if (WriteFileMetaInformation(MyStreamReturn, MyFileMetaInformation) == false)
+                        {
+                            MyBinaryWriter.Close();
+                            MyBinaryWriter = null;
+                            StatusRefusedOutOfResources MyStatusRefusedOutOfResources = new StatusRefusedOutOfResources(new LO("Storage sub-system could not write the file meta information."));
+                            IssueResponsePrimitive(MyStatusRefusedOutOfResources);
+                            return;
+                        }
                     }
 
                     // Each data fragment is appended in arrival order; the writer stays open

@@ -139,9 +139,17 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             while (aRemainingBytes > 0)
             {
                 byte[] aData = new byte[aRemainingBytes < aPDULength ? aRemainingBytes : aPDULength];
-                int aRead = theSourceStream.Read(aData, 0, aData.Length);
-                // Read may return fewer bytes than asked; the unfilled tail of aData is still
-                // sent.
+                int aRead = 0;
+                int aCount;
+                while (aRead < aData.Length && (aCount = theSourceStream.Read(aData, aRead, aData.Length - aRead)) > 0)
+                    aRead = aRead + aCount;
+                // Read may return fewer bytes than asked; reading repeats until the chunk is full,
+                // and if the stream ends early the chunk is trimmed and sent as the last one.
+                if (aRead < aData.Length)
+                {
+                    Array.Resize(ref aData, aRead);
+                    aRemainingBytes = aRead;
+                }
                 aRemainingBytes = aRemainingBytes - aRead;
                 List<PresentationDataValueItem> anPresentationDataValueItemList = new List<PresentationDataValueItem>();
                 bool isLast = false;

@@ -112,7 +112,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 				theDataItems.Add(new PresentationDataValueItem(presentationContextId, theMessageCommand));
 
 				// The data set goes out only after the command succeeds; if the command send fails
-				// the method still returns true.
+				// the method returns false.
 				if (RaisePDataRequest(theDataItems)) {
 					if (ourRequestorRequest.Data != null) {
 						System.IO.MemoryStream theMemoryStream = new System.IO.MemoryStream();
@@ -130,6 +130,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 							return false;
 						}
 					}
+				} else {
+					return false;
 				}
 
 				return true;

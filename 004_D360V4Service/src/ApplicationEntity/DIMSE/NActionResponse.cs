@@ -142,10 +142,9 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 case STATUS_FAILURE_NO_SUCH_ARGUMENT:
                     ourNActionStatus = new StatusNoSuchArgument(theDataset);
                     break;
-                // This code builds the same StatusNoSuchArgument type as the no-such-argument
-                // case.
+                // This code builds its own StatusNoSuchObjectInstance type.
                 case STATUS_FAILURE_NO_SUCH_OBJECT_INSTANCE:
-                    ourNActionStatus = new StatusNoSuchArgument(theDataset);
+                    ourNActionStatus = new StatusNoSuchObjectInstance(theDataset);
                     break;
                 case STATUS_FAILURE_NO_SUCH_SOP_CLASS:
                     ourNActionStatus = new StatusNoSuchSOPClass(theDataset);

@@ -98,7 +98,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 				theDataItems.Add(new PresentationDataValueItem(presentationContextId, theMessageCommand));
 
 				// The data set is written only after the command goes out; a failed command send
-				// still returns true.
+				// returns false.
 				if (RaisePDataRequest(theDataItems)) {
 					if (ourRequestorRequest.Data != null) {
 						System.IO.MemoryStream theMemoryStream = new System.IO.MemoryStream();
@@ -115,6 +115,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 							return false;
 						}
 					}
+				} else {
+					return false;
 				}
 
 				return true;

@@ -54,13 +54,13 @@ namespace D360V4.Service.ApplicationEntity.DIMSE.StatusTypes
 			ourEventTypeId = theDataset.GetDataElementUSValue(new DataElementTag(TAG_EventTypeId));
 			ourActionTypeId = theDataset.GetDataElementUSValue(new DataElementTag(TAG_ActionTypeId));
 
-			// Every element whose element number exceeds 0x1008 and whose group is nonzero is
+			// Every element whose element number exceeds 0x1008 or whose group is nonzero is
 			// copied as extra information, so the command elements read above are never duplicated
 			// here. Example: 0000,1009 is kept, 0000,1008 is not.
 			foreach (DataElement de in theDataset.DataElements)
 			{
 				// Above 0x1008 (4104) are the dynamic action types
-				if (de.Tag.GroupNumber > 0 && de.Tag.ElementNumber > 0x1008)
+				if (de.Tag.GroupNumber > 0 || de.Tag.ElementNumber > 0x1008)
 				{
 					if (theIsANEventReportRSP)
 					{

@@ -75,7 +75,7 @@ namespace D360V4.Service.Imaging
 
         private unsafe void DrawGrayscaleImage(ushort[] thePValues)
         {
-            BitmapData lBitmapData = ourBitmap.LockBits(new Rectangle(new Point(0, 0), ourBitmap.Size), ImageLockMode.ReadOnly, ourBitmap.PixelFormat);
+            BitmapData lBitmapData = ourBitmap.LockBits(new Rectangle(new Point(0, 0), ourBitmap.Size), ImageLockMode.WriteOnly, ourBitmap.PixelFormat);
             try
             {
                 int lPitch = lBitmapData.Stride;
@@ -121,7 +121,7 @@ namespace D360V4.Service.Imaging
 
         private unsafe void DrawColorImage(ushort[] thePCSValues)
         {
-            BitmapData bitmapData = ourBitmap.LockBits(new Rectangle(new Point(0, 0), ourBitmap.Size), ImageLockMode.ReadOnly, ourBitmap.PixelFormat);
+            BitmapData bitmapData = ourBitmap.LockBits(new Rectangle(new Point(0, 0), ourBitmap.Size), ImageLockMode.WriteOnly, ourBitmap.PixelFormat);
             try
             {
                 // calcul max et mini 
@@ -159,12 +159,12 @@ namespace D360V4.Service.Imaging
                     for (int lPixelIndex = 0; lPixelIndex < l16RefoundedWidth; lPixelIndex++)
                     {
                         // B => R 
-                        lPointerToFirstPixel[lBitmapIndex] = (byte)(thePCSValues[lPCSIndex + 2] * scaleFactor); // B 1
-                        lPointerToFirstPixel[lBitmapIndex + 1] = (byte)(thePCSValues[lPCSIndex + 1] * scaleFactor); // G 1
-                        lPointerToFirstPixel[lBitmapIndex + 2] = (byte)(thePCSValues[lPCSIndex] * scaleFactor); // R 1
-                        lPointerToFirstPixel[lBitmapIndex + 3] = (byte)(thePCSValues[lPCSIndex + 5] * scaleFactor); // B 2
-                        lPointerToFirstPixel[lBitmapIndex + 4] = (byte)(thePCSValues[lPCSIndex + 4] * scaleFactor); // G 2
-                        lPointerToFirstPixel[lBitmapIndex + 5] = (byte)(thePCSValues[lPCSIndex + 3] * scaleFactor); // R 2
+                        lPointerToFirstPixel[lBitmapIndex] = (byte)((thePCSValues[lPCSIndex + 2] - min) * scaleFactor); // B 1
+                        lPointerToFirstPixel[lBitmapIndex + 1] = (byte)((thePCSValues[lPCSIndex + 1] - min) * scaleFactor); // G 1
+                        lPointerToFirstPixel[lBitmapIndex + 2] = (byte)((thePCSValues[lPCSIndex] - min) * scaleFactor); // R 1
+                        lPointerToFirstPixel[lBitmapIndex + 3] = (byte)((thePCSValues[lPCSIndex + 5] - min) * scaleFactor); // B 2
+                        lPointerToFirstPixel[lBitmapIndex + 4] = (byte)((thePCSValues[lPCSIndex + 4] - min) * scaleFactor); // G 2
+                        lPointerToFirstPixel[lBitmapIndex + 5] = (byte)((thePCSValues[lPCSIndex + 3] - min) * scaleFactor); // R 2
 
                         lPCSIndex += 6;
                         lBitmapIndex += 6;
@@ -173,9 +173,9 @@ namespace D360V4.Service.Imaging
                     // Set last pixel
                     if (lIsWidthOdd)
                     {
-                        lPointerToFirstPixel[lBitmapIndex] = (byte)(thePCSValues[lPCSIndex + 2] * scaleFactor);
-                        lPointerToFirstPixel[lBitmapIndex + 1] = (byte)(thePCSValues[lPCSIndex + 1] * scaleFactor);
-                        lPointerToFirstPixel[lBitmapIndex + 2] = (byte)(thePCSValues[lPCSIndex] * scaleFactor);
+                        lPointerToFirstPixel[lBitmapIndex] = (byte)((thePCSValues[lPCSIndex + 2] - min) * scaleFactor);
+                        lPointerToFirstPixel[lBitmapIndex + 1] = (byte)((thePCSValues[lPCSIndex + 1] - min) * scaleFactor);
+                        lPointerToFirstPixel[lBitmapIndex + 2] = (byte)((thePCSValues[lPCSIndex] - min) * scaleFactor);
                     }
                 }
             }

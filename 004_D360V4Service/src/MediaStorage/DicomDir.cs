@@ -894,6 +894,7 @@ namespace D360V4.Service.MediaStorage
                                 break;
 
                             case 4:
+                                DirectoryRecordItem.DirectoryRecordTypes wDirectoryRecordType = GetDirectoryRecordType(4, wSOPCommonModule.SOPClassUID.ToString());
                                 PatientModule wPatientModule = new PatientModule(wDicomFile.Dataset);
                                 string wPatientId = wPatientModule.PatientID.ToString();
                                 // A new patient from the scan gets the 4-slot layout: patient
@@ -919,7 +920,7 @@ namespace D360V4.Service.MediaStorage
                                     // Slot 2 gets one module, an object[] of modules or null,
                                     // depending on the record type. The emit switch in ScanFolder
                                     // reads it back in the same shape.
-                                    switch (GetDirectoryRecordType(4, wSOPCommonModule.SOPClassUID.ToString()))
+                                    switch (wDirectoryRecordType)
                                     {
                                         case DirectoryRecordItem.DirectoryRecordTypes.IMAGE:
                                             wDirectoryRecordItem = new GeneralImageModule(wDicomFile.Dataset);

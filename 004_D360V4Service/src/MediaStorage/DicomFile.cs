@@ -117,6 +117,7 @@ public static DicomFile LoadFile(string theFilePath, bool theExcludePixelData)
 /// <param name="theDataElements">The DataElements and their overriding value to override in the Dataset</param>
 public void OverrideDataElements(List<DataElement> theDataElements)
 {
+	bool changed = false;
 	try
 	{
 		foreach(DataElement overridingValue in theDataElements)
@@ -165,15 +166,16 @@ public void OverrideDataElements(List<DataElement> theDataElements)
 					// throws, which is why the catch discards the dataset.
 					if(targetVR != sourceVR) { throw new UnsupportedDICOMDataOperation(); }
 				}
+				changed = true;
 				dataElement.UpdateValue(overridingValue.ValueField);
 			}
 		}
 	}
 	catch(Exception exception)
 	{
-		// After any failure the dataset may be partly overridden, so it is dropped rather than
-		// left inconsistent; later Save calls on this instance will then fail.
-		_Dataset = null;
+		// After a failure once values were changed the dataset may be partly overridden, so it is
+		// dropped rather than left inconsistent; later Save calls on this instance will then fail.
+		if(changed) { _Dataset = null; }
 		throw exception;
 	}
 }
@@ -203,6 +205,27 @@ public void Save(string theFilePath, AE theSourceAET)
 	{
 		Directory.CreateDirectory(targetDirectory);
 	}
+	if(this._Dataset == null) { throw new InvalidOperationException("No dataset to save"); }
+	// FILE META INFORMATION
+	FileMetaInformation theFileMetaInformation = null;
+	// ToDataset validates the stored header, so an invalid header throws here before the old
+	// file is touched.
+	Dataset theDataset = this._FileMetaInformation.ToDataset();
+	if(theSourceAET != null) 
+	{
+		// UPDATE DATASET WITH THE NEW AE
+		theDataset.SetDataElementValue(
+			new DataElementTag(FileMetaInformation.TAG_SourceApplicationEntityTitle),
+			theSourceAET.Value);
+		// Changing the source title changes the group length, so the length is recomputed
+		// before writing.
+		theFileMetaInformation = new FileMetaInformation(theDataset, true);
+	}
+	else
+	{
+		// Without a new title the stored group length is kept unchanged.
+		theFileMetaInformation = new FileMetaInformation(theDataset);
+	}
 	// CHECK TARGET FILE
 	if(File.Exists(theFilePath))
 	{
@@ -215,26 +238,6 @@ public void Save(string theFilePath, AE theSourceAET)
 	{
 		// CREATE STREAM SO WE CAN UTILIZE THE ADVANCED FEATURES OF GENERIC STREAM
 		GenericStream stream = new GenericStream(createdFileStream);
-		// FILE META INFORMATION
-		FileMetaInformation theFileMetaInformation = null;
-		// ToDataset validates the stored header, so an invalid header throws here after the old
-		// file has already been deleted and an empty new file created.
-		Dataset theDataset = this._FileMetaInformation.ToDataset();
-		if(theSourceAET != null) 
-		{
-			// UPDATE DATASET WITH THE NEW AE
-			theDataset.SetDataElementValue(
-				new DataElementTag(FileMetaInformation.TAG_SourceApplicationEntityTitle),
-				theSourceAET.Value);
-			// Changing the source title changes the group length, so the length is recomputed
-			// before writing.
-			theFileMetaInformation = new FileMetaInformation(theDataset, true);
-		}
-		else
-		{
-			// Without a new title the stored group length is kept unchanged.
-			theFileMetaInformation = new FileMetaInformation(theDataset);
-		}
 		FileMetaInformationWriter metaInformationWriter = new FileMetaInformationWriter(stream);
 		// The header is always written as explicit VR little endian, whatever syntax the dataset
 		// uses.
@@ -244,7 +247,7 @@ public void Save(string theFilePath, AE theSourceAET)
 			stream, 
 			TransferSyntaxConverter.GetDataElementStructure(this._FileMetaInformation.TransferSyntaxUID.ToString()),
 			TransferSyntaxConverter.GetDataElementEncoding(this._FileMetaInformation.TransferSyntaxUID.ToString()));
-		// A null dataset, left by a failed override, reaches the writer here.
+		// A null dataset, left by a failed override, is refused before the old file is deleted.
 		datasetWriter.WriteDataset(this._Dataset);
 	}
 }

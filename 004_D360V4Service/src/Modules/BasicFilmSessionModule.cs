@@ -182,7 +182,7 @@ namespace D360V4.Service.Modules
 
             string anEnumeratedString = VRConverter.ToString(theDataElement);
 
-            switch (theDataElement.Value.ToString())
+            switch (anEnumeratedString)
             {
                 case "MAGAZINE":
                     return FilmDestinationTypes.MAGAZINE;

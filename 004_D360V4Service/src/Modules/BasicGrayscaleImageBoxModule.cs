@@ -208,10 +208,13 @@ namespace D360V4.Service.Modules
                         {
                             // Black banner pixels become the largest value BitStored bits can
                             // hold. For example, BitStored 12 gives 2^12 - 1 = 4095. Any other
-                            // banner colour leaves _PixelByte at 0, and that 0 is still written
-                            // below, so the whole banner rectangle overwrites the image rather
-                            // than only its black parts.
+                            // banner colour skips the pixel, so only the black parts of the
+                            // banner overwrite the image.
                             _PixelByte = (UInt16)(Math.Pow(2, (double)BitStored) - 1); //Apply maximum luminance
+                        }
+                        else
+                        {
+                            continue;
                         }
 
                         int targetRow = row + theLocation.Y;

@@ -32,7 +32,7 @@ namespace D360V4.Service.Modules
         public const string TAG_SpatialResolution = "0018,1050";
         public const string TAG_DateOfLastCalibration = "0018,1200";
         public const string TAG_TimeOfLastCalibration = "0018,1201";
-        public const string TAG_PixelPaddingValue = "0018,0120";
+        public const string TAG_PixelPaddingValue = "0028,0120";
 
         #endregion
 

@@ -65,6 +65,7 @@ namespace D360V4.Service.Modules
             ISO_14495_1,    // [DEPRECATED] JPEG-LS Lossless Image Compression
             ISO_15444_1,    //  JPEG 2000 Irreversible 
             IS0_13818_2,    //  MPEG-2 Compression 
+            ISO_13818_2,    //  MPEG-2 Compression
         }
 
         /// <summary>
@@ -823,8 +824,9 @@ namespace D360V4.Service.Modules
 
             // this is not required (Type 1C), but if present must conform to defined enumerated values
             if ((null != PatientOrientation) &&
-                ((!System.Enum.IsDefined(typeof(BIPEDPatientOrientationValues), PatientOrientation.ToString()))
-                && (!System.Enum.IsDefined(typeof(QUADRUPEDPatientOrientationValues), PatientOrientation.ToString()))))
+                CS.ToStringArray(PatientOrientation.Value).Any(orientation =>
+                    (!System.Enum.IsDefined(typeof(BIPEDPatientOrientationValues), orientation))
+                    && (!System.Enum.IsDefined(typeof(QUADRUPEDPatientOrientationValues), orientation))))
             {
                 theValidationErrors.Add("PatientOrientation invalid value");
             }

@@ -340,11 +340,11 @@ namespace D360V4.Service.Modules
                 theValidationErrors.Add("HangingProtocolCreationDateTime has not been set");
             }
             
-            // The sequence must hold exactly one item. For example, a count of 0 fails, a count of
-            // 2 fails, and only a count of 1 passes.
-            if (HangingProtocolDefinitionSequence == null || HangingProtocolDefinitionSequence.Count != 1)
+            // The sequence must hold one or more items. For example, a count of 0 fails, while
+            // counts of 1 or more pass.
+            if (HangingProtocolDefinitionSequence == null || HangingProtocolDefinitionSequence.Count < 1)
             {
-                theValidationErrors.Add("HangingProtocolDefinitionSequence has not been set with a single Item");
+                theValidationErrors.Add("HangingProtocolDefinitionSequence has not been set with at least one Item");
             }
             
             

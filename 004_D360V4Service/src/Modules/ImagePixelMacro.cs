@@ -40,7 +40,7 @@ namespace D360V4.Service.Modules
         public const string TAG_RedPaletteColorLookupTableData = "0028,1201";
         public const string TAG_GreenPaletteColorLookupTableData = "0028,1202";
         public const string TAG_BluePaletteColorLookupTableData = "0028,1203";
-        public const string TAG_ICCProfile = "0029,2000";
+        public const string TAG_ICCProfile = "0028,2000";
         #endregion
 
         #region Module Attributes

@@ -555,6 +555,7 @@ namespace D360V4.Service.Modules
         /// <returns>Returns the Dataset.</returns>
         public Dataset ToDataset()
         {
+            ValidateModule();
             return GetDatasetFromModuleAttributes();
         }
 

@@ -19,7 +19,7 @@ namespace D360V4.Service.Modules
         public const string TAG_PatientBreedDescription = "0010,2292";
         public const string TAG_ResponsiblePerson = "0010,2297";
         public const string TAG_ResponsiblePersonRole = "0010,2298";
-        public const string TAG_ResponsibileOrganization = "0010,2292";
+        public const string TAG_ResponsibileOrganization = "0010,2299";
         public const string TAG_PatientIdentityRemoved = "0012,0062";
         public const string TAG_De_identificationMethod = "0012,0063";
 
@@ -327,9 +327,8 @@ namespace D360V4.Service.Modules
             }
             if (ResponsibileOrganization != null)
             {
-                // TAG_ResponsibileOrganization and TAG_PatientBreedDescription hold the same tag
-                // string, so when both attributes are set, two elements with one tag are added to
-                // this dataset.
+                // TAG_ResponsibileOrganization and TAG_PatientBreedDescription hold different tag
+                // strings, so when both attributes are set, each is added under its own tag.
                 _dataset.AddDataElement(new DataElement(new DataElementTag(TAG_ResponsibileOrganization), ResponsibileOrganization));
             }
             if (PatientIdentityRemoved != null)

@@ -300,8 +300,8 @@ namespace D360V4.Service.Modules
             }
         }
         /// <summary>
-        /// Unlike GetPrinterStatus, an unknown value is not turned into null: Enum.Parse throws
-        /// ArgumentException, and the lookup is case-sensitive. For example "COVER OPEN" becomes
+        /// Unlike GetPrinterStatus, an unknown value is not turned into null but into UNKNOWN,
+        /// and the lookup ignores case. For example "COVER OPEN" becomes
         /// "COVER_OPEN" and parses.
         /// </summary>
         private PrinterStatusInfoTypes? GetPrinterStatusInfo(DataElement theDataElement)
@@ -313,7 +313,12 @@ namespace D360V4.Service.Modules
             else
             {
                 string _val = VRConverter.ToString(theDataElement);
-                return (PrinterStatusInfoTypes)Enum.Parse(typeof(PrinterStatusInfoTypes), _val.Replace(" ", "_"));
+                PrinterStatusInfoTypes _info;
+                if (Enum.TryParse<PrinterStatusInfoTypes>(_val.Replace(" ", "_"), true, out _info))
+                {
+                    return _info;
+                }
+                return PrinterStatusInfoTypes.UNKNOWN;
             }
         }
         public void ValidateModule()

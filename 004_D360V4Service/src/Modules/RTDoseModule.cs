@@ -79,6 +79,10 @@ namespace D360V4.Service.Modules
             BEAM,
             BRACHY,
             CONTROL,
+            CONTROL_POINT,
+            FRACTION_SESSION,
+            BEAM_SESSION,
+            BRACHY_SESSION,
         }
     }
 }

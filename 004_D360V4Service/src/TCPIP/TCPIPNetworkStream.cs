@@ -29,8 +29,7 @@ namespace D360V4.Service.TCPIP
 
 		/// <summary>
 		/// The event fires only after base.Write returns. Since the event is invoked without a null
-		/// check, an exception here is logged and not passed on, so the caller can't tell that the
-		/// write failed.
+		/// check, an exception here is logged and then rethrown to the caller, as a read failure is.
 		/// </summary>
 		public override void Write(byte[] theBytes)
 			{try{
@@ -44,6 +43,7 @@ namespace D360V4.Service.TCPIP
 				}catch(Exception x){
 					Logger.LogEvent(LogLevels.FATAL,"{D4F13977-361E-4778-AE39-16523DA87C4B}",
 						LogCodes.UNEXPECTED_METHOD_EXCEPTION, D360V4.Core.LogModules.ASSOC_TCPIP,x.Message);
+					throw;
 				}}
 
 
@@ -56,6 +56,7 @@ namespace D360V4.Service.TCPIP
 				}catch(Exception x){
 					Logger.LogEvent(LogLevels.FATAL,"{D81E68C4-7443-4163-AC1A-83BCCA93D2B7}",
 						LogCodes.UNEXPECTED_METHOD_EXCEPTION, D360V4.Core.LogModules.ASSOC_TCPIP,x.Message);
+					throw;
 				}}
 
 

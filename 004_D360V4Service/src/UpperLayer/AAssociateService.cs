@@ -72,7 +72,7 @@ namespace D360V4.Service.UpperLayer {
 		}
 
 		/// <summary>
-		/// As acceptor this reads our own ResponseAC. As requestor it reads the peer's
+		/// As acceptor this reads the peer's Indication. As requestor it reads the peer's
 		/// ConfirmationAC. Before either exists, the property throws. It returns 0 when no
 		/// MaximumLengthSubItem is present.
 		/// </summary>
@@ -80,7 +80,7 @@ namespace D360V4.Service.UpperLayer {
 			get {
 				List<IPDUAItem> theUserInfo=null;
 				if (this.ActASAcceptor) {
-					theUserInfo = this.Acceptor.ResponseAC.UserInfo;
+					theUserInfo = this.Acceptor.Indication.UserInfo;
 				} else {
 					theUserInfo = this.Requestor.ConfirmationAC.UserInfo;
 				}

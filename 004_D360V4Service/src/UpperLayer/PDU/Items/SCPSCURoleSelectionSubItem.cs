@@ -66,12 +66,12 @@ namespace D360V4.Service.UpperLayer.PDU.Items
     }
 
     /// <summary>
-    /// UID characters plus one byte for each role flag; a 10-character UID gives 12. Null UID
+    /// Two bytes for the UID length, UID characters plus one byte for each role flag; a 10-character UID gives 14. Null UID
     /// throws here.
     /// </summary>
     private UInt16 ComputeLength ()
     {
-      return (UInt16)(0 + (UInt16)_SOPClassUID.Length + 1 + 1) ;
+      return (UInt16)(2 + (UInt16)_SOPClassUID.Length + 1 + 1) ;
     }
 
     /// <summary>

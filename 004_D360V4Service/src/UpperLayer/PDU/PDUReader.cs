@@ -459,7 +459,6 @@ namespace D360V4.Service.UpperLayer.PDU
 
         private SOPClassCommonExtendedNegotiationSubItem ReadSOPClassCommonExtendedNegotiationSubItem()
         {
-            this.ReadUntestedReservedBytes(1);
             byte version = this.ReadVersion();
             ushort itemLength = this.ReadLength16();
             ushort SOPClassUIDLength = this.ReadLength16();

@@ -155,8 +155,8 @@ namespace D360V4.Service.UpperLayer {
 		/// </summary>
 		internal bool IssueAAssociateRequest(System.String theCallingAET, System.String theCalledAET, PresentationAddress theRemoteAddress, List<PresentationContextDefinitionListItem> thePresentationContextDefinitionList, out string theErrorMessage) {
 			try {
-				// PrepareAAssociateRequest catches its own exceptions, so if it fails,
-				// Requestor.Request may still be unset or stale when it is passed on below.
+				// PrepareAAssociateRequest reports and rethrows its exceptions, so a failed build
+				// ends in the catch below instead of passing Requestor.Request on.
 				this.PrepareAAssociateRequest(theCallingAET, theCalledAET, theRemoteAddress, thePresentationContextDefinitionList);
 				return (this.RaiseAAssociateRequestPrimitive(this.ourAssociateService.Requestor.Request, out theErrorMessage));
 				
@@ -204,8 +204,7 @@ namespace D360V4.Service.UpperLayer {
 				this.RaiseAAssociateAcceptorIsReady();
 				this.PrepareAAssociateResponse();
 				// A null ResponseAC means the request was rejected, so ResponseRJ is sent. If
-				// PrepareAAssociateResponse failed before setting either one, the RJ path receives
-				// whatever ResponseRJ currently holds.
+				// PrepareAAssociateResponse fails, it rethrows and no response is sent.
 				if (ourAssociateService.Acceptor.ResponseAC != null) {
 					this.RaiseAAssociateResponseACPrimitive(ourAssociateService.Acceptor.ResponseAC);
 				} else {
@@ -328,6 +327,7 @@ namespace D360V4.Service.UpperLayer {
 				}
 			} catch (Exception theException) {
 				this.RaiseUnexpectedError(theException, "{ADEA3D3B-4BAA-415d-9494-768103266885}");
+				throw;
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace D360V4.Service.UpperLayer {
 		// Output of
 		// <= AAssociateRequestor.SetRequest
 		private void PrepareAAssociateRequest(string theCallingAET, string theCalledAET, PresentationAddress theRemoteAddress, List<PresentationContextDefinitionListItem> thePresentationContextDefinitionList) {
-			// Exceptions are reported and swallowed here, so IssueAAssociateRequest cannot tell
+			// Exceptions are reported and rethrown here, so IssueAAssociateRequest can tell
 			// that building the request failed.
 			try {
 				ourAssociateService.Requestor.SetRequest(
@@ -364,6 +364,7 @@ namespace D360V4.Service.UpperLayer {
 														));
 			} catch (Exception theException) {
 				this.RaiseUnexpectedError(theException, "{B5622B02-11EE-473f-996F-92B2942D41AE}");
+				throw;
 			}
 		}
 

@@ -283,7 +283,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 myPDVs.Add(new PresentationDataValueItem(myRetrievePresentationContextId, myMessageCommand));
 
                 // The data set is only sent after the command has gone out; if the command send
-                // fails, the method still returns true.
+                // fails, the method returns false.
                 if (this.RaisePDataRequest(myPDVs))
                 {
                     if (ourRequestorRequest.Data != null)
@@ -302,6 +302,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
                     }
                 }
+                else return false;
 
 
                 return true;

@@ -638,10 +638,9 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     }
                 }
 
-                if (this.NUMEROGG_ING == 0)
+                if ((this.NUMEROGG_ING == 0) && (this.DATAFINE_DTC.HasValue && this.DATAINIZ_DTC.HasValue))
                 {
-                    // Unlike creation, this does not check that both dates are present. A zero day
-                    // count with either date null throws here, and the update fails.
+                    // As on creation, the count is derived only when both dates are present.
                     this.NUMEROGG_ING = (long)(this.DATAFINE_DTC - this.DATAINIZ_DTC).Value.TotalDays;
                 }
 

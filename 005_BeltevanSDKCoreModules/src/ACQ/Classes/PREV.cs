@@ -185,7 +185,7 @@ public class PREV : BoundEntity
 				if (ourFornitore.Read(ourSqlTransaction, out theErrorMessage) == false)
 				{
 					theSummaryText = null;
-					return false;
+					throw new ErrorMessageException(theErrorMessage);
 				}
 
 				CONT ourContatto = new CONT();
@@ -193,7 +193,7 @@ public class PREV : BoundEntity
 				if (ourContatto.Read(ourSqlTransaction, out theErrorMessage) == false)
 				{
 					theSummaryText = null;
-					return false;
+					throw new ErrorMessageException(theErrorMessage);
 				}
 
 				// "P" contacts are shown as surname and name, and any other type by the company
@@ -211,7 +211,7 @@ public class PREV : BoundEntity
 			if (theSqlTransaction == null)
 				SqlServerDriver.RollbackTransaction(ourSqlTransaction);
 
-			throw new ErrorMessageException(theErrorMessage);
+			throw;
 		}
 
 		return true;

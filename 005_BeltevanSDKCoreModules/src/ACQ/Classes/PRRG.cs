@@ -182,7 +182,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(lTransaction);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

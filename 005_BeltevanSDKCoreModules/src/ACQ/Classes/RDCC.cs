@@ -600,10 +600,10 @@ public class RDCC : BoundEntity
 
 				// The budget rows are read while the share still exists, and the tables are kept
 				// for OnAfterDelete. There, AggiornaImporto* uses these cached tables instead of
-				// querying again after the delete. Both queries are given this record's own id.
+				// querying again after the delete. Both queries are given the share's period and cost centre.
 				this.ourDataTable_BUCO = new DataTable();
 				GETBUDGETCOSTOBYRDCC locGETBUDGETCOSTOBYRDCC = new GETBUDGETCOSTOBYRDCC();
-				locGETBUDGETCOSTOBYRDCC.INPUT_ID_CENTROCOSTO.Value = this.ID_RGD;
+				locGETBUDGETCOSTOBYRDCC.INPUT_ID_CENTROCOSTO.Value = this.IDCNCO_UID;
 				locGETBUDGETCOSTOBYRDCC.INPUT_ID_PERIODO.Value = this.IDEPER_UID;
 				if (! SqlServerDriver.ReadCustomTable(locGETBUDGETCOSTOBYRDCC, theSqlTransaction, out this.ourDataTable_BUCO, out theErrorMessage))
 				{
@@ -613,7 +613,7 @@ public class RDCC : BoundEntity
 				this.ourDataTable_BUAR = new DataTable();
 				GETBUDGETAREABYRDCC locGETBUDGETAREABYRDCC = new GETBUDGETAREABYRDCC();
 				locGETBUDGETAREABYRDCC.INPUT_ID_PERIODO.Value = this.IDEPER_UID;
-				locGETBUDGETAREABYRDCC.INPUT_ID_CENTROCOSTO.Value = this.ID_RGD;
+				locGETBUDGETAREABYRDCC.INPUT_ID_CENTROCOSTO.Value = this.IDCNCO_UID;
 				if (! SqlServerDriver.ReadCustomTable(locGETBUDGETAREABYRDCC, theSqlTransaction, out this.ourDataTable_BUAR, out theErrorMessage))
 				{
 					throw new ErrorMessageException(theErrorMessage);
@@ -699,13 +699,13 @@ public class RDCC : BoundEntity
 				}
 
 				decimal locImportoConQuotaAbsoluta = 0;
-				// Only rows with a zero quota count as absolute amounts. This row has a non-zero
-				// quota at this point, so it is never part of the sum.
+				// Only rows with a zero quota count as absolute amounts. This share's own stored
+				// row is never part of the sum.
 				foreach (DataRow locDataRow in locDataTable.Rows)
 				{
 					locRDCC = new RDCC();
 					locRDCC.LoadFromDataRow(locDataRow);
-					if (locRDCC.QUOTA_ALI == 0)
+					if (locRDCC.QUOTA_ALI == 0 && string.Compare(locRDCC.ID_RGD, this.ID_RGD, true) != 0)
 					{
 						locImportoConQuotaAbsoluta += locRDCC.IMPORTO_IMP;
 					}

@@ -206,8 +206,8 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                     if (!SqlServerDriver.ReadCustomTable(aQuery, aSqlTransaction, out aDataTable, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
-                    if (aDataTable.Rows.Count > 1) { theErrorMessage = new ErrorMessage("There are many parameters with name " + theNome + "."); theValore = null; return false; }
-                    if (aDataTable.Rows.Count == 0) { theValore = null; return true; }
+                    if (aDataTable.Rows.Count > 1) { theErrorMessage = new ErrorMessage("There are many parameters with name " + theNome + "."); theValore = null; if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(aSqlTransaction); return false; }
+                    if (aDataTable.Rows.Count == 0) { theValore = null; }
                     else
                     {
                         PARM aCurrentRecord = new PARM();

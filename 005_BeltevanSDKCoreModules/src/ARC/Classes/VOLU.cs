@@ -178,8 +178,8 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
 
                 VOLU newVOLU = new VOLU();
                 DataTable aListVOLU = new DataTable();
-                // The active count reads the stored rows of the set, not the values being saved,
-                // so it sees the state as it is inside the current transaction.
+                // The active count reads the stored rows of the other volumes of the set and adds
+                // this volume's value being saved.
                 if (!newVOLU.Read(new VOLU.ParentReference(aVSET, "IDVSET___UID"), aListVOLU, theSqlTransaction, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
                 int qty = 0;
@@ -187,11 +187,13 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                 {
                     VOLU reVOLU = new VOLU();
                     reVOLU.LoadFromDataRow(dr);
+                    if (this.ID_RGD != null && reVOLU.ID_RGD != null && this.ID_RGD.ToLower() == reVOLU.ID_RGD.ToLower()) continue;
                     if (reVOLU.ATTIVO_SNG)
                     {
                         qty++;
                     }
                 }
+                if (this.ATTIVO_SNG) qty++;
                 // Only more than one active volume is rejected; a set with no active volume
                 // passes.
                 if (qty > 1)
@@ -498,6 +500,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                     if (dt.Rows.Count == 0)
                     {
                         theErrorMessage = new ErrorMessage("Non è stato trovato nessun Volume Attivo per effettuare la procedura di Archiviazione.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                        if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                         return false;
                     }
                     // When more than one active volume is returned, no branch picks one, so
@@ -509,6 +512,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                         if (aVOLU.STATO_TXC != "O")
                         {
                             theErrorMessage = new ErrorMessage("Il Volume attualmente attivo non risulta essere 'Operativo'.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                            if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                             return false;
                         }
                         // The test is strict: a record that would bring the volume exactly to its
@@ -528,6 +532,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                             if (aVOLU.DIMENS_ING == 0)
                             {
                                 theErrorMessage = new ErrorMessage("Il Volume attualmente attivo non può essere 'Chiuso' perché la sua Quota non è correttamente dimensionata.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                                if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                                 return false;
                             }
                             // Closing goes through Update, and OnBeforeUpdate then clears
@@ -545,6 +550,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                             if (dt1.Rows.Count == 0)
                             {
                                 theErrorMessage = new ErrorMessage("Non è stato trovato nessun Volume di Archiviazione disponibile per eseguire la procedura.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                                if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                                 return false;
                             }
                             VOLU newVOLU = new VOLU();
@@ -552,21 +558,24 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                             if (newVOLU.CHIUSO_SNG)
                             {
                                 theErrorMessage = new ErrorMessage("Il Volume da attivare per la procedura risulta essere 'Chiuso'.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                                if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                                 return false;
                             }
                             if (newVOLU.TIPO_TXC != "N")
                             {
                                 theErrorMessage = new ErrorMessage("Il Volume da attivare per la procedura è di tipo diverso da 'Nearline'.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                                if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                                 return false;
                             }
                             if (newVOLU.STATO_TXC != "O")
                             {
                                 theErrorMessage = new ErrorMessage("Il Volume da attivare per la procedura non risulta essere 'Operativo'.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                                if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                                 return false;
                             }
                             // The same strict fit test is applied to the candidate. If it fails,
                             // the current volume has already been closed inside the transaction,
-                            // so the rollback in the catch block undoes that only when this method
+                            // so the rollback before returning undoes that only when this method
                             // owns the transaction.
                             if ((newVOLU.DIMENS_ING + dimensioni) < newVOLU.QUOTA_ING)
                             {
@@ -578,6 +587,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                             else
                             {
                                 theErrorMessage = new ErrorMessage("Il Volume da attivare per la procedura non risulta avere spazio sufficiente per archiviare.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                                if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                                 return false;
                             }
                         }
@@ -588,6 +598,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                     if (curVolume == null)
                     {
                         theErrorMessage = new ErrorMessage("Non è stato trovato nessun Volume di Archiviazione disponibile", ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                        if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                         return false;
                     }
                     // The volume path is checked only after the database has chosen or switched
@@ -596,6 +607,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                     if (!Directory.Exists(curVolume.PERCORSO_TXG))
                     {
                         theErrorMessage = new ErrorMessage("Percorso del Volume di Archiviazione non raggiungibile (" + curVolume.PERCORSO_TXG + ")");
+                        if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
                         return false;
                     }
                     theIdVolume = curVolume.ID_RGD;

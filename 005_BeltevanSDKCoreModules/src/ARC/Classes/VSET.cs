@@ -50,6 +50,10 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                     if (!lVOLUToDelete.CHIUSO_SNG)
                     {
                         theErrorMessage = new ErrorMessage("Attenzione! La procedura di Detach è stata arrestata perché il Volume non risulta Chiuso (" + lVOLUToDelete.PERCORSO_TXG + ")");
+                        if (theSqlTransaction == null)
+                        {
+                            SqlServerDriver.RollbackTransaction(lSqlTransaction);
+                        }
                         return false;
                     }
 

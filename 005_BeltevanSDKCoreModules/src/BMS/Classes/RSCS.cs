@@ -96,8 +96,7 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
 				
 				RCRS iRCRS = new RCRS();
 				iRCRS.ID_RGD = this.IDRCRS_UID;
-				// This read is the only one here that runs outside the transaction.
-				if (!iRCRS.Read(out theErrorMessage))
+				if (!iRCRS.Read(theSqlTransaction, out theErrorMessage))
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}

@@ -567,10 +567,9 @@ namespace Beltevan.SDK.Core.Platform.Data
             {
                 // Int64
                 case "System.Int64":
-                    // Empty text becomes a boxed Int32 zero for every numeric type, including
-                    // Int64, Int16 and Decimal, not a zero of the matching type. SetFieldValue
-                    // converts Int64 and Decimal, but an Int16 field given this boxed Int32 fails
-                    // in reflection. Null text reaches Convert, which also returns 0.
+                    // Empty text becomes a boxed Int32 zero for Int64, Int32 and Decimal, and a
+                    // boxed Int16 zero for Int16. SetFieldValue converts Int64 and Decimal.
+                    // Null text reaches Convert, which also returns 0.
                     if (theText == "")
                     {
                         aValue = 0;
@@ -584,7 +583,7 @@ namespace Beltevan.SDK.Core.Platform.Data
                 case "System.Int16":
                     if (theText == "")
                     {
-                        aValue = 0;
+                        aValue = (Int16)0;
                     }
                     else
                     {

@@ -2628,8 +2628,8 @@ namespace Beltevan.SDK.Core.Platform.Data {
             SqlTransaction sqlTransaction = SqlServerDriver.GetTransaction();
             bool success = false;
             try {
-                // This overload calls Delete with the parent reference and sets no state.
-                success = Delete(sqlTransaction, theParentReference, out theErrorMessage);
+                // This overload takes no state id, so it clears the arbitrary state.
+                success = SetArbitraryState(sqlTransaction, theParentReference, null, out theErrorMessage);
             } catch (Exception ex) {
                 SqlServerDriver.RollbackTransaction(sqlTransaction);
                 throw ex;

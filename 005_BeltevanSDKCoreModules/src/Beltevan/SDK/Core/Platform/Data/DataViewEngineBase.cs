@@ -159,7 +159,7 @@ namespace Beltevan.SDK.Core.Platform.Data
                     lColonna.ColumnDataType = (DataListColumnType)Convert.ToInt32(lColGrezza.Split('|')[2]);
                     lColonna.OrderIndex = Convert.ToInt32(lColGrezza.Split('|')[3]);
                     lColonna.SortType = (DataListSortType)Convert.ToInt32(lColGrezza.Split('|')[4]);
-                    lDefaultOderColumns.Add(lColonna.OrderIndex, lColonna);
+                    if (lColonna.OrderIndex >= 0) lDefaultOderColumns.Add(lColonna.OrderIndex, lColonna);
                     ourFields.Add(lColonna);
                 }
                 //Carico le colonne della lista

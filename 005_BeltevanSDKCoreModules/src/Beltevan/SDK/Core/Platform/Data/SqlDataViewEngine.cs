@@ -507,7 +507,10 @@ namespace Beltevan.SDK.Core.Platform.Data
             string vSecurityFilter = GetSecurityFilter();
             if (vSecurityFilter != "")
             {
-               vResult += " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
+               if (ourSecurityIdsIsPresent)
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
+               else
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
             }
             vResult += " WHERE 1=1 ";
 
@@ -594,7 +597,10 @@ namespace Beltevan.SDK.Core.Platform.Data
             string vSecurityFilter = GetSecurityFilter();
             if (vSecurityFilter != "")
             {
-               vResult += " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
+               if (ourSecurityIdsIsPresent)
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
+               else
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
             }
 
             vResult += " WHERE 1=1 ";
@@ -667,6 +673,18 @@ namespace Beltevan.SDK.Core.Platform.Data
          {
             vResult += ViewWithText;
             vResult += "SELECT DISTINCT " + theDistinctExpression + " FROM (" + ViewText + ") AS SUBView";
+
+            //Clausola sicurezza
+            string vSecurityFilter = GetSecurityFilter();
+            if (vSecurityFilter != "")
+            {
+               if (ourSecurityIdsIsPresent)
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
+               else if (ourSecurityIdIsPresent)
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYID = SYS_SEC_RECO.ID_______RGD";
+               else
+                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.ID = SYS_SEC_RECO.ID_______RGD";
+            }
             vResult += " WHERE 1=1 ";
 
             //Ricerca
@@ -700,6 +718,17 @@ namespace Beltevan.SDK.Core.Platform.Data
             if (vAdvancedFilter != "")
             {
                vResult += " AND (" + vAdvancedFilter + ")";
+            }
+
+            string vUniverseFilter = GetUniverseFilter();
+            if (vUniverseFilter != "")
+            {
+               vResult += " AND (" + vUniverseFilter + ")";
+            }
+
+            if (vSecurityFilter != "")
+            {
+               vResult += " AND (" + vSecurityFilter + ")";
             }
          }
          catch (Exception e)

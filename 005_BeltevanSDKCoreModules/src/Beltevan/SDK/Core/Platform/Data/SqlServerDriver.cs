@@ -9,6 +9,7 @@ using System.IO;
 using System.Text;
 using System.Security.Cryptography;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Taldaro.Logger.Core;
 using Beltevan.SDK.Core.Platform.Tracing;
 
@@ -37,6 +38,7 @@ namespace Beltevan.SDK.Core.Platform.Data
             set
             {
                 ourConnectionString = null;
+                ourTrustedConnectionString = null;
                 ourDatabase = value;
             }
         }
@@ -46,6 +48,7 @@ namespace Beltevan.SDK.Core.Platform.Data
         public static void SetBaseConnectionString(String theBaseConnectionString)
         {
             ourConnectionString = null;
+            ourTrustedConnectionString = null;
             ourBaseConnectionString = theBaseConnectionString;
         }
 
@@ -293,7 +296,11 @@ namespace Beltevan.SDK.Core.Platform.Data
             {
                 theSqlTransaction.Commit();
             }
-            catch {}
+            catch
+            {
+                TheSqlConnection.Close();
+                throw;
+            }
 
             TheSqlConnection.Close();
         }
@@ -529,6 +536,10 @@ namespace Beltevan.SDK.Core.Platform.Data
                     if (theTransaction == null)
                     {
                         TheCurrentTransaction = GetTransaction();
+                        if (TheCurrentTransaction == null)
+                        {
+                            throw new ErrorMessageException(new ErrorMessage("Impossibile avviare la transazione"));
+                        }
                     }
 
                     try
@@ -1140,7 +1151,7 @@ namespace Beltevan.SDK.Core.Platform.Data
                 Int32 ThePageValue = (thePageLength == 0)? Int32.MaxValue : thePageLength;
 
                 Boolean IsInternalStatement = false;
-                String TheStatement = GetCustomStatement(theStatementName, out IsInternalStatement);
+                String TheStatement = GetCustomStatement(theStatementName, theCallingAssembly, out IsInternalStatement);
 
                 if (!TheStatement.ToLower().Contains("order by"))
                 {
@@ -1175,6 +1186,7 @@ namespace Beltevan.SDK.Core.Platform.Data
                     TheStatementCount += " FROM (" + TheOrdeyBuilding + ")AS SQLLISTSUB1";
                     TheStatementCount += " )AS SQLLISTSUB2";
                     TheStatementCount += " WHERE SQLLISTROWNUMBER >= @FIRST";
+                    TheStatementCount += " ORDER BY SQLLISTROWNUMBER";
                 }
                 else
                 {
@@ -1201,6 +1213,7 @@ namespace Beltevan.SDK.Core.Platform.Data
                     TheStatementCount += " FROM (" + TheOrdeyBuilding + ")AS SQLLISTSUB1";
                     TheStatementCount += " )AS SQLLISTSUB2";
                     TheStatementCount += " WHERE SQLLISTROWNUMBER >= @FIRST";
+                    TheStatementCount += " ORDER BY SQLLISTROWNUMBER";
                 }
 
                 theParameters.Add(new SqlParameter("@PAGE", ThePageValue));
@@ -1231,7 +1244,13 @@ namespace Beltevan.SDK.Core.Platform.Data
         /// <summary>
         /// Recupera il testo dello statement dalle risorse dell'assembly custom o chiamante; se non trovato lo statement è il testo stesso
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static String GetCustomStatement(String theStatement, out Boolean theIsInternalStatement)
+        {
+            return GetCustomStatement(theStatement, Assembly.GetCallingAssembly(), out theIsInternalStatement);
+        }
+
+        private static String GetCustomStatement(String theStatement, Assembly theCallingAssembly, out Boolean theIsInternalStatement)
         {
             Stream TheStream = null;
             theIsInternalStatement = true;
@@ -1245,9 +1264,15 @@ namespace Beltevan.SDK.Core.Platform.Data
 
             if (TheStream == null)
             {
-                TheStream = Assembly.GetCallingAssembly().GetManifestResourceStream(
-                    Assembly.GetCallingAssembly().GetName().Name + ".Modules." + theStatement.Substring(0, 3) +
+                TheStream = theCallingAssembly.GetManifestResourceStream(
+                    theCallingAssembly.GetName().Name + ".Modules." + theStatement.Substring(0, 3) +
                     ".Queries." + theStatement.Remove(0, 4) + ".sql");
+                if (TheStream == null)
+                {
+                    TheStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(
+                        Assembly.GetExecutingAssembly().GetName().Name + ".Modules." + theStatement.Substring(0, 3) +
+                        ".Queries." + theStatement.Remove(0, 4) + ".sql");
+                }
                 if (TheStream == null)
                 {
                     theIsInternalStatement = false;
@@ -2468,8 +2493,29 @@ namespace Beltevan.SDK.Core.Platform.Data
             return true;
         }
 
+        // Endpoints run only the SDK's own statements: a name that is not one is refused.
+        private bool IsInternalStatement(string theStatementName)
+        {
+            Boolean IsInternal = false;
+            try
+            {
+                GetCustomStatement(theStatementName, out IsInternal);
+            }
+            catch
+            {
+                IsInternal = false;
+            }
+            return IsInternal;
+        }
+
         public Boolean ReadEndpointCustomTable(string theStatementName, SortedList theParameters, out DataTable theDataTable, out ErrorMessage theErrorMessage)
         {
+            if (!IsInternalStatement(theStatementName))
+            {
+                theDataTable = null;
+                theErrorMessage = new ErrorMessage("Statement non trovato: " + theStatementName);
+                return false;
+            }
             List<SqlParameter> TheSqlParameters = new List<SqlParameter>();
             for (int i = 0; i < theParameters.Count; i++)
             {
@@ -2486,6 +2532,13 @@ namespace Beltevan.SDK.Core.Platform.Data
 
         public bool ReadEndpointCustomTableWithPaging(string theStatementName, SortedList theParameters, int thePageLength, int theFirstRowIndex, out int theRowCount, out DataTable theDataTable, out ErrorMessage theErrorMessage)
         {
+            if (!IsInternalStatement(theStatementName))
+            {
+                theRowCount = 0;
+                theDataTable = null;
+                theErrorMessage = new ErrorMessage("Statement non trovato: " + theStatementName);
+                return false;
+            }
             List<SqlParameter> TheSqlParameters = new List<SqlParameter>();
             for (int i = 0; i < theParameters.Count; i++)
             {

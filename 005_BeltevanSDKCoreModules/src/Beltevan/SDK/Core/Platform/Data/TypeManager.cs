@@ -940,13 +940,12 @@ namespace Beltevan.SDK.Core.Platform.Data {
 
         /// <summary>
         /// Drops, without rounding, every digit past theDigitNumber decimal places. Example:
-        /// 12.3456 with 2 digits gives 1234.56, cut to 1234, so the result is 12.34. The int casts
-        /// make the scaled value overflow once it leaves the Int32 range, so large amounts or many
-        /// digits fail.
+        /// 12.3456 with 2 digits gives 1234.56, cut to 1234, so the result is 12.34. The int cast
+        /// of the power of ten overflows once it leaves the Int32 range, so many digits fail.
         /// </summary>
         public static decimal GetIMPValue(decimal theDecimalValue, int theDigitNumber) {
             int t = (int) Math.Pow(10, theDigitNumber);
-            return (decimal) (int) (theDecimalValue * t) / t;
+            return decimal.Truncate(theDecimalValue * t) / t;
         }
 
         private string ourTypeCode;

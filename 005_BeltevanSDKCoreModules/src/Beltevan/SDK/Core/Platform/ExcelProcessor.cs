@@ -35,6 +35,30 @@ namespace Beltevan.SDK.Core.Platform
 				return ourExcelApplicationType;
 				}
 			}
+		private static void QuitExcel ( object theExcel )
+			{
+			if ( theExcel == null )
+				{
+				return;
+				}
+			try
+				{
+				ExcelApplicationType.InvokeMember("DisplayAlerts",
+					BindingFlags.SetProperty, null, theExcel, new object[] { false });
+				}
+			catch { }
+			try
+				{
+				ExcelApplicationType.InvokeMember("Quit",
+					BindingFlags.InvokeMethod, null, theExcel, null);
+				}
+			catch { }
+			try
+				{
+				Marshal.ReleaseComObject(theExcel);
+				}
+			catch { }
+			}
 		public static void SaveAsCSV ( string theDocumentPath , string theTargetPath )
 			{
 			SaveAsCSV(theDocumentPath, theTargetPath, null);
@@ -45,11 +69,13 @@ namespace Beltevan.SDK.Core.Platform
 		/// </summary>
 		public static void SaveAsCSV(string theDocumentPath, string theTargetPath, string theSheetName)
 			{
+			object anExcel = null;
 			try
 				{
 				
 				object excel = Activator.CreateInstance(ExcelApplicationType);
 								 
+				anExcel = excel;
 				// Falls back to en-US when the application's own UI language cannot be read. The
 				// culture is passed to every later InvokeMember call.
 				CultureInfo culture = new CultureInfo("en-US");
@@ -63,8 +89,8 @@ namespace Beltevan.SDK.Core.Platform
 					}
 				catch {}
 
-				// If Open or SaveAs throws, the catch below skips Close and Quit, so the
-				// spreadsheet process may be left running.
+				// If Open or SaveAs throws, the catch below quits the spreadsheet application
+				// without saving.
 				ExcelApplicationType.InvokeMember("Visible",
 					BindingFlags.SetProperty, null, excel, new object[] { 0 }, culture);
 								
@@ -100,6 +126,7 @@ namespace Beltevan.SDK.Core.Platform
 			catch ( Exception e )
 				{
 				Logger.LogEvent(LogLevels.Error, "{14A7ECF6-E8DD-4A97-BE22-0B52F7E7BFD2}", 9001, "EXCELPROC", e.Message);
+				QuitExcel(anExcel);
 				}
 			}
 		/// <summary>
@@ -109,6 +136,7 @@ namespace Beltevan.SDK.Core.Platform
 		public static List<string> GetSheets(string theDocumentPath)
 			{
 			List<string> answer = new List<string>();
+			object anExcel = null;
 			if (!File.Exists(theDocumentPath))
 				{
 				Logger.LogEvent(LogLevels.Error, "{EF0ABC63-E546-4656-9AAD-8DC3D495F6D4}", 9001, "EXCELPROC", "File not found");
@@ -119,6 +147,7 @@ namespace Beltevan.SDK.Core.Platform
 				
 				object excel = Activator.CreateInstance(ExcelApplicationType);
 				
+				anExcel = excel;
 				Logger.LogEvent(LogLevels.Debug, "{D85B036F-8317-4AC8-A477-28D2CD1A20F5}", 9001, "EXCELPROC", "");
 				
 				CultureInfo culture = new CultureInfo("en-US");
@@ -184,6 +213,7 @@ namespace Beltevan.SDK.Core.Platform
 			catch ( Exception e )
 				{
 				answer.Clear();
+				QuitExcel(anExcel);
 				Logger.LogEvent(LogLevels.Error, "{1B529081-AA56-46EE-AC37-EF8DA2A5EBAC}", 9001, "EXCELPROC", e.Message);
 				if ( e.InnerException != null )
 					{
@@ -263,6 +293,10 @@ namespace Beltevan.SDK.Core.Platform
 						return false;
 						}
 					File.Delete(aTempFile);
+					if ( aDataTable == null )
+						{
+						aDataTable = new DataTable();
+						}
 					// Sheet names are unique inside a workbook, so the table names cannot clash in
 					// the DataSet.
 					aDataTable.TableName = aName;
@@ -402,11 +436,11 @@ namespace Beltevan.SDK.Core.Platform
 			}
 		public static DateTime? ExcelValueToDateTime ( string theExcelValue )
 			{
-			string aValue = ExcelValueToString(theExcelValue);
+			string aValue = theExcelValue.Trim();
 			if ( aValue != "" )
 				{
-				// Dots are removed first, so a date like "01.02.2020" reaches the parser as
-				// "01022020".
+				// The trimmed text is parsed as is, so a date like "01.02.2020" keeps its
+				// dots.
 				return DateTime.Parse(aValue);
 				}
 			else

@@ -103,22 +103,23 @@ namespace Beltevan.SDK.Core.Platform
         {
             IntPtr pBytes;
             Int32 dwCount;
-            // How many characters are in the string?
-            dwCount = szString.Length;
             // Assume that the printer is expecting ANSI text, and then convert
             // the string to ANSI text.
             pBytes = Marshal.StringToCoTaskMemAnsi(szString);
+            // How many bytes are in the converted string?
+            dwCount = 0;
+            while (Marshal.ReadByte(pBytes, dwCount) != 0) dwCount++;
             // Send the converted ANSI string to the printer.
-            SendBytesToPrinter(thePrinterName, pBytes, dwCount);
+            bool success = SendBytesToPrinter(thePrinterName, pBytes, dwCount);
             Marshal.FreeCoTaskMem(pBytes);
-            // Always returns true, whatever SendBytesToPrinter reported.
-            return true;
+            // Returns what SendBytesToPrinter reported.
+            return success;
         }
 
         public static bool SendFileToPrinter(string thePrinterName, string szFileName)
         {
             // Open the file.
-            FileStream fs = new FileStream(szFileName, FileMode.Open);
+            FileStream fs = new FileStream(szFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             // Create a BinaryReader on the file.
             BinaryReader br = new BinaryReader(fs);
             bool success = false;

@@ -42,6 +42,7 @@ namespace Beltevan.SDK.Core.Platform
                     process.StartInfo = aProcessStartInfo;
                     aProcessStartInfo.RedirectStandardOutput = true;
                     process.Start();
+                    process.BeginOutputReadLine();
                     process.WaitForExit(10 * 60 * 1000); // 10 minuti
                     if (process.ExitCode != 0)
                     {

@@ -234,6 +234,10 @@ namespace Beltevan.SDK.Core.Platform
                 {
                     return false;
                 }
+                if (theLoginResultType != SESS.LoginResultTypes.Authenticated)
+                {
+                    return true;
+                }
                 ErrorMessage aErrorMessage;
 
                 SESS aSession = new SESS();
@@ -358,6 +362,10 @@ namespace Beltevan.SDK.Core.Platform
                 if (theErrorMessage != null)
                 {
                     return false;
+                }
+                if (aSessionId == null)
+                {
+                    return true;
                 }
                 ErrorMessage aErrorMessage;
 

@@ -744,7 +744,7 @@ namespace Beltevan.SDK.Core.Platform
 
                         // A value containing "[TELNEREX-HEADER]" or "[TELNEREX-READONLY]" gets the #95B3D7
                         // background. Any other value, or a null value, stays white.
-                        theTablix_TextBox_StileSfondoColoreElement.InnerText = "=IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Contains(\"[TELNEREX-HEADER]\"), \"#95B3D7\" , IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Contains(\"[TELNEREX-READONLY]\"), \"#95B3D7\" , \"White\"))";
+                        theTablix_TextBox_StileSfondoColoreElement.InnerText = "=IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Contains(\"[TELNEREX-HEADER]\"), \"#95B3D7\" , IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Contains(\"[TELNEREX-READONLY]\"), \"#95B3D7\" , \"White\"))";
                         theTablix_TextBox_StilePaddingLeftElement.InnerText = "2pt";
                         theTablix_TextBox_StilePaddingRightElement.InnerText = "2pt";
                         theTablix_TextBox_StilePaddingTopElement.InnerText = "2pt";
@@ -762,7 +762,7 @@ namespace Beltevan.SDK.Core.Platform
 
                         // A value containing "[TELNEREX-RIGHT]" is right-aligned, and everything else
                         // is left-aligned.
-                        theTablix_TextBox_Paragraph_StileAlignElement.InnerText = "=IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Contains(\"[TELNEREX-RIGHT]\"), \"Right\" , \"Left\")";
+                        theTablix_TextBox_Paragraph_StileAlignElement.InnerText = "=IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Contains(\"[TELNEREX-RIGHT]\"), \"Right\" , \"Left\")";
 
                         theTablix_TextBox_Paragraph_StileElement.AppendChild(theTablix_TextBox_Paragraph_StileAlignElement);
 
@@ -777,7 +777,7 @@ namespace Beltevan.SDK.Core.Platform
                         // before display, and unmarked values are shown unchanged. Example:
                         // "[TELNEREX-RIGHT]12.50" shows as "12.50", right-aligned. The markers can be
                         // combined, and all of them are stripped.
-                        theTablix_TextBox_TextValueElement.InnerText = "=IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And (Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Contains(\"[TELNEREX-HEADER]\") Or Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Contains(\"[TELNEREX-READONLY]\") Or Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Contains(\"[TELNEREX-RIGHT]\")), Fields!COLUMN_" + theColumnIndex.ToString() + ".Value.ToString().Replace(\"[TELNEREX-HEADER]\", \"\").Replace(\"[TELNEREX-READONLY]\", \"\").Replace(\"[TELNEREX-RIGHT]\", \"\"), Fields!COLUMN_" + theColumnIndex.ToString() + ".Value)";
+                        theTablix_TextBox_TextValueElement.InnerText = "=IIF(Not IsNothing(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value) And (Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Contains(\"[TELNEREX-HEADER]\") Or Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Contains(\"[TELNEREX-READONLY]\") Or Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Contains(\"[TELNEREX-RIGHT]\")), Convert.ToString(Fields!COLUMN_" + theColumnIndex.ToString() + ".Value).Replace(\"[TELNEREX-HEADER]\", \"\").Replace(\"[TELNEREX-READONLY]\", \"\").Replace(\"[TELNEREX-RIGHT]\", \"\"), Fields!COLUMN_" + theColumnIndex.ToString() + ".Value)";
 
                         theTablix_TextBoxElement.Attributes.Append(theTablix_TextBoxAttribute);
                         theTablix_TextBoxElement.AppendChild(theTablix_TextBox_DefaultNameElement);

@@ -85,18 +85,18 @@ namespace Beltevan.SDK.Core.Platform
                     {
                         string conditions = "";
                         // A trailing '*' makes the anchor a prefix match. The text is placed
-                        // inside the XPath literal as it is.
+                        // inside the query as an XPath literal.
                         if (text.EndsWith("*"))
                         {
-                            conditions = "//xhtml:span[@class='ocrx_word' and starts-with(., '" + text.Replace("*", "") + "')]";
+                            conditions = "//xhtml:span[@class='ocrx_word' and starts-with(., " + XPathLiteral(text.Replace("*", "")) + ")]";
                         }
                         else
                         {
-                            conditions = "//xhtml:span[@class='ocrx_word' and (text()='" + text + "')]";
+                            conditions = "//xhtml:span[@class='ocrx_word' and (text()=" + XPathLiteral(text) + ")]";
                         }
-                        // The query starts with '//', so it searches the whole document and not
-                        // only this page. Only the first match in document order is used.
-                        XmlNodeList refNodes = lNode.SelectNodes(conditions, lnamespaceManager);
+                        // The query is made relative to this page, so only its words are
+                        // searched. Only the first match in document order is used.
+                        XmlNodeList refNodes = lNode.SelectNodes("." + conditions, lnamespaceManager);
                         string refdiminfo = null;
                         foreach (XmlNode node in refNodes)
                         {
@@ -124,6 +124,7 @@ namespace Beltevan.SDK.Core.Platform
                     foreach (XmlNode node in theXmlDocument.SelectNodes(xpath, lnamespaceManager))
                     {
                         string wordinfo = node.Attributes["title"].Value;
+                        wordinfo = wordinfo.Split(';')[0];
                         int rx1 = Convert.ToInt32(wordinfo.Split(' ')[1]);
                         int ry1 = Convert.ToInt32(wordinfo.Split(' ')[2]);
                         int rx2 = Convert.ToInt32(wordinfo.Split(' ')[3]);
@@ -137,10 +138,9 @@ namespace Beltevan.SDK.Core.Platform
 
                         //Se specificata una misura minima escludiamo le parole la cui altezza è inferiore a tale misura
                         bool excludeByWidthHeight = false;
-                        // The minimum height is divided by the ratio once more, although ry1 and
-                        // ry2 are already scaled. With a ratio of 2 and a threshold of 20, words
-                        // under 10 scaled units are dropped.
-                        if (width > 0 && ry2 - ry1 < width / heigthratio) { excludeByWidthHeight = true; }
+                        // The minimum height is compared with the already scaled ry1 and ry2.
+                        // With a threshold of 20, words under 20 scaled units are dropped.
+                        if (width > 0 && ry2 - ry1 < width) { excludeByWidthHeight = true; }
 
                         //Verifichiamo che rx1 sia > x e rx2 < x+w e rx1 sia > y < y+h (la parola è contenuta entro l'area specificata)
                         if (!excludeByWidthHeight && rx1 - sx >= x && ry1 - sy >= y && rx2 - sx <= x + w && ry2 - sy <= y + h)
@@ -183,10 +183,17 @@ namespace Beltevan.SDK.Core.Platform
         /// </summary>
         public static bool TryParseCurrency(string theValue, out decimal thedecimal)
         {
-            // Spaces, every 'E'/'e' and the euro symbol are removed before parsing. The "euro"
-            // replacements after that can only affect "uro" fragments. Italian culture uses '.'
+            // Spaces, the word "euro", every 'E'/'e' and the euro symbol are removed before
+            // parsing. Italian culture uses '.'
             // for thousands and ',' for decimals, and a sign is not allowed.
-            return decimal.TryParse(theValue.Replace(" ", "").Replace("E","").Replace("e","" ).Replace("euro","").Replace("Euro", "").Replace("EURO","").Replace("€",""), NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, CultureInfo.CreateSpecificCulture("it-IT"), out thedecimal);
+            return decimal.TryParse(theValue.Replace(" ", "").Replace("euro","").Replace("Euro", "").Replace("EURO","").Replace("E","").Replace("e","" ).Replace("€",""), NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, CultureInfo.CreateSpecificCulture("it-IT"), out thedecimal);
+        }
+
+        private static string XPathLiteral(string theValue)
+        {
+            if (!theValue.Contains("'")) { return "'" + theValue + "'"; }
+            if (!theValue.Contains("\"")) { return "\"" + theValue + "\""; }
+            return "concat('" + theValue.Replace("'", "', \"'\", '") + "')";
         }
 
 

@@ -127,6 +127,8 @@ namespace Beltevan.SDK.Core.Platform.Tracing
                     // whatever is queued, even if the queue is empty.
                     if (ourTraceQueue.Count > TELNEREXClientTracingBufferSize || thePerformFlush)
                     {
+                        // Items stay queued until the session can provide a trace file name.
+                        if (GetTracingFileName(DateTime.Now) == null) { return; }
                         List<TraceItemsPackage> lPackages = new List<TraceItemsPackage>();
                         TraceItemsPackage lPackage = null;
                         // The queue is drained into packages, one per calendar hour of the item
@@ -152,8 +154,8 @@ namespace Beltevan.SDK.Core.Platform.Tracing
                         if (lPackage != null) { lPackages.Add(lPackage); }
                         foreach (TraceItemsPackage lTPackage in lPackages)
                         {
-                            // This can return null when the session is not ready; StartsWith would
-                            // then throw.
+                            // The session was checked before draining, so this does not return
+                            // null here.
                             string lTraceFileName = GetTracingFileName(lTPackage.Time);
                             ErrorMessage lErrorMessage;
                             // A Base Client (prefix SR) writes locally through TELNEREXFlushTrace.

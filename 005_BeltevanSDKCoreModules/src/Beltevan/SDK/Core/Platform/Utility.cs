@@ -2425,9 +2425,9 @@ namespace Beltevan.SDK.Core.Platform
 
 						if (isEntryDate)
 						{
-							// This takes all minutes to the end of the interval, even beyond the
-							// allocation, which can drive the allocation negative.
-							outTime = endHourDayMinutes - dateInMinutes;
+							// Takes the minutes from the entry time to the end of the interval,
+							// but no more than the allocation left.
+							outTime = Math.Min(theAllocationMinutes, endHourDayMinutes - dateInMinutes);
 						}
 						else
 						{
@@ -2435,10 +2435,9 @@ namespace Beltevan.SDK.Core.Platform
 						}
 
 						DateTime referenceDate = currentDate.Subtract(currentDate.TimeOfDay);
-						// lastDate is counted from the interval start, not from the entry time.
-						// Example: entry 10:00 in 09:00-13:00 gives 180 minutes and a lastDate of
-						// 12:00.
-						referenceDate = referenceDate.Add(new TimeSpan(startHourTime, startMinuteTime, 0));
+						// lastDate is counted from the entry time in the entry interval, and from
+						// the interval start otherwise.
+						referenceDate = referenceDate.Add(new TimeSpan(0, isEntryDate ? dateInMinutes : startHourDayMinutes, 0));
 						lastDate = referenceDate.Add(new TimeSpan(0, outTime, 0));
 						theAllocationMinutes -= outTime;
 					}

@@ -34,10 +34,10 @@ namespace Beltevan.SDK.Core.Platform
 		/// </summary>
 		public void UpdateFields(string theDocumentPath,SortedList theDocumentFields)
 		{
+			Object LateApp = null;
 			try
 			{
 				//Create Word instance
-				Object LateApp;
 				Object Documents;
 				Object LateDoc=null;
 				Object LateFields = null;
@@ -131,6 +131,7 @@ namespace Beltevan.SDK.Core.Platform
 			}
 			catch (Exception )
 			{
+				QuitApp(LateApp);
 			}
 		}
 
@@ -140,10 +141,10 @@ namespace Beltevan.SDK.Core.Platform
 		/// </summary>
 		public void GeneratePDF(string theDocumentPath,string thePDFPath)
 		{
+			Object LateApp = null;
 			try
 			{
 				//Create Word instance
-				Object LateApp;
 				Object Documents;
 				Object LateDoc=null;
 				
@@ -206,6 +207,7 @@ namespace Beltevan.SDK.Core.Platform
 			}
 			catch (Exception )
 			{
+				QuitApp(LateApp);
 			}
 		}
 
@@ -215,10 +217,10 @@ namespace Beltevan.SDK.Core.Platform
 		/// </summary>
 		public void UpdateImages(string theDocumentPath,SortedList theDocumentImages)
 		{
+			Object LateApp = null;
 			try
 			{
 				//Create Word instance
-				Object LateApp;
 				Object Documents;
 				Object LateDoc=null;
 				Object LateFields = null;
@@ -315,6 +317,7 @@ namespace Beltevan.SDK.Core.Platform
 			}
 			catch (Exception )
 			{
+				QuitApp(LateApp);
 			}
 		}
 
@@ -324,10 +327,10 @@ namespace Beltevan.SDK.Core.Platform
 		/// </summary>
 		public void GetText(string theDocumentPath,out string theDocumentText)
 		{
+			Object LateApp = null;
 			try
 			{
 				//Create Word instance
-				Object LateApp;
 				Object Documents;
 				Object LateDoc=null;
 				Object LateContent = null;
@@ -368,6 +371,20 @@ namespace Beltevan.SDK.Core.Platform
 			catch (Exception )
 			{
 				theDocumentText = null;
+				QuitApp(LateApp);
+			}
+		}
+
+		private static void QuitApp(Object theApp)
+		{
+			if(theApp==null)
+				return;
+			try
+			{
+				theApp.GetType().InvokeMember("Quit",BindingFlags.InvokeMethod,null,theApp,new Object[]{0});
+			}
+			catch(Exception )
+			{
 			}
 		}
 	}

@@ -512,7 +512,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// Crea il tag di apertura (solo per lista filtrata)
 				else if (aOutputType == "list")
 				{
-					if (HTMLTAG_TXC != null)
+					if (HTMLTAG_TXC != null && HTMLTAG_TXC != "")
 					{
 						theOutputHTML += "<" + HTMLTAG_TXC;
 						if (IDHTML_TXG != null && IDHTML_TXG != "")
@@ -558,7 +558,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// Crea il tag di chiusura (solo per lista filtrata)
 				else if (aOutputType == "list")
 				{
-					if (HTMLTAG_TXC != null)
+					if (HTMLTAG_TXC != null && HTMLTAG_TXC != "")
 					{
 						theOutputHTML += "</" + HTMLTAG_TXC + ">";
 					}
@@ -1492,6 +1492,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					switch (aCORD.TIPO_TXC)
 					{
 						case "CLASSEDOCDMS":
+							aSqlCommand += " CLASSE_NOME" + (aCORD.ORDERASC_SNG ? " ASC" : " DESC");
 							break;
 						case "FASCICOLODMS":
 							aSqlCommand += " SYS_DMS_FASC_" + aCORD.ID_RGD.Replace("-", "_") + "_DESCRIZ__TXG" + (aCORD.ORDERASC_SNG ? " ASC" : " DESC");
@@ -1747,6 +1748,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				aSqlCommand += " ) AS SUB1";
 				aSqlCommand += " WHERE";
 				aSqlCommand += " NUMERO >= @FIRST";
+				aSqlCommand += " ORDER BY NUMERO";
 				int aDA = (int)PAGINATA_ING == 0 ? 1 : (thePaginaSelezionata - 1) * (int)PAGINATA_ING + 1;
 				int aPage = (int)PAGINATA_ING == 0 ? 1000 : (int)PAGINATA_ING;
 				aParameters = new List<SqlParameter>();

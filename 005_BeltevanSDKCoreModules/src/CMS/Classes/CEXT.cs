@@ -207,7 +207,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 				}
 
 				//TAG
-				if (this.HTMLTAG_TXC != null) {
+				if (this.HTMLTAG_TXC != null && this.HTMLTAG_TXC != "") {
 					//apertura tag
 
 					theHtml += "<" + this.HTMLTAG_TXC;
@@ -250,7 +250,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes {
 				}
 
 				//chiusura tag
-				if (this.HTMLTAG_TXC != null) {
+				if (this.HTMLTAG_TXC != null && this.HTMLTAG_TXC != "") {
 					theHtml += "</" + this.HTMLTAG_TXC + ">";
 					theHtml += Environment.NewLine;
 				}

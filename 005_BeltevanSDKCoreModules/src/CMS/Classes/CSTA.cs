@@ -207,9 +207,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theHtml += Environment.NewLine;
                 }
 
-                // A null tag emits no wrapper at all. An empty tag (the blank entry in
-                // UIGetListaTAG) is not null, so it would still emit "<>" and "</>".
-                if (HTMLTAG_TXC != null)
+                // A null or empty tag (the blank entry in UIGetListaTAG) emits no wrapper at all.
+                if (HTMLTAG_TXC != null && HTMLTAG_TXC != "")
                 {
                     theHtml += "<" + HTMLTAG_TXC;
                     if (IDHTML_TXG != null && IDHTML_TXG != "")
@@ -250,7 +249,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theHtml += MACR.SostituisciMacro(HTMLSUFF_TXX, theMacros) + Environment.NewLine;
                 }
 
-                if (HTMLTAG_TXC != null)
+                if (HTMLTAG_TXC != null && HTMLTAG_TXC != "")
                 {
                     theHtml += "</" + HTMLTAG_TXC + ">";
                     theHtml += Environment.NewLine;

@@ -235,9 +235,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
             if (DateTime.Now.Subtract(ourFARUCacheDate).TotalMinutes > 5)
             {
                ourFARUCacheDate = DateTime.Now;
-               // The shared static list is cleared and refilled in place, and the date is set
-               // before loading, so a failed load leaves a partial list until the next reload.
-               ourFARUCache.Clear();
+               // A new list is built and then swapped in, and the date is set before loading,
+               // so a failed load keeps the previous list until the next reload.
+               List<FARUDenorm> theNewCache = new List<FARUDenorm>();
 
                FARU theFARU = new FARU();
                ErrorMessage theErrorMessage = null;
@@ -277,8 +277,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                      theFARUDenorm.ROLES += (theFARUDenorm.ROLES != "" ? "," : "") + theFARRRow["IDRUOLO__UID"].ToString();
                   }
 
-                  ourFARUCache.Add(theFARUDenorm);
+                  theNewCache.Add(theFARUDenorm);
                }
+               ourFARUCache = theNewCache;
             }
             return ourFARUCache;
          }
@@ -292,10 +293,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
             return true;
          }
 
-         // Site match is a case-insensitive substring test on the comma-joined list, so an id that
-         // is part of a listed id also matches; with no linked sites SITES is empty and only
-         // ALLSITES_SNG rules match.
-         if (theFARU.SITES.ToLower().Contains(theSiteId.ToLower()))
+         // Site match is a case-insensitive exact match against each id of the comma-joined list;
+         // with no linked sites SITES is empty and only ALLSITES_SNG rules match.
+         if (Array.IndexOf(theFARU.SITES.ToLower().Split(','), theSiteId.ToLower()) >= 0)
          {
             return true;
          }
@@ -321,9 +321,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
          {
             foreach (string theIdRuolo in theRoles.Split(','))
             {
-               // Role match is a case-insensitive substring test on the comma-joined role ids, not
-               // an exact comparison of each id.
-               if (theFARU.ROLES.ToLower().Contains(theIdRuolo.ToLower()))
+               // Role match is a case-insensitive exact comparison with each of the comma-joined
+               // role ids.
+               if (theIdRuolo != "" && Array.IndexOf(theFARU.ROLES.ToLower().Split(','), theIdRuolo.ToLower()) >= 0)
                {
                   return true;
                }

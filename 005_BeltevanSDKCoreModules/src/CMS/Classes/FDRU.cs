@@ -298,20 +298,23 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
 		private static List<FDRUDenorm> ourFDRUCache = new List<FDRUDenorm>();
 		private static DateTime ourFDRUCacheDate = new DateTime(1900, 1, 1);
+		private static readonly object ourFDRUCacheLock = new object();
 
 		/// <summary>
 		/// Shared across all instances and reloaded when older than five minutes; the date is set
-		/// and the list cleared before reading, so a failed reload throws and leaves an empty list
+		/// and a new list started before reading, so a failed reload throws and leaves a partial list
 		/// until the next five-minute window.
 		/// </summary>
 		private static List<FDRUDenorm> FDRUCache
 		{
 			get
 			{
+				lock (ourFDRUCacheLock)
+				{
 				if (DateTime.Now.Subtract(ourFDRUCacheDate).TotalMinutes > 5)
 				{
 					ourFDRUCacheDate = DateTime.Now;
-					ourFDRUCache.Clear();
+					ourFDRUCache = new List<FDRUDenorm>();
 
 					CLDC aCLDC = new CLDC();
 					ErrorMessage aErrorMessage = null;
@@ -378,12 +381,13 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					}
 				}
 				return ourFDRUCache;
+				}
 			}
 		}
 
 		/// <summary>
-		/// Substring match on the comma-joined site list, ignoring case; a rule with no sites and
-		/// ALLSITES_SNG false matches any empty site id only.
+		/// Exact match against each id of the comma-joined site list, ignoring case; a rule with no
+		/// sites and ALLSITES_SNG false matches any empty site id only.
 		/// </summary>
 		private static bool EvaluateSite(
 				FDRUDenorm theFDRU,
@@ -394,7 +398,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				return true;
 			}
 
-			if (theFDRU.SITES.ToLower().Contains(theSiteId.ToLower()))
+			if (Array.IndexOf(theFDRU.SITES.ToLower().Split(','), theSiteId.ToLower()) >= 0)
 			{
 				return true;
 			}
@@ -427,7 +431,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 			{
 				foreach (string aRoleId in theRoles.Split(','))
 				{
-					if (theFDRU.ROLES.ToLower().Contains(aRoleId.ToLower()))
+					if (aRoleId != "" && Array.IndexOf(theFDRU.ROLES.ToLower().Split(','), aRoleId.ToLower()) >= 0)
 					{
 						return true;
 					}

@@ -279,12 +279,12 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				// Re-read cache after five minutes
 				if (DateTime.Now.Subtract(ourFFRUCacheDate).TotalMinutes > 5)
 				{
-					// The date is stamped before reading, so a failed read leaves an empty or
-					// partial cache until the next five-minute window. A partial or empty cache
-					// means every request falls through to denial.
+					// The date is stamped before reading, so a failed read keeps the previous
+					// cache until the next five-minute window. An empty cache means every
+					// request falls through to denial.
 					ourFFRUCacheDate = DateTime.Now;
 
-					ourFFRUCache.Clear();
+					List<FFRUDenorm> aNewFFRUCache = new List<FFRUDenorm>();
 
 					FFRU aFFRU = new FFRU();
 					ErrorMessage anErrorMessage = null;
@@ -320,7 +320,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 						}
 
 						// Site ids are joined into one comma-separated string, for example "a,b",
-						// and EvaluateSite later searches it by substring.
+						// and EvaluateSite later splits it and compares each id.
 						aFFRUDenorm.SITES = "";
 						foreach (DataRow aFFSIRow in aFFSITable.Rows)
 						{
@@ -335,8 +335,10 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 							aFFRUDenorm.ROLES += (aFFRUDenorm.ROLES != "" ? "," : "") + aFFSIRow["IDRUOLO__UID"].ToString();
 						}
 
-						ourFFRUCache.Add(aFFRUDenorm);
+						aNewFFRUCache.Add(aFFRUDenorm);
 					}
+
+					ourFFRUCache = aNewFFRUCache;
 				}
 
 				return ourFFRUCache;
@@ -350,9 +352,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				return true;
 			}
 
-			// This is a case-insensitive substring test, not an exact id match, so a site id that
-			// is contained in a listed id also matches. An empty theSiteId matches any rule.
-			if (theFFRU.SITES.ToLower().Contains(theSiteId.ToLower()))
+			// This is a case-insensitive exact match against each listed site id.
+			if (theFFRU.SITES.ToLower().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Contains(theSiteId.ToLower()))
 			{
 				return true;
 			}
@@ -380,9 +381,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 			{
 				foreach (string aRole in theRoles.Split(','))
 				{
-					// Substring match against the joined role list, with the same partial-match
-					// behaviour as EvaluateSite; an empty role entry from "a,,b" matches any rule.
-					if (theFFRU.ROLES.ToLower().Contains(aRole.ToLower()))
+					// Exact case-insensitive match against each role id in the joined role list,
+					// as in EvaluateSite.
+					if (theFFRU.ROLES.ToLower().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Contains(aRole.ToLower()))
 					{
 						return true;
 					}

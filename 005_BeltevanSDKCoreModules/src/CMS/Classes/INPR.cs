@@ -176,6 +176,10 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     // contact out of its created count.
                     if (tempDataRead.Rows.Count > 0)
                     {
+                        if (theSqlTransaction == null)
+                        {
+                            SqlServerDriver.CommitTransaction(mSqlTransaction);
+                        }
                         return true;
                     }
 

@@ -523,9 +523,9 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     myDivPAGN+=Environment.NewLine;
                 }
 
-                // A null tag means no wrapping element is written. The same check before the
-                // closing tag keeps the opening and closing tags paired.
-                if (this.HTMLTAG_TXC!=null) {
+                // A null or empty tag means no wrapping element is written. The same check before
+                // the closing tag keeps the opening and closing tags paired.
+                if (this.HTMLTAG_TXC!=null && this.HTMLTAG_TXC!="") {
                     myDivPAGN+="<" + this.HTMLTAG_TXC;
                     if (this.IDHTML_TXG!=null) { 
                         myDivPAGN+=" id=\"" + this.IDHTML_TXG + "\" ";
@@ -612,12 +612,14 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     }
                 }
                 // The loop re-searches from the start after each removal, so it ends only when no
-                // marker prefix is left; every marker still present at this point had no content
+                // complete marker is left; every marker still present at this point had no content
                 // assigned to it.
                 for ( int i=theBaseHtml.IndexOf( "<!--[TELNEREX_CNT_PAGINA_" ); i>=0; i=theBaseHtml.IndexOf( "<!--[TELNEREX_CNT_PAGINA_" ) )
                 {
                     // facciamo sparire i placeholder non valorizzati
-                    theBaseHtml=theBaseHtml.Remove( i, 60 );
+                    int myFine = theBaseHtml.IndexOf( "]-->", i );
+                    if (myFine<0) break;
+                    theBaseHtml=theBaseHtml.Remove( i, myFine + 4 - i );
                 }
 
                 if (this.CEURL_TXG!=null) {
@@ -637,7 +639,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     myDivPAGN+="</script>" + Environment.NewLine;
                 }
 
-                if (this.HTMLTAG_TXC!=null) {
+                if (this.HTMLTAG_TXC!=null && this.HTMLTAG_TXC!="") {
                     myDivPAGN+="</" + this.HTMLTAG_TXC + ">";
                 }
 
@@ -712,7 +714,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theDivPAGN+=Environment.NewLine;
                 }
 
-                if (this.HTMLTAG_TXC!=null) {
+                if (this.HTMLTAG_TXC!=null && this.HTMLTAG_TXC!="") {
                     theDivPAGN+="<" + this.HTMLTAG_TXC;
                     if (this.IDHTML_TXG!=null) { 
                         theDivPAGN+=" id=\"" + this.IDHTML_TXG + "\" ";
@@ -822,7 +824,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theDivPAGN+="</script>" + Environment.NewLine;
                 }
 
-                if (this.HTMLTAG_TXC!=null) {
+                if (this.HTMLTAG_TXC!=null && this.HTMLTAG_TXC!="") {
                     theDivPAGN+="</" + this.HTMLTAG_TXC + ">";
                 }
 

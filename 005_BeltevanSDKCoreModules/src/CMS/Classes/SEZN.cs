@@ -329,8 +329,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					MenuTemp = new MENU();
 					MenuTemp.LoadFromDataRow(row);
 					// Each menu is passed its own IDMENU_UID as the parent menu. All menus are
-					// read, not just level 1 ones, so each row gets copied here.
-					if (!MenuTemp.CopiaMenu(theSqlTransaction, oSezioneNuova.ID_RGD, MenuTemp.IDMENU_UID, out theErrorMessage))
+					// read, but only level 1 ones are copied here; deeper levels come with them.
+					if (MenuTemp.LIVELLO_ING == 1 && !MenuTemp.CopiaMenu(theSqlTransaction, oSezioneNuova.ID_RGD, MenuTemp.IDMENU_UID, out theErrorMessage))
 						throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -420,9 +420,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					theDivSEZN += Environment.NewLine;
 				}
 
-				// A null tag means no wrapper element. An empty string still writes "<>" and
-				// "</>", because only null is tested here.
-				if (HTMLTAG_TXC != null)
+				// A null or empty tag means no wrapper element.
+				if (!string.IsNullOrEmpty(HTMLTAG_TXC))
 				{
 					theDivSEZN += "<" + HTMLTAG_TXC;
 					if (IDHTML_TXG != null && IDHTML_TXG != "")
@@ -460,7 +459,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					theDivSEZN += HTMLSUFF_TXX + Environment.NewLine;
 				}
 
-				if (HTMLTAG_TXC != null)
+				if (!string.IsNullOrEmpty(HTMLTAG_TXC))
 				{
 					theDivSEZN += "</" + HTMLTAG_TXC + ">";
 				}

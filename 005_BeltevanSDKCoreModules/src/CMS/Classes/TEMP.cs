@@ -570,7 +570,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 }
 
                 String textoSolidale = "";
-                if (HTMLTAG_TXC != null)
+                if (!string.IsNullOrEmpty(HTMLTAG_TXC))
                 {
                     textoSolidale += "<" + HTMLTAG_TXC;
                     if (IDHTMLPA_TXG != null && IDHTMLPA_TXG != "")
@@ -589,7 +589,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
                 if (HTMLSUFF_TXX != null)
                     textoSolidale += HTMLSUFF_TXX + Environment.NewLine;
-                if (HTMLTAG_TXC != null)
+                if (!string.IsNullOrEmpty(HTMLTAG_TXC))
                 {
                     textoSolidale += Environment.NewLine;
                     textoSolidale += "</" + HTMLTAG_TXC + ">";
@@ -861,7 +861,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 theListaTAG = new List<KeyValuePair<object, string>>();
 
                 // The empty entry lets the user leave the wrapper tag unset. A null HTMLTAG_TXC
-                // emits no wrapper element in GetHTML, but an empty string still emits "<>".
+                // or empty HTMLTAG_TXC emits no wrapper element in GetHTML.
                 theListaTAG.Add(new KeyValuePair<object, string>("", ""));
                 theListaTAG.Add(new KeyValuePair<object, string>("article", "article"));
                 theListaTAG.Add(new KeyValuePair<object, string>("aside", "aside"));

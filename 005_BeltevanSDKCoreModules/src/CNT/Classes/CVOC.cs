@@ -152,6 +152,7 @@ public class CVOC : BoundEntity
             if (SqlServerDriver.ReadCustomTable(new GETFOREIGNKEYVOCECOSTO(), out lDataTableFK, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
             //Inizializzo P. bar
             theProgressManager.StartProgress("Unione Voce di Costo", lDataTableFK.Rows.Count);
+            bool lCancelled = false;
             // EndProgress in the finally closes the outer progress even when a row fails and the
             // exception skips the deletion below.
             try
@@ -191,10 +192,10 @@ public class CVOC : BoundEntity
                         //Aggiorno fk o eseguo delete eneity collegata
                         if (UpdateFKOrDeleteBoundEntity(lTableWithForeignKey, lForeignKeyColumn, lIdBoundEntity, theIdVoceCostoDestinazione, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
                         //Non esco
-                        if (theProgressManager.ProgressAndContinue() == false) break;
+                        if (theProgressManager.ProgressAndContinue() == false) { lCancelled = true; break; }
                     }
                     //Esco da ciclo tab di colleagemnto
-                    if (theProgressManager.ProgressAndContinue() == false) break;
+                    if (lCancelled || theProgressManager.ProgressAndContinue() == false) { lCancelled = true; break; }
                 }
             }
             finally
@@ -202,6 +203,7 @@ public class CVOC : BoundEntity
                 theProgressManager.EndProgress();
             }
             //Elimino l'entity
+            if (lCancelled) throw new Exception("Unione Voce di Costo annullata");
             if (Delete((ParentReference)null, out theErrorMessage) == false) throw new ErrorMessageException(theErrorMessage);
             //Tutto ok
             return true;

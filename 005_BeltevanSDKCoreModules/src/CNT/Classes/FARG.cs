@@ -293,7 +293,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				#endregion
 
 				// Assegna numero linea fattura alla riga
-				AssegnaNumeroLinea(theSqlTransaction, out theErrorMessage);
+				if (!AssegnaNumeroLinea(theSqlTransaction, out theErrorMessage))
+				{
+					throw new ErrorMessageException(theErrorMessage);
+				}
 
 				// Calcola i totali della riga
 				CalcolaTotaliRiga();
@@ -708,7 +711,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					// The flag is raised only when the single allocation equals the old taxable
 					// plus non-taxable and the old VAT, and differs from the new values.
 					if (theFAIM.IMPONIBI_IMP == theFARG.IMPONTOT_IMP + theFARG.NONIMTOT_IMP && theFAIM.IVA_IMP == theFARG.IVATOTAL_IMP
-						&& theFAIM.IMPONIBI_IMP != this.IMPONTOT_IMP + this.NONIMTOT_IMP && theFAIM.IVA_IMP != this.IVATOTAL_IMP)
+						&& (theFAIM.IMPONIBI_IMP != this.IMPONTOT_IMP + this.NONIMTOT_IMP || theFAIM.IVA_IMP != this.IVATOTAL_IMP))
 					{
 						this.ourUpdateImputazione = true;
 					}

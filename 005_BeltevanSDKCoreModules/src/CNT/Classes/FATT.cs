@@ -572,7 +572,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         DataTable lDataTablePrec = null;
                         Queries.FINDFATTURAATTIVAPRECEDENTE lGETFATTURAPRECEDENTE = new Queries.FINDFATTURAATTIVAPRECEDENTE();
                         lGETFATTURAPRECEDENTE.INPUT_DATA_FATTURA.Value = this.DATA_DTC;
-                        lGETFATTURAPRECEDENTE.INPUT_DATA_FATTURA.Value = this.NUMERO_ING;
+                        lGETFATTURAPRECEDENTE.INPUT_NUMERO_FATTURA.Value = this.NUMERO_ING;
                         lGETFATTURAPRECEDENTE.INPUT_ID_SEZIONALE.Value = this.IDSEZN_UID != null ? (object)this.IDSEZN_UID : DBNull.Value;
 
                         if (SqlServerDriver.ReadCustomTable(lGETFATTURAPRECEDENTE, lSqlTransaction, out lDataTablePrec, out theErrorMessage) == false)
@@ -686,7 +686,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         DataTable lDataTablePrec = null;
                         Queries.FINDFATTURAATTIVAPRECEDENTE lGETFATTURAPRECEDENTE = new Queries.FINDFATTURAATTIVAPRECEDENTE();
                         lGETFATTURAPRECEDENTE.INPUT_DATA_FATTURA.Value = this.DATA_DTC;
-                        lGETFATTURAPRECEDENTE.INPUT_DATA_FATTURA.Value = this.NUMERO_ING;
+                        lGETFATTURAPRECEDENTE.INPUT_NUMERO_FATTURA.Value = this.NUMERO_ING;
                         lGETFATTURAPRECEDENTE.INPUT_ID_SEZIONALE.Value = this.IDSEZN_UID != null ? (object)this.IDSEZN_UID : DBNull.Value;
 
                         if (SqlServerDriver.ReadCustomTable(lGETFATTURAPRECEDENTE, lSqlTransaction, out lDataTablePrec, out theErrorMessage) == false)
@@ -785,6 +785,12 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                     if (this.DOCFILID_FLG != null)
                         this.DOCFILID_FLG = null;
+
+                    //Aggiorno il databound object nel database
+                    if (this.Update(lSqlTransaction, out theErrorMessage) != 0)
+                    {
+                        throw new ErrorMessageException(theErrorMessage);
+                    }
 
                     // The numbering transaction is committed before the XML is built. If
                     // generation or validation fails later, the invoice keeps its new date and

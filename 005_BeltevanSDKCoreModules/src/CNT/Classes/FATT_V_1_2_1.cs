@@ -288,7 +288,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 myPresenteIdDocumento = true;
                             }
 
-                            if (myPresenteIdDocumento)
+                            if (myDocCollegato.IdDocumento == myIdDocumento)
                             {
                                 foreach (int myRiferNumLinea in myDocCollegato.ListaRiferimentoNumeroLinea)
                                 {

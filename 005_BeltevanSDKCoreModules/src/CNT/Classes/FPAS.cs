@@ -2355,7 +2355,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         //
                         if (IDSEZP_UID != null)
                         {
-                            SEZN myBrandFlotta = new SEZN();
+                            SEZP myBrandFlotta = new SEZP();
                             myBrandFlotta.ID_RGD = this.IDSEZP_UID;
                             if (!myBrandFlotta.Read(myTransaction, out myErrorMessage))
                                 throw new ErrorMessageException(myErrorMessage);

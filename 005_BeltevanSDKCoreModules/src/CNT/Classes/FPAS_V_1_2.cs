@@ -599,9 +599,12 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 lFPAS.FORNREGF_TXC = GetRegimeFiscale(theFattura.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale);
 
                 /* Contatti */
-                lFPAS.FORNMAIL_EML = theFattura.CedentePrestatore.ContattiCedente.Email;
-                lFPAS.FORNTELE_TEL = theFattura.CedentePrestatore.ContattiCedente.Telefono;
-                lFPAS.FORNTFAX_FAX = theFattura.CedentePrestatore.ContattiCedente.Fax;
+                if (theFattura.CedentePrestatore.ContattiCedente != null)
+                {
+                    lFPAS.FORNMAIL_EML = theFattura.CedentePrestatore.ContattiCedente.Email;
+                    lFPAS.FORNTELE_TEL = theFattura.CedentePrestatore.ContattiCedente.Telefono;
+                    lFPAS.FORNTFAX_FAX = theFattura.CedentePrestatore.ContattiCedente.Fax;
+                }
 
                 /* Invianti/Acquirenti */
                 lFPAS.CLIENOME_TXG = lCesCommitDescr;

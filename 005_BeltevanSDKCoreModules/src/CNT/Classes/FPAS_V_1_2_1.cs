@@ -601,9 +601,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes {
                 theFatturaPassiva.FORNCAP_CAP = theFattura.CedentePrestatore.Sede.CAP;
                 theFatturaPassiva.FORNNAZI_NZE = theFattura.CedentePrestatore.Sede.Nazione;
                 theFatturaPassiva.FORNREGF_TXC = GetRegimeFiscale(theFattura.CedentePrestatore.DatiAnagraficiCedente.RegimeFiscale);
-                theFatturaPassiva.FORNMAIL_EML = theFattura.CedentePrestatore.ContattiCedente.Email;
-                theFatturaPassiva.FORNTELE_TEL = theFattura.CedentePrestatore.ContattiCedente.Telefono;
-                theFatturaPassiva.FORNTFAX_FAX = theFattura.CedentePrestatore.ContattiCedente.Fax;
+                if (theFattura.CedentePrestatore.ContattiCedente != null) {
+                    theFatturaPassiva.FORNMAIL_EML = theFattura.CedentePrestatore.ContattiCedente.Email;
+                    theFatturaPassiva.FORNTELE_TEL = theFattura.CedentePrestatore.ContattiCedente.Telefono;
+                    theFatturaPassiva.FORNTFAX_FAX = theFattura.CedentePrestatore.ContattiCedente.Fax;
+                }
                 theFatturaPassiva.CLIENOME_TXG = theCessionarioCommittenteDenominazione;
                 theFatturaPassiva.CLIEIDPS_TXC = theFattura.CessionarioCommittente.DatiAnagrafici.IdFiscaleIVA.IdPaese;
                 theFatturaPassiva.CLIEPIVA_IVA = theFattura.CessionarioCommittente.DatiAnagrafici.IdFiscaleIVA.IdCodice;

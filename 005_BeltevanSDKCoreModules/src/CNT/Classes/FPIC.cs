@@ -44,6 +44,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         {
             try
             {
+                this.ourDataTable_BUCO = null;
+
                 if (!this.AggiornaImportoOneriMaturatiBudgetCosto(theSqlTransaction, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
@@ -66,6 +68,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         {
             try
             {
+                this.ourDataTable_BUCO = null;
+
                 if (!this.AggiornaImportoOneriMaturatiBudgetCosto(theSqlTransaction, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);

@@ -104,6 +104,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         {
             try
             {
+                if (IDOPAG_UID != null && IDORDN_UID == null) { theErrorMessage = new ErrorMessage("Impossibile selezionare un Pagamento senza l'indicazione del relativo Ordine.", ErrorMessage.ErrorMessageTypes.LogicalViolation); return false; }
                 if (IDORDN_UID != null)
                 {
                     ORDN myOrdine = new ORDN();

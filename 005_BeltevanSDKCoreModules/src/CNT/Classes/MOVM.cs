@@ -174,9 +174,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 //Progressivo
                 long aUltimoProgressivo = 0;
-                // The query runs outside theSqlTransaction, unlike GetMovimentoByProgressivo. Rows
-                // written earlier in the same transaction may not be visible to it, and two
-                // concurrent creates on one account can receive the same number.
+                // The query runs inside theSqlTransaction, like GetMovimentoByProgressivo, so rows
+                // written earlier in the same transaction are visible to it.
                 if (!GetUltimoProgressivo(theSqlTransaction, out aUltimoProgressivo, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
                 // The value returned by the query is stored as is. The balance step below treats
@@ -251,10 +250,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
         //Giroconto tabella esterna per evitare una ricorsione infinita nella Update
         private static Hashtable ourGiroContoUpdateDestinators = new Hashtable();
         /// <summary>
-        /// Remembers the id that OnBeforeUpdate added to the shared table, so the finally block in
-        /// OnAfterUpdate can remove it. If the update fails between the two hooks and OnAfterUpdate
-        /// never runs, the id stays in the table and later updates of that movement skip the
-        /// mirroring.
+        /// Remembers the id that OnBeforeUpdate added to the shared table, so it can be removed
+        /// once the nested update of the old partner has finished, whether or not it succeeded.
         /// </summary>
         private string ourGiroContoDestinator1 = null;
 
@@ -332,6 +329,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             ourGiroContoDestinator1 = null;
                             throw e;
                         }
+                        finally
+                        {
+                            if (ourGiroContoDestinator1 != null) ourGiroContoUpdateDestinators.Remove(ourGiroContoDestinator1);
+                            ourGiroContoDestinator1 = null;
+                        }
                     }
                 }
 
@@ -370,9 +372,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         if (IDMVGIRO_UID != aMovimentoDestinatarioGiroconto.IDMVGIRO_UID)
                         {
                             aMovimentoDestinatarioGiroconto.IDMVGIRO_UID = ID_RGD;
-                            // Hashtable.Add throws ArgumentException if the id is already present,
-                            // for example when this id was registered by OnBeforeUpdate in the
-                            // same update.
+                            // Hashtable.Add throws ArgumentException if the id is already present.
                             ourGiroContoUpdateDestinators.Add(IDMVGIRO_UID, null);
                             try
                             {
@@ -797,7 +797,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     INPUT_ID_CONTO = { Value = NCNTID_UID },
                 };
 
-                if (!SqlServerDriver.ReadCustomTable(mQuery, out aDataTable, out theErrorMessage))
+                if (!SqlServerDriver.ReadCustomTable(mQuery, theSqlTransaction, out aDataTable, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 // Assumes exactly one row with a value that can be cast to long. A DBNull or int

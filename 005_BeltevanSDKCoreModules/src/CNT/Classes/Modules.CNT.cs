@@ -225,7 +225,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             {
                                 myFatturaNumTrovatoEsiste = true;
                             }
-                            if (myFatturaNumTrovatoEsiste)
+                            if (myFatturaFattureOra.IdDocumento == myFatturaNum)
                             {
                                 foreach (int myFatturaRigaOraTrovatoEsiste in myFatturaFattureOra.ListaRiferimentoNumeroLinea)
                                 {

@@ -560,9 +560,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 					ONIM myONIM = new ONIM();
 					DataTable theTable = new DataTable();
-					// These reads do not get the transaction, so they may not see rows written but
-					// not yet committed by the caller's transaction.
-					if (!myONIM.Read(new ParentReference(this, "IDONER___UID"), theTable, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
+					// These reads run in the transaction, so they see rows written but not yet
+					// committed by the caller's transaction.
+					if (!myONIM.Read(new ParentReference(this, "IDONER___UID"), theTable, mySqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
 					theImportoClassificato = 0.000000m;
 					theImportoDestinato = 0.000000m;
@@ -575,7 +575,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 						ONIC myONIC = new ONIC();
 						DataTable theTable2 = new DataTable();
-						if (!myONIC.Read(new ParentReference(myONIM, "IDONIM___UID"), theTable2, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
+						if (!myONIC.Read(new ParentReference(myONIM, "IDONIM___UID"), theTable2, mySqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 						foreach (DataRow r2 in theTable2.Rows)
 							{
 							myONIC = new ONIC();
@@ -727,9 +727,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							// Entries are dated at the reference start date, or at the period
 							// start when it is missing.
 							myScrittura.DATA_DTG = RIFPERIN_DTC.HasValue ? RIFPERIN_DTC.Value : myEPER.DATAINIZ_DTC.Value;
-							// Each account row gets the full charge plus surcharge on the credit
-							// side, not the row's own IMPORTO.
-							myScrittura.AVERE_IMP = IMPORTO_IMP + IMPORMAG_IMP;
+							// Each account row gets its own IMPORTO on the credit side.
+							myScrittura.AVERE_IMP = theIMPORTO;
 							// NOME_TXG must not be null here, or ToUpper throws and everything
 							// rolls back.
 							myScrittura.DESCRIZ_TXG = NOME_TXG.ToUpper();

@@ -110,11 +110,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
       // 120 characters contributes only characters 0..49.
       try
       {
-        // The parent chapter is loaded only to get its title. This read takes no transaction
-        // argument, unlike the other reads in this class.
+        // The parent chapter is loaded only to get its title. This read runs inside the given
+        // transaction, like the other reads in this class.
         QCAP lQCAP = new QCAP();
         lQCAP.ID_RGD = this.IDQCAP_UID;
-        if(!lQCAP.Read(out theErrorMessage))
+        if(!lQCAP.Read(theSqlTransaction, out theErrorMessage))
           throw new ErrorMessageException(theErrorMessage);
 
         // If the chapter title is null, the string concatenation below treats it as empty, so the

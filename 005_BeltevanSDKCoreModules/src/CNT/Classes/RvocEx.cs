@@ -220,6 +220,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 
                 theProgressManager.StartProgress("Unione Voce di Ricavo", dt.Rows.Count);
+                bool theStopped = false;
 
                 try
                 {
@@ -268,12 +269,14 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             // and the outer check below ends the table loop too.
                             if (!theProgressManager.ProgressAndContinue())
                             {
+                                theStopped = true;
                                 break;
                             }
                         }
 
-                        if (!theProgressManager.ProgressAndContinue())
+                        if (theStopped || !theProgressManager.ProgressAndContinue())
                         {
+                            theStopped = true;
                             break;
                         }
                     }
@@ -286,6 +289,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 {
                     // The progress display is closed whether the loop completes, stops or throws.
                     theProgressManager.EndProgress();
+                }
+
+                if (theStopped)
+                {
+                    throw new Exception("Unione Voce di Ricavo interrotta.");
                 }
 
                 // The source item is deleted only after its references have been moved or removed.

@@ -28,7 +28,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
         public string IDFPTR_UID;
 
         [FieldBinding("DESCRIZ__TXX", null, true, true, "Descrizione")]
-        [FieldRuleString("TXX", true, null)]
+        [FieldRuleString("TXX", false, null)]
         [PartNumber("WN2376MD")]
         public string DESCRIZ_TXX;
     }

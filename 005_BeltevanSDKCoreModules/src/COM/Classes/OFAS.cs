@@ -628,7 +628,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         // This is the start time as minutes from midnight, compared with
                         // TULAVFIN_ING, which is also in minutes from midnight.
                         int minutiDataIni = dataFinePossibile.Minute + (dataFinePossibile.Hour * 60);
-                        int minutiTolleranzaFine = (int)theOrdine.TULAVFIN_ING - minutiDataIni;
+                        int minutiTolleranzaFine = Math.Max(0, (int)theOrdine.TULAVFIN_ING - minutiDataIni);
                         // The value is minutes of work per worker, not hours. Example:
                         // DURATMIN_ING 480 with NUMADDET_ING 2 gives 240 minutes. Math.Round on a
                         // decimal rounds halves to even, so 5 minutes over 2 workers gives 2, not

@@ -533,6 +533,8 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         // Having no default template is reported as a failure. OnBeforeCreate
                         // turns it into a failed create of the first revision.
                         theErrorMessage = new ErrorMessage("Operazione annullata! Nessun modello predefinito Word trovato");
+                        if (theSqlTransaction == null)
+                            SqlServerDriver.RollbackTransaction(mytransaction);
                         return false;
                     }
                     if (theSqlTransaction == null)

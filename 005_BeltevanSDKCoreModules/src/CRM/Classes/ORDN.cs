@@ -319,7 +319,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                 catch
                 {
                     SqlServerDriver.RollbackTransaction(trans);
-                    return Execute;
+                    throw;
                 }
             }
             catch (Exception e)
@@ -389,7 +389,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                 catch
                 {
                     SqlServerDriver.RollbackTransaction(trans);
-                    return Execute;
+                    throw;
                 }
             }
             catch (Exception e)
@@ -460,7 +460,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                 catch
                 {
                     SqlServerDriver.RollbackTransaction(trans);
-                    return Execute;
+                    throw;
                 }
             }
             catch (Exception e)
@@ -529,7 +529,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
                 catch
                 {
                     SqlServerDriver.RollbackTransaction(trans);
-                    return Execute;
+                    throw;
                 }
             }
             catch (Exception e)

@@ -2668,7 +2668,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								// Activities for the package upgrade are read through the target
 								// package.
-								if (!attivita.Read(new PAAT.ParentReference(packa, "IDSUIT___UID"), attivita_dtb, theSqlTransaction, out theErrorMessage))
+								if (!attivita.Read(new PAAT.ParentReference(packa, "IDPACK___UID"), attivita_dtb, theSqlTransaction, out theErrorMessage))
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -2750,7 +2750,7 @@ namespace Beltevan.SDK.Core.Modules.CRM.Classes
 
 								// Benefits for the package upgrade are read through the target
 								// package.
-								if (!benefit.Read(new PABE.ParentReference(packa, "IDSUIT___UID"), benefit_dtb, theSqlTransaction, out theErrorMessage))
+								if (!benefit.Read(new PABE.ParentReference(packa, "IDPACK___UID"), benefit_dtb, theSqlTransaction, out theErrorMessage))
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}

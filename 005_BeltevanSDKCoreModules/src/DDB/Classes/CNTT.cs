@@ -42,9 +42,10 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 
 		/// <summary>
 		/// Re-entrancy guard shared with CONT: true while this class is writing CONT from a save
-		/// hook, so CONT can skip updating contacts back. Being static, it is shared by every
-		/// instance and thread in the process.
+		/// hook, so CONT can skip updating contacts back. It is static per thread, so it is shared
+		/// by every instance on the same thread only.
 		/// </summary>
+		[ThreadStatic]
 		public static bool ourCNTTHandleCONT = false;
 
 		/// <summary>
@@ -182,23 +183,28 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
 					if(!(CONT.ourCONTHandleCNTT))
 					{
 						// Both flags are set so that CONT's own hooks, fired by UpdateRaw and the
-						// completion call, do not write back into CNTT. They are reset only on
-						// success. If an exception is thrown, they stay true until a later
-						// successful pass.
+						// completion call, do not write back into CNTT. They are reset when the
+						// calls end, also when one throws.
 						CONT.ourCNTTHandleCONT = true;
 						ourCNTTHandleCONT = true;
-						if(!(VerificaEAggiornaContattiContatto(theSqlTransaction, lCONT, false, out theErrorMessage)))
+						try
 						{
-							throw new ErrorMessageException(theErrorMessage);
-						}
+							if(!(VerificaEAggiornaContattiContatto(theSqlTransaction, lCONT, false, out theErrorMessage)))
+							{
+								throw new ErrorMessageException(theErrorMessage);
+							}
 
-						bool lDummy = false;
-						if(!(lCONT.TELNEREX_ImpostaStatoCompletamento(theSqlTransaction, ref lDummy, out theErrorMessage)))
-						{
-							throw new ErrorMessageException(theErrorMessage);
+							bool lDummy = false;
+							if(!(lCONT.TELNEREX_ImpostaStatoCompletamento(theSqlTransaction, ref lDummy, out theErrorMessage)))
+							{
+								throw new ErrorMessageException(theErrorMessage);
+							}
 						}
-						ourCNTTHandleCONT = false;
-						CONT.ourCNTTHandleCONT = false;
+						finally
+						{
+							ourCNTTHandleCONT = false;
+							CONT.ourCNTTHandleCONT = false;
+						}
 					}
 				}
 				return base.OnAfterCreate(theSqlTransaction, ref theNeedReload, out theErrorMessage);

@@ -299,17 +299,21 @@ namespace Beltevan.SDK.Core.Modules.DDB.Classes
                     if (Modules.SEG.Classes.CONT.ourCONTHandleINDI == false)
                     {
                         // Both flags are raised for the whole call, so CONT can tell that this
-                        // change comes from the address side. They are cleared only on success.
-                        // When the call throws, both flags stay true because the catch does not
-                        // reset them.
+                        // change comes from the address side. They are cleared when the call
+                        // ends, also when it throws.
                         Modules.SEG.Classes.CONT.ourINDIHandleCONT = true;
                         ourINDIHandleCONT = true;
 
-                        if (VerificaEAggiornaIndirizzoContatto(theSqlTransaction, false, out theErrorMessage) == false)
-                            throw new ErrorMessageException(theErrorMessage);
-
-                        ourINDIHandleCONT = false;
-                        Modules.SEG.Classes.CONT.ourINDIHandleCONT = false;
+                        try
+                        {
+                            if (VerificaEAggiornaIndirizzoContatto(theSqlTransaction, false, out theErrorMessage) == false)
+                                throw new ErrorMessageException(theErrorMessage);
+                        }
+                        finally
+                        {
+                            ourINDIHandleCONT = false;
+                            Modules.SEG.Classes.CONT.ourINDIHandleCONT = false;
+                        }
                     }
 
                 }

@@ -243,7 +243,8 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                         GSDC customCurrentDocument = new GSDC();
                         customCurrentDocument.LoadFromDataRow(customCurrentDocumentRow);
                         customCurrentDocument.IDCLOT_UID = null;
-                        customCurrentDocument.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage);
+                        if (customCurrentDocument.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
+                            throw new ErrorMessageException(theErrorMessage);
 
                         //Progress 3
                         if (this.ProgressManager != null)
@@ -357,10 +358,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 ErrorMessage customErrorMessage = null;
 
                 if (!this.GetPercorsoConservazioneBase(out customConservationBasePath, out customErrorMessage))
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw new ErrorMessageException(customErrorMessage);
 
                 if (!this.GetPercorsoConservazioneRelativo(theIdDocumento, out customConservationRelativePath, out customErrorMessage))
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw new ErrorMessageException(customErrorMessage);
 
                 thePercorsoConservazione = Path.Combine(customConservationBasePath, customConservationRelativePath);
 
@@ -396,7 +397,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                         //Collego il profilo
                         CPRO cPRO = new CPRO();
                         cPRO.ID_RGD = this.IDCPRO_UID;
-                        if (!cPRO.Read(customSqlTransaction, out theErrorMessage))
+                        if (!cPRO.Read(customSqlTransaction, out customErrorMessage))
                             throw new ErrorMessageException(customErrorMessage);
 
                         //Se richiesto, creo i workitem di firma
@@ -417,13 +418,13 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                             //Leggo il verbale di versamento
                             FPTR cFPTR = new FPTR();
                             cFPTR.ID_RGD = this.IDVERBVE_UID;
-                            if (!cFPTR.Read(customSqlTransaction, out theErrorMessage))
+                            if (!cFPTR.Read(customSqlTransaction, out customErrorMessage))
                                 throw new ErrorMessageException(customErrorMessage);
 
                             //Collego il file
                             FILE cFILE = new FILE();
                             cFILE.ID_RGD = cFPTR.IDFILE_UID;
-                            if (!cFILE.Read(customSqlTransaction, out theErrorMessage))
+                            if (!cFILE.Read(customSqlTransaction, out customErrorMessage))
                                 throw new ErrorMessageException(customErrorMessage);
 
                             //Creo i workitem di firma per ogni responsabile
@@ -649,18 +650,18 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
                     //Recupero il Percorso di Conservazione di Base
                     String customWorkingFolder = null;
-                    if (!this.GetPercorsoConservazioneBase(out customWorkingFolder, out theErrorMessage))
+                    if (!this.GetPercorsoConservazioneBase(out customWorkingFolder, out customErrorMessage))
                         throw new ErrorMessageException(customErrorMessage);
 
                     //Preparo il Verbale di Versamento nella cartella di supporto
                     FPTR cFPTR = new FPTR();
                     cFPTR.ID_RGD = this.IDVERBVE_UID;
-                    if (!cFPTR.Read(out theErrorMessage))
+                    if (!cFPTR.Read(out customErrorMessage))
                         throw new ErrorMessageException(customErrorMessage);
 
                     FILE cFILE = new FILE();
                     cFILE.ID_RGD = cFPTR.IDFILE_UID;
-                    if (!cFILE.Read(out theErrorMessage))
+                    if (!cFILE.Read(out customErrorMessage))
                         throw new ErrorMessageException(customErrorMessage);
 
                     //Percorso di supporto 
@@ -677,7 +678,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                         File.Delete(customSupportFilePath);
 
                     //Estraggo i bytes sul file
-                    if (!cFILE.Open(customSupportFilePath, out theErrorMessage))
+                    if (!cFILE.Open(customSupportFilePath, out customErrorMessage))
                         throw new ErrorMessageException(customErrorMessage);
 
                     //Preparo il file DocumentFileInfo_v1.xsd nella cartella di supporto
@@ -929,7 +930,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 customDocumentsFileGroup.Description = "Cartella contenente i documenti sottoposti al processo di conservazione"; //XML: <FileGroup><Description>
 
                 String customWorkingFolder = null;
-                if (!this.GetPercorsoConservazioneBase(out customWorkingFolder, out theErrorMessage))
+                if (!this.GetPercorsoConservazioneBase(out customWorkingFolder, out customErrorMessage))
                     throw new ErrorMessageException(customErrorMessage);
 
                 //Per ogni documento sotto questo lotto creo un pacchetto di documento
@@ -943,7 +944,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
                     //Calcolo il percorso
                     String customConservationRelativePath = null;
-                    if (!this.GetPercorsoConservazioneRelativo(customDocumentIdFile, out customConservationRelativePath, out theErrorMessage))
+                    if (!this.GetPercorsoConservazioneRelativo(customDocumentIdFile, out customConservationRelativePath, out customErrorMessage))
                         throw new ErrorMessageException(customErrorMessage);
 
                     //Percorso al documento
@@ -1051,13 +1052,19 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                                 break;
                             //Intero
                             case 3:
-                                Int64 customValoreIntero = (Int64)customValoreDocumentoView["VALINTER_ING"];
-                                customValueNode.InnerText = customValoreIntero.ToString();
+                                if (customValoreDocumentoView["VALINTER_ING"] != DBNull.Value)
+                                {
+                                    Int64 customValoreIntero = (Int64)customValoreDocumentoView["VALINTER_ING"];
+                                    customValueNode.InnerText = customValoreIntero.ToString();
+                                }
                                 break;
                             //Valuta
                             case 4:
-                                Decimal customValoreValuta = (Decimal)customValoreDocumentoView["VALVALUT_IMP"];
-                                customValueNode.InnerText = customValoreValuta.ToString();
+                                if (customValoreDocumentoView["VALVALUT_IMP"] != DBNull.Value)
+                                {
+                                    Decimal customValoreValuta = (Decimal)customValoreDocumentoView["VALVALUT_IMP"];
+                                    customValueNode.InnerText = customValoreValuta.ToString();
+                                }
                                 break;
                             //Data
                             case 5:
@@ -1182,12 +1189,12 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 //Leggo il file PV del Lotto
                 FPTR customVerbaleVersamentoFPTR = new FPTR();
                 customVerbaleVersamentoFPTR.ID_RGD = this.IDVERBVE_UID;
-                if (!customVerbaleVersamentoFPTR.Read(out theErrorMessage))
+                if (!customVerbaleVersamentoFPTR.Read(out customErrorMessage))
                     throw new ErrorMessageException(customErrorMessage);
 
                 FILE customVerbaleVersamentoFILE = new FILE();
                 customVerbaleVersamentoFILE.ID_RGD = customVerbaleVersamentoFPTR.IDFILE_UID;
-                if (!customVerbaleVersamentoFILE.Read(out theErrorMessage))
+                if (!customVerbaleVersamentoFILE.Read(out customErrorMessage))
                     throw new ErrorMessageException(customErrorMessage);
 
                 //Creo il riferimento al verbale di versamento

@@ -327,14 +327,14 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         #region Private Methods
 
         /// <summary>
-        /// The cache is assigned before being filled, so if reading fails a later call finds a
-        /// non-null, partial table and does not reload.
+        /// The cache is assigned only after being filled, so if reading fails a later call finds it
+        /// still null and reloads.
         /// </summary>
         private static void LoadCampi()
         {
             ErrorMessage theErrorMessage = null;
 
-            ourCampi = new Hashtable();
+            Hashtable theCampi = new Hashtable();
 
             DataTable theDataTable = new DataTable();
 
@@ -352,8 +352,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 theCMPO.LoadFromDataRow(theDataRow);
 
                 // A duplicate id after lower-casing makes Add throw and stops the load.
-                ourCampi.Add(theCMPO.ID_RGD.ToLower(), theCMPO);
+                theCampi.Add(theCMPO.ID_RGD.ToLower(), theCMPO);
             }
+
+            ourCampi = theCampi;
         }
         #endregion
     }

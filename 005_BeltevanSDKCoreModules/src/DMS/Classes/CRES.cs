@@ -31,8 +31,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         public String IDUSER_UID;
 
         /// <summary>
-        /// Optional at binding level, yet the summary reads both dates through Value and fails when
-        /// either is empty.
+        /// Optional at binding level; the summary leaves an empty date blank.
         /// </summary>
         [FieldBinding("DATAINIZ_DTC", null, true, true, "Data di inizio")]
         [FieldRuleDate(0L, 3155378112000000000L, false, true, 0L)]
@@ -74,7 +73,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 theSummaryText = theUser.FULLNAME_TXG;
                 // Dates use the current culture's short format, so the text differs between
                 // locales.
-                theSummaryText += " (dal " + this.DATAINIZ_DTC.Value.ToShortDateString() + " al " + this.DATAFINE_DTC.Value.ToShortDateString() + ")";
+                theSummaryText += " (dal " + (this.DATAINIZ_DTC.HasValue ? this.DATAINIZ_DTC.Value.ToShortDateString() : "") + " al " + (this.DATAFINE_DTC.HasValue ? this.DATAFINE_DTC.Value.ToShortDateString() : "") + ")";
 
                 return true;
             }

@@ -73,9 +73,9 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
         private static void LoadTipiCampo()
 		{
-			// The cache is assigned before the rows are read: if the read fails, later calls find
-			// an empty, non-null table and no longer retry.
-			ourTipiCampo = new Hashtable();
+			// The cache is assigned only after all rows are read: if the read fails, it stays null
+			// and a later call retries the load.
+			Hashtable qTipiCampo = new Hashtable();
 			DataTable qTipiCampoTable = new DataTable();
 			ErrorMessage qErrorMessage = null;
 			
@@ -90,8 +90,9 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 				qTCMP.LoadFromDataRow(qRow);
 				// Hashtable.Add throws on a duplicate key, so two ids that differ only in case
 				// stop the load.
-				ourTipiCampo.Add(qTCMP.ID_RGD.ToLower(), qTCMP);
+				qTipiCampo.Add(qTCMP.ID_RGD.ToLower(), qTCMP);
 			}
+			ourTipiCampo = qTipiCampo;
 		}
 
 	}

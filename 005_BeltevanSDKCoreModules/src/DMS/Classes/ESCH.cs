@@ -44,7 +44,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
                     // Both values are upper-cased before comparing, so "abc" and "ABC" are the
                     // same Model Number.
-                    if (anotherESCH.MODELNUM_TXC.ToUpper() == MODELNUM_TXC.ToUpper())
+                    if (anotherESCH.MODELNUM_TXC != null && MODELNUM_TXC != null && anotherESCH.MODELNUM_TXC.ToUpper() == MODELNUM_TXC.ToUpper())
                     {
                         theErrorMessage = new Platform.ErrorMessage($"Attenzione! Esiste già un'Estensione Scheda configurata con lo stesso Model Number.");
                         return false;

@@ -367,9 +367,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     else if (OwnerEntity is TITL)
                     {
                         // When IDTITOLO_UID is null, the owning TITL supplies the path and code.
-                        // IDTITOLO_UID itself stays null here, yet OnAfterCreate and
+                        // IDTITOLO_UID is taken from the owning TITL, since OnAfterCreate and
                         // GetLastFascicoloNumber read the title through IDTITOLO_UID.
                         myTITL = (TITL)OwnerEntity;
+                        this.IDTITOLO_UID = myTITL.ID_RGD;
                     }
                 }
 

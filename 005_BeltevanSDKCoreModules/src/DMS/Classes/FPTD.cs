@@ -100,8 +100,8 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
             try
             {
                 // Codes are upper-cased so the match ignores case; a null previous code (first
-                // SELEC) throws and ends in the catch, returning false.
-                if (thePreviousNativeStatusCode.ToUpper() + "-" + theCurrentNativeStatusCode.ToUpper() == "IELIM-EELIM")
+                // SELEC) is treated as empty and does not match.
+                if ((thePreviousNativeStatusCode ?? "").ToUpper() + "-" + theCurrentNativeStatusCode.ToUpper() == "IELIM-EELIM")
                 {
                     // Only the field is incremented; persisting it is left to the caller or base
                     // class. Example: IELIM to EELIM twice gives 2.

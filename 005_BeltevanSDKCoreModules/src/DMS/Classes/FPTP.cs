@@ -81,9 +81,8 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
             try
             {
-                // Case-insensitive match on the pair; a null previous code throws and the method
-                // returns false through the catch.
-                if (thePreviousNativeStatusCode.ToUpper() + "-" + theCurrentNativeStatusCode.ToUpper() == "IINVI-EINVI")
+                // Case-insensitive match on the pair; a null previous code is treated as empty.
+                if ((thePreviousNativeStatusCode ?? "").ToUpper() + "-" + theCurrentNativeStatusCode.ToUpper() == "IINVI-EINVI")
                 {
                     NUMRETRY_ING++;
                 }

@@ -566,9 +566,12 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 if (!this.TELNEREXGetProfiliFirmaApplicabili(out thePROFILI, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
                 // Each profile is copied in order. An empty result gives an empty list and still
                 // returns true.
-                foreach (KeyValuePair<string, string> aPROFILO in thePROFILI)
+                if (thePROFILI != null)
                 {
-                    theLista.Add(new KeyValuePair<object, string>(aPROFILO.Key, aPROFILO.Value));
+                    foreach (KeyValuePair<string, string> aPROFILO in thePROFILI)
+                    {
+                        theLista.Add(new KeyValuePair<object, string>(aPROFILO.Key, aPROFILO.Value));
+                    }
                 }
 
                 return true;

@@ -89,10 +89,10 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes {
 
         }
 
-        // Validate ends by running the creation pre-check of the base class, so a state that
+        // Validate ends by running the validation of the base class, so a state that
         // passes the mandatory-field check must still pass the base class rules before it is
         // accepted.
-        return base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
+        return base.Validate(theSqlTransaction, out theErrorMessage);
       }
       catch (Exception theException) {
         theErrorMessage = new ErrorMessage(theException);

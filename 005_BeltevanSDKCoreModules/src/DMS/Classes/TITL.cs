@@ -115,7 +115,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 					// path, so a trailing backslash is added before the prefix match. For example,
 					// path "\A" matches a title stored under "\A" (giving "\A\") and one stored
 					// under "\A\B".
-					myQueryFilter += @"SYS_DMS_TITL.PERCORSO_TXG + '\' like @HEADINGPATH + '%'";
+					myQueryFilter += @"SYS_DMS_TITL.PERCORSO_TXG + '\' like @HEADINGPATH + '\%'";
 				}
 
 				if (theListInputParams.deep > 0)

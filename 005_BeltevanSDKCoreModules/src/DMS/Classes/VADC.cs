@@ -152,7 +152,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
           if (aCampo.CARDINAL_TXC == "0N" || aCampo.CARDINAL_TXC == "1N")
           {
             DataTable aTable2 = null;
-            if (!SqlServerDriver.ReadCustomTable(new GETVALOREULTIMAPOSIZIONE { INPUT_ID_CAMPO = { Value = IDGESDOC_UID }, INPUT_ID_DOCUMENTO = { Value = IDCAMPO_UID } }, theSqlTransaction, out aTable2, out theErrorMessage))
+            if (!SqlServerDriver.ReadCustomTable(new GETVALOREULTIMAPOSIZIONE { INPUT_ID_CAMPO = { Value = IDCAMPO_UID }, INPUT_ID_DOCUMENTO = { Value = IDGESDOC_UID } }, theSqlTransaction, out aTable2, out theErrorMessage))
               throw new ErrorMessageException(theErrorMessage);
 
             // A new value is placed 10 after the highest position already stored. If the last
@@ -316,7 +316,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
           if (aCampo.CARDINAL_TXC == "0N" || aCampo.CARDINAL_TXC == "1N")
           {
             DataTable aTable2 = null;
-            if (!SqlServerDriver.ReadCustomTable(new GETVALOREULTIMAPOSIZIONE { INPUT_ID_CAMPO = { Value = IDGESDOC_UID }, INPUT_ID_DOCUMENTO = { Value = IDCAMPO_UID } }, theSqlTransaction, out aTable2, out theErrorMessage))
+            if (!SqlServerDriver.ReadCustomTable(new GETVALOREULTIMAPOSIZIONE { INPUT_ID_CAMPO = { Value = IDCAMPO_UID }, INPUT_ID_DOCUMENTO = { Value = IDGESDOC_UID } }, theSqlTransaction, out aTable2, out theErrorMessage))
               throw new ErrorMessageException(theErrorMessage);
 
             this.POSIZION_ING = Convert.ToInt32(aTable2.Rows[0]["ULTIMA_POSIZIONE"].ToString()) + 10;

@@ -51,7 +51,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
             // gets its own name and several rows can share one parameter list; hyphens are dropped
             // because they cannot appear in a plain SQL parameter name.
             string _idSQL = this.ID_RGD.Replace("-", "");
-            string _Operatore = "";
+            string _Operatore = "=";
 
             // Traduco l'operatore per la query da usare in query, in base a quello scelto dall'utente, da IODDB-548
             if (this.OPERQRY_TXC == "UGUALE")

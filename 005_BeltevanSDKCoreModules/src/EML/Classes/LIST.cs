@@ -936,7 +936,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                                         // CONORAND_SNG is true and with AND otherwise. For
                                         // example, details A, B and C with CONORAND_SNG true give
                                         // " (A)  OR (B)  OR (C) ".
-                                        if (_contatoreOrganoPerRegola == 1)
+                                        if (_condizioneORGANO == "")
                                         {
                                             _condizioneORGANO = _condizioneORGANO + " (" + whereText + ") ";
                                             continue;
@@ -993,7 +993,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                                         // Same joining rule as for ORGANO. The first detail has no
                                         // connector, and the others use OR or AND according to
                                         // CONORAND_SNG.
-                                        if (_contatoreAnagraficaPerRegola == 1)
+                                        if (_condizioneANAGRAFICA == "")
                                         {
                                             _condizioneANAGRAFICA = _condizioneANAGRAFICA + " (" + whereText + ") ";
                                             continue;
@@ -1049,7 +1049,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                                         // Same joining rule as for ORGANO. The first detail has no
                                         // connector, and the others use OR or AND according to
                                         // CONORAND_SNG.
-                                        if (_contatoreGruppoPerRegola == 1)
+                                        if (_condizioneGRUPPO == "")
                                         {
                                             _condizioneGRUPPO = _condizioneGRUPPO + " (" + whereText + ") ";
                                             continue;
@@ -1105,7 +1105,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                                         // Same joining rule as for ORGANO. The first detail has no
                                         // connector, and the others use OR or AND according to
                                         // CONORAND_SNG.
-                                        if (_contatoreRapportoPerRegola == 1)
+                                        if (_condizioneRAPPORTO == "")
                                         {
                                             _condizioneRAPPORTO = _condizioneRAPPORTO + " (" + whereText + ") ";
                                             continue;

@@ -225,12 +225,18 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes {
                                                                                          };
                     // The query is filtered only by owner and does not exclude the record being
                     // updated. If this record is already stored as that owner's default, the row
-                    // it returns makes the check refuse the update.
+                    // it returns is skipped by the count below.
                     if (!SqlServerDriver.ReadCustomTable(theReadModelQuery, theSqlTransaction, out _dtbPreDef, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
 
                     // An update that keeps or sets the default flag is refused whenever the query
-                    // returns any row for the owner.
-                    if (_dtbPreDef.Rows.Count > 0) {
+                    // returns any row for the owner other than this record.
+                    int theOtherDefaults = 0;
+                    foreach (DataRow theRow in _dtbPreDef.Rows) {
+                        if (!string.Equals(theRow["ID_______RGD"].ToString(), ID_RGD, StringComparison.OrdinalIgnoreCase)) {
+                            theOtherDefaults++;
+                        }
+                    }
+                    if (theOtherDefaults > 0) {
                         theErrorMessage = new ErrorMessage(
                                                            "Attenzione! Impossibile aggiornare il Modello perché ne esiste già uno predefinito per questo utente");
                         return false;

@@ -319,6 +319,7 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 					sess.EMLMITT_EML = this.EMLMITT_EML;
 					sess.HTMLTEXT_SNG = this.HTMLTEXT_SNG;
 					sess.REPLYTO_SNG = this.REPLYTO_SNG;
+					sess.REPLINDI_EML = this.REPLINDI_EML;
 					sess.PRIORITA_NMC = this.PRIORITA_NMC;
 					sess.UNICOEML_SNG = this.UNICOEML_SNG;
 					sess.IDINSC_UID = this.IDINSC_UID;

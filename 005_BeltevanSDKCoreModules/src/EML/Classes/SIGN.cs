@@ -129,8 +129,15 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
                     if (!SqlServerDriver.ReadCustomTable(new GETFIRMAPREDEFINITA() { INPUT_ID_OWNER = { Value = OWNER_OWN } }, theSqlTransaction, out dataTable, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
-                    // Any returned row for this owner rejects the update.
-                    if (dataTable.Rows.Count > 0)
+                    // Any returned row for this owner other than this signature rejects the update.
+                    int otherDefaults = 0;
+                    foreach (DataRow dr in dataTable.Rows)
+                    {
+                        if (!string.Equals(dr["ID_______RGD"].ToString(), ID_RGD, StringComparison.OrdinalIgnoreCase))
+                            otherDefaults++;
+                    }
+
+                    if (otherDefaults > 0)
                     {
                         theErrorMessage = new ErrorMessage("Attenzione! Impossibile aggiornare la Firma perché ne esiste già una predefinita per questo utente");
                         return false;

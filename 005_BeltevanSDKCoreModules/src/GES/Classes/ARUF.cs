@@ -229,7 +229,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     BUAR my_BUAR = new BUAR() { ID_RGD = my_ID_BUAR_RGD };
 
 
-                    if (my_BUAR.Read(out theErrorMessage) == false)
+                    if (my_BUAR.Read(theSqlTransaction, out theErrorMessage) == false)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

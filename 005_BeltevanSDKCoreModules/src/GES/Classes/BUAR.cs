@@ -193,7 +193,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 decimal my_IMPBDGCC_IMP = 0.000000M;
 
                 // Fetched after the base update, so the totals reflect the row as just saved. The
-                // fields are set on this instance only; no write follows them in this method.
+                // fields are then written back with UpdateRaw in the same transaction.
                 if (GetImportoOneriCentriDiCostoArea(theSqlTransaction, out my_ONERCNCO_IMP, out my_ONERCCIM_IMP, out my_ONERIMDR_IMP, out my_IMPBDGCC_IMP, out theErrorMessage) == false)
                 {
                     throw new ErrorMessageException(theErrorMessage);
@@ -203,6 +203,11 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 ONERCCIM_IMP = my_ONERCCIM_IMP;
                 ONERIMDR_IMP = my_ONERIMDR_IMP;
                 IMPBDGCC_IMP = my_IMPBDGCC_IMP;
+
+                if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
+                {
+                    throw new ErrorMessageException(theErrorMessage);
+                }
 
                 bool myResult = base.OnAfterUpdate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
                 return myResult;

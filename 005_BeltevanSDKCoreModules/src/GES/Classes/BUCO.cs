@@ -190,10 +190,10 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 				}
 				catch (Exception)
 				{
-					// The original exception is replaced by vErrorMessage. That may be null when
-					// the failure did not come from a driver call.
+					// The original exception is rethrown after the rollback, whatever step
+					// raised it.
 					if (theSqlTransaction == null) { SqlServerDriver.RollbackTransaction(vSqlTransaction); }
-					throw new ErrorMessageException(vErrorMessage);
+					throw;
 				}
 				theErrorMessage = null;
 				return true;

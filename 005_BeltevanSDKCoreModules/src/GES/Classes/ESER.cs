@@ -3,6 +3,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
     using System;
     using System.Data;
     using System.Data.SqlClient;
+    using System.Globalization;
     using Beltevan.SDK.Core.Platform;
     using Beltevan.SDK.Core.Platform.Data;
 
@@ -130,13 +131,12 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     EPER vEPER = new EPER();
                     vEPER.LoadFromDataRow(MiaRiga);
 
-                    DateTime? MiaDataInzPer = vEPER.DATAINIZ_DTC;
-                    DateTime? MiaDataFinPer = vEPER.DATAFINE_DTC;
+                    Lazy<string> MiaDataInzPer = new Lazy<string>(() => vEPER.DATAINIZ_DTC.Value.Date.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+                    Lazy<string> MiaDataFinPer = new Lazy<string>(() => vEPER.DATAFINE_DTC.Value.Date.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 
-                    // The dates are compared as text in the form "dd/MM/yyyy 00:00:00", which is
-                    // what DateTime.ToString() gives only under a culture that formats dates this
-                    // way. Under any other culture, or if a stored period has a non-midnight time,
-                    // nothing matches and every period is created again.
+                    // The dates are compared as text in the form "dd/MM/yyyy 00:00:00", built from
+                    // the date part alone with the invariant culture, so neither the current
+                    // culture nor a stored time of day affects the match.
                     if (MiaDataInzPer.Value.ToString() == "01/01/"+AnnoInitEser.ToString()+" 00:00:00")
                         if (MiaDataFinPer.Value.ToString() == "31/01/"+AnnoInitEser.ToString()+" 00:00:00")
                         {

@@ -231,7 +231,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     {
                         SqlServerDriver.RollbackTransaction(VTransaction);
                     }
-                    throw new ErrorMessageException(zError);
+                    throw;
                 }
 
                 theErrorMessage = null;

@@ -84,7 +84,7 @@ namespace Beltevan.SDK.Core.Modules.LIC.Classes
                 thePART.NOME_TXG = this.NOME_TXG;
                 // Per the existing comment the module is specialised as physical; these three
                 // flags set that, and the references below tie it to both model numbers.
-                thePART.ISPHANTO_SNG = true;
+                thePART.ISPHANTO_SNG = false;
                 thePART.ISABSTRA_SNG = false;
                 thePART.ISCHECKE_SNG = false;
                 thePART.REFMODID_TXC = theNewMODL.MODLNUMB_TXC;

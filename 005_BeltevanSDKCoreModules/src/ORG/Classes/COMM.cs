@@ -319,6 +319,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     theQuery2 += " MDL_ORG_FUNZ.NOME_____TXG AS ROLENAME,";
                     theQuery2 += " MDL_ORG_FUNZ.PLURNOME_TXG AS ROLEPLURALNAME,";
                     theQuery2 += " MDL_ORG_ORGN.ID_______RGD AS COMMISSIONTYPEID,";
+                    theQuery2 += " MDL_ORG_COMM.ID_______RGD AS COMMISSIONID,";
                     theQuery2 += " MDL_ORG_FUNZ.POSIZION_ING AS ROLEPOSITION,";
                     theQuery2 += " COUNT(1) AS COMPONENTSCOUNT";
                     theQuery2 += " FROM";
@@ -343,6 +344,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     theQuery2 += " MDL_ORG_FUNZ.NOME_____TXG,";
                     theQuery2 += " MDL_ORG_FUNZ.PLURNOME_TXG,";
                     theQuery2 += " MDL_ORG_ORGN.ID_______RGD,";
+                    theQuery2 += " MDL_ORG_COMM.ID_______RGD,";
                     theQuery2 += " MDL_ORG_FUNZ.POSIZION_ING";
 
                     if (!SqlServerDriver.ReadCustomTable(theQuery2, paramlist, out theDataTable2, out theErrorMessage))
@@ -363,11 +365,10 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     {
                         theCommission.roles = new List<role>();
 
-                        // Roles are matched to a commission by its type id, not its own id. Query
-                        // 2 groups without the commission id, so every commission of the same type
-                        // gets the same role list. Each count covers all public commissions of
-                        // that type.
-                        foreach (DataRow theRow2 in theDataTable2.Select("COMMISSIONTYPEID = '" + theRow["COMMISSIONTYPEID"].ToString() + "'", "ROLEPOSITION"))
+                        // Roles are matched to a commission by its own id. Query 2 groups by the
+                        // commission id, so each commission gets its own role list and each count
+                        // covers only that commission.
+                        foreach (DataRow theRow2 in theDataTable2.Select("COMMISSIONID = '" + theRow["COMMISSIONID"].ToString() + "'", "ROLEPOSITION"))
                         {
                             role theRole = new role();
                             theRole.id = theRow2["ROLEID"].ToString();

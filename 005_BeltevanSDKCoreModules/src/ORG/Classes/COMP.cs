@@ -975,7 +975,13 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // If no single company can be resolved, no per-company threshold applies and
                     // the check ends with no warning and no limit message.
                     if (anIdAzienda == null)
+                    {
+                        if (theSqlTransaction == null)
+                        {
+                            SqlServerDriver.CommitTransaction(currentTransaction);
+                        }
                         return true;
+                    }
 
                     DataTable dataTable = null;
                     List<SqlParameter> parameters = new List<SqlParameter>(); ;
@@ -1485,7 +1491,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         // Se ci sono le funzioni e il settore li aggiungo in stringa
                         if (aRAPP.IDFUNZ_UID != null)
                         {
-                            FUNZ aFUNZ = new FUNZ();
+                            Beltevan.SDK.Core.Modules.SEG.Classes.FUNZ aFUNZ = new Beltevan.SDK.Core.Modules.SEG.Classes.FUNZ();
                             aFUNZ.ID_RGD = aRAPP.IDFUNZ_UID;
                             if (!aFUNZ.Read(out theErrorMessage))
                                 throw new ErrorMessageException(theErrorMessage);
@@ -1727,6 +1733,11 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (!SqlServerDriver.ReadCustomTable("ORG_LISTCOMMISSIONICONTATTOBYAZIENDA", parameters, theSqlTransaction, out theDataTableCommissioni, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
+                    if (theSqlTransaction == null)
+                    {
+                        SqlServerDriver.CommitTransaction(currentTransaction);
+                    }
+
                 }
 
                 catch (Exception)
@@ -1802,7 +1813,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                     else
                     {
-                        if (!Delete(theSqlTransaction, null, thePerFineRapporto ? "FINE RAPPORTO" : "ALTRO", out theErrorMessage))
+                        if (!Delete(currentTransaction, null, thePerFineRapporto ? "FINE RAPPORTO" : "ALTRO", out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
                     }
 
@@ -1887,6 +1898,11 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                     // The procedure must return one row whose first cell is a bit.
                     theModificaAnagraficaInibita = (bool)dataTable.Rows[0][0];
+
+                    if (theSqlTransaction == null)
+                    {
+                        SqlServerDriver.CommitTransaction(currentTransaction);
+                    }
                 }
 
                 catch (Exception)
@@ -1938,6 +1954,11 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // The procedure must return one row whose first cell is a bit, telling whether
                     // this is the company's last component in the organ.
                     theUltimoComponente = (bool)dataTable.Rows[0][0];
+
+                    if (theSqlTransaction == null)
+                    {
+                        SqlServerDriver.CommitTransaction(currentTransaction);
+                    }
                 }
 
                 catch (Exception)

@@ -228,8 +228,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         {
                             theErrorMessage = new Platform.ErrorMessage("Non è possibile registrare la presenza perché il Partecipante ha almeno una Delega attiva come Delegante.",
                                 Platform.ErrorMessage.ErrorMessageTypes.LogicalViolation);
-                            // This return leaves the method without commit or rollback, so a
-                            // locally opened transaction is not closed on this path.
+                            // A locally opened transaction is rolled back before returning.
+                            if (theSqlTransaction == null)
+                                Platform.Data.SqlServerDriver.RollbackTransaction(theLocalSqlTransaction);
                             return false; 
                         }
                     }
@@ -322,10 +323,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         Platform.Data.SqlServerDriver.RollbackTransaction(theLocalSqlTransaction);
 
-                    // The rethrow carries the last stored error message; an exception that came
-                    // from elsewhere has its own text replaced by it, and the outer catch then
-                    // wraps it into the result.
-                    throw new Platform.ErrorMessageException(theErrorMessage);
+                    // The original exception is rethrown, and the outer catch then wraps it into
+                    // the result.
+                    throw;
                 }
 
                 return true;

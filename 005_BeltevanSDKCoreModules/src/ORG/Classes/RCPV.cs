@@ -309,18 +309,22 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         out theFoundVotazioniPunteggio,
                         out theErrorMessage))
                         throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
-                    // None or several open ballots both return false with a message, and neither
-                    // path commits or rolls back a locally opened transaction.
+                    // None or several open ballots both return false with a message, and both
+                    // paths roll back a locally opened transaction.
                     if (theFoundVotazioniPunteggio.Rows.Count == 0)
                     {
                         theErrorMessage = new Beltevan.SDK.Core.Platform.ErrorMessage("Attenzione! Non è stata trovata nessuna Votazione aperta da votare per il Punto dell'Ordine del Giorno.",
                             Beltevan.SDK.Core.Platform.ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                        if (theSqlTransaction == null)
+                            Platform.Data.SqlServerDriver.RollbackTransaction(theLocalSqlTransaction);
                         return false;
                     }
                     if (theFoundVotazioniPunteggio.Rows.Count > 1)
                     {
                         theErrorMessage = new Beltevan.SDK.Core.Platform.ErrorMessage("Attenzione! E' stata trovata più di una Votazione aperta per il Punto dell'Ordine del Giorno.",
                             Beltevan.SDK.Core.Platform.ErrorMessage.ErrorMessageTypes.LogicalViolation);
+                        if (theSqlTransaction == null)
+                            Platform.Data.SqlServerDriver.RollbackTransaction(theLocalSqlTransaction);
                         return false;
                     }
                     if (theFoundVotazioniPunteggio.Rows.Count == 1)

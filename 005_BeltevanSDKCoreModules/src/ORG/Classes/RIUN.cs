@@ -1039,6 +1039,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // message.
                     if (warningMessage != null)
                     {
+                        if (theSqlTransaction == null)
+                            SqlServerDriver.RollbackTransaction(myTransazione);
+
                         theErrorMessage = new ErrorMessage(warningMessage, ErrorMessage.ErrorMessageTypes.LogicalViolation);
                         return false;
                     }
@@ -1052,6 +1055,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                     if (dtRcon.Rows.Count == 0)
                     {
+                        if (theSqlTransaction == null)
+                            SqlServerDriver.RollbackTransaction(myTransazione);
+
                         theErrorMessage = new ErrorMessage("Attenzione! Per aprire i lavori della Riunione riempire prima la lista dei Convocati alla Riunione.", ErrorMessage.ErrorMessageTypes.LogicalViolation);
                         return false;
                     }

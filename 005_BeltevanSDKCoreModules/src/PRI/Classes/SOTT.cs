@@ -601,7 +601,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 								// cancellation.
 								if (theProgressManager != null && !theProgressManager.ProgressAndContinue())
 								{
-									return true;
+									break;
 								}
 							}
 						}
@@ -737,7 +737,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 
 								if (theProgressManager != null && !theProgressManager.ProgressAndContinue())
 								{
-									return true;
+									break;
 								}
 							}
 						}

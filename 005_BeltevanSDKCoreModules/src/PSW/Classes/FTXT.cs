@@ -68,9 +68,9 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     theSingleFTXT.LoadFromDataRow(singleRow);
 
                     // The comparison ignores case, so two UIDs that differ only in letter case
-                    // count as the same language. Because this record's own stored row is in the
-                    // list, an update that keeps the same culture also meets this check.
-                    if (theSingleFTXT.IDCULTUR_UID.ToLower() == this.IDCULTUR_UID.ToLower())
+                    // count as the same language. This record's own stored row is skipped, so an
+                    // update that keeps the same culture passes this check.
+                    if (!string.Equals(theSingleFTXT.ID_RGD, this.ID_RGD, StringComparison.OrdinalIgnoreCase) && theSingleFTXT.IDCULTUR_UID.ToLower() == this.IDCULTUR_UID.ToLower())
                     {
                         theErrorMessage = new ErrorMessage("ATTENZIONE! Non è possibile creare/aggiornare un nuovo Titolo per la Funzione perché ne esiste già uno nella stessa lingua.");
                         return false;

@@ -58,9 +58,8 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
         #region VERSIONS TOOLS
 
         /// <summary>
-        /// Rejects the text when the article already has one in the same culture. The loop does not
-        /// skip this record's own row, so updating an existing text is also rejected unless its
-        /// culture changes.
+        /// Rejects the text when the article already has one in the same culture. The loop skips
+        /// this record's own row, so updating an existing text in its own culture is allowed.
         /// </summary>
         protected override bool OnAfterValidate(SqlTransaction theSqlTransaction, out ErrorMessage theErrorMessage)
         {
@@ -85,6 +84,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 {
                     aKTXT = new KTXT();
                     aKTXT.LoadFromDataRow(aRow);
+                    if (string.Equals(aKTXT.ID_RGD, this.ID_RGD, StringComparison.OrdinalIgnoreCase)) continue;
 
                     // Culture ids are compared case-insensitively. A null IDCULT_UID on a stored
                     // row or on this record throws, which the catch below turns into an error.

@@ -183,6 +183,14 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                         DATARILE_DTC = null;
                     }
                 }
+                else
+                {
+                    if (DATARILE_DTC == null)
+                    {
+                        DATARILE_DTC = theDateTime;
+                    }
+                    RilevaEsito();
+                }
                 return (base.OnBeforeCreate(theSqlTransaction, out theErrorMessage));
             }
             catch (Exception theException)

@@ -51,8 +51,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
 
                 PTXT thePTXT = new PTXT();
                 DataTable theDataTable = new DataTable();
-                // The result includes this record's stored row on update, so keeping the same
-                // culture also meets the check below.
+                // The result includes this record's stored row on update; the check below skips it.
                 if (!thePTXT.Read(new BoundEntity.ParentReference(theProj, "IDPROJ___UID"), theDataTable, theSqlTransaction, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
@@ -62,6 +61,12 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                 {
                     PTXT theSinglePTXT = new PTXT();
                     theSinglePTXT.LoadFromDataRow(singleRow);
+
+                    // The record's own stored row is not a duplicate of itself.
+                    if (!string.IsNullOrEmpty(this.ID_RGD) && string.Equals(theSinglePTXT.ID_RGD, this.ID_RGD, StringComparison.OrdinalIgnoreCase))
+                    {
+                        continue;
+                    }
 
                     // Cultures are compared without regard to case.
                     if (theSinglePTXT.IDCULTUR_UID.ToLower() == this.IDCULTUR_UID.ToLower())

@@ -400,7 +400,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 
 						lNuovoProgressivo = lNuovoProgressivo + 1;
 
-						lSCGI.NUMPROG_ING = lNuovoProgressivo + 1;
+						lSCGI.NUMPROG_ING = lNuovoProgressivo;
 
 						if (lSCGI.Update(out theErrorMessage) != 0)
 							throw new ErrorMessageException(theErrorMessage);

@@ -214,7 +214,17 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 				{
 					// With no text code the numeric code is padded to five digits, for example 42
 					// gives "00042", so the account code becomes prefix + "00042" + "/C".
-					prefisso += theCUST.CLIECDIN_ING.ToString("00000");
+					if (theCUST.CLIECDIN_ING > 0)
+					{
+						prefisso += theCUST.CLIECDIN_ING.ToString("00000");
+					}
+					else
+					{
+						throw new ErrorMessageException(new ErrorMessage(
+							"Codice cliente non disponibile",
+							ErrorMessage.ErrorMessageTypes.LogicalViolation
+						));
+					}
 				}
 				// The "/C" suffix keeps customer codes apart from supplier ("/F") and general
 				// ("/G") codes that share the same base.
@@ -448,9 +458,8 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 				}
 				else 
 				{
-					// Unlike the customer path, a numeric supplier code of zero or less is
-					// rejected with the contact's name in the message rather than being padded
-					// into "00000".
+					// A numeric supplier code of zero or less is rejected with the contact's
+					// name in the message rather than being padded into "00000".
 					long codice = theFORN.FORNCDIN_ING;
 					if (codice > 0)
 					{

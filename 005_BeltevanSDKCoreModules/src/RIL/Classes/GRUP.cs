@@ -91,7 +91,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				if (!lSpdsTarget.Delete(theSqlTransaction, new BoundEntity.ParentReference(this, "IDGRUPPO_UID"), out theErrorMessage))
 					return false;
 
-				return base.OnAfterDelete(theSqlTransaction, out theErrorMessage);
+				return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
 			}
 			catch (Exception e)
 			{

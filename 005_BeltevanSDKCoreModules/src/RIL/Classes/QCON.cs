@@ -92,7 +92,9 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 
                         // Messages are created one at a time without a shared transaction; a
                         // failure midway leaves earlier messages in place and no send date set.
-                        if (!InviaADestinatarioConsegna(null, theQUES, theQCOD, out theErrorMessage))
+                        // Recipients that already hold a message were processed by an earlier,
+                        // interrupted send and are skipped.
+                        if (theQCOD.IDMESSAG_UID == null && !InviaADestinatarioConsegna(null, theQUES, theQCOD, out theErrorMessage))
                             return false;
 
                         // Cancelling through the progress manager returns success but skips the

@@ -72,7 +72,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						myQIND.LoadFromDataRow(myRow);
 						// The outcome of each single email is not checked, so one failing
 						// recipient does not stop the others.
-						InviaInvito(null, myQUES, myQIND, out theErrorMessage);
+						if (String.IsNullOrEmpty(myQIND.IDMESSAG_UID)) InviaInvito(null, myQUES, myQIND, out theErrorMessage);
 						// If progress is cancelled it returns success without a send date, so the
 						// invitation can be sent again later.
 						if (!theProgressManager.ProgressAndContinue()) return true;

@@ -996,12 +996,13 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                     // A DBNull cell is never == null, so it passes this test and its ToString()
                     // gives an empty string rather than null.
                     string VALORESPECIFICA_TIPO1 = aValoriSpecificheRow["VALORE_TIPO1"] == null ? null : aValoriSpecificheRow["VALORE_TIPO1"].ToString();
-                    // The numeric and boolean columns are converted for every row, whatever its
-                    // type code, before the switch chooses which one to use.
-                    long VALORESPECIFICA_TIPO2 = Convert.ToInt64(aValoriSpecificheRow["VALORE_TIPO2"]);
-                    decimal VALORESPECIFICA_TIPO3 = Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO3"]);
-                    decimal VALORESPECIFICA_TIPO4 = Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO4"]);
-                    bool VALORESPECIFICA_TIPO5 = Convert.ToBoolean(aValoriSpecificheRow["VALORE_TIPO5"]);
+                    // The numeric and boolean columns are read for every row, whatever its
+                    // type code, before the switch chooses which one to use. DBNull gives the
+                    // default value.
+                    long VALORESPECIFICA_TIPO2 = aValoriSpecificheRow["VALORE_TIPO2"] == DBNull.Value ? 0L : Convert.ToInt64(aValoriSpecificheRow["VALORE_TIPO2"]);
+                    decimal VALORESPECIFICA_TIPO3 = aValoriSpecificheRow["VALORE_TIPO3"] == DBNull.Value ? 0m : Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO3"]);
+                    decimal VALORESPECIFICA_TIPO4 = aValoriSpecificheRow["VALORE_TIPO4"] == DBNull.Value ? 0m : Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO4"]);
+                    bool VALORESPECIFICA_TIPO5 = aValoriSpecificheRow["VALORE_TIPO5"] == DBNull.Value ? false : Convert.ToBoolean(aValoriSpecificheRow["VALORE_TIPO5"]);
                     // As with VALORE_TIPO1, a DBNull value produces an empty string here.
                     string VALORESPECIFICA_TIPO6 = aValoriSpecificheRow["VALORE_TIPO6"] == null ? null : aValoriSpecificheRow["VALORE_TIPO6"].ToString();
                     // The filter runs against the response table that now carries the typed
@@ -2178,12 +2179,12 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                         // A DBNull cell does not compare equal to null, so it becomes an empty
                         // string.
                         string VALORESPECIFICA_TIPO1 = aValoriSpecificheRow["VALORE_TIPO1"] == null ? null : aValoriSpecificheRow["VALORE_TIPO1"].ToString();
-                        // All typed values are converted up front for every row, regardless of the
-                        // type code.
-                        long VALORESPECIFICA_TIPO2 = Convert.ToInt64(aValoriSpecificheRow["VALORE_TIPO2"]);
-                        decimal VALORESPECIFICA_TIPO3 = Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO3"]);
-                        decimal VALORESPECIFICA_TIPO4 = Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO4"]);
-                        bool VALORESPECIFICA_TIPO5 = Convert.ToBoolean(aValoriSpecificheRow["VALORE_TIPO5"]);
+                        // All typed values are read up front for every row, regardless of the
+                        // type code. DBNull gives the default value.
+                        long VALORESPECIFICA_TIPO2 = aValoriSpecificheRow["VALORE_TIPO2"] == DBNull.Value ? 0L : Convert.ToInt64(aValoriSpecificheRow["VALORE_TIPO2"]);
+                        decimal VALORESPECIFICA_TIPO3 = aValoriSpecificheRow["VALORE_TIPO3"] == DBNull.Value ? 0m : Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO3"]);
+                        decimal VALORESPECIFICA_TIPO4 = aValoriSpecificheRow["VALORE_TIPO4"] == DBNull.Value ? 0m : Convert.ToDecimal(aValoriSpecificheRow["VALORE_TIPO4"]);
+                        bool VALORESPECIFICA_TIPO5 = aValoriSpecificheRow["VALORE_TIPO5"] == DBNull.Value ? false : Convert.ToBoolean(aValoriSpecificheRow["VALORE_TIPO5"]);
                         string VALORESPECIFICA_TIPO6 = aValoriSpecificheRow["VALORE_TIPO6"] == null ? null : aValoriSpecificheRow["VALORE_TIPO6"].ToString();
                         DataRow[] aRilevazioniDataRow = aSezioneRilevazioniDataTable.Select("RILEVAZIONE_ID = '" + RILEVAZIONE_ID + "'");
                         if (aRilevazioniDataRow.Length > 0)

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Xml.Xsl;
 using System.Collections.Generic;
 using System.Xml.Schema;
+using System.Globalization;
 
 namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 {
@@ -578,11 +579,13 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 theSedeCess.AppendChild(theComuneCess);
 
                 checkpoint = 213;
-                // Provincia of the buyer is always written, even when null or for a foreign seat.
-                // This differs from the seller, where it depends on Nazione.
-                XmlNode theProvinciaCess = theXmlDocument.CreateElement("Provincia");
-                theProvinciaCess.InnerText = this.CessionarioCommittente.Sede.Provincia;
-                theSedeCess.AppendChild(theProvinciaCess);
+                // Provincia of the buyer is written only when filled.
+                if (this.StringaCompilata(this.CessionarioCommittente.Sede.Provincia))
+                {
+                    XmlNode theProvinciaCess = theXmlDocument.CreateElement("Provincia");
+                    theProvinciaCess.InnerText = this.CessionarioCommittente.Sede.Provincia;
+                    theSedeCess.AppendChild(theProvinciaCess);
+                }
 
                 checkpoint = 214;
                 XmlNode theNazioneCess = theXmlDocument.CreateElement("Nazione");
@@ -1350,7 +1353,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                             if (datiPagamento.DettagliPagamento.ModalitaPagamento == Taldaro.SDK.Core.Fattura_PA.Documento.ModalitaPagamenti.DomiciliazionePostale
                                 && datiPagamento.DettagliPagamento.CodiceUfficioPostale != null)
                             {
-                                XmlNode theCodiceUfficioPostale = theXmlDocument.CreateElement("CodiceUfficioPostale");
+                                XmlNode theCodiceUfficioPostale = theXmlDocument.CreateElement("CodUfficioPostale");
                                 theCodiceUfficioPostale.InnerText = datiPagamento.DettagliPagamento.CodiceUfficioPostale;
                                 theDettaglioPagamento.AppendChild(theCodiceUfficioPostale);
                             }
@@ -2124,10 +2127,9 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 {
                     if (theCapitaleSocialeCedente.InnerText != null && theCapitaleSocialeCedente.InnerText != "")
                     {
-                        // The dot is turned into a comma before conversion, which assumes the
-                        // current culture uses the comma as decimal separator. Example: "1500.50"
-                        // becomes "1500,50", which gives 1500.50 on an Italian culture.
-                        this.CedentePrestatore.IscrizioneREA.CapitaleSociale = Convert.ToDecimal(theCapitaleSocialeCedente.InnerText.Replace(".", ","));
+                        // The XML dot decimal is read with the invariant culture, whatever the
+                        // current one. Example: "1500.50" gives 1500.50.
+                        this.CedentePrestatore.IscrizioneREA.CapitaleSociale = Convert.ToDecimal(theCapitaleSocialeCedente.InnerText, CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -2385,6 +2387,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 
                 checkpoint = 445;
                 bool ciSaranoTerzi = false;
+                this.TerzoIntermediarioOSoggettoEmittente = null;
                 // The third party is read only when its DatiAnagrafici exists. SoggettoEmittente
                 // is read only in that case too, mirroring the rule used when writing.
                 if (theTerzoIntermediarioOSoggettoEmittenteDatiAnagrafici != null)
@@ -2816,7 +2819,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 
                     if (theImportoBolloXML != null)
                     {
-                        this.DatiGenerali.DatiGeneraliDocumento.DatiBollo.ImportoBollo = Convert.ToDecimal(theImportoBolloXML.InnerText.Replace(".", ","));
+                        this.DatiGenerali.DatiGeneraliDocumento.DatiBollo.ImportoBollo = Convert.ToDecimal(theImportoBolloXML.InnerText, CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -2824,7 +2827,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 {
                     if (theImportoTotaleDocumentoXML.InnerText != null && theImportoTotaleDocumentoXML.InnerText != "")
                     {
-                        this.DatiGenerali.DatiGeneraliDocumento.ImportoTotaleDocumento = Convert.ToDecimal(theImportoTotaleDocumentoXML.InnerText.Replace(".", ","));
+                        this.DatiGenerali.DatiGeneraliDocumento.ImportoTotaleDocumento = Convert.ToDecimal(theImportoTotaleDocumentoXML.InnerText, CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -2832,7 +2835,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 {
                     if (theArrotondamentoXML.InnerText != null && theArrotondamentoXML.InnerText != "")
                     {
-                        this.DatiGenerali.DatiGeneraliDocumento.Arrotondamento = Convert.ToDecimal(theArrotondamentoXML.InnerText.Replace(".", ","));
+                        this.DatiGenerali.DatiGeneraliDocumento.Arrotondamento = Convert.ToDecimal(theArrotondamentoXML.InnerText, CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -3010,8 +3013,8 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                 if (theDatiRitenuta != null)
                 {
                     this.DatiGenerali.DatiGeneraliDocumento.DatiRitenuta.TipoRitenuta = Taldaro.SDK.Core.Fattura_PA.V_1_2_1.DatiRitenuta.ConvertiStringaTipoRitenuta(theTipoRitenuta.InnerText);
-                    this.DatiGenerali.DatiGeneraliDocumento.DatiRitenuta.ImportoRitenuta = Convert.ToDecimal(theImportoRitenuta.InnerText.ToString().Replace(".", ","));
-                    this.DatiGenerali.DatiGeneraliDocumento.DatiRitenuta.AliquotaRitenuta = Convert.ToDecimal(theAliquotaRitenuta.InnerText.ToString().Replace(".", ","));
+                    this.DatiGenerali.DatiGeneraliDocumento.DatiRitenuta.ImportoRitenuta = Convert.ToDecimal(theImportoRitenuta.InnerText, CultureInfo.InvariantCulture);
+                    this.DatiGenerali.DatiGeneraliDocumento.DatiRitenuta.AliquotaRitenuta = Convert.ToDecimal(theAliquotaRitenuta.InnerText, CultureInfo.InvariantCulture);
                     this.DatiGenerali.DatiGeneraliDocumento.DatiRitenuta.CausalePagamento = theCausalePagamento.InnerText;
                 }
                 checkpoint = 765;
@@ -3031,22 +3034,22 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 
                             if (theDatoCassaPrevidenziale.Name == "AlCassa")
                             {
-                                datiCassaPrevidenziale.AlCassa = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText.ToString().Replace(".", ","));
+                                datiCassaPrevidenziale.AlCassa = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText, CultureInfo.InvariantCulture);
                             }
 
                             if (theDatoCassaPrevidenziale.Name == "ImportoContributoCassa")
                             {
-                                datiCassaPrevidenziale.ImportoContributoCassa = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText.ToString().Replace(".", ","));
+                                datiCassaPrevidenziale.ImportoContributoCassa = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText, CultureInfo.InvariantCulture);
                             }
 
                             if (theDatoCassaPrevidenziale.Name == "AliquotaIVA")
                             {
-                                datiCassaPrevidenziale.AliquotaIVA = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText.ToString().Replace(".", ","));
+                                datiCassaPrevidenziale.AliquotaIVA = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText, CultureInfo.InvariantCulture);
                             }
 
                             if (theDatoCassaPrevidenziale.Name == "ImponibileCassa")
                             {
-                                datiCassaPrevidenziale.ImponibileCassa = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText.ToString().Replace(".", ","));
+                                datiCassaPrevidenziale.ImponibileCassa = Convert.ToDecimal(theDatoCassaPrevidenziale.InnerText, CultureInfo.InvariantCulture);
                             }
 
                             if (theDatoCassaPrevidenziale.Name == "Ritenuta")
@@ -3453,7 +3456,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (dettaglioLineaCella.InnerText != null && dettaglioLineaCella.InnerText != "")
                             {
-                                dettaglioLinea.Quantita = Convert.ToDecimal(dettaglioLineaCella.InnerText.ToString().Replace(".", ","));
+                                dettaglioLinea.Quantita = Convert.ToDecimal(dettaglioLineaCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3485,7 +3488,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (dettaglioLineaCella.InnerText != null && dettaglioLineaCella.InnerText != "")
                             {
-                                dettaglioLinea.PrezzoUnitario = Convert.ToDecimal(dettaglioLineaCella.InnerText.ToString().Replace(".", ","));
+                                dettaglioLinea.PrezzoUnitario = Convert.ToDecimal(dettaglioLineaCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3493,7 +3496,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (dettaglioLineaCella.InnerText != null && dettaglioLineaCella.InnerText != "")
                             {
-                                dettaglioLinea.PrezzoTotale = Convert.ToDecimal(dettaglioLineaCella.InnerText.ToString().Replace(".", ","));
+                                dettaglioLinea.PrezzoTotale = Convert.ToDecimal(dettaglioLineaCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3501,7 +3504,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (dettaglioLineaCella.InnerText != null && dettaglioLineaCella.InnerText != "")
                             {
-                                dettaglioLinea.AliquotaIVA = Convert.ToDecimal(dettaglioLineaCella.InnerText.ToString().Replace(".", ","));
+                                dettaglioLinea.AliquotaIVA = Convert.ToDecimal(dettaglioLineaCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3548,12 +3551,12 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 
                                 if (scontoMaggiorazione.Name == "Percentuale")
                                 {
-                                    scontiMaggiorazioni.Percentuale = Convert.ToDecimal(scontoMaggiorazione.InnerText.ToString().Replace(".", ","));
+                                    scontiMaggiorazioni.Percentuale = Convert.ToDecimal(scontoMaggiorazione.InnerText, CultureInfo.InvariantCulture);
                                 }
 
                                 if (scontoMaggiorazione.Name == "Importo")
                                 {
-                                    scontiMaggiorazioni.Importo = Convert.ToDecimal(scontoMaggiorazione.InnerText.ToString().Replace(".", ","));
+                                    scontiMaggiorazioni.Importo = Convert.ToDecimal(scontoMaggiorazione.InnerText, CultureInfo.InvariantCulture);
                                 }
                             }
 
@@ -3610,7 +3613,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
 
                                 if (altriDatiGestionali.Name == "RiferimentoNumero")
                                 {
-                                    datoAltriDatiGestionali.RiferimentoNumero = Convert.ToDecimal(altriDatiGestionali.InnerText.ToString().Replace(".", ","));
+                                    datoAltriDatiGestionali.RiferimentoNumero = Convert.ToDecimal(altriDatiGestionali.InnerText, CultureInfo.InvariantCulture);
                                 }
 
                                 if (altriDatiGestionali.Name == "RiferimentoData")
@@ -3639,7 +3642,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (datoRiepilogoCella.InnerText != null && datoRiepilogoCella.InnerText != "")
                             {
-                                datiRiepilogo.AliquotaIVA = Convert.ToDecimal(datoRiepilogoCella.InnerText.ToString().Replace(".", ","));
+                                datiRiepilogo.AliquotaIVA = Convert.ToDecimal(datoRiepilogoCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3655,7 +3658,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (datoRiepilogoCella.InnerText != null && datoRiepilogoCella.InnerText != "")
                             {
-                                datiRiepilogo.SpeseAccessorie = Convert.ToDecimal(datoRiepilogoCella.InnerText.ToString().Replace(".", ","));
+                                datiRiepilogo.SpeseAccessorie = Convert.ToDecimal(datoRiepilogoCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3663,7 +3666,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (datoRiepilogoCella.InnerText != null && datoRiepilogoCella.InnerText != "")
                             {
-                                datiRiepilogo.Arrotondamento = Convert.ToDecimal(datoRiepilogoCella.InnerText.ToString().Replace(".", ","));
+                                datiRiepilogo.Arrotondamento = Convert.ToDecimal(datoRiepilogoCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3671,7 +3674,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (datoRiepilogoCella.InnerText != null && datoRiepilogoCella.InnerText != "")
                             {
-                                datiRiepilogo.ImponibileImporto = Convert.ToDecimal(datoRiepilogoCella.InnerText.ToString().Replace(".", ","));
+                                datiRiepilogo.ImponibileImporto = Convert.ToDecimal(datoRiepilogoCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3679,7 +3682,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                         {
                             if (datoRiepilogoCella.InnerText != null && datoRiepilogoCella.InnerText != "")
                             {
-                                datiRiepilogo.Imposta = Convert.ToDecimal(datoRiepilogoCella.InnerText.ToString().Replace(".", ","));
+                                datiRiepilogo.Imposta = Convert.ToDecimal(datoRiepilogoCella.InnerText, CultureInfo.InvariantCulture);
                             }
                         }
 
@@ -3842,10 +3845,10 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                     if (theDatiDettaglioPagamentoXML.Name == "ImportoPagamento")
                                     {
                                         if (theDatiDettaglioPagamentoXML.InnerText != null && theDatiDettaglioPagamentoXML.InnerText != "")
-                                            datiPagamentoObject.DettagliPagamento.ImportoPagamento = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText.ToString().Replace(".", ","));
+                                            datiPagamentoObject.DettagliPagamento.ImportoPagamento = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText, CultureInfo.InvariantCulture);
                                     }
 
-                                    if (theDatiDettaglioPagamentoXML.Name == "CodiceUfficioPostale")
+                                    if (theDatiDettaglioPagamentoXML.Name == "CodUfficioPostale" || theDatiDettaglioPagamentoXML.Name == "CodiceUfficioPostale")
                                     {
                                         if (theDatiDettaglioPagamentoXML.InnerText != null && theDatiDettaglioPagamentoXML.InnerText != "")
                                             datiPagamentoObject.DettagliPagamento.CodiceUfficioPostale = theDatiDettaglioPagamentoXML.InnerText;
@@ -3908,7 +3911,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                     if (theDatiDettaglioPagamentoXML.Name == "ScontoPagamentoAnticipato")
                                     {
                                         if (theDatiDettaglioPagamentoXML.InnerText != null && theDatiDettaglioPagamentoXML.InnerText != "")
-                                            datiPagamentoObject.DettagliPagamento.ScontoPagamentoAnticipato = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText.ToString().Replace(".", ","));
+                                            datiPagamentoObject.DettagliPagamento.ScontoPagamentoAnticipato = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText, CultureInfo.InvariantCulture);
                                     }
 
                                     if (theDatiDettaglioPagamentoXML.Name == "DataLimitePagamentoAnticipato")
@@ -3920,7 +3923,7 @@ namespace Taldaro.SDK.Core.Fattura_PA.V_1_2_1
                                     if (theDatiDettaglioPagamentoXML.Name == "PenalitaPagamentiRitardati")
                                     {
                                         if (theDatiDettaglioPagamentoXML.InnerText != null && theDatiDettaglioPagamentoXML.InnerText != "")
-                                            datiPagamentoObject.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText.ToString().Replace(".", ","));
+                                            datiPagamentoObject.DettagliPagamento.PenalitàPagamentiRitardati = Convert.ToDecimal(theDatiDettaglioPagamentoXML.InnerText, CultureInfo.InvariantCulture);
                                     }
 
                                     if (theDatiDettaglioPagamentoXML.Name == "DataDecorrenzaPenale")

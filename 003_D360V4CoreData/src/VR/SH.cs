@@ -96,7 +96,7 @@ namespace D360V4.Core.Data.VR
                 sValue += sTrimmed;
             }
             // odd check
-            if (sValue.Length % 2 != 0)
+            if (VREncoding.GetEncoding(theEncoding).GetByteCount(sValue) % 2 != 0)
             {
                 sValue += " ";
             }

@@ -51,7 +51,7 @@ namespace D360V4.Core.Data.VR
             Validate(theValue);
             string sValue = theValue.Trim();
             // odd check
-            if (sValue.Length % 2 != 0)
+            if (VREncoding.GetEncoding(theEncoding).GetByteCount(sValue) % 2 != 0)
             {
                 sValue += " ";
             }

@@ -94,6 +94,40 @@ namespace Enterprise.Tests.Dicom003
             Assert.Null(aDataset.GetDataElementCSValue(new DataElementTag("0008,0060")));
         }
 
+        [Theory]
+        [InlineData("0008,0020", ValueRepresentations.DA, "20240131\\20240201")]
+        [InlineData("0008,0030", ValueRepresentations.TM, "101500\\1130")]
+        [InlineData("0018,0050", ValueRepresentations.DS, "1.25\\-0.5")]
+        public void StoredMultiValuedDateTimeOrDecimalGivesItsTypedValue(string theTag, ValueRepresentations theVR, string theValue)
+        {
+            Dataset aDataset = new Dataset();
+            DataElementTag aTag = new DataElementTag(theTag);
+            aDataset.AddDataElement(new DataElement(aTag, theVR, Utility.GetBytesFromString(theValue)));
+            object aValue = theVR switch
+            {
+                ValueRepresentations.DA => aDataset.GetDataElementDAValue(aTag),
+                ValueRepresentations.TM => aDataset.GetDataElementTMValue(aTag),
+                _ => aDataset.GetDataElementDSValue(aTag)
+            };
+            Assert.Equal(theValue, aValue?.ToString());
+        }
+
+        [Fact]
+        public void ElementAfterExcludedEncapsulatedPixelDataIsRead()
+        {
+            Dataset aDataset = new Dataset();
+            aDataset.AddDataElement(new DataElement(new DataElementTag("0008,0020"), new DA("20240131")));
+            aDataset.AddDataElement(new DataElement(new DataElementTag("7FE0,0010"), ValueRepresentations.OB, new List<SequenceFragment> { new SequenceFragment(new byte[0]), new SequenceFragment(new byte[] { 1, 2, 3, 4 }) }));
+            aDataset.AddDataElement(new DataElement(new DataElementTag("7FE1,0010"), new LO("ACME")));
+            MemoryStream aStream = new MemoryStream();
+            new DatasetWriter(new GenericStream(aStream), DataElementStructures.ExplicitVR, DataElementEncodings.LittleEndian).WriteDataset(aDataset);
+
+            aStream.Position = 0;
+            Dataset aRead = new DatasetReader(new GenericStream(aStream), DataElementStructures.ExplicitVR, DataElementEncodings.LittleEndian).ReadDataset(aStream.Length, true);
+
+            Assert.Equal("ACME", aRead.GetDataElementValue(new DataElementTag("7FE1,0010")));
+        }
+
         [Fact]
         public void DuplicateElementIsRefusedDiscardedOrOverridden()
         {

@@ -87,6 +87,21 @@ namespace Enterprise.Tests.SDK002
         }
 
         [Fact]
+        public void AmountsAreReadAlikeOnAnEnglishMachine()
+        {
+            XmlDocument aXml = Xml121(Fattura121());
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            var aRead12 = new F12.Fattura();
+            Assert.True(aRead12.GetFatturaFromXml(aXml, out string anError), anError);
+            var aRead121 = new F121.Fattura();
+            Assert.True(aRead121.GetFatturaFromXml(aXml, out anError), anError);
+            Assert.Equal(2.5m, aRead12.DatiBeniServizi.ListaDettaglioLinee[0].Quantita);
+            Assert.Equal(152.50m, aRead12.ListaDatiPagamento[0].DettagliPagamento.ImportoPagamento);
+            Assert.Equal(2.5m, aRead121.DatiBeniServizi.ListaDettaglioLinee[0].Quantita);
+            Assert.Equal(152.50m, aRead121.ListaDatiPagamento[0].DettagliPagamento.ImportoPagamento);
+        }
+
+        [Fact]
         public void InvoiceIsRenderedAsHtml()
         {
             F121.Fattura aFattura = Fattura121();

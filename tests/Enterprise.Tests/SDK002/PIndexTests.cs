@@ -11,9 +11,9 @@ namespace Enterprise.Tests.SDK002
     {
         public PIndexTests() { Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT"); }
 
-        static MemoryStream Written()
+        static MemoryStream Written(string theSecondLanguage = null)
         {
-            var anIndex = new PIndex();
+            var anIndex = new PIndex { SecondLanguage = theSecondLanguage };
             anIndex.SelfDescription.ID = new Identifier { ID = "lotto-1" };
             anIndex.SelfDescription.CreatingApplication = new CreatingApplication { Name = "App", Version = "1.0", Producer = "Prod" };
             anIndex.PVolume.ID = new Identifier { ID = "vol-1" };
@@ -57,6 +57,13 @@ namespace Enterprise.Tests.SDK002
             Assert.Equal("Alfa Srl", ((FormalName)aRead.Process.Submitter.AgentName.Name).Value);
             Assert.Equal("VATIT-01234567890", aRead.Process.Submitter.AgentIDs[0].Value);
             Assert.Equal("2024-03-15T10:00:00", ((TimeStamp)aRead.Process.TimeReference.Time).Normal);
+        }
+
+        [Fact]
+        public void SecondLanguageIsWrittenAndReadBack()
+        {
+            Assert.True(PIndex.Create(Written("en"), out PIndex aRead, out string anError), anError);
+            Assert.Equal("en", aRead.SecondLanguage);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Taldaro.Logger.Core;
 using Xunit;
 
@@ -21,6 +22,19 @@ namespace Enterprise.Tests.Logger
             Assert.Contains("TEST: 42 - hello from the test (p=1)", aText);
             Assert.Contains("Error   ", aText);
             Assert.Contains("TEST: 43 - second line", aText);
+        }
+
+        [Fact]
+        public void FolderEndingWithASeparatorKeepsOneFile()
+        {
+            string aFolder = Path.Combine(Path.GetTempPath(), "logger-" + Guid.NewGuid().ToString("N"));
+            Taldaro.Logger.Core.Logger.Start(new FileLogWriter(aFolder + Path.DirectorySeparatorChar), LogLevels.Debug);
+            Taldaro.Logger.Core.Logger.LogEvent(LogLevels.logERROR, "{00000000-0000-0000-0000-000000000003}", 44, "TEST", "first");
+            Thread.Sleep(1000);
+            Taldaro.Logger.Core.Logger.LogEvent(LogLevels.logERROR, "{00000000-0000-0000-0000-000000000004}", 45, "TEST", "second");
+            Taldaro.Logger.Core.Logger.Stop();
+
+            Assert.Single(Directory.GetFiles(aFolder, "*.log"));
         }
     }
 }

@@ -148,13 +148,14 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                     //Fragment the MemorySTream and send It
                     ms.Position = 0;
 
-                    // A failure to send the data set is reported as false; a refused command
-                    // transfer still returns true.
+                    // A failure to send the data set is reported as false, as is a refused command
+                    // transfer.
                     if (!SendPDUs(ms, null))
                     {
                         return false;
                     }
                 }
+                else return false;
             }
             catch (Exception exc)
             {

@@ -96,11 +96,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 				theDataItems.Add(new PresentationDataValueItem(presentationContextId, theMessageCommand));
 
 				// We shouldn't have any data for N-GET.RQ, so let's just send it
-				RaisePDataRequest(theDataItems);
-
-				// Returns true even when the command send fails, since the RaisePDataRequest
-				// result is ignored.
-				return true;
+				// Returns false when the command send fails.
+				return RaisePDataRequest(theDataItems);
 			}
 			catch (Exception ex) {
 				Logger.LogEvent(LogLevels.logERROR, "{85E6B241-D93F-4321-9C7C-7B3F5B258C41}", LogCodes.UNEXPECTED_METHOD_EXCEPTION, LogModules.N_GET, ex.Message, null);

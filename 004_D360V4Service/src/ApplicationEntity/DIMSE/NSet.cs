@@ -153,7 +153,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
     /// <summary>
     /// Sends the N-Set command, then the modification dataset if the request carries one. Returns
-    /// false on a failed data send or on any exception, which is logged rather than rethrown.
+    /// false on a failed command or data send or on any exception, which is logged rather than rethrown.
     /// </summary>
     internal bool IssueRequestPrimitive(NSetRequest theNSetRequest)
     {
@@ -189,9 +189,9 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         aListPDV.Add(new PresentationDataValueItem(aPCId, aCmd));
 
         // Data is sent only if the command PDV went out, so a dataset never follows a failed
-        // command. A false from the command send is not reported here; the method still returns
-        // true.
-        if (this.RaisePDataRequest(aListPDV) && this.ourRequestorRequest.Data != null)
+        // command. A false from the command send is returned as false.
+        if (!this.RaisePDataRequest(aListPDV)) return false;
+        if (this.ourRequestorRequest.Data != null)
         {
           MemoryStream aMemStream = new MemoryStream();
           GenericStream aGenStream = new GenericStream(aMemStream);

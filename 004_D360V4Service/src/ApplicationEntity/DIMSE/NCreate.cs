@@ -260,9 +260,9 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 case STATUS_FAILURE_NO_SUCH_ATTRIBUTE:
                     ourNCreateStatus = new StatusNoSuchAttribute(theDataset);
                     break;
-                // The no-such-object-instance code builds a StatusNoSuchArgument object.
+                // The no-such-object-instance code builds its own StatusNoSuchObjectInstance type.
                 case STATUS_FAILURE_NO_SUCH_OBJECT_INSTANCE:
-                    ourNCreateStatus = new StatusNoSuchArgument(theDataset);
+                    ourNCreateStatus = new StatusNoSuchObjectInstance(theDataset);
                     break;
                 case STATUS_FAILURE_PROCESSING_FAILURE:
                     ourNCreateStatus = new StatusProcessingFailure(theDataset);

@@ -196,7 +196,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                     break;
 
                 case STATUS_FAILURE_NO_SUCH_OBJECT_INSTANCE: //Failure
-                    ourNSetStatus = new StatusNoSuchArgument(theDataset);
+                    ourNSetStatus = new StatusNoSuchObjectInstance(theDataset);
                     break;
 
                 case STATUS_FAILURE_NO_SUCH_SOP_CLASS: //Failure

@@ -67,5 +67,24 @@ namespace Enterprise.Tests.Dicom004
             Assert.Equal(theType, aRead.PDUType);
             Assert.Equal(aPDU.Dump(), aRead.Dump());
         }
+
+        [Fact]
+        public void SOPClassCommonExtendedNegotiationIsReadFromARequest()
+        {
+            MemoryStream aWire = new MemoryStream();
+            new PDUWriter(new GenericStream(aWire)).WritePDU(new AAssociateRQ("D360SCP", "D360SCU", new List<IPDUAItem> {
+                new ApplicationContextItem("1.2.840.10008.3.1.1.1"), new UserInfoItem(new List<IPDUAItem>()) }));
+            // A peer's sub-item 57H: version 0, length 12, SOP class "1.2", service class "1.3", no related classes.
+            byte[] aSubItem = { 0x57, 0x00, 0x00, 0x0C, 0x00, 0x03, 0x31, 0x2E, 0x32, 0x00, 0x03, 0x31, 0x2E, 0x33, 0x00, 0x00 };
+            List<byte> aBytes = new List<byte>(aWire.ToArray());
+            aBytes[5] += (byte)aSubItem.Length;
+            aBytes[aBytes.Count - 1] = (byte)aSubItem.Length;
+            aBytes.AddRange(aSubItem);
+
+            AAssociateRQ aRead = (AAssociateRQ)new PDUReader(new GenericStream(new MemoryStream(aBytes.ToArray()))).ReadPDU();
+            SOPClassCommonExtendedNegotiationSubItem anItem = (SOPClassCommonExtendedNegotiationSubItem)((UserInfoItem)aRead.Items[1]).Items[0];
+            Assert.Equal("1.2", anItem.SOPClassUID);
+            Assert.Equal("1.3", anItem.ServiceClassUID);
+        }
     }
 }

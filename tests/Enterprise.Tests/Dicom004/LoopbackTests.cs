@@ -18,6 +18,7 @@ using D360V4.Service.ApplicationEntity.Implementation;
 using D360V4.Service.MediaStorage;
 using D360V4.Service.TCPIP;
 using D360V4.Service.UpperLayer.Parameters;
+using D360V4.Service.UpperLayer.PDU.Items;
 using Taldaro.Licence.Core;
 using Xunit;
 
@@ -150,6 +151,34 @@ namespace Enterprise.Tests.Dicom004
 
             ourListener.Exchanger(anId).PerformCStore(anImage, ourTimeout, null, null, null, out aResult);
             AssertRefusedByListener(aResult, "Storage licence not found.", "store");
+        }
+
+        /// <summary>A stream that hands out at most three bytes a read, as network and decompressing streams may.</summary>
+        private class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] theBytes) : base(theBytes) { }
+            public override int Read(byte[] theBuffer, int theOffset, int theCount) { return base.Read(theBuffer, theOffset, Math.Min(theCount, 3)); }
+        }
+
+        [Fact]
+        public void CStoreSendsAStreamReadInPiecesWholeAndReportsARefusedCommand()
+        {
+            const string SC = "1.2.840.10008.5.1.4.1.1.7";
+            List<PresentationDataValueItem> aSent = new List<PresentationDataValueItem>();
+            bool anAccepted = true;
+            CStore aStore = new CStore(AEDIMSEExchanger.Roles.SCU);
+            aStore.RetrieveMaxPDUSize += () => 16384;
+            aStore.RetrievePresentationContextId += (theClass, theSyntax) => 1;
+            aStore.PDataRequest += theItems => { aSent.AddRange(theItems); return anAccepted; };
+            byte[] aData = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
+
+            Assert.True(aStore.IssueRequestPrimitive(1, SC, "1.2.3.4.5", MessageCommand.PriorityTypes.MEDIUM, null, null, new TrickleStream(aData), null));
+            Assert.Equal(2, aSent.Count);
+            Assert.Equal(aData, ((MessageData)aSent[1].PresentationDataValue).Data);
+            Assert.True(aSent[1].PresentationDataValue.IsLast);
+
+            anAccepted = false;
+            Assert.False(aStore.IssueRequestPrimitive(2, SC, "1.2.3.4.6", MessageCommand.PriorityTypes.MEDIUM, null, null, new TrickleStream(aData), null));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using D360V4.Core.Data;
 using D360V4.Core.Data.IO;
 using D360V4.Core.Data.VR;
 using D360V4.Service.MediaStorage;
+using D360V4.Service.Modules;
 using Taldaro.Licence.Core;
 using Xunit;
 
@@ -57,6 +58,20 @@ namespace Enterprise.Tests.Dicom004
             Assert.Equal("1.2.3.4", aReadMeta.MediaStorageSOPInstanceUID.ToString());
             Assert.Equal(ELE, aReadMeta.TransferSyntaxUID.ToString());
             Assert.Equal("Rossi^Mario", aRead.GetDataElementPNValue(new DataElementTag("0010,0010")).ToString().Trim());
+        }
+
+        [Fact]
+        public void PatientRecordKeepsBreedAndResponsibleOrganizationApart()
+        {
+            Dataset aDataset = new Dataset();
+            aDataset.AddDataElement(Element("0010,2292", new LO("Beagle")));
+            aDataset.AddDataElement(Element("0010,2299", new LO("Clinica Rossi")));
+            PatientModule aPatient = new PatientModule(aDataset);
+            Assert.Equal("Clinica Rossi", aPatient.ResponsibileOrganization.ToString().Trim());
+
+            Dataset aWritten = aPatient.ToDataset();
+            Assert.Equal("Beagle", aWritten.GetDataElementLOValue(new DataElementTag("0010,2292")).ToString().Trim());
+            Assert.Equal("Clinica Rossi", aWritten.GetDataElementLOValue(new DataElementTag("0010,2299")).ToString().Trim());
         }
 
         [Fact]

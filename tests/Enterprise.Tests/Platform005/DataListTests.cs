@@ -51,6 +51,18 @@ namespace Enterprise.Tests.Platform005
         }
 
         [Fact]
+        public void ColumnsWithoutOrderIndexAreAllListed()
+        {
+            DataTable aTable = new DataTable();
+            aTable.Columns.Add("Nome|0|1|-1|0");
+            aTable.Columns.Add("Citta|0|1|-1|0");
+            RAMDataViewEngine anEngine = new RAMDataViewEngine(aTable);
+            anEngine.Start((TELNEREXGetTextFilterHandler)null, null, null, null, null, null, null);
+
+            Assert.Equal(2, anEngine.Fields.Count);
+        }
+
+        [Fact]
         public void ReportIsRenderedWithItsParametersAndData()
         {
             string aDefinition = "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition\"><ReportParameters><ReportParameter Name=\"TITOLO\"/></ReportParameters></Report>";

@@ -39,6 +39,7 @@ namespace Enterprise.Tests.Platform005
         [InlineData(12.3456, 2, 12.34)]
         [InlineData(-12.3456, 2, -12.34)]
         [InlineData(7.999, 0, 7)]
+        [InlineData(25000000.129, 2, 25000000.12)]
         public void AmountsAreCutNotRounded(double theValue, int theDigits, double theExpected)
         {
             Assert.Equal((decimal)theExpected, TypeManager.GetIMPValue((decimal)theValue, theDigits));

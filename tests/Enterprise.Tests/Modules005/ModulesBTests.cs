@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
 using Xunit;
+using static Enterprise.Tests.Support.Db;
+using CSTA = Beltevan.SDK.Core.Modules.CMS.Classes.CSTA;
 
 namespace Enterprise.Tests.Modules005
 {
+    [Collection("Database")]
     public class ModulesBTests
     {
         public ModulesBTests() { Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT"); }
@@ -41,6 +46,51 @@ namespace Enterprise.Tests.Modules005
             Assert.Equal(new object[] { "SU", "SM" }, aSoci.Select(k => k.Key));
             Assert.Equal(new object[] { "LS", "LN" }, aLiquidazione.Select(k => k.Key));
             Assert.Equal(Enumerable.Range(1, 19).Select(i => (object)("RF" + i.ToString("00"))), aRegimi.Select(k => k.Key));
+        }
+
+        // The blank entry of the tag lists means no wrapper: static, external and page blocks then write no "<>" or "</>".
+        [Fact]
+        public void EmptyWrapperTagWritesNoTag()
+        {
+            string aStatic, anExternal, aPage;
+            ErrorMessage anError;
+            Assert.True(new CSTA { HTMLTAG_TXC = "", HTML_TXX = "<p>a</p>" }.GetHTML(new SortedList(), out aStatic, out anError), anError?.Message);
+            Assert.True(new CEXT { HTMLTAG_TXC = "", HTMLPREF_TXX = "<p>a</p>" }.GetHTML(new SortedList(), out anExternal, out anError), anError?.Message);
+            Assert.True(new PAGN { ID_RGD = NewId(), IDTEMPL_UID = NewId(), HTMLTAG_TXC = "", HTML_TXX = "<p>a</p>" }.GetHTML(new SortedList(), out aPage, out anError), anError?.Message);
+            foreach (string aHtml in new[] { aStatic, anExternal, aPage })
+            {
+                Assert.Contains("<p>a</p>", aHtml);
+                Assert.DoesNotContain("<>", aHtml);
+                Assert.DoesNotContain("</>", aHtml);
+            }
+        }
+
+        // A template section with no content loses its whole marker when a page is put into it, and the text after it stays.
+        [Fact]
+        public void PageDropsTheMarkersOfEmptySections()
+        {
+            string aTemplate = NewId();
+            string aBase = "<header><!--[TELNEREX_CNT_PAGINA_" + NewId() + "]--></header><!--[TELNEREX_TXT_PAGINA_" + aTemplate + "]--><footer>f</footer>";
+            ErrorMessage anError;
+            Assert.True(new PAGN { ID_RGD = NewId(), IDTEMPL_UID = aTemplate, HTML_TXX = "<p>a</p>" }.InjectHTML(new SortedList(), ref aBase, out anError), anError?.Message);
+            Assert.StartsWith("<header></header>", aBase);
+            Assert.EndsWith("<footer>f</footer>", aBase);
+            Assert.DoesNotContain("]-->", aBase);
+        }
+
+        // A set of archive volumes keeps one active volume: a second active one is refused.
+        [Fact]
+        public void SecondActiveVolumeOfASetIsRefused()
+        {
+            AsAdmin(() =>
+            {
+                string aSet = Insert("ERP_ARC_VSET", "NOME_____TXG", "Archivio");
+                Insert("ERP_ARC_VOLU", "IDVSET___UID", aSet, "ORDINALE_ING", 1L, "PERCORSO_TXG", "/tmp/v1", "TIPO_____TXC", "N", "QUOTA____ING", 1000L, "DIMENS___ING", 0L, "CHIUSO___SNG", false, "STATO____TXC", "O", "ATTIVO___SNG", true);
+                ErrorMessage anError;
+                var aVolume = new VOLU { IDVSET_UID = aSet, PERCORSO_TXG = "/tmp/v2", TIPO_TXC = "N", QUOTA_ING = 1000, STATO_TXC = "O", ATTIVO_SNG = true };
+                Assert.NotEqual(BoundEntity.CreateResult.Success, aVolume.Create(out anError));
+                Assert.Equal(1, Read("SELECT ID_______RGD FROM ERP_ARC_VOLU WHERE IDVSET___UID = @SET AND ATTIVO___SNG = 1", "@SET", aSet).Rows.Count);
+            });
         }
     }
 }

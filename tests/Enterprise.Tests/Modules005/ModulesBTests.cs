@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -8,6 +9,7 @@ using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 using CSTA = Beltevan.SDK.Core.Modules.CMS.Classes.CSTA;
@@ -90,6 +92,56 @@ namespace Enterprise.Tests.Modules005
                 var aVolume = new VOLU { IDVSET_UID = aSet, PERCORSO_TXG = "/tmp/v2", TIPO_TXC = "N", QUOTA_ING = 1000, STATO_TXC = "O", ATTIVO_SNG = true };
                 Assert.NotEqual(BoundEntity.CreateResult.Success, aVolume.Create(out anError));
                 Assert.Equal(1, Read("SELECT ID_______RGD FROM ERP_ARC_VOLU WHERE IDVSET___UID = @SET AND ATTIVO___SNG = 1", "@SET", aSet).Rows.Count);
+            });
+        }
+
+        // Cancelling a whole order whose line is already delivered is refused: nothing is
+        // cancelled and the caller is told so.
+        [Fact]
+        public void CancellingAnOrderWithADeliveredLine_Fails()
+        {
+            string anOrder = Db.Insert("MDL_CRM_ORDN", "STATOORD_TXC", "In Attesa");
+            Db.MasterRecord(anOrder, "MDL_CRM_ORDN");
+            string aLine = Db.Insert("MDL_CRM_ORRG", "IDORDINE_UID", anOrder, "STATORIG_TXC", Beltevan.SDK.Core.Modules.CRM.Classes.ORRG.STATO_CONSEGNATO);
+            Db.MasterRecord(aLine, "MDL_CRM_ORRG");
+            ErrorMessage anError;
+            Assert.False(new Beltevan.SDK.Core.Modules.CRM.Classes.ORDN { ID_RGD = anOrder }.AnnullaTutto(out anError));
+            Assert.NotNull(anError);
+        }
+
+        // A payment link that names an order payment but no order is not valid.
+        [Fact]
+        public void PaymentLinkWithAnOrderPaymentButNoOrder_IsNotValid()
+        {
+            ErrorMessage anError;
+            var aLink = new FPPG { IDFPAS_UID = Db.NewId(), IDOPAG_UID = Db.NewId(), IMPORTO_IMP = 10m };
+            Assert.False(aLink.Validate(null, out anError));
+            Assert.NotNull(anError);
+        }
+
+        // A question's summary read in the transaction that created its chapter shows the
+        // chapter's title.
+        [Fact]
+        public void QuestionSummary_InTheTransactionThatCreatedItsChapter_HasTheChapterTitle()
+        {
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                string aSummary;
+                SqlTransaction aTransaction = SqlServerDriver.GetTransaction();
+                try
+                {
+                    var aChapter = new QCAP { TITOLO_TXG = "Qualità" };
+                    Assert.Equal(BoundEntity.CreateResult.Success, aChapter.Create(aTransaction, out anError));
+                    var aQuestion = new QCQS { IDQCAP_UID = aChapter.ID_RGD, DOMANDA_TXX = "Certificati ISO?", TIPO_ING = 2 };
+                    Assert.Equal(BoundEntity.CreateResult.Success, aQuestion.Create(aTransaction, out anError));
+                    Assert.True(aQuestion.GetSummary(aTransaction, out aSummary, out anError), anError?.Message);
+                    Assert.Contains("Qualità", aSummary);
+                }
+                finally
+                {
+                    SqlServerDriver.RollbackTransaction(aTransaction);
+                }
             });
         }
     }

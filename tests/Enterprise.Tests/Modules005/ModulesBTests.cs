@@ -7,6 +7,8 @@ using System.Threading;
 using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
+using Beltevan.SDK.Core.Modules.DMS.Classes;
+using Beltevan.SDK.Core.Modules.EML.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
@@ -142,6 +144,62 @@ namespace Enterprise.Tests.Modules005
                 {
                     SqlServerDriver.RollbackTransaction(aTransaction);
                 }
+            });
+        }
+
+        // The owner's default signature and template stay editable; another default of the same owner is still refused.
+        [Fact]
+        public void DefaultSignatureAndTemplate_CanBeEdited()
+        {
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var aSign = new SIGN { NOME_TXG = "Firma", TESTO_TXX = "Saluti", PREDEFIN_SNG = true };
+                Assert.True(BoundEntity.CreateResult.Success == aSign.Create(out anError), anError?.Message);
+                aSign = Db.Read<SIGN>(aSign.ID_RGD);
+                aSign.NOME_TXG = "Firma 2";
+                Assert.True(BoundEntity.UpdateResult.Success == aSign.Update(out anError), anError?.Message);
+
+                var aModel = new MODL { NOME_TXG = "Modello", OGGETTO_TXG = "Oggetto", TESTO_TXX = "Testo", AMBITAPP_TXC = "MAIL", PREDEFIN_SNG = true };
+                Assert.True(BoundEntity.CreateResult.Success == aModel.Create(out anError), anError?.Message);
+                aModel = Db.Read<MODL>(aModel.ID_RGD);
+                aModel.NOME_TXG = "Modello 2";
+                Assert.True(BoundEntity.UpdateResult.Success == aModel.Update(out anError), anError?.Message);
+
+                var aSecond = new SIGN { NOME_TXG = "Altra", TESTO_TXX = "Ciao" };
+                Assert.True(BoundEntity.CreateResult.Success == aSecond.Create(out anError), anError?.Message);
+                aSecond.PREDEFIN_SNG = true;
+                Assert.NotEqual(BoundEntity.UpdateResult.Success, aSecond.Update(out anError));
+            });
+        }
+
+        // Values of a multi-value field of a document are placed 10 apart, after the last one.
+        [Fact]
+        public void ValuesOfAMultiValueField_TakeTheNextPositions()
+        {
+            var aClass = Db.Row("SYS_DMS_CLDC", new { CODICE___TXG = "CONTR", NOME_____TXG = "Contratti", ATTIVA___SNG = true });
+            var aType = Db.Row("SYS_DMS_TCMP", new { CODICE___ING = 1L, NOME_____TXG = "Testo" });
+            var aField = Db.Row("SYS_DMS_CMPO", new { IDCLADOC_UID = aClass, IDTIPCAM_UID = aType, NOME_____TXG = "Note", CARDINAL_TXC = "0N", POSIZ____ING = 1L });
+            var aDocument = Db.Row("SYS_DMS_GSDC", new { IDCLADOC_UID = aClass });
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var myValues = new[] { "a", "b" }.Select(v => new VADC { IDGESDOC_UID = aDocument.ToString(), IDCAMPO_UID = aField.ToString(), VALTESTO_TXG = v }).ToList();
+                foreach (var aValue in myValues) Assert.True(BoundEntity.CreateResult.Success == aValue.Create(out anError), anError?.Message);
+                Assert.Equal(new long[] { 10, 20 }, myValues.Select(v => v.POSIZION_ING));
+            });
+        }
+
+        // A form extension stored without a model number does not stop new extensions.
+        [Fact]
+        public void AnExtensionWithoutModelNumber_DoesNotBlockNewOnes()
+        {
+            Db.Row("SYS_DMS_ESCH", new { ATTIVA___SNG = false, NOME_____TXG = "Senza modello" });
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var anExtension = new ESCH { ATTIVA_SNG = false, NOME_TXG = "Estensione", MODELNUM_TXC = "TST-" + Db.NewId() };
+                Assert.True(BoundEntity.CreateResult.Success == anExtension.Create(out anError), anError?.Message);
             });
         }
     }

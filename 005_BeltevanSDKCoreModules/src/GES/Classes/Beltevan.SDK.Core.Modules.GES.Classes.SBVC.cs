@@ -115,7 +115,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         SqlServerDriver.RollbackTransaction(_SqlTransaction);
                     }
 
-                    throw new ErrorMessageException(_ErrorMessage);
+                    throw;
                 }
 
                 // theErrorMessage is assigned only on success, after every database step has

@@ -91,6 +91,24 @@ namespace Enterprise.Tests.Org005
             Read("SELECT IDACCCMS_UID FROM MDL_CMS_ACSS WHERE ID_______RGD = @S", "@S", theSession).Rows[0][0].ToString();
 
         [Fact]
+        public void PublicList_CountsEachCommissionsOwnComponentsByRole()
+        {
+            // two public commissions of one public organ type: the first with two members, the second with one
+            string aType = "Giunta " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string anOrgan = Insert("MDL_ORG_ORGN", "NOME_____TXG", aType, "PUBBLICO_SNG", true);
+            string aMember = Insert("MDL_ORG_FUNZ", "IDORGANO_UID", anOrgan, "NOME_____TXG", "Membro", "PLURNOME_TXG", "Membri", "PUBBLICO_SNG", true);
+            string aFirst = Commission(anOrgan, "Prima", "PUBBLICO_SNG", true, "POSIZION_ING", 1L), aSecond = Commission(anOrgan, "Seconda", "PUBBLICO_SNG", true, "POSIZION_ING", 2L);
+            foreach (string aCommission in new[] { aFirst, aFirst, aSecond })
+                Insert("MDL_ORG_COMP", "IDCOMMIS_UID", aCommission, "IDFUNZ___UID", aMember, "IDCONPER_UID", Person("Rossi", "N"));
+
+            COMM.listOutput aList;
+            ErrorMessage anError;
+            Assert.True(new COMM().APIList(null, new COMM.listInputParams { types = new List<string> { aType }, loadRoles = true }, out aList, out anError), anError?.Message);
+            Assert.Equal(new[] { "Prima 2 Membri", "Seconda 1 Membro" },
+                aList.commissions.Select(c => c.name + string.Concat(c.roles.Select(r => " " + r.components + " " + r.name))));
+        }
+
+        [Fact]
         public void Delete_OnTheWeb_NeedsARoleOfTheFunctionAndTakesSubordinatesAndDelegates()
         {
             AsAdmin(() =>

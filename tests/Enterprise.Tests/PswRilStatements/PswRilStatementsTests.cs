@@ -175,6 +175,38 @@ namespace Enterprise.Tests.PswRilStatements
         }
 
         [Fact]
+        public void AProjectTitle_AFunctionTitle_AndAnArticleText_CanBeEditedInTheirOwnCulture()
+        {
+            // project 0, its function 1, article 2; culture 3; project title 4, function title 5, article text 6
+            var i = Db.NewIds(7);
+            Db.Run("INSERT INTO MDL_PSW_PROJ (ID_______RGD, NOME_____TXG) VALUES (@0, 'Alfa');" +
+                "INSERT INTO MDL_PSW_FUNZ (ID_______RGD, IDPROGET_UID, NOME_____TXG) VALUES (@1, @0, 'Funzione');" +
+                "INSERT INTO MDL_PSW_KBAS (ID_______RGD, IDPROGET_UID, NOME_____TXG) VALUES (@2, @0, 'Come fare');" +
+                "INSERT INTO MDL_PSW_PTXT (ID_______RGD, IDPROJ___UID, IDCULTUR_UID, NOME_____TXG) VALUES (@4, @0, @3, 'Titolo');" +
+                "INSERT INTO MDL_PSW_FTXT (ID_______RGD, IDFUNZ___UID, IDCULTUR_UID, NOME_____TXG) VALUES (@5, @1, @3, 'Titolo');" +
+                "INSERT INTO MDL_PSW_KTXT (ID_______RGD, IDKBAS___UID, IDCULT___UID, TITOLO___TXG, TESTO____TXX) VALUES (@6, @2, @3, 'Titolo', 'Testo')", i);
+            Db.MasterRecord(i[4], "MDL_PSW_PTXT");
+            Db.MasterRecord(i[5], "MDL_PSW_FTXT");
+            Db.MasterRecord(i[6], "MDL_PSW_KTXT");
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var aTitle = Db.Read<PTXT>(i[4]);
+                aTitle.NOME_TXG = "Nuovo";
+                Assert.True(aTitle.Update(out anError) == BoundEntity.UpdateResult.Success, anError?.Message);
+                var aFunctionTitle = Db.Read<FTXT>(i[5]);
+                aFunctionTitle.NOME_TXG = "Nuovo";
+                Assert.True(aFunctionTitle.Update(out anError) == BoundEntity.UpdateResult.Success, anError?.Message);
+                var aText = Db.Read<KTXT>(i[6]);
+                aText.TITOLO_TXG = "Nuovo";
+                Assert.True(aText.Update(out anError) == BoundEntity.UpdateResult.Success, anError?.Message);
+            });
+            Assert.Equal(new object[] { "Nuovo", "Nuovo", "Nuovo" }, new[] { Db.Read("SELECT NOME_____TXG FROM MDL_PSW_PTXT WHERE ID_______RGD = @I", "@I", i[4]).Rows[0][0],
+                Db.Read("SELECT NOME_____TXG FROM MDL_PSW_FTXT WHERE ID_______RGD = @I", "@I", i[5]).Rows[0][0],
+                Db.Read("SELECT TITOLO___TXG FROM MDL_PSW_KTXT WHERE ID_______RGD = @I", "@I", i[6]).Rows[0][0] });
+        }
+
+        [Fact]
         public void ASurveyResponse_IsValidated_AndItsQuestionnaireFindsResponsesFieldsValuesAndAttachments()
         {
             // questionnaire 0 (account 1); sections 2 (position 2), 3 (1); group 4 of section 2 with fields F1 5 (text, mandatory), Totale 6,

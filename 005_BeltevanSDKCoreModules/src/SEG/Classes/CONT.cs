@@ -626,15 +626,15 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
 		[Beltevan.SDK.Core.Platform.Data.PartNumber("GN1396RD")]
 		public string IDLOGO_UID;
 		/// <summary>
-		/// These static flags are process-wide, not per record. They are set around cross-table
+		/// These static flags are per thread, not per record. They are set around cross-table
 		/// sync steps so the handlers of the other tables can recognise a change this class
 		/// started.
 		/// </summary>
-		public static bool ourDeleteContatto;
-		public static bool ourCONTHandleCNTT;
-		public static bool ourCNTTHandleCONT;
-		public static bool ourCONTHandleINDI;
-		public static bool ourINDIHandleCONT;
+		[System.ThreadStatic] public static bool ourDeleteContatto;
+		[System.ThreadStatic] public static bool ourCONTHandleCNTT;
+		[System.ThreadStatic] public static bool ourCNTTHandleCONT;
+		[System.ThreadStatic] public static bool ourCONTHandleINDI;
+		[System.ThreadStatic] public static bool ourINDIHandleCONT;
 		/// <summary>
 		/// This per-instance flag is true only between a successful OnBeforeSetNativeStatus and the
 		/// matching OnAfterSetNativeStatus.
@@ -862,6 +862,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
 			} catch (System.Exception e) {
 				// Because of this catch, a failure in any sync step makes the whole creation hook
 				// return false.
+				ourCONTHandleINDI = false;
+				ourCONTHandleCNTT = false;
 				theErrorMessage = new Beltevan.SDK.Core.Platform.ErrorMessage(e);
 				return false;
 			}

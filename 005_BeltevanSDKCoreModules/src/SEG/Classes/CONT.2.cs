@@ -143,8 +143,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
                             throw new ErrorMessageException(theErrorMessage);
                         }
                     }
-                    // The flag is cleared only on the success path. An exception leaves it set for
-                    // this instance.
+                    // The flag is cleared here on success, and by the catch when a step throws.
                     ourCONTHandleINDI = false;
                 }
 
@@ -174,6 +173,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
             }
             catch (Exception ex)
             {
+                ourCONTHandleINDI = false;
+                ourCONTHandleCNTT = false;
                 theErrorMessage = new ErrorMessage(ex);
                 return false;
             }

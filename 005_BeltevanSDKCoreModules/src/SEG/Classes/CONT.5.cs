@@ -64,8 +64,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						item.IDRECORD_UID = this.ID_RGD;
 
 						// The flag is raised only around the write, so code reached during Create
-						// can tell the call comes from this sync. It is cleared only when Create
-						// succeeds. On failure the exception skips the reset.
+						// can tell the call comes from this sync. It is cleared when Create
+						// succeeds, and by the catch at the end on failure.
 						ourCONTHandleCNTT = true;
 						if (item.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
@@ -590,8 +590,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						if (contattoEmail1Record != null)
 						{
 							// This flag is raised only around the delete, in the same way the
-							// other flag is raised around create and update. It is cleared only
-							// when Delete succeeds.
+							// other flag is raised around create and update. It is cleared when
+							// Delete succeeds, and by the catch at the end on failure.
 							ourDeleteContatto = true;
 							// Delete is given no extra argument beyond the transaction. Its false
 							// return is treated as failure, like the other calls.
@@ -1207,6 +1207,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 			{
 				// Every exception ends up here, including the rethrown ErrorMessageException, so
 				// callers only ever see false and the message.
+				ourCONTHandleCNTT = false;
+				ourDeleteContatto = false;
 				theErrorMessage = new ErrorMessage(ex);
 				return false;
 			}

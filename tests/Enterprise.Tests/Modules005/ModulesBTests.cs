@@ -1,15 +1,24 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
+using Beltevan.SDK.Core.Modules.DMS.Classes;
+using Beltevan.SDK.Core.Modules.EML.Classes;
 using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
+using Enterprise.Tests.Support;
 using Xunit;
+using static Enterprise.Tests.Support.Db;
+using CSTA = Beltevan.SDK.Core.Modules.CMS.Classes.CSTA;
 
 namespace Enterprise.Tests.Modules005
 {
+    [Collection("Database")]
     public class ModulesBTests
     {
         public ModulesBTests() { Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT"); }
@@ -41,6 +50,157 @@ namespace Enterprise.Tests.Modules005
             Assert.Equal(new object[] { "SU", "SM" }, aSoci.Select(k => k.Key));
             Assert.Equal(new object[] { "LS", "LN" }, aLiquidazione.Select(k => k.Key));
             Assert.Equal(Enumerable.Range(1, 19).Select(i => (object)("RF" + i.ToString("00"))), aRegimi.Select(k => k.Key));
+        }
+
+        // The blank entry of the tag lists means no wrapper: static, external and page blocks then write no "<>" or "</>".
+        [Fact]
+        public void EmptyWrapperTagWritesNoTag()
+        {
+            string aStatic, anExternal, aPage;
+            ErrorMessage anError;
+            Assert.True(new CSTA { HTMLTAG_TXC = "", HTML_TXX = "<p>a</p>" }.GetHTML(new SortedList(), out aStatic, out anError), anError?.Message);
+            Assert.True(new CEXT { HTMLTAG_TXC = "", HTMLPREF_TXX = "<p>a</p>" }.GetHTML(new SortedList(), out anExternal, out anError), anError?.Message);
+            Assert.True(new PAGN { ID_RGD = NewId(), IDTEMPL_UID = NewId(), HTMLTAG_TXC = "", HTML_TXX = "<p>a</p>" }.GetHTML(new SortedList(), out aPage, out anError), anError?.Message);
+            foreach (string aHtml in new[] { aStatic, anExternal, aPage })
+            {
+                Assert.Contains("<p>a</p>", aHtml);
+                Assert.DoesNotContain("<>", aHtml);
+                Assert.DoesNotContain("</>", aHtml);
+            }
+        }
+
+        // A template section with no content loses its whole marker when a page is put into it, and the text after it stays.
+        [Fact]
+        public void PageDropsTheMarkersOfEmptySections()
+        {
+            string aTemplate = NewId();
+            string aBase = "<header><!--[TELNEREX_CNT_PAGINA_" + NewId() + "]--></header><!--[TELNEREX_TXT_PAGINA_" + aTemplate + "]--><footer>f</footer>";
+            ErrorMessage anError;
+            Assert.True(new PAGN { ID_RGD = NewId(), IDTEMPL_UID = aTemplate, HTML_TXX = "<p>a</p>" }.InjectHTML(new SortedList(), ref aBase, out anError), anError?.Message);
+            Assert.StartsWith("<header></header>", aBase);
+            Assert.EndsWith("<footer>f</footer>", aBase);
+            Assert.DoesNotContain("]-->", aBase);
+        }
+
+        // A set of archive volumes keeps one active volume: a second active one is refused.
+        [Fact]
+        public void SecondActiveVolumeOfASetIsRefused()
+        {
+            AsAdmin(() =>
+            {
+                string aSet = Insert("ERP_ARC_VSET", "NOME_____TXG", "Archivio");
+                Insert("ERP_ARC_VOLU", "IDVSET___UID", aSet, "ORDINALE_ING", 1L, "PERCORSO_TXG", "/tmp/v1", "TIPO_____TXC", "N", "QUOTA____ING", 1000L, "DIMENS___ING", 0L, "CHIUSO___SNG", false, "STATO____TXC", "O", "ATTIVO___SNG", true);
+                ErrorMessage anError;
+                var aVolume = new VOLU { IDVSET_UID = aSet, PERCORSO_TXG = "/tmp/v2", TIPO_TXC = "N", QUOTA_ING = 1000, STATO_TXC = "O", ATTIVO_SNG = true };
+                Assert.NotEqual(BoundEntity.CreateResult.Success, aVolume.Create(out anError));
+                Assert.Equal(1, Read("SELECT ID_______RGD FROM ERP_ARC_VOLU WHERE IDVSET___UID = @SET AND ATTIVO___SNG = 1", "@SET", aSet).Rows.Count);
+            });
+        }
+
+        // Cancelling a whole order whose line is already delivered is refused: nothing is
+        // cancelled and the caller is told so.
+        [Fact]
+        public void CancellingAnOrderWithADeliveredLine_Fails()
+        {
+            string anOrder = Db.Insert("MDL_CRM_ORDN", "STATOORD_TXC", "In Attesa");
+            Db.MasterRecord(anOrder, "MDL_CRM_ORDN");
+            string aLine = Db.Insert("MDL_CRM_ORRG", "IDORDINE_UID", anOrder, "STATORIG_TXC", Beltevan.SDK.Core.Modules.CRM.Classes.ORRG.STATO_CONSEGNATO);
+            Db.MasterRecord(aLine, "MDL_CRM_ORRG");
+            ErrorMessage anError;
+            Assert.False(new Beltevan.SDK.Core.Modules.CRM.Classes.ORDN { ID_RGD = anOrder }.AnnullaTutto(out anError));
+            Assert.NotNull(anError);
+        }
+
+        // A payment link that names an order payment but no order is not valid.
+        [Fact]
+        public void PaymentLinkWithAnOrderPaymentButNoOrder_IsNotValid()
+        {
+            ErrorMessage anError;
+            var aLink = new FPPG { IDFPAS_UID = Db.NewId(), IDOPAG_UID = Db.NewId(), IMPORTO_IMP = 10m };
+            Assert.False(aLink.Validate(null, out anError));
+            Assert.NotNull(anError);
+        }
+
+        // A question's summary read in the transaction that created its chapter shows the
+        // chapter's title.
+        [Fact]
+        public void QuestionSummary_InTheTransactionThatCreatedItsChapter_HasTheChapterTitle()
+        {
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                string aSummary;
+                SqlTransaction aTransaction = SqlServerDriver.GetTransaction();
+                try
+                {
+                    var aChapter = new QCAP { TITOLO_TXG = "Qualità" };
+                    Assert.Equal(BoundEntity.CreateResult.Success, aChapter.Create(aTransaction, out anError));
+                    var aQuestion = new QCQS { IDQCAP_UID = aChapter.ID_RGD, DOMANDA_TXX = "Certificati ISO?", TIPO_ING = 2 };
+                    Assert.Equal(BoundEntity.CreateResult.Success, aQuestion.Create(aTransaction, out anError));
+                    Assert.True(aQuestion.GetSummary(aTransaction, out aSummary, out anError), anError?.Message);
+                    Assert.Contains("Qualità", aSummary);
+                }
+                finally
+                {
+                    SqlServerDriver.RollbackTransaction(aTransaction);
+                }
+            });
+        }
+
+        // The owner's default signature and template stay editable; another default of the same owner is still refused.
+        [Fact]
+        public void DefaultSignatureAndTemplate_CanBeEdited()
+        {
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var aSign = new SIGN { NOME_TXG = "Firma", TESTO_TXX = "Saluti", PREDEFIN_SNG = true };
+                Assert.True(BoundEntity.CreateResult.Success == aSign.Create(out anError), anError?.Message);
+                aSign = Db.Read<SIGN>(aSign.ID_RGD);
+                aSign.NOME_TXG = "Firma 2";
+                Assert.True(BoundEntity.UpdateResult.Success == aSign.Update(out anError), anError?.Message);
+
+                var aModel = new MODL { NOME_TXG = "Modello", OGGETTO_TXG = "Oggetto", TESTO_TXX = "Testo", AMBITAPP_TXC = "MAIL", PREDEFIN_SNG = true };
+                Assert.True(BoundEntity.CreateResult.Success == aModel.Create(out anError), anError?.Message);
+                aModel = Db.Read<MODL>(aModel.ID_RGD);
+                aModel.NOME_TXG = "Modello 2";
+                Assert.True(BoundEntity.UpdateResult.Success == aModel.Update(out anError), anError?.Message);
+
+                var aSecond = new SIGN { NOME_TXG = "Altra", TESTO_TXX = "Ciao" };
+                Assert.True(BoundEntity.CreateResult.Success == aSecond.Create(out anError), anError?.Message);
+                aSecond.PREDEFIN_SNG = true;
+                Assert.NotEqual(BoundEntity.UpdateResult.Success, aSecond.Update(out anError));
+            });
+        }
+
+        // Values of a multi-value field of a document are placed 10 apart, after the last one.
+        [Fact]
+        public void ValuesOfAMultiValueField_TakeTheNextPositions()
+        {
+            var aClass = Db.Row("SYS_DMS_CLDC", new { CODICE___TXG = "CONTR", NOME_____TXG = "Contratti", ATTIVA___SNG = true });
+            var aType = Db.Row("SYS_DMS_TCMP", new { CODICE___ING = 1L, NOME_____TXG = "Testo" });
+            var aField = Db.Row("SYS_DMS_CMPO", new { IDCLADOC_UID = aClass, IDTIPCAM_UID = aType, NOME_____TXG = "Note", CARDINAL_TXC = "0N", POSIZ____ING = 1L });
+            var aDocument = Db.Row("SYS_DMS_GSDC", new { IDCLADOC_UID = aClass });
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var myValues = new[] { "a", "b" }.Select(v => new VADC { IDGESDOC_UID = aDocument.ToString(), IDCAMPO_UID = aField.ToString(), VALTESTO_TXG = v }).ToList();
+                foreach (var aValue in myValues) Assert.True(BoundEntity.CreateResult.Success == aValue.Create(out anError), anError?.Message);
+                Assert.Equal(new long[] { 10, 20 }, myValues.Select(v => v.POSIZION_ING));
+            });
+        }
+
+        // A form extension stored without a model number does not stop new extensions.
+        [Fact]
+        public void AnExtensionWithoutModelNumber_DoesNotBlockNewOnes()
+        {
+            Db.Row("SYS_DMS_ESCH", new { ATTIVA___SNG = false, NOME_____TXG = "Senza modello" });
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var anExtension = new ESCH { ATTIVA_SNG = false, NOME_TXG = "Estensione", MODELNUM_TXC = "TST-" + Db.NewId() };
+                Assert.True(BoundEntity.CreateResult.Success == anExtension.Create(out anError), anError?.Message);
+            });
         }
     }
 }

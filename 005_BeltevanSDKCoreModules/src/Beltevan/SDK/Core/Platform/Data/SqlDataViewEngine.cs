@@ -350,14 +350,7 @@ namespace Beltevan.SDK.Core.Platform.Data
             string vSecurityFilter = GetSecurityFilter();
             if (vSecurityFilter != "")
             {
-               if (ourSecurityIdsIsPresent)
-               {
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
-               }
-               else if (ourSecurityIdIsPresent)
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYID = SYS_SEC_RECO.ID_______RGD";
-               else
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.ID = SYS_SEC_RECO.ID_______RGD";
+               vResult += GetSecurityJoin();
             }
 
             //Ricerca
@@ -436,6 +429,15 @@ namespace Beltevan.SDK.Core.Platform.Data
          return vResult;
       }
 
+      // The join that ties each row of the view to its record security: by SECURITYIDS when the
+      // view lists several ids, else by SECURITYID, else by the row's own ID.
+      private string GetSecurityJoin()
+      {
+         if (ourSecurityIdsIsPresent)
+            return " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
+         return " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
+      }
+
       private string GetSecurityFilter()
       {
          if (ourSecurityFilterClause == null)
@@ -507,10 +509,7 @@ namespace Beltevan.SDK.Core.Platform.Data
             string vSecurityFilter = GetSecurityFilter();
             if (vSecurityFilter != "")
             {
-               if (ourSecurityIdsIsPresent)
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
-               else
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
+               vResult += GetSecurityJoin();
             }
             vResult += " WHERE 1=1 ";
 
@@ -597,10 +596,7 @@ namespace Beltevan.SDK.Core.Platform.Data
             string vSecurityFilter = GetSecurityFilter();
             if (vSecurityFilter != "")
             {
-               if (ourSecurityIdsIsPresent)
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
-               else
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView." + (ourSecurityIdIsPresent ? "SECURITYID" : "ID") + " = SYS_SEC_RECO.ID_______RGD";
+               vResult += GetSecurityJoin();
             }
 
             vResult += " WHERE 1=1 ";
@@ -678,12 +674,7 @@ namespace Beltevan.SDK.Core.Platform.Data
             string vSecurityFilter = GetSecurityFilter();
             if (vSecurityFilter != "")
             {
-               if (ourSecurityIdsIsPresent)
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYIDS LIKE '%' + CONVERT(VARCHAR(255), SYS_SEC_RECO.ID_______RGD) + '%'";
-               else if (ourSecurityIdIsPresent)
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.SECURITYID = SYS_SEC_RECO.ID_______RGD";
-               else
-                  vResult += " INNER JOIN SYS_SEC_RECO ON SUBView.ID = SYS_SEC_RECO.ID_______RGD";
+               vResult += GetSecurityJoin();
             }
             vResult += " WHERE 1=1 ";
 

@@ -182,7 +182,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 					// lettura del Contatto della rilevazione
 					CONT theCONT = new CONT();
 					theCONT.ID_RGD = this.IDCONT_UID;
-					if (!theCONT.Read(theSqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
+					if ((this.IDCONT_UID != null) && !theCONT.Read(theSqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
 					// lettura del Contatto referente dell'Account
 					ACCN theACCN = null;
@@ -205,7 +205,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 					// different letter case counts as the account's own user. This branch is taken
 					// only when the account has a user contact and that contact is not the one
 					// linked to the response.
-					if ((theACCN != null) && (theCONTUT != null) && ((theCONTUT.ID_RGD.ToLower() != theCONT.ID_RGD.ToLower())))
+					if ((theACCN != null) && (theCONTUT != null) && ((theCONT.ID_RGD == null) || (theCONTUT.ID_RGD.ToLower() != theCONT.ID_RGD.ToLower())))
 					{
 						// la rilevazione non era associata all'utente Account
 						if (theQUES.IDINFORC_UID != null)

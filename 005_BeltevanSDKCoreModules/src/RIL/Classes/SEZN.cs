@@ -88,7 +88,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                 {
                     return false;
                 }
-                return base.OnAfterDelete(theSqlTransaction, out theErrorMessage);
+                return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
             }
             catch (Exception ex)
             {

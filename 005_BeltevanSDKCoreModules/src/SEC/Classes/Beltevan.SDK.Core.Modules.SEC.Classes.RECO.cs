@@ -1176,7 +1176,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                     case "UID":
                                         if (aValue_Fields_Info_FieldRuleString_Value != "")
                                         {
-                                            if (aParentBinding != null && aForeignModelNumber.ToUpper() == "MSTSYS-PRJ-ERP-DMS-FPTR")
+                                            if (aErrId == null && aParentBinding != null && aForeignModelNumber.ToUpper() == "MSTSYS-PRJ-ERP-DMS-FPTR")
                                             {
                                                 XmlNode aXmlNode_FilePointer_UID = aXmlNode_FilePointer.Clone();
                                                 XmlNode aXmlNode_File_UID = aXmlNode_File.Clone();
@@ -1232,7 +1232,15 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         break;
 
                                     case "FLG":
-                                        if (aValue_Fields_Info_FieldRuleString_Value != "")
+                                        if (aValue_Fields_Info_FieldRuleString_Value != "" && aErrId != null)
+                                        {
+                                            XmlNode aXmlNode_Value_Info_FLG = aXmlNode_Ref.Clone();
+                                            aXmlNode_Value_Info_FLG.Attributes["Id"].Value = (aErrId.ToUpper());
+                                            aXmlNode_Value_Info_FLG.Attributes["Error"].Value = (aErrMd);
+                                            aXmlNode_Fields_Info_Value.AppendChild(aXmlNode_Value_Info_FLG);
+                                            aXmlNode_Fields_Info.AppendChild(aXmlNode_Fields_Info_Value);
+                                        }
+                                        else if (aValue_Fields_Info_FieldRuleString_Value != "")
                                         {
                                             XmlNode aXmlNode_FilePointer_FLG = aXmlNode_FilePointer.Clone();
                                             XmlNode aXmlNode_File_FLG = aXmlNode_File.Clone();

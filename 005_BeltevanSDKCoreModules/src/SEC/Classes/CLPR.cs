@@ -62,8 +62,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
         PRIV lPri = new PRIV();
         lPri.ID_RGD = this.IDPRIVI_UID;
-        // This read is made outside theSqlTransaction.
-        if (!lPri.Read(out theErrorMessage))
+        // This read is made inside theSqlTransaction.
+        if (!lPri.Read(theSqlTransaction, out theErrorMessage))
         {
           throw new ErrorMessageException(theErrorMessage);
         }

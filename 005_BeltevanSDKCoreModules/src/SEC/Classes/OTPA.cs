@@ -733,11 +733,12 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         throw new ErrorMessageException(theErrorMessage);
                     }
 
-                    // The early return leaves the transaction opened above neither committed nor
-                    // rolled back. The same is true of the returns for OTPWrong, OTPUsed and
+                    // The early return commits the transaction opened above, in which only reads
+                    // have been made. The same is true of the returns for OTPWrong, OTPUsed and
                     // SecretCodeExpired.
                     if (m_OTPA == null)
                     {
+                        SqlServerDriver.CommitTransaction(m_SqlTransaction);
                         theOTPVerificationResultType = TELNEREX_OTPVerificationResultTypes.UserNotFound;
                         return true;
                     }
@@ -795,6 +796,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     if (i_OTP != theOTP)
                     {
                         //Il codice OTP indicato non è valido
+                        SqlServerDriver.CommitTransaction(m_SqlTransaction);
                         theOTPVerificationResultType = TELNEREX_OTPVerificationResultTypes.OTPWrong;
                         return true;
                     }
@@ -807,6 +809,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         //Verifico se il pin è già stato usato
                         if (i_OTP == m_OTPA.ULTIMPIN_TXC)
                         {
+                            SqlServerDriver.CommitTransaction(m_SqlTransaction);
                             theOTPVerificationResultType = TELNEREX_OTPVerificationResultTypes.OTPUsed;
                             return true;
                         }
@@ -863,6 +866,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     if (m_Now.Value.Subtract(m_OTPA.DTGENER_DTC.Value).TotalDays > m_ExpireDaysInt)
                     {
                         //Il codice segreto è scaduto
+                        SqlServerDriver.CommitTransaction(m_SqlTransaction);
                         theOTPVerificationResultType = TELNEREX_OTPVerificationResultTypes.SecretCodeExpired;
                         return true;
                     }

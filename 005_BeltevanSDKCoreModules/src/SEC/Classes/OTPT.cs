@@ -377,6 +377,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                                         throw new ErrorMessageException(aErrorMessage);
                                                 }
 
+                                                SqlServerDriver.RollbackTransaction(aSqlTransaction);
+
                                                 theErrorMessage = null;
                                                 return true;
                                         }
@@ -390,6 +392,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                         // is checked.
                                         if (aOTPT.GetNativeStatusCode() == "ANNUL")
                                         {
+                                                SqlServerDriver.RollbackTransaction(aSqlTransaction);
                                                 theRequestNewOTPResultType = TELNEREX_RequestNewOTPResultTypes.TransactionCanceled;
                                                 theErrorMessage = null;
                                                 return true;
@@ -397,6 +400,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                                         if (aOTPT.GetNativeStatusCode() == "COMPL")
                                         {
+                                                SqlServerDriver.RollbackTransaction(aSqlTransaction);
                                                 theRequestNewOTPResultType = TELNEREX_RequestNewOTPResultTypes.TransactionAlreadyCompleted;
                                                 theErrorMessage = null;
                                                 return true;
@@ -412,6 +416,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                                 {
                                                         throw new ErrorMessageException(aErrorMessage);
                                                 }
+
+                                                SqlServerDriver.CommitTransaction(aSqlTransaction);
 
                                                 theRequestNewOTPResultType = TELNEREX_RequestNewOTPResultTypes.TooMuchRequests;
                                                 theErrorMessage = null;
@@ -447,6 +453,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                                 // done, so no new code is issued.
                                                 if (aOTPC.GetNativeStatusCode() == "VERIF")
                                                 {
+                                                        SqlServerDriver.RollbackTransaction(aSqlTransaction);
                                                         theRequestNewOTPResultType = TELNEREX_RequestNewOTPResultTypes.TransactionAlreadyCompleted;
                                                         theErrorMessage = null;
                                                         return true;

@@ -293,6 +293,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                     if (dataTable.Rows.Count == 0)
                                     {
                                         theErrorMessage = new ErrorMessage("Attenzione! Importazione fallita. Non è stato trovato l'Utente dell'Entità '" + Name + "' (Summary: " + Summary + ")");
+                                        if (theSqlTransaction == null)
+                                            SqlServerDriver.RollbackTransaction(sqlTransaction);
                                         return false;
                                     }
                                 }
@@ -622,6 +624,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         if (xmlNodeFieldBinding.Attributes["FieldName"].Value.ToUpper() != fieldName.ToUpper())
                         {
                             theErrorMessage = new ErrorMessage("Errore! Match negativo tra i campi dell'Entità.");
+                            if (theSqlTransaction == null)
+                                SqlServerDriver.RollbackTransaction(sqlTransaction);
                             return false;
                         }
 
@@ -701,12 +705,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                                     // reference value is FPTR model
                                                     xmlNodeFileReference = xmlNodeValue.SelectSingleNode("FileReference");
 
-                                                    // The attached files are linked to
-                                                    // entityActive.ID_RGD, which is read here before it
-                                                    // is set from this record's Id further down. The
+                                                    // The attached files are linked to this record's
+                                                    // Id, which the entity row also takes further down. The
                                                     // byte counter is shared by reference, so it adds up
                                                     // the sizes of the files across the whole tree.
-                                                    if (CreateFileAndFptrFromXmlNodeReferenceFile(sqlTransaction, xmlNodeFileReference, entityActive.ID_RGD, theXmlFolderPath, ref theFILEsTotalBytesDimensions, out theErrorMessage) == false)
+                                                    if (CreateFileAndFptrFromXmlNodeReferenceFile(sqlTransaction, xmlNodeFileReference, ID_RGD, theXmlFolderPath, ref theFILEsTotalBytesDimensions, out theErrorMessage) == false)
                                                         throw new ErrorMessageException(theErrorMessage);
 
                                                     entityActive.BindingFigures.SetFieldValue(fieldName, xmlNodeFileReference.Attributes["Id"].Value.ToUpper());
@@ -725,7 +728,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                             case "FLG":
                                                 xmlNodeFileReference = xmlNodeValue.SelectSingleNode("FileReference");
 
-                                                if (CreateFileAndFptrFromXmlNodeReferenceFile(sqlTransaction, xmlNodeFileReference, entityActive.ID_RGD, theXmlFolderPath, ref theFILEsTotalBytesDimensions, out theErrorMessage) == false)
+                                                if (CreateFileAndFptrFromXmlNodeReferenceFile(sqlTransaction, xmlNodeFileReference, ID_RGD, theXmlFolderPath, ref theFILEsTotalBytesDimensions, out theErrorMessage) == false)
                                                     throw new ErrorMessageException(theErrorMessage);
 
                                                 entityActive.BindingFigures.SetFieldValue(fieldName, xmlNodeFileReference.Attributes["Id"].Value.ToUpper());

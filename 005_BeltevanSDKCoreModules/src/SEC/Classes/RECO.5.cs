@@ -56,15 +56,15 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 						if (!VOLU.ArchiviaInVolume(vSqlTransaction, this, vXmlDocument, vListFilesToSave, out vUIDFile, out theErrorMessage)) throw new
 								ErrorMessageException(theErrorMessage);
 						// The envelope's first child is taken as the master entity; it must match
-						// this record, otherwise the archive is rejected without commit or
-						// rollback of the open transaction.
+						// this record, otherwise the archive is rejected and the open
+						// transaction is rolled back.
 						string vIdMaster = vXmlDocument.DocumentElement.ChildNodes[0].Attributes["Id"].Value.ToString();
 
 						//In Alcuni entità potrebbe mancare l'UID di riferimento ma partire l'archiviazioen tramite Policy, allora per sicurezza
 						//considero che chi effettua il Copy To Folder è il Master...
 						if (vIdMaster.ToUpper() != ID_RGD.ToUpper()) {
 							theErrorMessage = new ErrorMessage("Compilazione del Documento XML errata.");
-							return false;
+							throw new ErrorMessageException(theErrorMessage);
 						}
 						XmlNodeList vNodeListEntity = vXmlDocument.SelectNodes("//Entity");
 						if (vNodeListEntity.Count > 0)

@@ -626,7 +626,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 						}
 					}
 
-					string theCentralKey = "$" + theObjectCode + "$" + theRightCode + "$";
+					string theCentralKey = "$" + ActiveSession.IDUSER_UID + "$" + theObjectCode + "$" + theRightCode + "$";
 
 					if (ourValidationCache.ContainsKey(theCentralKey))
 					{
@@ -775,18 +775,22 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				{
 					if (!SqlServerDriver.ExecuteCustomStatement("SEC_LOCALLOGIN", myParms, sqlTransaction, out theErrorMessage))
 					{
+						SqlServerDriver.RollbackTransaction(sqlTransaction);
 						return LoginResultTypes.NotAuthenticated;
 					}
 
 					switch ((int)(myParmResult.Value))
 					{
 						case 1:
+							SqlServerDriver.RollbackTransaction(sqlTransaction);
 							theErrorMessage = null;
 							return LoginResultTypes.UnknownUsernameOrPassword;
 						case 2:
+							SqlServerDriver.RollbackTransaction(sqlTransaction);
 							theErrorMessage = null;
 							return LoginResultTypes.PasswordExpired;
 						case 3:
+							SqlServerDriver.RollbackTransaction(sqlTransaction);
 							theErrorMessage = null;
 							return LoginResultTypes.UserLocked;
 						default:
@@ -878,15 +882,18 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
 					if (!SqlServerDriver.ExecuteCustomStatement("SEC_WINDOWSLOGIN", myParms, mySqlTransaction, out theErrorMessage))
 					{
+						SqlServerDriver.RollbackTransaction(mySqlTransaction);
 						return LoginResultTypes.NotAuthenticated;
 					}
 
 					switch ((int)(myParmResult.Value))
 					{
 						case 1:
+							SqlServerDriver.RollbackTransaction(mySqlTransaction);
 							theErrorMessage = null;
 							return LoginResultTypes.UnknownUsernameOrPassword;
 						case 3:
+							SqlServerDriver.RollbackTransaction(mySqlTransaction);
 							theErrorMessage = null;
 							return LoginResultTypes.UserLocked;
 						default:
@@ -909,7 +916,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 								}
 							}
 							SqlServerDriver.CommitTransaction(mySqlTransaction);
-							ourActiveSession = theSESS;
+							SetActiveSession(theSESS);
 							theErrorMessage = null;
 							return LoginResultTypes.Authenticated;
 					}
@@ -989,15 +996,18 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				{
 					if (!SqlServerDriver.ExecuteCustomStatement("SEC_LOCALLOGIN", parms, mySqlTransaction, out theErrorMessage))
 					{
+						SqlServerDriver.RollbackTransaction(mySqlTransaction);
 						return ChangePasswordAndLoginResultTypes.NotAuthenticated;
 					}
 
 					switch ((int)(myParmResult.Value))
 					{
 						case 1:
+							SqlServerDriver.RollbackTransaction(mySqlTransaction);
 							theErrorMessage = null;
 							return ChangePasswordAndLoginResultTypes.UnknownUsernameOrPassword;
 						case 3:
+							SqlServerDriver.RollbackTransaction(mySqlTransaction);
 							theErrorMessage = null;
 							return ChangePasswordAndLoginResultTypes.UserLocked;
 						default:
@@ -1052,6 +1062,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 								return ChangePasswordAndLoginResultTypes.NotAuthenticated;
 							}
 							SqlServerDriver.CommitTransaction(mySqlTransaction);
+							USER.SetActiveUSER(usr);
 							theErrorMessage = null;
 							return ChangePasswordAndLoginResultTypes.Authenticated;
 					}

@@ -114,7 +114,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         // The digest is declared as SHA-256, so the decoded hash must be a 32-byte SHA-256 value
         // or the request is malformed. The nonce is always 100, so it does not tell one reply from
         // another.
-        byte[] lReqBin = lReqGen.Generate(TspAlgorithms.Sha256, oHashEvidence, Org.BouncyCastle.Math.BigInteger.ValueOf(100L)).GetEncoded();
+        var lReq = lReqGen.Generate(TspAlgorithms.Sha256, oHashEvidence, Org.BouncyCastle.Math.BigInteger.ValueOf(100L));
+        byte[] lReqBin = lReq.GetEncoded();
 
         var lCall = (HttpWebRequest)WebRequest.Create(URL_TXG);
         lCall.Method = "POST";
@@ -146,6 +147,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         // stored.
         if (lTspResp.Status == 0)
         {
+          // Throws TspValidationException when the token does not match the request.
+          lTspResp.Validate(lReq);
           theTIST = new TIST();
           theTIST.IDTSPR_UID = ID_RGD;
           theTIST.IDUSER_UID = theUserId;

@@ -481,6 +481,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
         if (wConfig == null)
           WebmailSender = "info@mailer.example";
+        else if (!PARM.StaticGetValore("SEC_MITTENTE_CAMBIOPASSOWORD", out WebmailSender, out theErrorMessage))
+          throw new ErrorMessageException(theErrorMessage);
+
+        if (WebmailSender == null)
+          WebmailSender = "info@mailer.example";
 
         MESS Message = new MESS() {
           ID_RGD = null,

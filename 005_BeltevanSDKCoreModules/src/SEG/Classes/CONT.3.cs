@@ -370,7 +370,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         theCONTAzienda.IVAPART_IVA = (varPiva == null || varPiva == "") ? null : varPiva;
                         theCONTAzienda.CODFISC_CFS = (varCf == null || varCf == "") ? null : varCf;
 
-                        // For a company row, the client code column is not copied into the new
+                        theCONTAzienda.CODCLIEN_TXG = (varCodice == null || varCodice == "") ? null : varCodice;
+                        // For a company row, the client code column is copied into the new
                         // record.
                         if (theCONTAzienda.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
@@ -892,7 +893,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     }
                     // The exception is rethrown so the outer handler builds the returned
                     // ErrorMessage and returns false.
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1040,7 +1041,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     {
                         SqlServerDriver.RollbackTransaction(myTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
             
                 return true;

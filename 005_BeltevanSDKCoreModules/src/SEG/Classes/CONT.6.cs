@@ -155,9 +155,9 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                     // For this country id the names are resolved from province and town records
                     // and the country is fixed to "Italia". For any other country the free-text
-                    // fields on the address are used instead. A null IDNAZION_UID throws here and
-                    // the whole method returns false.
-                    if (INDIRIZZOPRINCIPALECANONICO.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
+                    // fields on the address are used instead. A null IDNAZION_UID is treated as
+                    // any other country.
+                    if (INDIRIZZOPRINCIPALECANONICO.IDNAZION_UID != null && INDIRIZZOPRINCIPALECANONICO.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
                     {
                         NAZIONEPRINCIPALECONFRONTO = "Italia";
 
@@ -263,7 +263,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // The secondary side follows exactly the same rules as the primary: the same
                     // fixed country name, the same lookups, and the same all-non-empty
                     // requirement. Keep the two blocks in step when either one changes.
-                    if (INDIRIZZOSECONDARIOCANONICO.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
+                    if (INDIRIZZOSECONDARIOCANONICO.IDNAZION_UID != null && INDIRIZZOSECONDARIOCANONICO.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
                     {
                         NAZIONESECONDARIOCONFRONTO = "Italia";
 

@@ -341,12 +341,15 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         indirizzoPrincipale = indirizzarioPrimario.VIAPIAZZ_IND;
                         capPrincipale = indirizzarioPrimario.CAP_CAP;
 
-                        // Italian rows keep province and town only as catalogue ids, so their
-                        // names are read back from the catalogue. Other rows keep them as free
-                        // text on the row itself.
+                        // Italian rows keep province and town as catalogue ids, or as free text
+                        // when the province did not resolve, so their names are read back from the
+                        // catalogue when ids are present. Other rows keep them as free text on the
+                        // row itself.
                         if (indirizzarioPrimario.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
                         {
                             nazionePrincipale = "Italia";
+                            provinciaPrincipale = indirizzarioPrimario.PROVINC_TXC;
+                            cittaPrincipale = indirizzarioPrimario.COMUNE_CIT;
 
                             if (indirizzarioPrimario.IDPROVIN_UID != null)
                             {
@@ -458,7 +461,9 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                                 else
                                 {
                                     // Without a matched province, the row is saved with country
-                                    // and state ids but no region, province or town.
+                                    // and state ids, and province and town are kept as free text.
+                                    indirizzarioPrimario.PROVINC_TXC = provincia1;
+                                    indirizzarioPrimario.COMUNE_CIT = citta1;
                                     indirizzarioPrimario.IDREGION_UID = null;
                                     indirizzarioPrimario.IDPROVIN_UID = null;
                                     indirizzarioPrimario.IDCOMUNE_UID = null;

@@ -687,10 +687,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                             Value = this.IVAPART_IVA != null? (object)this.IVAPART_IVA : DBNull.Value
                         }
                     };
-                    // Overwrites the tax-code parameter set just above with the client code, so
-                    // the query receives the client code in INPUT_CODICE_FISCALE and the contact's
-                    // own tax code is not sent as that input.
-                    myQuery.INPUT_CODICE_FISCALE.Value = this.CODCLIEN_TXG != null? (object)this.CODCLIEN_TXG : DBNull.Value;
+                    // Passes the client code in its own input, alongside the tax code set above.
+                    myQuery.INPUT_CODICE_CLIENTE.Value = this.CODCLIEN_TXG != null? (object)this.CODCLIEN_TXG : DBNull.Value;
 
                     if (!SqlServerDriver.ReadCustomTable(myQuery, out myDataTable, out theErrorMessage))
                     {

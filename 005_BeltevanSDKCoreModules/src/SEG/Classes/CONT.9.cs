@@ -727,6 +727,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				}
 
 				//Verifica se il contatto fa parte del gruppo e cancellazione, inserimento in Blacklist
+				if (theIdGruppi != null)
 				foreach (string wG_IDGruppo in theIdGruppi)
 				{
 					wG_DT = new System.Data.DataTable();

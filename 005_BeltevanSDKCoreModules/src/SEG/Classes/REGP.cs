@@ -147,6 +147,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				// Always opens its own transaction, so this cannot be composed into a caller's
 				// transaction.
 				SqlTransaction aSqlTransaction = SqlServerDriver.GetTransaction();
+				SqlConnection aSqlConnection = aSqlTransaction.Connection;
 
 				try
 				{
@@ -287,6 +288,14 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				{
 					aSqlTransaction.Rollback();
 					throw e;
+				}
+				finally
+				{
+					if (aSqlTransaction.Connection != null)
+					{
+						aSqlTransaction.Rollback();
+					}
+					aSqlConnection.Close();
 				}
 
 				return true;

@@ -202,7 +202,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
 					ATME _ATME_2=new ATME();
 					_ATME_2.LoadFromDataRow(e);
 					if (_ATME_2.Read(theSqlTransaction,out theErrorMessage) != true) throw new ErrorMessageException(theErrorMessage);
-					_ATME_2.Delete(theSqlTransaction,null,out theErrorMessage);
+					if (_ATME_2.Delete(theSqlTransaction,null,out theErrorMessage) != true) throw new ErrorMessageException(theErrorMessage);
 				}
 				// Base checks run only after the children are gone, so they do not count them as
 				// dependents.

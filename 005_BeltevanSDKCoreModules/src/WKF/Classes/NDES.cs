@@ -148,7 +148,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                         break;
                 }
 
-                return base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
+                return base.OnAfterValidate(theSqlTransaction, out theErrorMessage);
             }
             catch (System.Exception ex)
             {

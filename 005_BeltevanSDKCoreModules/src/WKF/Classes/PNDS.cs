@@ -123,7 +123,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     theErrorMessage = new ErrorMessage("Selezionare il Tipo di Attori Relativi.");
                     return false;
                 }
-                return base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
+                return base.OnAfterValidate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception e)
             {

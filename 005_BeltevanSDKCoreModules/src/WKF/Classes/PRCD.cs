@@ -729,7 +729,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
             {
               // File ids are collected in a sorted list, so attachments are added in key order
               // with duplicate ids dropped.
-              if (!SlIDAFSE.Contains(TmpIDAFSE_UID.ToLower())) SlIDAFSE.Add(TmpIDAFSE_UID, TmpIDAFSE_UID);
+              if (!SlIDAFSE.Contains(TmpIDAFSE_UID.ToLower())) SlIDAFSE.Add(TmpIDAFSE_UID.ToLower(), TmpIDAFSE_UID);
             }
           }
         }

@@ -389,7 +389,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
             // Rebuilt only when null, so the cache holds the states as they were on first use;
             // states added, renamed or deleted later are not seen here until the static field is
             // reset.
-            ourStati = new SortedList();
+            SortedList myStati = new SortedList();
             DataTable myResult = new DataTable();
             ErrorMessage myErrorMessage = null;
             STTO myStatus = new STTO();
@@ -403,9 +403,10 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                 myStatus.LoadFromDataRow(myRow);
                 // Ids are stored lower-cased and GetById lower-cases its argument, so lookup by id
                 // ignores case. A duplicate id would make SortedList.Add throw and leave the cache
-                // half filled.
-                ourStati.Add(myStatus.ID_RGD.ToLower(), myStatus);
+                // unloaded.
+                myStati.Add(myStatus.ID_RGD.ToLower(), myStatus);
             }
+            ourStati = myStati;
         }
     }
 }

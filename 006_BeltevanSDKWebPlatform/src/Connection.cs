@@ -27,6 +27,7 @@ namespace Beltevan.SDK.Web.Platform
 
         internal bool Login(String theUserName, String thePassword, string theServer, AuthenticationModes theAuthenticationMode, string theCustomAssembly, out String theWarningMessage, out String theErrorMessage)
         {
+            AppDomain theAppDomain = null;
             try
             {
                 //App Domain setup
@@ -45,7 +46,7 @@ namespace Beltevan.SDK.Web.Platform
                 theAppDomainSetup.DisallowCodeDownload = true;
                 // The connection's clients read the host's settings (MessageEncoding among them).
                 theAppDomainSetup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-                ourAppDomain = AppDomain.CreateDomain(ourConnectionId, null, theAppDomainSetup);
+                ourAppDomain = theAppDomain = AppDomain.CreateDomain(ourConnectionId, null, theAppDomainSetup);
 
                 // The bound application is created in the new domain and used through a proxy.
                 WebBoundApplication theBoundApplication = (WebBoundApplication)ourAppDomain.CreateInstanceAndUnwrap(typeof(WebBoundApplication).Assembly.FullName, typeof(WebBoundApplication).FullName);
@@ -106,6 +107,7 @@ namespace Beltevan.SDK.Web.Platform
 
                 // Only a fully completed sequence marks the connection as connected.
                 ourIsConnected = true;
+                theAppDomain = null;
                 return true;
             }
             catch (Exception theException)
@@ -113,6 +115,14 @@ namespace Beltevan.SDK.Web.Platform
                 theErrorMessage = theException.Message;
                 theWarningMessage = null;
                 return false;
+            }
+            finally
+            {
+                if (theAppDomain != null)
+                {
+                    AppDomain.Unload(theAppDomain);
+                    ourAppDomain = null;
+                }
             }
         }
 
@@ -136,8 +146,9 @@ namespace Beltevan.SDK.Web.Platform
 
                 var theBoundApplication = (BoundApplication)ourAppDomain.CreateInstanceAndUnwrap(typeof(BoundApplication).Assembly.FullName, typeof(BoundApplication).FullName);
                 theBoundApplication.Disconnect();
-                // The domain reference is dropped without unloading, so later GetBoundEntity calls
+                // The domain is unloaded and its reference dropped, so later GetBoundEntity calls
                 // on this instance fail.
+                AppDomain.Unload(ourAppDomain);
                 ourAppDomain = null;
 
                 ourIsConnected = false;

@@ -204,13 +204,15 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                                     formField.serverEvents += "c";
                                     serverFieldData serverFieldData = null;
                                     // The link's change event is raised at load time with no
-                                    // value; it is expected to return data on success, since
-                                    // fieldName is set on it without a null check.
+                                    // value; it may return no data on success.
                                     if (!linkFieldDefinition.RaiseTELNEREXAfterValueChange(BE, theParentRecordId, theCustomData, null, null, out serverFieldData, out outErrorMessage))
                                         throw new ErrorMessageException(outErrorMessage);
 
-                                    serverFieldData.fieldName = formField.boundFieldName;
-                                    serverDataCollection.Add(serverFieldData);
+                                    if (serverFieldData != null)
+                                    {
+                                        serverFieldData.fieldName = formField.boundFieldName;
+                                        serverDataCollection.Add(serverFieldData);
+                                    }
                                 }
                             }
                             else
@@ -386,9 +388,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 
                 ErrorMessage outErrorMessage = null;
                 BoundEntity BE = null;
-                // Unlike preparation, an empty-string record id is still looked up here; only a
-                // missing one skips the read.
-                if (theRecordId != null)
+                // As in preparation, a missing or empty record id skips the read.
+                if (theRecordId != null && theRecordId != "")
                 {
                     RECO proto = (RECO)SessionManager.GetConnection(Session).GetBoundEntity(typeof(RECO));
                     proto.ID_RGD = theRecordId;

@@ -854,7 +854,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                     case DataListColumnType.Quota:
                         return ((Decimal)theValue).ToString("##0.000");
                     case DataListColumnType.String:
-                        return theValue.ToString().Replace(Environment.NewLine, "<br/>");
+                        return theValue.ToString().Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace(Environment.NewLine, "<br/>");
                     case DataListColumnType.WorkflowStatus:
                         return TELNEREXUtilityGetStateIcon(theValue.ToString(), theModelNumber);
                     case DataListColumnType.WorkflowStatusExt:

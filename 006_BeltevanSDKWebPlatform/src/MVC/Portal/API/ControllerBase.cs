@@ -90,7 +90,14 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal.API
             {
                 // Stored even when the client did not ask for caching; the request header only
                 // controls reading the cache.
-                StoreResultInCache(theOutput);
+                try
+                {
+                    StoreResultInCache(theOutput);
+                }
+                catch (IOException)
+                {
+                    // Another request stored an entry under the same name; the output is already written.
+                }
             }
 
         }
@@ -168,7 +175,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal.API
         private string GetCachePath()
         {
             string theBaseFilePath = Path.Combine(Server.MapPath("/"), "Cache");
-            string theArea = ControllerContext.RouteData.Values["area"].ToString();
+            string theArea = Convert.ToString(ControllerContext.RouteData.Values["area"]);
             string theController = ControllerContext.RouteData.Values["controller"].ToString();
             string theAction = ControllerContext.RouteData.Values["action"].ToString();
             string theInputText = GetInputText();

@@ -278,6 +278,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
         string buttonName = Request.Form["BELTEVAN_BUTTON_NAME"];
         string customData = Request.Form["BELTEVAN_CUSTOM_DATA"];
 
+        if (!TELNEREXOnValidateForList(datalistName))
+        {
+          throw new NotAuthorizedException("LIST", "CRM_DMS");
+        }
+
         string serializedSelectedKeys = Request.Form["BELTEVAN_SELECTED_KEYS"];
         string[] selectedKeys = (serializedSelectedKeys == null) ? null : (string[])new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize(serializedSelectedKeys, typeof(string[]));
 
@@ -956,7 +961,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           case DataListColumnType.Quota:
             return ((decimal)theValue).ToString("##0.000");
           case DataListColumnType.String:
-            return theValue.ToString().Replace(Environment.NewLine, @"<br/>");
+            return theValue.ToString().Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace(Environment.NewLine, @"<br/>");
           case DataListColumnType.WorkflowStatus:
             return (TELNEREXUtilityGetStateIcon(theValue.ToString(), theModelNumber));
           case DataListColumnType.WorkflowStatusExt:

@@ -288,7 +288,8 @@ function TELNEREXLinkFieldBrowse(theElement) {
         aTable.on('click', 'tbody tr', function () {
             var aRow = aDataTable.row(this).data();
             if (!aRow) return;
-            aControl.data('telnerex-value', aRow[0]).val($.grep(aRow.slice(1), function (theCell) { return theCell !== ''; })[0] || aRow[0]);
+            // The cells come HTML-encoded, as the list shows them as HTML; the field takes their text.
+            aControl.data('telnerex-value', aRow[0]).val($('<textarea>').prop('innerHTML', $.grep(aRow.slice(1), function (theCell) { return theCell !== ''; })[0] || aRow[0]).text());
             aModal.modal('hide');
             aControl.trigger('change');
             TELNEREXFormFieldValueChange(aControl[0]);

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Web;
 
@@ -9,7 +10,7 @@ namespace Beltevan.SDK.Web.Platform.Portal
         #region Sessioni Stateless
         /// <summary>
         /// Keys are stored upper-cased, so session ids match case-insensitively; the list is static
-        /// and shared by every request with no locking.
+        /// and shared by every request, so every access locks it.
         /// </summary>
         private static SortedList ourSessions = new SortedList();
 
@@ -32,19 +33,22 @@ namespace Beltevan.SDK.Web.Platform.Portal
         /// </summary>
         private static Session GetSession(string theSessionId)
         {
-            if (theSessionId != null && ourSessions.ContainsKey((theSessionId.ToUpper()))==true)
+            lock (ourSessions)
             {
-                Session mySession = (Session)ourSessions[theSessionId.ToUpper()];
-
-                if(System.DateTime.Now.Subtract(mySession.AliveTime).TotalMinutes < 240)
+                if (theSessionId != null && ourSessions.ContainsKey((theSessionId.ToUpper()))==true)
                 {
-                    mySession.AliveTime = System.DateTime.Now;
+                    Session mySession = (Session)ourSessions[theSessionId.ToUpper()];
 
-                    return mySession;
-                }
-                else
-                {
-                    ourSessions.Remove(theSessionId.ToUpper());
+                    if(System.DateTime.Now.Subtract(mySession.AliveTime).TotalMinutes < 240)
+                    {
+                        mySession.AliveTime = System.DateTime.Now;
+
+                        return mySession;
+                    }
+                    else
+                    {
+                        ourSessions.Remove(theSessionId.ToUpper());
+                    }
                 }
             }
 
@@ -66,7 +70,10 @@ namespace Beltevan.SDK.Web.Platform.Portal
 
             // SortedList.Add throws on a duplicate key, so reusing a live session id (in any
             // letter case) fails here.
-            ourSessions.Add((theSessionId.ToUpper()), mySession);
+            lock (ourSessions)
+            {
+                ourSessions.Add((theSessionId.ToUpper()), mySession);
+            }
         }
         /// <summary>
         /// The id must exist: the indexer returns null for an unknown or
@@ -74,7 +81,11 @@ namespace Beltevan.SDK.Web.Platform.Portal
         /// </summary>
         public static void UpdateStatelessSessionInfo(string theSessionId, string theUserFullName, string theUserEmail)
         {
-            Session mySession = (Session)ourSessions[theSessionId.ToUpper()];
+            Session mySession;
+            lock (ourSessions)
+            {
+                mySession = (Session)ourSessions[theSessionId.ToUpper()];
+            }
 
             mySession.UserFullName = theUserFullName;
             mySession.UserEmail = theUserEmail;
@@ -157,9 +168,12 @@ namespace Beltevan.SDK.Web.Platform.Portal
         }
         public static void RemoveStatelessSession(string theSessionId)
         {
-            if(theSessionId!=null && ourSessions.ContainsKey((theSessionId.ToUpper())) == true)
+            lock (ourSessions)
             {
-                ourSessions.Remove((theSessionId.ToUpper()));
+                if(theSessionId!=null && ourSessions.ContainsKey((theSessionId.ToUpper())) == true)
+                {
+                    ourSessions.Remove((theSessionId.ToUpper()));
+                }
             }
         }
 
@@ -277,6 +291,7 @@ namespace Beltevan.SDK.Web.Platform.Portal
             theSession.Remove("TELNEREX_SESSION_ROLE_CODES");
             theSession.Remove("TELNEREX_SESSION_ROLE_IDS");
             theSession.Remove("TELNEREX_SESSION_USERFULLNAME");
+            theSession.Remove("TELNEREX_SESSION_USERNAME");
             theSession.Remove("TELNEREX_SESSION_USEREMAIL");
             theSession.Remove("TELNEREX_SESSION_COMPANY_ID");
             theSession.Remove("TELNEREX_SESSION_COMPANY_NAME");
@@ -359,7 +374,7 @@ namespace Beltevan.SDK.Web.Platform.Portal
         {
             if (theSession["TELNEREX_URL_INTERNAL_REFERRER"] != null)
             {
-                HttpRequest myHttpRequest = (HttpRequest)theSession["TELNEREX_URL_INTERNAL_REFERRER"];
+                ReferrerRequest myHttpRequest = (ReferrerRequest)theSession["TELNEREX_URL_INTERNAL_REFERRER"];
                 theSession.Remove("TELNEREX_URL_INTERNAL_REFERRER");
 
                 // Replays the saved request's path, method and headers; the entry is removed first
@@ -375,9 +390,16 @@ namespace Beltevan.SDK.Web.Platform.Portal
             {
                 theSession.Remove("TELNEREX_URL_INTERNAL_REFERRER");
             }
-            // Stores the live HttpRequest object itself, so this requires an in-process session
-            // store.
-            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", theRequest);
+            // Stores a copy of the request's path, method and headers, so this requires an
+            // in-process session store.
+            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", new ReferrerRequest { Path = theRequest.Path, HttpMethod = theRequest.HttpMethod, Headers = new NameValueCollection(theRequest.Headers) });
+        }
+
+        private class ReferrerRequest
+        {
+            public string Path { get; set; }
+            public string HttpMethod { get; set; }
+            public NameValueCollection Headers { get; set; }
         }
 
         public static void SetAccountToOTPRenew(HttpSessionStateBase theSession, string theAccountId)

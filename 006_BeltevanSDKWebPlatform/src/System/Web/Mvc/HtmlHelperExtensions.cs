@@ -797,7 +797,7 @@ namespace System.Web.Mvc
                     {
                         string vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Name"]);
                         string vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Icon"]);
-                        string vTarget = vConfiguratorModuleXmlNode.Attributes["Target"].Value;
+                        string vTarget = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Target"]);
 
                         vHtml += "<a class=\"nav-link\" href=\"" + vTarget + "\">" + ((vIcon != "") ? "<div class=\"sb-nav-link-icon\"><i class=\"fas " + vIcon + "\"></i></div>" : "") + vCaption + "</a>";
                     }
@@ -805,13 +805,13 @@ namespace System.Web.Mvc
                     {
                         string vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Name"]);
                         string vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Icon"]);
-                        string vTarget = vConfiguratorModuleXmlNode.Attributes["Target"].Value;
+                        string vTarget = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Target"]);
 
                         vHtml += "<div class=\"sb-sidenav-menu-heading\">" + ((vIcon != "") ? "<i class=\"fas " + vIcon + "\"></i>" : "") + vCaption + "</div>";
 
                         foreach (XmlNode vConfiguratorModuleSubNode in vConfiguratorModuleXmlNode.ChildNodes)
                         {
-                            vSecurityObject = vConfiguratorModuleSubNode.Attributes["SecurityObject"].Value;
+                            vSecurityObject = vConfiguratorModuleSubNode.Attributes != null ? Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["SecurityObject"]) : "";
 
                             if (vConfiguratorModuleSubNode.Name == "Button")
                             {
@@ -851,7 +851,7 @@ namespace System.Web.Mvc
 
                                     foreach (XmlNode vConfiguratorModuleAreaNode in vConfiguratorModuleSubNode.ChildNodes)
                                     {
-                                        vSecurityObject = vConfiguratorModuleAreaNode.Attributes["SecurityObject"].Value;
+                                        vSecurityObject = vConfiguratorModuleAreaNode.Attributes != null ? Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["SecurityObject"]) : "";
 
                                         if (vConfiguratorModuleAreaNode.Name == "Button")
                                         {

@@ -22,11 +22,19 @@ namespace Beltevan.SDK.Web.Platform.UI.Definitions
         private bool ourTELNEREXAllowMultipleSelectedRows;
 
         /// <summary>
-        /// Invokes the subscribed click handlers and returns their result and outputs.
+        /// Invokes the subscribed click handlers and returns their result and outputs; with none
+        /// subscribed there is nothing to do, and it succeeds with no result.
         /// </summary>
         public bool TELNEREXRaiseDatalistButtonClick(BoundEntity theBoundEntity, string theCustomData, string[] theSelectedRows, out buttonResult theButtonResult, out ErrorMessage theErrorMessage)
         {
-            return TELNEREXDatalistButtonClick(theBoundEntity, theCustomData, theSelectedRows, out theButtonResult, out theErrorMessage);
+            TELNEREXDatalistButtonClickEventHandler aHandler = TELNEREXDatalistButtonClick;
+            if (aHandler == null)
+            {
+                theButtonResult = default(buttonResult);
+                theErrorMessage = default(ErrorMessage);
+                return true;
+            }
+            return aHandler(theBoundEntity, theCustomData, theSelectedRows, out theButtonResult, out theErrorMessage);
         }
 
         /// <summary>

@@ -211,26 +211,26 @@ namespace Beltevan.SRV.Core
                         aAppDomainString += "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
                         aAppDomainString += "<configuration>";
                         aAppDomainString += "  <appSettings>";
-                        aAppDomainString += "    <add key=\"ConnectionString\" value=\"" + aEndpointConfiguration.ConnectionString + "\" />";
+                        aAppDomainString += "    <add key=\"ConnectionString\" value=\"" + System.Security.SecurityElement.Escape(aEndpointConfiguration.ConnectionString) + "\" />";
                         if (aEndpointConfiguration.ProfilingConnectionString != null && aEndpointConfiguration.ProfilingConnectionString!="")
                         {
-                            aAppDomainString += "    <add key=\"ProfilingConnectionString\" value=\"" + aEndpointConfiguration.ProfilingConnectionString + "\" />";
+                            aAppDomainString += "    <add key=\"ProfilingConnectionString\" value=\"" + System.Security.SecurityElement.Escape(aEndpointConfiguration.ProfilingConnectionString) + "\" />";
                         }
                         if (aEndpointConfiguration.TrustedConnectionString != null && aEndpointConfiguration.TrustedConnectionString != "")
                         {
-                            aAppDomainString += "    <add key=\"TrustedConnectionString\" value=\"" + aEndpointConfiguration.TrustedConnectionString + "\" />";
+                            aAppDomainString += "    <add key=\"TrustedConnectionString\" value=\"" + System.Security.SecurityElement.Escape(aEndpointConfiguration.TrustedConnectionString) + "\" />";
                         }
                         if (aEndpointConfiguration.DMSInputFolder != null && aEndpointConfiguration.DMSInputFolder!="")
                         {
-                            aAppDomainString += "  <add key=\"DMSInputFolder\" value=\"" + aEndpointConfiguration.DMSInputFolder + "\" />";
+                            aAppDomainString += "  <add key=\"DMSInputFolder\" value=\"" + System.Security.SecurityElement.Escape(aEndpointConfiguration.DMSInputFolder) + "\" />";
                         }
                         if (aEndpointConfiguration.SymmetricKey != null && aEndpointConfiguration.SymmetricKey != "")
                         {
-                            aAppDomainString += "  <add key=\"SymmetricKey\" value=\"" + aEndpointConfiguration.SymmetricKey + "\" />";
+                            aAppDomainString += "  <add key=\"SymmetricKey\" value=\"" + System.Security.SecurityElement.Escape(aEndpointConfiguration.SymmetricKey) + "\" />";
                         }
                         if (aEndpointConfiguration.InitializationVector != null && aEndpointConfiguration.InitializationVector != "")
                         {
-                            aAppDomainString += "  <add key=\"InitializationVector\" value=\"" + aEndpointConfiguration.InitializationVector + "\" />";
+                            aAppDomainString += "  <add key=\"InitializationVector\" value=\"" + System.Security.SecurityElement.Escape(aEndpointConfiguration.InitializationVector) + "\" />";
                         }
                         // Flags are written only when turned off, and bool.ToString gives "False".
                         if (aEndpointConfiguration.StartDicomServer == false)
@@ -398,6 +398,8 @@ namespace Beltevan.SRV.Core
                     // RETRY=0 to RETRY=9.
                     Logger.LogEvent(LogLevels.Critical, "{E2B4F567-AAD7-4175-BD61-1966BD46D765}", 0, "FILE_SERVER", theErrorMessage.Message,
                         new string[] { "RETRY=" + aCounter.ToString() });
+
+                    Stop();
 
                     System.Threading.Thread.Sleep(60000);
                 }

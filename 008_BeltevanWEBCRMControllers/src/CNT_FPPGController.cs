@@ -62,6 +62,11 @@ namespace Beltevan.WEB.CRM.Controllers
         {
             FPPG l_FPPG = (FPPG)theBoundEntity;
 
+            if (!Multiplexer.TryValidate(Session, "CNT_GENERAMODULOINFOFATTURA", "SHOW"))
+            {
+                throw new ErrorMessageException(new ErrorMessage(new UnauthorizedAccessException("Operazione non consentita.")));
+            }
+
             // A failed generation is raised as an exception carrying the error message instead of
             // returning false, so the out result is never left half set.
             if (!l_FPPG.GeneraDocumentoContabFatturaPdf(null, out theErrorMessage))

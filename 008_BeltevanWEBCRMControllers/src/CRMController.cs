@@ -537,7 +537,7 @@ namespace Beltevan.WEB.CRM.Controllers
             // 2. Imposta nome file
             if (idFile != null)
             {
-                string nomeFile = theDataRow["NOME_FILE_DOCUMENTO"].ToString();
+                string nomeFile = HttpUtility.HtmlEncode(theDataRow["NOME_FILE_DOCUMENTO"].ToString());
                 theRow[8] = "<a href=\"#\" onclick=\"window.open('/CRM/TELNEREXOpenFile/" + idFile + "', '" + idFile + "');\">" + nomeFile + "</a>";
             }
         }
@@ -555,7 +555,7 @@ namespace Beltevan.WEB.CRM.Controllers
             // 2. Imposta nome file
             if (idFile != null)
             {
-                string nomeFile = theDataRow["NOME_FILE_DOCUMENTO"].ToString();
+                string nomeFile = HttpUtility.HtmlEncode(theDataRow["NOME_FILE_DOCUMENTO"].ToString());
                 theRow[11] = "<a href=\"#\" onclick=\"window.open('/CRM/TELNEREXOpenFile/" + idFile + "', '" + idFile + "');\">" + nomeFile + "</a>";
             }
         }

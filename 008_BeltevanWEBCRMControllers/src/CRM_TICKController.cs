@@ -529,7 +529,7 @@ namespace Beltevan.WEB.CRM.Controllers
         {
             string lsREGDATA = ((DateTime)theDataRow["REGDATA"]).ToString("dd/MM/yyyy ore HH:mm");
             string lsUSER_FULLNAME = HttpUtility.HtmlEncode(theDataRow["USER_FULLNAME"].ToString());
-            string lsUSER_NOTE = theDataRow[2].ToString();
+            string lsUSER_NOTE = HttpUtility.HtmlEncode(theDataRow[2].ToString());
             int durata = (int)(long)theDataRow["DURATA"];
 
             lsUSER_NOTE = "<strong>" + lsUSER_FULLNAME + "</strong> [" + lsREGDATA + "]<br/>" + lsUSER_NOTE;

@@ -193,8 +193,8 @@ namespace Beltevan.WEB.CRM.Controllers
 				autore = owner.FULLNAME_TXG;
 
 				// Recupero i campi di formattazione
-				stimaValidaFino = validaFino.Value.ToShortDateString();
-				stimaConsegnataInData = consegnataInData.Value.ToShortDateString();
+				stimaValidaFino = validaFino.HasValue ? validaFino.Value.ToShortDateString() : null;
+				stimaConsegnataInData = consegnataInData.HasValue ? consegnataInData.Value.ToShortDateString() : null;
 				tempiRealizzazione = $"tra {minStima.ToString()} e {maxStima.ToString()} minuti";	
 
 				// Recupero il testo

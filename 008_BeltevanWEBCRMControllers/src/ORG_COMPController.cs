@@ -182,9 +182,9 @@ namespace Beltevan.WEB.CRM.Controllers
 						}
 
 						// Hidden when an existing record has no relationship and the check did not
-						// report isSoloFinanziario. A new record has a null IDRAPPER_UID, so it is
-						// hidden unless that flag was set.
-						if ((myCOMP.IDRAPPER_UID == null) && (!isSoloFinanziario))
+						// report isSoloFinanziario. A new record is always shown so the
+						// relationship can be prefilled and set.
+						if ((!myCOMP.RequireCreate()) && (myCOMP.IDRAPPER_UID == null) && (!isSoloFinanziario))
 						{
 							myFormField.visible = false;
 						}

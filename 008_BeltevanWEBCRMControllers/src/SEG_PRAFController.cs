@@ -78,7 +78,7 @@ namespace Beltevan.WEB.CRM.Controllers
         case "IDPRAP___UID":
           myReturn = new LinkFieldDefinition();
           myReturn.TELNEREXDatalistDefinition.TELNEREXOffsetWhereClauseParameters = new SortedList();
-          myReturn.TELNEREXDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@ID_PROTOCOLLO", myPROTE.ID_RGD);
+          myReturn.TELNEREXDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@ID_PROTOCOLLO", myPROTE != null ? myPROTE.ID_RGD : null);
           myReturn.TELNEREXDatalistDefinition.MSTDBViewName = "SEG_PRAP_QRY1";
           break;
         default:

@@ -75,7 +75,7 @@ namespace Beltevan.WEB.CRM.Controllers
         case "IDPRAU___UID":
           myReturn = new LinkFieldDefinition();
           myReturn.TELNEREXDatalistDefinition.TELNEREXOffsetWhereClauseParameters = new SortedList();
-          myReturn.TELNEREXDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@ID_PROTOCOLLO", myPROTU.ID_RGD);
+          myReturn.TELNEREXDatalistDefinition.TELNEREXOffsetWhereClauseParameters.Add("@ID_PROTOCOLLO", myPROTU != null ? myPROTU.ID_RGD : null);
           myReturn.TELNEREXDatalistDefinition.MSTDBViewName = "SEG_PRAU_QRY1";
           break;
         default:

@@ -200,13 +200,13 @@ namespace Beltevan.WEB.CRM.Controllers
                 switch (myFormField.boundFieldName)
                 {
                     case "IDDESAST_UID":
-                        if (myEntity.RequireCreate())
+                        if (!myEntity.RequireCreate())
                         {
                             myFormField.editable = false;
                         }
                         break;
                     case "DESAST___TXG":
-                        if (myEntity.RequireCreate())
+                        if (!myEntity.RequireCreate())
                         {
                             myFormField.editable = false;
                         }

@@ -180,9 +180,9 @@ namespace Beltevan.WEB.CRM.Controllers
                         break;
                     case "IDFUNZ___UID":
                         myFormField.editable = true;
-                        myFormField.required = true;
+                        myFormField.required = false;
                         break;
-                    // Sector is optional, unlike profile and function.
+                    // Sector is optional, unlike profile. Function is checked at save.
                     case "IDSETT___UID":
                         myFormField.editable = true;
                         myFormField.required = false;

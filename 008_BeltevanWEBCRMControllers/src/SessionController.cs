@@ -122,7 +122,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     throw new Exception(theErrorMessage.Message);
 
                 // With no companies, only the account's own contact id is accepted. If that id is
-                // null, any non-empty value passes this check.
+                // null, no value passes this check.
                 if (theAvailableCompanies.Count == 0) // non presenti, imposta nel caso vengano letti i dati dall'utente
                 {
                     if (theAccount.IDCONTAT_UID != null)
@@ -133,6 +133,8 @@ namespace Beltevan.WEB.CRM.Controllers
                         if (theCompanyId.ToLower() != theAccount.IDCONTAT_UID.ToLower())
                             throw new Exception("Azienda non valida");
                     }
+                    else
+                        throw new Exception("Azienda non valida");
                 }
                 else if (theAvailableCompanies.Count == 1)// una sola presente, imposta
                 {

@@ -92,6 +92,9 @@ namespace Beltevan.WEB.CRM.Controllers
                         if ((reco_target).Read(out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
+                        if (this.TELNEREXIsContactNotification(ninv) == false)
+                            return this.Json(new ajaxResult(ajaxResult.resultLevels.result_fail, "Identificativo non compatibile con questa funzione", null), JsonRequestBehavior.AllowGet);
+
                         if (reco_target.DELETE_SNG == true)
                             return this.Json(new ajaxResult(ajaxResult.resultLevels.result_info, "L'atto oggetto della notifica non è più presente nel sistema", null), JsonRequestBehavior.AllowGet);
 
@@ -320,6 +323,9 @@ namespace Beltevan.WEB.CRM.Controllers
                         if (transitionInfo == null)
                             return this.Json(new ajaxResult(ajaxResult.resultLevels.result_fail, "Transizione non percorribile", null), JsonRequestBehavior.AllowGet);
 
+                        if (this.TELNEREXIsContactNotification(ninv) == false)
+                            return this.Json(new ajaxResult(ajaxResult.resultLevels.result_fail, "Identificativo non compatibile con questa funzione", null), JsonRequestBehavior.AllowGet);
+
                         string theNote = null;
                         string theAlert = null;
                         foreach (object pageField in thePrevPageFields)
@@ -424,6 +430,18 @@ namespace Beltevan.WEB.CRM.Controllers
                 return this.Json(new ajaxResult(ajaxResult.resultLevels.result_fail, xfailure.Message, null), JsonRequestBehavior.AllowGet);
             }
         }
+        private bool TELNEREXIsContactNotification(NINV ninv)
+        {
+            SDK.Core.Platform.ErrorMessage theErrorMessage = null;
+
+            USER user = (USER)(SessionManager.GetConnection(this.Session).GetBoundEntity(typeof(USER)));
+            (user).ID_RGD = SessionManager.GetUserId(this.Session);
+            if ((user).Read(out theErrorMessage) == false)
+                throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
+
+            return (user.IDCONTAT_UID != null) && string.Equals(ninv.IDCONT_UID, user.IDCONTAT_UID, StringComparison.OrdinalIgnoreCase);
+        }
+
         [HttpPost]
         public ActionResult TELNEREXGetNotificationByThread()
         {

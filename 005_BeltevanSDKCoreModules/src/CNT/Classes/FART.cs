@@ -145,9 +145,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 CONT xCONT = new CONT();
                 xCONT.ID_RGD = xCUST.IDCONTAT_UID;
 
-                // The contact is read without the transaction, unlike the invoice and the
-                // customer, so it does not see uncommitted changes made inside theSqlTransaction.
-                if (!xCONT.Read(out theErrorMessage))
+                if (!xCONT.Read(theSqlTransaction, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
 
                 string xNomeCliente = "";

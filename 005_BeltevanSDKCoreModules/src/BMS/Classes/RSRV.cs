@@ -53,15 +53,13 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
                 theFINA.ID_RGD = theBOOK.IDFINA_UID;
                 if (!theFINA.Read(theSqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
-                // The configuration and room are read outside the transaction, unlike the booking
-                // reads above.
                 RCNF theRCNF = new RCNF();
                 theRCNF.ID_RGD = this.IDRCNF_UID;
-                if (!theRCNF.Read(out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
+                if (!theRCNF.Read(theSqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
                 ROOM theROOM = new ROOM();
                 theROOM.ID_RGD = theRCNF.IDROOM_UID;
-                if (!theROOM.Read(out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
+                if (!theROOM.Read(theSqlTransaction, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
 
                 DateTime? theDATAINIZ = theBOOK.DATAINIZ_DTC;
                 DateTime? theDATAFINE = theBOOK.DATAFINE_DTC;

@@ -73,9 +73,7 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
                 }
                 TSER tsassociato = new TSER();
                 tsassociato.ID_RGD = rs.IDTSER_UID;
-                // Unlike the other reads this one takes no transaction, so it runs outside the
-                // caller's transaction.
-                if (!tsassociato.Read(out theErrorMessage))
+                if (!tsassociato.Read(theSqlTransaction, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

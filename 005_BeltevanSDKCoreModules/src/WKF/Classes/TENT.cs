@@ -157,13 +157,13 @@ public class TENT : BoundEntity
         
 theProvenienzaSTTO.ID_RGD = IDSTTOPR_UID;
         
-if (!theProvenienzaSTTO.Read(out theErrorMessage))
+if (!theProvenienzaSTTO.Read(theSqlTransaction, out theErrorMessage))
         { throw new ErrorMessageException(theErrorMessage); }
       }
 
       STTO theDestinazioneSTTO = new STTO();
       theDestinazioneSTTO.ID_RGD = IDSTTODS_UID;
-      if (!theDestinazioneSTTO.Read(out theErrorMessage))
+      if (!theDestinazioneSTTO.Read(theSqlTransaction, out theErrorMessage))
       { throw new ErrorMessageException(theErrorMessage); }
 
       if (theProvenienzaSTTO != null)

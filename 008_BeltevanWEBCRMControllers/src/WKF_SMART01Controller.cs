@@ -235,6 +235,9 @@ namespace Beltevan.WEB.CRM.Controllers
                         if ((reco_target).Read(out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);
 
+                        if (this.TELNEREXIsContactNotification(ninv) == false)
+                            return this.Json(new ajaxResult(ajaxResult.resultLevels.result_fail, "Identificativo non compatibile con questa funzione", null), JsonRequestBehavior.AllowGet);
+
                         THRD thrd = null;
                         if (reco_target.GetThread((SqlTransaction)null, out thrd, out theErrorMessage) == false)
                             throw new SDK.Core.Platform.ErrorMessageException(theErrorMessage);

@@ -99,7 +99,7 @@ namespace Enterprise.Tests.Issue50
             string aPerson = Db.Insert("MDL_SEG_CONT", "TIPO_____TXC", "P", "PERSCOGN_COG", "Neri", "PERSNOME_NOM", "Carla");
             string aRelationship = Db.Insert("MDL_SEG_RAPP", "IDPRIVAT_UID", aPerson, "IDAZIEND_UID", COMPANY);
 
-            // "Nuovo" in "Componenti": function and person (the relationship is hidden on a new one), then reopened with it
+            // "Nuovo" in "Componenti": function and person, then reopened with the relationship
             dynamic aSaved = Json(ourSite.Account.SaveForm("ORG_COMP", "", aCommittee, "IDCOMMIS_UID", "IDFUNZ___UID", aFunction, "IDCONPER_UID", aPerson));
             Assert.True(aSaved["resultLevel"] == 1, (string)aSaved["message"]);
             string aComponent = ((string)aSaved["data"][0]).ToLower();

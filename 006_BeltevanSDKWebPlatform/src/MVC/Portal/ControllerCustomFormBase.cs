@@ -177,11 +177,13 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 									if (!lfD.RaiseTELNEREXAfterValueChange(theBoundEntity, theParentRecordId, theCustomData, null, null, out fieldData, out theErrorMessage))
 										throw new ErrorMessageException(theErrorMessage);
 
-									// Unlike the field-level change event below, fieldData is not
-									// checked for null here, so the handler must always return an
-									// instance when it succeeds.
-									fieldData.fieldName = formfield.boundFieldName;
-									serverFields.Add(fieldData);
+									// As with the field-level change event below, a handler may
+									// succeed without returning data.
+									if (fieldData != null)
+									{
+										fieldData.fieldName = formfield.boundFieldName;
+										serverFields.Add(fieldData);
+									}
 								}
 							}
 							else

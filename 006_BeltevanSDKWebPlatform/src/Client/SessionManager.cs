@@ -1,5 +1,6 @@
 using Beltevan.SDK.Web.Platform.Client;
 using System;
+using System.Collections.Specialized;
 using System.Web;
 using System.Web.UI;
 
@@ -188,9 +189,9 @@ namespace Beltevan.SDK.Web.Platform.Client
         {
             if (theSession["TELNEREX_URL_INTERNAL_REFERRER"] != null) // if session has an internal previous request
             {
-                // Stores the whole HttpRequest object in the session, so this only works with
-                // in-process session state.
-                HttpRequest theRequest = (HttpRequest)theSession["TELNEREX_URL_INTERNAL_REFERRER"];
+                // A copy of the request's path, method and headers is stored in the session, so
+                // this only works with in-process session state.
+                ReferrerRequest theRequest = (ReferrerRequest)theSession["TELNEREX_URL_INTERNAL_REFERRER"];
                 theSession.Remove("TELNEREX_URL_INTERNAL_REFERRER"); // removing the session value
                 // TransferRequest replays the saved path, method and headers on the server,
                 // without a round trip to the browser.
@@ -206,7 +207,14 @@ namespace Beltevan.SDK.Web.Platform.Client
                 theSession.Remove("TELNEREX_URL_INTERNAL_REFERRER");
             }
 
-            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", theRequest);
+            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", new ReferrerRequest { Path = theRequest.Path, HttpMethod = theRequest.HttpMethod, Headers = new NameValueCollection(theRequest.Headers) });
+        }
+
+        private class ReferrerRequest
+        {
+            public string Path { get; set; }
+            public string HttpMethod { get; set; }
+            public NameValueCollection Headers { get; set; }
         }
 
         public static void SetAccountToOTPRenew(HttpSessionStateBase theSession, string theAccountId)

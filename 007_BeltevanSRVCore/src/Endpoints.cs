@@ -85,11 +85,11 @@ namespace Beltevan.SRV.Core
                         aAppDomainString += "<configuration>";
                         aAppDomainString += "  <appSettings>";
 
-                        // Keys and values are inserted without XML escaping. A value containing a
-                        // double quote, < or & makes LoadXml throw, and Start then returns false.
+                        // Keys and values are XML-escaped, so a value containing a double quote,
+                        // < or & reaches the site as it is.
                         foreach (string aKey in ConfigurationManager.AppSettings.AllKeys)
                         {
-                            aAppDomainString += "  <add key=\"" + aKey + "\" value=\"" + ConfigurationManager.AppSettings[aKey] + "\" />";
+                            aAppDomainString += "  <add key=\"" + System.Security.SecurityElement.Escape(aKey) + "\" value=\"" + System.Security.SecurityElement.Escape(ConfigurationManager.AppSettings[aKey]) + "\" />";
                         }
 
                         aAppDomainString += "  </appSettings>";
@@ -275,7 +275,7 @@ namespace Beltevan.SRV.Core
                         // wins, so the host value is the one the site reads.
                         foreach (string aKey in ConfigurationManager.AppSettings.AllKeys)
                         {
-                            aAppDomainString += "  <add key=\"" + aKey + "\" value=\"" + ConfigurationManager.AppSettings[aKey] + "\" />";
+                            aAppDomainString += "  <add key=\"" + System.Security.SecurityElement.Escape(aKey) + "\" value=\"" + System.Security.SecurityElement.Escape(ConfigurationManager.AppSettings[aKey]) + "\" />";
                         }
 
                         aAppDomainString += "  </appSettings>";

@@ -1,0 +1,81 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Xml;
+using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Web.Platform.Json;
+using Beltevan.SDK.Web.Platform.Portal;
+using Beltevan.SDK.Web.Platform.UI.Definitions;
+using Beltevan.SRV.Core;
+using Beltevan.WEB.CRM.Controllers;
+using Enterprise.Tests.Support;
+using Xunit;
+
+namespace Enterprise.Tests.Issue60
+{
+    /// <summary>Issue 60, web platform (006) and Endpoints (007).</summary>
+    public class WebPlatformTests
+    {
+        [Fact]
+        public void AListButtonWithoutAClickHandlerSucceedsWithNoResult()
+        {
+            buttonResult aResult;
+            ErrorMessage anError;
+
+            Assert.True(new DatalistButtonDefinition().TELNEREXRaiseDatalistButtonClick(null, "", new string[0], out aResult, out anError));
+            Assert.Null(aResult);
+        }
+
+        [Fact]
+        public void AListTextCellIsSentAsHtmlOfItsTextWithItsLineBreaks()
+        {
+            MethodInfo aFormat = typeof(Beltevan.SDK.Web.Platform.MVC.Portal.ControllerDataBase).GetMethod("GetPageRowValue", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Assert.Equal("Rossi &amp; Figli<br/>prezzo &lt; 10",
+                aFormat.Invoke(new CRMController(), new object[] { "Rossi & Figli" + Environment.NewLine + "prezzo < 10", DataListColumnType.String, null }));
+        }
+
+        [Fact]
+        public void LogoutForgetsTheUserName()
+        {
+            var aSession = new TestSession();
+            SessionManager.CreateSession(aSession, "S1", "A1", "ADMIN", "R1", "Mario Rossi", "mrossi", "m@rossi.it");
+
+            SessionManager.RemoveSession(aSession);
+
+            Assert.Equal("", SessionManager.GetUserName(aSession));
+        }
+
+        /// <summary>Runs Endpoints in the host domain.</summary>
+        public class Runner : MarshalByRefObject
+        {
+            public bool Start()
+            {
+                ErrorMessage anError;
+                return Endpoints.Start(null, out anError);
+            }
+        }
+
+        [Fact]
+        public void SiteSettingsKeepAnAmpersandOfTheSiteAndOfTheHost()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            var aSettings = new XmlDocument();
+            using (var aHost = new HostFolder())
+            {
+                AppDomain aDomain = aHost.Domain("web.config", HostFolder.Config(
+                    "<EndpointConfiguration HostHeader=\"Site1\" ConnectionString=\"Data Source=127.0.0.1,1;Connect Timeout=2;User ID=u;Password=p&amp;w\" BeltevanUsername=\"admin\" BeltevanPassword=\"pw\" />",
+                    "", "<appSettings><add key=\"Ditta\" value=\"Rossi &amp; Figli\" /></appSettings>"));
+                HostFolder.Create<Runner>(aDomain).Start();
+                string aFile = Path.Combine(aHost.Folder, "Site1.web.config");
+                if (File.Exists(aFile)) aSettings.Load(aFile);
+                AppDomain.Unload(aDomain);
+            }
+
+            Assert.Equal("Data Source=127.0.0.1,1;Connect Timeout=2;User ID=u;Password=p&w", aSettings.SelectSingleNode("//add[@key='ConnectionString']/@value")?.Value);
+            Assert.Equal("Rossi & Figli", aSettings.SelectSingleNode("//add[@key='Ditta']/@value")?.Value);
+        }
+    }
+}

@@ -638,6 +638,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         if (indirizzarioSecondario.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
                         {
                             nazionePrincipale = "Italia";
+                            provinciaPrincipale = indirizzarioSecondario.PROVINC_TXC;
+                            cittaPrincipale = indirizzarioSecondario.COMUNE_CIT;
 
                             if (indirizzarioSecondario.IDPROVIN_UID != null)
                             {
@@ -738,6 +740,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                                 }
                                 else
                                 {
+                                    indirizzarioSecondario.PROVINC_TXC = provincia2;
+                                    indirizzarioSecondario.COMUNE_CIT = citta2;
                                     indirizzarioSecondario.IDREGION_UID = null;
                                     indirizzarioSecondario.IDPROVIN_UID = null;
                                     indirizzarioSecondario.IDCOMUNE_UID = null;

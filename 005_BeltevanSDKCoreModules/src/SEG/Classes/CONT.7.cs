@@ -345,7 +345,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         // when the province did not resolve, so their names are read back from the
                         // catalogue when ids are present. Other rows keep them as free text on the
                         // row itself.
-                        if (indirizzarioPrimario.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
+                        if (indirizzarioPrimario.IDNAZION_UID != null && indirizzarioPrimario.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
                         {
                             nazionePrincipale = "Italia";
                             provinciaPrincipale = indirizzarioPrimario.PROVINC_TXC;
@@ -635,7 +635,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                         // As with the primary, the stored country decides how the current values
                         // are read back.
-                        if (indirizzarioSecondario.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
+                        if (indirizzarioSecondario.IDNAZION_UID != null && indirizzarioSecondario.IDNAZION_UID.ToLower() == "3f5c7652-d84d-43b1-8999-46cf131861e1")
                         {
                             nazionePrincipale = "Italia";
                             provinciaPrincipale = indirizzarioSecondario.PROVINC_TXC;

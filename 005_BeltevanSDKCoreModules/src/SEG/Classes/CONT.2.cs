@@ -324,6 +324,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
 
 				return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
 			} catch(Exception ex) {
+				ourDeleteContatto = false;
 				theErrorMessage = new ErrorMessage(ex);
 				return false;
 			}

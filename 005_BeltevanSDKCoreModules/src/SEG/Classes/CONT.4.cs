@@ -59,7 +59,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					// outer catch, which replaces theErrorMessage with one built from the rethrown
 					// exception and resets the outputs.
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(_transaction);
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				
 				return true;
@@ -105,7 +105,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				catch
 				{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(_transaction);
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				
 				return true;
@@ -147,7 +147,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				catch
 				{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(_transaction);
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				
 				return true;
@@ -197,7 +197,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				catch
 				{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(_transaction);
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;
@@ -247,7 +247,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				catch
 				{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(_transaction);
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;
@@ -310,7 +310,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 				catch
 				{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(_transaction);
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;

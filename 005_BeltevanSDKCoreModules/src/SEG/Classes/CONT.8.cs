@@ -102,7 +102,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // Rethrows with the last ErrorMessage captured, not the caught exception; if
                     // the failure was an exception thrown by a callee rather than a false return,
                     // theErrorMessage may still be null or stale here.
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -160,7 +160,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         SqlServerDriver.RollbackTransaction(mySqlTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -248,7 +248,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         SqlServerDriver.RollbackTransaction(mySqlTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -349,7 +349,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                 {
                     SqlServerDriver.RollbackTransaction(mySqlTransaction);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -581,7 +581,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // owns, then throws again. The outer catch turns the exception into the
                     // returned message, so the detail of theErrorMessage is replaced by that
                     // exception's message.
-                    throw new Platform.ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }
@@ -1126,7 +1126,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     {
                         SqlServerDriver.RollbackTransaction(sqlTransactionWrk);
                     }
-                    throw new Platform.ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

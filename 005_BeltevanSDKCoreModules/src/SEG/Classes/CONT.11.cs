@@ -319,10 +319,9 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                 {
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(theSqlTransactionUsed);
-                    // The original exception is discarded here, and the rethrown one carries only
-                    // the last ErrorMessage set by a driver call. That may be null or come from an
-                    // earlier step that succeeded.
-                    throw new ErrorMessageException(theErrorMessage);
+                    // The original exception is rethrown, so the outer catch reports the real
+                    // cause.
+                    throw;
                 }
                 return true;
             }

@@ -186,9 +186,8 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 						SqlServerDriver.RollbackTransaction(aSqlTransaction);
 					}
 
-					// Rethrows using theErrorMessage from the failed step. The outer catch then
-					// turns the exception into the returned error.
-					throw new ErrorMessageException(theErrorMessage);
+					// Rethrows the failure as it came; the outer catch turns it into the returned error.
+					throw;
 				}
 
 				return true;

@@ -262,6 +262,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // L'ID transazione OTP non concide con l'ID transazione OTP registrato sul DB nei tempi stabiliti (segreto non trovato o scaduto)
                     if (myDataTable.Rows.Count != 1)
                     {
+                        SqlServerDriver.CommitTransaction(mySqlTransaction);
                         theOTPVerificationResultType = TELNEREX_OTPVerificationResultTypes.SecretCodeNotFoundOrExpired;
                         theErrorMessage = null;
                         theCustomData = null;

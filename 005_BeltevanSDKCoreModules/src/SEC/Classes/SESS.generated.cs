@@ -859,7 +859,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				}
 				finally
 				{
-					mySqlTransaction.Commit();
+					SqlServerDriver.CommitTransaction(mySqlTransaction);
 				}
 
 				mySqlTransaction = SqlServerDriver.GetTransaction();

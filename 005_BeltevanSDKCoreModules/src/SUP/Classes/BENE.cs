@@ -202,7 +202,7 @@ public class BENE: BoundEntity
 				BEME _BEME_2=new BEME();
 				_BEME_2.LoadFromDataRow(e);
 				if (_BEME_2.Read(theSqlTransaction,out theErrorMessage) != true) throw new ErrorMessageException(theErrorMessage);
-				_BEME_2.Delete(theSqlTransaction,null,out theErrorMessage);
+				if (_BEME_2.Delete(theSqlTransaction,null,out theErrorMessage) != true) throw new ErrorMessageException(theErrorMessage);
 			}
 			// Base checks follow the child removal so the deleted children are no longer seen as
 			// dependents.

@@ -433,9 +433,9 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
         }
         private static void LoadAlias()
         {
-            // ourAlias is assigned before the read, so if the read or a row add throws, later
-            // calls find a non-null and possibly empty table and do not retry the load.
-            ourAlias = new Hashtable();
+            // ourAlias is assigned only once the table is full, so if the read or a row add
+            // throws, the next call loads it again.
+            Hashtable myAlias = new Hashtable();
             var dtbALIAS = new DataTable();
             ErrorMessage objError = null;
             if (!SqlServerDriver.ReadCustomTable("WKF_GETALIASSTATI", new List<SqlParameter>(), out dtbALIAS, out objError))
@@ -447,10 +447,10 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
             {
                 // Keys are the state id, an underscore and the model number, lowercased so
                 // GetAlias matches regardless of case. Hashtable.Add throws on a duplicate key, so
-                // two rows yielding the same id and model stop the load with the table only partly
-                // filled.
-                ourAlias.Add((drRow["ID_______RGD"].ToString() + "_" + (drRow["MODELMUN_TXC"] != null ? drRow["MODELMUN_TXC"].ToString() : "")).ToLower(), drRow["NOME_____TXG"].ToString());
+                // two rows yielding the same id and model stop the load and leave it unloaded.
+                myAlias.Add((drRow["ID_______RGD"].ToString() + "_" + (drRow["MODELMUN_TXC"] != null ? drRow["MODELMUN_TXC"].ToString() : "")).ToLower(), drRow["NOME_____TXG"].ToString());
             }
+            ourAlias = myAlias;
         }
 
         #endregion

@@ -326,7 +326,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     {
                         SqlServerDriver.RollbackTransaction(my_SqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 
                
@@ -406,7 +406,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     {
                         SqlServerDriver.RollbackTransaction(my_SqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
 

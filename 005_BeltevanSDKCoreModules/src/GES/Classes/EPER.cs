@@ -232,9 +232,8 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 					if (theSqlTransaction == null)
 						SqlServerDriver.RollbackTransaction(theSqlTransactionToUse);
 					
-					// Rethrows with the last error message from a call. For an exception thrown
-					// outside those calls, this may be null or stale.
-					throw new ErrorMessageException(theErrorMessage);
+					// Rethrows the failure as it came; the outer catch turns it into the returned error.
+					throw;
 				}
 				
 				return true;

@@ -337,7 +337,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 						SqlServerDriver.RollbackTransaction(L_TRS);
 					}
 
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;

@@ -630,7 +630,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					{
 						SqlServerDriver.RollbackTransaction(myTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;
@@ -766,7 +766,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					{
 						SqlServerDriver.RollbackTransaction(myTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;

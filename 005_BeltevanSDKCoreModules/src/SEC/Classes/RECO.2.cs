@@ -570,7 +570,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     {
                         SqlServerDriver.RollbackTransaction(selectedTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -663,7 +663,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     {
                         SqlServerDriver.RollbackTransaction(selectedTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -435,9 +435,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				{
 					if (theTrans != null)
 						Beltevan.SDK.Core.Platform.Data.SqlServerDriver.RollbackTransaction(theTrans);
-					// theErrorMessage holds the last error that was set; for an exception that did
-					// not come from an ErrorMessage, its original detail is lost here.
-					throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
+					// Rethrows the failure as it came; the outer catch turns it into the returned error.
+					throw;
 				}
 
 				//Cancello la cartella del record ripristinato

@@ -922,12 +922,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                 catch (Exception)
                 {
                     // On any failure, the transaction is rolled back only if this call owns it;
-                    // otherwise the rollback is left to the caller. The rethrow carries the last
-                    // ErrorMessage set before the failure, which the outer catch then wraps.
+                    // otherwise the rollback is left to the caller. The failure is rethrown as it came.
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(sqlTransaction);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -194,9 +194,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				catch (Exception)
 				{
 					if (vSqlTransaction != null) SqlServerDriver.RollbackTransaction(vSqlTransaction);
-					// theErrorMessage may still be null here when the exception came from code
-					// that sets no message, such as XML parsing.
-					throw new ErrorMessageException(theErrorMessage);
+					// Rethrows the failure as it came; the outer catch turns it into the returned error.
+					throw;
 				}
 				return true;
 			}

@@ -177,7 +177,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					{
 						SqlServerDriver.RollbackTransaction(sqlTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;
@@ -251,7 +251,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					{
 						SqlServerDriver.RollbackTransaction(sqlTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 
 				return true;

@@ -975,7 +975,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         {
           if (theSqlTransaction == null)
             Platform.Data.SqlServerDriver.RollbackTransaction(sqlTransaction);
-          throw new ErrorMessageException(theErrorMessage);
+          throw;
         }
 
         return true;

@@ -501,7 +501,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 catch (Exception ex)
                 {
                     SqlServerDriver.RollbackTransaction(lSqlTransaction);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -800,7 +800,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 catch (Exception ex)
                 {
                     SqlServerDriver.RollbackTransaction(lSqlTransaction);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 string aXmlString = null;
@@ -1968,7 +1968,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -2419,7 +2419,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

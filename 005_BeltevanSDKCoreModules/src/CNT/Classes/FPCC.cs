@@ -115,7 +115,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     }
                     // Rethrows after the rollback so the outer catch resets all outputs and
                     // returns false.
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

@@ -461,7 +461,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 catch (Exception)
                 {
                     if (theSqlTransaction == null) { SqlServerDriver.RollbackTransaction(myTransaction); }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }
@@ -550,7 +550,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 catch (Exception)
                 {
                     if (theSqlTransaction == null) { SqlServerDriver.RollbackTransaction(myTransaction); }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }
@@ -674,7 +674,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 catch (Exception)
                 {
                     if (theSqlTransaction == null) { SqlServerDriver.RollbackTransaction(myTransaction); }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }
@@ -816,7 +816,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 catch (Exception)
                 {
                     if (theSqlTransaction == null) { SqlServerDriver.RollbackTransaction(myTransaction); }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

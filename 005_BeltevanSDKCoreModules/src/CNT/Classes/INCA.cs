@@ -294,7 +294,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     {
                         SqlServerDriver.RollbackTransaction(tSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

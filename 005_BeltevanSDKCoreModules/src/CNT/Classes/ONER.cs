@@ -339,9 +339,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
 
-					// Rethrows the last error message from the calls; it may be null when the
-					// failure was an exception not tied to a call result.
-					throw new ErrorMessageException(theErrorMessage);
+					// Rethrows the failure as it came; the outer catch turns it into the returned error.
+					throw;
 					}
 				return true;
 				}
@@ -532,7 +531,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
 
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 					}
 				return true;
 				}
@@ -596,7 +595,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
 
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 					}
 				return true;
 				}
@@ -657,7 +656,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					{
 					if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(mySqlTransaction);
 
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 					}
 				return true;
 				}

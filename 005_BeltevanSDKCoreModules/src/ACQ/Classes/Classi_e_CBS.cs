@@ -532,7 +532,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 {
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(lSqlTransaction);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -1151,7 +1151,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         SqlServerDriver.RollbackTransaction(localTransaction);
                     }
                     // in tutti i casi, rilancio l'errore a chi mi ha chiamata per garantire consistenza dei dati di ritorno
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

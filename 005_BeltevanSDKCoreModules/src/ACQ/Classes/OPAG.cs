@@ -789,7 +789,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 {
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(theCurrentTransaction);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

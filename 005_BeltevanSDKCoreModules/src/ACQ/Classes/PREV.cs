@@ -1341,7 +1341,7 @@ public class PREV : BoundEntity
 		{
 			if (theSqlTransaction == null)
 				SqlServerDriver.RollbackTransaction(ourSqlTransaction);
-			throw new ErrorMessageException(theErrorMessage);
+			throw;
 		}
 
 		// The list is built after the transaction is closed, from the rows already read.

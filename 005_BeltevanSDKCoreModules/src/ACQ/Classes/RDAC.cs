@@ -813,7 +813,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 //
                 // OK
@@ -1564,7 +1564,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 //
                 // OK
@@ -1672,7 +1672,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 //
                 // OK
@@ -2044,7 +2044,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 //
                 // OK
@@ -2121,7 +2121,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 //
                 // OK
@@ -2262,7 +2262,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     {
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 theFiles = new List<FPTR>();
                 foreach (DataRow aFilesDataRow in aFilesDTT.Rows)

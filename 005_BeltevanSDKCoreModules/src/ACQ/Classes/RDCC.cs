@@ -150,9 +150,8 @@ public class RDCC : BoundEntity
 					{
 						SqlServerDriver.RollbackTransaction(locSqlTransaction);
 					}
-					// The rethrow carries the last ErrorMessage set. For an exception that did not
-					// come from a failed call, the outer handler wraps the new exception instead.
-					throw new ErrorMessageException(theErrorMessage);
+					// Rethrows the failure as it came; the outer catch turns it into the returned error.
+					throw;
 				}
 				 
 				return true;
@@ -223,7 +222,7 @@ public class RDCC : BoundEntity
 					{
 						SqlServerDriver.RollbackTransaction(locSqlTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				 
 				return true;
@@ -289,7 +288,7 @@ public class RDCC : BoundEntity
 					{
 						SqlServerDriver.RollbackTransaction(locSqlTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				 
 				return true;
@@ -355,7 +354,7 @@ public class RDCC : BoundEntity
 					{
 						SqlServerDriver.RollbackTransaction(locSqlTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				 
 				return true;
@@ -1048,7 +1047,7 @@ public class RDCC : BoundEntity
 					{
 						SqlServerDriver.RollbackTransaction(locSqlTransaction);
 					}
-					throw new ErrorMessageException(theErrorMessage);
+					throw;
 				}
 				
 				return true;

@@ -246,9 +246,8 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 {
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(lSqlTransaction);
-                    // The inner catch rethrows with the message set by the failing step; the outer
-                    // catch turns it into the returned error.
-                    throw new ErrorMessageException(theErrorMessage);
+                    // Rethrows the failure as it came; the outer catch turns it into the returned error.
+                    throw;
                 }
                 return true;
             }
@@ -317,7 +316,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     // rollback
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(lSqlTransaction);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

@@ -228,7 +228,7 @@ namespace Beltevan.SDK.Core.Modules.APP.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(aSqlTransaction);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

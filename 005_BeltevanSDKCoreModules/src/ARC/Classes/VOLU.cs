@@ -693,10 +693,8 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                 {
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(mySqlTransaction);
-                    // This rethrows the last logical message held, which can be null for
-                    // exceptions that carry no ErrorMessage. The outer catch then builds the
-                    // returned message from this new exception.
-                    throw new ErrorMessageException(theErrorMessage);
+                    // Rethrows the failure as it came; the outer catch turns it into the returned error.
+                    throw;
                 }
                 return true;
             }

@@ -87,7 +87,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                         SqlServerDriver.RollbackTransaction(lSqlTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -216,7 +216,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         SqlServerDriver.RollbackTransaction(mSqlTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -206,10 +206,9 @@ namespace Beltevan.SDK.Core.Modules.MSG.Classes
         }
         catch (Exception)
         {
-          // The rollback happens only for a transaction opened in this method. The rethrow carries
-          // theErrorMessage, which is null if the failure came from outside ReadCustomTable.
+          // Only a transaction opened here is rolled back; the failure is rethrown as it came.
           if (theSqlTransaction == null) { SqlServerDriver.RollbackTransaction(iSqlTransaction); }
-          throw new ErrorMessageException(theErrorMessage);
+          throw;
         }
         ////////////////////////////////////////////
         // Processo 

@@ -1110,7 +1110,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         SqlServerDriver.RollbackTransaction(currentTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1747,7 +1747,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         SqlServerDriver.RollbackTransaction(currentTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1858,7 +1858,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         SqlServerDriver.RollbackTransaction(currentTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1912,7 +1912,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         SqlServerDriver.RollbackTransaction(currentTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1968,7 +1968,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         SqlServerDriver.RollbackTransaction(currentTransaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

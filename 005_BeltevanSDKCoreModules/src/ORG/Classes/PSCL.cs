@@ -134,10 +134,8 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(oSqlTransaction);
 
-                    // theErrorMessage may still be null here if the failure came before or after
-                    // ReadCustomTable set it, so the outer catch builds the message from this
-                    // exception.
-                    throw new ErrorMessageException(theErrorMessage);
+                    // The failure is rethrown as it came; the outer catch builds the message from it.
+                    throw;
                 }
 
                 return true;

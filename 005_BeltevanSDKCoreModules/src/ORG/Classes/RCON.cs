@@ -404,7 +404,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // Chiudo transazione (se aperta da me).
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(_tr);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 // Restituisco risultato.
@@ -544,7 +544,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // Chiudo transazione (se aperta da me).
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(_tr);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 // Restituisco risultato.
@@ -640,7 +640,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // Chiudo transazione (se aperta da me).
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(_tr);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 // Restituisco risultato.

@@ -377,7 +377,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(iTheSqlTransaction);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -453,7 +453,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -505,7 +505,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -775,7 +775,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -983,7 +983,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1143,7 +1143,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1201,7 +1201,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1278,7 +1278,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1362,7 +1362,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1568,7 +1568,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1673,7 +1673,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;
@@ -1767,7 +1767,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(myTransazione);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -403,7 +403,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     {
                         SqlServerDriver.RollbackTransaction(theTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }
@@ -583,7 +583,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     {
                         SqlServerDriver.RollbackTransaction(theTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }
@@ -712,7 +712,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     {
                         SqlServerDriver.RollbackTransaction(theTransaction);
                     }
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

@@ -155,9 +155,8 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
             {
                if (theSqlTransaction == null)
                   SqlServerDriver.RollbackTransaction(sqlTrans);
-               // Rethrows with theErrorMessage, which holds only Read's error; an exception from
-               // elsewhere in the block loses its original details here.
-               throw new ErrorMessageException(theErrorMessage);
+               // Rethrows the failure as it came; the outer catch turns it into the returned error.
+               throw;
             }
 
 

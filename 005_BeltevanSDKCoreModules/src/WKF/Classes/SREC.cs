@@ -142,7 +142,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                 catch (Exception ex)
                 {
                     if (theSqlTransaction == null) SqlServerDriver.RollbackTransaction(myTransaction);
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
                 return true;
             }

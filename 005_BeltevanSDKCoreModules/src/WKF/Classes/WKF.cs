@@ -72,10 +72,8 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     {
                         SqlServerDriver.RollbackTransaction(sqlTransaction);
                     }
-                    // The rethrow carries theErrorMessage, which is null if the failure came from
-                    // the driver rather than a Read, so the outer catch then builds the message
-                    // from this new exception.
-                    throw new ErrorMessageException(theErrorMessage);
+                    // The failure is rethrown as it came; the outer catch builds the message from it.
+                    throw;
                 }
 
                 return true;

@@ -650,7 +650,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(theCurrentTransaction);
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -446,9 +446,8 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         catch (Exception)
                         {
                             SqlServerDriver.RollbackTransaction(transaction);
-                            // The rethrow wraps theErrorMessage as set by the last failing call,
-                            // not the caught exception.
-                            throw new ErrorMessageException(theErrorMessage);
+                            // The caught exception is rethrown as it came.
+                            throw;
                         }
                     }
                 }
@@ -586,7 +585,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         SqlServerDriver.RollbackTransaction(transaction);
                     }
 
-                    throw new ErrorMessageException(theErrorMessage);
+                    throw;
                 }
 
                 return true;

@@ -92,37 +92,41 @@ namespace Beltevan.WEB.CRM.Controllers
 
                     myDatalistDefinition.TELNEREXDatalistCheckGroups.Add(myRequestGroup);
 
-                    // Single quotes in the user id are doubled because the value is spliced
-                    // straight into the SQL filter text; a null session user leaves an empty
-                    // literal, matching no requester.
-                    string myUID = SessionManager.GetUserId(Session)?.Replace("'", "''");
+                    // The requester is the Portal session's account (a Portal page has no Client
+                    // user); single quotes are doubled because the value is spliced straight into
+                    // the SQL filter text.
+                    string myUID = Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session)?.Replace("'", "''");
                     // The opening parenthesis here is closed only by the append below the
                     // permission checks, so every branch must add whole "OR (...)" terms and
                     // nothing may return before the close.
                     string myInteresseCondition =
                         $"( (NOME_SCHEDA = 'MDL_ACQ_RDAC' AND CODICE_STATO IN ('RINVI') AND IDRICHIEDENTE = '{myUID}') OR (NOME_SCHEDA = 'MDL_CNT_FPPG' AND CODICE_STATO IN ('RINVI') AND IDRICHIEDENTE = '{myUID}')";
 
+                    // The rights are checked on the site's session (a Portal page has no Client connection).
+                    var mySESS = (Beltevan.SDK.Core.Modules.SEC.Classes.SESS)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),
+                        typeof(Beltevan.SDK.Core.Modules.SEC.Classes.SESS), Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session));
+
                     // These checks form an else-if chain: a user holding several of these
                     // permissions gets only the first matching clause, so the order decides which
                     // order or invoice states count as awaiting them.
-                    if (Multiplexer.TryValidate(Session, "MSTMDL-PRJ-ERP-ACQ-ORDN_INAPR_APPRV", "CREATE"))
+                    if (mySESS.InstanceTryValidate("MSTMDL-PRJ-ERP-ACQ-ORDN_INAPR_APPRV", "CREATE"))
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_ACQ_ORDN' AND CODICE_STATO IN ('INAPR'))";
-                    else if (Multiplexer.TryValidate(Session, "MSTMDL-PRJ-ERP-ACQ-ORDN_INADG_APPRV", "CREATE"))
+                    else if (mySESS.InstanceTryValidate("MSTMDL-PRJ-ERP-ACQ-ORDN_INADG_APPRV", "CREATE"))
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_ACQ_ORDN' AND CODICE_STATO IN ('INADG'))";
-                    else if (Multiplexer.TryValidate(Session, "MSTMDL-PRJ-ERP-ACQ-ORDN_RAPPR_INADG", "CREATE"))
+                    else if (mySESS.InstanceTryValidate("MSTMDL-PRJ-ERP-ACQ-ORDN_RAPPR_INADG", "CREATE"))
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_ACQ_ORDN' AND CODICE_STATO IN ('RAPPR')) OR (NOME_SCHEDA = 'MDL_CNT_FPAS' AND CODICE_STATO IN ('RAPPR'))";
-                    else if (Multiplexer.TryValidate(Session, "MSTMDL-PRJ-ERP-CNT-FPAS_INVPA_PAGAT", "CREATE"))
+                    else if (mySESS.InstanceTryValidate("MSTMDL-PRJ-ERP-CNT-FPAS_INVPA_PAGAT", "CREATE"))
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_CNT_FPAS' AND CODICE_STATO IN ('INVPA', 'INPAG'))";
 
                     // Checked independently of the chain above, using the CREATE_INCHARGE action
                     // rather than CREATE, so these states add to whatever that chain contributed.
-                    if (Multiplexer.TryValidate(Session, "MSTMDL-PRJ-ERP-ACQ-ORDN_RINVI_RAPPR", "CREATE_INCHARGE"))
+                    if (mySESS.InstanceTryValidate("MSTMDL-PRJ-ERP-ACQ-ORDN_RINVI_RAPPR", "CREATE_INCHARGE"))
                     {
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_ACQ_ORDN' AND CODICE_STATO IN ('RINVI', 'RINVN'))";
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_CNT_FPPG' AND CODICE_STATO IN ('RINVS'))";
                     }
 
-                    if (Multiplexer.TryValidate(Session, "MSTMDL-PRJ-ERP-ACQ-RDAC_BOZZA_ACCET", "CREATE"))
+                    if (mySESS.InstanceTryValidate("MSTMDL-PRJ-ERP-ACQ-RDAC_BOZZA_ACCET", "CREATE"))
                         myInteresseCondition += " OR (NOME_SCHEDA = 'MDL_ACQ_RDAC' AND CODICE_STATO IN ('INVIA', 'RAPPR', 'ACCET')) OR (NOME_SCHEDA = 'MDL_ACQ_ORDN' AND CODICE_STATO IN ('APPRV')) OR (NOME_SCHEDA = 'MDL_CNT_FPAS' AND CODICE_STATO IN ('BOZZA', 'ACCET'))";
                     
                     // Closes the group opened in the initial condition; without it the OR terms

@@ -173,5 +173,17 @@ namespace Enterprise.Tests.Screens008
             Assert.True((int)aForm["resultLevel"] == 1, (string)aForm["message"]);
             Assert.Equal(true, ((Dictionary<string, object>)((object[])aForm["data"][4])[0])["visible"]);
         }
+
+        [Fact]
+        public void ProceduresMenuScreenListsOnThePortalSession()
+        {
+            // The menu's Procedure screen (/WKF/PRCDS): its master list's checks ask rights of the site's session.
+            dynamic aList = Json(ourScreen.Post("WKF", "TELNEREXPrepareDatalist", "BELTEVAN_DATALIST_NAME", "datalist1", "BELTEVAN_PARENT_RECORD_ID", ""));
+            Assert.True((int)aList["resultLevel"] == 1, (string)aList["message"]);
+            Assert.Equal(new object[] { "datalist2" }, (object[])aList["data"][3]);
+            dynamic aPage = Json(ourScreen.Post("WKF", "TELNEREXGetDatalistPage", "BELTEVAN_DATALIST_NAME", "datalist1", "BELTEVAN_PARENT_RECORD_ID", "",
+                "BELTEVAN_CUSTOM_CHECKS", "[\"chkRdA\",\"chkOdA\",\"chkFat\",\"chkPag\",\"chkInteresse\"]", "draw", "1", "start", "0", "length", "50", "order[0][column]", "1", "order[0][dir]", "desc", "search[value]", ""));
+            Assert.Equal(1, aPage["draw"]);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using Beltevan.SDK.Web.Platform.Client;
 using System;
-using System.Collections.Specialized;
 using System.Web;
 using System.Web.UI;
 
@@ -191,7 +190,7 @@ namespace Beltevan.SDK.Web.Platform.Client
             {
                 // A copy of the request's path, method and headers is stored in the session, so
                 // this only works with in-process session state.
-                ReferrerRequest theRequest = (ReferrerRequest)theSession["TELNEREX_URL_INTERNAL_REFERRER"];
+                Portal.ReferrerRequest theRequest = (Portal.ReferrerRequest)theSession["TELNEREX_URL_INTERNAL_REFERRER"];
                 theSession.Remove("TELNEREX_URL_INTERNAL_REFERRER"); // removing the session value
                 // TransferRequest replays the saved path, method and headers on the server,
                 // without a round trip to the browser.
@@ -207,14 +206,7 @@ namespace Beltevan.SDK.Web.Platform.Client
                 theSession.Remove("TELNEREX_URL_INTERNAL_REFERRER");
             }
 
-            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", new ReferrerRequest { Path = theRequest.Path, HttpMethod = theRequest.HttpMethod, Headers = new NameValueCollection(theRequest.Headers) });
-        }
-
-        private class ReferrerRequest
-        {
-            public string Path { get; set; }
-            public string HttpMethod { get; set; }
-            public NameValueCollection Headers { get; set; }
+            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", new Portal.ReferrerRequest(theRequest));
         }
 
         public static void SetAccountToOTPRenew(HttpSessionStateBase theSession, string theAccountId)

@@ -392,14 +392,7 @@ namespace Beltevan.SDK.Web.Platform.Portal
             }
             // Stores a copy of the request's path, method and headers, so this requires an
             // in-process session store.
-            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", new ReferrerRequest { Path = theRequest.Path, HttpMethod = theRequest.HttpMethod, Headers = new NameValueCollection(theRequest.Headers) });
-        }
-
-        private class ReferrerRequest
-        {
-            public string Path { get; set; }
-            public string HttpMethod { get; set; }
-            public NameValueCollection Headers { get; set; }
+            theSession.Add("TELNEREX_URL_INTERNAL_REFERRER", new ReferrerRequest(theRequest));
         }
 
         public static void SetAccountToOTPRenew(HttpSessionStateBase theSession, string theAccountId)
@@ -444,6 +437,24 @@ namespace Beltevan.SDK.Web.Platform.Portal
                 return null;
 
             return theSession["TELNEREX_ANAGRAFICHE_ALERT_OK"].ToString();
+        }
+    }
+
+    /// <summary>
+    /// The saved internal referrer: a copy of the request's path, method and headers, which both
+    /// session managers store under the same session key and replay.
+    /// </summary>
+    internal class ReferrerRequest
+    {
+        public string Path { get; private set; }
+        public string HttpMethod { get; private set; }
+        public NameValueCollection Headers { get; private set; }
+
+        public ReferrerRequest(HttpRequest theRequest)
+        {
+            Path = theRequest.Path;
+            HttpMethod = theRequest.HttpMethod;
+            Headers = new NameValueCollection(theRequest.Headers);
         }
     }
 }

@@ -95,7 +95,8 @@ namespace Beltevan.WEB.CRM.Controllers
                     // The requester is the Portal session's account (a Portal page has no Client
                     // user); single quotes are doubled because the value is spliced straight into
                     // the SQL filter text.
-                    string myUID = Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session)?.Replace("'", "''");
+                    string myAccountId = Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session);
+                    string myUID = myAccountId?.Replace("'", "''");
                     // The opening parenthesis here is closed only by the append below the
                     // permission checks, so every branch must add whole "OR (...)" terms and
                     // nothing may return before the close.
@@ -104,7 +105,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                     // The rights are checked on the site's session (a Portal page has no Client connection).
                     var mySESS = (Beltevan.SDK.Core.Modules.SEC.Classes.SESS)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request),
-                        typeof(Beltevan.SDK.Core.Modules.SEC.Classes.SESS), Beltevan.SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session));
+                        typeof(Beltevan.SDK.Core.Modules.SEC.Classes.SESS), myAccountId);
 
                     // These checks form an else-if chain: a user holding several of these
                     // permissions gets only the first matching clause, so the order decides which

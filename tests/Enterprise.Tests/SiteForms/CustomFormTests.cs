@@ -3,7 +3,7 @@ using System.IO;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue40
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// The CRM site's client script on a custom form (client/customform.js, run by Node.js with jQuery in jsdom, which
@@ -28,7 +28,7 @@ namespace Enterprise.Tests.Issue40
         /// parallel) and asserts it passed.</summary>
         internal static void RunClientScript(string theScript)
         {
-            string aFolder = Path.Combine(Db.Root, "tests", "Enterprise.Tests", "Issue40", "client");
+            string aFolder = Path.Combine(Db.Root, "tests", "Enterprise.Tests", "SiteForms", "client");
             lock (typeof(CustomFormTests))
             {
                 if (!Directory.Exists(Path.Combine(aFolder, "node_modules", "jsdom")))

@@ -7,7 +7,7 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue44
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// The purchase forms the CRM's lists and links name (ACQ_CNTR, ACQ_ORDN, ACQ_OPAG, ACQ_ORRG) on the first site, with

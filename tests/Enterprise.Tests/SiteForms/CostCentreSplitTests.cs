@@ -6,7 +6,7 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue49
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// A cost centre of an invoice line's cost item ("Imputazioni" of CNT_FPIM, form CNT_FPIC) on the first site, and the

@@ -4,7 +4,7 @@ using System.Threading;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue48
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// A document's values (DMS_VADC, the "Valori" of DMS_GSDC): the form shows only the input of the field's type, and the
@@ -24,7 +24,7 @@ namespace Enterprise.Tests.Issue48
         [Fact]
         public void TheFormShowsOnlyTheInputOfTheFieldsType()
         {
-            Issue40.CustomFormTests.RunClientScript("documentvalues.js");
+            CustomFormTests.RunClientScript("documentvalues.js");
         }
 
         [Fact]

@@ -8,7 +8,7 @@ using System.Threading;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue35
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// A supplier's FatturaPA file imported from "Importa fattura" (CNT_TOOL1, FPAS.ImportaFatturaDaFileXmlP7m) on the

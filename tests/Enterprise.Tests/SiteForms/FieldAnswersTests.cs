@@ -1,9 +1,9 @@
 using Xunit;
 
-namespace Enterprise.Tests.Issue48
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
-    /// A field's change answered with other fields' values (Issue40/client/fieldanswers.js, with each form's view script, in
+    /// A field's change answered with other fields' values (client/fieldanswers.js, with each form's view script, in
     /// jsdom): a payment's suggested amount reaches its amount (CNT_FPPG), the sender's values their fields (SEG_PROTE), the
     /// recipient's values theirs (SEG_PRDS); a saved payment opens, and saves, with its stored amount.
     /// </summary>
@@ -12,7 +12,7 @@ namespace Enterprise.Tests.Issue48
         [Fact]
         public void AnswersFillTheAmountTheSenderAndTheRecipient()
         {
-            Issue40.CustomFormTests.RunClientScript("fieldanswers.js");
+            CustomFormTests.RunClientScript("fieldanswers.js");
         }
     }
 }

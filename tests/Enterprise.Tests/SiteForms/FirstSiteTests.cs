@@ -5,7 +5,7 @@ using System.Threading;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue33
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>The first site from the seed: the account acts for its company, whose contacts it saves.</summary>
     [Collection("Database")]

@@ -6,7 +6,7 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue40
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// Catalogue orders on the first site: "Aggiungi un articolo al carrello" (CRM_TOOL2) for the seeded company's client

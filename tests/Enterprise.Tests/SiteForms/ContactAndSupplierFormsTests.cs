@@ -6,12 +6,12 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue43
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// Contact persons (SEG_CONTP) and a supplier's documents and questionnaire (CNT_FODO, CNT_FORQ) on the first site,
     /// with the README's rows (the supplier's under other ids: the test turns its profile off after), each form saved with
-    /// the values the client script posts (every field's, those the user can't edit too: Issue40/client/saveform.js checks
+    /// the values the client script posts (every field's, those the user can't edit too: client/saveform.js checks
     /// the script does so).
     /// </summary>
     [Collection("Database")]
@@ -36,7 +36,7 @@ namespace Enterprise.Tests.Issue43
         [Fact]
         public void FormSave_PostsTheFieldsTheUserCannotEdit()
         {
-            Issue40.CustomFormTests.RunClientScript("saveform.js");
+            CustomFormTests.RunClientScript("saveform.js");
         }
 
         [Fact]

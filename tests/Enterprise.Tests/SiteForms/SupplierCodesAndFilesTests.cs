@@ -6,7 +6,7 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue44
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// The forms CNT_FOAT (a supplier's ATECO code, from "Attestati") and DMS_FADO (a document filed in a file, from the

@@ -11,7 +11,7 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue50
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// A committee of the account's company (ORG_COMM) on the first site, with the README's kind of rows (an organ, a

@@ -6,7 +6,7 @@ using System.Web.Script.Serialization;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue45
+namespace Enterprise.Tests.SiteForms
 {
     /// <summary>
     /// A payment's cost-centre allocation ("Imputazioni" of CNT_FPPG, form CNT_FPCC) on the first site, with the README's

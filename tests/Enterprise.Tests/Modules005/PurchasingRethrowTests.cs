@@ -3,7 +3,7 @@ using Beltevan.SDK.Core.Platform;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Modules005
 {
     /// <summary>Purchasing (ACQ): a step that fails with a plain exception is reported with its own cause.</summary>
     [Collection("Database")]

@@ -4,7 +4,7 @@ using Beltevan.SDK.Core.Platform;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Modules005
 {
     /// <summary>Accounting (CNT): a failed step inside a transaction comes back as the method's error.</summary>
     [Collection("Database")]

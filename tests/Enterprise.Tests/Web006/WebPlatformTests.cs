@@ -13,7 +13,7 @@ using Beltevan.WEB.CRM.Controllers;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Web006
 {
     /// <summary>Issue 60, web platform (006) and Endpoints (007).</summary>
     public class WebPlatformTests

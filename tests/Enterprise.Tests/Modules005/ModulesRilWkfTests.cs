@@ -7,7 +7,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Modules005
 {
     /// <summary>Issue 60's mends of RIL, SHD, SUP and WKF (005).</summary>
     [Collection("Database")]

@@ -17,7 +17,7 @@ using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509;
 using Xunit;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Modules005
 {
     /// <summary>SEC sessions (issue 60): the rights cache per user, a new OTP asked for too often and a time stamp whose
     /// token is for another hash, on the stand-in.</summary>

@@ -12,7 +12,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Modules005
 {
     /// <summary>Records (SEC RECO): export and import of an entity with a file field (MDL_COM_OFMO.IDFILE___FLG), and the
     /// summary of a class privilege (CLPR).</summary>

@@ -9,7 +9,7 @@ using Enterprise.Tests.Support;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Crm008
 {
     /// <summary>The 008 CRM controllers' look-ups on a protocol entry's form opened on its own (no protocol yet).</summary>
     [Collection("Database")]

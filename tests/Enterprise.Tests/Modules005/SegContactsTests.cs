@@ -8,7 +8,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.Issue60
+namespace Enterprise.Tests.Modules005
 {
     /// <summary>SEG contacts (CONT partials) and web registrations (REGP), on plain rows.</summary>
     [Collection("Database")]

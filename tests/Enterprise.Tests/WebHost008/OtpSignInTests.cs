@@ -18,7 +18,7 @@ using Enterprise.Tests.Schema005;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Otp036
+namespace Enterprise.Tests.WebHost008
 {
     /// <summary>
     /// One-time passwords on the CRM site as the program runs it (the web root's Web.config and built ZXingPath setting, its

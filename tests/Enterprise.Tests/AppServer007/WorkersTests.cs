@@ -16,7 +16,7 @@ using Beltevan.SRV.Core;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Workers029
+namespace Enterprise.Tests.AppServer007
 {
     /// <summary>
     /// The application server past its licence check (which refuses here): the site "localhost" of the test database

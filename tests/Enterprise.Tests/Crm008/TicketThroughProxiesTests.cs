@@ -21,7 +21,7 @@ using Enterprise.Tests.Support;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.Issue37
+namespace Enterprise.Tests.Crm008
 {
     /// <summary>
     /// The CRM site's entities seen through the web app's proxies, the site in its own domain as Endpoints start it: a

@@ -11,7 +11,7 @@ using Xunit;
 namespace Enterprise.Tests.Schema005
 {
     /// <summary>Create of a non-exempt entity through the platform's workflow statements (embedded .sql), no workflow
-    /// configured. A configured initial status goes on into SREC.Create (Workflow022's WorkflowStepTests).</summary>
+    /// configured. A configured initial status goes on into SREC.Create (WkfStatements' WorkflowStepTests).</summary>
     [Collection("Database")]
     public class WorkflowCreateTests
     {

@@ -11,7 +11,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Workspace022
+namespace Enterprise.Tests.WksStatements
 {
     /// <summary>Teams and tasks through the WKS statements: who plays which role in which team, and a task from its
     /// client's request through the automatic assignment to its operator taking it on.</summary>

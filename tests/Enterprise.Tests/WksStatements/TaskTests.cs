@@ -12,7 +12,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Workspace022
+namespace Enterprise.Tests.WksStatements
 {
     /// <summary>Tasks through the WKS statements: one asked by a team's client, queued, assigned by production index to the
     /// free operator, taken on (which suspends the operator's other work and marks them busy), then handed back; and one

@@ -6,7 +6,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.CrmComSeg027
+namespace Enterprise.Tests.ClientArea
 {
     [Collection("Database")]
     public class ListTextsTests : WebSite

@@ -10,7 +10,7 @@ using Enterprise.Tests.Support;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.CrmComSeg027
+namespace Enterprise.Tests.ClientArea
 {
     /// <summary>Contacts (the client area's people, a company's form, the supplier's look-ups) and protocol entries (SEG).</summary>
     [Collection("Database")]

@@ -13,7 +13,7 @@ using Xunit;
 using static Enterprise.Tests.Support.Db;
 using static Enterprise.Tests.Support.WebSite;
 
-namespace Enterprise.Tests.Lists026
+namespace Enterprise.Tests.CntDmsLists
 {
     /// <summary>The CNT/ACQ/GES data lists of the incoming invoice screens, their look-ups and the purchasing home, as the
     /// 008 controllers ask them of the portal (TELNEREXGetDatalistPage), on the stand-in with a few seeded rows.</summary>

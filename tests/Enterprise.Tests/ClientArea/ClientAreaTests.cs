@@ -9,7 +9,7 @@ using Enterprise.Tests.Support;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.CrmComSeg027
+namespace Enterprise.Tests.ClientArea
 {
     /// <summary>The CRM client area's lists (CRMController), for the client of the signed-in company.</summary>
     [Collection("Database")]

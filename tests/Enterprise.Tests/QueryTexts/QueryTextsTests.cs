@@ -15,7 +15,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Issue34
+namespace Enterprise.Tests.QueryTexts
 {
     /// <summary>
     /// The query classes' texts as the driver reads them (Base64 of the UTF-8 text); the 27 written here run on the stand-in

@@ -11,7 +11,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Workflow022
+namespace Enterprise.Tests.WkfStatements
 {
     /// <summary>A record's workflow through the WKF statements: the initial status on create, a transition that opens a
     /// proceeding on the record's thread, the look-ups on the thread, its steps and proceedings, and the refusals.</summary>

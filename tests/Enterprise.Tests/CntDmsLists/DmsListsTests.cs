@@ -16,7 +16,7 @@ using Xunit;
 using static Enterprise.Tests.Support.Db;
 using static Enterprise.Tests.Support.WebSite;
 
-namespace Enterprise.Tests.Lists026
+namespace Enterprise.Tests.CntDmsLists
 {
     /// <summary>The DMS document area's data lists through the 008 controllers, the CNT/DMS named statements through their
     /// 005 callers, and every CNT/ACQ/GES/DMS list text through the data-list engine, on the stand-in.</summary>

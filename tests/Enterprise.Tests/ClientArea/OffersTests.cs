@@ -5,7 +5,7 @@ using Enterprise.Tests.Support;
 using Xunit;
 using static Enterprise.Tests.Support.Db;
 
-namespace Enterprise.Tests.CrmComSeg027
+namespace Enterprise.Tests.ClientArea
 {
     /// <summary>The client area's offers and job orders (COMController), for the client of the signed-in company.</summary>
     [Collection("Database")]

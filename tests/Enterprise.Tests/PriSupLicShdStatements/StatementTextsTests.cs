@@ -10,7 +10,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Statements025
+namespace Enterprise.Tests.PriSupLicShdStatements
 {
     /// <summary>Every PRI, SUP, LIC and SHD named statement loads through the driver and runs on the stand-in.</summary>
     [Collection("Database")]

@@ -11,7 +11,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Statements025
+namespace Enterprise.Tests.PriSupLicShdStatements
 {
     /// <summary>The PRI statements through their callers: a contact's subscriptions, consents and privacy state, the
     /// treatments it authorises, and the notices' versions.</summary>

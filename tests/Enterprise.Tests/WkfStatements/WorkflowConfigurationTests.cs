@@ -10,7 +10,7 @@ using Beltevan.SDK.Core.Platform.Data;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Workflow022
+namespace Enterprise.Tests.WkfStatements
 {
     /// <summary>Workflow configuration through the WKF statements: one entity workflow and one trigger per model, the
     /// status lists the forms offer, and the status aliases.</summary>

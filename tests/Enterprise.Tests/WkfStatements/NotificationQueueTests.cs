@@ -11,7 +11,7 @@ using Enterprise.Tests.Support;
 using Xunit;
 using NOTI = Beltevan.SDK.Core.Modules.WKF.Classes.NOTI;
 
-namespace Enterprise.Tests.Workflow022
+namespace Enterprise.Tests.WkfStatements
 {
     /// <summary>The notification send queues through the WKF statements: sends to work, sends due a reminder, the
     /// unfinished messages of a send, and the files a notification attaches by role.</summary>

@@ -10,7 +10,7 @@ using Beltevan.SDK.Core.Platform.Schedule;
 using Enterprise.Tests.Support;
 using Xunit;
 
-namespace Enterprise.Tests.Statements025
+namespace Enterprise.Tests.PriSupLicShdStatements
 {
     /// <summary>The SHD statements through their callers: the activations in force, the batch jobs a band queues, the
     /// retry rule of an attempt, and the tasks by status (workable, running, past their retain time).</summary>

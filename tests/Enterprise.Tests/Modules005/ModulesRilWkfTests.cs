@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Enterprise.Tests.Modules005
 {
-    /// <summary>Issue 60's mends of RIL, SHD, SUP and WKF (005).</summary>
+    /// <summary>005's RIL, SHD, SUP and WKF modules: a proceeding's message and the files its query lists.</summary>
     [Collection("Database")]
     public class ModulesRilWkfTests
     {

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Enterprise.Tests.Modules005
 {
-    /// <summary>SEC sessions (issue 60): the rights cache per user, a new OTP asked for too often and a time stamp whose
+    /// <summary>SEC sessions: the rights cache per user, a new OTP asked for too often and a time stamp whose
     /// token is for another hash, on the stand-in.</summary>
     [Collection("Database")]
     public class SecSessionsTests

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Enterprise.Tests.Web006
 {
-    /// <summary>Issue 60, web platform (006) and Endpoints (007).</summary>
+    /// <summary>The web platform (006) and Endpoints (007).</summary>
     public class WebPlatformTests
     {
         [Fact]

@@ -49,13 +49,13 @@ namespace Beltevan.WEB.CRM.Controllers
             // types write nothing here.
             foreach (KeyValuePair<string, string> myKeyValue in theCustomValues)
             {
-                string crv = myKeyValue.Key;
+                string chiave = myKeyValue.Key;
                 string valore = myKeyValue.Value;
 
                 switch (myQCQS.TIPO_ING)
                 {
                     case 2:
-                        switch (crv)
+                        switch (chiave)
                         {
                             case "CUSTOM_VALSINO":
                                 // Only the exact strings "True" and "False" are mapped to 1 and 0;
@@ -66,7 +66,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         }
                         break;
                     case 3:
-                        switch (crv)
+                        switch (chiave)
                         {
                             case "CUSTOM_VALNUMERICO":
                                 // The posted text is passed on as is; turning it into a number is
@@ -76,7 +76,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         }
                         break;
                     case 4:
-                        switch (crv)
+                        switch (chiave)
                         {
                             case "CUSTOM_VALDECIMALE":
                                 theBoundEntity.BindingFigures.SetTextualFieldValue("VALDECIM_NMC", valore);

@@ -48,41 +48,41 @@ namespace Beltevan.WEB.CRM.Controllers
       foreach (KeyValuePair<string, string> myCouple in theCustomValues)
       {
         string key = myCouple.Key;
-        string tmpValue = myCouple.Value;
+        string myValue = myCouple.Value;
         switch (key)
         {
           case "CONTATTO_EMAIL":
             // Contacts are saved after the person record, so ID_RGD is already set even when the
             // person was just created.
-            ManageContactSave(theBoundEntity.ID_RGD, tmpValue, "APEML1");
+            ManageContactSave(theBoundEntity.ID_RGD, myValue, "APEML1");
             break;
           case "CONTATTO_MOBILE":
-            ManageContactSave(theBoundEntity.ID_RGD, tmpValue, "APCEL1");
+            ManageContactSave(theBoundEntity.ID_RGD, myValue, "APCEL1");
             break;
           case "CONTATTO_FISSO":
-            ManageContactSave(theBoundEntity.ID_RGD, tmpValue, "APTEL1");
+            ManageContactSave(theBoundEntity.ID_RGD, myValue, "APTEL1");
             break;
           case "IDPRCL___UID":
             {
-              IDPRCL___UID = tmpValue;
+              IDPRCL___UID = myValue;
               break;
             }
 
           case "IDFUNZ___UID":
             {
-              IDFUNZ___UID = tmpValue;
+              IDFUNZ___UID = myValue;
               break;
             }
 
           case "IDSETT___UID":
             {
-              IDSETT___UID = tmpValue;
+              IDSETT___UID = myValue;
               break;
             }
 
           case "NOTE_FUNZIONE":
             {
-              NOTE_FUNZIONE = tmpValue;
+              NOTE_FUNZIONE = myValue;
               break;
             }
         }
@@ -90,11 +90,11 @@ namespace Beltevan.WEB.CRM.Controllers
 
       // Ricavo il rapporto di lavoro
       List<RAPP> myMatchingRapporti = null;
-      ErrorMessage if_myError = null;
+      ErrorMessage myError = null;
       var myCont = (CONT)theBoundEntity;
-      if (!myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out if_myError))
+      if (!myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out myError))
       {
-        throw new ErrorMessageException(if_myError);
+        throw new ErrorMessageException(myError);
       }
 
       RAPP myRAPP = null;
@@ -127,9 +127,9 @@ namespace Beltevan.WEB.CRM.Controllers
           myRAPP.IDFUNZ_UID = IDFUNZ___UID == "" ? null : IDFUNZ___UID;
           myRAPP.IDSETT_UID = IDSETT___UID == "" ? null : IDSETT___UID;
           myRAPP.NOTE_TXX = NOTE_FUNZIONE;
-          if (myRAPP.Create(out if_myError) != BoundEntity.CreateResult.Success)
+          if (myRAPP.Create(out myError) != BoundEntity.CreateResult.Success)
           {
-            throw new ErrorMessageException(if_myError);
+            throw new ErrorMessageException(myError);
           }
         }
         else
@@ -153,9 +153,9 @@ namespace Beltevan.WEB.CRM.Controllers
             myRAPP.IDFUNZ_UID = IDFUNZ___UID == "" ? null : IDFUNZ___UID;
             myRAPP.IDSETT_UID = IDSETT___UID == "" ? null : IDSETT___UID;
             myRAPP.NOTE_TXX = NOTE_FUNZIONE;
-            if (myRAPP.Update(out if_myError) != BoundEntity.UpdateResult.Success)
+            if (myRAPP.Update(out myError) != BoundEntity.UpdateResult.Success)
             {
-              throw new ErrorMessageException(if_myError);
+              throw new ErrorMessageException(myError);
             }
           }
         }
@@ -174,14 +174,14 @@ namespace Beltevan.WEB.CRM.Controllers
       foreach (KeyValuePair<string, string> myCouple in theCustomValues)
       {
         string key = myCouple.Key;
-        string tmpValue = myCouple.Value;
+        string myValue = myCouple.Value;
         switch (key)
         {
           case "CONTATTO_EMAIL":
             {
               // The check applies only when the key is posted. Whitespace alone counts as empty.
               // The landline has no such check and is optional.
-              if (tmpValue is null || tmpValue.Trim() == "")
+              if (myValue is null || myValue.Trim() == "")
               {
                 throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"E-mail\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
               }
@@ -191,7 +191,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
           case "CONTATTO_MOBILE":
             {
-              if (tmpValue is null || tmpValue.Trim() == "")
+              if (myValue is null || myValue.Trim() == "")
               {
                 throw new ErrorMessageException(new ErrorMessage("Compilare il campo \"Cellulare\"", ErrorMessage.ErrorMessageTypes.LogicalViolation));
               }
@@ -201,19 +201,19 @@ namespace Beltevan.WEB.CRM.Controllers
 
           case "IDPRCL___UID":
             {
-              IDPRCL___UID = tmpValue;
+              IDPRCL___UID = myValue;
               break;
             }
 
           case "IDFUNZ___UID":
             {
-              IDFUNZ___UID = tmpValue;
+              IDFUNZ___UID = myValue;
               break;
             }
 
           case "NOTE_FUNZIONE":
             {
-              NOTE_FUNZIONE = tmpValue;
+              NOTE_FUNZIONE = myValue;
               break;
             }
         }
@@ -221,13 +221,13 @@ namespace Beltevan.WEB.CRM.Controllers
 
       // Ricavo il rapporto di lavoro
       List<RAPP> myMatchingRapporti = null;
-      ErrorMessage if_myError = null;
+      ErrorMessage myError = null;
       var myCont = (CONT)theBoundEntity;
       // The visible employment relationships are looked up only for an existing person; a new one
       // has none yet, so the lookup would have nothing to find.
-      if (!myCont.RequireCreate() && !myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out if_myError))
+      if (!myCont.RequireCreate() && !myCont.TELNEREX_GetRapportiLavoroVisibili(null, SessionManager.GetCompanyId(Session), out myMatchingRapporti, out myError))
       {
-        throw new ErrorMessageException(if_myError);
+        throw new ErrorMessageException(myError);
       }
 
       // Quando l'utente vede 1 solo rapporto allora i codici gestiti devono essere obbligatoriamente compilati
@@ -258,10 +258,10 @@ namespace Beltevan.WEB.CRM.Controllers
         bool myIsCognomeSimilare = false;
         bool myIsDatanMatching = false;
         bool myMTSOmonimoCRM = false;
-        if (!myCont.TELNEREXVerificaOmonimi(out myIsCognomeSimilare, out myIsDatanMatching, out if_myError))
-          throw new ErrorMessageException(if_myError);
-        if (!myCont.TELNEREXVerificaOmonimiWithCRMContext(SessionManager.GetSessionId(Session), "beltevan.crm", out myMTSOmonimoCRM, out if_myError))
-          throw new ErrorMessageException(if_myError);
+        if (!myCont.TELNEREXVerificaOmonimi(out myIsCognomeSimilare, out myIsDatanMatching, out myError))
+          throw new ErrorMessageException(myError);
+        if (!myCont.TELNEREXVerificaOmonimiWithCRMContext(SessionManager.GetSessionId(Session), "beltevan.crm", out myMTSOmonimoCRM, out myError))
+          throw new ErrorMessageException(myError);
         // A match in the company's CRM list is a hard stop with its own message. It is tested
         // before the looser surname/birth-date similarity, which uses the message set up in
         // ViewBag.
@@ -442,18 +442,18 @@ namespace Beltevan.WEB.CRM.Controllers
           throw new ErrorMessageException(myError);
         }
 
-        var mythis_TCON = (TCON)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(TCON), SessionManager.GetAccountId(Session));
-        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APEML1", out myMatchingContactEMAIL, out myError))
+        var myTCON = (TCON)Endpoints.GetBoundEntity(Beltevan.SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(TCON), SessionManager.GetAccountId(Session));
+        if (!myTCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APEML1", out myMatchingContactEMAIL, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
-        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APCEL1", out myMatchingContactMOBILE, out myError))
+        if (!myTCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APCEL1", out myMatchingContactMOBILE, out myError))
         {
           throw new ErrorMessageException(myError);
         }
 
-        if (!mythis_TCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APTEL1", out myMatchingContactPHONE, out myError))
+        if (!myTCON.TELNEREX_GetEntityContanctByTypeCode(null, theBoundEntity.ID_RGD, "APTEL1", out myMatchingContactPHONE, out myError))
         {
           throw new ErrorMessageException(myError);
         }

@@ -278,7 +278,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     // Formats the decimal through a numeric rule with 0 as its second argument, so
                     // the client gets text in the form the amount field expects rather than a raw
                     // decimal string.
-                    theServerFieldData.data = new string[] { Beltevan.SDK.Core.Platform.Data.BindingFigures.GetTextFromTypedValue((object)l_ImportoAssociato, myRule)};
+                    theServerFieldData.data = new string[] { Beltevan.SDK.Core.Platform.Data.BindingFigures.GetTextFromTypedValue(l_ImportoAssociato, myRule)};
                 }
 
                 theErrorMessage = null;
@@ -319,7 +319,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     }
 
                     var myRule = new Beltevan.SDK.Core.Platform.Data.FieldRuleNumeric("IMP", 0);
-                    theServerFieldData.data = new string[] { Beltevan.SDK.Core.Platform.Data.BindingFigures.GetTextFromTypedValue((object)l_ImportoAssociato, myRule) };
+                    theServerFieldData.data = new string[] { Beltevan.SDK.Core.Platform.Data.BindingFigures.GetTextFromTypedValue(l_ImportoAssociato, myRule) };
                 }
 
                 theErrorMessage = null;

@@ -112,7 +112,7 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 // The list itself comes from the order-line entity; this method only adapts the
                 // delegate signature.
-                return ((ORRG)theBoundEntity).UIGetListaTipiProdotto((object)theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
+                return ((ORRG)theBoundEntity).UIGetListaTipiProdotto(theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -139,7 +139,7 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 // Same wrapping as the type list; a product list depends on the type chosen in
                 // TIPOARTI_TXC.
-                return ((ORRG)theBoundEntity).UIGetListaProdotti((object)theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
+                return ((ORRG)theBoundEntity).UIGetListaProdotti(theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace Beltevan.WEB.CRM.Controllers
             try
             {
                 // Same wrapping; the item list depends on both the type and the chosen product.
-                return ((ORRG)theBoundEntity).UIGetListaArticoli((object)theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
+                return ((ORRG)theBoundEntity).UIGetListaArticoli(theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ namespace Beltevan.WEB.CRM.Controllers
             {
                 // Same wrapping; the utility list depends on the type and the chosen item, not on
                 // the product.
-                return ((ORRG)theBoundEntity).UIGetListaUtenze((object)theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
+                return ((ORRG)theBoundEntity).UIGetListaUtenze(theCustomData, theParentKeys, out theItems, out theDefaultValue, out theErrorMessage);
             }
             catch (Exception ex)
             {

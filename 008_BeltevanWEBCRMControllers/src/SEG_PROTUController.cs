@@ -82,7 +82,7 @@ namespace Beltevan.WEB.CRM.Controllers
         {
             // Column 1 of the formatted row holds the file name; only its extension is used, and
             // theRow[1] is then replaced by an icon.
-            string myExtension = Path.GetExtension((string)theRow[1].ToString());
+            string myExtension = Path.GetExtension(theRow[1].ToString());
             // The extension is normalised to lower case without the dot, so ".PDF" matches "pdf".
             // A name with no extension gives "" and falls to the default case.
             myExtension = myExtension.Replace(".", "").ToLower();

@@ -233,8 +233,7 @@ namespace Beltevan.WEB.CRM.Controllers
                                 // Type 3 and type 4 share VALDECIM_NMC; only the formatting rule
                                 // ("NMC" here, "IMP" below) differs.
                                 FieldRuleNumeric myFieldRuleNumeric1 = new FieldRuleNumeric("NMC", 0);
-                                string workValue = BindingFigures.GetTextFromTypedValue(theRecord.VALDECIM_NMC, myFieldRuleNumeric1);
-                                myFormField2.value = workValue;
+                                myFormField2.value = BindingFigures.GetTextFromTypedValue(theRecord.VALDECIM_NMC, myFieldRuleNumeric1);
                             }
                         }
                         break;

@@ -44,14 +44,14 @@ namespace Beltevan.SDK.Web.Platform
         /// </summary>
         public static string GetWorkflowStatusIconClass(HttpSessionStateBase theSession, string theStatus)
         {
-            var aux = GetSTTO(theSession).InstanceGetById(theStatus);
-            if (aux == null)
+            var aStatus = GetSTTO(theSession).InstanceGetById(theStatus);
+            if (aStatus == null)
                 return "";
 
-            if (aux.ICONA_TXG == null)
+            if (aStatus.ICONA_TXG == null)
                 return "";
 
-            return GetWorkflowStatusIconClass(aux.ICONA_TXG);
+            return GetWorkflowStatusIconClass(aStatus.ICONA_TXG);
         }
 
         /// <summary>
@@ -197,10 +197,10 @@ namespace Beltevan.SDK.Web.Platform
         /// </summary>
         public static long GetWorkflowStatusColor(HttpSessionStateBase theSession, string theStatus)
         {
-            var aux = GetSTTO(theSession).InstanceGetById(theStatus);
-            if (aux == null)
+            var aStatus = GetSTTO(theSession).InstanceGetById(theStatus);
+            if (aStatus == null)
                 return -1;
-            return aux.COLORE_ING;
+            return aStatus.COLORE_ING;
         }
 
         /// <summary>
@@ -234,9 +234,9 @@ namespace Beltevan.SDK.Web.Platform
         /// </summary>
         public static string GetWorkflowStatusText(HttpSessionStateBase theSession, string theStatusId, string theModelNumber)
         {
-            var aux = GetSALI(theSession).InstanceGetAlias(theStatusId,theModelNumber);
-            if (aux != null)
-                return aux;
+            var anAlias = GetSALI(theSession).InstanceGetAlias(theStatusId,theModelNumber);
+            if (anAlias != null)
+                return anAlias;
             return "";
         }
     }

@@ -87,21 +87,21 @@ namespace Beltevan.SDK.Core.Platform.Data
 		/// <summary>
 		/// Limits (ticks), time usage and required flag, with no initial value.
 		/// </summary>
-		public FieldRuleDate(long theMinDateTime, long theMaxDateTime, bool theUseTime, bool theIsRequired) : this(theMinDateTime, theMaxDateTime, theUseTime, theIsRequired, 0L)
+		public FieldRuleDate(long theMinDateTime, long theMaxDateTime, bool theUseTime, bool theIsRequired) : this(theMinDateTime, theMaxDateTime, theUseTime, theIsRequired, DateRule.Undefined)
 		{
 		}
 
 		/// <summary>
 		/// Limits (ticks) and time usage: not required, no initial value.
 		/// </summary>
-		public FieldRuleDate(long theMinDateTime, long theMaxDateTime, bool theUseTime) : this(theMinDateTime, theMaxDateTime, theUseTime, false, 0L)
+		public FieldRuleDate(long theMinDateTime, long theMaxDateTime, bool theUseTime) : this(theMinDateTime, theMaxDateTime, theUseTime, false, DateRule.Undefined)
 		{
 		}
 
 		/// <summary>
 		/// Rule of the given code alone ("DTG" drops the time part): not required, no initial value.
 		/// </summary>
-		public FieldRuleDate(string theRuleCode) : this(theRuleCode, false, 0L)
+		public FieldRuleDate(string theRuleCode) : this(theRuleCode, false, DateRule.Undefined)
 		{
 		}
 

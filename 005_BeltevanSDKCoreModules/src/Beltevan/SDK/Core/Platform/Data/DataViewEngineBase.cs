@@ -463,7 +463,7 @@ namespace Beltevan.SDK.Core.Platform.Data
                     lXmlElementCanGrowCaptionRow.InnerText = "true";
 
                     // La colonna è di tipo 0 (booleana), quindi gestisco in maniera tale da ritornare Si o stringa vuota
-                    if ((int)lDataListColumns[i].ColumnDataType == 0)
+                    if (lDataListColumns[i].ColumnDataType == DataListColumnType.Boolean)
                         lXmlElementValueCaptionRow.InnerText = "=IIF(Fields!" + lXmlElementFieldDataField.InnerText + ".Value = \"True\", \"Si\", \"\")";
                     else
                         lXmlElementValueCaptionRow.InnerText = "=Fields!" + lXmlElementFieldDataField.InnerText + ".Value";

@@ -1,16 +1,17 @@
 -- Reference data that the code names by fixed id (DDB catalogues), after the schema (Schema/*.sql); inserts only
 -- rows not there yet. Names are those the code gives; each contact and address type allows one occurrence per
 -- record (the contact holds one field per type). Which code reads each row:
--- - DDB TCON contact types, one per field of the contact (SEG CONT.5: a contact's e-mail, PEC, web, phone, mobile
---   and fax fields made into DDB CNTT rows, by code on create, by id on update; DDB CNTT: the occurrence limit and
---   the copy back into the contact's field of the same caption, which names the type; TCON: their code, name and
---   limit are fixed), under the contact role DDB RCON ANAG (TCON.OnBeforeUpdate, CNTT's type list).
--- - DDB TIND address types (SEG CONT.6, CONT.7: a contact's first and second address made into DDB INDI rows,
---   company: billing and shipping, person: residential and shipping; DDB INDI: the occurrence limit and the copy
---   back into the contact), under the address roles DDB RIND INDA (company) and INDP (person) (SEG CONT.3).
--- - DDB NAZI countries and their DDB STAT states: Italia and "Non riconosciuta" (SEG CONT.3, CONT.6, CONT.7, DDB
---   INDI: Italian addresses by catalogue ids, any other country name as text under "Non riconosciuta"; ACQ MISS:
---   Italia the default country).
+-- - DDB TCON contact types, one per field of the contact (SEG CONT.VerificaEAggiornaContatti: a contact's e-mail,
+--   PEC, web, phone, mobile and fax fields made into DDB CNTT rows, by code on create, by id on update; DDB CNTT: the
+--   occurrence limit and the copy back into the contact's field of the same caption, which names the type; TCON: their
+--   code, name and limit are fixed), under the contact role DDB RCON ANAG (TCON.OnBeforeUpdate, CNTT's type list).
+-- - DDB TIND address types (SEG CONT.VerificaIndirizzarioContatto, CONT.AggiornaIndirizzarioContatto: a contact's
+--   first and second address made into DDB INDI rows, company: billing and shipping, person: residential and
+--   shipping; DDB INDI: the occurrence limit and the copy back into the contact), under the address roles DDB RIND
+--   INDA (company) and INDP (person) (SEG CONT.ImportaContattiDaFileExcel).
+-- - DDB NAZI countries and their DDB STAT states: Italia and "Non riconosciuta" (SEG CONT.ImportaContattiDaFileExcel,
+--   CONT.VerificaIndirizzarioContatto, CONT.AggiornaIndirizzarioContatto, DDB INDI: Italian addresses by catalogue
+--   ids, any other country name as text under "Non riconosciuta"; ACQ MISS: Italia the default country).
 -- - COM MERC market Italia, code IT: the market of the CRM's catalogue orders (CRM_TOOL2: products, articles, prices
 --   and the cart order are looked up for the market of code IT).
 -- Each row has its master record flagged as a system record, as the catalogue classes expect (their code and name

@@ -3,6 +3,7 @@ using System;
 using D360V4.Core;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -47,7 +48,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         {
             // Fixed command field for the request. The matching response in CEchoResponse uses
             // 0x8030.
-            get { return new US(0x30); }
+            get { return new US((ushort)MessageCommand.DIMSEOperationTypes.C_ECHO_RQ); }
         }
         public US MessageID
         {

@@ -7,6 +7,7 @@ using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -38,7 +39,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         }
         public US CommandField
         {
-            get { return new US(0x8030); }
+            get { return new US((ushort)MessageCommand.DIMSEOperationTypes.C_ECHO_RSP); }
         }
         public US MessageIDBeingRespondeTo
         {

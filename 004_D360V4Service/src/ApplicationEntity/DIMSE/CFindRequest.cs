@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -65,7 +66,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             {
                 // Fixed command field for this request type; the find response sets the high bit
                 // on it.
-                return new US((ushort)0x0020);
+                return new US((ushort)MessageCommand.DIMSEOperationTypes.C_FIND_RQ);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -60,7 +61,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         {
             get
             {
-                return new US((ushort)0x8020);
+                return new US((ushort)MessageCommand.DIMSEOperationTypes.C_FIND_RSP);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -38,7 +39,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         /// This is fixed for the retrieve request type and is not stored. The value written is
         /// always this constant.
         /// </summary>
-        public US CommandField { get { return new US((ushort)0x0010); } }
+        public US CommandField { get { return new US((ushort)MessageCommand.DIMSEOperationTypes.C_GET_RQ); } }
         public US MessageID { get { return ourMessageID; } }
         public US Priority { get { return ourPriority; } }
         /// <summary>

@@ -3,6 +3,7 @@ using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -64,7 +65,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         /// <summary>
         /// This is the request command field with the high bit set: 0x0010 | 0x8000 = 0x8010.
         /// </summary>
-        public US CommandField { get { return new US((ushort)0x8010); } }
+        public US CommandField { get { return new US((ushort)MessageCommand.DIMSEOperationTypes.C_GET_RSP); } }
         
         US ourMessageIDBeingRespondeTo;
         public US  MessageIDBeingRespondeTo { get { return ourMessageIDBeingRespondeTo; } }

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -68,7 +69,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             {
                 // Fixed command field for this request type; the response uses the same value with
                 // the high bit set.
-                return new US((ushort)0x0021);
+                return new US((ushort)MessageCommand.DIMSEOperationTypes.C_MOVE_RQ);
             }
         }
 

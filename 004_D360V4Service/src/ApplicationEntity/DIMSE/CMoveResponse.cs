@@ -3,6 +3,7 @@ using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -73,7 +74,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             get
             {
                 // This is the request command field with the high bit set.
-                return new US((ushort)0x8021);
+                return new US((ushort)MessageCommand.DIMSEOperationTypes.C_MOVE_RSP);
             }
         }
 

@@ -1,6 +1,7 @@
 using D360V4.Core.Data;
 using VR = D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 using System;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
@@ -56,7 +57,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
         public VR.US CommandField
         {
-            get { return new VR.US(0x8130); }
+            get { return new VR.US((ushort)MessageCommand.DIMSEOperationTypes.N_ACTION_RSP); }
         }
 
         public VR.US MessageIDBeingRespondeTo

@@ -1,6 +1,7 @@
 using D360V4.Core.Data;
 using VR = D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 using System;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
@@ -35,7 +36,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
         public VR.US CommandField
         {
-            get { return new VR.US(0x0140); }
+            get { return new VR.US((ushort)MessageCommand.DIMSEOperationTypes.N_CREATE_RQ); }
         }
 
         public VR.US MessageID
@@ -181,7 +182,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
         public VR.US CommandField
         {
-            get { return new VR.US(0x8140); }
+            get { return new VR.US((ushort)MessageCommand.DIMSEOperationTypes.N_CREATE_RSP); }
         }
 
         public VR.US MessageIDBeingRespondeTo

@@ -58,7 +58,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             get
             {
                 // Fixed command field for this request type; the response uses its own value.
-                return new VR.US(0x100);
+                return new VR.US((ushort)MessageCommand.DIMSEOperationTypes.N_EVENT_REPORT_RQ);
             }
         }
 

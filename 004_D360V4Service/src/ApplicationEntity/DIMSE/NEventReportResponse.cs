@@ -3,6 +3,7 @@ using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -50,7 +51,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         /// <summary>
         /// This is fixed for this response type and is not stored.
         /// </summary>
-        public US CommandField { get { return new US((ushort)0x8100); } }
+        public US CommandField { get { return new US((ushort)MessageCommand.DIMSEOperationTypes.N_EVENT_REPORT_RSP); } }
 
         US ourMessageIDBeingRespondeTo;
         public US MessageIDBeingRespondeTo { get { return ourMessageIDBeingRespondeTo; } }

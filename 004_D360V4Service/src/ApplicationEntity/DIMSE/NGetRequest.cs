@@ -1,5 +1,6 @@
 using D360V4.Core.Data;
 using VR = D360V4.Core.Data.VR;
+using D360V4.Service.UpperLayer.PDU.Items;
 using System;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
@@ -42,7 +43,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         {
             // Fixed command field for this request type; a reader of the dataset takes the message
             // type from this value.
-            get { return new VR.US(0x0110); }
+            get { return new VR.US((ushort)MessageCommand.DIMSEOperationTypes.N_GET_RQ); }
         }
 
         public VR.US MessageID

@@ -5,6 +5,7 @@ using D360V4.Core.Data.VR;
 using VR = D360V4.Core.Data.VR;
 
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -54,7 +55,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             get
             {
                 // Fixed command field for this response type.
-                return new VR.US(0x8110);
+                return new VR.US((ushort)MessageCommand.DIMSEOperationTypes.N_GET_RSP);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Text;
 
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -57,14 +58,14 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         }
 
         /// <summary>
-        /// 288 is 0x0120. A new instance is built on every read, so callers can hold it without
+        /// N_SET_RQ is 0x0120. A new instance is built on every read, so callers can hold it without
         /// sharing state.
         /// </summary>
         public US CommandField
         {
             get
             {
-                US myCommandField = new US((ushort)288);
+                US myCommandField = new US((ushort)MessageCommand.DIMSEOperationTypes.N_SET_RQ);
                 return myCommandField;
             }
         }

@@ -4,6 +4,7 @@ using System.Text;
 using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Service.ApplicationEntity.DIMSE.StatusTypes;
+using D360V4.Service.UpperLayer.PDU.Items;
 
 namespace D360V4.Service.ApplicationEntity.DIMSE
 {
@@ -72,8 +73,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         {
             get
             {
-                // 33056 is 0x8120. It is a fresh instance on every read.
-                US myCommandField = new US((ushort)33056);
+                // N_SET_RSP is 0x8120. It is a fresh instance on every read.
+                US myCommandField = new US((ushort)MessageCommand.DIMSEOperationTypes.N_SET_RSP);
                 return myCommandField;
             }
         }

@@ -103,8 +103,7 @@ namespace D360V4.Core.Data.IO
         {
             try
             {
-                byte[] returnValue = ActiveStream.Read(theValueLength);
-                return returnValue;
+                return ActiveStream.Read(theValueLength);
             }
             catch (Exception ex)
             {

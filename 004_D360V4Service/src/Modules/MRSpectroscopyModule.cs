@@ -1024,8 +1024,7 @@ namespace D360V4.Service.Modules
         /// <returns>dataset</returns>
         private Dataset GetDatasetFromModuleAttributes()
         {
-            Dataset newDataset = new Dataset();
-            return newDataset;
+            return new Dataset();
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         {
             get
             {
-                US myCommandField = new US((ushort)MessageCommand.DIMSEOperationTypes.N_SET_RQ);
-                return myCommandField;
+                return new US((ushort)MessageCommand.DIMSEOperationTypes.N_SET_RQ);
             }
         }
 

@@ -74,8 +74,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             get
             {
                 // N_SET_RSP is 0x8120. It is a fresh instance on every read.
-                US myCommandField = new US((ushort)MessageCommand.DIMSEOperationTypes.N_SET_RSP);
-                return myCommandField;
+                return new US((ushort)MessageCommand.DIMSEOperationTypes.N_SET_RSP);
             }
         }
 

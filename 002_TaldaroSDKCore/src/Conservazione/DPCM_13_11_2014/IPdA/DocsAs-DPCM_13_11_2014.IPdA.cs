@@ -4,7 +4,7 @@ using Taldaro.SDK.Core;
 namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
 {
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI CreatingApplication（Producer/Name/Version）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI CreatingApplication (Producer/Name/Version)
     /// Applicazione
     /// </summary>
     public class Applicazione : SDK.Core.Conservazione.UNI_11386_2010.IdC.CreatingApplication
@@ -50,7 +50,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI EmbeddedMetadata.EmbeddedMetadataInfo
+    /// DPCM 13 11 2014 IPdA: alias of the UNI EmbeddedMetadata.EmbeddedMetadataInfo
     /// ExtraInfo
     /// </summary>
     public class ExtraInfo : SDK.Core.Conservazione.UNI_11386_2010.IdC.EmbeddedMetadata
@@ -68,7 +68,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI File（ID/Path）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI File (ID/Path)
     /// File
     /// </summary>
     public class File : SDK.Core.Conservazione.UNI_11386_2010.IdC.File
@@ -90,7 +90,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
 
         /// <summary>
-        /// 文件路径
+        /// File path
         /// </summary>
         public string Indirizzo
         {
@@ -105,7 +105,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI SourceIdC（ID/Path/Hash）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI SourceIdC (ID/Path/Hash)
     /// IPdAPre
     /// </summary>
     public class IPdAPre : SDK.Core.Conservazione.UNI_11386_2010.IdC.SourceIdC
@@ -155,7 +155,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI ExternalMetadata（ID/Path/Hash/MoreInfo）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI ExternalMetadata (ID/Path/Hash/MoreInfo)
     /// MetadatiEsterni
     /// </summary>
     public class MetadatiEsterni : SDK.Core.Conservazione.UNI_11386_2010.IdC.ExternalMetadata
@@ -215,7 +215,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI NameAndSurname（FirstName/LastName）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI NameAndSurname (FirstName/LastName)
     /// NomeECognome
     /// </summary>
     public class NomeECognome : SDK.Core.Conservazione.UNI_11386_2010.IdC.NameAndSurname
@@ -245,7 +245,7 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI VdCGroup（Label/Identifier/Description）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI VdCGroup (Label/Identifier/Description)
     /// PdAGruppo
     /// </summary>
     public class PdAGruppo : SDK.Core.Conservazione.UNI_11386_2010.IdC.VdCGroup
@@ -267,14 +267,14 @@ namespace Taldaro.SDK.Core.Conservazione.DPCM_13_11_2014.IPdA
         }
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI SourceVdC（Identifier/IdC_ID）
+    /// DPCM 13 11 2014 IPdA: alias of the UNI SourceVdC (Identifier/IdC_ID)
     /// PdAPre
     /// </summary>
     public class PdAPre : SDK.Core.Conservazione.UNI_11386_2010.IdC.SourceVdC
     {
     }
     /// <summary>
-    /// DPCM 13 11 2014 IPdA：别名→UNI AgentName
+    /// DPCM 13 11 2014 IPdA: alias of the UNI AgentName
     /// SoggettoNome
     /// </summary>
     public class SoggettoNome : SDK.Core.Conservazione.UNI_11386_2010.IdC.AgentName

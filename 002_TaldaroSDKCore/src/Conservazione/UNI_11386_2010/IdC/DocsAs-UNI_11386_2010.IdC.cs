@@ -6,7 +6,7 @@ using Taldaro.SDK.Core;
 namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2010.IdC
 {
     /// <summary>
-    /// UNI 11386-2010 TimeInfo：Value 赋值
+    /// UNI 11386-2010 TimeInfo: sets Value
     /// TimeInfo
     /// </summary>
     public class TimeInfo : ITime
@@ -78,7 +78,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2010.IdC
         }
     }
     /// <summary>
-    /// UNI 11386-2010 TimeReference：Time 对象赋值
+    /// UNI 11386-2010 TimeReference: sets the Time object
     /// TimeReference
     /// </summary>
     public class TimeReference
@@ -254,7 +254,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2010.IdC
         }
     }
     /// <summary>
-    /// UNI 11386-2010 VdC：ID/SourceVdC/VdCGroup/MoreInfo 赋值
+    /// UNI 11386-2010 VdC: sets ID/SourceVdC/VdCGroup/MoreInfo
     /// VdC
     /// </summary>
     public class VdC
@@ -541,7 +541,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2010.IdC
         }
     }
     /// <summary>
-    /// UNI 11386-2010 VdCGroup：Label/Identifier/Description 赋值
+    /// UNI 11386-2010 VdCGroup: sets Label/Identifier/Description
     /// VdCGroup
     /// </summary>
     public class VdCGroup
@@ -737,7 +737,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2010.IdC
 
     }
     /// <summary>
-    /// UNI 11386-2010 SourceVdC：ID/IdC_ID 赋值
+    /// UNI 11386-2010 SourceVdC: sets ID/IdC_ID
     /// SourceVdC
     /// </summary>
     public class SourceVdC
@@ -888,7 +888,7 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2010.IdC
         }
     }
     /// <summary>
-    /// UNI 11386-2010 SourceIdC：ID/Path/Hash 赋值
+    /// UNI 11386-2010 SourceIdC: sets ID/Path/Hash
     /// SourceIdC
     /// </summary>
     public class SourceIdC

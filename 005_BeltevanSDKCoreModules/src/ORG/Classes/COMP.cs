@@ -169,7 +169,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 query += " MDL_ORG_COMP.ID_______RGD AS COMPONENTID,";
                 query += " MDL_SEG_CONT.PERSNOME_NOM AS COMPONENTFIRSTNAME,";
                 query += " MDL_SEG_CONT.PERSCOGN_COG AS COMPONENTLASTNAME";
-                // The columns selected here and the ones read at 225–240 depend on the same flags
+                // The columns selected here and the ones read from each row below depend on the same flags
                 // and must stay in step, otherwise reading a column that is absent throws.
                 if (theListInputParams != null && theListInputParams.showCompanyInfo)
                 {
@@ -953,7 +953,6 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         if (!aRAPP.Read(parentReference, aRAPP_DT, currentTransaction, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
-                        // Issue #20292
                         // Ci aspettiamo rapporto primario o unico mettiamoci al riparo se la query ritorna i duplicati
                         SortedList aDistinctedRAPP_SL = new SortedList();
                         foreach (DataRow dataRow in aRAPP_DT.Rows)
@@ -995,7 +994,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         throw new ErrorMessageException(theErrorMessage);
 
                     // Verifico soglie su Classe Organo
-                    // Issue #20439: CASO 1, Soglie raggiunte dopo l'operazione corrente 
+                    // CASO 1, Soglie raggiunte dopo l'operazione corrente 
                     if (aCOMM.RAPPRWAR_ING != 0 && dataTable.Rows.Count >= aCOMM.RAPPRWAR_ING)
                     {
                         ourMessageWarning = "Il nuovo rappresentante è stato inserito ma si segnala che per questo Organo collegiale " +
@@ -1013,10 +1012,10 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                                             " rappresentanti per azienda";
                     }
 
-                    // Verifico soglie su funzione - CASO NON OTTENUTO Issue #18919
+                    // Verifico soglie su funzione - CASO NON OTTENUTO
                     if (theSogliaLimiteMessage == null && dataTable.Rows.Count > 0)
                     {
-                        // Issue #20439: CASO 2, Soglie raggiunte dopo l'operazione corrente
+                        // CASO 2, Soglie raggiunte dopo l'operazione corrente
                         
                         // Carico contenitori funzione in base a dipendenze
                         COFU aCOFU = new COFU();
@@ -1084,7 +1083,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                                                           " rappresentanti con la funzione selezionata per stessa azienda";
                                     }
 
-                                    //Issue #18360: le ultime don l'ultima ha priorità se tante funzioni sono shared
+                                    //Se tante funzioni sono shared l'ultima ha priorità
                                 }
                             }
                         }

@@ -267,7 +267,7 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
          }
       }
 
-      private bool GetLastJobNumber(SqlTransaction theSqlTransaction, out long theLastTicketNumber, out ErrorMessage theErrorMessage)
+      private bool GetLastJobNumber(SqlTransaction theSqlTransaction, out long theLastJobNumber, out ErrorMessage theErrorMessage)
       {
          try
          {
@@ -279,14 +279,14 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
 
             // Assumes the query returns at least one row whose first column is a long; an empty
             // result or a DBNull ends in the catch and returns false with number 0.
-            theLastTicketNumber = (long)DTResult.Rows[0][0];
+            theLastJobNumber = (long)DTResult.Rows[0][0];
 
             return true;
          }
          catch (Exception Excp)
          {
             theErrorMessage = new ErrorMessage(Excp);
-            theLastTicketNumber = 0;
+            theLastJobNumber = 0;
             return false;
          }
       }

@@ -138,15 +138,15 @@ namespace Beltevan.SDK.Core.Modules.SMT.Classes
                sqlTrans = SqlServerDriver.GetTransaction();
             try
             {
-               // Leggo i dati del Ticket di questo ticket messaggio.
-               RECO Ticket = new RECO();
+               // Leggo i dati del Record di questo messaggio.
+               RECO Record = new RECO();
                // The RECO row is read with this message's own ID_RGD, so both records share one
                // identifier.
-               Ticket.ID_RGD = this.ID_RGD;
-               if (Ticket.Read(sqlTrans, out theErrorMessage) == false)
+               Record.ID_RGD = this.ID_RGD;
+               if (Record.Read(sqlTrans, out theErrorMessage) == false)
                   throw new ErrorMessageException(theErrorMessage);
 
-               theSummaryText += "Destinatario: " + this.MAILDEST_EML + " - Data: " + Ticket.REGDATA_DTR.Value.ToString() + " - Stato: " + this.STATO_TXC;
+               theSummaryText += "Destinatario: " + this.MAILDEST_EML + " - Data: " + Record.REGDATA_DTR.Value.ToString() + " - Stato: " + this.STATO_TXC;
 
                if (theSqlTransaction == null)
                   SqlServerDriver.CommitTransaction(sqlTrans);

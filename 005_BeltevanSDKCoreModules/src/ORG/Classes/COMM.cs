@@ -511,7 +511,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     theCOMM.IDCOMMIS_UID = null;
                     // UpdateRaw returns 0 on success; any other value aborts the whole delete
                     // inside the same transaction.
-                    if ((int)theCOMM.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                    if (theCOMM.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -608,7 +608,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                 Beltevan.SDK.Core.Modules.EML.Classes.LIST theLIST = new Beltevan.SDK.Core.Modules.EML.Classes.LIST();
                 theLIST.NOME_TXG = "Lista " + this.NOME_TXG;
-                if (theLIST.Create(out theErrorMessage) != 0)
+                if (theLIST.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -620,7 +620,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 theRULE.IDLISTA_UID = theIdLista;
                 // The rule type and the operator below pick the members of this commission.
                 theRULE.TIPO_TXC = "ORGANO";
-                if (theRULE.Create(out theErrorMessage) != 0)
+                if (theRULE.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -629,7 +629,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 theCORG.OPERQRY_TXC = "UGUALE";
                 theCORG.IDREGOLA_UID = theRULE.ID_RGD;
                 theCORG.IDCOMMIS_UID = this.ID_RGD;
-                if (theCORG.Create(out theErrorMessage) != 0)
+                if (theCORG.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -523,7 +523,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         COMP aCOMP = new COMP();
                         aCOMP.LoadFromDataRow(aDataRow);
                         aCOMP.IDCONTDL_UID = null;
-                        if (aCOMP.Update(theSqlTransaction, out theErrorMessage) != 0)
+                        if (aCOMP.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -883,7 +883,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     aSOTT.IDINFO_UID = aINFO.ID_RGD;
 
                     //Create Sottoscrizione
-                    if (aSOTT.Create(theSqlTransaction, out theErrorMessage) != 0)
+                    if (aSOTT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 

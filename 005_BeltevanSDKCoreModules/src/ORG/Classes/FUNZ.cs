@@ -229,7 +229,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes {
     					}
 		    			// Update signals success with 0, and any other value is treated as an
 		    			// error.
-		    			if (_Funzioni.Update(theSqlTransaction, out theErrorMessage) != 0) {
+		    			if (_Funzioni.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) {
 			    			throw new ErrorMessageException(theErrorMessage);
     					}
 	    			}
@@ -348,7 +348,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes {
   		  if ((_tblFunzioni.Rows.Count == 0) && (_tblComponenti.Rows.Count == 0)) {
 		    	theFunzione.RAMO_SNG = false;
 		    	theFunzione.FOGLIA_SNG = false;
-	    		if (theFunzione.Update(theSqlTransaction, out theErrorMessage) != 0) {
+	    		if (theFunzione.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) {
   		  		throw new ErrorMessageException(theErrorMessage);
     			}
 	    		if (theFunzione.Read(theSqlTransaction, out theErrorMessage) == false) {
@@ -358,7 +358,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes {
   		  if ((_tblFunzioni.Rows.Count > 0) && (_tblComponenti.Rows.Count == 0)) {
 		    	theFunzione.RAMO_SNG = true;
 				  theFunzione.FOGLIA_SNG = false;
-	    		if (theFunzione.Update(theSqlTransaction, out theErrorMessage) != 0) {
+	    		if (theFunzione.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) {
   	    			throw new ErrorMessageException(theErrorMessage);
     			}
 	    		if (theFunzione.Read(theSqlTransaction, out theErrorMessage) == false) {
@@ -368,7 +368,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes {
   		  if ((_tblFunzioni.Rows.Count == 0) && (_tblComponenti.Rows.Count > 0)) {
 		    	theFunzione.RAMO_SNG = false;
 		    	theFunzione.FOGLIA_SNG = true;
-	    		if (theFunzione.Update(theSqlTransaction, out theErrorMessage) != 0) {
+	    		if (theFunzione.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) {
   		  			throw new ErrorMessageException(theErrorMessage);
     			}
 	    		if (theFunzione.Read(theSqlTransaction, out theErrorMessage) == false) {

@@ -231,7 +231,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         nuovaRegolaConvocazione.IDAPPU_UID = null;                              // riunione non ancora inserita
                         nuovaRegolaConvocazione.IDRIUN_UID = this.ID_RGD;
                         nuovaRegolaConvocazione.ourExternalCreate = true;                       // tipo inserimento
-                        if (nuovaRegolaConvocazione.Create(theSqlTransaction, out theErrorMessage) != 0)
+                        if (nuovaRegolaConvocazione.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                     }
@@ -494,7 +494,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     VOTIMORO_NMC = (decimal)dtResult.Rows[0]["VOTI_MOROSITA"];
 
                     // Writes the totals directly. The Validate hooks are not run.
-                    if (UpdateRaw(myTransazione, out theErrorMessage) != 0)
+                    if (UpdateRaw(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     if (theSqlTransaction == null)
@@ -616,7 +616,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                                 if (oldconvocato.VOTI_NMC != (decimal)voti[comp.IDCONPER_UID.ToLower()]
                                     || oldconvocato.VOTIMORO_NMC != (decimal)votiMorosi[comp.IDCONPER_UID.ToLower()])
                                 {
-                                    if (oldconvocato.Update(myTransazione, out theErrorMessage) != 0)
+                                    if (oldconvocato.Update(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
 
                                     theConvocatiAggiornati++;
@@ -632,7 +632,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                                 newRcon.IDCONT_UID = comp.IDCONPER_UID;
                                 newRcon.IDRIUN_UID = this.ID_RGD;
 
-                                if (newRcon.Create(myTransazione, out theErrorMessage) != 0)
+                                if (newRcon.Create(myTransazione, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
 
                                 theConvocatiCreati++;
@@ -752,7 +752,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         APPRVOTI_NMC = voti;
                         APVOTIDL_NMC = vdl;
 
-                        if (Update(myTransazione, out theErrorMessage) != 0)
+                        if (Update(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         string testoApertura = "";
@@ -763,7 +763,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                         // A second update stores the minutes text, which was built after the first
                         // update.
-                        if (Update(myTransazione, out theErrorMessage) != 0)
+                        if (Update(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
 
@@ -1256,7 +1256,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // this exact time.
                     DATAFINE_DTC = dataServer;
 
-                    if (Update(myTransazione, out theErrorMessage) != 0)
+                    if (Update(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     string testoChiusura = "";
@@ -1267,7 +1267,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // text is kept.
                     VERBREAD_TXX += testoChiusura;
 
-                    if (Update(myTransazione, out theErrorMessage) != 0)
+                    if (Update(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     if (theSqlTransaction == null)
@@ -1351,7 +1351,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     // then closing.
                     VERBREAD_TXX = tutto;
 
-                    if (Update(myTransazione, out theErrorMessage) != 0)
+                    if (Update(myTransazione, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                     if (theSqlTransaction == null)
@@ -1979,7 +1979,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     throw new ErrorMessageException(theErrorMessage);
 
                 IDRAPPPR_UID = fptr.ID_RGD;
-                if (Update(out theErrorMessage) != 0)
+                if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -2233,7 +2233,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     throw new ErrorMessageException(theErrorMessage);
 
                 IDVERBCO_UID = fptr.ID_RGD;
-                if (Update(out theErrorMessage) != 0)
+                if (Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;

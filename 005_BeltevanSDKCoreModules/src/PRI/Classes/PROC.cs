@@ -134,7 +134,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 
 								// A non-zero result from Update means failure. Throwing rolls the
 								// close back along with the contact change.
-								if (L_ContattoMDL.Update(theSqlTransaction, out theErrorMessage) != 0)
+								if (L_ContattoMDL.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -146,7 +146,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 							{
 								L_ContattoMDL.DATOBLIO_DTC = null;
 
-								if (L_ContattoMDL.Update(theSqlTransaction, out theErrorMessage) != 0)
+								if (L_ContattoMDL.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -176,7 +176,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 
 				DATAFINE_DTC = null;
 
-				if (UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+				if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -301,7 +301,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 						IDPROC_UID = ID_RGD
 					};
 
-					if (L_FaseProceduraMDO.Create(L_TRS, out theErrorMessage) != 0)
+					if (L_FaseProceduraMDO.Create(L_TRS, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -318,7 +318,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					// The link ties the stored file to the new phase under the PFAL role.
 					FPTR L_FptrMTO = new FPTR() { ID_RGD = null, RUOLO_TXC = "PFAL", NOTE_TXG = null, INDEX_ING = 0, CMPONOME_TXC = null, IDENTITY_UID = L_FaseProceduraMDO.ID_RGD, IDFILE_UID = L_FileMDO.ID_RGD };
 
-					if (L_FptrMTO.Create(L_TRS, out theErrorMessage) != 0)
+					if (L_FptrMTO.Create(L_TRS, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

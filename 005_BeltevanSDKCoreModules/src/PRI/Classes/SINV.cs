@@ -84,7 +84,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					miaSottoscrizione.MEZZO_TXG = "EMAIL_BELTEVAN";
 					// A nonzero return from Update is treated as failure. Throwing here makes the
 					// create report an error within the same transaction.
-					if (miaSottoscrizione.Update(theSqlTransaction, out theErrorMessage) != 0)
+					if (miaSottoscrizione.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

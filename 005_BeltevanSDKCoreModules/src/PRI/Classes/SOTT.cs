@@ -280,7 +280,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 
 					// Update returns 0 on success. Any other value means failure, and the error is
 					// raised.
-					if (mySOTT.Update(theSqlTransaction, out theErrorMessage) != 0)
+					if (mySOTT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -384,7 +384,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 							// older one. OnBeforeDelete clears it again if this subscription is
 							// removed.
 							mySOTT.IDSOTTTR_UID = ID_RGD;
-							if (mySOTT.Update(theSqlTransaction, out theErrorMessage) != 0)
+							if (mySOTT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -457,7 +457,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 						mySAUT.DATASCAD_DTC = null;
 					}
 
-					if (mySAUT.Update(theSqlTransaction, out theErrorMessage) != 0)
+					if (mySAUT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -592,7 +592,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 									IDINSC_UID = eachReferent[0].ToString(),
 									DATAAUTO_DTC = myNow.Value
 								}
-								.Create(myTransaction, out theErrorMessage) != 0)
+								.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								{
 									throw new ErrorMessageException(theErrorMessage);
 								}
@@ -711,7 +711,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
                                         DATAAUTO_DTC = myDataRevoca.Value,
                                         DATACANC_DTC = myDataRevoca.Value
                                     }
-                                    .Create(myTransaction, out theErrorMessage) != 0)
+                                    .Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     {
                                         throw new ErrorMessageException(theErrorMessage);
                                     }
@@ -729,7 +729,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
                                     // date. The row itself is kept.
                                     mySAUT.DATACANC_DTC = myDataRevoca.Value;
 
-                                    if (mySAUT.Update(myTransaction, out theErrorMessage) != 0)
+                                    if (mySAUT.Update(myTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     {
                                         throw new ErrorMessageException(theErrorMessage);
                                     }
@@ -858,7 +858,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 						if (mySAUTDataCanc == null)
 						{
 							mySAUT.DATACANC_DTC = myDataRevoca.Value;
-							if (mySAUT.Update(theSqlTransaction, out theErrorMessage) != 0)
+							if (mySAUT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -879,7 +879,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					mySAUT.DATAAUTO_DTC = myDataRevoca.Value;
 					mySAUT.DATACANC_DTC = myDataRevoca.Value;
 
-					if (mySAUT.Create(theSqlTransaction, out theErrorMessage) != 0)
+					if (mySAUT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -955,7 +955,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 				myMESS.STATO_TXC = myIniStatoMessaggio;
 				// The message is created without the passed transaction, so it is committed on its
 				// own, independent of any caller's transaction.
-				if (myMESS.Create(out theErrorMessage) != 0)
+				if (myMESS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
@@ -978,7 +978,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					mySINV.EMAILDES_EML = theEmailDestinazione;
 					mySINV.OGGMODEL_TXG = myMessageObject;
 					mySINV.TIPO_ING = myTipoInvio;
-					if (mySINV.Create(out theErrorMessage) != 0)
+					if (mySINV.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -998,7 +998,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 						myFPTR.NOTE_TXG = null;
 						myFPTR.INDEX_ING = 0;
 						myFPTR.CMPONOME_TXC = null;
-						if (myFPTR.Create(out theErrorMessage) != 0)
+						if (myFPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
@@ -1016,7 +1016,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 							myFPTR.NOTE_TXG = null;
 							myFPTR.INDEX_ING = 0;
 							myFPTR.CMPONOME_TXC = null;
-							if (myFPTR.Create(out theErrorMessage) != 0)
+							if (myFPTR.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								throw new ErrorMessageException(theErrorMessage);
 							}
@@ -1024,7 +1024,7 @@ namespace Beltevan.SDK.Core.Modules.PRI.Classes
 					}
 
 					myMESS.STATO_TXC = "READY";
-					if (myMESS.Update(out theErrorMessage) != 0)
+					if (myMESS.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

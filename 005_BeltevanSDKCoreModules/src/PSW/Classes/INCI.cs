@@ -261,7 +261,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                     linkedTask.IDINCI_UID = null;
                     // Update reports success with 0; any other value aborts the loop and the
                     // delete.
-                    if (linkedTask.Update(theSqlTransaction, out theErrorMessage) != 0)
+                    if (linkedTask.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
                 return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);

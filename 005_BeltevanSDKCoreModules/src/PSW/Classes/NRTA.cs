@@ -51,7 +51,7 @@ namespace Beltevan.SDK.Core.Modules.PSW.Classes
                         theINNR.IDNOTRIL_UID = this.IDNRIL_UID;
                         // Any nonzero result from Create counts as failure and aborts the whole
                         // creation through the thrown error.
-                        if (theINNR.Create(theSqlTransaction, out theErrorMessage) != 0)
+                        if (theINNR.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

@@ -319,7 +319,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 						lSCGI1.DESCRIZ_TXG = "SALDO APERTURA AL " + lESERCorrente.DATAINIZ_DTC.Value.ToString("dd/MM/yyyy");
 						lSCGI1.DATA_DTG = lESERCorrente.DATAINIZ_DTC;
 
-						if (lSCGI1.Create(out lErrorMessage) != 0)
+						if (lSCGI1.Create(out lErrorMessage) != BoundEntity.CreateResult.Success)
 							throw new ErrorMessageException(lErrorMessage);
 
 
@@ -332,7 +332,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 						lSCGI2.DESCRIZ_TXG = "SALDO APERTURA AL " + lESERCorrente.DATAINIZ_DTC.Value.ToString("dd/MM/yyyy");
 						lSCGI2.DATA_DTG = lESERCorrente.DATAINIZ_DTC;
 
-						if (lSCGI2.Create(out lErrorMessage) != 0)
+						if (lSCGI2.Create(out lErrorMessage) != BoundEntity.CreateResult.Success)
 							throw new ErrorMessageException(lErrorMessage);
 
 						// Cancelling stops after a complete pair, so the entries written so far
@@ -402,7 +402,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 
 						lSCGI.NUMPROG_ING = lNuovoProgressivo;
 
-						if (lSCGI.Update(out theErrorMessage) != 0)
+						if (lSCGI.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 
 						if (!theProgressManager.ProgressAndContinue())
@@ -484,7 +484,7 @@ namespace Beltevan.SDK.Core.Modules.RAG.Classes
 				lSCGI.IDCOGICP_UID = lContContropartita == null ? null : lContContropartita.ID_RGD;
 				lSCGI.IDCOGI_UID = lCont.ID_RGD;
 
-				if (lSCGI.Create(out lErrorMessage) != 0)
+				if (lSCGI.Create(out lErrorMessage) != BoundEntity.CreateResult.Success)
 					throw new ErrorMessageException(lErrorMessage);
 
 				theErrorMessage = null;

@@ -295,13 +295,13 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         theOTPVerificationResultType = TELNEREX_OTPVerificationResultTypes.Success;
 
                         // Imposta lo stato VERIFICA su OTPC
-                        if ((int)myOTPC.SetNativeStatus("VERIF", mySqlTransaction, null, null, out myErrorMessage) != 0)
+                        if (myOTPC.SetNativeStatus("VERIF", mySqlTransaction, null, null, out myErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(myErrorMessage);
                         }
 
                         // Imposta lo stato COMPLETO su OTPT
-                        if ((int)myOTPT.SetNativeStatus("COMPL", mySqlTransaction, null, theCustomData, out myErrorMessage) != 0)
+                        if (myOTPT.SetNativeStatus("COMPL", mySqlTransaction, null, theCustomData, out myErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(myErrorMessage);
                         }
@@ -316,13 +316,13 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         if (myTryCount == 5) 
                         {
                             // Imposta lo stato ANNULLATO su OTPC
-                            if ((int)myOTPC.SetNativeStatus("ANNUL",mySqlTransaction, null, null, out myErrorMessage) != 0)
+                            if (myOTPC.SetNativeStatus("ANNUL",mySqlTransaction, null, null, out myErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             {
                                 throw new ErrorMessageException(myErrorMessage);
                             }
 
                             // Imposta lo stato ANNULLATO su OTPT
-                            if ((int)myOTPT.SetNativeStatus("ANNUL", mySqlTransaction, null, null, out myErrorMessage) != 0)
+                            if (myOTPT.SetNativeStatus("ANNUL", mySqlTransaction, null, null, out myErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             {
                                 throw new ErrorMessageException(myErrorMessage);
                             }
@@ -336,7 +336,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                             // Incremento numero di tentativi a DB
                             myTryCount++;
                             myOTPC.TRYCOUNT_ING = myTryCount;
-                            if ((int)myOTPC.Update(mySqlTransaction, out myErrorMessage) != 0)
+                            if (myOTPC.Update(mySqlTransaction, out myErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(myErrorMessage);
                             }
@@ -472,7 +472,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                 // Status-returning calls use 0 for success, so any other value is treated as
                 // failure.
-                if ((int)myMESS.Create(theSqlTransaction, out myErrorMessage) != 0)
+                if (myMESS.Create(theSqlTransaction, out myErrorMessage) != BoundEntity.CreateResult.Success)
                 {
                     throw new ErrorMessageException(myErrorMessage);
                 }

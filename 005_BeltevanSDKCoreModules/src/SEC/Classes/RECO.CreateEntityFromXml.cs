@@ -150,7 +150,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                 entityParent.IDVOLU_UID = null;
                                 entityParent.IDPLCY_UID = null;
 
-                                if (entityParent.UpdateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                if (entityParent.UpdateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                             else
@@ -238,7 +238,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                 entityParent.STNATIVO_TXC = entityRecordStatus;
                                 entityParent.CAUSCANC_TXG = entityDeleteReason;
 
-                                if (entityParent.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                if (entityParent.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
 
@@ -326,7 +326,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                     recordCooperationWithEntity.GRUPID_UID = idGroup;
                                     recordCooperationWithEntity.IDRECORD_UID = RecordId;
 
-                                    if (recordCooperationWithEntity.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                    if (recordCooperationWithEntity.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
@@ -381,7 +381,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                     myLog.STNATIVO_TXC = statoNativo;
                                     myLog.IDACCN_UID = idAccountCMS;
 
-                                    if (myLog.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                    if (myLog.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
@@ -432,7 +432,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                     thread.IDSRECCR_UID = null;
                                     thread.IDSRECUL_UID = null;
 
-                                    if (thread.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                    if (thread.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
 
                                     // procedure management act
@@ -460,7 +460,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                                 managementAct.IDPRCD_UID = procedure.ID_RGD;
                                                 managementAct.IDTHRD_UID = thread.ID_RGD;
 
-                                                if (managementAct.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                                if (managementAct.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                     throw new ErrorMessageException(theErrorMessage);
                                             }
                                         }
@@ -567,7 +567,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                             transition.IDGRUINC_UID = idGrupInc;
                                             transition.IDUSEINC_UID = idUserInc;
 
-                                            if (transition.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                            if (transition.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                                 throw new ErrorMessageException(theErrorMessage);
                                         }
                                     }
@@ -580,7 +580,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                 thread.IDSRECCR_UID = idSrecCreator;
                                 thread.IDSRECUL_UID = idSrecLast;
 
-                                if (thread.UpdateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                if (thread.UpdateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                         }
@@ -760,7 +760,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                     // The entity row is inserted only after all field values are assigned, because
                     // CreateRaw writes the instance as it stands.
-                    if (entityActive.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                    if (entityActive.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                     #endregion Figure
 
@@ -831,7 +831,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                 entityChild.IDVOLU_UID = null;
                                 entityChild.IDPLCY_UID = null;
 
-                                if (entityChild.UpdateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                if (entityChild.UpdateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                             else
@@ -903,7 +903,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                                 entityChild.STNATIVO_TXC = entityRecordStatus;
                                 entityChild.CAUSCANC_TXG = entityDeleteReason;
 
-                                if (entityChild.CreateRaw(sqlTransaction, out theErrorMessage) != 0)
+                                if (entityChild.CreateRaw(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
 

@@ -258,7 +258,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     theMESS.STATO_TXC = null;
                     theMESS.TESTO_TXX = testo_mod;
 
-                    if (theMESS.Create(out theErrorMessage) != 0)
+                    if (theMESS.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -291,7 +291,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // This is the last step. Any earlier failure throws and returns false, and the
                     // message stays in the null state.
                     theMESS.STATO_TXC = "READY";
-                    if (theMESS.Update(out theErrorMessage) != 0)
+                    if (theMESS.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -438,7 +438,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                         theRECO.OWNER_OWN = theNewOwnerId;
 
-                        if (theRECO.Update(selectedTransaction, out theErrorMessage) != 0)
+                        if (theRECO.Update(selectedTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -448,7 +448,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     // updated.
                     this.OWNER_OWN = theNewOwnerId;
 
-                    if (this.Update(selectedTransaction, out theErrorMessage) != 0)
+                    if (this.Update(selectedTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -529,7 +529,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         if (theRLOG.TIPO_TXG == "CREATE")
                         {
                             theRLOG.USERID_UID = SYSTEM_USERID;
-                            if (theRLOG.UpdateRaw(selectedTransaction, out theErrorMessage) != 0)
+                            if (theRLOG.UpdateRaw(selectedTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -554,7 +554,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
                     // UpdateRaw is used here, as for the log entries, so the owner and the null
                     // modification date are written exactly as set.
-                    if (this.UpdateRaw(selectedTransaction, out theErrorMessage) != 0)
+                    if (this.UpdateRaw(selectedTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -629,7 +629,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                         theRLOG.LoadFromDataRow(row);
                         theRLOG.USERID_UID = theUSER.ID_RGD;
 
-                        if (theRLOG.UpdateRaw(selectedTransaction, out theErrorMessage) != 0)
+                        if (theRLOG.UpdateRaw(selectedTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -647,7 +647,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
                     this.DTULTMOD_DTC = serverDate;
                     this.SISTEMA_SNG = false;
 
-                    if (this.UpdateRaw(selectedTransaction, out theErrorMessage) != 0)
+                    if (this.UpdateRaw(selectedTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

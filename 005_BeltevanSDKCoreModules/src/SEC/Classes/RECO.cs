@@ -274,7 +274,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
 						// UpdateRaw is used so the identifier is written without the
 						// OnBeforeUpdate and OnAfterUpdate checks, as far as the name shows.
-						if (this.UpdateRaw(out LoopErrorMessage) != 0)
+						if (this.UpdateRaw(out LoopErrorMessage) != BoundEntity.UpdateResult.Success)
 						{ throw new ErrorMessageException(LoopErrorMessage); }
 					}
 				}
@@ -543,7 +543,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				RLOG RLOG = null;
 
 				if (this.ourHaveToLogChangeOwnership)
-					if (new RLOG() { IDRECORD_UID = this.ID_RGD, TIPO_TXG = "CHANGE_OWNER", USERID_UID = SESS.ActiveSession.IDUSER_UID }.Create(theSqlTransaction, out theErrorMessage) != 0)
+					if (new RLOG() { IDRECORD_UID = this.ID_RGD, TIPO_TXG = "CHANGE_OWNER", USERID_UID = SESS.ActiveSession.IDUSER_UID }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{ throw new ErrorMessageException(theErrorMessage); }
 
 				// Turning access control on creates a security object coded "RECORD_" plus the
@@ -555,12 +555,12 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					OBJC_LOCAL.IDCLASSE_UID = OBCL.BELTEVAN_RECORD_CLASS_ID;
 					OBJC_LOCAL.SISTEMA_SNG = false;
 
-					if (OBJC_LOCAL.Create(theSqlTransaction, out theErrorMessage) != 0)
+					if (OBJC_LOCAL.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{ throw new ErrorMessageException(theErrorMessage); }
 
 					RLOG = new RLOG() { IDRECORD_UID = this.ID_RGD, TIPO_TXG = "ACL_ON", USERID_UID = SESS.ActiveSession.IDUSER_UID };
 
-					if (RLOG.Create(theSqlTransaction, out theErrorMessage) != 0)
+					if (RLOG.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{ throw new ErrorMessageException(theErrorMessage); }
 				}
 
@@ -584,7 +584,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
 					RLOG = new RLOG() { IDRECORD_UID = this.ID_RGD, TIPO_TXG = "ACL_OFF", USERID_UID = SESS.ActiveSession.IDUSER_UID };
 
-					if (RLOG.Create(theSqlTransaction, out theErrorMessage) != 0)
+					if (RLOG.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{ throw new ErrorMessageException(theErrorMessage); }
 				}
 

@@ -798,7 +798,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							theSESS.IDUSER_UID = myParmUserID.Value.ToString();
 							theSESS.HOSTNAME_TXG = GetLocalHostName();
 							theSESS.ISADMIN_SNG = (bool)myParmIsAdmin.Value;
-							if (theSESS.Create(sqlTransaction, out theErrorMessage) != 0)
+							if (theSESS.Create(sqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								SqlServerDriver.RollbackTransaction(sqlTransaction);
 								return LoginResultTypes.NotAuthenticated;
@@ -806,7 +806,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							if (Assembly.GetEntryAssembly() != null)
 							{
 								WKST.ActiveWKST.LASTACCE_DTG = theSESS.DATACREA_DTR;
-								if (WKST.ActiveWKST.Update(sqlTransaction, out theErrorMessage) != 0)
+								if (WKST.ActiveWKST.Update(sqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									SqlServerDriver.RollbackTransaction(sqlTransaction);
 									return LoginResultTypes.NotAuthenticated;
@@ -901,7 +901,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							theSESS.IDUSER_UID = myParmUserID.Value.ToString();
 							theSESS.HOSTNAME_TXG = GetLocalHostName();
 							theSESS.ISADMIN_SNG = (bool)myParmIsAdmin.Value;
-							if (theSESS.Create(mySqlTransaction, out theErrorMessage) != 0)
+							if (theSESS.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								SqlServerDriver.RollbackTransaction(mySqlTransaction);
 								return LoginResultTypes.NotAuthenticated;
@@ -909,7 +909,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							if (Assembly.GetEntryAssembly() != null)
 							{
 								WKST.ActiveWKST.LASTACCE_DTG = theSESS.DATACREA_DTR;
-								if (WKST.ActiveWKST.Update(mySqlTransaction, out theErrorMessage) != 0)
+								if (WKST.ActiveWKST.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									SqlServerDriver.RollbackTransaction(mySqlTransaction);
 									return LoginResultTypes.NotAuthenticated;
@@ -1015,7 +1015,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							theSESS.IDUSER_UID = myParmUserID.Value.ToString();
 							theSESS.HOSTNAME_TXG = GetLocalHostName();
 							theSESS.ISADMIN_SNG = (bool)myParmIsAdmin.Value;
-							if (theSESS.Create(mySqlTransaction, out theErrorMessage) != 0)
+							if (theSESS.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							{
 								SqlServerDriver.RollbackTransaction(mySqlTransaction);
 								return ChangePasswordAndLoginResultTypes.NotAuthenticated;
@@ -1023,7 +1023,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							if (Assembly.GetEntryAssembly() != null)
 							{
 								WKST.ActiveWKST.LASTACCE_DTG = theSESS.DATACREA_DTR;
-								if (WKST.ActiveWKST.Update(mySqlTransaction, out theErrorMessage) != 0)
+								if (WKST.ActiveWKST.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 								{
 									SqlServerDriver.RollbackTransaction(mySqlTransaction);
 									return ChangePasswordAndLoginResultTypes.NotAuthenticated;
@@ -1055,7 +1055,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 							usr.PASSWORD_TXG = USER.CreatePassword(theNewPassword);
 							usr.PASSCREA_DTC = theSESS.DATACREA_DTR;
 							usr.CHANGEPW_SNG = false;
-							if (usr.Update(mySqlTransaction, out theErrorMessage) != 0)
+							if (usr.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							{
 								ourActiveSession = null;
 								SqlServerDriver.RollbackTransaction(mySqlTransaction);
@@ -2075,7 +2075,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 						throw new ErrorMessageException(theErrorMessage);
 					}
 					ActiveSession.DATAFINE_DTC = serverDate;
-					if (ActiveSession.Update(out theErrorMessage) != 0)
+					if (ActiveSession.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

@@ -540,7 +540,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         string descModificaWrk = "Modifica eseguita durante la procedura di unione con scheda anagrafica omonima";
                         // The kept record is saved with the filled-in fields only after the
                         // references have moved. Any nonzero result is treated as failure.
-                        if ((int)Update(sqlTransactionWrk, descModificaWrk, out theErrorMessage) != 0)
+                        if (Update(sqlTransactionWrk, descModificaWrk, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new Platform.ErrorMessageException(theErrorMessage);
                         }
@@ -1096,7 +1096,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         }
 
                         string descModificaWrk = "Modifica eseguita durante la procedura di unione con scheda anagrafica omonima";
-                        if ((int)Update(sqlTransactionWrk, descModificaWrk, out theErrorMessage) != 0)
+                        if (Update(sqlTransactionWrk, descModificaWrk, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new Platform.ErrorMessageException(theErrorMessage);
                         }
@@ -1188,7 +1188,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                 else
                 {
                     // A nonzero result from UpdateRaw is treated as failure.
-                    if ((int)boundEntityObj.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                    if (boundEntityObj.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new Platform.ErrorMessageException(theErrorMessage);
                     }

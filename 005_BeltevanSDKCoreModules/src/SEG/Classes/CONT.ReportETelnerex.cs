@@ -64,7 +64,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
                     // UpdateRaw reports success as zero. Any other code stops the loop, and the
                     // remaining rows are left pointing at the transferred record.
-                    if ((int)newRLOG.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                    if (newRLOG.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -678,7 +678,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                         {
                             // SetNativeStatus reports success as zero. Any other result stops the
                             // method before theNeedReload is touched.
-                            if ((int)SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessageLoc) != 0)
+                            if (SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessageLoc) != BoundEntity.SetNativeStatusResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessageLoc);
                             }
@@ -693,7 +693,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     {
                         if (this.GetNativeStatusCode() != "INCOM")
                         {
-                            if ((int)this.SetNativeStatus("INCOM", theSqlTransaction, null, null, out theErrorMessageLoc) != 0)
+                            if (this.SetNativeStatus("INCOM", theSqlTransaction, null, null, out theErrorMessageLoc) != BoundEntity.SetNativeStatusResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessageLoc);
                             }

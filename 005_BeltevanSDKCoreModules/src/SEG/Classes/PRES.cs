@@ -257,7 +257,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                             
                         // Update is treated as successful only when it returns 0; any other result
                         // throws and aborts the hook.
-                        if (aPROT.Update(theSqlTransaction, out theErrorMessage) != 0)
+                        if (aPROT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -267,7 +267,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     // that no longer exist.
                     aPROT.LISTESTE_TXG = null;
                     
-                    if (aPROT.Update(theSqlTransaction, out theErrorMessage) != 0)
+                    if (aPROT.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 

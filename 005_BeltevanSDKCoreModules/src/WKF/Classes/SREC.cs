@@ -447,7 +447,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                         myOLDSREC.LASTSTT_SNG = false;
                         // UpdateRaw returns 0 on success in this code. Any other value aborts the
                         // whole create.
-                        if (myOLDSREC.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                        if (myOLDSREC.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -459,7 +459,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     theTHRD.NOME_TXG = "Nuovo thread per '" + myRECO.SCHDNOME_TXG + "' - Id: '" + myRECO.ID_RGD + "'";
                     theTHRD.IDSRECCR_UID = null;
                     theTHRD.IDSRECUL_UID = null;
-                    if (theTHRD.Create(theSqlTransaction, out theErrorMessage) != 0)
+                    if (theTHRD.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                     // Create fills the thread's id, which is read back here to link this SREC to
                     // it.
@@ -555,7 +555,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                 thePROC.NUMERO_ING = 0;
                                 thePROC.OGGETTO_TXG = theTHRD == null ? "" : theTHRD.NOME_TXG;
                                 thePROC.IDPROC_UID = theMTPC.IDPROC_UID;
-                                if (thePROC.Create(theSqlTransaction, out theErrorMessage) != 0)
+                                if (thePROC.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                                 // The procedure is linked to the thread only when a thread exists.
                                 // Otherwise it stays unlinked.
@@ -565,7 +565,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                     thePRMT.ID_RGD = null;
                                     thePRMT.IDPRCD_UID = thePROC.ID_RGD;
                                     thePRMT.IDTHRD_UID = theTHRD.ID_RGD;
-                                    if (thePRMT.Create(theSqlTransaction, out theErrorMessage) != 0)
+                                    if (thePRMT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
@@ -640,7 +640,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                 // The record's last state is moved to this SREC's state first. Everything below
                 // reads the record with the new state.
                 theRECO.IDSTTOUL_UID = IDSTTO_UID;
-                if (theRECO.Update(theSqlTransaction, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+                if (theRECO.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                 // --------------------------------------------------------------------
                 // Trova la Transizione dalla TENT
                 DataTable myDataTableBM = new DataTable();
@@ -701,7 +701,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                     thePRMT.ID_RGD = null;
                                     thePRMT.IDPRCD_UID = thePROC.ID_RGD;
                                     thePRMT.IDTHRD_UID = this.ourThread.ID_RGD;
-                                    if (thePRMT.Create(theSqlTransaction, out theErrorMessage) != 0)
+                                    if (thePRMT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
@@ -730,7 +730,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                         {
                             theTHRD.IDSRECCR_UID = this.ID_RGD;
                             theTHRD.IDSRECUL_UID = this.ID_RGD;
-                            if (theTHRD.Update(theSqlTransaction, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+                            if (theTHRD.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                             // ourThread is cleared after use, so the same instance does not update
                             // the thread again on a later create.
                             this.ourThread = null;
@@ -742,7 +742,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                             // to the notifications as the previous state of the thread.
                             previousIDSRECUL = theTHRD.IDSRECUL_UID;
                             theTHRD.IDSRECUL_UID = this.ID_RGD;
-                            if (theTHRD.Update(theSqlTransaction, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+                            if (theTHRD.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                             this.ourThread = null;
                         }
                     }
@@ -797,7 +797,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                     }
                                 // The procedure is saved after every active rule, so when several
                                 // rules match the same kind, the last one decides the manager.
-                                if (pRCD.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                                if (pRCD.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
@@ -820,7 +820,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                             BoundEntity myBoundEntity = null;
                             if (!theRECO.GetBoundEntityInstance(theSqlTransaction, out myBoundEntity, out theErrorMessage))
                                 throw new ErrorMessageException(theErrorMessage);
-                            if (myBoundEntity.SetNativeStatus(mySTNATIVO, theSqlTransaction, NOTE_TXX, null, out theErrorMessage) != 0)
+                            if (myBoundEntity.SetNativeStatus(mySTNATIVO, theSqlTransaction, NOTE_TXX, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                                 throw new ErrorMessageException(theErrorMessage);
                         }
                     }
@@ -1406,7 +1406,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                 theNINV.IDSRAG_UID = theIdSRAG;
                             }
 
-                            if (theNINV.Create(theSqlTransaction, out theErrorMessage) != 0)
+                            if (theNINV.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                     }

@@ -208,7 +208,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                 switch(thePreviousNativeStatusCode.ToUpper() + "-" + theCurrentNativeStatusCode.ToUpper())
                 {
                     case "-ATTES":
-                        if (tsk.SetNativeStatus("ASSEG", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                        if (tsk.SetNativeStatus("ASSEG", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         if (!this.NotificaAIncaricato(theSqlTransaction, "NEW", out theErrorMessage))
@@ -231,7 +231,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         if (!this.SospendiAltreAssegnazioniUtente(theSqlTransaction, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
-                        if (tsk.SetNativeStatus("INLAV", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                        if (tsk.SetNativeStatus("INLAV", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         // Availability is recorded only when the assignee accepts in person; a
@@ -261,7 +261,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                                 // offering to become available again.
                                 newDisp.TIPOSINO_SNG = false;
 
-                                if (newDisp.Create(theSqlTransaction, out theErrorMessage) != 0)
+                                if (newDisp.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(theErrorMessage);
                             }
                         }
@@ -271,7 +271,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                     case "ATTES-RIFIU":
                         // A refused assignment puts the task back to waiting so coordinators can
                         // assign it again.
-                        if (tsk.SetNativeStatus("ATTES", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                        if (tsk.SetNativeStatus("ATTES", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         if (!this.NotificaAiCoordinatori(theSqlTransaction, tsk, "REFUSE", out theErrorMessage))
@@ -285,7 +285,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         // notifications read it to decide whether to ask the coordinator.
                         tsk.RICASSMN_SNG = true;
 
-                        if (tsk.SetNativeStatus("ATTES", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                        if (tsk.SetNativeStatus("ATTES", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                         if (!this.NotificaAiCoordinatori(theSqlTransaction, tsk, "REASSIGN", out theErrorMessage))
@@ -298,7 +298,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         // comparison is case-sensitive, unlike the other status checks.
                         if (tsk.GetNativeStatusCode() != "ANNUL")
                         {
-                            if (tsk.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                            if (tsk.SetNativeStatus("COMPL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                 throw new ErrorMessageException(theErrorMessage);
                         }
                         break;
@@ -354,7 +354,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                     noti.RECOID_UID = this.ID_RGD;
                     noti.TIPO_TXG = theTipo;
 
-                    if (noti.Create(theSqlTransaction, out theErrorMessage) != 0)
+                    if (noti.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -376,7 +376,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                 noti.RECOID_UID = this.ID_RGD;
                 noti.TIPO_TXG = theTipo;
 
-                if (noti.Create(theSqlTransaction, out theErrorMessage) != 0)
+                if (noti.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -407,7 +407,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
 
                     // Each suspension runs the full status change of that assignment, including
                     // its own hooks, inside the same transaction.
-                    if (asgn.SetNativeStatus("SOSPE", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                    if (asgn.SetNativeStatus("SOSPE", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -582,7 +582,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                             switch (theReaction)
                             {
                                 case TELNEREX_Reactions.Accept:
-                                    if (this.SetNativeStatus("INLAV", strSqlTransaction, null, null, out theErrorMessage) != 0)
+                                    if (this.SetNativeStatus("INLAV", strSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                     break;
 
@@ -590,7 +590,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                                     // The note is stored before the status change because the
                                     // refusal check rejects a blank note.
                                     this.NTRIFIUT_TXX = theNote;
-                                    if (this.SetNativeStatus("RIFIU", strSqlTransaction, null, null, out theErrorMessage) != 0)
+                                    if (this.SetNativeStatus("RIFIU", strSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                     break;
                             }
@@ -611,7 +611,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                                     // refusing leaves the flag for the coordinator to decide.
                                     ta.RICASSMN_SNG = false;
 
-                                    if (ta.Update(strSqlTransaction, out theErrorMessage) != 0)
+                                    if (ta.Update(strSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                     break;
                             }
@@ -629,7 +629,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
 
                                     ta2.RICASSMN_SNG = false;
 
-                                    if (ta2.Update(strSqlTransaction, out theErrorMessage) != 0)
+                                    if (ta2.Update(strSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                         throw new ErrorMessageException(theErrorMessage);
                                     break;
                             }
@@ -646,7 +646,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                                     disp.IDSESS_UID = SESS.ActiveSession.ID_RGD;
                                     ErrorMessage emdisp = null;
 
-                                    if (disp.Create(strSqlTransaction, out emdisp) != 0)
+                                    if (disp.Create(strSqlTransaction, out emdisp) != BoundEntity.CreateResult.Success)
                                         throw new ErrorMessageException(emdisp);
                                     break;
                             }

@@ -139,7 +139,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                     disp.DTTERMIN_DTC = theServerDateTime;
                     // Update reports success as 0; any other value aborts the creation through the
                     // catch below.
-                    if (disp.Update(theSqlTransaction, out theErrorMessage) != 0)
+                    if (disp.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

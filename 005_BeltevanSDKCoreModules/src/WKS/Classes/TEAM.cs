@@ -351,7 +351,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
 
                         // The discard status is set without the per-message transaction, so it is
                         // stored at once on its own.
-                        if (messaggioDaElaborare.SetNativeStatus("SCART", null, null, out theErrorMessage) != 0)
+                        if (messaggioDaElaborare.SetNativeStatus("SCART", null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -406,7 +406,7 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         SqlTransaction transaction = SqlServerDriver.GetTransaction();
                         try
                         {
-                            if (task.Create(transaction, out theErrorMessage) != 0)
+                            if (task.Create(transaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -430,13 +430,13 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                             }
 
                             // Aggiorno lo stato della task.
-                            if (task.SetNativeStatus("ATTES", transaction, null, null, out theErrorMessage) != 0)
+                            if (task.SetNativeStatus("ATTES", transaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
 
                             // Aggiorno lo stato del messaggio come letto.
-                            if (messaggioDaElaborare.SetNativeStatus("LETTO", transaction, null, null, out theErrorMessage) != 0)
+                            if (messaggioDaElaborare.SetNativeStatus("LETTO", transaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }

@@ -1069,7 +1069,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
 
                     // The head-count base is the number of summoned rows, not a sum of votes.
-                    decimal avdir = (decimal)dtRcon.Rows.Count;
+                    decimal avdir = dtRcon.Rows.Count;
                     decimal avdirsdl = 0;
                     decimal voti = 0;
                     decimal votisdl = 0;
@@ -1908,8 +1908,8 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 // 75.00%. A total of zero makes the decimal division throw.
                 decimal enti_prpt_quota = (decimal)enti_pr_ge_dl / (decimal)enti * 100;
                 decimal enti_rappprpt_quota = (decimal)enti_pr_rapps_ge_dl / (decimal)enti_rapps * 100;
-                decimal enti_voti_prpt_quota = ((decimal)enti_pr_voti_ge_dl / (decimal)enti_voti) * 100;
-                decimal enti_voti_prpt_morosi_quota = ((decimal)enti_pr_voti_morosi_ge_dl / (decimal)enti_voti) * 100;
+                decimal enti_voti_prpt_quota = (enti_pr_voti_ge_dl / enti_voti) * 100;
+                decimal enti_voti_prpt_morosi_quota = (enti_pr_voti_morosi_ge_dl / enti_voti) * 100;
 
 
                 // parametri del report
@@ -2129,8 +2129,8 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 
                 decimal enti_prpt_quota = (decimal)enti_pr_ge_dl / (decimal)enti * 100;
                 decimal enti_rappprpt_quota = (decimal)enti_pr_rapps_ge_dl / (decimal)enti_rapps * 100;
-                decimal enti_voti_prpt_quota = ((decimal)enti_pr_voti_ge_dl / (decimal)enti_voti) * 100;
-                decimal enti_voti_prpt_morosi_quota = ((decimal)enti_pr_voti_morosi_ge_dl / (decimal)enti_voti) * 100;
+                decimal enti_voti_prpt_quota = (enti_pr_voti_ge_dl / enti_voti) * 100;
+                decimal enti_voti_prpt_morosi_quota = (enti_pr_voti_morosi_ge_dl / enti_voti) * 100;
                 // ==========
 
                 //=== estratte informazioni sui presenti

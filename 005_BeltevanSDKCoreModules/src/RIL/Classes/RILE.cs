@@ -1565,7 +1565,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 													// The range is inclusive at both ends. For example,
 													// with min 1 and max 5, a result of 5 is verified
 													// and 6 is not.
-													if ((theCONDIZIONE_INTERO >= (decimal)theRCON.VALMINNM_NMC) && (theCONDIZIONE_INTERO <= (decimal)theRCON.VALMAXNM_NMC))
+													if ((theCONDIZIONE_INTERO >= theRCON.VALMINNM_NMC) && (theCONDIZIONE_INTERO <= theRCON.VALMAXNM_NMC))
 														isConditionVerified = true;
 												}
 												break;

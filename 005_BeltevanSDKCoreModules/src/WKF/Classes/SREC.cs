@@ -201,8 +201,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     }
                 }
                 // --------------------------------------------------------------------
-                bool myResult = base.Validate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.Validate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -619,8 +618,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     }
                 }
                 // --------------------------------------------------------------------
-                bool myResult = base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -896,8 +894,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     }
                 }
                 // --------------------------------------------------------------------
-                bool myResult = base.OnBeforeUpdate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeUpdate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -916,8 +913,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                 if (!theNINV.Delete(theSqlTransaction, new ParentReference(this, "IDSREC___UID"), out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
                 // --------------------------------------------------------------------
-                bool myResult = base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
             }
             catch (Exception ex)
             {

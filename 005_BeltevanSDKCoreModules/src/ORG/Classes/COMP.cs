@@ -139,9 +139,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 // must not be null.
                 for (int zi = 1; zi <= theListInputParams.commissions.Count; zi++)
                 {
-                    string z = theListInputParams.commissions[zi - 1];
+                    string commissionId = theListInputParams.commissions[zi - 1];
                     string parmName = "@COMMISSION_" + zi.ToString();
-                    queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, z));
+                    queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, commissionId));
                     queryOrganiRuolo += (queryOrganiRuolo == "" ? "" : ",") + parmName;
                 }
                 queryOrganiRuolo = " AND MDL_ORG_COMM.ID_______RGD IN (" + queryOrganiRuolo + ")";
@@ -154,9 +154,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 {
                     for (int zi = 1; zi <= theListInputParams.roles.Count; zi++)
                     {
-                        string z = theListInputParams.roles[zi - 1];
+                        string roleId = theListInputParams.roles[zi - 1];
                         string parmName = "@ROLE_" + zi.ToString();
-                        queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, z));
+                        queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, roleId));
                         queryRuoli += (queryRuoli == "" ? "" : ",") + parmName;
                     }
                     queryRuoli = " AND MDL_ORG_FUNZ.ID_______RGD IN (" + queryRuoli + ")";

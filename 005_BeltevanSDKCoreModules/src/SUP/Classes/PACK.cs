@@ -865,7 +865,7 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
-                        bool fl = false;
+                        bool suiteTrovata = false;
                         foreach (DataRow dr in dtSuite.Rows)
                         {
                             string idRgd = dr["ID_______RGD"].ToString();
@@ -875,13 +875,13 @@ namespace Beltevan.SDK.Core.Modules.SUP.Classes
                             // even when the two ids differ in letter case.
                             if (this.IDSUIT_UID != null && this.IDSUIT_UID.ToLower() == idRgd.ToLower() )
                             {
-                                fl = true;
+                                suiteTrovata = true;
                             }
                         }
 
                         // The suite already linked is added even when the query no longer returns
                         // it, so the current value can still be shown and kept.
-                        if(this.IDSUIT_UID != null && !fl)
+                        if(this.IDSUIT_UID != null && !suiteTrovata)
                         {
                             SUIT sui = new SUIT();
                             sui.ID_RGD = this.IDSUIT_UID;

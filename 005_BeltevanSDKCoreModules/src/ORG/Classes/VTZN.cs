@@ -132,7 +132,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 		[PartNumber("VN8386ZD")]
 		public string TIPOVOT_TXC;
 
-		private bool theOriginaleGiaInvalidata;
+		private bool ourOriginaleGiaInvalidata;
 
 		#region Methods
 
@@ -235,7 +235,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 				{
 					throw new ErrorMessageException(theErrorMessage);
 				}
-				theOriginaleGiaInvalidata = !theOriginalVTZN.VALIDA_SNG && theOriginalVTZN.NOMOTIV_TXX != null && theOriginalVTZN.IDPSCL_UID == null && theOriginalVTZN.DATAINIZ_DTC != null && theOriginalVTZN.DATAFINE_DTC != null;
+				ourOriginaleGiaInvalidata = !theOriginalVTZN.VALIDA_SNG && theOriginalVTZN.NOMOTIV_TXX != null && theOriginalVTZN.IDPSCL_UID == null && theOriginalVTZN.DATAINIZ_DTC != null && theOriginalVTZN.DATAFINE_DTC != null;
 				// Once a report is linked it is the official record of the vote, so any update
 				// that would clear the link is rejected. Replacing it with another report is still
 				// allowed.
@@ -260,7 +260,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
 				// An invalid vote that has a reason, no choice, and both a start and an end date
 				// makes the parent agenda item open a new vote inside the same transaction. If
 				// that creation fails, the whole update fails.
-				if (!theOriginaleGiaInvalidata && !VALIDA_SNG && NOMOTIV_TXX != null && IDPSCL_UID == null && DATAINIZ_DTC != null && DATAFINE_DTC != null)
+				if (!ourOriginaleGiaInvalidata && !VALIDA_SNG && NOMOTIV_TXX != null && IDPSCL_UID == null && DATAINIZ_DTC != null && DATAFINE_DTC != null)
 				{
 					// The parent is read again here so that CreaVotazione works on the stored
 					// agenda item rather than on a partial reference.

@@ -460,12 +460,12 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 			{
 				theNumeroColonneDaAggiungere = 0;
 				theErrorMessage = null;
-				for (int lCOlonne = (int)this.NUMCOLON_ING; lCOlonne >= theNumeroInizio; lCOlonne--)
+				for (int lColonne = (int)this.NUMCOLON_ING; lColonne >= theNumeroInizio; lColonne--)
 				{
 					DataTable lTableCelle = new DataTable();
 					List<SqlParameter> lParameters = new List<SqlParameter>();
 					lParameters.Add(new SqlParameter("@ID_GRUPPO", this.ID_RGD));
-					lParameters.Add(new SqlParameter("@NUMERO_COLONNA", lCOlonne));
+					lParameters.Add(new SqlParameter("@NUMERO_COLONNA", lColonne));
 					if (!SqlServerDriver.ReadCustomTable("RIL_GETCELLEDACOLONNA", lParameters, out lTableCelle, out theErrorMessage))
 						throw new ErrorMessageException(theErrorMessage);
 					foreach (DataRow lRowCella in lTableCelle.Rows)
@@ -475,12 +475,12 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						lCella.ID_RGD = lIdCella;
 						if (!lCella.Read(out theErrorMessage))
 							throw new ErrorMessageException(theErrorMessage);
-						lCella.XORDINAL_ING = lCOlonne + theQuantita;
+						lCella.XORDINAL_ING = lColonne + theQuantita;
 						if (lCella.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
 							throw new ErrorMessageException(theErrorMessage);
 					}
 				}
-				for (int lCOlonne = theNumeroInizio; lCOlonne <= theNumeroInizio - 1 + theQuantita; lCOlonne++)
+				for (int lColonne = theNumeroInizio; lColonne <= theNumeroInizio - 1 + theQuantita; lColonne++)
 				{
 					// A table with no rows yet gets one row, so each new column has at least one
 					// cell. This also sets NUMRIGHE_ING on this object.
@@ -491,7 +491,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 						CELL lCella = new CELL();
 						lCella.ID_RGD = null;
 						lCella.YORDINAL_ING = lRighe;
-						lCella.XORDINAL_ING = lCOlonne;
+						lCella.XORDINAL_ING = lColonne;
 						lCella.TIPODATO_ING = 1;
 						lCella.VALPRED_TXG = null;
 						lCella.HELP_TXX = null;

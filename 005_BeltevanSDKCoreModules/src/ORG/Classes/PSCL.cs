@@ -116,7 +116,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 {
                     DataTable dtTable = null;
                     List<SqlParameter> oListSqlParameter = new List<SqlParameter>();
-                    oListSqlParameter.Add(new SqlParameter("@ID_PODG", (object)this.IDPODG_UID));
+                    oListSqlParameter.Add(new SqlParameter("@ID_PODG", this.IDPODG_UID));
                     if (!SqlServerDriver.ReadCustomTable("ORG_GETULTIMONUMEROPSCL", oListSqlParameter, oSqlTransaction, out dtTable, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 

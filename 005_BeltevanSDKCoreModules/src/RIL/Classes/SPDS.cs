@@ -409,12 +409,12 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
 				theDefaultValue = null;
 
 				theListaTipi = new List<KeyValuePair<object, string>>();
-				theListaTipi.Add(new KeyValuePair<object, string>((object)1L, "Testo"));
-				theListaTipi.Add(new KeyValuePair<object, string>((object)2L, "Intero"));
-				theListaTipi.Add(new KeyValuePair<object, string>((object)3L, "Importo"));
-				theListaTipi.Add(new KeyValuePair<object, string>((object)4L, "Percentuale"));
-				theListaTipi.Add(new KeyValuePair<object, string>((object)5L, "Si/No"));
-				theListaTipi.Add(new KeyValuePair<object, string>((object)6L, "File"));
+				theListaTipi.Add(new KeyValuePair<object, string>(1L, "Testo"));
+				theListaTipi.Add(new KeyValuePair<object, string>(2L, "Intero"));
+				theListaTipi.Add(new KeyValuePair<object, string>(3L, "Importo"));
+				theListaTipi.Add(new KeyValuePair<object, string>(4L, "Percentuale"));
+				theListaTipi.Add(new KeyValuePair<object, string>(5L, "Si/No"));
+				theListaTipi.Add(new KeyValuePair<object, string>(6L, "File"));
 
 				return true;
 			}

@@ -139,7 +139,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                 List<SqlParameter> lSqlParametersList = new List<SqlParameter>();
                 // ID_RGD is passed as object so the SqlParameter(string, object) overload is
                 // chosen and the type is inferred from the value.
-                lSqlParametersList.Add(new SqlParameter("@ID_INVIO", (object)this.ID_RGD));
+                lSqlParametersList.Add(new SqlParameter("@ID_INVIO", this.ID_RGD));
 
                 // Same error pattern as the other reads: on failure the table is null and false is
                 // returned.

@@ -139,9 +139,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 // must not be null.
                 for (int zi = 1; zi <= theListInputParams.commissions.Count; zi++)
                 {
-                    string z = theListInputParams.commissions[zi - 1];
+                    string commissionId = theListInputParams.commissions[zi - 1];
                     string parmName = "@COMMISSION_" + zi.ToString();
-                    queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, z));
+                    queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, commissionId));
                     queryOrganiRuolo += (queryOrganiRuolo == "" ? "" : ",") + parmName;
                 }
                 queryOrganiRuolo = " AND MDL_ORG_COMM.ID_______RGD IN (" + queryOrganiRuolo + ")";
@@ -154,9 +154,9 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 {
                     for (int zi = 1; zi <= theListInputParams.roles.Count; zi++)
                     {
-                        string z = theListInputParams.roles[zi - 1];
+                        string roleId = theListInputParams.roles[zi - 1];
                         string parmName = "@ROLE_" + zi.ToString();
-                        queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, z));
+                        queryOrganiRuolo_parms.Add(SqlServerDriver.GetTypedParameter(parmName, roleId));
                         queryRuoli += (queryRuoli == "" ? "" : ",") + parmName;
                     }
                     queryRuoli = " AND MDL_ORG_FUNZ.ID_______RGD IN (" + queryRuoli + ")";
@@ -169,7 +169,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                 query += " MDL_ORG_COMP.ID_______RGD AS COMPONENTID,";
                 query += " MDL_SEG_CONT.PERSNOME_NOM AS COMPONENTFIRSTNAME,";
                 query += " MDL_SEG_CONT.PERSCOGN_COG AS COMPONENTLASTNAME";
-                // The columns selected here and the ones read at 225–240 depend on the same flags
+                // The columns selected here and the ones read from each row below depend on the same flags
                 // and must stay in step, otherwise reading a column that is absent throws.
                 if (theListInputParams != null && theListInputParams.showCompanyInfo)
                 {
@@ -523,7 +523,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         COMP aCOMP = new COMP();
                         aCOMP.LoadFromDataRow(aDataRow);
                         aCOMP.IDCONTDL_UID = null;
-                        if (aCOMP.Update(theSqlTransaction, out theErrorMessage) != 0)
+                        if (aCOMP.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                 }
@@ -883,7 +883,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                     aSOTT.IDINFO_UID = aINFO.ID_RGD;
 
                     //Create Sottoscrizione
-                    if (aSOTT.Create(theSqlTransaction, out theErrorMessage) != 0)
+                    if (aSOTT.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -953,7 +953,6 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         if (!aRAPP.Read(parentReference, aRAPP_DT, currentTransaction, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
-                        // Issue #20292
                         // Ci aspettiamo rapporto primario o unico mettiamoci al riparo se la query ritorna i duplicati
                         SortedList aDistinctedRAPP_SL = new SortedList();
                         foreach (DataRow dataRow in aRAPP_DT.Rows)
@@ -995,7 +994,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         throw new ErrorMessageException(theErrorMessage);
 
                     // Verifico soglie su Classe Organo
-                    // Issue #20439: CASO 1, Soglie raggiunte dopo l'operazione corrente 
+                    // CASO 1, Soglie raggiunte dopo l'operazione corrente 
                     if (aCOMM.RAPPRWAR_ING != 0 && dataTable.Rows.Count >= aCOMM.RAPPRWAR_ING)
                     {
                         ourMessageWarning = "Il nuovo rappresentante è stato inserito ma si segnala che per questo Organo collegiale " +
@@ -1013,10 +1012,10 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                                             " rappresentanti per azienda";
                     }
 
-                    // Verifico soglie su funzione - CASO NON OTTENUTO Issue #18919
+                    // Verifico soglie su funzione - CASO NON OTTENUTO
                     if (theSogliaLimiteMessage == null && dataTable.Rows.Count > 0)
                     {
-                        // Issue #20439: CASO 2, Soglie raggiunte dopo l'operazione corrente
+                        // CASO 2, Soglie raggiunte dopo l'operazione corrente
                         
                         // Carico contenitori funzione in base a dipendenze
                         COFU aCOFU = new COFU();
@@ -1084,7 +1083,7 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                                                           " rappresentanti con la funzione selezionata per stessa azienda";
                                     }
 
-                                    //Issue #18360: le ultime don l'ultima ha priorità se tante funzioni sono shared
+                                    //Se tante funzioni sono shared l'ultima ha priorità
                                 }
                             }
                         }

@@ -165,7 +165,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
         // Type code 5 is the date type. When the field is marked DATANOTH_SNG, the time part is
         // dropped, so 14:35 becomes midnight of the same day. VALDATA_DTC must have a value here,
         // or .Value throws and the create fails.
-        if (aTipoCampo.CODICE_ING == 5 && aCampo.DATANOTH_SNG)
+        if (aTipoCampo.CODICE_ING == TCMP.DAT__DTC && aCampo.DATANOTH_SNG)
         {
           int aYear = VALDATA_DTC.Value.Year;
           int aMonth = VALDATA_DTC.Value.Month;
@@ -325,7 +325,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
         // This truncates to the date with no time part, the same as on create, so stored values
         // stay comparable.
-        if (aTipoCampo.CODICE_ING == 5 && aCampo.DATANOTH_SNG)
+        if (aTipoCampo.CODICE_ING == TCMP.DAT__DTC && aCampo.DATANOTH_SNG)
         {
           int aYear = VALDATA_DTC.Value.Year;
           int aMonth = VALDATA_DTC.Value.Month;

@@ -845,7 +845,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         IDCONTRA_UID = contId;
 
                         CONT ct = new CONT();
-                        ct.ID_RGD = (string)contId;
+                        ct.ID_RGD = contId;
 
                         if (!ct.Read(theSqlTransaction, out theErrorMessage))
                         {
@@ -973,7 +973,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                         IDCONT_UID = contId;
 
                         CONT ct = new CONT();
-                        ct.ID_RGD = (string)contId;
+                        ct.ID_RGD = contId;
 
                         if (!ct.Read(theSqlTransaction, out theErrorMessage))
                         {

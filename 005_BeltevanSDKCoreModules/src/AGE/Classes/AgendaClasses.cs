@@ -142,7 +142,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
             {
                 // Zero on either side means no limit, so the check applies only when both are set.
                 // Duration 5 with 3 days is rejected, while 5 with 0 days passes.
-                if(DURATA_ING > 0 && GIORNI_ING > 0 && ((long)DURATA_ING) > ((long)GIORNI_ING))
+                if(DURATA_ING > 0 && GIORNI_ING > 0 && DURATA_ING > GIORNI_ING)
                 {
                     theErrorMessage = new ErrorMessage("Attenzione! La Durata non può essere superiore al numero di Giorni.");
                     return false;
@@ -187,7 +187,7 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
         {
             try
             {
-                if (DURATA_ING > 0 && GIORNI_ING > 0 && ((long)DURATA_ING) > ((long)GIORNI_ING))
+                if (DURATA_ING > 0 && GIORNI_ING > 0 && DURATA_ING > GIORNI_ING)
                 {
                     theErrorMessage = new ErrorMessage("Attenzione! La Durata non può essere superiore al numero di Giorni.");
                     return false;

@@ -401,7 +401,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theSummaryText += aTipoDocumento + " N. " + this.NUMERO_ING.ToString("000000");
                 if(this.DATA_DTC.HasValue)
                 {
-                    theSummaryText += " del " + ((DateTime)this.DATA_DTC.Value).ToShortDateString() + " - Importo: " + this.IMPTOTAL_IMP.ToString();
+                    theSummaryText += " del " + this.DATA_DTC.Value.ToShortDateString() + " - Importo: " + this.IMPTOTAL_IMP.ToString();
                 }
                 else
                 {
@@ -585,9 +585,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         if (lDataTableAttRisNum.Rows.Count == 1)
                         {
                             DateTime lDataNumero = (DateTime)lDataTableAttRisNum.Rows[0]["DATA_____DTC"];
-                            int lAnnoAttuale = (int)lDataNumero.Year;
-                            int lMeseAttuale = (int)lDataNumero.Month;
-                            int lGiornoAttuale = (int)lDataNumero.Day;
+                            int lAnnoAttuale = lDataNumero.Year;
+                            int lMeseAttuale = lDataNumero.Month;
+                            int lGiornoAttuale = lDataNumero.Day;
 
                             // Year, month and day are compared in turn, which amounts to a plain
                             // date comparison. For example, if the next invoice is dated the 10th
@@ -626,9 +626,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         if (lDataTablePrec.Rows.Count == 1)
                         {
                             DateTime lDataNumeroPrec = (DateTime)lDataTablePrec.Rows[0]["DATA_____DTC"];
-                            int lAnnoPrec = (int)lDataNumeroPrec.Year;
-                            int lMesePrec = (int)lDataNumeroPrec.Month;
-                            int lGiornoPrec = (int)lDataNumeroPrec.Day;
+                            int lAnnoPrec = lDataNumeroPrec.Year;
+                            int lMesePrec = lDataNumeroPrec.Month;
+                            int lGiornoPrec = lDataNumeroPrec.Day;
 
                             if (this.DATA_DTC.Value.Year < lAnnoPrec)
                             {
@@ -697,9 +697,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         if (lDataTablePrec.Rows.Count == 1)
                         {
                             DateTime lDataNumeroPrec = (DateTime)lDataTablePrec.Rows[0]["DATA_____DTC"];
-                            int lAnnoPrec = (int)lDataNumeroPrec.Year;
-                            int lMesePrec = (int)lDataNumeroPrec.Month;
-                            int lGiornoPrec = (int)lDataNumeroPrec.Day;
+                            int lAnnoPrec = lDataNumeroPrec.Year;
+                            int lMesePrec = lDataNumeroPrec.Month;
+                            int lGiornoPrec = lDataNumeroPrec.Day;
 
                             if (this.DATA_DTC.Value.Year < lAnnoPrec)
                             {

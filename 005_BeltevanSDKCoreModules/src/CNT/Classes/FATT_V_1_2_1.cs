@@ -922,7 +922,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     {
                         mySortedListImponibile.Add(mySortedKey, 0m);
                     }
-                    mySortedListImponibile[mySortedKey] = (decimal)mySortedListImponibile[mySortedKey] + (decimal)myRigaFattura.IMPONTOT_IMP;
+                    mySortedListImponibile[mySortedKey] = (decimal)mySortedListImponibile[mySortedKey] + myRigaFattura.IMPONTOT_IMP;
                 }
                 else
                 {
@@ -935,7 +935,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     }
                     // For these lines the non-taxable total is summed, never the taxable one,
                     // which matches what the detail line writes as PrezzoTotale.
-                    mySortedListNonImponibile[mySortedKey] = (decimal)mySortedListNonImponibile[mySortedKey] + (decimal)myRigaFattura.NONIMTOT_IMP;
+                    mySortedListNonImponibile[mySortedKey] = (decimal)mySortedListNonImponibile[mySortedKey] + myRigaFattura.NONIMTOT_IMP;
                 }
             }
         }

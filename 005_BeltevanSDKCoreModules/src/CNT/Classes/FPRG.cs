@@ -997,7 +997,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             decimal xTotale = xTotaleImponibile + xTotaleIVA;
 
                             var xCVOC = new CVOC();
-                            xCVOC.ID_RGD = (string)xIDVoceCosto;
+                            xCVOC.ID_RGD = xIDVoceCosto;
                             if (!xCVOC.Read(xSqlTransaction, out theErrorMessage))
                             {
                                 throw new ErrorMessageException(theErrorMessage);

@@ -512,14 +512,14 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                 // values set directly on the *_ALI fields are lost. A zero total gives 0 rather
                 // than dividing by zero. Example: SALECASS_IMP 2500 with TCONTRCM_IMP 10000 gives
                 // 25.00.
-                decimal lSalEconRel = (this.TCONTRCM_IMP == 0.0M) ? 0 : (((decimal)this.SALECASS_IMP) / this.TCONTRCM_IMP) * 100.0M;
+                decimal lSalEconRel = (this.TCONTRCM_IMP == 0.0M) ? 0 : (this.SALECASS_IMP / this.TCONTRCM_IMP) * 100.0M;
                 // Delivery progress follows the same rule with minutes: SALERASS_ING 90 out of
                 // TEROGCMM_ING 360 gives 25.00. A zero total gives 0.
                 decimal lSalErogRel = (this.TEROGCMM_ING == 0) ? 0 : (((decimal)this.SALERASS_ING) / (decimal)this.TEROGCMM_ING) * 100.0M;
 
                 // Completed-only progress is worked out the same way, using the amounts from
                 // completed phases.
-                decimal lSalEconRelComplet = (this.TCONTRCM_IMP == 0.0M) ? 0 : (((decimal)this.SALECACM_IMP) / this.TCONTRCM_IMP) * 100.0M;
+                decimal lSalEconRelComplet = (this.TCONTRCM_IMP == 0.0M) ? 0 : (this.SALECACM_IMP / this.TCONTRCM_IMP) * 100.0M;
                 decimal lSalErogRelComplet = (this.TEROGCMM_ING == 0) ? 0 : (((decimal)this.SALERACM_ING) / (decimal)this.TEROGCMM_ING) * 100.0M;
 
                 this.SALECREL_ALI = Math.Round(lSalEconRel, 2);

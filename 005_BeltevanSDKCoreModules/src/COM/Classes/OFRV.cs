@@ -186,7 +186,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                 c.ID_RGD = o.COMMESID_UID;
                 if (!c.Read(theSqlTransaction, out theErrorMessage))
                     throw new ErrorMessageException(theErrorMessage);
-                long offernum = (long)o.NUMERO_ING;
+                long offernum = o.NUMERO_ING;
                 DateTime? commdata = c.DATAINIZ_DTC;
                 // Numbers are padded to four digits, so revision 3 prints as "0003".
                 theSummaryText += ("Revisione n. " + this.NUMERO_ING.ToString("0000") + " del " + this.DATA_DTC.Value.ToShortDateString());
@@ -760,9 +760,9 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     //
                     // Creazione della hash-table per le sostituzioni di campi fissi
                     //
-                    long offernum = (long)offer.NUMERO_ING;
-                    long revnum = (long)this.NUMERO_ING;
-                    long protnum = (protocollo != null) ? (long)protocollo.PROTNUME_ING : 0;
+                    long offernum = offer.NUMERO_ING;
+                    long revnum = this.NUMERO_ING;
+                    long protnum = (protocollo != null) ? protocollo.PROTNUME_ING : 0;
                     DateTime? protdata = (protocollo != null) ? protocollo.PROTDATA_DTR : null;
                     SortedList oldnewvalues = new SortedList();
                     String offerta_oggetto = offer.OGGETTO_TXG;
@@ -911,9 +911,9 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     // Creazione nome file pdf da generare
                     //
                     DateTime? commdatastart = comm.DATAINIZ_DTC;
-                    long commnum = (long)comm.NUMERO_ING;
-                    long offernum = (long)offer.NUMERO_ING;
-                    long revnum = (long)this.NUMERO_ING;
+                    long commnum = comm.NUMERO_ING;
+                    long offernum = offer.NUMERO_ING;
+                    long revnum = this.NUMERO_ING;
                     // The name is built from the two-digit job year, then job, offer and revision
                     // numbers. For example, job 12, offer 5, revision 1 gives "Offerta
                     // yy-0012-005-01.pdf", where yy is the last two digits of the job's start

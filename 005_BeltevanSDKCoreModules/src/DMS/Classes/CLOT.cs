@@ -1258,7 +1258,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument customImportantDocument = new Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument();
                     customImportantDocument.HashFunction = "SHA-256"; //XML: <PIndex><Process><Submitter><RelevantDocuments><RelevantDocument><HashFunction>
                     customImportantDocument.DocHash = Utility.GetHexFormatFromBase64(customHash64); ; //XML: <PIndex><Process><Submitter><RelevantDocuments><RelevantDocument><DocHash>
-                    ((Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument)customImportantDocument).Value = customNome; //XML: <PIndex><Process><Submitter><RelevantDocuments><RelevantDocument>
+                    customImportantDocument.Value = customNome; //XML: <PIndex><Process><Submitter><RelevantDocuments><RelevantDocument>
                     customSubmitter.RelevantDocuments.Add(customImportantDocument);
                 }
 
@@ -1320,7 +1320,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                         Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument customImportantDocument = new Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument();
                         customImportantDocument.HashFunction = "SHA-256"; //XML: <PIndex><Process><Holders><Holder><RelevantDocuments><RelevantDocument><HashFunction>
                         customImportantDocument.DocHash = Utility.GetHexFormatFromBase64(customHash64); ; //XML: <PIndex><Process><Holders><Holder><RelevantDocuments><RelevantDocument><DocHash>
-                        ((Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument)customImportantDocument).Value = customNome; //XML: <PIndex><Process><Holders><Holder><RelevantDocuments><RelevantDocument>
+                        customImportantDocument.Value = customNome; //XML: <PIndex><Process><Holders><Holder><RelevantDocuments><RelevantDocument>
                         ((Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.Agent)customHolder).RelevantDocuments.Add(customImportantDocument);
                     }
 
@@ -1364,7 +1364,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                         Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument customImportantDocument = new Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument();
                         customImportantDocument.HashFunction = "SHA-256"; //XML: <PIndex><Process><AuthorizedSigners><AuthorizedSigner><RelevantDocuments><RelevantDocument><HashFunction>
                         customImportantDocument.DocHash = Utility.GetHexFormatFromBase64(customHash64); ; //XML: <PIndex><Process><AuthorizedSigners><AuthorizedSigner><RelevantDocuments><RelevantDocument><DocHash>
-                        ((Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.RelevantDocument)customImportantDocument).Value = customNomeDocumento; //XML: <PIndex><Process><AuthorizedSigners><AuthorizedSigner><RelevantDocuments><RelevantDocument>
+                        customImportantDocument.Value = customNomeDocumento; //XML: <PIndex><Process><AuthorizedSigners><AuthorizedSigner><RelevantDocuments><RelevantDocument>
                         ((Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex.Agent)customAuthorizedSigner).RelevantDocuments.Add(customImportantDocument);
                     }
 

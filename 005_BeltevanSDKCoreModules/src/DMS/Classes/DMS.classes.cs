@@ -17,7 +17,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 	{
 		[FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
 		[PartNumber("RN2366ID")]
-		[FieldRuleDate("DTR", true, ((int)(0)))]
+		[FieldRuleDate("DTR", true, 0)]
 		public System.Nullable<DateTime> REGDATA_DTR;
 		[FieldBinding("CODICE___ING", null, false, true, "Codice")]
 		[PartNumber("QN9366ID")]
@@ -116,7 +116,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 		public string OWNER_OWN;
         [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
 		[PartNumber("VN4366ID")]
-		[FieldRuleDate("DTR", true, ((int)(0)))]
+		[FieldRuleDate("DTR", true, 0)]
 		public System.Nullable<DateTime> REGDATA_DTR;
         [FieldBinding("POSIZION_ING", null, true, true, "Posizione")]
 		[PartNumber("MN6366LD")]
@@ -313,11 +313,11 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 		public string IDFASCIC_UID;
         [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data di Creazione")]
 		[PartNumber("PN5366ID")]
-		[FieldRuleDate("DTR", true, ((int)(0)))]
+		[FieldRuleDate("DTR", true, 0)]
 		public System.Nullable<DateTime> REGDATA_DTR;
         [FieldBinding("TIPO_____TXC", null, false, false, "Tipo di Stato")]
 		[PartNumber("PN6366ID")]
-		[FieldRuleString(((int)(0)), ((int)(50)), null, true, null)]
+		[FieldRuleString(0, 50, null, true, null)]
 		public string TIPO_TXC;
         [FieldBinding("OWNER____OWN", "NEWID()", false, false, "Autore Registrazione")]
 		[PartNumber("PN4366ID")]
@@ -340,7 +340,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 		public string IDCLADOC_UID;
         [FieldBinding("REGDATA__DTR", "GETDATE()", false, false, "Data Creazione Record")]
 		[PartNumber("ZN8366JD")]
-		[FieldRuleDate("DTR", true, ((int)(0)))]
+		[FieldRuleDate("DTR", true, 0)]
 		public System.Nullable<DateTime> REGDATA_DTR;
         [FieldBinding("INIZIALE_SNG", null, true, true, "Stato Iniziale")]
 		[PartNumber("ZN9366JD")]

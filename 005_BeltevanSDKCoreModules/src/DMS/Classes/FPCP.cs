@@ -110,7 +110,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 //Inserisco i pacchetti da caricare nella coda
                 foreach (System.Data.DataRow myItem in myFILEToUpload.Rows)
                 {
-                    string myID_FILE = ((System.Data.DataRow)myItem)["ID_FPTR"].ToString();
+                    string myID_FILE = myItem["ID_FPTR"].ToString();
 
                     FPTP myRecord = new FPTP();
                     myRecord.ID_RGD = null;
@@ -224,7 +224,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 //Inserisco i pacchetti da cancellare nella coda
                 foreach (System.Data.DataRow myItem in myFILECPToDelete.Rows)
                 {
-                    string myIDFILECP = ((System.Data.DataRow)myItem)["IDFILECP"].ToString();
+                    string myIDFILECP = myItem["IDFILECP"].ToString();
 
                     FPTD myRecord = new FPTD();
                     myRecord.ID_RGD = null;

@@ -35,18 +35,18 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 		// and several rules can be joined into one query without clashing.
 		String aPar = this.ID_RGD.Replace("-", "");
 		// A field not listed here leaves the condition empty and adds no parameter.
-		switch ((String)this.CAMPO_TXC)
+		switch (this.CAMPO_TXC)
 		{
 		case "QUALIFIC_TXG":
-			if ((String)this.OPERQRY_TXC == "UGUALE")
+			if (this.OPERQRY_TXC == "UGUALE")
 			{
 				theWhere = "MDL_SEG_RAPP.QUALIFIC_TXG = @" + aPar;
 			}
-			if ((String)this.OPERQRY_TXC == "DIVERSO")
+			if (this.OPERQRY_TXC == "DIVERSO")
 			{
 				theWhere = "MDL_SEG_RAPP.QUALIFIC_TXG <> @" + aPar;
 			}
-			if ((String)this.OPERQRY_TXC == "SIMILE")
+			if (this.OPERQRY_TXC == "SIMILE")
 			{
 				// The value is passed as is, so any wildcards for LIKE must already be in it.
 				theWhere = "MDL_SEG_RAPP.QUALIFIC_TXG LIKE @" + aPar;
@@ -56,15 +56,15 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 			theParameters.Add(new SqlParameter("@" + aPar, this.VALORE_TXG));
 			break;
 		case "SETTORE__TXG":
-			if ((String)this.OPERQRY_TXC == "UGUALE")
+			if (this.OPERQRY_TXC == "UGUALE")
 			{
 				theWhere = "MDL_SEG_RAPP.SETTORE__TXG = @" + aPar;
 			}
-			if ((String)this.OPERQRY_TXC == "DIVERSO")
+			if (this.OPERQRY_TXC == "DIVERSO")
 			{
 				theWhere = "MDL_SEG_RAPP.SETTORE__TXG <> @" + aPar;
 			}
-			if ((String)this.OPERQRY_TXC == "SIMILE")
+			if (this.OPERQRY_TXC == "SIMILE")
 			{
 				theWhere = "MDL_SEG_RAPP.SETTORE__TXG LIKE @" + aPar;
 			}
@@ -72,15 +72,15 @@ namespace Beltevan.SDK.Core.Modules.EML.Classes
 			break;
 		case "NOTE_____TXX":
 		{
-			if ((String)this.OPERQRY_TXC == "UGUALE")
+			if (this.OPERQRY_TXC == "UGUALE")
 			{
 				theWhere = "MDL_SEG_RAPP.NOTE_____TXX = @" + aPar;
 			}
-			if ((String)this.OPERQRY_TXC == "DIVERSO")
+			if (this.OPERQRY_TXC == "DIVERSO")
 			{
 				theWhere = "MDL_SEG_RAPP.NOTE_____TXX <> @" + aPar;
 			}
-			if ((String)this.OPERQRY_TXC == "SIMILE")
+			if (this.OPERQRY_TXC == "SIMILE")
 			{
 				theWhere = "MDL_SEG_RAPP.NOTE_____TXX LIKE @" + aPar;
 			}

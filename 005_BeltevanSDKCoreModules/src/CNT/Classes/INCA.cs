@@ -274,7 +274,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         // The instalment is read and saved back with no field changed here, so any
                         // effect comes from FPRT's own save logic. A nonzero result from Update is
                         // treated as failure.
-                        if ((int)tRataFPRT.Update(tSqlTransaction, out theErrorMessage) != 0)
+                        if (tRataFPRT.Update(tSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

@@ -487,7 +487,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						newONIM.IDCVOC_UID = myDPVC.IDCVOC_UID;
 						newONIM.IDONER_UID = ID_RGD;
 
-						if ((int)newONIM.Create(mySqlTransaction, out theErrorMessage) != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
+						if (newONIM.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 						foreach (DataRow r2 in theTable3.Rows)
 							{
@@ -513,7 +513,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							// their parent.
 							newONIC.IDONIM_UID= newONIM.ID_RGD;
 
-							if ((int)newONIC.Create(mySqlTransaction, out theErrorMessage) != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
+							if (newONIC.Create(mySqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 
 							}
 
@@ -733,7 +733,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							myScrittura.DESCRIZ_TXG = NOME_TXG.ToUpper();
 							myScrittura.IDCOGI_UID = myCOGI.ID_RGD;
 							myScrittura.IDONER_UID = ID_RGD;
-							if ((int)myScrittura.Create(mySqlTransaction, out erorrMessage) != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(erorrMessage);
+							if (myScrittura.Create(mySqlTransaction, out erorrMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(erorrMessage);
 							}
 						}
 

@@ -414,7 +414,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
                             // Update signals success with 0. Any other value aborts the whole
                             // operation.
-                            if ((int)titlTmp.Update(theSqlTransaction, out theErrorMessage) != 0)
+                            if (titlTmp.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -445,7 +445,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                                 fascTmp.PERCORSO_TXG = percorsoPadreEffettivo + @"\" + CODICE_TXG;
                             }
 
-                            if ((int)fascTmp.Update(theSqlTransaction, out theErrorMessage) != 0)
+                            if (fascTmp.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -615,7 +615,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 				{
 					theTitolo.FOGLIA_SNG = isFoglia;
 					theTitolo.RAMO_SNG = isRamo;
-					if ((int)theTitolo.Update(theSqlTransaction, out theErrorMessage) != 0)
+					if (theTitolo.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

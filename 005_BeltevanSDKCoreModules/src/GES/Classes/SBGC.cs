@@ -150,7 +150,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         ONERIIMP_IMP = RIGA_IMPORTO_IMPEGNATO + RIGA_IMPORTO_EFFETTIVO;
                         ONERI_IMP = RIGA_IMPORTO_EFFETTIVO;
 
-                        if ((int)UpdateRaw(VTransaction,out zError) != 0)
+                        if (UpdateRaw(VTransaction,out zError) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(zError);
                         }

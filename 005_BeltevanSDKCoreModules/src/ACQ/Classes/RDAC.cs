@@ -386,7 +386,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     // Every RDCC row is re-saved after the request changes, so that its own update
                     // logic runs against the new request values. After that, the committed amounts
                     // of the area budgets are recalculated.
-                    if (aRDCCLoop.Update(theSqlTransaction, out theErrorMessage) != 0)
+                    if (aRDCCLoop.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -600,7 +600,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                     IDRECO_UID = aRECO.ID_RGD,
                                     IDSTTOPR_UID = aSTTOUL.ID_RGD,
                                     IDSTTO_UID = aSTTO.ID_RGD
-                                }.Create(theSqlTransaction, out theErrorMessage) != 0)
+                                }.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
@@ -689,7 +689,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     if (aNumero != null)
                     {
                         this.NUMINPDA_TXC = aNumero;
-                        if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                        if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -1059,7 +1059,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             aORDN.IDFORN_UID = aFORN.ID_RGD;
                             aORDN.IDCNTRCN_UID = aIDContr;
                             aORDN.IDCOMM_UID = this.IDCOMM_UID;
-                            if (aORDN.Create(aSqlTransaction, out theErrorMessage) != 0)
+                            if (aORDN.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -1082,7 +1082,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 {
                                     IDPRCD_UID = aPRCD.ID_RGD,
                                     IDTHRD_UID = aTHRD.ID_RGD
-                                }.Create(aSqlTransaction, out theErrorMessage) != 0)
+                                }.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
@@ -1091,7 +1091,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             foreach (ORRG aORRG in aORRGList)
                             {
                                 aORRG.IDORDN_UID = aORDN.ID_RGD;
-                                if (aORRG.Create(aSqlTransaction, out theErrorMessage) != 0)
+                                if (aORRG.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
@@ -1128,7 +1128,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                             DESCRIZ_TXX = aPSAL.DESCRIZ_TXX,
                                             IDORDN_UID = aORDN.ID_RGD
                                         };
-                                        if (aOSAL.Create(aSqlTransaction, out theErrorMessage) != 0)
+                                        if (aOSAL.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                         {
                                             throw new ErrorMessageException(theErrorMessage);
                                         }
@@ -1146,7 +1146,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                     }
                                 }
                                 aOPAG.IDORDN_UID = aORDN.ID_RGD;
-                                if (aOPAG.Create(aSqlTransaction, out theErrorMessage) != 0)
+                                if (aOPAG.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
@@ -1192,7 +1192,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 IDSTTO_UID = aNewStateId,
                                 MESALERT_TXX = null,
                                 NOTE_TXX = null
-                            }.Create(aSqlTransaction, out theErrorMessage) != 0)
+                            }.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -1216,7 +1216,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                     IDCNCO_UID = aRDCC.IDCNCO_UID,
                                     IDCVOC_UID = aRDCC.IDCVOC_UID,
                                     IDRECO_UID = aORDN.ID_RGD
-                                }.Create(aSqlTransaction, out theErrorMessage) != 0)
+                                }.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
@@ -1366,7 +1366,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                 {
                     this.IMPPRAPP_IMP = aSommaPreventiviApprovatiRDA;
                     this.IMPPRORD_IMP = aSommaOrdinatoDaPreventivi;
-                    if (this.Update(theSqlTransaction, out theErrorMessage) != 0)
+                    if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -1525,7 +1525,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             // quota-zero rows are saved without it.
                             aRDCCLoop.ourRipartizioneManuale = true;
                             aRDCCLoop.IMPORTO_IMP = aImportoRigaLoop;
-                            if (aRDCCLoop.Update(aSqlTransaction, out theErrorMessage) != 0)
+                            if (aRDCCLoop.Update(aSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -1547,7 +1547,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 aImportoRigaLoop += aImportoTotaleAllocabile - aResiduoCalcoloPositivo;
                             }
                             aRDCCLoop.IMPORTO_IMP = aImportoRigaLoop;
-                            if (aRDCCLoop.Update(aSqlTransaction, out theErrorMessage) != 0)
+                            if (aRDCCLoop.Update(aSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -1898,7 +1898,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     aPREV.IDPROT_UID = null;
                     aPREV.IDCNTR_UID = null;
                     aPREV.IDRDAC_UID = this.ID_RGD;
-                    if (aPREV.Create(aSqlTransaction, out aErrorMessage) != 0)
+                    if (aPREV.Create(aSqlTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -1937,7 +1937,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     aPRRG.RATEOIVA_ALI = aIVAPercentuale;
                     aPRRG.IVATOTAL_IMP = 0.00M;
                     aPRRG.IDPREV_UID = aPREV.ID_RGD;
-                    if (aPRRG.Create(aSqlTransaction, out aErrorMessage) != 0)
+                    if (aPRRG.Create(aSqlTransaction, out aErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(aErrorMessage);
                     }
@@ -2104,7 +2104,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 IDCVOC_UID = theIdVoceCosto,
                                 IDDOCAPP_UID = null,
                                 IDRECO_UID = this.ID_RGD
-                            }.Create(aSqlTransaction, out theErrorMessage) != 0)
+                            }.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -2466,7 +2466,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         IDCOMM_UID = null,
                         IDORDN_UID = null,
                     };
-                    if (aRDAC.Create(aSqlTransaction, out theErrorMessage) != 0)
+                    if (aRDAC.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -2537,7 +2537,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             }
                             aRDCCNuovo.IDDOCAPP_UID = aFPTR.ID_RGD;
                         }
-                        if (aRDCCNuovo.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        if (aRDCCNuovo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -2565,7 +2565,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             ID_RGD = null,
                             IDFORN_UID = aRDFC.IDFORN_UID,
                             IDRDAC_UID = aRDAC.ID_RGD
-                        }.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        }.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -2637,7 +2637,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             IDCNTR_UID = aPREV.IDCNTR_UID,
                             IDRDAC_UID = aRDAC.ID_RGD
                         };
-                        if (aPREVNuovo.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        if (aPREVNuovo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -2665,7 +2665,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 DTSTIMA_DTC = aPsalDTSTIMA_DTC.HasValue ? aPsalDTSTIMA_DTC.Value.AddYears(1) : aConsDataDTCNew,                           
                                 IDPREV_UID = aPREVNuovo.ID_RGD
                             };
-                            if (aPSALNuovo.Create(aSqlTransaction, out theErrorMessage) != 0)
+                            if (aPSALNuovo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -2710,7 +2710,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 IDTPAG_UID = aPPAG.IDTPAG_UID,
                                 IDPREV_UID = aPREVNuovo.ID_RGD
                             };
-                            if (aPPAGNuovo.Create(aSqlTransaction, out theErrorMessage) != 0)
+                            if (aPPAGNuovo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -2734,7 +2734,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 IVATOTAL_IMP = aPRRG.IVATOTAL_IMP,
                                 IDPREV_UID = aPREVNuovo.ID_RGD,
                             };
-                            if (aPRRGNuovo.Create(aSqlTransaction, out theErrorMessage) != 0)
+                            if (aPRRGNuovo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -2794,7 +2794,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                         IDCLUO_UID = this.IDCLUO_UID,
                         CONSLUOG_TXX = this.CONSLUOG_TXX,
                     };
-                    if (aRDACThis.Create(aSqlTransaction, out theErrorMessage) != 0)
+                    if (aRDACThis.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -2826,7 +2826,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             IDPRCD_UID = aPRCD.ID_RGD,
                             IDTHRD_UID = aTHRD.ID_RGD
                         };
-                        if (aPRMT.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        if (aPRMT.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -2840,14 +2840,14 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             if (aNumero != null)
                             {
                                 aRDACThis.NUMINPDA_TXC = aNumero;
-                                if (aRDACThis.UpdateRaw(aSqlTransaction, out theErrorMessage) != 0)
+                                if (aRDACThis.UpdateRaw(aSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }
                             }
                         }
                         aPRCD.MNGRUSID_UID = null;
-                        if (aPRCD.UpdateRaw(aSqlTransaction, out theErrorMessage) != 0)
+                        if (aPRCD.UpdateRaw(aSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -2904,7 +2904,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             }
                             aRDCCNuovo.IDDOCAPP_UID = aFPTR.ID_RGD;
                         }
-                        if (aRDCCNuovo.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        if (aRDCCNuovo.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -2934,7 +2934,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             ID_RGD = null,
                             IDRDAC_UID = aRDACThis.ID_RGD,
                             IDFORN_UID = aRDFC.IDFORN_UID
-                        }.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        }.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

@@ -541,7 +541,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                             aVOLU.CHIUSO_SNG = true;
                             // Update reports success as 0, unlike the bool-returning calls around
                             // it.
-                            if (aVOLU.Update(mySqlTransaction, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+                            if (aVOLU.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                             DataTable dt1 = null;
                             // The next volume is looked up by the closed volume's ordinal, and
                             // only the first row returned is used.
@@ -580,7 +580,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                             if ((newVOLU.DIMENS_ING + dimensioni) < newVOLU.QUOTA_ING)
                             {
                                 newVOLU.ATTIVO_SNG = true;
-                                if (newVOLU.Update(mySqlTransaction, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+                                if (newVOLU.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
                                 curVolume = newVOLU;
 
                             }
@@ -679,7 +679,7 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                     // The size added here is the total worked out before any file was written,
                     // which is the same amount the quota check used.
                     curVolume.DIMENS_ING += dimensioni;
-                    if (curVolume.Update(mySqlTransaction, out theErrorMessage) != 0)
+                    if (curVolume.Update(mySqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
 

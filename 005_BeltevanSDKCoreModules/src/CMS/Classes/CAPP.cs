@@ -228,7 +228,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 
         // Create reports failure as any non-zero result. The copy must exist before its roles are
         // added, because the new roles take its ID_RGD.
-        if (theNewCAPP.Create(theSqlTransaction, out theErrorMessage) != 0)
+        if (theNewCAPP.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
           throw new ErrorMessageException(theErrorMessage);
 
         // Adesso creo i ruoli del content application
@@ -252,7 +252,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
           theNewRCAP.IDTAPR_UID = theRCAP.IDTAPR_UID;
           theNewRCAP.IDRUOCMS_UID = theRCAP.IDRUOCMS_UID;
 
-          if (theNewRCAP.Create(theSqlTransaction, out theErrorMessage) != 0)
+          if (theNewRCAP.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
             throw new ErrorMessageException(theErrorMessage);
         } // fine foreach
 

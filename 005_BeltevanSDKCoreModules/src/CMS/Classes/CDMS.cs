@@ -290,7 +290,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				aCDMSCopy.HTMAUTOR_TXX = HTMAUTOR_TXX;
 				aCDMSCopy.HTMLPREF_TXX = HTMLPREF_TXX;
 				aCDMSCopy.HTMLSUFF_TXX = HTMLSUFF_TXX;
-				if (aCDMSCopy.Create (theSqlTransaction, out theErrorMessage) != 0) 
+				if (aCDMSCopy.Create (theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
 				{
 					throw new ErrorMessageException (theErrorMessage);
 				}
@@ -321,7 +321,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aCFILCopy.PREFHTML_TXX = aCFIL.PREFHTML_TXX;
 					aCFILCopy.SUFFHTML_TXX = aCFIL.SUFFHTML_TXX;
 					aCFILCopy.SELPRELE_SNG = aCFIL.SELPRELE_SNG;
-					if (aCFILCopy.Create (theSqlTransaction, out theErrorMessage) != 0) 
+					if (aCFILCopy.Create (theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
 					{
 						throw new ErrorMessageException (theErrorMessage);
 					}
@@ -346,7 +346,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aCORDCopy.POSIZION_ING = aCORD.POSIZION_ING;
 					aCORDCopy.TIPO_TXC = aCORD.TIPO_TXC;
 					aCORDCopy.TIPOCAMP_ING = aCORD.TIPOCAMP_ING;
-					if(aCORDCopy.Create (theSqlTransaction, out theErrorMessage) != 0) 
+					if(aCORDCopy.Create (theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
 					{
 						throw new ErrorMessageException (theErrorMessage);
 					}
@@ -367,7 +367,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aRCDDCopy.IDCONDMS_UID = aCDMSCopy.ID_RGD;
 					aRCDDCopy.IDRUOLO_UID = aRCDD.IDRUOLO_UID;
 					aRCDDCopy.LIVELLO_ING = aRCDD.LIVELLO_ING;
-					if(aRCDDCopy.Create (theSqlTransaction, out theErrorMessage) != 0) 
+					if(aRCDDCopy.Create (theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
 					{
 						throw new ErrorMessageException (theErrorMessage);
 					}
@@ -388,7 +388,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aRCDACopy.IDCONDMS_UID = aCDMSCopy.ID_RGD;
 					aRCDACopy.IDRUOLO_UID = aRCDA.IDRUOLO_UID;
 					aRCDACopy.CODCAMPO_TXG = aRCDA.CODCAMPO_TXG;
-					if (aRCDACopy.Create (theSqlTransaction, out theErrorMessage) != 0) 
+					if (aRCDACopy.Create (theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
 					{
 						throw new ErrorMessageException (theErrorMessage);
 					}
@@ -411,7 +411,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aCGRUCopy.TEXTHTML_TXX = aCGRU.TEXTHTML_TXX;
 					aCGRUCopy.CLASHTML_TXG = aCGRU.CLASHTML_TXG;
 					aCGRUCopy.IDHTML_TXG = aCGRU.IDHTML_TXG;
-					if (aCGRUCopy.Create (theSqlTransaction, out theErrorMessage) != 0) 
+					if (aCGRUCopy.Create (theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success) 
 					{
 						throw new ErrorMessageException (theErrorMessage);
 					}
@@ -2483,7 +2483,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 				SqlTransaction theSqlTransaction = SqlServerDriver.GetTransaction();
 				try
 				{
-					if (aGSDC.Create(theSqlTransaction, out theErrorMessageTransaction) != 0)
+					if (aGSDC.Create(theSqlTransaction, out theErrorMessageTransaction) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessageTransaction);
 					}
@@ -2589,7 +2589,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 													{
 														foreach (string aIDTag in aHTTags[aCampiValore[0] + "#" + aCampiValore[2]].ToString().Split(","[0]))
 														{
-															if (new DMS.Classes.FPTG() { IDFPTR_UID = theFPTR.ID_RGD, IDFTAG_UID = aIDTag }.Create(theSqlTransaction, out theErrorMessageTransaction) != 0)
+															if (new DMS.Classes.FPTG() { IDFPTR_UID = theFPTR.ID_RGD, IDFTAG_UID = aIDTag }.Create(theSqlTransaction, out theErrorMessageTransaction) != BoundEntity.CreateResult.Success)
 															{
 																throw new ErrorMessageException(theErrorMessageTransaction);
 															}
@@ -2602,7 +2602,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 												aVADC.VALHTML_TXX = aValore.ToString();
 												break;
 										}
-										if (aVADC.Create(theSqlTransaction, out theErrorMessageTransaction) != 0)
+										if (aVADC.Create(theSqlTransaction, out theErrorMessageTransaction) != BoundEntity.CreateResult.Success)
 										{
 											throw new ErrorMessageException(theErrorMessageTransaction);
 										}
@@ -2641,7 +2641,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
-					if (new DMS.Classes.STDC() { IDDOCUM_UID = aGSDC.ID_RGD, IDSTACLA_UID = aSTCL.ID_RGD }.Create(out theErrorMessage) != 0)
+					if (new DMS.Classes.STDC() { IDDOCUM_UID = aGSDC.ID_RGD, IDSTACLA_UID = aSTCL.ID_RGD }.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

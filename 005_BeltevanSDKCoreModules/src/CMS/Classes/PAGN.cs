@@ -353,7 +353,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 myPagina.HTMLTAG_TXC=this.HTMLTAG_TXC;
 		        // The new page must be created first, because its generated ID_RGD becomes the
 		        // parent id for every copied content and role.
-		        if ( myPagina.Create(theSqlTransaction, out theErrorMessage)!=0 )
+		        if ( myPagina.Create(theSqlTransaction, out theErrorMessage)!=BoundEntity.CreateResult.Success )
                 {
                     throw new ErrorMessageException( theErrorMessage );
                 }
@@ -438,7 +438,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     myNuovaRUPA.ID_RGD=null;
                     myNuovaRUPA.IDPAGINA_UID=myPagina.ID_RGD;
                     myNuovaRUPA.IDRUOLO_UID=myRUPA.IDRUOLO_UID;
-                    if ( myNuovaRUPA.Create(theSqlTransaction, out theErrorMessage)!=0 )
+                    if ( myNuovaRUPA.Create(theSqlTransaction, out theErrorMessage)!=BoundEntity.CreateResult.Success )
                     {
                         throw new ErrorMessageException( theErrorMessage );
                     }

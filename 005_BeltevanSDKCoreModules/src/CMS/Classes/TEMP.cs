@@ -373,7 +373,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 template.HTMLSUFF_TXX = this.HTMLSUFF_TXX;
                 // Create signals success with 0, unlike the other calls in this file, which return
                 // true.
-                if (template.Create(theSqlTransaction, out theErrorMessage) != 0)
+                if (template.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 DataTable tabTemplate = new DataTable();

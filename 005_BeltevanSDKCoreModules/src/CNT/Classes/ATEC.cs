@@ -178,7 +178,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 					// A non-zero result from Create means failure. The throw is caught below, and
 					// the message is rebuilt from the exception.
-					if(nuovoAtec.Create(out theErrorMessage) != 0)
+					if(nuovoAtec.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -237,7 +237,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						IDATES_UID = theIdSezione,
 					};
 
-					if(nuovoAtec.Create(out theErrorMessage) != 0)
+					if(nuovoAtec.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -295,7 +295,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						IDATES_UID = theIdSezione,
 					};
 
-					if(nuovoAtec.Create(out theErrorMessage) != 0)
+					if(nuovoAtec.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -352,7 +352,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						IDATES_UID = theIdSezione,
 					};
 
-					if(nuovoAtec.Create(out theErrorMessage) != 0)
+					if(nuovoAtec.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}
@@ -411,7 +411,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						IDATES_UID = theIdSezione,
 					};
 
-					if(nuovoAtec.Create(out theErrorMessage) != 0)
+					if(nuovoAtec.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
 					{
 						throw new ErrorMessageException(theErrorMessage);
 					}

@@ -255,7 +255,7 @@ public class CVOC : BoundEntity
             else
             {
                 //Aggiorno l' entity
-                if (lBoundEntityForeign.UpdateRaw(out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+                if (lBoundEntityForeign.UpdateRaw(out theErrorMessage) != BoundEntity.UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
             }
             return true;
         }

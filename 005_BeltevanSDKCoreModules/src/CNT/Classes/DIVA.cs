@@ -121,7 +121,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					TOTALIVA_IMP = new decimal(0);
 					// The values are written explicitly here because the status change has already
 					// been saved without them.
-					if (Update(theSqlTransaction, out theErrorMessage) != 0)
+					if (Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw new ErrorMessageException(theErrorMessage);
 				}
 				return true;

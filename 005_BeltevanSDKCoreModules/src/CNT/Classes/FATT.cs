@@ -491,7 +491,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         this.DOCFILID_FLG = null;
 
                     //Aggiorno il databound object nel database
-                    if (this.Update(lSqlTransaction, out theErrorMessage) != 0)
+                    if (this.Update(lSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -787,7 +787,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         this.DOCFILID_FLG = null;
 
                     //Aggiorno il databound object nel database
-                    if (this.Update(lSqlTransaction, out theErrorMessage) != 0)
+                    if (this.Update(lSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -885,7 +885,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 }
 
                 //Aggiorno il databound object nel database
-                if (this.Update(out theErrorMessage) != 0)
+                if (this.Update(out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -981,7 +981,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             lClienteMerceScrittura.DESCRIZ_TXG = (this.TIPODOCM_TXC == "TD04" || this.TIPODOCM_TXC == "TD08") ? "NOTA DI CREDITO VENDITA" : "FATTURA VENDITA";
                             lClienteMerceScrittura.IDCOGI_UID = lContoCliente.ID_RGD;
                             lClienteMerceScrittura.IDFATT_UID = this.ID_RGD;
-                            if (lClienteMerceScrittura.Create(lTransaction, out lErrorMessage) != 0)
+                            if (lClienteMerceScrittura.Create(lTransaction, out lErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(lErrorMessage);
 
 
@@ -997,7 +997,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             lClienteIVAScrittura.IDCOGI_UID = lConfigurazioneAttiva.IDCOGIIV_UID;
                             lClienteIVAScrittura.IDCOGICP_UID = lContoCliente.ID_RGD;
                             lClienteIVAScrittura.IDFATT_UID = this.ID_RGD;
-                            if (lClienteIVAScrittura.Create(lTransaction, out lErrorMessage) != 0)
+                            if (lClienteIVAScrittura.Create(lTransaction, out lErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(lErrorMessage);
 
                             DataTable lDatiRuoloImportoConto = null;
@@ -1031,7 +1031,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 lContoScrittura.IDCOGI_UID = lContoGestionale.ID_RGD;
                                 lContoScrittura.IDCOGICP_UID = lContoCliente.ID_RGD;
                                 lContoScrittura.IDFATT_UID = this.ID_RGD;
-                                if (lContoScrittura.Create(lTransaction, out lErrorMessage) != 0)
+                                if (lContoScrittura.Create(lTransaction, out lErrorMessage) != BoundEntity.CreateResult.Success)
                                     throw new ErrorMessageException(lErrorMessage);
                             }
                         }
@@ -1049,7 +1049,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             lClienteIVAScrittura.IDCOGI_UID = lConfigurazioneAttiva.IDCOGIIV_UID;
                             lClienteIVAScrittura.IDCOGICP_UID = lContoCliente.ID_RGD;
                             lClienteIVAScrittura.IDFATT_UID = this.ID_RGD;
-                            if (lClienteIVAScrittura.Create(lTransaction, out lErrorMessage) != 0)
+                            if (lClienteIVAScrittura.Create(lTransaction, out lErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(lErrorMessage);
                         }
                     }
@@ -1910,7 +1910,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                     this.IMDAIMPU_IMP += lFarg.IMDAIMPU_IMP;
                 }
 
-                if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
@@ -2331,7 +2331,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                     // The header is inserted before the rows, because each row needs the new ID as
                     // its parent.
-                    if (this.Create(aSqlTransaction, out theErrorMessage) != 0)
+                    if (this.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -2395,7 +2395,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         lRigaAttiva.RIFNORMA_TXC = null;
                         lRigaAttiva.RIFAMMIN_TXC = lRigaPassiva.RIFAMMIN_TXC;
 
-                        if (lRigaAttiva.Create(aSqlTransaction, out theErrorMessage) != 0)
+                        if (lRigaAttiva.Create(aSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

@@ -1083,7 +1083,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					myFatturaPassivaRiepilogo.ARROTOND_IMP = 0;
 
 					// Create signals success with 0, and any other value is treated as an error.
-					if (myFatturaPassivaRiepilogo.Create(theSqlTransaction, out theErrorMessage) != 0)
+					if (myFatturaPassivaRiepilogo.Create(theSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 						throw (new ErrorMessageException(theErrorMessage));
 				}
 
@@ -1207,7 +1207,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					IMDARATZ_IMP -= myFatturaPassivaRitenuta.IMPORTO_IMP;
 				}
 
-				if (Update(theSqlTransaction, out theErrorMessage) != 0)
+				if (Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 					throw (new ErrorMessageException(theErrorMessage));
 
 				return (true);
@@ -1396,7 +1396,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 					// ----------------------
 
-					if (myFatturaPassivaRiga.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+					if (myFatturaPassivaRiga.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw (new ErrorMessageException(theErrorMessage));
 				}
 
@@ -1725,7 +1725,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					// The new FPTR is linked and saved, so later state changes will not publish
 					// the PDF again.
 					this.DOCFILID_FLG = myValoreFatturaPassivaTesRif.ID_RGD;
-					if (this.Update(myTrasaction, out theErrorMessage) != 0)
+					if (this.Update(myTrasaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw (new ErrorMessageException(theErrorMessage));
 
 					//
@@ -1991,7 +1991,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				{
 					this.XMLLOG_TXX = myStrLog;
 					
-					if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+					if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw (new ErrorMessageException(theErrorMessage));
 				}
 					
@@ -2072,7 +2072,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						string myKey = mySortedListValuesCombinations.GetKey(i).ToString();
 						FPPG myFPPGElement = (FPPG)mySortedListValuesCombinations.GetByIndex(i);
 						//
-						if (myFPPGElement.Create(myTransaction, out theErrorMessage) != 0)
+						if (myFPPGElement.Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 							throw (new ErrorMessageException(theErrorMessage));
 						// The order is read only when the association has one, and it is then used
 						// for the period year.
@@ -2211,7 +2211,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						}
 						for (int j = 0; j < mySortedListValuesCombinationsFPRG.Count; j++)
 						{
-							if (((FPCC)mySortedListValuesCombinationsFPRG.GetByIndex(j)).Create(myTransaction, out theErrorMessage) != 0)
+							if (((FPCC)mySortedListValuesCombinationsFPRG.GetByIndex(j)).Create(myTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
 								throw (new ErrorMessageException(theErrorMessage));
 						}
 					}
@@ -2371,7 +2371,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         mySCGI.IDCOGI_UID = myConto.ID_RGD;
                         mySCGI.IDFPAS_UID = this.ID_RGD;
 
-                        if (mySCGI.Create(myTransaction, out myErrorMessage) != 0)
+                        if (mySCGI.Create(myTransaction, out myErrorMessage) != BoundEntity.CreateResult.Success)
                             throw new ErrorMessageException(myErrorMessage);
 
 
@@ -2409,7 +2409,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             mySCGI.IDFPAS_UID = this.ID_RGD;
 
 
-                            if (mySCGI.Create(myTransaction, out myErrorMessage) != 0)
+                            if (mySCGI.Create(myTransaction, out myErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(myErrorMessage);
                         }
 
@@ -2461,7 +2461,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                             mySCGI.IDFPAS_UID = this.ID_RGD;
 
-                            if (mySCGI.Create(myTransaction, out myErrorMessage) != 0)
+                            if (mySCGI.Create(myTransaction, out myErrorMessage) != BoundEntity.CreateResult.Success)
                                 throw new ErrorMessageException(myErrorMessage);
 
 

@@ -1016,7 +1016,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             xFPIM_.DEDUCCOS_IMP = xTotaleImponibile * xCVOC.DEDUCCOS_ALI / 100;
                             xFPIM_.DETRAIVA_IMP = xTotaleIVA * xCVOC.DETRAIVA_ALI / 100;
 
-                            if (xFPIM_.Create(xSqlTransaction, out theErrorMessage) != 0)
+                            if (xFPIM_.Create(xSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }
@@ -1041,7 +1041,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 // Create above.
                                 xFPIC.IDFPIM_UID = xFPIM_.ID_RGD;
 
-                                if (xFPIC.Create(xSqlTransaction, out theErrorMessage) != 0)
+                                if (xFPIC.Create(xSqlTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                                 {
                                     throw new ErrorMessageException(theErrorMessage);
                                 }

@@ -405,7 +405,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                             IDCONTDE_UID = theRipar.IDCONTDE_UID,
                             IDCONTCR_UID = theRipar.IDCONTCR_UID,
                             IDPROV_UID = this.ID_RGD,
-                        }.Create(theTransaction, out theErrorMessage) != 0)
+                        }.Create(theTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -596,7 +596,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         impu.IDPROV_UID = this.ID_RGD;
                         // The allocation is created before its sub-shares, because they take its
                         // id as their parent.
-                        if (impu.Create(theTransaction, out theErrorMessage) != 0)
+                        if (impu.Create(theTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -621,7 +621,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                                 IMPORTO_IMP = impVoc,
                                 IDCNRI_UID = theVDRI.IDCNRI_UID,
                                 IDPRIM_UID = impu.ID_RGD,
-                            }.Create(theTransaction, out theErrorMessage) != 0)
+                            }.Create(theTransaction, out theErrorMessage) != BoundEntity.CreateResult.Success)
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }

@@ -681,7 +681,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
 
                 // Update returns a non-zero code on error. Saving through Update also fires
                 // OnBeforeUpdate, which recomputes the relative percentages from these totals.
-                if (this.Update(theSqlTransaction, out theErrorMessage) != 0)
+                if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return (true);
@@ -745,7 +745,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
 
                         // UpdateRaw is used here rather than Update, and a non-zero result counts
                         // as failure.
-                        if (lOFAS.UpdateRaw(lSqlTransaction, out theErrorMessage) != 0)
+                        if (lOFAS.UpdateRaw(lSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
 
                     }
@@ -857,7 +857,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         IDCORD_UID = this.ID_RGD
                     };
 
-                    if (lCORP.Create(out theErrorMessage) != 0)
+                    if (lCORP.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
 
                 }

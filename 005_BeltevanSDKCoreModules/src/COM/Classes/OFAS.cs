@@ -277,7 +277,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     this.DATAFINE_DTC = dataFine;
                     // UpdateRaw is used here to write the computed end date from inside the
                     // after-create hook. A non-zero return means failure.
-                    if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                    if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -355,7 +355,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         throw new ErrorMessageException(theErrorMessage);
 
                     this.DATAFINE_DTC = dataFine;
-                    if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != 0)
+                    if (this.UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage);
                 }
 
@@ -464,7 +464,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                 // here would throw and return false.
                 this.ERLAVPER_ALI = Math.Round((decimal)errM / this.DURATMIN_ING * 100, 2);
                 this.SALPERC_ALI = sal;
-                if (this.Update(theSqlTransaction, out theErrorMessage) != 0)
+                if (this.Update(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     throw new ErrorMessageException(theErrorMessage);
 
                 return true;
@@ -581,7 +581,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                         if (!faggio.Read(theSqlTransaction, out theErrorMessage))
                             throw new ErrorMessageException(theErrorMessage);
 
-                        if (faggio.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != 0)
+                        if (faggio.SetNativeStatus("ANNUL", theSqlTransaction, null, null, out theErrorMessage) != BoundEntity.SetNativeStatusResult.Success)
                             throw new ErrorMessageException(theErrorMessage);
                     }
                     else

@@ -125,7 +125,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
 
 							// Create signals success with 0; any other value stops the loop and
 							// rolls back an owned transaction.
-							if (servizioDaCreare.Create(trans, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+							if (servizioDaCreare.Create(trans, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 						}
 					}
 
@@ -238,7 +238,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
 							ordivendDiff.IDCART_UID = idClasse;
 							ordivendDiff.IDORGP_UID = this.ID_RGD;
 
-							if (ordivendDiff.Create(trans, out theErrorMessage) != 0) throw new ErrorMessageException(theErrorMessage);
+							if (ordivendDiff.Create(trans, out theErrorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 						}
 					}
 

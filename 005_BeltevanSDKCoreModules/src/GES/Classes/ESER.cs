@@ -293,7 +293,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjGen.Create(out theErrorMessage) != 0)
+                    if (ObjGen.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -310,7 +310,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjFeb.Create(out theErrorMessage) != 0)
+                    if (ObjFeb.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -327,7 +327,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjMar.Create(out theErrorMessage) != 0)
+                    if (ObjMar.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -344,7 +344,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjApr.Create(out theErrorMessage) != 0)
+                    if (ObjApr.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -361,7 +361,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjMag.Create(out theErrorMessage) != 0)
+                    if (ObjMag.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -378,7 +378,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjGiu.Create(out theErrorMessage) != 0)
+                    if (ObjGiu.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -395,7 +395,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjLug.Create(out theErrorMessage) != 0)
+                    if (ObjLug.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -412,7 +412,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjAgo.Create(out theErrorMessage) != 0)
+                    if (ObjAgo.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -428,7 +428,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjSet.Create(out theErrorMessage) != 0)
+                    if (ObjSet.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -445,7 +445,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjOtt.Create(out theErrorMessage) != 0)
+                    if (ObjOtt.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -462,7 +462,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjNov.Create(out theErrorMessage) != 0)
+                    if (ObjNov.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -479,7 +479,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjDic.Create(out theErrorMessage) != 0)
+                    if (ObjDic.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -497,7 +497,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQ1.Create(out theErrorMessage) != 0)
+                    if (ObjQ1.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -514,7 +514,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQ2.Create(out theErrorMessage) != 0)
+                    if (ObjQ2.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -531,7 +531,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQ3.Create(out theErrorMessage) != 0)
+                    if (ObjQ3.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -548,7 +548,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQ4.Create(out theErrorMessage) != 0)
+                    if (ObjQ4.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -565,7 +565,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQD1.Create(out theErrorMessage) != 0)
+                    if (ObjQD1.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -582,7 +582,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQD2.Create(out theErrorMessage) != 0)
+                    if (ObjQD2.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -599,7 +599,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjQD3.Create(out theErrorMessage) != 0)
+                    if (ObjQD3.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -616,7 +616,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjS1.Create(out theErrorMessage) != 0)
+                    if (ObjS1.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -633,7 +633,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjS2.Create(out theErrorMessage) != 0)
+                    if (ObjS2.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -652,7 +652,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                         IDESER_UID = this.ID_RGD
                     };
 
-                    if (ObjA.Create(out theErrorMessage) != 0)
+                    if (ObjA.Create(out theErrorMessage) != BoundEntity.CreateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

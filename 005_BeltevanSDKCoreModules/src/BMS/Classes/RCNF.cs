@@ -112,10 +112,10 @@ namespace Beltevan.SDK.Core.Modules.BMS.Classes
 
                 // Elimino le relazioni coi servizi
 
-                RCRS rers = new RCRS();
+                RCRS rcrs = new RCRS();
                 // Deleting RCRS rows goes through RCRS.OnBeforeDelete, which also removes their
                 // RCRO options.
-                if (!rers.Delete(theSqlTransaction, new ParentReference(this, "IDRCNF___UID"), out theErrorMessage))
+                if (!rcrs.Delete(theSqlTransaction, new ParentReference(this, "IDRCNF___UID"), out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -1571,9 +1571,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 				// When no transaction is passed in, this method opens its own, then commits or
 				// rolls it back. A transaction passed in is left for the caller to close.
-				SqlTransaction myTrasaction = theSqlTransaction;
+				SqlTransaction myTransaction = theSqlTransaction;
 				if (theSqlTransaction == null)
-					myTrasaction = SqlServerDriver.GetTransaction();
+					myTransaction = SqlServerDriver.GetTransaction();
 				try
 				{
 					//
@@ -1590,13 +1590,13 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					DataTable myDataTableOrdiniAssociati;
 					DataTable myDataTableCassaPrevidenziale;
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_CEDPRES() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableCedPres, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_CEDPRES() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableCedPres, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_CESSCOM() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableCesCom, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_CESSCOM() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableCesCom, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_TERZOIN() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableTerzoIntermediario, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_TERZOIN() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableTerzoIntermediario, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					// Each of these flags hides a report section unless its data table has
@@ -1609,7 +1609,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							myEscludiTerzoIntermediario = false;
 						}
 					}
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_DATIGEN() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableDatiGenerali, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_DATIGEN() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableDatiGenerali, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					bool myEscludiRitenuteAcconto = true;
@@ -1622,7 +1622,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					}
 
 					// Cassa
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASS_CASSA_PREV() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableCassaPrevidenziale, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASS_CASSA_PREV() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableCassaPrevidenziale, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 					bool myEscludiCassaPrevidenziale = true;
 					if (myDataTableCassaPrevidenziale.Rows.Count > 0)
@@ -1641,21 +1641,21 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						}
 					}
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_RIGHE() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableRighe, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_RIGHE() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableRighe, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_DATIRIE() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableDatiRiepilogo, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_DATIRIE() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableDatiRiepilogo, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_RATE() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableRate, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_RATE() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableRate, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
-					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_ORDASS() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTrasaction, out myDataTableOrdiniAssociati, out theErrorMessage))
+					if (!SqlServerDriver.ReadCustomTable(new REPORT_FATTURA_PASSIVA_ORDASS() { INPUT_ID_FATTURA_PASSIVA = { Value = this.ID_RGD } }, myTransaction, out myDataTableOrdiniAssociati, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					DataTable myDataTableOrdiniAssociatiTest = new DataTable();
 					FPPG myOrdiniTest = new FPPG();
-					if (!myOrdiniTest.Read(new BoundEntity.ParentReference(this, "IDFPAS___UID"), myDataTableOrdiniAssociatiTest, myTrasaction, out theErrorMessage))
+					if (!myOrdiniTest.Read(new BoundEntity.ParentReference(this, "IDFPAS___UID"), myDataTableOrdiniAssociatiTest, myTransaction, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					bool myEscludiOrdiniAssociati = true;
@@ -1719,24 +1719,24 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					// Creo e associo FPTR
 					//
 					FPTR myValoreFatturaPassivaTesRif = null;
-					if (!FPTR.Prepare(myTrasaction, this, "DOCFILID_FLG", myValoreFile.ID_RGD, out myValoreFatturaPassivaTesRif, out theErrorMessage))
+					if (!FPTR.Prepare(myTransaction, this, "DOCFILID_FLG", myValoreFile.ID_RGD, out myValoreFatturaPassivaTesRif, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					// The new FPTR is linked and saved, so later state changes will not publish
 					// the PDF again.
 					this.DOCFILID_FLG = myValoreFatturaPassivaTesRif.ID_RGD;
-					if (this.Update(myTrasaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
+					if (this.Update(myTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
 						throw (new ErrorMessageException(theErrorMessage));
 
 					//
 					//
 					if (theSqlTransaction == null)
-						SqlServerDriver.CommitTransaction(myTrasaction);
+						SqlServerDriver.CommitTransaction(myTransaction);
 				}
 				catch (Exception)
 				{
 					if (theSqlTransaction == null)
-						SqlServerDriver.RollbackTransaction(myTrasaction);
+						SqlServerDriver.RollbackTransaction(myTransaction);
 					throw (new ErrorMessageException(theErrorMessage));
 				}
 				//
@@ -1901,15 +1901,15 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				}
 
 				//
-				SqlTransaction myTrasaction = theSqlTransaction;
+				SqlTransaction myTransaction = theSqlTransaction;
 				if (theSqlTransaction == null)
-					myTrasaction = SqlServerDriver.GetTransaction();
+					myTransaction = SqlServerDriver.GetTransaction();
 				try
 				{
 					FPPG myFatturaPassivaOrdiniAssociati = new FPPG();
 					DataTable myDataTableOrdiniAssociati = new DataTable();
 
-					if (!myFatturaPassivaOrdiniAssociati.Read(new BoundEntity.ParentReference(this, "IDFPAS___UID"), myDataTableOrdiniAssociati, myTrasaction, out theErrorMessage))
+					if (!myFatturaPassivaOrdiniAssociati.Read(new BoundEntity.ParentReference(this, "IDFPAS___UID"), myDataTableOrdiniAssociati, myTransaction, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					//
@@ -1935,13 +1935,13 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 					//
 					if (theSqlTransaction == null)
-						SqlServerDriver.CommitTransaction(myTrasaction);
+						SqlServerDriver.CommitTransaction(myTransaction);
 
 				}
 				catch (Exception)
 				{
 					if (theSqlTransaction == null)
-						SqlServerDriver.RollbackTransaction(myTrasaction);
+						SqlServerDriver.RollbackTransaction(myTransaction);
 					throw (new ErrorMessageException(theErrorMessage));
 				}
 

@@ -674,19 +674,19 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 			{
 			try
 				{
-				ErrorMessage erorrMessage = null;
+				ErrorMessage errorMessage = null;
 				SqlTransaction mySqlTransaction = SqlServerDriver.GetTransaction();
 				try
 					{
 					DataTable theTable = null;
-					if (!SqlServerDriver.ReadCustomTable(new ONEREANNOTATO() { INPUT_IDONER = { Value = ID_RGD } }, mySqlTransaction, out theTable, out erorrMessage)) throw new ErrorMessageException(erorrMessage);
+					if (!SqlServerDriver.ReadCustomTable(new ONEREANNOTATO() { INPUT_IDONER = { Value = ID_RGD } }, mySqlTransaction, out theTable, out errorMessage)) throw new ErrorMessageException(errorMessage);
 					// The custom query is expected to return one row whose first column is a
 					// boolean telling if the charge was already posted; an empty result throws.
 					if ((bool)theTable.Rows[0][0]) throw new ErrorMessageException(new ErrorMessage("L'onere risulta già annotato", ErrorMessage.ErrorMessageTypes.LogicalViolation));
 
 					decimal theImportoClassificato = 0.000000m;
 					decimal theImportoDestinato = 0.000000m;
-					if (!TELNEREX_CalcolaTotaliImputazioni(mySqlTransaction, out theImportoClassificato, out theImportoDestinato, out erorrMessage)) throw new ErrorMessageException(erorrMessage);
+					if (!TELNEREX_CalcolaTotaliImputazioni(mySqlTransaction, out theImportoClassificato, out theImportoDestinato, out errorMessage)) throw new ErrorMessageException(errorMessage);
 					// Posting is refused while the allocations cover less than charge plus
 					// surcharge. Any excess is not checked.
 					if (IMPORTO_IMP + IMPORMAG_IMP - theImportoClassificato > 0.000000m) throw new ErrorMessageException(new ErrorMessage("Prima di annotare l'onere imputare l'intero importo sulle voci di costo", ErrorMessage.ErrorMessageTypes.LogicalViolation));
@@ -694,7 +694,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					if (IDEPER_UID == null) throw new ErrorMessageException(new ErrorMessage("L'onere non può essere annotato perchè non è indicato il periodo di competenza", ErrorMessage.ErrorMessageTypes.LogicalViolation));
 					EPER myEPER = new EPER();
 					myEPER.ID_RGD = IDEPER_UID;
-					if (!myEPER.Read(mySqlTransaction, out erorrMessage)) throw new ErrorMessageException(erorrMessage);
+					if (!myEPER.Read(mySqlTransaction, out errorMessage)) throw new ErrorMessageException(errorMessage);
 
 					// Each reference date that is set must lie within the fiscal period, bounds
 					// included; a missing date is not checked.
@@ -704,14 +704,14 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
 					//Read configurazione
 					CFGI myCFGI = new CFGI();
-					if (!myCFGI.TELNEREX_GetConfigurazioneAttiva(mySqlTransaction, myEPER.DATAINIZ_DTC, out myCFGI, out erorrMessage)) throw new ErrorMessageException(erorrMessage);
+					if (!myCFGI.TELNEREX_GetConfigurazioneAttiva(mySqlTransaction, myEPER.DATAINIZ_DTC, out myCFGI, out errorMessage)) throw new ErrorMessageException(errorMessage);
 
 					// When no configuration is active at the period start, nothing is posted, yet
 					// the transaction still commits and the method returns true.
 					if (myCFGI != null)
 						{
 						theTable = null;
-						if (!SqlServerDriver.ReadCustomTable(new GETIMPUTAZONERCONTI() { INPUT_IDONER = { Value = ID_RGD } }, mySqlTransaction, out theTable, out erorrMessage)) throw new ErrorMessageException(erorrMessage);
+						if (!SqlServerDriver.ReadCustomTable(new GETIMPUTAZONERCONTI() { INPUT_IDONER = { Value = ID_RGD } }, mySqlTransaction, out theTable, out errorMessage)) throw new ErrorMessageException(errorMessage);
 
 						foreach (DataRow theRow in theTable.Rows)
 							{
@@ -719,7 +719,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							decimal theIMPORTO = (decimal)theRow["IMPORTO"];
 
 							COGI myCOGI = new COGI();
-							if (!myCOGI.TELNEREX_GetContoGestionale(mySqlTransaction, myCFGI, theCONTO, out myCOGI, out erorrMessage)) throw new ErrorMessageException(erorrMessage);
+							if (!myCOGI.TELNEREX_GetContoGestionale(mySqlTransaction, myCFGI, theCONTO, out myCOGI, out errorMessage)) throw new ErrorMessageException(errorMessage);
 							if (myCOGI == null) throw new ErrorMessageException(new ErrorMessage("Il conto gestionale \"" + theCONTO + "\" non è disponibile", ErrorMessage.ErrorMessageTypes.LogicalViolation));
 
 							SCGI myScrittura = new SCGI();
@@ -733,7 +733,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							myScrittura.DESCRIZ_TXG = NOME_TXG.ToUpper();
 							myScrittura.IDCOGI_UID = myCOGI.ID_RGD;
 							myScrittura.IDONER_UID = ID_RGD;
-							if (myScrittura.Create(mySqlTransaction, out erorrMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(erorrMessage);
+							if (myScrittura.Create(mySqlTransaction, out errorMessage) != BoundEntity.CreateResult.Success) throw new ErrorMessageException(errorMessage);
 							}
 						}
 

@@ -384,9 +384,9 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 				// Ok
 				return true;
 			}
-			catch (Exception wtf)
+			catch (Exception theException)
 			{
-				theErrorMessage = new ErrorMessage(wtf);
+				theErrorMessage = new ErrorMessage(theException);
 				return false;
 			}
 		}

@@ -326,8 +326,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                 // The list follows the order returned by the document library, so the UI shows
                 // that order.
-                M_Fattura_PA_Documento.RegimiFiscali[] tmp = M_Fattura_PA_Documento.GetAllRegimiFiscaliDocumento().ToArray();
-                foreach (M_Fattura_PA_Documento.RegimiFiscali r in tmp)
+                foreach (M_Fattura_PA_Documento.RegimiFiscali r in M_Fattura_PA_Documento.GetAllRegimiFiscaliDocumento().ToArray())
                 {
                     string key = M_Fattura_PA_Documento.ConvertiRegimeFiscale(r);
                     string val = M_Fattura_PA_Documento.InfoRegimeFiscale(r);
@@ -454,8 +453,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theDefaultValue = null;
                 theListaModalitaPagamento = new List<KeyValuePair<object, string>>();
 
-                M_Fattura_PA_Documento.ModalitaPagamenti[] tmp = M_Fattura_PA_Documento.GetAllModalitaPagamentiDocumento().ToArray();
-                foreach (M_Fattura_PA_Documento.ModalitaPagamenti mp in tmp)
+                foreach (M_Fattura_PA_Documento.ModalitaPagamenti mp in M_Fattura_PA_Documento.GetAllModalitaPagamentiDocumento().ToArray())
                 {
                     string key = M_Fattura_PA_Documento.ConvertiModalitaPagamenti(mp);
                     string val = M_Fattura_PA_Documento.InfoModalitaPagamenti(mp);

@@ -63,8 +63,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
-                bool myResult = base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -86,8 +85,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 }
 
 
-                bool myResult = base.OnAfterCreate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
-                return myResult;
+                return base.OnAfterCreate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -113,8 +111,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
-                bool myResult = base.OnBeforeUpdate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeUpdate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -133,8 +130,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 }
 
 
-                bool myResult = base.OnAfterUpdate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
-                return myResult;
+                return base.OnAfterUpdate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -158,8 +154,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
-                bool myResult = base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeDelete(theSqlTransaction, theCausal, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -184,8 +179,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 {
                     ourDataTable_BUAR = null;
                 }
-                bool myResult = base.OnAfterDelete(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnAfterDelete(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {

@@ -115,8 +115,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 // insert.
                 CalcolaImportiDerivati();
                 
-                bool myResult = base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeCreate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -173,8 +172,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                 // current cost and revenue amounts.
                 CalcolaImportiDerivati();
                 
-                bool myResult = base.OnBeforeUpdate(theSqlTransaction, out theErrorMessage);
-                return myResult;
+                return base.OnBeforeUpdate(theSqlTransaction, out theErrorMessage);
             }
             catch (Exception ex)
             {
@@ -209,8 +207,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
-                bool myResult = base.OnAfterUpdate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
-                return myResult;
+                return base.OnAfterUpdate(theSqlTransaction, ref theNeedReload, out theErrorMessage);
             }
             catch (Exception ex)
             {

@@ -309,7 +309,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 								}
 							}
 						// -----------------------------------------------------------
-						int exit = (int)new RONE
+						BoundEntity.CreateResult exit = new RONE
 							{
 							ID_RGD=null,
 							IMPORTO_IMP= theImporto,
@@ -326,7 +326,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 							IDONER_UID= ID_RGD
 							}.Create(mySqlTransaction, out theErrorMessage);
 
-						if (exit != (int)BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
+						if (exit != BoundEntity.CreateResult.Success) throw new ErrorMessageException(theErrorMessage);
 						}
 
 					//------------------------------------------------------------------------------------------------------------

@@ -254,7 +254,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     // write.
                     if (myArea.IDPAGINA_UID!=null) { 
                         myArea.IDPAGINA_UID=null;
-                        if ( myArea.Update( theSqlTransaction, out theErrorMessage )!=0 )
+                        if ( myArea.Update( theSqlTransaction, out theErrorMessage )!=BoundEntity.UpdateResult.Success )
                         {
                             throw new ErrorMessageException( theErrorMessage );
                         }
@@ -273,7 +273,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     myTemp.LoadFromDataRow( myDataRow );
                     if (myTemp.IDPAGINA_UID!=null) { 
                         myTemp.IDPAGINA_UID=null;
-                        if ( myTemp.Update( theSqlTransaction, out theErrorMessage )!=0 )
+                        if ( myTemp.Update( theSqlTransaction, out theErrorMessage )!=BoundEntity.UpdateResult.Success )
                         {
                             throw new ErrorMessageException( theErrorMessage );
                         }

@@ -10,7 +10,7 @@ var aConnection = new SqlConnection(Environment.GetEnvironmentVariable("STANDIN_
 aConnection.Open();
 foreach (var aFolder in new[] { "Schema", "Seed" })
 {
-    foreach (var aFile in Directory.GetFiles(Path.Combine("..", "..", "005_BeltevanSDKCoreModules", aFolder), "*.sql").OrderBy(f => f))
+    foreach (var aFile in Directory.GetFiles(Path.Combine("..", "..", "Beltevan.SDK.Core", aFolder), "*.sql").OrderBy(f => f))
     {
         foreach (var aBatch in Regex.Split(File.ReadAllText(aFile), "^\\s*GO\\s*$", RegexOptions.Multiline).Where(b => b.Trim() != ""))
         {

@@ -134,7 +134,7 @@ namespace Enterprise.Tests.Crm008
         public void ASavedTicketOpensAgainAndAReplyWithAFileIsAddedToIt()
         {
             ErrorMessage anError;
-            Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(Path.Combine(Root, "005_BeltevanSDKCoreModules", "Seed", "FirstSite.sql")),
+            Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(Path.Combine(Root, "Beltevan.SDK.Core", "Seed", "FirstSite.sql")),
                 SchemaDatabase.ConnectionString, out anError), anError?.Message);
             // The account's company, its client, a job order of the client open to all, its activity (with a rate, a level and
             // a kind of delivery for the events).

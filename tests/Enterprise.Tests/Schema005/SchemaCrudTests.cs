@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Enterprise.Tests.Schema005
 {
-    /// <summary>005's schema (005_BeltevanSDKCoreModules/Schema/*.sql) on the SQL Server stand-in; tables already there stay.</summary>
+    /// <summary>005's schema (Beltevan.SDK.Core/Schema/*.sql) on the SQL Server stand-in; tables already there stay.</summary>
     public sealed class SchemaDatabase
     {
         public static readonly string ConnectionString = Enterprise.Tests.Sql.SqlDatabase.ConnectionString;
@@ -20,7 +20,7 @@ namespace Enterprise.Tests.Schema005
         public SchemaDatabase()
         {
             SqlServerDriver.SetBaseConnectionString(ConnectionString);
-            foreach (var aFile in Directory.GetFiles(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Schema"), "*.sql"))
+            foreach (var aFile in Directory.GetFiles(Path.Combine(Db.Root, "Beltevan.SDK.Core", "Schema"), "*.sql"))
             {
                 var myStatements = Regex.Split(File.ReadAllText(aFile), "^\\s*GO\\s*$", RegexOptions.Multiline)
                     .Where(s => s.Trim() != "")

@@ -168,17 +168,17 @@ namespace Enterprise.Tests.Support
             get
             {
                 var aFolder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!Directory.Exists(Path.Combine(aFolder.FullName, "005_BeltevanSDKCoreModules"))) aFolder = aFolder.Parent;
+                while (!Directory.Exists(Path.Combine(aFolder.FullName, "Beltevan.SDK.Core"))) aFolder = aFolder.Parent;
                 return aFolder.FullName;
             }
         }
 
         /// <summary>The CRM web app's web root (008).</summary>
-        public static string WebRoot => Path.Combine(Root, "008_BeltevanWEBCRMControllers", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM");
+        public static string WebRoot => Path.Combine(Root, "Beltevan.WEB.CRM", "src", "Beltevan.WEB.CRM", "Beltevan.WEB.CRM");
 
         /// <summary>The matches of theCall in the C# sources of 005-008.</summary>
         public static IEnumerable<Match> SourceMatches(Regex theCall) =>
-            new[] { "005_BeltevanSDKCoreModules", "006_BeltevanSDKWebPlatform", "007_BeltevanSRVCore", "008_BeltevanWEBCRMControllers" }
+            new[] { "Beltevan.SDK.Core", "Beltevan.SDK.Web.Platform", "Beltevan.SRV.Core", "Beltevan.WEB.CRM" }
                 .SelectMany(p => Directory.GetFiles(Path.Combine(Root, p), "*.*", SearchOption.AllDirectories).Where(f => f.EndsWith(".cs", StringComparison.OrdinalIgnoreCase)))
                 .SelectMany(f => theCall.Matches(File.ReadAllText(f)).Cast<Match>());
     }

@@ -36,7 +36,7 @@ namespace Enterprise.Tests.Support
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
             Environment.SetEnvironmentVariable("LANG", "it_IT.UTF-8");
             new SchemaDatabase();
-            foreach (string aFile in Directory.GetFiles(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Seed"), "*.sql").OrderBy(f => f))
+            foreach (string aFile in Directory.GetFiles(Path.Combine(Db.Root, "Beltevan.SDK.Core", "Seed"), "*.sql").OrderBy(f => f))
             {
                 ErrorMessage anError;
                 Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(aFile), SchemaDatabase.ConnectionString, out anError), aFile + ": " + anError?.Message);

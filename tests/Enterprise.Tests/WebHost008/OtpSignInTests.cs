@@ -109,7 +109,7 @@ namespace Enterprise.Tests.WebHost008
         public void AnInvitedPersonRegistersOpensTheJoinLinksQrCodeAndSignsInWithItsCodeNotWithAWrongOne()
         {
             ErrorMessage anError;
-            Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Seed", "FirstSite.sql")),
+            Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(Path.Combine(Db.Root, "Beltevan.SDK.Core", "Seed", "FirstSite.sql")),
                 SchemaDatabase.ConnectionString, out anError), anError?.Message);
             string aUsername = "mrossi" + Db.NewId().Substring(0, 8).ToLower();
             Guid aContact = Db.Row("MDL_SEG_CONT", new { TIPO_____TXC = "P", PERSNOME_NOM = "Mario", PERSCOGN_COG = "Rossi" });

@@ -69,7 +69,7 @@ namespace Enterprise.Tests.WebHost008
         public void TheSeededAccountSignsInAndReachesTheMenusHomePageAWrongPasswordDoesNot()
         {
             ErrorMessage anError;
-            Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(Path.Combine(Db.Root, "005_BeltevanSDKCoreModules", "Seed", "FirstSite.sql")),
+            Assert.True(SqlServerDriver.ExecuteScript(File.ReadAllText(Path.Combine(Db.Root, "Beltevan.SDK.Core", "Seed", "FirstSite.sql")),
                 SchemaDatabase.ConnectionString, out anError), anError?.Message);
 
             // The web root's configuration, its site on the test database, laid out as under the web host.

@@ -5,7 +5,7 @@ const fs = require('fs');
 const path = require('path');
 const { JSDOM } = require('jsdom');
 
-const theWebRoot = path.resolve(__dirname, '../../../../008_BeltevanWEBCRMControllers/src/Beltevan.WEB.CRM/Beltevan.WEB.CRM');
+const theWebRoot = path.resolve(__dirname, '../../../../Beltevan.WEB.CRM/src/Beltevan.WEB.CRM/Beltevan.WEB.CRM');
 
 exports.open = function (theAddress, theMarkup, theView) {
     const aWindow = new JSDOM(theMarkup, { url: 'http://127.0.0.1:8080' + theAddress, runScripts: 'dangerously' }).window;

@@ -2221,12 +2221,12 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 string aAttCAP = null;
                 string aAttPRV = null;
                 string aAttNZE = null;
-                string aRifIdp_txc = null;
-                string aRifId_td = null;
+                string aAttPRVNome = null;
+                string aAttREG = null;
 
                 // The customer address comes from the contact's main address, not from fields
                 // stored on the customer.
-                if (aContatto.GetIndirizzoPrincipale(null, out aAttIND, out aAttCIT, out aRifIdp_txc, out aAttPRV, out aAttCAP, out aRifId_td, out aAttNZE, out theErrorMessage) == false)
+                if (aContatto.GetIndirizzoPrincipale(null, out aAttIND, out aAttCIT, out aAttPRVNome, out aAttPRV, out aAttCAP, out aAttREG, out aAttNZE, out theErrorMessage) == false)
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

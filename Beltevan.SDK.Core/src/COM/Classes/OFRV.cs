@@ -717,14 +717,14 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     //
                     // Determino l'indirizzo principale per il cliente, se presente
                     //
-                    String address1 = null;
-                    String address2 = null;
-                    String address3 = null;
-                    String address4 = null;
-                    String city = null;
-                    String province = null;
-                    String cap = null;
-                    if (!cont.GetIndirizzoPrincipale(null, out address1, out address2, out address3, out address4, out city, out province, out cap, out theErrorMessage))
+                    String address = null;
+                    String town = null;
+                    String provinceName = null;
+                    String provinceCode = null;
+                    String postalCode = null;
+                    String region = null;
+                    String country = null;
+                    if (!cont.GetIndirizzoPrincipale(null, out address, out town, out provinceName, out provinceCode, out postalCode, out region, out country, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     //
@@ -776,7 +776,7 @@ namespace Beltevan.SDK.Core.Modules.COM.Classes
                     String cliente_nome = cont.TIPO_TXC == "P" ? (cont.PERSNOME_NOM + " " + cont.PERSCOGN_COG) : cont.AZNDNOME_DNM;
                     // Only the first line of the main address is printed. The out values of
                     // GetIndirizzoPrincipale are null when there is no main address.
-                    String cliente_indirizzo = address1;
+                    String cliente_indirizzo = address;
                     String protocollo_data = (protocollo != null) ? protdata.Value.ToString("dd/MM/yyyy") : "";
                     String protocollo_numero = (protocollo != null) ? protnum.ToString().PadLeft(7, '0') : "";
                     oldnewvalues.Add("OFFERTA_OGGETTO", offerta_oggetto);

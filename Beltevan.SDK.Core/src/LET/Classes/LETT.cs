@@ -944,21 +944,21 @@ namespace Beltevan.SDK.Core.Modules.LET.Classes
 							theTesto += Environment.NewLine;
 						else if (theCountRowsDestinari == 1 && IDDESTAS_UID == null)    // se ce n'è uno solo inoltre ... e non c'è il destinatario astratto
 						{
-							string theCurrentIndirizzoPrincipale = null;
-							string theCurrentIndirizzoSecondario = null;
-							string theCurrentIndirizzoTelematico = null;
-							string theCurrentTelefono1 = null;
-							string theCurrentTelefono2 = null;
-							string theCurrentFax1 = null;
-							string theCurrentFax2 = null;
-							if (!theContatto.GetIndirizzoPrincipale(null, out theCurrentIndirizzoPrincipale, out theCurrentIndirizzoSecondario, out theCurrentIndirizzoTelematico, out theCurrentTelefono1, out theCurrentTelefono2, out theCurrentFax1, out theCurrentFax2, out theErrorMessage))
+							string theCurrentIndirizzo = null;
+							string theCurrentComune = null;
+							string theCurrentProvinciaNome = null;
+							string theCurrentProvinciaSigla = null;
+							string theCurrentCap = null;
+							string theCurrentRegione = null;
+							string theCurrentNazione = null;
+							if (!theContatto.GetIndirizzoPrincipale(null, out theCurrentIndirizzo, out theCurrentComune, out theCurrentProvinciaNome, out theCurrentProvinciaSigla, out theCurrentCap, out theCurrentRegione, out theCurrentNazione, out theErrorMessage))
 								throw new ErrorMessageException(theErrorMessage);
-							if (theCurrentIndirizzoPrincipale != null && theCurrentIndirizzoSecondario != null)
+							if (theCurrentIndirizzo != null && theCurrentComune != null)
 							{
 								theTesto += Environment.NewLine;
-								theTesto += theCurrentIndirizzoPrincipale + " " + theCurrentIndirizzoSecondario;
-								if (theCurrentTelefono1 != null)
-									theTesto += " (" + theCurrentTelefono1 + ")";
+								theTesto += theCurrentIndirizzo + " " + theCurrentComune;
+								if (theCurrentProvinciaSigla != null)
+									theTesto += " (" + theCurrentProvinciaSigla + ")";
 							}
 						}
 					}

@@ -341,19 +341,18 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     string aIndirizzoSiglaProvincia = null;
                     string aIndirizzoNomeProvincia = null;
                     string aIndirizzoCap = null;
-                    string aIndirizzoNomeStato = null;
+                    string aIndirizzoRegione = null;
                     string aIndirizzoNazione = null;
-                    if (!aCONT.GetIndirizzoPrincipale(null, out aIndirizzoNome, out aIndirizzoCitta, out aIndirizzoSiglaProvincia, out aIndirizzoNomeProvincia, out aIndirizzoCap, out aIndirizzoNomeStato, out aIndirizzoNazione, out theErrorMessage))
+                    if (!aCONT.GetIndirizzoPrincipale(null, out aIndirizzoNome, out aIndirizzoCitta, out aIndirizzoNomeProvincia, out aIndirizzoSiglaProvincia, out aIndirizzoCap, out aIndirizzoRegione, out aIndirizzoNazione, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     theIndirizzo = aIndirizzoNome != null ? aIndirizzoNome : "";
                     theCitta = aIndirizzoCitta != null ? aIndirizzoCitta : "";
                     theCAP = aIndirizzoCap != null ? aIndirizzoCap : "";
                     theNazione = aIndirizzoNazione != null ? aIndirizzoNazione : "";
-                    // The province output is filled from the province name returned by
-                    // GetIndirizzoPrincipale, not from its code output. The code and the separate
-                    // state name are not used.
-                    theSiglaProvincia =  aIndirizzoNomeProvincia != null ? aIndirizzoNomeProvincia : "";
+                    // The province output takes the province code; the province name and the region are
+                    // not used.
+                    theSiglaProvincia =  aIndirizzoSiglaProvincia != null ? aIndirizzoSiglaProvincia : "";
                     theEmail1 = aEmail1 != null ? aEmail1 : "";
                     theEmail2 = aEmail2 != null ? aEmail2 : "";
                     theFax1 = aFax1 != null ? aFax1 : "";

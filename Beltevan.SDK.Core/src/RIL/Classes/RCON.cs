@@ -245,11 +245,11 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                     // field's input type.
                     if (VALVALUT_SNG)
                     {
-                        // For a checkbox field, min and max must both stay at their 0 default and
+                        // For a text field, min and max must both stay at their 0 default and
                         // both VALMAGZE_SNG and VALBOOL_SNG must be false; only the text value is
                         // left unchecked. Because zero counts as "unset", a genuine bound of 0
                         // cannot be told apart from no bound here.
-                        if(i_SPDS.TIPO_ING == 1)       //CBX - Checkbox
+                        if(i_SPDS.TIPO_ING == 1)       //1 - Testo
                         {
                             if(VALMINNM_NMC != 0.000000M || VALMAXNM_NMC != 0.000000M || VALMAGZE_SNG || VALBOOL_SNG)
                             {
@@ -257,7 +257,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                                 return false;
                             }
                         }
-                        else if(i_SPDS.TIPO_ING == 2 || i_SPDS.TIPO_ING == 3 || i_SPDS.TIPO_ING == 4)  //2 - NMB - Intero Naturale, 3 - DMB - Decimale, 4 - CMB - Valuta
+                        else if(i_SPDS.TIPO_ING == 2 || i_SPDS.TIPO_ING == 3 || i_SPDS.TIPO_ING == 4)  //2 - Intero, 3 - Importo, 4 - Percentuale
                         {
                             if(VALBOOL_SNG || (VALTESTO_TXX != null))
                             {
@@ -265,7 +265,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                                 return false;
                             }
                         }
-                        else if(i_SPDS.TIPO_ING == 5)  //TMB - Testo
+                        else if(i_SPDS.TIPO_ING == 5)  //5 - Si/No
                         {
                             if (VALMINNM_NMC != 0.000000M || VALMAXNM_NMC != 0.000000M || VALMAGZE_SNG || (VALTESTO_TXX != null))
                             {
@@ -338,7 +338,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                     // These compatibility rules must stay the same as those in OnBeforeCreate.
                     if (VALVALUT_SNG)
                     {
-                        if(i_SPDS.TIPO_ING == 1)       //CBX - Checkbox
+                        if(i_SPDS.TIPO_ING == 1)       //1 - Testo
                         {
                             if(VALMINNM_NMC != 0.000000M || VALMAXNM_NMC != 0.000000M || VALMAGZE_SNG || VALBOOL_SNG)
                             {
@@ -346,7 +346,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                                 return false;
                             }
                         }
-                        else if(i_SPDS.TIPO_ING == 2 || i_SPDS.TIPO_ING == 3 || i_SPDS.TIPO_ING == 4)  //2 - NMB - Intero Naturale, 3 - DMB - Decimale, 4 - CMB - Valuta
+                        else if(i_SPDS.TIPO_ING == 2 || i_SPDS.TIPO_ING == 3 || i_SPDS.TIPO_ING == 4)  //2 - Intero, 3 - Importo, 4 - Percentuale
                         {
                             if(VALBOOL_SNG || (VALTESTO_TXX != null))
                             {
@@ -354,7 +354,7 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                                 return false;
                             }
                         }
-                        else if(i_SPDS.TIPO_ING == 5)  //TMB - Testo
+                        else if(i_SPDS.TIPO_ING == 5)  //5 - Si/No
                         {
                             if (VALMINNM_NMC != 0.000000M || VALMAXNM_NMC != 0.000000M || VALMAGZE_SNG || (VALTESTO_TXX != null))
                             {

@@ -197,14 +197,14 @@ namespace Beltevan.SDK.Core.Platform
                 ErrorMessage lErrorMessage;
                 try
                 {
-                    bool lValue1 = false;
-                    bool lValue2 = false;
-                    int lValue3 = 0;
-                    if (!ProfilingServer.TELNEREXGetServerCapabilities(out lValue1, out lValue2, out lValue3, out lErrorMessage))
+                    bool lSqlLoggingIsActivated = false;
+                    bool lClientTracingIsActivated = false;
+                    int lClientTracingBufferSize = 0;
+                    if (!ProfilingServer.TELNEREXGetServerCapabilities(out lSqlLoggingIsActivated, out lClientTracingIsActivated, out lClientTracingBufferSize, out lErrorMessage))
                         throw new ErrorMessageException(lErrorMessage);
 
                     // Passes the three server values, in order, to the tracing layer.
-                    TraceManager.TELNEREXSetServerCapabilities(lValue1, lValue2, lValue3);
+                    TraceManager.TELNEREXSetServerCapabilities(lSqlLoggingIsActivated, lClientTracingIsActivated, lClientTracingBufferSize);
                 }
                 catch (Exception e)
                 {

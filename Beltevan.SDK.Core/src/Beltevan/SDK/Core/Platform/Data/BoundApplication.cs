@@ -620,14 +620,14 @@ namespace Beltevan.SDK.Core.Platform.Data
 			try
 			{
 					SESS.LoginResultTypes aLoginResult = SESS.LoginResultTypes.NotAuthenticated;
-					string aLoginMenu = null;
+					string aUserFullName = null;
 
 					theWarningMessage = null;
 
 					switch (theAuthenticationModes)
 					{
 						case ClientBase.AuthenticationModes.Beltevan:
-							if (!ProvisioningClient.LoginWithBeltevanAuthentication(theUserName, thePassword, out aLoginResult, out aLoginMenu, out theErrorMessage))
+							if (!ProvisioningClient.LoginWithBeltevanAuthentication(theUserName, thePassword, out aLoginResult, out aUserFullName, out theErrorMessage))
 							{
 								return false;
 							}
@@ -635,7 +635,7 @@ namespace Beltevan.SDK.Core.Platform.Data
 							break;
 
 						case ClientBase.AuthenticationModes.PIN:
-							if (!ProvisioningClient.LoginWithPINAuthentication(theUserName, thePassword, out aLoginResult, out aLoginMenu, out theErrorMessage))
+							if (!ProvisioningClient.LoginWithPINAuthentication(theUserName, thePassword, out aLoginResult, out aUserFullName, out theErrorMessage))
 							{
 								return false;
 							}
@@ -643,14 +643,14 @@ namespace Beltevan.SDK.Core.Platform.Data
 							break;
 
 						case ClientBase.AuthenticationModes.WindowsEmergency:
-							int aWinErrorResult = -1;
+							int aRemainingDays = -1;
 
-							if (!ProvisioningClient.LoginWithWindowsEmergencyAuthentication(theUserName, thePassword, out aLoginResult, out aWinErrorResult, out aLoginMenu, out theErrorMessage))
+							if (!ProvisioningClient.LoginWithWindowsEmergencyAuthentication(theUserName, thePassword, out aLoginResult, out aRemainingDays, out aUserFullName, out theErrorMessage))
 							{
 								return false;
 							}
 
-							theWarningMessage = "La password di Windows è scaduta e deve essere cambiata. Puoi fare login con la vecchia password ancora per " + aWinErrorResult.ToString() + " " + (aWinErrorResult == 1 ? "giorno" : "giorni") + ".";
+							theWarningMessage = "La password di Windows è scaduta e deve essere cambiata. Puoi fare login con la vecchia password ancora per " + aRemainingDays.ToString() + " " + (aRemainingDays == 1 ? "giorno" : "giorni") + ".";
 
 							break;
 
@@ -757,9 +757,9 @@ namespace Beltevan.SDK.Core.Platform.Data
 		{
 			try
 			{
-				bool aIsBeltevanServer = false;
+				bool aIsEncrypted = false;
 
-				if (!ClientBase.GetConnectionInfo(out theSiteInfo, out theServerInfo, out aIsBeltevanServer, out theErrorMessage))
+				if (!ClientBase.GetConnectionInfo(out theSiteInfo, out theServerInfo, out aIsEncrypted, out theErrorMessage))
 				{
 					theSiteInfo = "[Errore]";
 					theServerInfo = "[Errore]";
@@ -860,15 +860,15 @@ namespace Beltevan.SDK.Core.Platform.Data
 				}
 				#endregion
 				#region Remote
-				string aRemoteFilename = null;
+				string aErrorMessage = null;
 				string aRemoteFileName = null;
 				int aMajorVersion = 0;
 				int aMinorVersion = 0;
 				int aBuildVersion = 0;
 
-				if (!ProvisioningClient.GetCustomAssemblyInfo(SESS.ActiveSession.ID_RGD, theAssemblyType, out aRemoteFileName, out aMajorVersion, out aMinorVersion, out aBuildVersion, out aRemoteFilename))
+				if (!ProvisioningClient.GetCustomAssemblyInfo(SESS.ActiveSession.ID_RGD, theAssemblyType, out aRemoteFileName, out aMajorVersion, out aMinorVersion, out aBuildVersion, out aErrorMessage))
 				{
-					theErrorMessage = new ErrorMessage(aRemoteFilename);
+					theErrorMessage = new ErrorMessage(aErrorMessage);
 					return false;
 				}
 

@@ -1437,10 +1437,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 						throw (new ErrorMessageException(theErrorMessage));
 
 					string myEmail = null;
-					string myEmailPrincipale = null;
+					string myEmail2 = null;
+					string myEmail3 = null;
 					string myEmailPec = null;
-					string myEmailPecPrincipale = null;
-					if (!myCont.GetContattiEmailPrincipali(theSqlTransaction, out myEmail, out myEmailPrincipale, out myEmailPec, out myEmailPecPrincipale, out theErrorMessage))
+					if (!myCont.GetContattiEmailPrincipali(theSqlTransaction, out myEmail, out myEmail2, out myEmail3, out myEmailPec, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 					
 					string myIndirizzoPrincipale;
@@ -1448,10 +1448,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 					string mySedeProvinciaPrincipale = null;
 					string mySedeProvinciaPrincipaleSigla;
 					string mySedeCapPrincipale;
-					string mySedeStatoPrincipale;
-					string mySedeStatoPrincipaleSigla;
+					string mySedeRegionePrincipale;
+					string mySedeNazionePrincipale;
 	
-					if (!myCont.GetIndirizzoPrincipale(null, out myIndirizzoPrincipale, out mySedeCittaPrincipale, out mySedeProvinciaPrincipale, out mySedeProvinciaPrincipaleSigla, out mySedeCapPrincipale, out mySedeStatoPrincipale, out mySedeStatoPrincipaleSigla, out theErrorMessage))
+					if (!myCont.GetIndirizzoPrincipale(null, out myIndirizzoPrincipale, out mySedeCittaPrincipale, out mySedeProvinciaPrincipale, out mySedeProvinciaPrincipaleSigla, out mySedeCapPrincipale, out mySedeRegionePrincipale, out mySedeNazionePrincipale, out theErrorMessage))
 						throw (new ErrorMessageException(theErrorMessage));
 
 					string myNomeSoggetto = null;
@@ -1819,7 +1819,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				theErrorMessage = null;
 
 				//
-				string myFileName;
+				string myErrorMessage;
 
 				//
 				//  1 _ CONTROLLO FILE SEA il file deve essere in formato XML
@@ -1841,8 +1841,8 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 				Taldaro.SDK.Core.Fattura_PA.Documento.Standard myStandardDocumento = Taldaro.SDK.Core.Fattura_PA.Documento.Standard.V_1_2;
 
 				// Effettuo la validazione del documento in questione
-				if (!(myDocumento.GetInfo(theXmlDocument, out myStandardDocumento, out myVersioneDocumento, out myTipoDocumento, out myFileName)))
-					throw (new Exception("Funzione 'Documento.GetInfo': " + myFileName));
+				if (!(myDocumento.GetInfo(theXmlDocument, out myStandardDocumento, out myVersioneDocumento, out myTipoDocumento, out myErrorMessage)))
+					throw (new Exception("Funzione 'Documento.GetInfo': " + myErrorMessage));
 
 
 				//

@@ -357,10 +357,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                             /* Salvataggio del file xml e dell'html */
 
-                            String lExtraInfo = null;
+                            String lHtmlErrorMessage = null;
                             String lHTML = null;
-                            if (!lFattura.GetHtmlStringFromXmlDocument(theXmlDocument, out lHTML, out lExtraInfo))
-                                throw new Exception(lExtraInfo);
+                            if (!lFattura.GetHtmlStringFromXmlDocument(theXmlDocument, out lHTML, out lHtmlErrorMessage))
+                                throw new Exception(lHtmlErrorMessage);
 
                             // The stored XML is the UTF-8 encoding of the parsed document's
                             // OuterXml, not the original file bytes.

@@ -515,11 +515,9 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 if (theErroreValidazioneLogica == null || theErroreValidazioneLogica == "")
                 {
                     // Generazione XML
-                    string myXML = null;
-                    // On failure myXML holds the error text, which is why it is used as the
-                    // exception message.
-                    if (!myFatturaPA.GetXml(true, out theHtmlString, out theXmlDocument, out myXML))
-                        throw new Exception(myXML);
+                    string myErrorMessage = null;
+                    if (!myFatturaPA.GetXml(true, out theHtmlString, out theXmlDocument, out myErrorMessage))
+                        throw new Exception(myErrorMessage);
 
                     // Validazione formale
                     bool myValidationSuccess = false;

@@ -629,9 +629,9 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
 
                 bool myPresenzaAllOblio = false;
-                bool myPresenzaAllObliom = false;
+                bool myPresenzaOmonimiAttivi = false;
                 ErrorMessage mtsOmErr = null;
-                if (!this.TELNEREXVerificaOmonimi(out myPresenzaAllOblio, out myPresenzaAllObliom, out mtsOmErr))
+                if (!this.TELNEREXVerificaOmonimi(out myPresenzaAllOblio, out myPresenzaOmonimiAttivi, out mtsOmErr))
                     throw new ErrorMessageException(mtsOmErr);
 
                 // A same-name match among forgotten contacts stops the check early with a

@@ -123,22 +123,21 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes {
                     ourCONTHandleINDI = true;
 
                     // Variabili di ritorno
-                    bool CreaNuovoIndirizzario = false;
-                    bool AggiornaIndirizzarioPreferito = false;
+                    bool AggiornaIndirizzoPrincipale = false;
+                    bool AggiornaIndirizzoSecondario = false;
 
-                    // The check reports whether a new address book must be created or the
-                    // preferred one updated. The update call runs only when one of the two is
-                    // needed.
-                    if (!VerificaIndirizzarioContatto(theSqlTransaction, out CreaNuovoIndirizzario, out AggiornaIndirizzarioPreferito,
+                    // The check reports whether the main address or the secondary one must be
+                    // updated. The update call runs only when one of the two is needed.
+                    if (!VerificaIndirizzarioContatto(theSqlTransaction, out AggiornaIndirizzoPrincipale, out AggiornaIndirizzoSecondario,
                                                         out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
 
                     // Aggiornamento indirizzario esistente
-                    if (CreaNuovoIndirizzario || AggiornaIndirizzarioPreferito)
+                    if (AggiornaIndirizzoPrincipale || AggiornaIndirizzoSecondario)
                     {
-                        if (!AggiornaIndirizzarioContatto(theSqlTransaction, CreaNuovoIndirizzario, AggiornaIndirizzarioPreferito, out theErrorMessage))
+                        if (!AggiornaIndirizzarioContatto(theSqlTransaction, AggiornaIndirizzoPrincipale, AggiornaIndirizzoSecondario, out theErrorMessage))
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }

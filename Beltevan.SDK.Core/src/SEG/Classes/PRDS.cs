@@ -319,20 +319,20 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
                     string aEmail1 = null;
                     string aEmail2 = null;
                     string aEmail3 = null;
-                    string aEmail4 = null;
+                    string aEmailPec = null;
                     // Only the first two principal e-mails are used; the third and fourth are read
                     // and discarded.
-                    if (!aCONT.GetContattiEmailPrincipali(null, out aEmail1, out aEmail2, out aEmail3, out aEmail4, out theErrorMessage))
+                    if (!aCONT.GetContattiEmailPrincipali(null, out aEmail1, out aEmail2, out aEmail3, out aEmailPec, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
 
                     //FAX
-                    string aTel3 = null;
-                    string aTel4 = null;
+                    string aMobile1 = null;
+                    string aMobile2 = null;
                     string aFax1 = null;
                     string aFax2 = null;
                     // The secondary telephone numbers come back from the same call but only the
                     // two fax numbers are kept.
-                    if (!aCONT.GetContattiTelefoniciSecondari(null, out aTel3, out aTel4, out aFax1, out aFax2, out theErrorMessage))
+                    if (!aCONT.GetContattiTelefoniciSecondari(null, out aMobile1, out aMobile2, out aFax1, out aFax2, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
                         
                     //INDIRIZZO

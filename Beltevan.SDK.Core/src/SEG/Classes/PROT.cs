@@ -851,13 +851,13 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
 					string indirizzo;
 					string citta;
-					string stato;
-					string provincia;
+					string nomeProvincia;
+					string siglaProvincia;
 					string regione;
 					string cap;
 					string nazione;
 
-                    if (!theCONT.GetIndirizzoPrincipale(null, out indirizzo, out citta, out stato, out provincia, out cap, out regione, out nazione, out theErrorMessage))
+                    if (!theCONT.GetIndirizzoPrincipale(null, out indirizzo, out citta, out nomeProvincia, out siglaProvincia, out cap, out regione, out nazione, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -868,7 +868,7 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 					theCitta = (citta != null) ? citta : "";
 					theCAP = (cap != null) ? cap : "";
 					theNazione = (nazione != null) ? nazione : "";
-					theSiglaProvincia = (provincia != null) ? provincia : "";
+					theSiglaProvincia = (siglaProvincia != null) ? siglaProvincia : "";
 				}
 				return true;
 			}

@@ -3020,10 +3020,10 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                             throw new ErrorMessageException(theErrorMessage);
                         }
                         String aEMAIL_EML = null;
-                        String aPEMAIL_EML = null;
-                        String aIBANK_BIT = null;
-                        String aPIBANK_BIT = null;
-                        if (!aCONT.GetContattiEmailPrincipali(null, out aEMAIL_EML, out aPEMAIL_EML, out aIBANK_BIT, out aPIBANK_BIT, out theErrorMessage))
+                        String aEmail2 = null;
+                        String aEmail3 = null;
+                        String aEmailPec = null;
+                        if (!aCONT.GetContattiEmailPrincipali(null, out aEMAIL_EML, out aEmail2, out aEmail3, out aEmailPec, out theErrorMessage))
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
@@ -3078,10 +3078,10 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                                 throw new ErrorMessageException(theErrorMessage);
                             }
                             String aEMAIL_EML = null;
-                            String aPEMAIL_EML = null;
-                            String aIBANK_BIT = null;
-                            String aPIBANK_BIT = null;
-                            if (!aCONT.GetContattiEmailPrincipali(null, out aEMAIL_EML, out aPEMAIL_EML, out aIBANK_BIT, out aPIBANK_BIT, out theErrorMessage))
+                            String aEmail2 = null;
+                            String aEmail3 = null;
+                            String aEmailPec = null;
+                            if (!aCONT.GetContattiEmailPrincipali(null, out aEMAIL_EML, out aEmail2, out aEmail3, out aEmailPec, out theErrorMessage))
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }

@@ -134,9 +134,9 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
                     String wEmailPrincipale;
                     String wEmailAlternativa1;
                     String wEmailAlternativa2;
-                    String wEmailAlternativa3;
+                    String wEmailPec;
                     if (!wCONT.GetContattiEmailPrincipali(theSqlTransaction, out wEmailPrincipale,
-                        out wEmailAlternativa1, out wEmailAlternativa2, out wEmailAlternativa3, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
+                        out wEmailAlternativa1, out wEmailAlternativa2, out wEmailPec, out theErrorMessage)) { throw new ErrorMessageException(theErrorMessage); }
                     if (wEmailPrincipale == null)
                     {
                         theErrorMessage = new ErrorMessage("Attenzione! Il Contatto non può essere associato al Partecipante perché mancante del campo Email 1");

@@ -856,7 +856,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 theDescription="";
                 theKeywords="";
                 
-                SortedList myOggettiGrafici = null;
+                SortedList myMacros = null;
 
                 TEMP myTemplate = new TEMP();
                 myTemplate.ID_RGD = this.IDTEMPL_UID;
@@ -865,7 +865,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     throw new ErrorMessageException( theErrorMessage );
                 }
 
-                if (!myTemplate.GetCSSTotale( out theCSS, out theHead, out theTitle, out theDescription, out theKeywords, out myOggettiGrafici, out theErrorMessage)) {
+                if (!myTemplate.GetCSSTotale( out theCSS, out theHead, out theTitle, out theDescription, out theKeywords, out myMacros, out theErrorMessage)) {
                     throw new ErrorMessageException( theErrorMessage );
                 }
 

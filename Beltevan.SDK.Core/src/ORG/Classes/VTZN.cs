@@ -486,21 +486,21 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
-                        decimal theVotanta = 0, theDelegato = 0, theDeleganti = 0, theBarCounter = 0;
-                        if (!theConvocato.GetValoriVotazioneConvocato(theTransaction, out theVotanta, out theDelegato, out theDeleganti, out theBarCounter, out theErrorMessage))
+                        decimal theQuotaVotanti = 0, theQuotaVotantiDiCuiDelega = 0, theQuotaVotiEspressi = 0, theQuotaVotiEspressiDiCuiDelega = 0;
+                        if (!theConvocato.GetValoriVotazioneConvocato(theTransaction, out theQuotaVotanti, out theQuotaVotantiDiCuiDelega, out theQuotaVotiEspressi, out theQuotaVotiEspressiDiCuiDelega, out theErrorMessage))
                         {
                             throw new ErrorMessageException(theErrorMessage);
                         }
-                        theNVOTANTI_NMC = theNVOTANTI_NMC + theVotanta;
-                        theNVOTANDL_NMC = theNVOTANDL_NMC + theDelegato;
-                        theNVOTI_NMC = theNVOTI_NMC + theDeleganti;
-                        theNVOTIDL_NMC = theNVOTIDL_NMC + theBarCounter;
+                        theNVOTANTI_NMC = theNVOTANTI_NMC + theQuotaVotanti;
+                        theNVOTANDL_NMC = theNVOTANDL_NMC + theQuotaVotantiDiCuiDelega;
+                        theNVOTI_NMC = theNVOTI_NMC + theQuotaVotiEspressi;
+                        theNVOTIDL_NMC = theNVOTIDL_NMC + theQuotaVotiEspressiDiCuiDelega;
                         // An abstaining ballot adds to the abstention counts only and never to any
                         // choice, so its choice UID is not read.
                         if (theVoto.ASTENUTO_SNG)
                         {
-                            theNASTENUT_NMC = theNASTENUT_NMC + theVotanta;
-                            theNASTVOTI_NMC = theNASTVOTI_NMC + theDeleganti;
+                            theNASTENUT_NMC = theNASTENUT_NMC + theQuotaVotanti;
+                            theNASTVOTI_NMC = theNASTVOTI_NMC + theQuotaVotiEspressi;
                         }
                         else if (theListScelte.ContainsKey(theVoto.IDPSCL_UID.ToLower()))
                         {
@@ -509,14 +509,14 @@ namespace Beltevan.SDK.Core.Modules.ORG.Classes
                             String[] theCountTemp1 = theListScelte[theVoto.IDPSCL_UID.ToLower()].ToString().Split('|');
                             decimal theNVotantiSceltaTmp1 = Convert.ToDecimal(theCountTemp1[0].ToString());
                             decimal theNVotiSceltaTmp1 = Convert.ToDecimal(theCountTemp1[1].ToString());
-                            theNVotantiSceltaTmp1 = theNVotantiSceltaTmp1 + theVotanta;
-                            theNVotiSceltaTmp1 = theNVotiSceltaTmp1 + theDeleganti;
+                            theNVotantiSceltaTmp1 = theNVotantiSceltaTmp1 + theQuotaVotanti;
+                            theNVotiSceltaTmp1 = theNVotiSceltaTmp1 + theQuotaVotiEspressi;
                             String theNewValue = theNVotantiSceltaTmp1.ToString() + "|" + theNVotiSceltaTmp1.ToString();
                             theListScelte[theVoto.IDPSCL_UID.ToLower()] = theNewValue;
                         }
                         else
                         {
-                            theListScelte.Add(theVoto.IDPSCL_UID.ToLower(), theVotanta.ToString() + "|" + theDeleganti.ToString());
+                            theListScelte.Add(theVoto.IDPSCL_UID.ToLower(), theQuotaVotanti.ToString() + "|" + theQuotaVotiEspressi.ToString());
                         }
                     }
                     //Ora Aggiorniamo Le Scelte

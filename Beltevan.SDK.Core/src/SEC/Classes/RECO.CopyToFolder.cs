@@ -52,8 +52,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					}
 					else
 					{
-						string vUIDFile;
-						if (!VOLU.ArchiviaInVolume(vSqlTransaction, this, vXmlDocument, vListFilesToSave, out vUIDFile, out theErrorMessage)) throw new
+						string vUIDVolume;
+						if (!VOLU.ArchiviaInVolume(vSqlTransaction, this, vXmlDocument, vListFilesToSave, out vUIDVolume, out theErrorMessage)) throw new
 								ErrorMessageException(theErrorMessage);
 						// The envelope's first child is taken as the master entity; it must match
 						// this record, otherwise the archive is rejected and the open
@@ -157,7 +157,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 											// master's Id, so it can be located inside the
 											// master's archive file.
 											vProgressivoReference.IDARCENV_UID = vIdMaster;
-											vProgressivoReference.IDVOLU_UID = vUIDFile;
+											vProgressivoReference.IDVOLU_UID = vUIDVolume;
 											vProgressivoReference.IDPLCY_UID = thePLCY.ID_RGD;
 											if (vProgressivoReference.UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateResult.Success)
 												throw new ErrorMessageException(theErrorMessage);
@@ -184,7 +184,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 						if (theSummaryMaster != "") ARCSUMRY_TXX = theSummaryMaster;
 						ARCERROR_TXX = null;
 						IDARCENV_UID = null; //L'Entity Master non ha Envelope esterno
-						IDVOLU_UID = vUIDFile;
+						IDVOLU_UID = vUIDVolume;
 						IDPLCY_UID = thePLCY.ID_RGD;
 						if (UpdateRaw(vSqlTransaction, out theErrorMessage) != UpdateResult.Success) throw new ErrorMessageException(theErrorMessage);
 					}

@@ -130,15 +130,15 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
 
                 SENT FcSENTTemp;
                 TENT FcTENTTemp;
-                string testoSREC;
-                if (!fcSRECTemp.GetParametriSREC(theSqlTransaction, out FcSENTTemp, out FcTENTTemp, out testoSREC, out theErrorMessage))
+                string idSRECPrecTHRD;
+                if (!fcSRECTemp.GetParametriSREC(theSqlTransaction, out FcSENTTemp, out FcTENTTemp, out idSRECPrecTHRD, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
                 // Notifications are created only after all reads succeed; any failed read throws
                 // and reaches the catch, which turns it into a false return.
-                if (!fcSRECTemp.CreaInviiNotifiche(theSqlTransaction, this.ID_RGD, FcSENTTemp, FcTENTTemp, fcTHRDTemp, fcRECOTemp, testoSREC, out theErrorMessage))
+                if (!fcSRECTemp.CreaInviiNotifiche(theSqlTransaction, this.ID_RGD, FcSENTTemp, FcTENTTemp, fcTHRDTemp, fcRECOTemp, idSRECPrecTHRD, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

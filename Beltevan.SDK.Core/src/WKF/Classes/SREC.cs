@@ -1070,9 +1070,9 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     else
                     if (theNDES.TIPODEST_TXC == "U")
                     {
-                        List<string> myIDUSERs = null;
-                        if (!USER.GetContactsInOffice(theSqlTransaction, theNDES.IDUFFC_UID, out myIDUSERs, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
-                        foreach (string s in myIDUSERs)
+                        List<string> myIDCONTsUfficio = null;
+                        if (!USER.GetContactsInOffice(theSqlTransaction, theNDES.IDUFFC_UID, out myIDCONTsUfficio, out theErrorMessage)) throw new ErrorMessageException(theErrorMessage);
+                        foreach (string s in myIDCONTsUfficio)
                         {
                             if (!myIDCONTs.Contains(s.ToUpper()))
                             {

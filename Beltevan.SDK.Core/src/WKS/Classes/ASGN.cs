@@ -241,10 +241,10 @@ namespace Beltevan.SDK.Core.Modules.WKS.Classes
                         if(SESS.ActiveSession.IDUSER_UID.ToLower() == this.IDUSER_UID.ToLower())
                         {
                             String gfdi_stype = null;
-                            String gfdi_sdata = null;
-                            String gfdi_stips = null;
+                            String gfdi_snome = null;
+                            String gfdi_staskid = null;
 
-                            if (!SESS.ActiveSession.GetDisponibilitaUtente(theSqlTransaction, out gfdi_stype, out gfdi_sdata, out gfdi_stips, out theErrorMessage))
+                            if (!SESS.ActiveSession.GetDisponibilitaUtente(theSqlTransaction, out gfdi_stype, out gfdi_snome, out gfdi_staskid, out theErrorMessage))
                                 throw new ErrorMessageException(theErrorMessage);
 
                             // A busy record is written only when the user has no availability

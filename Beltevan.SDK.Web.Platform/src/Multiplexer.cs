@@ -91,9 +91,9 @@ namespace Beltevan.SDK.Web.Platform
             theBoundApplication.SetEndpointName(theServerEndpointName);
 
             ErrorMessage theStorageError = null;
-            string theSessionKey = null;
-            string theSessionIV = null;
-            if (!theBoundApplication.GetConnectionInfo(out theSessionKey, out theSessionIV, out theStorageError))
+            string theSiteInfo = null;
+            string theServerInfo = null;
+            if (!theBoundApplication.GetConnectionInfo(out theSiteInfo, out theServerInfo, out theStorageError))
             {
                 // At this point no session holds the new connection yet, so DisconnectSession does
                 // not log this connection out; the message is then replaced with the storage
@@ -116,7 +116,7 @@ namespace Beltevan.SDK.Web.Platform
             }
 
             // A null trusted value is stored as an empty string.
-            SessionManager.CreateSession(theSession, theConnection, theUSER.ID_RGD, theUSER.TRUSTED_TXG == null ? "" : theUSER.TRUSTED_TXG, theUSER.USERNAME_TXG, theUSER.FULLNAME_TXG, theSessionKey, theSessionIV);
+            SessionManager.CreateSession(theSession, theConnection, theUSER.ID_RGD, theUSER.TRUSTED_TXG == null ? "" : theUSER.TRUSTED_TXG, theUSER.USERNAME_TXG, theUSER.FULLNAME_TXG, theSiteInfo, theServerInfo);
             return true;
         }
 
@@ -158,9 +158,9 @@ namespace Beltevan.SDK.Web.Platform
             theBoundApplication.SetEndpointName(theServerEndpointName);
 
             ErrorMessage theStorageError = null;
-            string theSessionKey = null;
-            string theSessionIV = null;
-            if (!theBoundApplication.GetConnectionInfo(out theSessionKey, out theSessionIV, out theStorageError))
+            string theSiteInfo = null;
+            string theServerInfo = null;
+            if (!theBoundApplication.GetConnectionInfo(out theSiteInfo, out theServerInfo, out theStorageError))
             {
                 DisconnectSession(theSession, out theErrorMessage);
                 theErrorMessage = theStorageError.Message;
@@ -179,7 +179,7 @@ namespace Beltevan.SDK.Web.Platform
                 return false;
             }
 
-            SessionManager.CreateSession(theSession, theConnection, theUSER.ID_RGD, theUSER.TRUSTED_TXG == null ? "" : theUSER.TRUSTED_TXG, theUSER.USERNAME_TXG, theUSER.FULLNAME_TXG, theSessionKey, theSessionIV);
+            SessionManager.CreateSession(theSession, theConnection, theUSER.ID_RGD, theUSER.TRUSTED_TXG == null ? "" : theUSER.TRUSTED_TXG, theUSER.USERNAME_TXG, theUSER.FULLNAME_TXG, theSiteInfo, theServerInfo);
             return true;
         }
 

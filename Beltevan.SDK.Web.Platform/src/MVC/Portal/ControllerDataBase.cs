@@ -618,7 +618,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           }
         }
 
-        bool isAnonymousAccess;
+        bool requiresAuthentication;
         bool isAllowedAccess;
 
         FFRU freezerFormAccessRU = (FFRU)Endpoints.GetBoundEntity(
@@ -633,7 +633,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
           SessionManager.GetAccountId(Session),
           SessionManager.GetRoleIds(Session),
           out isAllowedAccess,
-          out isAnonymousAccess,
+          out requiresAuthentication,
           out errorMessage
           ))
         {
@@ -642,7 +642,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 
         if (!isAllowedAccess)
         {
-          if (isAnonymousAccess)
+          if (requiresAuthentication)
           {
             throw new ErrorMessageException(new ErrorMessage("Accesso anonimo non consentito", ErrorMessage.ErrorMessageTypes.LogicalViolation));
           }

@@ -21,11 +21,11 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 // The route must carry an "id" value; without one this line throws before any
                 // login is attempted.
                 string destinationId = Url.RequestContext.RouteData.Values["id"].ToString();
-                bool bypassAuthorizationCheck = false;
+                bool firstLogin = false;
                 string theRequestorAddress = Request.UserHostAddress;
                 string theRequestorAgent = Request.UserAgent;
                 string theRequestorResource = null;
-                string newSessionId = null;
+                string roleCodes = null;
                 ACCN.LoginResultTypes loginResultType = ACCN.LoginResultTypes.PasswordExpired;
                 ACSS createdSession = null;
                 ErrorMessage error = null;
@@ -34,7 +34,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
 
                 // A true return only means the call ran; the login outcome is in loginResultType,
                 // and only Authenticated gets a portal session.
-                if (theAccount.Login(destinationId, theRequestorAddress, theRequestorAgent, theRequestorResource, out loginResultType, out bypassAuthorizationCheck, out createdSession, out newSessionId, out error))
+                if (theAccount.Login(destinationId, theRequestorAddress, theRequestorAgent, theRequestorResource, out loginResultType, out firstLogin, out createdSession, out roleCodes, out error))
                 {
                     if (loginResultType == ACCN.LoginResultTypes.Authenticated)
                         SessionManager.CreateSession(Session, createdSession.ID_RGD, theAccount.ID_RGD, null, null, theAccount.FullName, theAccount.USERNAME_TXG, theAccount.EMAIL_EML);

@@ -277,17 +277,17 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal.API
             // Builds the path the rules match, e.g. "/Area/Controller/Action", or
             // "/Controller/Action" when there is no area.
             string theAPIPath = "/" + (ControllerContext.RouteData.Values["area"] == null ? "" : ControllerContext.RouteData.Values["area"].ToString() + "/") + ControllerContext.RouteData.Values["controller"].ToString() + "/" + ControllerContext.RouteData.Values["action"].ToString();
-            bool theAllow = false;
-            bool theAnonymousCheck = false;
+            bool theRequiresAuthentication = false;
+            bool thePass = false;
             ErrorMessage theErrorMessage = null;
-            if (!((FARU) Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FARU), SessionManager.GetAccountId(Session))).ApplyRuleToRequest(theAPIPath, APIRequestContext.siteId, APIRequestContext.accountId, APIRequestContext.roleIds, out theAnonymousCheck, out theAllow, out theErrorMessage))
+            if (!((FARU) Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(FARU), SessionManager.GetAccountId(Session))).ApplyRuleToRequest(theAPIPath, APIRequestContext.siteId, APIRequestContext.accountId, APIRequestContext.roleIds, out thePass, out theRequiresAuthentication, out theErrorMessage))
                 throw new ErrorMessageException(theErrorMessage);
 
             // If the rule check fails, the request is refused: AUTHREQ when the rule allows the
             // path but needs a login, FORBIDDEN otherwise.
-            if (!theAnonymousCheck)
+            if (!thePass)
             {
-                if (theAllow)
+                if (theRequiresAuthentication)
                     throw new APIAnonymousNotAllowedException();
                 else
                     throw new APINotAuthorizedException();

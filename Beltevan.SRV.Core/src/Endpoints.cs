@@ -164,9 +164,9 @@ namespace Beltevan.SRV.Core
                             return false;
                         }
 
-                        string aSessionId = null;
+                        string aWarningMessage = null;
 
-                        if (!aBoundApplication.Login(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, AuthenticationModes.WindowsSSO, out aSessionId, out aErrorMessage))
+                        if (!aBoundApplication.Login(aEndpointConfiguration.BeltevanUsername, aEndpointConfiguration.BeltevanPassword, AuthenticationModes.WindowsSSO, out aWarningMessage, out aErrorMessage))
                         {
                             aBoundApplication.Disconnect();
                             theErrorMessage = new ErrorMessage(aErrorMessage);

@@ -52,19 +52,19 @@ namespace Beltevan.WEB.CRM.Controllers
             string pvrConfirmPassword = Request.Form["txtConfirmPassword"];
 
             // parametri difolt memorizzazione cookies
-            bool bRememberPassword = false;
+            bool bFirstLogin = false;
 
             // The client address and user agent are passed to the service together with the
             // credentials.
             string pvrIPAddress = Request.UserHostAddress;
             string pvrURLOrigin = Request.UserAgent;
 
-            // No access type is sent; pvrDirectAccessToken is filled by the call and stored in the
-            // session on success.
+            // No access type is sent; pvrRoleCodes and pvrRoleIds are filled by the call and
+            // stored in the session on success.
             string pvrAccessType = null;
-            string pvrDirectAccessToken = null;
+            string pvrRoleCodes = null;
 
-            string pvrDefaultHomePage = null;
+            string pvrRoleIds = null;
 
             // Compared before any call to the account service, so a mismatch never reaches
             // authentication. Two missing fields are both null and count as matching.
@@ -86,7 +86,7 @@ namespace Beltevan.WEB.CRM.Controllers
             ErrorMessage pccError = null;
             // The return value only says whether the call completed; the actual outcome is in
             // pvrLoginResult. A true return can still mean a rejected login.
-            if (pccn.LoginAndChangePassword(pvrUsername, pvrPassword, pvrNewPassword, pvrIPAddress, pvrURLOrigin, pvrAccessType, out pvrLoginResult, out bRememberPassword, out pccs, out pvrDirectAccessToken, out pvrDefaultHomePage, out pccError))
+            if (pccn.LoginAndChangePassword(pvrUsername, pvrPassword, pvrNewPassword, pvrIPAddress, pvrURLOrigin, pvrAccessType, out pvrLoginResult, out bFirstLogin, out pccs, out pvrRoleCodes, out pvrRoleIds, out pccError))
             {
                 // Result values not listed here leave every ViewBag message unset, and the view is
                 // rendered with no message.
@@ -126,7 +126,7 @@ namespace Beltevan.WEB.CRM.Controllers
                     // this page with the username filled back in.
                     case ACCN.LoginResultTypes.Authenticated: // 4 activeMASTERUserecompanyaccesscheck
                                                                 // rintraccio la session
-                        SessionManager.CreateSession(Session, pccs.ID_RGD, pccn.ID_RGD, pvrDirectAccessToken, pvrDefaultHomePage, pccn.FullName, pccn.USERNAME_TXG, pccn.EMAIL_EML);
+                        SessionManager.CreateSession(Session, pccs.ID_RGD, pccn.ID_RGD, pvrRoleCodes, pvrRoleIds, pccn.FullName, pccn.USERNAME_TXG, pccn.EMAIL_EML);
                         ViewBag.SuccessMessage = "Password cambiata con successo";
                         ViewBag.WarningMessage = "";
                         ViewBag.ErrorMessage = "";

@@ -42,12 +42,12 @@ namespace Beltevan.WEB.CRM.Controllers
                 string Username = Request.Form["txtUsername"];
                 string Password = Request.Form["txtPassword"];
                 string OTP = Request.Form["txtOTP"];
-                bool AlreadyLogged = false;
+                bool FirstLogin = false;
                 string ClientIPv4 = Request.UserHostAddress;
                 string UserAgent = Request.UserAgent;
                 string ClientServiceToken = null;
-                string ClientId = null;
-                string ClientName = null;
+                string RoleCodes = null;
+                string RoleIds = null;
 
                 ACCN acount = (ACCN)Beltevan.SRV.Core.Endpoints.GetBoundEntity(HostHeaderManager.GetEndPointName(Request), typeof(ACCN), null);
                 ACCN.LoginResultTypes resultType = ACCN.LoginResultTypes.None;
@@ -64,7 +64,7 @@ namespace Beltevan.WEB.CRM.Controllers
 
                 // A false return means the login call itself failed, as opposed to credentials
                 // being evaluated. The username is kept so the form can be refilled.
-                if (!acount.Login(Username, Password, ClientIPv4, UserAgent, ClientServiceToken, out resultType, out AlreadyLogged, out accountSession, out ClientId, out ClientName, out message))
+                if (!acount.Login(Username, Password, ClientIPv4, UserAgent, ClientServiceToken, out resultType, out FirstLogin, out accountSession, out RoleCodes, out RoleIds, out message))
                 {
                     ViewBag.Username = Username;
                     ViewBag.WarningMessage = "";
@@ -138,7 +138,7 @@ namespace Beltevan.WEB.CRM.Controllers
                         // The session is built from values filled in by Login through out
                         // parameters: the account session ID, client ID and client name. It is
                         // created only on the Authenticated path.
-                        SessionManager.CreateSession(Session, accountSession.ID_RGD, acount.ID_RGD, ClientId, ClientName, acount.FullName, acount.USERNAME_TXG, acount.EMAIL_EML);
+                        SessionManager.CreateSession(Session, accountSession.ID_RGD, acount.ID_RGD, RoleCodes, RoleIds, acount.FullName, acount.USERNAME_TXG, acount.EMAIL_EML);
                         break;
                     // Every other result falls through to the company selection redirect without
                     // creating a session here.

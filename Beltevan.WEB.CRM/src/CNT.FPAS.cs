@@ -224,10 +224,10 @@ namespace Beltevan.WEB.CRM.Controllers
 
             ErrorMessage theErrorMessage = null;
             decimal theImportoDaAssociare = 0;
-            decimal theImportoTestata = 0;
-            // The remainder to allocate and the header amount come from the entity. A failure is
-            // raised as an exception rather than leaving the field empty.
-            if (!theEntity.GetImportiDiControllo(null, out theImportoDaAssociare, out theImportoTestata, out theErrorMessage))
+            decimal theImportoAssociato = 0;
+            // The remainder to allocate and the amount already associated with orders come from
+            // the entity. A failure is raised as an exception rather than leaving the field empty.
+            if (!theEntity.GetImportiDiControllo(null, out theImportoDaAssociare, out theImportoAssociato, out theErrorMessage))
             {
                 throw new ErrorMessageException(theErrorMessage);
             }
@@ -236,12 +236,12 @@ namespace Beltevan.WEB.CRM.Controllers
             theFieldDOCAS.value = BindingFigures.GetTextFromTypedValue(theImportoDaAssociare, theFieldRuleDaAssociare);
 
             // The checks go in this order: nothing left to allocate means success. An amount left
-            // with a zero header total is danger. Otherwise it is a warning.
+            // with nothing yet associated is danger. Otherwise it is a warning.
             if (theImportoDaAssociare == 0)
             {
                 theFieldDOCAS.status = "success";
             }
-            else if (theImportoTestata == 0)
+            else if (theImportoAssociato == 0)
             {
                 theFieldDOCAS.status = "danger";
             }

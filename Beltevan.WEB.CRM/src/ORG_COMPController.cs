@@ -172,19 +172,19 @@ namespace Beltevan.WEB.CRM.Controllers
 						// on ourIdAzienda.
 						myCOMP.ourIdAzienda = SessionManager.GetCompanyId(Session);
 
-						bool isSoloFinanziario = false;
+						bool esistenzaRapportiProfessionali = false;
 
-						// The check runs only for existing records; on create, isSoloFinanziario
-						// stays false.
-						if ((!myCOMP.RequireCreate()) && (!myCOMP.UIEsistenzaRapportiProfessionaliByCRM(out isSoloFinanziario, out theErrorMessage)))
+						// The check runs only for existing records; on create,
+						// esistenzaRapportiProfessionali stays false.
+						if ((!myCOMP.RequireCreate()) && (!myCOMP.UIEsistenzaRapportiProfessionaliByCRM(out esistenzaRapportiProfessionali, out theErrorMessage)))
 						{
 							throw new ErrorMessageException(theErrorMessage);
 						}
 
-						// Hidden when an existing record has no relationship and the check did not
-						// report isSoloFinanziario. A new record is always shown so the
+						// Hidden when an existing record has no relationship and the check found no
+						// professional relationship in the CRM. A new record is always shown so the
 						// relationship can be prefilled and set.
-						if ((!myCOMP.RequireCreate()) && (myCOMP.IDRAPPER_UID == null) && (!isSoloFinanziario))
+						if ((!myCOMP.RequireCreate()) && (myCOMP.IDRAPPER_UID == null) && (!esistenzaRapportiProfessionali))
 						{
 							myFormField.visible = false;
 						}

@@ -219,13 +219,13 @@ namespace Beltevan.WEB.CRM.Controllers
 
 
 				ErrorMessage myErrorMessage = null;
-				int rowAffected = 0;
+				int componentiNonEliminati = 0;
 
 				// The else-if chain runs at most one action, with A first and F last. For example,
 				// if both A and E are checked, only A's batch runs.
 				if (isAzione1)
 				{
-					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, false, out rowAffected, out myErrorMessage))
+					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, false, out componentiNonEliminati, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
@@ -233,7 +233,7 @@ namespace Beltevan.WEB.CRM.Controllers
 				else if (isAzione2)
 				{
 					// B and C both delete the single record with the same "ALTRO" argument and
-					// leave rowAffected at 0.
+					// leave componentiNonEliminati at 0.
 					if (!myCOMP.Delete(null, null, "ALTRO", out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
@@ -248,23 +248,23 @@ namespace Beltevan.WEB.CRM.Controllers
 				}
 				else if (isAzione4)
 				{
-					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, true, out rowAffected, out myErrorMessage))
+					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), true, true, out componentiNonEliminati, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
 				}
 				else if (isAzione5)
 				{
-					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), false, true, out rowAffected, out myErrorMessage))
+					if (!myCOMP.TELNEREX_EliminazioneBatch(null, SessionManager.GetCompanyId(Session), false, true, out componentiNonEliminati, out myErrorMessage))
 					{
 						throw new ErrorMessageException(myErrorMessage);
 					}
 				}
 
-				// rowAffected counts bodies the removal skipped for lack of authorisation, so 0
+				// componentiNonEliminati counts bodies the removal skipped for lack of authorisation, so 0
 				// means success. When nothing was checked it also stays 0, and the success text is
 				// still shown.
-				if (rowAffected == 0)
+				if (componentiNonEliminati == 0)
 				{
 					//PERFETTO
 					theSuccessMessage = "Rappresentante eliminato con successo.";
@@ -272,7 +272,7 @@ namespace Beltevan.WEB.CRM.Controllers
 				else
 				{
 					//RIMOZIONE NON RIUSCITA
-					theSuccessMessage = "Non è stato possibile eliminare il rappresentante da n. " + rowAffected + " organi collegiali perchè non si dispone delle autorizzazioni necessarie.";
+					theSuccessMessage = "Non è stato possibile eliminare il rappresentante da n. " + componentiNonEliminati + " organi collegiali perchè non si dispone delle autorizzazioni necessarie.";
 				}
 
 

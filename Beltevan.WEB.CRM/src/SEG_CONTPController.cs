@@ -255,21 +255,21 @@ namespace Beltevan.WEB.CRM.Controllers
       if (myCont.RequireCreate())
       {
         // Verifico la presenza di persone omonime
-        bool myIsCognomeSimilare = false;
-        bool myIsDatanMatching = false;
+        bool myPresenzaOmonimiOblio = false;
+        bool myPresenzaOmonimiAttivi = false;
         bool myMTSOmonimoCRM = false;
-        if (!myCont.TELNEREXVerificaOmonimi(out myIsCognomeSimilare, out myIsDatanMatching, out myError))
+        if (!myCont.TELNEREXVerificaOmonimi(out myPresenzaOmonimiOblio, out myPresenzaOmonimiAttivi, out myError))
           throw new ErrorMessageException(myError);
         if (!myCont.TELNEREXVerificaOmonimiWithCRMContext(SessionManager.GetSessionId(Session), "beltevan.crm", out myMTSOmonimoCRM, out myError))
           throw new ErrorMessageException(myError);
         // A match in the company's CRM list is a hard stop with its own message. It is tested
-        // before the looser surname/birth-date similarity, which uses the message set up in
-        // ViewBag.
+        // before the looser same-name matches among forgotten and active contacts, which use the
+        // message set up in ViewBag.
         if (myMTSOmonimoCRM)
         {
           throw new ErrorMessageException(new ErrorMessage("Non è possibile inserire i dati anagrafici indicati in quanto già presenti nella lista anagrafiche dell’azienda, che si prega di controllare", ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }
-        else if (myIsCognomeSimilare | myIsDatanMatching)
+        else if (myPresenzaOmonimiOblio | myPresenzaOmonimiAttivi)
         {
           throw new ErrorMessageException(new ErrorMessage(ViewBag.CRMMessageOmonymousPersons, ErrorMessage.ErrorMessageTypes.LogicalViolation));
         }

@@ -255,14 +255,14 @@ namespace D360V4.Service.ApplicationEntity
             {
                 Logger.LogEvent(LogLevels.Trace, "{5C1B8E54-5C15-4378-88F6-B4D60904E36B}", LogCodes.METHOD_DESCRIPTION, LogModules.SERVICE_AE, "Establishing AEAssociation", new string[] { string.Concat("theRemoteAddress=", theRemoteAddress.IPAddress, ":", theRemoteAddress.Port.ToString()), string.Concat("theRemoteAET=", theRemoteAET) });
                 EstablishingResult establishingResult;
-                int num = 0;
-                string str = "";
+                int associationId = 0;
+                string errorMessage = "";
                 theAssociation = null;
                 // The establishing result and the error text are discarded; the caller sees only
                 // true or false.
-                if (this.EstablishAssociation(theRemoteAddress, theRemoteAET, thePresentationContext, out establishingResult, out num, out str))
+                if (this.EstablishAssociation(theRemoteAddress, theRemoteAET, thePresentationContext, out establishingResult, out associationId, out errorMessage))
                 {
-                    theAssociation = (AEAssociation)this.ourAEAssociationPool.GetAssociation(num);
+                    theAssociation = (AEAssociation)this.ourAEAssociationPool.GetAssociation(associationId);
                     return true;
                 }
                 return false;

@@ -117,13 +117,13 @@ namespace Beltevan.WEB.CRM.Controllers
                             // import runs within the current user's session.
                             SDK.Core.Modules.CNT.Classes.FPAS myFPAS = (SDK.Core.Modules.CNT.Classes.FPAS)SRV.Core.Endpoints.GetBoundEntity(SDK.Web.Platform.HostHeaderManager.GetEndPointName(Request), typeof(SDK.Core.Modules.CNT.Classes.FPAS), SDK.Web.Platform.Portal.SessionManager.GetAccountId(Session));
                             Boolean myDuplicata = false;
-                            // The import is always called as a non-"cedolino" file; the out flags
+                            // The import is never called as a quiet one; the out flags
                             // it returns are ignored here.
-                            Boolean myIsCedolino = false;
+                            Boolean myQuietImport = false;
                             Boolean myScartata;
                             // A failed import is rethrown so the catch block rebuilds the error
                             // message from the exception.
-                            if (!myFPAS.ImportaFatturaDaFileXmlP7m(null, myFileName, myFileBytes, myIsCedolino, out myDuplicata, out myScartata, out theErrorMessage))
+                            if (!myFPAS.ImportaFatturaDaFileXmlP7m(null, myFileName, myFileBytes, myQuietImport, out myDuplicata, out myScartata, out theErrorMessage))
                                 throw new Beltevan.SDK.Core.Platform.ErrorMessageException(theErrorMessage);
                             // After an import, later entries are still scanned; any other field
                             // name is skipped.

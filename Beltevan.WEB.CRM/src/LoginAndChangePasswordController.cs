@@ -57,7 +57,7 @@ namespace Beltevan.WEB.CRM.Controllers
             // The client address and user agent are passed to the service together with the
             // credentials.
             string pvrIPAddress = Request.UserHostAddress;
-            string pvrURLOrigin = Request.UserAgent;
+            string pvrUserAgent = Request.UserAgent;
 
             // No access type is sent; pvrRoleCodes and pvrRoleIds are filled by the call and
             // stored in the session on success.
@@ -86,7 +86,7 @@ namespace Beltevan.WEB.CRM.Controllers
             ErrorMessage pccError = null;
             // The return value only says whether the call completed; the actual outcome is in
             // pvrLoginResult. A true return can still mean a rejected login.
-            if (pccn.LoginAndChangePassword(pvrUsername, pvrPassword, pvrNewPassword, pvrIPAddress, pvrURLOrigin, pvrAccessType, out pvrLoginResult, out bFirstLogin, out pccs, out pvrRoleCodes, out pvrRoleIds, out pccError))
+            if (pccn.LoginAndChangePassword(pvrUsername, pvrPassword, pvrNewPassword, pvrIPAddress, pvrUserAgent, pvrAccessType, out pvrLoginResult, out bFirstLogin, out pccs, out pvrRoleCodes, out pvrRoleIds, out pccError))
             {
                 // Result values not listed here leave every ViewBag message unset, and the view is
                 // rendered with no message.

@@ -2431,24 +2431,24 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 					aValoreSegnaposto = theDataRow["VALHTML__TXX"].ToString();
 					break;
 			}
-			string aD = Utility.GetGruppoValori(theNewHtml, theTag.Element);
-			bool aHtmlEncode = (long)theDataRow["CODICE___ING"] != DMS.Classes.TCMP.HTM_TXX;
-			if (aD != "")
+			string aGruppoValori = Utility.GetGruppoValori(theNewHtml, theTag.Element);
+			bool aReplaceNewLine = (long)theDataRow["CODICE___ING"] != DMS.Classes.TCMP.HTM_TXX;
+			if (aGruppoValori != "")
 			{
-				aD = Utility.SostituisciValoreHtml(aD, aNomeSegnaposto, aValoreSegnaposto, false, aHtmlEncode);
-				aD = Utility.SostituisciValoreHtml(aD, aNomeSegnapostoURL, aValoreSegnapostoURL, false, aHtmlEncode);
-				aD = Utility.SostituisciValoreHtml(aD, aNomeSegnapostoDesc, aValoreSegnapostoDesc, false, aHtmlEncode);
-				aD = Utility.SostituisciValoreHtml(aD, aNomeSegnapostoExt, aValoreSegnapostoExt, false, aHtmlEncode);
-				aD = Utility.SostituisciValoreHtml(aD, aNomeSegnapostoId, aValoreSegnapostoId, false, aHtmlEncode);
-				theNewHtml = Utility.SostituisciGruppoValori(theNewHtml, theTag.Element, aD);
+				aGruppoValori = Utility.SostituisciValoreHtml(aGruppoValori, aNomeSegnaposto, aValoreSegnaposto, false, aReplaceNewLine);
+				aGruppoValori = Utility.SostituisciValoreHtml(aGruppoValori, aNomeSegnapostoURL, aValoreSegnapostoURL, false, aReplaceNewLine);
+				aGruppoValori = Utility.SostituisciValoreHtml(aGruppoValori, aNomeSegnapostoDesc, aValoreSegnapostoDesc, false, aReplaceNewLine);
+				aGruppoValori = Utility.SostituisciValoreHtml(aGruppoValori, aNomeSegnapostoExt, aValoreSegnapostoExt, false, aReplaceNewLine);
+				aGruppoValori = Utility.SostituisciValoreHtml(aGruppoValori, aNomeSegnapostoId, aValoreSegnapostoId, false, aReplaceNewLine);
+				theNewHtml = Utility.SostituisciGruppoValori(theNewHtml, theTag.Element, aGruppoValori);
 			}
 			else
 			{
-				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnaposto, aValoreSegnaposto, true, aHtmlEncode);
-				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoURL, aValoreSegnapostoURL, true, aHtmlEncode);
-				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoDesc, aValoreSegnapostoDesc, true, aHtmlEncode);
-				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoExt, aValoreSegnapostoExt, true, aHtmlEncode);
-				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoId, aValoreSegnapostoId, true, aHtmlEncode);
+				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnaposto, aValoreSegnaposto, true, aReplaceNewLine);
+				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoURL, aValoreSegnapostoURL, true, aReplaceNewLine);
+				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoDesc, aValoreSegnapostoDesc, true, aReplaceNewLine);
+				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoExt, aValoreSegnapostoExt, true, aReplaceNewLine);
+				theNewHtml = Utility.SostituisciValoreHtml(theNewHtml, aNomeSegnapostoId, aValoreSegnapostoId, true, aReplaceNewLine);
 			}
 			return theNewHtml;
 		}

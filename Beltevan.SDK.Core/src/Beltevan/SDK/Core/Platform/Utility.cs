@@ -1363,26 +1363,26 @@ namespace Beltevan.SDK.Core.Platform
 															endTemplatePosition - startTemplatePosition + 1);
 
 
-				string replacement = "";
+				string core = "";
 				Tag.CoreTypes type = Tag.CoreTypes.Label;
 				// A core with both '%' and '#' pairs is read as Label because '%' is checked
 				// first.
 				if (oldString.Split('%').Length == 3)
 				{
-					replacement = oldString.Split('%')[1];
+					core = oldString.Split('%')[1];
 
 					type = Tag.CoreTypes.Label;
 				}
 				else if (oldString.Split('#').Length == 3)
 				{
-					replacement = oldString.Split('#')[1];
+					core = oldString.Split('#')[1];
 
 					type = Tag.CoreTypes.Field;
 				}
 
-				if (replacement != "")
+				if (core != "")
 				{
-					theTags.Add(new Tag(replacement, type));
+					theTags.Add(new Tag(core, type));
 				}
 
 				htmlDocument = (startTemplatePosition == 0 ? "" : htmlDocument.Substring(0, startTemplatePosition))

@@ -204,10 +204,11 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                 {
                     SEZN anSEZN1 = new SEZN();
                     anSEZN1.LoadFromDataRow(anSEZNDataRow);
-                    // Sections are duplicated without their attached documents.
-                    bool allegaDocumenti = false;
+                    // Sections copied here are not the entry point, so their titles get no "COPIA - "
+                    // prefix.
+                    bool isEntryPoint = false;
                     // Each section copy is attached to the new questionnaire id.
-                    if (!anSEZN1.DuplicaSezione(theProgressManager, allegaDocumenti, aQUESDuplicato.ID_RGD, out theErrorMessage))
+                    if (!anSEZN1.DuplicaSezione(theProgressManager, isEntryPoint, aQUESDuplicato.ID_RGD, out theErrorMessage))
                         throw new ErrorMessageException(theErrorMessage);
                     // When the user stops, the loop ends but the method still returns true. The
                     // copy then has only the sections duplicated so far.

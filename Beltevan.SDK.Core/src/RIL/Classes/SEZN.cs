@@ -140,8 +140,8 @@ namespace Beltevan.SDK.Core.Modules.RIL.Classes
                     GRUP theDuplicaGRUP = new GRUP();
                     theDuplicaGRUP.LoadFromDataRow(theDataRow);
                     // Groups copied here are never the entry point, so their titles get no prefix.
-                    bool isCopy = false;
-                    if (!theDuplicaGRUP.DuplicaGruppo(theProgressManager, isCopy, theDuplicaSEZN.ID_RGD, out theErrorMessage))
+                    bool isEntryPoint = false;
+                    if (!theDuplicaGRUP.DuplicaGruppo(theProgressManager, isEntryPoint, theDuplicaSEZN.ID_RGD, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

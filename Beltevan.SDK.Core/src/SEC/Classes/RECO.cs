@@ -600,9 +600,9 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					// The value passed is taken from the record after the update, using the same
 					// order as the state comparison: last real state first, then the arbitrary
 					// state.
-					string theFromStateUID = (this.IDSTTOUL_UID == null ? this.IDSTTARB_UID : this.IDSTTOUL_UID);
+					string theNewStateUID = (this.IDSTTOUL_UID == null ? this.IDSTTARB_UID : this.IDSTTOUL_UID);
 					
-					if (!LoopBE.RaiseAfterStateChanged(theSqlTransaction, theFromStateUID, 
+					if (!LoopBE.RaiseAfterStateChanged(theSqlTransaction, theNewStateUID, 
 						out theErrorMessage)) 
 					{ throw new ErrorMessageException(theErrorMessage); }
 				}
@@ -655,7 +655,7 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 				// message.
 				if (theDataTable.Rows.Count == 1)
 				{
-					string theStatoEntitaTXT = null;
+					string theNomeUtenteOwner = null;
 					string theStatoUscitaTXT = null;
 					string theStatoEntrataTXT = null;
 
@@ -698,11 +698,11 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 					}
 					// When the state record has no owner, the owner of this record is used as
 					// stored, not the user's full name.
-					theStatoEntitaTXT = (LoopOwner == null ? this.OWNER_OWN : LoopOwner.FULLNAME_TXG);
+					theNomeUtenteOwner = (LoopOwner == null ? this.OWNER_OWN : LoopOwner.FULLNAME_TXG);
 
 
 
-					if (!this.CreaMessaggioNotificaWorkflowByModello(theNINV, LoopSREC.NOTE_TXX, LoopReco.REGDATA_DTR, theStatoUscitaTXT, theStatoEntrataTXT, theStatoEntitaTXT, out theErrorMessage))
+					if (!this.CreaMessaggioNotificaWorkflowByModello(theNINV, LoopSREC.NOTE_TXX, LoopReco.REGDATA_DTR, theStatoUscitaTXT, theStatoEntrataTXT, theNomeUtenteOwner, out theErrorMessage))
 					{ throw new Exception(theErrorMessage.Message); }
 
 				}

@@ -226,7 +226,7 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 {
                     foreach (DataRow row in dt.Rows)
                     {
-                        string localFK = row["TableWithForeignKey"].ToString();
+                        string localTableWithForeignKey = row["TableWithForeignKey"].ToString();
                         string localCamp = row["ForeignKeyColumn"].ToString();
 
                         // Table and column names come from the result of GETFOREIGNKEYVOCERICAVO
@@ -234,11 +234,11 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                         // parameter.
                         string strQuery = "";
                         strQuery += "SELECT ";
-                        strQuery += localFK + ".* ";
+                        strQuery += localTableWithForeignKey + ".* ";
                         strQuery += "FROM ";
-                        strQuery += localFK + " ";
+                        strQuery += localTableWithForeignKey + " ";
                         strQuery += "WHERE ";
-                        strQuery += localFK + "." + localCamp + " = ";
+                        strQuery += localTableWithForeignKey + "." + localCamp + " = ";
                         strQuery += "@ID_RGD";
 
                         var theParameters = new List<SqlParameter>();
@@ -253,14 +253,14 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
 
                         // Each referencing table opens its own progress step, sized to the rows
                         // found in it.
-                        theProgressManager.StartProgress("Tabella " + localFK, theElements.Rows.Count);
+                        theProgressManager.StartProgress("Tabella " + localTableWithForeignKey, theElements.Rows.Count);
 
                         foreach (DataRow dr2 in theElements.Rows)
                         {
                             // Every referencing table must expose an ID_______RGD primary-key
                             // column, because each row is reloaded as an entity by that key.
                             string thePrimaryKey = dr2["ID_______RGD"].ToString();
-                            if (!UpdateFKOrDeleteBoundEntity(localFK, localCamp, thePrimaryKey, theIdVoceRicavoDestinazione, out theErrorMessage))
+                            if (!UpdateFKOrDeleteBoundEntity(localTableWithForeignKey, localCamp, thePrimaryKey, theIdVoceRicavoDestinazione, out theErrorMessage))
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }

@@ -637,11 +637,11 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 
 
                             //Gestisco Tipo Indirizzo
-                            var theIdTipoIndirizzo = (varTipo == "P" ? "INDP" : "INDA");
+                            var theCodiceRuolo = (varTipo == "P" ? "INDP" : "INDA");
                             string theIdTIND = null;
                             // theIdTIND stays null for an unknown type code. The address is then
                             // skipped at the insert check below, without error.
-                            if (!TIND.GetTipoIndirizzoByCodici(myTransaction, theValue, theIdTipoIndirizzo, out theIdTIND, out theErrorMessage))
+                            if (!TIND.GetTipoIndirizzoByCodici(myTransaction, theValue, theCodiceRuolo, out theIdTIND, out theErrorMessage))
                             {
                                 throw new ErrorMessageException(theErrorMessage);
                             }

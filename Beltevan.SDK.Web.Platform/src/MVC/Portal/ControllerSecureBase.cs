@@ -34,8 +34,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Portal
                 {
                     // The requested path is kept so the user can be returned to it after logging
                     // in.
-                    string theBaseUrl = HttpContext.Request.Path;
-                    SessionManager.SaveTargetUrlBeforeLogin(Session, theBaseUrl);
+                    string theTargetUrl = HttpContext.Request.Path;
+                    SessionManager.SaveTargetUrlBeforeLogin(Session, theTargetUrl);
                 }
                 // ------
                 filterContext.Result = RedirectToAction("Login", "Login", new { id = "" });

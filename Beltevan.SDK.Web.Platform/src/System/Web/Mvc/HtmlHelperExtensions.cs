@@ -639,8 +639,8 @@ namespace System.Web.Mvc
 
             foreach (XmlNode vConfiguratorModuleXmlNode in vDocument.SelectNodes("//Module"))
             {
-                string vAuthorizationCode = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Roles"]);
-                if (vAuthorizationCode == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vAuthorizationCode))
+                string vRoleCodes = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Roles"]);
+                if (vRoleCodes == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vRoleCodes))
                 {
                     string vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Name"]);
                     string vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleXmlNode.Attributes["Icon"]);
@@ -654,11 +654,11 @@ namespace System.Web.Mvc
                     {
                         if (vConfiguratorModuleSubNode.NodeType != XmlNodeType.Comment)
                         {
-                            vAuthorizationCode = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["Roles"]);
+                            vRoleCodes = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["Roles"]);
 
                             if (vConfiguratorModuleSubNode.Name == "Button")
                             {
-                                if (vAuthorizationCode == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vAuthorizationCode))
+                                if (vRoleCodes == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vRoleCodes))
                                 {
                                     vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["Name"]);
                                     vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["Icon"]);
@@ -673,7 +673,7 @@ namespace System.Web.Mvc
                             }
                             else if (vConfiguratorModuleSubNode.Name == "Area")
                             {
-                                if (vAuthorizationCode == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vAuthorizationCode))
+                                if (vRoleCodes == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vRoleCodes))
                                 {
                                     vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["Name"]);
                                     vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleSubNode.Attributes["Icon"]);
@@ -698,11 +698,11 @@ namespace System.Web.Mvc
                                     {
                                         if (vConfiguratorModuleAreaNode.NodeType != XmlNodeType.Comment)
                                         {
-                                            vAuthorizationCode = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["Roles"]);
+                                            vRoleCodes = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["Roles"]);
 
                                             if (vConfiguratorModuleAreaNode.Name == "Button")
                                             {
-                                                if (vAuthorizationCode == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vAuthorizationCode))
+                                                if (vRoleCodes == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vRoleCodes))
                                                 {
                                                     vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["Name"]);
                                                     vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["Icon"]);
@@ -717,7 +717,7 @@ namespace System.Web.Mvc
                                             }
                                             else if (vConfiguratorModuleAreaNode.Name == "Link")
                                             {
-                                                if (vAuthorizationCode == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vAuthorizationCode))
+                                                if (vRoleCodes == "" || Beltevan.SDK.Web.Platform.Portal.SessionManager.HasAtLeastARoleCode(html.ViewContext.HttpContext.Session, vRoleCodes))
                                                 {
                                                     vCaption = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["Name"]);
                                                     vIcon = Utility.TELNEREX_GetXmlAttributeValue(vConfiguratorModuleAreaNode.Attributes["Icon"]);

@@ -161,14 +161,14 @@ namespace D360V4.Service.ApplicationEntity
                 thePresentationContextDefinitionResultList = new List<PresentationContextDefinitionResultListItem>();
                 foreach (PresentationContextDefinitionListItem theContextItem in thePresentationContextDefinitionList)
                 {
-                    /* This negotiator saves all Transfer Sides supported */
-                    ArrayList theTransferSidesSupported = new ArrayList();
-                    foreach (String theTransferSideName in theContextItem.TransferSyntaxNames)
+                    /* This negotiator saves all Transfer Syntaxes supported */
+                    ArrayList theTransferSyntaxesSupported = new ArrayList();
+                    foreach (String theTransferSyntaxName in theContextItem.TransferSyntaxNames)
                     {
                         // Unsupported transfer syntaxes are dropped, while the order in which the
                         // remote side proposed them is kept.
-                        if (Conformance.TransferSynyaxIsSupported(theTransferSideName))
-                            theTransferSidesSupported.Add(theTransferSideName);
+                        if (Conformance.TransferSynyaxIsSupported(theTransferSyntaxName))
+                            theTransferSyntaxesSupported.Add(theTransferSyntaxName);
                     }
 
                     /* This negotiator checks is the AbstractSyntaxName is supported */
@@ -183,15 +183,15 @@ namespace D360V4.Service.ApplicationEntity
                     // still reported as ABSTRACT_SYNTAX_NOT_SUPPORTED.
                     if (!theAbstractNameSupported)
                         theResultType = PresentationContextDefinitionResultListItem.ResultTypes.ABSTRACT_SYNTAX_NOT_SUPPORTED;
-                    else if (theTransferSidesSupported.Count == 0)
+                    else if (theTransferSyntaxesSupported.Count == 0)
                         theResultType = PresentationContextDefinitionResultListItem.ResultTypes.TRANSFER_SYNTAX_NOT_SUPPORTED;
 
-                    /* This negotiator gets the first supported Transfer Side */
+                    /* This negotiator gets the first supported Transfer Syntax */
                     String theSupportedTransferSyntaxName = "";
                     // Picks the first supported syntax in the proposer's order. Non-accepted
                     // results carry an empty transfer syntax name.
                     if (theResultType == PresentationContextDefinitionResultListItem.ResultTypes.ACCEPTANCE)
-                        theSupportedTransferSyntaxName = theTransferSidesSupported[0].ToString();
+                        theSupportedTransferSyntaxName = theTransferSyntaxesSupported[0].ToString();
 
                     /* Add the Presentation Context to the Output */
                     PresentationContextDefinitionResultListItem theContextResult = new PresentationContextDefinitionResultListItem(theContextItem.Id, theResultType, theSupportedTransferSyntaxName);

@@ -147,8 +147,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 ResetServiceState();
                 ourRequestorRequest = new CStoreRequest(theAffectedSOPClassUID, theMessageId, (UInt16) thePriority, theAffectedSOPInstanceUID, theMoveOriginatoreAET, theMoveOriginatorMessageID);
 
-                Boolean MyIsCommand = true;
-                MessageCommand2 MyMessageCommand = new MessageCommand2(MyIsCommand, ourRequestorRequest.ToDataset());
+                Boolean MyIsLast = true;
+                MessageCommand2 MyMessageCommand = new MessageCommand2(MyIsLast, ourRequestorRequest.ToDataset());
 
                 List<PresentationDataValueItem> MyPresentationDataValueItems = new List<PresentationDataValueItem>();
 
@@ -207,8 +207,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 ResetServiceState();
                 ourRequestorRequest = new CStoreRequest(theAffectedSOPClassUID, theMessageId, (UInt16) thePriority, theAffectedSOPInstanceUID, theMoveOriginatoreAET, theMoveOriginatorMessageID);
 
-                Boolean MyIsCommand = true;
-                MessageCommand2 MyMessageCommand = new MessageCommand2(MyIsCommand, ourRequestorRequest.ToDataset());
+                Boolean MyIsLast = true;
+                MessageCommand2 MyMessageCommand = new MessageCommand2(MyIsLast, ourRequestorRequest.ToDataset());
 
                 List<PresentationDataValueItem> MyPresentationDataValueItems = new List<PresentationDataValueItem>();
                 MyPresentationDataValueItems.Add(new PresentationDataValueItem(RaiseRetrievePresentationContextId(theAffectedSOPClassUID, thePreferredTransferSyntaxUID), MyMessageCommand));
@@ -391,8 +391,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                 // message id so the peer can match it to its request.
                 ourAcceptorResponse = new CStoreResponse(ourAcceptorIndication.AffectedSOPClassUID.ToString(), ourAcceptorIndication.MessageID.ToUShort(), ourAcceptorIndication.AffectedSOPInstanceUID.ToString(), theCStoreStatus);
 
-                Boolean MyIsCommand = true;
-                MessageCommand2 MyMessageCommand = new MessageCommand2(MyIsCommand, ourAcceptorResponse.ToDataset());
+                Boolean MyIsLast = true;
+                MessageCommand2 MyMessageCommand = new MessageCommand2(MyIsLast, ourAcceptorResponse.ToDataset());
 
                 List<PresentationDataValueItem> MyPresentationDataValueItems = new List<PresentationDataValueItem>();
                 // The response goes out on the indication's presentation context, not on a newly

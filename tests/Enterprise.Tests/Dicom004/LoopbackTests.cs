@@ -182,6 +182,16 @@ namespace Enterprise.Tests.Dicom004
         }
 
         [Fact]
+        public void NEventReportResponseKeepsTheNoSuchObjectInstanceStatus()
+        {
+            Dataset aCommand = Keys("0000,1000", "1.2.3");
+            aCommand.AddDataElement(new DataElement(new DataElementTag("0000,0900"), new US(0x0112)));
+            NEventReportResponse aResponse = new NEventReportResponse(aCommand);
+            Assert.IsType<StatusNoSuchObjectInstance>(aResponse.NEventReportStatus);
+            Assert.Equal(0x0112, aResponse.ToDataset().GetDataElementUSValue(new DataElementTag("0000,0900")).ToUShort());
+        }
+
+        [Fact]
         public void CFindIsRefusedByBothLicenceChecks()
         {
             int anId = ourListener.Associate(Conformance.GetPresentationContextsForFindSCU());

@@ -127,7 +127,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
                     ourNEventReportStatus = new StatusNoSuchArgument(theDataset);
                     break;
                 case NEventReportResponse.STATUS_FAILURE_NO_SUCH_OBJECT_INSTANCE:
-                    ourNEventReportStatus = new StatusNoSuchArgument(theDataset);
+                    ourNEventReportStatus = new StatusNoSuchObjectInstance(theDataset);
                     break;
                 case NEventReportResponse.STATUS_FAILURE_NO_SUCH_SOP_CLASS:
                     ourNEventReportStatus = new StatusNoSuchSOPClass(theDataset);

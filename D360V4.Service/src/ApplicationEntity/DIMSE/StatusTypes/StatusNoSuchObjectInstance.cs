@@ -1,16 +1,15 @@
 //-----------------------------------------------------------------------
 // <summary>
-//   Implements N-ACTION, N-CREATE, N-SET, N-GET service status.
+//   Implements N-ACTION, N-CREATE, N-SET, N-GET, N-EVENT-REPORT service status.
 // </summary>
 //-----------------------------------------------------------------------
 
 namespace D360V4.Service.ApplicationEntity.DIMSE.StatusTypes
 {
   /// <summary>
-  /// Failure reply naming an object instance the receiver does not know. It is not valid for
-  /// N-Event-Report.
+  /// Failure reply naming an object instance the receiver does not know.
   /// </summary>
-  public class StatusNoSuchObjectInstance : IDIMSEStatus, INActionStatus, INCreateStatus, INSetStatus, INGetStatus
+  public class StatusNoSuchObjectInstance : IDIMSEStatus, INActionStatus, INCreateStatus, INSetStatus, INGetStatus, INEventReportStatus
   {
     public const string TAG_Status = "0000,0900";
     public const string TAG_AffectedSOPInstanceUID = "0000,1000";

@@ -9,6 +9,7 @@ using System.Threading;
 using Conformance = D360V4.Service.Conformance;
 using DICOM = D360V4.Core.DICOM;
 using D360V4.Core.Data;
+using D360V4.Core.Data.IO;
 using D360V4.Core.Data.VR;
 using D360V4.Service;
 using D360V4.Service.ApplicationEntity;
@@ -189,6 +190,28 @@ namespace Enterprise.Tests.Dicom004
             NEventReportResponse aResponse = new NEventReportResponse(aCommand);
             Assert.IsType<StatusNoSuchObjectInstance>(aResponse.NEventReportStatus);
             Assert.Equal(0x0112, aResponse.ToDataset().GetDataElementUSValue(new DataElementTag("0000,0900")).ToUShort());
+        }
+
+        [Fact]
+        public void NGetIsCompletedOnlyOnceTheAnnouncedAttributesFollow()
+        {
+            NGet aGet = new NGet(AEDIMSEExchanger.Roles.SCU);
+            aGet.RetrievePresentationContextId += (theClass, theSyntax) => 1;
+            aGet.RetrieveTransferSyntaxName += theId => "1.2.840.10008.1.2.1";
+            aGet.PDataRequest += theItems => true;
+            Assert.True(aGet.IssueRequestPrimitive(new NGetRequest("1.2.840.10008.5.1.1.16", "1.2.3", 1, null)));
+
+            Dataset aCommand = Keys("0000,1000", "1.2.3");
+            aCommand.AddDataElement(new DataElement(new DataElementTag("0000,0800"), new US(0x0000)));
+            aCommand.AddDataElement(new DataElement(new DataElementTag("0000,0900"), new US(0x0000)));
+            aGet.ManageConfirmationPrimitive(new NGetResponse(aCommand));
+            Assert.False(aGet.TaskCompleted());
+
+            MemoryStream anAttributes = new MemoryStream();
+            new DatasetWriter(new GenericStream(anAttributes), DataElementStructures.ExplicitVR, DataElementEncodings.LittleEndian).WriteDataset(Keys("2110,0030", "1.2.3.4"));
+            aGet.ManageDataIndication(new MessageData(true, anAttributes.ToArray()), 1);
+            Assert.True(aGet.TaskCompleted());
+            Assert.Equal("1.2.3.4", aGet.RequestorConfirmation.Data.GetDataElementUIValue(new DataElementTag("2110,0030")).ToString().TrimEnd('\0'));
         }
 
         [Fact]

@@ -42,11 +42,11 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 			: base(theRole) { }
 
 		/// <summary>
-		/// True once the confirmation primitive arrives, whether or not its attribute data set has
-		/// followed.
+		/// True once the confirmation primitive arrives and, when it announced an attribute data
+		/// set, once that data set has followed.
 		/// </summary>
 		internal override bool TaskCompleted() {
-			if (ourRequestorConfirmation != null) {
+			if (ourRequestorConfirmation != null && (ourRequestorConfirmation.Data != null || !ourRequestorConfirmation.DataSetFollows)) {
 				return true;
 			} else {
 				return false;

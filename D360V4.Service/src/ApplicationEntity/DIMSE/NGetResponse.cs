@@ -40,6 +40,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         private VR.UI ourAffectedSOPInstanceUID;
 
         private Dataset ourData;
+        private bool ourDataSetFollows;
         private INGetStatus ourNGetStatus;
 
         public VR.UI AffectedSOPClassUID
@@ -108,6 +109,18 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             }
         }
 
+        /// <summary>
+        /// True when the received command set announced a data set (any type other than 0x0101);
+        /// the data set itself comes in a later message and is attached through Data.
+        /// </summary>
+        public bool DataSetFollows
+        {
+            get
+            {
+                return ourDataSetFollows;
+            }
+        }
+
         public INGetStatus NGetStatus
         {
             get
@@ -140,6 +153,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             ourMessageIDBeingRespondeTo = theDataset.GetDataElementUSValue(new DataElementTag(NGetResponse.TAG_MessageIDBeingRespondeTo));
             ourAffectedSOPInstanceUID = theDataset.GetDataElementUIValue(new DataElementTag(NGetResponse.TAG_AffectedSOPInstanceUID));
             ourStatus = theDataset.GetDataElementUSValue(new DataElementTag(NGetResponse.TAG_Status));
+            VR.US aDataSetType = theDataset.GetDataElementUSValue(new DataElementTag(NGetResponse.TAG_DataSetType));
+            ourDataSetFollows = (aDataSetType != null) && (aDataSetType.ToUShort() != 0x101);
             // A status code not listed leaves NGetStatus null; ToDataset then falls back to
             // writing the raw Status value.
             switch (ourStatus.ToUShort())

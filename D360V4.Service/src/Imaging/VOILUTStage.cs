@@ -475,7 +475,7 @@ namespace D360V4.Service.Imaging
                 ourWindowWidth = theWindowWidth < 1 ? 1 : theWindowWidth;
                 ourWindowCenter = theWindowCenter;
                 ourExplanation = theExplanation == null ? "" : theExplanation;
-                ourVOILUTFunction = ourVOILUTFunction == null ? "LINEAR" : ourVOILUTFunction; // LINEAR is the default function of DICOM LUT.
+                ourVOILUTFunction = theVOILUTFunction == null ? "LINEAR" : theVOILUTFunction; // LINEAR is the default function of DICOM LUT.
             }
 
             public double WindowWidth

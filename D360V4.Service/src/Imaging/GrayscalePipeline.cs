@@ -134,8 +134,9 @@ namespace D360V4.Service.Imaging
 
                 if (this.ourSignedData == true)
                 {
-                    // then we add the offset 
-                    output = (ushort)(lUnsignedAndMaskedValue - Int16.MinValue);
+                    // the masked value is sign-extended from its highest stored bit, then we add the offset
+                    int lSignedValue = (short)(lUnsignedAndMaskedValue << (16 - this.ourBitsStored)) >> (16 - this.ourBitsStored);
+                    output = (ushort)(lSignedValue - Int16.MinValue);
                 }
                 else
                 {

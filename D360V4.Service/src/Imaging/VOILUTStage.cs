@@ -347,14 +347,14 @@ namespace D360V4.Service.Imaging
                 if (aPixelValue < aMin) { aMin = aPixelValue; }
             }
             int aWindowWidth = aMax - aMin;
-            int aWindowCenter = aMin + aWindowWidth / 2;
+            int aWindowCenter = aMin + aWindowWidth / 2 + (ourSignedData ? -32768 : 0); //Signed pixel values come offset by 32768; the window is given without it, as in the dataset.
 
             return new FunctionConversion(aWindowWidth, aWindowCenter, "AUTO", "LINEAR");
         }
 
         private void PrepareLinearConversionLUT()
         {           
-            int aLUTSize = GetLUTSize(ourBitsStored);
+            int aLUTSize = GetLUTSize(ourSignedData ? (ushort)16 : ourBitsStored); //Signed pixel values come offset by 32768, so they span the whole 16-bit range.
             ourCurrentConversionLUT = new byte[aLUTSize];
 
             int aLimit = (int)(ourCurrentFunctionConversion.WindowCenter - (ourSignedData ? -32768 : 0) + (0.5 * ourCurrentFunctionConversion.WindowWidth));
@@ -385,7 +385,7 @@ namespace D360V4.Service.Imaging
 
         private void PrepareSigmoidConversionLUT()
         {
-            int aLUTSize = GetLUTSize(ourBitsStored);
+            int aLUTSize = GetLUTSize(ourSignedData ? (ushort)16 : ourBitsStored); //Signed pixel values come offset by 32768, so they span the whole 16-bit range.
             ourCurrentConversionLUT = new byte[aLUTSize];
 
             int aLimit = (int)(ourCurrentFunctionConversion.WindowCenter - (ourSignedData ? -32768 : 0) + (0.5 * ourCurrentFunctionConversion.WindowWidth));

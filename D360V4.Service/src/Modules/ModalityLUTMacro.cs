@@ -282,11 +282,21 @@ namespace D360V4.Service.Modules
         }
 
         /// <summary>
-        /// Writes the rescale intercept, slope and type, each only when set.
+        /// Writes the modality LUT sequence when it has items, and the rescale intercept, slope and
+        /// type, each only when set.
         /// </summary>
         private Dataset GetDatasetFromModuleAttributes()
         {
             Dataset aDataset = new Dataset();
+            if (ModalityLUTSequence.Count > 0)
+            {
+                List<SequenceItem> aModalityLUTSequenceSequenceItemList = new List<SequenceItem>();
+                foreach (ModalityLUTSequenceItem aModalityLUTSequenceItem in ModalityLUTSequence)
+                {
+                    aModalityLUTSequenceSequenceItemList.Add(new SequenceItem(aModalityLUTSequenceItem.ToDataset()));
+                }
+                aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_ModalityLUTSequence), aModalityLUTSequenceSequenceItemList));
+            }
             if (RescaleIntercept != null)
             {
                 aDataset.AddDataElement(new DataElement(new DataElementTag(TAG_RescaleIntercept), RescaleIntercept));

@@ -222,9 +222,18 @@ namespace D360V4.Service.Modules
         // -----------------------------------------------------
         private D360V4.Core.Data.Dataset GetDatasetFromModuleAttributes()
         {
-            // The lookup table sequence is not written here, so items read from a record are
-            // dropped on output.
+            // The lookup table sequence is written only when it has items, as it is read.
             D360V4.Core.Data.Dataset attributeDs = new Dataset();
+
+            if (VOILUTSequence.Count > 0)
+            {
+                System.Collections.Generic.List<SequenceItem> items = new System.Collections.Generic.List<SequenceItem>();
+                foreach (VOILUTSequenceItem item in VOILUTSequence)
+                {
+                    items.Add(new SequenceItem(item.ToDataset()));
+                }
+                attributeDs.AddDataElement(new DataElement(new DataElementTag(TAG_VOILUTSequence), items));
+            }
 
             // Conditional data elements
             if (WindowCenter != null)

@@ -74,6 +74,37 @@ namespace Enterprise.Tests.Dicom004
             Assert.Equal("Clinica Rossi", aWritten.GetDataElementLOValue(new DataElementTag("0010,2299")).ToString().Trim());
         }
 
+        /// <summary>A dataset whose sequence holds one lookup table item: descriptor 2/0/8, data 0 and 255, type HU.</summary>
+        private static Dataset WithLUTSequence(string theSequenceTag)
+        {
+            Dataset anItem = new Dataset();
+            anItem.AddDataElement(Element("0028,3002", new US(new byte[] { 2, 0, 0, 0, 8, 0 })));
+            anItem.AddDataElement(Element("0028,3004", new LO("HU")));
+            anItem.AddDataElement(Element("0028,3006", new US(new byte[] { 0, 0, 255, 0 })));
+            Dataset aDataset = new Dataset();
+            aDataset.AddDataElement(new DataElement(new DataElementTag(theSequenceTag), new List<SequenceItem> { new SequenceItem(anItem) }));
+            return aDataset;
+        }
+
+        private static void AssertLUTItemWritten(Dataset theWritten, string theSequenceTag)
+        {
+            List<SequenceItem> anItems = theWritten.GetDataElementSQValue(new DataElementTag(theSequenceTag));
+            Assert.NotNull(anItems);
+            Assert.Equal(new ushort[] { 0, 255 }, US.ToUShortArray(anItems[0].Dataset.GetDataElementUSValue(new DataElementTag("0028,3006")).Value));
+        }
+
+        [Fact]
+        public void ModalityLUTMacroWritesBackItsLUTSequence()
+        {
+            AssertLUTItemWritten(new ModalityLUTMacro(WithLUTSequence("0028,3000")).ToDataset(), "0028,3000");
+        }
+
+        [Fact]
+        public void VOILUTMacroWritesBackItsLUTSequence()
+        {
+            AssertLUTItemWritten(new VOILUTMacro(WithLUTSequence("0028,3010")).ToDataset(), "0028,3010");
+        }
+
         [Fact]
         public void DicomDirIsRefusedByTheLicenceAndItsWritersRoundTrip()
         {

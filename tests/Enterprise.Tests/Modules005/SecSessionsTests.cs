@@ -14,13 +14,14 @@ using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
+using Org.BouncyCastle.Utilities.Collections;
 using Org.BouncyCastle.X509;
 using Xunit;
 
 namespace Enterprise.Tests.Modules005
 {
-    /// <summary>SEC sessions: the rights cache per user, a new OTP asked for too often and a time stamp whose
-    /// token is for another hash, on the stand-in.</summary>
+    /// <summary>SEC sessions: the rights cache per user, a new OTP asked for too often and time stamps whose token is
+    /// for another hash or altered, on the stand-in.</summary>
     [Collection("Database")]
     public class SecSessionsTests
     {
@@ -65,10 +66,10 @@ namespace Enterprise.Tests.Modules005
             Assert.NotEqual(DBNull.Value, Db.Read("SELECT DTANNULL_DTC FROM SYS_SEC_OTPT WHERE ID_______RGD = @ID", "@ID", aTransaction).Rows[0][0]);
         }
 
-        [Fact]
-        public void TimeStamp_WhoseTokenIsForAnotherHash_IsNotStored()
+        /// <summary>A time-stamping authority's token maker, with its own key and a time-stamping certificate that its tokens
+        /// carry.</summary>
+        private static TimeStampTokenGenerator TimeStampAuthority()
         {
-            // a time-stamping authority on this machine that answers every request with a granted token over another hash
             var aKeys = new RsaKeyPairGenerator();
             aKeys.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
             AsymmetricCipherKeyPair aPair = aKeys.GenerateKeyPair();
@@ -82,6 +83,40 @@ namespace Enterprise.Tests.Modules005
             aCertificate.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(KeyPurposeID.id_kp_timeStamping));
             X509Certificate aTsaCertificate = aCertificate.Generate(new Org.BouncyCastle.Crypto.Operators.Asn1SignatureFactory("SHA256WithRSA", aPair.Private));
             var aTokens = new TimeStampTokenGenerator(aPair.Private, aTsaCertificate, TspAlgorithms.Sha256, "1.2.3.4");
+            aTokens.SetCertificates(CollectionUtilities.CreateStore(new[] { aTsaCertificate }));
+            return aTokens;
+        }
+
+        [Fact]
+        public void TimeStampFile_Altered_IsNotStored_Unaltered_Is()
+        {
+            var aRequests = new TimeStampRequestGenerator();
+            aRequests.SetCertReq(true);
+            byte[] aToken = TimeStampAuthority().Generate(aRequests.Generate(TspAlgorithms.Sha256, SHA256.Create().ComputeHash(new byte[] { 1 }), BigInteger.ValueOf(100L)), BigInteger.One, DateTime.UtcNow).GetEncoded();
+            string aFile = System.IO.Path.GetTempFileName(), anAlteredFile = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(aFile, aToken);
+            // the last byte of the token is the last of its signature
+            aToken[aToken.Length - 1] ^= 1;
+            System.IO.File.WriteAllBytes(anAlteredFile, aToken);
+
+            string anEntity = Db.User();
+            var aProvider = new TSPR { ID_RGD = Db.NewId() };
+            Db.AsAdmin(() =>
+            {
+                TIST aStamp;
+                ErrorMessage anError;
+                Assert.False(aProvider.TELNEREXLoadFromFile(anAlteredFile, anEntity, anEntity, out aStamp, out anError));
+                Assert.Equal(0, Db.Read("SELECT ID_______RGD FROM SYS_SEC_TIST WHERE IDRECO___UID = @ID", "@ID", anEntity).Rows.Count);
+                Assert.True(aProvider.TELNEREXLoadFromFile(aFile, anEntity, anEntity, out aStamp, out anError), anError?.Message);
+            });
+            Assert.Equal(1, Db.Read("SELECT ID_______RGD FROM SYS_SEC_TIST WHERE IDRECO___UID = @ID", "@ID", anEntity).Rows.Count);
+        }
+
+        [Fact]
+        public void TimeStamp_WhoseTokenIsForAnotherHash_IsNotStored()
+        {
+            // a time-stamping authority on this machine that answers every request with a granted token over another hash
+            TimeStampTokenGenerator aTokens = TimeStampAuthority();
             var aRequests = new TimeStampRequestGenerator();
             aRequests.SetCertReq(true);
             TimeStampRequest anOtherRequest = aRequests.Generate(TspAlgorithms.Sha256, SHA256.Create().ComputeHash(new byte[] { 2 }), BigInteger.ValueOf(100L));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.SqlClient;
 using System.IO;
 using System.Net;
@@ -149,6 +150,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
         {
           // Throws TspValidationException when the token does not match the request.
           lTspResp.Validate(lReq);
+          // Throws when the token is not signed by the time-stamping certificate it carries.
+          lTspResp.TimeStampToken.Validate(lTspResp.TimeStampToken.GetCertificates().EnumerateMatches(lTspResp.TimeStampToken.SignerID).First());
           theTIST = new TIST();
           theTIST.IDTSPR_UID = ID_RGD;
           theTIST.IDUSER_UID = theUserId;
@@ -183,7 +186,8 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
 
     /// <summary>
     /// Imports a token file (a CMS SignedData, not a full response) for the record, reading hash,
-    /// time and serial from the token itself; on failure returns false with theTIST null.
+    /// time and serial from the token itself once its signature is checked; on failure returns
+    /// false with theTIST null.
     /// </summary>
     public bool TELNEREXLoadFromFile(string theFile, string theUserId, string theEntityId, out TIST theTIST, out ErrorMessage theErrorMessage)
     {
@@ -199,6 +203,9 @@ namespace Beltevan.SDK.Core.Modules.SEC.Classes
           }
         }
         var lReadTST = new TimeStampToken(new CmsSignedData(lFileBin));
+        // Throws when the token is not signed by the time-stamping certificate it carries, as an
+        // altered token is not.
+        lReadTST.Validate(lReadTST.GetCertificates().EnumerateMatches(lReadTST.SignerID).First());
 
         string lReadTST_TSRDATA_BASE64 = Convert.ToBase64String(lFileBin);
         // The stored hash is the token's message imprint, so it matches whatever digest algorithm

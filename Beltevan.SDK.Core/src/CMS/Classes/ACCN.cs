@@ -2929,7 +2929,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         return true;
                     }
                     
-                    this.PIN_TXG = thePin;
+                    this.PIN_TXG = USER.CreatePIN(thePin);
 
                     if (this.Update(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
@@ -3220,7 +3220,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     if (!SqlServerDriver.GetServerDate(out theServerDatetime, theSqlTransaction, out theErrorMessage2))
                         throw new ErrorMessageException(theErrorMessage2);
 
-                    if (theAccn.PIN_TXG != thePIN)
+                    // the PIN is stored hashed; one set before that is still plain
+                    if (theAccn.PIN_TXG != USER.CreatePIN(thePIN) && theAccn.PIN_TXG != thePIN)
                     {
                         theAccn.FAILSNUM_ING++;
                         if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
@@ -3433,7 +3434,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     }
 
                      
-                    if (theAccn.PIN_TXG != theOldPIN)
+                    // the PIN is stored hashed; one set before that is still plain
+                    if (theAccn.PIN_TXG != USER.CreatePIN(theOldPIN) && theAccn.PIN_TXG != theOldPIN)
                     {
                         theAccn.FAILSNUM_ING++;
                         if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)
@@ -3477,7 +3479,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theOTPT.IDRECO_UID = theAccn.ID_RGD;
                     theOTPT.CANALE_TXC = "W";
                     theOTPT.EMAIL_EML = theAccn.EMAIL_EML;
-                    theOTPT.TEMPDATA_TXE = theNewPIN;
+                    theOTPT.TEMPDATA_TXE = USER.CreatePIN(theNewPIN);
                     if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
@@ -3634,7 +3636,7 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                     theOTPT.IDRECO_UID = theAccn.ID_RGD;
                     theOTPT.CANALE_TXC = "W";
                     theOTPT.EMAIL_EML = theAccn.EMAIL_EML;
-                    theOTPT.TEMPDATA_TXE = theNewPIN;
+                    theOTPT.TEMPDATA_TXE = USER.CreatePIN(theNewPIN);
                     if (theOTPT.Create(theSqlTransaction, out theErrorMessage2) != BoundEntity.CreateResult.Success)
                         throw new ErrorMessageException(theErrorMessage2);
 
@@ -3741,7 +3743,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                         return true;
                     }
 
-                    if (theAccn.PIN_TXG != thePIN)
+                    // the PIN is stored hashed; one set before that is still plain
+                    if (theAccn.PIN_TXG != USER.CreatePIN(thePIN) && theAccn.PIN_TXG != thePIN)
                     {
                         theAccn.FAILSNUM_ING++;
                         if (theAccn.UpdateRaw(theSqlTransaction, out theErrorMessage2) != BoundEntity.UpdateResult.Success)

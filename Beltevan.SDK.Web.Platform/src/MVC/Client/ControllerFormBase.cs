@@ -363,7 +363,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 string tCustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
                 string tLastModificationDate = Request.Form["BELTEVAN_LASTMODIFICATION_DATE"];
                 JavaScriptSerializer tJavaScriptSerializer = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue - 3 }; // max con scarto per evitare possibili problemi sulle somme
-                object[] tFormValues = (object[])tJavaScriptSerializer.Deserialize(Request.Form["BELTEVAN_FORM_VALUES"], typeof(object[]));
+                // DeserializeObject gives nested arrays as object[], as the casts below expect (Mono's Deserialize to object[] leaves them ArrayList).
+                object[] tFormValues = (object[])tJavaScriptSerializer.DeserializeObject(Request.Form["BELTEVAN_FORM_VALUES"]);
 
                 FormDefinition tFormDefinition = TELNEREXOnRetrieveFormDefinition(tParentRecordID, tRecordID);
                 ErrorMessage tErrorMessage = null;
@@ -926,7 +927,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 string tStatusId = Request.Form["BELTEVAN_STATUS_ID"];
                 string tWorkflowNote = Request.Form["BELTEVAN_WORKFLOW_NOTE"];
                 string tWorkflowAlert = Request.Form["BELTEVAN_WORKFLOW_ALERT"];
-                Object[] tWorkflowRanks = (object[])new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_WORKFLOW_RANKS"], typeof(object[]));
+                Object[] tWorkflowRanks = (object[])new JavaScriptSerializer().DeserializeObject(Request.Form["BELTEVAN_WORKFLOW_RANKS"]);
 
                 FormDefinition tFormDefinition = TELNEREXOnRetrieveFormDefinition(tParentRecordID, tRecordID);
                 ErrorMessage tErrorMessage = null;
@@ -966,7 +967,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 string tParentRecordID = Request.Form["BELTEVAN_PARENT_RECORD_ID"];
                 string tParentFieldName = Request.Form["BELTEVAN_PARENT_FIELD"];
                 string tControlName = Request.Form["BELTEVAN_CONTROL_NAME"];
-                Object[] tParentKeys = (object[])new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_PARENT_KEYS"], typeof(object[]));
+                Object[] tParentKeys = (object[])new JavaScriptSerializer().DeserializeObject(Request.Form["BELTEVAN_PARENT_KEYS"]);
                 ErrorMessage tErrorMessage = null;
                 ComboFieldDefinition tComboFieldDef = null;
                 if (this is ControllerCustomFormBase)

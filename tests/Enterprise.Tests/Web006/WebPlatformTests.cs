@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Web.Mvc;
 using System.Xml;
+using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.Portal;
@@ -76,6 +79,35 @@ namespace Enterprise.Tests.Web006
 
             Assert.Equal("Data Source=127.0.0.1,1;Connect Timeout=2;User ID=u;Password=p&w", aSettings.SelectSingleNode("//add[@key='ConnectionString']/@value")?.Value);
             Assert.Equal("Rossi & Figli", aSettings.SelectSingleNode("//add[@key='Ditta']/@value")?.Value);
+        }
+    }
+
+    /// <summary>The client forms (006 MVC/Client) on the test database.</summary>
+    [Collection("Database")]
+    public class ClientFormTests
+    {
+        private class FunctionForm : Beltevan.SDK.Web.Platform.MVC.Client.ControllerFormBase
+        {
+            protected override FormDefinition TELNEREXOnRetrieveFormDefinition(string theOwnerEntityId, string theEntityId) => new FormDefinition { TELNEREXEntityType = typeof(FUNZ) };
+        }
+
+        [Fact]
+        public void ARecordReadWithoutAModificationDate_IsSavedAndSaysSo()
+        {
+            using (var aSite = new WebSite())
+            {
+                // a row whose master record has neither a registration nor a modification date: the form sends an empty date
+                Guid anId = Db.Row("MDL_SEG_FUNZ", new { NOME_____TXG = "Tecnico" });
+                Db.MasterRecord(anId, "MDL_SEG_FUNZ");
+                var aForm = new NameValueCollection { { "BELTEVAN_RECORD_ID", anId.ToString() }, { "BELTEVAN_PARENT_RECORD_ID", "" }, { "BELTEVAN_PARENT_FIELD", "" },
+                    { "BELTEVAN_CUSTOM_DATA", "" }, { "BELTEVAN_LASTMODIFICATION_DATE", "" }, { "BELTEVAN_FORM_VALUES", "[[\"NOME_____TXG\",\"Tecnico capo\"]]" } };
+
+                var aResult = (ajaxResult)((JsonResult)aSite.Controller<FunctionForm>(aForm).TELNEREXSaveForm()).Data;
+
+                Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
+                Assert.StartsWith("Salvataggio registrato con successo", (string)((object[])aResult.data)[1]);
+                Assert.Equal("Tecnico capo", Db.Read<FUNZ>(anId.ToString()).NOME_TXG);
+            }
         }
     }
 }

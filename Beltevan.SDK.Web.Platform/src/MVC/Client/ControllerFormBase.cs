@@ -476,7 +476,8 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                         tLastModificationDateObject = tBoundEntity.TELNEREXGetLastModificationDate();
                         if (tLastModificationDateObject != null)
                         {
-                            DateTime tLastModificationDateRead = new DateTime(long.Parse(tLastModificationDate));
+                            // A record read without a date (empty value sent back) was read before any date.
+                            DateTime tLastModificationDateRead = tLastModificationDate == null || tLastModificationDate == "" ? DateTime.MinValue : new DateTime(long.Parse(tLastModificationDate));
                             if (tLastModificationDateObject.Value <= tLastModificationDateRead)
                                 throw new ErrorMessageException(new ErrorMessage("Il record non risulta modificato rispetto all'ultima lettura", ErrorMessage.ErrorMessageTypes.LogicalViolation));
                             tSaveReply = "Salvataggio registrato con successo alle ore " + tLastModificationDateObject.Value.ToString("HH:mm:ss");

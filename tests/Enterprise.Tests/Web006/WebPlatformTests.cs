@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Web.Mvc;
 using System.Xml;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Platform;
+using Beltevan.SDK.Core.Platform.Data;
 using Beltevan.SDK.Web.Platform.Json;
 using Beltevan.SDK.Web.Platform.Portal;
 using Beltevan.SDK.Web.Platform.UI.Definitions;
@@ -89,6 +92,33 @@ namespace Enterprise.Tests.Web006
         private class FunctionForm : Beltevan.SDK.Web.Platform.MVC.Client.ControllerFormBase
         {
             protected override FormDefinition TELNEREXOnRetrieveFormDefinition(string theOwnerEntityId, string theEntityId) => new FormDefinition { TELNEREXEntityType = typeof(FUNZ) };
+
+            // a combo offering the value of the field it depends on
+            protected override ComboFieldDefinition TELNEREXOnRetrieveComboFieldDefinition(string theFieldName, string theOwnerEntityId, string theEntityId) => new ComboFieldDefinition
+            {
+                TELNEREXOnRetrieveFieldValuesFunction = (BoundEntity e, string c, System.Collections.SortedList theParentKeys, out List<KeyValuePair<object, string>> theValues, out object theDefault, out ErrorMessage theError) =>
+                {
+                    theValues = new List<KeyValuePair<object, string>> { new KeyValuePair<object, string>("k", (string)theParentKeys["ABBREV___TXC"]) };
+                    theDefault = null;
+                    theError = null;
+                    return true;
+                }
+            };
+        }
+
+        [Fact]
+        public void AComboDependingOnAnotherField_GetsThatFieldsValue()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aForm = new NameValueCollection { { "BELTEVAN_RECORD_ID", "" }, { "BELTEVAN_PARENT_RECORD_ID", "" }, { "BELTEVAN_PARENT_FIELD", "" },
+                    { "BELTEVAN_CONTROL_NAME", "NOME_____TXG" }, { "BELTEVAN_PARENT_KEYS", "[[\"ABBREV___TXC\",\"TEC\"]]" } };
+
+                var aResult = (ajaxResult)((JsonResult)aSite.Controller<FunctionForm>(aForm).TELNEREXGetComboItems()).Data;
+
+                Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
+                Assert.Equal("TEC", ((List<KeyValuePair<object, string>>)((object[])aResult.data)[0]).Single().Value);
+            }
         }
 
         [Fact]

@@ -155,8 +155,7 @@ namespace Beltevan.SDK.Core.Platform
       }
     
     /// <summary>
-    /// The result of Upload is ignored. Success is reported unless the call throws, and the
-    /// server's error message is overwritten with null.
+    /// When the server returns false, its own error message is passed on unchanged.
     /// </summary>
     public static bool Create( string theSessionId, byte[] theSourceFile, string theFileName, int thePDFEncryptionLevel,
       DateTime theFileDate, out string theId, out string theHash, out ErrorMessage theErrorMessage )
@@ -165,13 +164,18 @@ namespace Beltevan.SDK.Core.Platform
         {
         theId = Guid.NewGuid().ToString();
         theHash = Utility.GetFileHashSHA256(theSourceFile);
+        bool anUploadResult = false;
         try
           {
-          FileServer.Upload(theSessionId, theId, theFileName, theFileDate, theSourceFile, thePDFEncryptionLevel, out theErrorMessage);
+          anUploadResult = FileServer.Upload(theSessionId, theId, theFileName, theFileDate, theSourceFile, thePDFEncryptionLevel, out theErrorMessage);
           }
         catch ( Exception e )
           {
           throw e;
+          }
+        if ( !anUploadResult )
+          {
+          return false;
           }
         theErrorMessage = null;
         return true;
@@ -199,13 +203,19 @@ namespace Beltevan.SDK.Core.Platform
 				// Only one Read call is made, which assumes the stream returns all of its bytes at
 				// once.
 				theSourceFile.Read(aByteArray, 0, ( int )theSourceFile.Length);
+				bool anUploadResult = false;
 				try
 					{
-					FileServer.Upload(theSessionId, theId, theFileName, theFileDate, aByteArray, thePDFEncryptionLevel, out theErrorMessage);
+					anUploadResult = FileServer.Upload(theSessionId, theId, theFileName, theFileDate, aByteArray, thePDFEncryptionLevel, out theErrorMessage);
 					}
 				catch (Exception e)
 					{
 					throw e;
+					}
+				// When the server returns false, its own error message is passed on unchanged.
+				if ( !anUploadResult )
+					{
+					return false;
 					}
 				aByteArray = new byte[0];
 				theErrorMessage = null;

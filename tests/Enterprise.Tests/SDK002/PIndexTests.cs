@@ -29,9 +29,12 @@ namespace Enterprise.Tests.SDK002
             anIndex.Process.Submitter.AgentIDs.Add(new AgentID { Value = "VATIT-01234567890", NameRegistrationAuthority = "Agenzia delle Entrate" });
             anIndex.Process.Submitter.RelevantDocuments.Add(new RelevantDocument { Value = "Manuale.pdf", DocHash = "cafe", HashFunction = "SHA-256" });
             var aHolder = new Holder { AgentType = "legal person", HolderRole = "PreservationManager", AgentName = new AgentName { Name = new FormalName { Value = "Alfa Srl" } } };
+            aHolder.AgentIDs.Add(new AgentID { Value = "VATIT-01234567890" });
             aHolder.RelevantDocuments.Add(new RelevantDocument { Value = "Contratto.pdf" });
             anIndex.Process.Holders.Add(aHolder);
-            anIndex.Process.AuthorizedSigners.Add(new AuthorizedSigner { AgentType = "natural person", AgentName = new AgentName { Name = new NameAndSurname { FirstName = "Mario", LastName = "Rossi" } } });
+            var aSigner = new AuthorizedSigner { AgentType = "natural person", AgentName = new AgentName { Name = new NameAndSurname { FirstName = "Mario", LastName = "Rossi" } } };
+            aSigner.AgentIDs.Add(new AgentID { Value = "TINIT-RSSMRA80A01F205X" });
+            anIndex.Process.AuthorizedSigners.Add(aSigner);
             anIndex.Process.TimeReference = new TimeReference { Time = new TimeStamp { Value = "MIIB", Normal = "2024-03-15T10:00:00", Encoding = "base64", Format = "RFC3161" } };
 
             Assert.True(anIndex.ToXml(out XmlDocument aXml, out string anError), anError);

@@ -232,6 +232,8 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                     anAttrSignerRole.Value = SignerRole;
                     theXmlNode.Attributes.Append(anAttrSignerRole);
                 }
+                // AgentName comes before the AgentIDs, as the schema's sequence has them.
+                theXmlNode.AppendChild(theAgentNameXmlNode);
                 if (AgentIDs != null)
                 {
                     foreach (XmlNode theAgentIDXmlNode in theAgentIDsXmlNodes)
@@ -239,9 +241,6 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                         theXmlNode.AppendChild(theAgentIDXmlNode);
                     }
                 }
-                // AgentName is appended after the AgentIDs; keep this order, since the writer
-                // emits the children in that sequence.
-                theXmlNode.AppendChild(theAgentNameXmlNode);
                 foreach (XmlNode theRelevantDocumentXmlNode in theRelevantDocumentsXmlNodes)
                 {
                     theXmlNode.AppendChild(theRelevantDocumentXmlNode);

@@ -231,17 +231,16 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                 xmlNode.Attributes.Append(tempName);
 
                 // Aggiungo tutti i nodi al nodo principale. MoreInfo alla fine se esiste
+                // Output order is AgentName, then the AgentIDs, the RelevantDocuments, and
+                // MoreInfo last. Create accepts any order, so reading does not depend on this.
+                xmlNode.AppendChild(tempNodeAgentName);
                 if (AgentIDs != null)
                 {
-                    // Output order is the AgentIDs first, then AgentName, the RelevantDocuments,
-                    // and MoreInfo last. Create accepts any order, so reading does not depend on
-                    // this.
                     foreach (XmlNode tempNodeAgentID in tempNodeAgentIDs)
                     {
                         xmlNode.AppendChild(tempNodeAgentID);
                     }
                 }
-                xmlNode.AppendChild(tempNodeAgentName);
                 foreach (XmlNode tempNode in tempNodeRelevantDocument)
                 {
                     xmlNode.AppendChild(tempNode);

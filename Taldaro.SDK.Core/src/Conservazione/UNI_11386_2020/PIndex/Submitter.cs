@@ -227,18 +227,15 @@ namespace Taldaro.SDK.Core.Conservazione.UNI_11386_2020.PIndex
                 theXmlNode.Attributes.Append(oAttrAgentType);
 
                 //Append child nodes
+                theXmlNode.AppendChild(oNodeAgentName);
+
                 if (AgentIDs != null)
                 {
-                    // AgentID nodes are appended before AgentName here, which is not the order in
-                    // which Create reads them back; Create matches children by name, so the order
-                    // does not matter when reading.
                     foreach (XmlNode oNodeAgentID in lstNodesAgentIDs)
                     {
                         theXmlNode.AppendChild(oNodeAgentID);
                     }
                 }
-
-                theXmlNode.AppendChild(oNodeAgentName);
 
                 foreach (XmlNode oNodeRelevantDocument in lstNodesRelevantDocuments)
                     theXmlNode.AppendChild(oNodeRelevantDocument);

@@ -149,8 +149,8 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
             try
             {
                 theErrorMessage = null;
-                // The local transaction is used only for the data query; the later steps pass
-                // theSqlTransaction as given.
+                // The caller's transaction, or one opened here when none is given, carries the data
+                // query and every later write.
                 SqlTransaction lSqlTransaction = theSqlTransaction == null ? SqlServerDriver.GetTransaction() : theSqlTransaction;
                 try
                 {
@@ -202,7 +202,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
 
                     // The server clock, not the client clock, dates the generated file.
                     DateTime? lServerDateTime = null;
-                    if (!SqlServerDriver.GetServerDate(out lServerDateTime, theSqlTransaction, out theErrorMessage))
+                    if (!SqlServerDriver.GetServerDate(out lServerDateTime, lSqlTransaction, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -218,7 +218,7 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     FPTR lFPTR = null;
                     // The document link is prepared first, the field is stored, and only then is
                     // the copy completed.
-                    if (!FPTR.Prepare(theSqlTransaction, this, "IDDOCXLS_UID", lFILE.ID_RGD, out lFPTR, out theErrorMessage))
+                    if (!FPTR.Prepare(lSqlTransaction, this, "IDDOCXLS_UID", lFILE.ID_RGD, out lFPTR, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
@@ -226,13 +226,13 @@ namespace Beltevan.SDK.Core.Modules.ACQ.Classes
                     IDDOCXLS_UID = lFPTR.ID_RGD;
 
                     // --> update transition data
-                    if (UpdateRaw(theSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
+                    if (UpdateRaw(lSqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }
 
                     // --> complete document copy (commit or rollback)
-                    if (!lFPTR.Complete(theSqlTransaction, this, out theErrorMessage))
+                    if (!lFPTR.Complete(lSqlTransaction, this, out theErrorMessage))
                     {
                         throw new ErrorMessageException(theErrorMessage);
                     }

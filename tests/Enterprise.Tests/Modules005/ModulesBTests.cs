@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using Beltevan.SDK.Core.Modules.AGE.Classes;
 using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
@@ -202,5 +203,25 @@ namespace Enterprise.Tests.Modules005
                 Assert.True(BoundEntity.CreateResult.Success == anExtension.Create(out anError), anError?.Message);
             });
         }
+
+        // A participant not yet verified, with no contact, is sent the verification request under the name it registered with.
+        [Fact]
+        public void VerificationRequest_ToAParticipantWithoutContact_IsQueued()
+        {
+            string aModel = Db.Insert("MDL_EML_MODL", "NOME_____TXG", "Verifica", "MITTENTE_TXG", "eventi@example.org", "OGGETTO__TXG", "Conferma [OGGETTO]", "TESTO____TXX", "Gentile [NOME] [COGNOME], confermi [ID]");
+            string aCalendar = Db.Insert("MDL_AGE_CALE", "NOME_____TXG", "Eventi", "IDMODLPA_UID", aModel);
+            string anEvent = Db.Insert("MDL_AGE_APPU", "IDCALEND_UID", aCalendar, "TITOLO___TXG", "Convegno", "DATAINIZ_DTC", new System.DateTime(2024, 5, 6));
+            string aRegistration = Db.Insert("MDL_AGE_APIS", "IDAPPUNT_UID", anEvent, "EMAIL____EML", "iscr@example.org");
+            string aParticipant = Db.Insert("MDL_AGE_PRTC", "IDAPIS___UID", aRegistration, "NOME_____NOM", "Ada", "COGNOME__COG", "Rossi", "EMAIL____EML", "ada@example.org");
+            foreach (var aRow in new[] { (aModel, "MDL_EML_MODL"), (aCalendar, "MDL_AGE_CALE"), (anEvent, "MDL_AGE_APPU"), (aRegistration, "MDL_AGE_APIS"), (aParticipant, "MDL_AGE_PRTC") })
+                Db.MasterRecord(aRow.Item1, aRow.Item2);
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                Assert.True(Db.Read<PRTC>(aParticipant).InviaVerifica(out anError), anError?.Message);
+            });
+            Assert.StartsWith("Gentile Ada Rossi, confermi", Db.Read("SELECT TESTO____TXX FROM SYS_SMT_MESS WHERE IDENTITY_UID = @P", "@P", aParticipant).Rows[0][0].ToString());
+        }
+
     }
 }

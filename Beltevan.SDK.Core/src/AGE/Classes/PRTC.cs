@@ -718,9 +718,12 @@ namespace Beltevan.SDK.Core.Modules.AGE.Classes
 
                 #region Recupera informazioni del Contatto
 
+                // A participant not yet verified has no contact: the message takes the name given
+                // at registration.
                 CONT wCONT = new CONT();
                 wCONT.ID_RGD = IDCONT_UID;
-                if (!wCONT.Read(out theErrorMessage)) { return false; }
+                if (IDCONT_UID == null) { wCONT.PERSNOME_NOM = NOME_NOM; wCONT.PERSCOGN_COG = COGNOME_COG; }
+                else if (!wCONT.Read(out theErrorMessage)) { return false; }
 
                 #endregion
 

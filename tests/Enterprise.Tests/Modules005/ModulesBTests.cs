@@ -223,5 +223,33 @@ namespace Enterprise.Tests.Modules005
             Assert.StartsWith("Gentile Ada Rossi, confermi", Db.Read("SELECT TESTO____TXX FROM SYS_SMT_MESS WHERE IDENTITY_UID = @P", "@P", aParticipant).Rows[0][0].ToString());
         }
 
+        // Deleting movement 2 of four (10, 20, 30, 40): the later ones close the gap and their balances follow.
+        [Fact]
+        public void MovementsAfterADeletedOne_CloseTheGapWithTheirBalances()
+        {
+            string anAccount = Db.Insert("MDL_CNT_NCNT", "NOME_____TXG", "Banca");
+            Db.MasterRecord(anAccount, "MDL_CNT_NCNT");
+            string[] myMovements = new[] { 10m, 20m, 30m, 40m }.Select((a, i) => Db.Insert("MDL_CNT_MOVM", "NCNTID___UID", anAccount, "PROGRESS_ING", i + 1L, "IMPORTO__IMP", a,
+                "SALDO____IMP", new[] { 10m, 30m, 60m, 100m }[i], "SPESE____IMP", 0m, "DATAMOVM_DTC", new System.DateTime(2024, 1, i + 1))).ToArray();
+            foreach (string aMovement in myMovements) Db.MasterRecord(aMovement, "MDL_CNT_MOVM");
+            Db.Exec("DELETE FROM MDL_CNT_MOVM WHERE ID_______RGD = @I", "@I", myMovements[1]);
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                Assert.True(Db.Read<NCNT>(anAccount).AggiornaProgressiviAndSaldiByDeleteMovimento(new NoProgress(), 2, out anError), anError?.Message);
+            });
+            var aRows = Db.Read("SELECT PROGRESS_ING, SALDO____IMP FROM MDL_CNT_MOVM WHERE NCNTID___UID = @C ORDER BY PROGRESS_ING", "@C", anAccount).Rows.Cast<System.Data.DataRow>();
+            Assert.Equal(new[] { "1:10", "2:40", "3:80" }, aRows.Select(r => System.Convert.ToInt64(r[0]) + ":" + System.Convert.ToDecimal(r[1]).ToString("0")));
+        }
+
+        private class NoProgress : IProgressManager
+        {
+            public bool Stopped => false;
+            public void StartProgress(string theTitle, int theMaximum) { }
+            public void AnnounceStep(string theTitle) { }
+            public void EndProgress() { }
+            public bool ProgressAndContinue() => true;
+            public void ProgressBatch(int theProcessedCount) { }
+        }
     }
 }

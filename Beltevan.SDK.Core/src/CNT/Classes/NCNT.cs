@@ -446,10 +446,10 @@ namespace Beltevan.SDK.Core.Modules.CNT.Classes
                 theProgressManager.StartProgress("Aggiornamento Progressivi e Saldi", theDataTableMovimentiDaAggiornare.Rows.Count);
                 try
                 {
-                    // The counter starts one below the deleted number and increases before each
+                    // The counter starts two below the deleted number and increases before each
                     // row is processed. With theNumeroProgressivo = 5, the first row reads the
-                    // balance stored at number 5 and is given number 6.
-                    long contatoreProgressivi = (theNumeroProgressivo - 1);
+                    // balance stored at number 4 and is given number 5, the deleted one.
+                    long contatoreProgressivi = (theNumeroProgressivo - 2);
                     foreach (DataRow theDataRow in theDataTableMovimentiDaAggiornare.Rows)
                     {
                         // recupero il movimento da aggiornare

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using Beltevan.SDK.Core.Modules.SEG.Classes;
 using Beltevan.SDK.Core.Platform;
 using Beltevan.SDK.Core.Platform.Data;
@@ -89,6 +90,24 @@ namespace Enterprise.Tests.Modules005
                 aCommand.Parameters.AddWithValue("@I", aRegistration);
                 Assert.Equal(1, aCommand.ExecuteNonQuery());
             }
+        }
+
+        // A holding link moved to another holding and another subsidiary: the companies it left, now in no link, lose their types.
+        [Fact]
+        public void HoldingLink_MovedToOtherCompanies_ClearsTheTypesOfTheCompaniesItLeft()
+        {
+            string[] myCompanies = new[] { "Alfa", "Beta", "Gamma", "Delta" }.Select(n => Entity("MDL_SEG_CONT", "COMPL", new { TIPO_____TXC = "A", AZNDNOME_DNM = n + " " + NewId().Substring(0, 6) }).ToString()).ToArray();
+            AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var aLink = new HOLD { IDAZHOLD_UID = myCompanies[0], IDAZPART_UID = myCompanies[1], CONTROL_SNG = true };
+                Assert.True(BoundEntity.CreateResult.Success == aLink.Create(out anError), anError?.Message);
+                aLink = Read<HOLD>(aLink.ID_RGD);
+                aLink.IDAZHOLD_UID = myCompanies[2];
+                aLink.IDAZPART_UID = myCompanies[3];
+                Assert.True(BoundEntity.UpdateResult.Success == aLink.Update(out anError), anError?.Message);
+            });
+            Assert.Equal(new string[] { null, null }, new[] { Read<CONT>(myCompanies[0]).TIPOHOLD_TXC, Read<CONT>(myCompanies[1]).TIPOPART_TXC });
         }
     }
 }

@@ -134,6 +134,21 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 		}
 
 
+		private HOLD myHoldPrecedente;
+
+		/// <summary>
+		///Legge la riga salvata prima dell'aggiornamento, per ricalcolare dopo i tipi delle Aziende che essa collegava
+		///</summary>
+		protected override bool OnBeforeUpdate(SqlTransaction theSqlTransaction, out ErrorMessage theErrorMessage)
+		{
+			myHoldPrecedente = new HOLD();
+			myHoldPrecedente.ID_RGD = this.ID_RGD;
+			if (!myHoldPrecedente.Read(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage)) return false;
+
+			return base.OnBeforeUpdate(theSqlTransaction: theSqlTransaction, theErrorMessage: out theErrorMessage);
+		}
+
+
 		/// <summary>
 		///Evento verificatosi in seguito all'aggiornamento dell'Entity su DB
 		///</summary>
@@ -146,10 +161,10 @@ namespace Beltevan.SDK.Core.Modules.SEG.Classes
 			{
 				ErrorMessage xErrorMessage;
 
-				// A change of holding or subsidiary on update is recalculated only for the
-				// companies now set on the row; this method is never called for the companies it
-				// had before.
+				// The types are recalculated for the companies now set on the row and for those it
+				// had before, read in OnBeforeUpdate, so a replaced company loses a stale type.
 				if (!VerificaTipiControllo(theSqlTransaction: theSqlTransaction, theErrorMessage: out xErrorMessage)) throw new ErrorMessageException(theErrorMessage: xErrorMessage);
+				if (!myHoldPrecedente.VerificaTipiControllo(theSqlTransaction: theSqlTransaction, theErrorMessage: out xErrorMessage)) throw new ErrorMessageException(theErrorMessage: xErrorMessage);
 
 				return base.OnAfterUpdate(theSqlTransaction: theSqlTransaction, theNeedReload: ref theNeedReload, theErrorMessage: out theErrorMessage);
 			}

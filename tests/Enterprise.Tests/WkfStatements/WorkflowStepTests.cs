@@ -163,5 +163,20 @@ namespace Enterprise.Tests.WkfStatements
                 Assert.Contains("non è l'ultimo Stato", anError.Message);
             });
         }
+
+        // A step update stored without a send date is sent by setting it: the update goes through on the step's thread.
+        [Fact]
+        public void StepUpdate_StoredWithoutSendDate_IsSent()
+        {
+            WithRecordSent((aRecord, aThread) =>
+            {
+                ErrorMessage anError;
+                string anId = Db.Insert("SYS_WKF_SRAG", "IDSREC___UID", aThread.IDSRECUL_UID, "TESTO____TXX", "Aggiornamento");
+                Db.MasterRecord(anId, "SYS_WKF_SRAG");
+                var anUpdate = Db.Read<SRAG>(anId);
+                anUpdate.DATAINVI_DTC = DateTime.Now;
+                Assert.True(anUpdate.Update(out anError) == BoundEntity.UpdateResult.Success, anError?.Message);
+            });
+        }
     }
 }

@@ -90,7 +90,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
 
         /// <summary>
         /// After the update, notifications are built from the parent record state, its thread and
-        /// the RECO row, all read under the same key IDSREC_UID.
+        /// the RECO row of its record, read under the ids the record state holds.
         /// </summary>
         protected override bool OnAfterUpdate(SqlTransaction theSqlTransaction, ref bool theNeedReload, out ErrorMessage theErrorMessage)
         {
@@ -106,11 +106,10 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                     throw new ErrorMessageException(theErrorMessage);
                 }
 
-                // THRD and RECO are read with the record state id as their own id, so each read
-                // relies on those rows sharing that key.
+                // THRD and RECO are the thread and the record the record state belongs to.
                 THRD fcTHRDTemp = new THRD()
                 {
-                    ID_RGD = this.IDSREC_UID,
+                    ID_RGD = fcSRECTemp.IDTHRD_UID,
                 };
 
                 if (!fcTHRDTemp.Read(theSqlTransaction, out theErrorMessage))
@@ -120,7 +119,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
 
                 SEC.Classes.RECO fcRECOTemp = new SEC.Classes.RECO
                 {
-                    ID_RGD = this.IDSREC_UID,
+                    ID_RGD = fcSRECTemp.IDRECO_UID,
                 };
 
                 if (!fcRECOTemp.Read(theSqlTransaction, out theErrorMessage))

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using Beltevan.SDK.Core.Modules.AGE.Classes;
 using Beltevan.SDK.Core.Modules.ARC.Classes;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Modules.CNT.Classes;
@@ -201,6 +202,54 @@ namespace Enterprise.Tests.Modules005
                 var anExtension = new ESCH { ATTIVA_SNG = false, NOME_TXG = "Estensione", MODELNUM_TXC = "TST-" + Db.NewId() };
                 Assert.True(BoundEntity.CreateResult.Success == anExtension.Create(out anError), anError?.Message);
             });
+        }
+
+        // A participant not yet verified, with no contact, is sent the verification request under the name it registered with.
+        [Fact]
+        public void VerificationRequest_ToAParticipantWithoutContact_IsQueued()
+        {
+            string aModel = Db.Insert("MDL_EML_MODL", "NOME_____TXG", "Verifica", "MITTENTE_TXG", "eventi@example.org", "OGGETTO__TXG", "Conferma [OGGETTO]", "TESTO____TXX", "Gentile [NOME] [COGNOME], confermi [ID]");
+            string aCalendar = Db.Insert("MDL_AGE_CALE", "NOME_____TXG", "Eventi", "IDMODLPA_UID", aModel);
+            string anEvent = Db.Insert("MDL_AGE_APPU", "IDCALEND_UID", aCalendar, "TITOLO___TXG", "Convegno", "DATAINIZ_DTC", new System.DateTime(2024, 5, 6));
+            string aRegistration = Db.Insert("MDL_AGE_APIS", "IDAPPUNT_UID", anEvent, "EMAIL____EML", "iscr@example.org");
+            string aParticipant = Db.Insert("MDL_AGE_PRTC", "IDAPIS___UID", aRegistration, "NOME_____NOM", "Ada", "COGNOME__COG", "Rossi", "EMAIL____EML", "ada@example.org");
+            foreach (var aRow in new[] { (aModel, "MDL_EML_MODL"), (aCalendar, "MDL_AGE_CALE"), (anEvent, "MDL_AGE_APPU"), (aRegistration, "MDL_AGE_APIS"), (aParticipant, "MDL_AGE_PRTC") })
+                Db.MasterRecord(aRow.Item1, aRow.Item2);
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                Assert.True(Db.Read<PRTC>(aParticipant).InviaVerifica(out anError), anError?.Message);
+            });
+            Assert.StartsWith("Gentile Ada Rossi, confermi", Db.Read("SELECT TESTO____TXX FROM SYS_SMT_MESS WHERE IDENTITY_UID = @P", "@P", aParticipant).Rows[0][0].ToString());
+        }
+
+        // Deleting movement 2 of four (10, 20, 30, 40): the later ones close the gap and their balances follow.
+        [Fact]
+        public void MovementsAfterADeletedOne_CloseTheGapWithTheirBalances()
+        {
+            string anAccount = Db.Insert("MDL_CNT_NCNT", "NOME_____TXG", "Banca");
+            Db.MasterRecord(anAccount, "MDL_CNT_NCNT");
+            string[] myMovements = new[] { 10m, 20m, 30m, 40m }.Select((a, i) => Db.Insert("MDL_CNT_MOVM", "NCNTID___UID", anAccount, "PROGRESS_ING", i + 1L, "IMPORTO__IMP", a,
+                "SALDO____IMP", new[] { 10m, 30m, 60m, 100m }[i], "SPESE____IMP", 0m, "DATAMOVM_DTC", new System.DateTime(2024, 1, i + 1))).ToArray();
+            foreach (string aMovement in myMovements) Db.MasterRecord(aMovement, "MDL_CNT_MOVM");
+            Db.Exec("DELETE FROM MDL_CNT_MOVM WHERE ID_______RGD = @I", "@I", myMovements[1]);
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                Assert.True(Db.Read<NCNT>(anAccount).AggiornaProgressiviAndSaldiByDeleteMovimento(new NoProgress(), 2, out anError), anError?.Message);
+            });
+            var aRows = Db.Read("SELECT PROGRESS_ING, SALDO____IMP FROM MDL_CNT_MOVM WHERE NCNTID___UID = @C ORDER BY PROGRESS_ING", "@C", anAccount).Rows.Cast<System.Data.DataRow>();
+            Assert.Equal(new[] { "1:10", "2:40", "3:80" }, aRows.Select(r => System.Convert.ToInt64(r[0]) + ":" + System.Convert.ToDecimal(r[1]).ToString("0")));
+        }
+
+        private class NoProgress : IProgressManager
+        {
+            public bool Stopped => false;
+            public void StartProgress(string theTitle, int theMaximum) { }
+            public void AnnounceStep(string theTitle) { }
+            public void EndProgress() { }
+            public bool ProgressAndContinue() => true;
+            public void ProgressBatch(int theProcessedCount) { }
         }
     }
 }

@@ -122,6 +122,21 @@ namespace Enterprise.Tests.Web006
         }
 
         [Fact]
+        public void ADatalistPageWithParentKeys_IsRead()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aForm = new NameValueCollection { { "BELTEVAN_DATALIST_NAME", "TELNEREX_FILE_HISTORY" }, { "BELTEVAN_PARENT_RECORD_ID", Guid.NewGuid().ToString() },
+                    { "BELTEVAN_CUSTOM_DATA", "" }, { "BELTEVAN_PARENT_KEYS", "[[\"IDFILE___UID\",\"x\"]]" }, { "draw", "7" }, { "start", "0" }, { "length", "10" },
+                    { "order[0][column]", "0" }, { "order[0][dir]", "asc" }, { "search[value]", "" } };
+
+                object aResult = ((JsonResult)aSite.Controller<FunctionForm>(aForm).TELNEREXGetDatalistPage()).Data;
+
+                Assert.Equal(7, aResult.GetType().GetProperty("draw")?.GetValue(aResult));
+            }
+        }
+
+        [Fact]
         public void ARecordReadWithoutAModificationDate_IsSavedAndSaysSo()
         {
             using (var aSite = new WebSite())

@@ -384,7 +384,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 string theRecordId = Request.Form["BELTEVAN_RECORD_ID"];
                 // The raise of the JSON length limit lets large form payloads deserialize; the
                 // posted values are expected to form a JSON array.
-                object[] theValues = (object[])(new JavaScriptSerializer { MaxJsonLength = int.MaxValue - 3 }).Deserialize(Request.Form["BELTEVAN_FORM_VALUES"], typeof(object[]));
+                object[] theValues = (object[])(new JavaScriptSerializer { MaxJsonLength = int.MaxValue - 3 }).DeserializeObject(Request.Form["BELTEVAN_FORM_VALUES"]);
                 
                 ErrorMessage outErrorMessage = null;
                 BoundEntity BE = null;

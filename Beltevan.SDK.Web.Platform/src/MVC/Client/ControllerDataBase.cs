@@ -153,7 +153,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 String tLinkFieldName = Request.Form["BELTEVAN_LINKFIELD_NAME"];
                 String tLinkFieldEntityId = Request.Form["BELTEVAN_LINKFIELD_ENTITY_ID"];
                 String tLinkFieldOwnerEntityId = Request.Form["BELTEVAN_LINKFIELD_OWNER_ENTITY_ID"];
-                object[] tParentKeys = Request.Form["BELTEVAN_PARENT_KEYS"] == null ? null : (new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_PARENT_KEYS"], typeof(object[])) as Object[]);
+                object[] tParentKeys = Request.Form["BELTEVAN_PARENT_KEYS"] == null ? null : (new JavaScriptSerializer().DeserializeObject(Request.Form["BELTEVAN_PARENT_KEYS"]) as Object[]);
                 String tCustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
                 object[] tCustomChecks = Request.Form["BELTEVAN_CUSTOM_CHECKS"] == null ? null : (new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_CUSTOM_CHECKS"], typeof(object[])) as Object[]);
                 string tDraw = Request.Form.GetValues("draw")[0];
@@ -492,7 +492,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
             {
                 string tDataListName = Request.Form["BELTEVAN_DATALIST_NAME"];
                 string tParentRecordId = Request.Form["BELTEVAN_PARENT_RECORD_ID"];
-                object[] tParentKeys = Request.Form["BELTEVAN_PARENT_KEYS"] == null ? null : (new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_PARENT_KEYS"], typeof(object[])) as Object[]);
+                object[] tParentKeys = Request.Form["BELTEVAN_PARENT_KEYS"] == null ? null : (new JavaScriptSerializer().DeserializeObject(Request.Form["BELTEVAN_PARENT_KEYS"]) as Object[]);
                 String tCustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
                 object[] tCustomChecks = Request.Form["BELTEVAN_CUSTOM_CHECKS"] == null ? null : (new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_CUSTOM_CHECKS"], typeof(object[])) as Object[]);
                 int tSortColumn = Convert.ToInt32(Request.Form["BELTEVAN_ORDER_COLUMN"]);

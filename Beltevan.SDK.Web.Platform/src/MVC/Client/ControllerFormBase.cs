@@ -611,7 +611,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                 string tLinkFieldEntityId = Request.Form["BELTEVAN_LINKFIELD_ENTITY_ID"];
                 string tLinkFieldOwnerEntityId = Request.Form["BELTEVAN_LINKFIELD_OWNER_ENTITY_ID"];
                 string tCustomData = Request.Form["BELTEVAN_CUSTOM_DATA"];
-                Object[] tParentKeys = (object[])new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_PARENT_KEYS"], typeof(object[]));
+                Object[] tParentKeys = (object[])new JavaScriptSerializer().DeserializeObject(Request.Form["BELTEVAN_PARENT_KEYS"]);
 
                 LinkFieldDefinition tLinkFieldDefinition = GetLinkFieldDefinition(tFieldName, tCustomData, tLinkFieldOwnerEntityId, tLinkFieldEntityId);
                 if (tLinkFieldDefinition != null)

@@ -241,7 +241,7 @@ namespace Beltevan.SDK.Core.Platform
         try
           {
           byte[] aTargetStream = null;
-          FileServer.Download(theSessionId, theId, out aTargetStream, out theErrorMessage);
+          if ( !FileServer.Download(theSessionId, theId, out aTargetStream, out theErrorMessage) ) return false;
           BinaryWriter aBW = new BinaryWriter(theTargetStream);
           aBW.Write(aTargetStream);
           theErrorMessage = null;
@@ -267,7 +267,7 @@ namespace Beltevan.SDK.Core.Platform
         try
           {
           byte[] anOutput = null;
-          FileServer.Download(theSessionId, theId, out anOutput, out theErrorMessage);
+          if ( !FileServer.Download(theSessionId, theId, out anOutput, out theErrorMessage) ) return false;
           theTargetResponse.AddHeader("Content-Type", theContentType);
           // Content-Length comes from the caller's size, not from the downloaded byte count, so
           // the two must match.
@@ -299,7 +299,7 @@ namespace Beltevan.SDK.Core.Platform
         try
           {
           byte[] aBytes = null;
-          FileServer.Download(theSessionId, theId, out aBytes, out theErrorMessage);
+          if ( !FileServer.Download(theSessionId, theId, out aBytes, out theErrorMessage) ) return false;
           // CreateNew makes this throw if the target file already exists, and the method then
           // returns false.
           using ( FileStream aFileStream = new FileStream(theTargetPath, FileMode.CreateNew, FileAccess.ReadWrite,
@@ -333,13 +333,13 @@ namespace Beltevan.SDK.Core.Platform
           {
           if ( theForceOpenFromProvider )
             {
-            FileServer.DownloadFromProvider(theSessionId, theId, out theBytes, out theErrorMessage);
+            if ( !FileServer.DownloadFromProvider(theSessionId, theId, out theBytes, out theErrorMessage) ) return false;
             }
           else
             {
-            FileServer.Download(theSessionId, theId, out theBytes, out theErrorMessage);
+            if ( !FileServer.Download(theSessionId, theId, out theBytes, out theErrorMessage) ) return false;
             }
-          // The server's error message is dropped. Success means only that the call did not throw.
+          // A false result from the server is returned with its own error message.
           theErrorMessage = null;
           return true;
           }
@@ -360,7 +360,7 @@ namespace Beltevan.SDK.Core.Platform
       {
       try
         {
-        FileServer.Clone(theSessionId, theId, out theNewId, out theErrorMessage);
+        if ( !FileServer.Clone(theSessionId, theId, out theNewId, out theErrorMessage) ) return false;
         theErrorMessage = null;
         return true;
         }
@@ -377,7 +377,7 @@ namespace Beltevan.SDK.Core.Platform
       {
       try
         {
-        FileServer.CommitPublishing(theSessionId, theFileId, theCanaleId, theEndpointFileId, out theErrorMessage);
+        if ( !FileServer.CommitPublishing(theSessionId, theFileId, theCanaleId, theEndpointFileId, out theErrorMessage) ) return false;
         theErrorMessage = null;
         return true;
         }

@@ -215,6 +215,41 @@ namespace Enterprise.Tests.Dicom004
         }
 
         [Fact]
+        public void NCreateNSetNActionAreCompletedOnlyOnceTheAnnouncedDataFollows()
+        {
+            NCreate aCreate = new NCreate(AEDIMSEExchanger.Roles.SCU);
+            NSet aSet = new NSet(AEDIMSEExchanger.Roles.SCU);
+            NAction anAction = new NAction(AEDIMSEExchanger.Roles.SCU);
+            foreach (DIMSEServiceBase2 aService in new DIMSEServiceBase2[] { aCreate, aSet, anAction })
+            {
+                aService.RetrievePresentationContextId += (theClass, theSyntax) => 1;
+                aService.RetrieveTransferSyntaxName += theId => "1.2.840.10008.1.2.1";
+                aService.PDataRequest += theItems => true;
+            }
+            Assert.True(aCreate.IssueRequestPrimitive(new NCreateRequest("1.2.840.10008.5.1.1.1", "1.2.3", 1, null)));
+            Assert.True(aSet.IssueRequestPrimitive(new NSetRequest("1.2.840.10008.5.1.1.1", "1.2.3", 2, null)));
+            Assert.True(anAction.IssueRequestPrimitive(new NActionRequest("1.2.840.10008.5.1.1.1", 3, "1.2.3", 1, null)));
+
+            Dataset aCommand = Keys("0000,1000", "1.2.3");
+            aCommand.AddDataElement(new DataElement(new DataElementTag("0000,0800"), new US(0x0000)));
+            aCommand.AddDataElement(new DataElement(new DataElementTag("0000,0900"), new US(0x0000)));
+            aCreate.ManageConfirmationPrimitive(new NCreateResponse(aCommand));
+            aSet.ManageConfirmationPrimitive(new NSetResponse(aCommand));
+            anAction.ManageConfirmationPrimitive(new NActionResponse(aCommand));
+
+            MemoryStream aReply = new MemoryStream();
+            new DatasetWriter(new GenericStream(aReply), DataElementStructures.ExplicitVR, DataElementEncodings.LittleEndian).WriteDataset(Keys("2130,0040", "1.2.3.4"));
+            foreach (DIMSEServiceBase2 aService in new DIMSEServiceBase2[] { aCreate, aSet, anAction })
+            {
+                Assert.False(aService.TaskCompleted());
+                aService.ManageDataIndication(new MessageData(true, aReply.ToArray()), 1);
+                Assert.True(aService.TaskCompleted());
+            }
+            foreach (Dataset aData in new Dataset[] { aCreate.RequestorConfirmation.Data, aSet.RequestorConfirmation.Data, anAction.RequestorConfirmation.Data })
+                Assert.Equal("1.2.3.4", aData.GetDataElementUIValue(new DataElementTag("2130,0040")).ToString().TrimEnd('\0'));
+        }
+
+        [Fact]
         public void CFindIsRefusedByBothLicenceChecks()
         {
             int anId = ourListener.Associate(Conformance.GetPresentationContextsForFindSCU());

@@ -55,11 +55,11 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 			: base(theRole) { }
 
 		/// <summary>
-		/// The requestor side counts as done once the confirmation primitive has arrived, even if
-		/// its data set has not.
+		/// The requestor side counts as done once the confirmation primitive has arrived and, when
+		/// it announced a data set, once that data set has too.
 		/// </summary>
 		internal override bool TaskCompleted() {
-			if (ourRequestorConfirmation != null) {
+			if (ourRequestorConfirmation != null && (ourRequestorConfirmation.Data != null || !ourRequestorConfirmation.DataSetFollows)) {
 				return true;
 			} else {
 				return false;

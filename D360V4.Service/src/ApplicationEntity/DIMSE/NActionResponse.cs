@@ -47,6 +47,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         private VR.UI ourAffectedSOPInstanceUID;
         private VR.US ourActionTypeID;
         private Dataset ourData;
+        private bool ourDataSetFollows;
 
         private INActionStatus ourNActionStatus;
 
@@ -98,6 +99,15 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             set { ourData = value; }
         }
 
+        /// <summary>
+        /// True when the received command set announced a data set (any type other than 0x0101);
+        /// the data set itself comes in a later message and is attached through Data.
+        /// </summary>
+        public bool DataSetFollows
+        {
+            get { return ourDataSetFollows; }
+        }
+
         public INActionStatus NActionStatus
         {
             get { return ourNActionStatus; }
@@ -128,6 +138,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             ourAffectedSOPInstanceUID = theDataset.GetDataElementUIValue(new DataElementTag(TAG_AffectedSOPInstanceUID));
             ourActionTypeID = theDataset.GetDataElementUSValue(new DataElementTag(TAG_ActionTypeID));
             ourStatus = theDataset.GetDataElementUSValue(new DataElementTag(TAG_Status));
+            VR.US aDataSetType = theDataset.GetDataElementUSValue(new DataElementTag(TAG_DataSetType));
+            ourDataSetFollows = (aDataSetType != null) && (aDataSetType.ToUShort() != 0x101);
 
             switch (ourStatus.ToUShort())
             {

@@ -43,11 +43,11 @@ namespace D360V4.Service.ApplicationEntity.DIMSE {
 			: base(theRole) { }
 
 		/// <summary>
-		/// Completion depends only on the confirmation primitive, so TaskCompleted can be true
-		/// before the confirmation data set has been received.
+		/// Completion waits for the confirmation primitive and, when it announced a data set, for
+		/// that data set to be received.
 		/// </summary>
 		internal override bool TaskCompleted() {
-			if (ourRequestorConfirmation != null) {
+			if (ourRequestorConfirmation != null && (ourRequestorConfirmation.Data != null || !ourRequestorConfirmation.DataSetFollows)) {
 				return true;
 			} else {
 				return false;

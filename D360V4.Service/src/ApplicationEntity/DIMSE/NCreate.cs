@@ -172,6 +172,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         private VR.UI ourAffectedSOPInstanceUID;
 
         private Dataset ourData;
+        private bool ourDataSetFollows;
 
         private INCreateStatus ourNCreateStatus;
 
@@ -218,6 +219,15 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             set { ourData = value; }
         }
 
+        /// <summary>
+        /// True when the received command set announced a data set (any type other than 0x0101);
+        /// the data set itself comes in a later message and is attached through Data.
+        /// </summary>
+        public bool DataSetFollows
+        {
+            get { return ourDataSetFollows; }
+        }
+
         public INCreateStatus NCreateStatus
         {
             get { return ourNCreateStatus; }
@@ -246,6 +256,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             // The status is read before the switch because it picks which status type is built,
             // and most failure types read further detail from the same dataset.
             ourStatus = theDataset.GetDataElementUSValue(new DataElementTag(TAG_Status));
+            VR.US aDataSetType = theDataset.GetDataElementUSValue(new DataElementTag(TAG_DataSetType));
+            ourDataSetFollows = (aDataSetType != null) && (aDataSetType.ToUShort() != 0x101);
 
             switch (ourStatus.ToUShort())
             {

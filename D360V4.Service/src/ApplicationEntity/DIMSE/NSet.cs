@@ -92,12 +92,13 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
 
     /// <summary>
     /// The exchange counts as complete only once the confirmation from the acceptor peer has been
-    /// stored; an acceptor-side indication alone never completes it.
+    /// stored and, when it announced a data set, once that data set has followed; an acceptor-side
+    /// indication alone never completes it.
     /// </summary>
     internal override bool TaskCompleted()
     {
       // Is last SCU
-      if (this.ourRequestorConfirmation != null)
+      if (this.ourRequestorConfirmation != null && (this.ourRequestorConfirmation.Data != null || !this.ourRequestorConfirmation.DataSetFollows))
       {
         return true;
       }

@@ -52,6 +52,7 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
         private US ourStatus = null;
         private UI ourAffectedSOPInstanceUID = null;
         private Dataset ourData = null;
+        private bool ourDataSetFollows = false;
         private INSetStatus ourNSetStatus = null;
 
         #endregion
@@ -133,6 +134,18 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             }
         }
 
+        /// <summary>
+        /// True when the received command set announced a data set (any type other than 257);
+        /// the data set itself comes in a later message and is attached through Data.
+        /// </summary>
+        public bool DataSetFollows
+        {
+            get
+            {
+                return ourDataSetFollows;
+            }
+        }
+
         public INSetStatus NSetStatus
         {
             get
@@ -168,6 +181,8 @@ namespace D360V4.Service.ApplicationEntity.DIMSE
             ourMessageIDBeingRespondeTo = theDataset.GetDataElementUSValue(new DataElementTag(TAG_MessageIDBeingRespondeTo));
             ourAffectedSOPInstanceUID = theDataset.GetDataElementUIValue(new DataElementTag(TAG_AffectedSOPInstanceUID));
             ourStatus = theDataset.GetDataElementUSValue(new DataElementTag(TAG_Status));
+            US aDataSetType = theDataset.GetDataElementUSValue(new DataElementTag(TAG_DataSetType));
+            ourDataSetFollows = (aDataSetType != null) && (aDataSetType.ToUShort() != 257);
 
             // Picks the status object from the numeric code. Failure types that carry extra
             // elements get the whole dataset so they can read them. Any code not listed leaves

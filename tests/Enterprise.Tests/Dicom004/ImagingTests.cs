@@ -5,6 +5,7 @@ using D360V4.Core.Data;
 using D360V4.Core.Data.VR;
 using D360V4.Service.Imaging;
 using Xunit;
+using static Enterprise.Tests.Dicom004.MediaStorageTests;
 
 namespace Enterprise.Tests.Dicom004
 {
@@ -13,11 +14,6 @@ namespace Enterprise.Tests.Dicom004
         public ImagingTests()
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
-        }
-
-        private static DataElement Element(string theTag, IVR theValue)
-        {
-            return new DataElement(new DataElementTag(theTag), theValue);
         }
 
         /// <summary>One row of MONOCHROME2 pixels, signed, 16 bits allocated and 12 stored, each written as its 16-bit two's complement.</summary>

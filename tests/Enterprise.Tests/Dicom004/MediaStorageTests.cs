@@ -23,7 +23,7 @@ namespace Enterprise.Tests.Dicom004
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
         }
 
-        private static DataElement Element(string theTag, IVR theValue)
+        internal static DataElement Element(string theTag, IVR theValue)
         {
             return new DataElement(new DataElementTag(theTag), theValue);
         }

@@ -83,6 +83,22 @@ namespace Enterprise.Tests.Modules005
             Assert.DoesNotContain("]-->", aBase);
         }
 
+        // A page text placed at a section's own position (10) comes after that section and before the next (20).
+        [Fact]
+        public void PageTextAtASectionPosition_FollowsThatSection()
+        {
+            string aSite = Insert("MDL_CMS_SITW", "NOME_____TXG", "Sito"), aTemplate = NewId();
+            MasterRecord(aSite, "MDL_CMS_SITW");
+            foreach (long aPosition in new[] { 10L, 20L })
+                MasterRecord(Insert("MDL_CMS_SEZN", "IDTEMPL__UID", aTemplate, "POSIZION_ING", aPosition, "HTML_____TXX", "<s" + aPosition + "/>"), "MDL_CMS_SEZN");
+            string aHtml, aHead, aTitle, aDescription, aKeywords, aRoles, aLogin, aDenied;
+            SortedList aMacros;
+            ErrorMessage anError;
+            Assert.True(new TEMP { ID_RGD = aTemplate, IDSITWEB_UID = aSite, POSTXTPA_ING = 10 }.GetHTML(out aHtml, out aHead, out aTitle, out aDescription, out aKeywords, out aRoles, out aLogin, out aDenied, out aMacros, out anError), anError?.Message);
+            int aText = aHtml.IndexOf("TELNEREX_TXT_PAGINA_");
+            Assert.True(aHtml.IndexOf("<s10/>") < aText && aText < aHtml.IndexOf("<s20/>"), aHtml);
+        }
+
         // A set of archive volumes keeps one active volume: a second active one is refused.
         [Fact]
         public void SecondActiveVolumeOfASetIsRefused()

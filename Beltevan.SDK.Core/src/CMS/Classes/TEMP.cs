@@ -600,12 +600,12 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 {
                     // Sections are emitted in ascending position order, and the text block is
                     // spliced in before the first section whose position is strictly greater than
-                    // POSTXTPA_ING, while the previous position is strictly lower. Example:
-                    // sections at 10, 20, 30 with POSTXTPA_ING = 15 gives 10, text, 20, 30. A
-                    // value equal to a section position, or zero, never matches here.
+                    // POSTXTPA_ING, while the previous position is not greater. Example:
+                    // sections at 10, 20, 30 with POSTXTPA_ING = 15 or 10 gives 10, text, 20, 30.
+                    // Zero never matches here.
                     long posizionePrecedente = i == 0 ? 0 : (long)tabellaPagine.GetKey(i - 1);
 
-                    if (this.POSTXTPA_ING > 0 && this.POSTXTPA_ING > posizionePrecedente && this.POSTXTPA_ING < (long)tabellaPagine.GetKey(i))
+                    if (this.POSTXTPA_ING > 0 && this.POSTXTPA_ING >= posizionePrecedente && this.POSTXTPA_ING < (long)tabellaPagine.GetKey(i))
                     {
                         paginaHTML += textoSolidale;
                         textoSolidale = "";
@@ -615,8 +615,8 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
                 }
                 theDivTEMP += paginaHTML;
                 // If the text block was not placed between sections (no sections, POSTXTPA_ING
-                // zero or negative, equal to a section position, or above the last one), it is
-                // appended after all sections.
+                // zero or negative, or not below the last one), it is appended after all
+                // sections.
                 if (textoSolidale != "")
                     theDivTEMP += textoSolidale;
                 return true;

@@ -117,6 +117,32 @@ namespace Enterprise.Tests.CntDmsLists
             }
         }
 
+        // A class with a draft and a published stage: the lists of titles, folders and classes with documents keep the title
+        // of the published document and drop the one whose document is still a draft.
+        [Fact]
+        public void ListeConDocumenti_SoloDocumentiPubblicati()
+        {
+            string aRoot = "\\R" + Id().Substring(0, 8), aCode = "T" + Id().Substring(0, 8), aClass = Id(), aDraft = Id(), aPublished = Id();
+            Exec("INSERT INTO SYS_DMS_TITL (ID_______RGD, PERCORSO_TXG, CODICE___TXG, LIVELLO__ING, FOGLIA___SNG) VALUES (@T1, @R, @C + '1', 2, 1), (@T2, @R, @C + '2', 2, 1);" +
+                "INSERT INTO SYS_DMS_FASC (ID_______RGD, IDTITOLO_UID, PERCORSO_TXG, CODICE___TXG, NUMERO___ING) VALUES (@F1, @T1, @R + '\\' + @C + '1', 'F1', 1), (@F2, @T2, @R + '\\' + @C + '2', 'F2', 1);" +
+                "INSERT INTO SYS_DMS_CLDC (ID_______RGD, CODICE___TXG, NOME_____TXG, ATTIVA___SNG) VALUES (@CL, 'C', 'Classe', 1);" +
+                "INSERT INTO SYS_DMS_STTO (ID_______RGD, NOME_____TXG) VALUES (@SB, 'Bozza'), (@SP, 'PUBBLICATO');" +
+                "INSERT INTO SYS_DMS_STCL (ID_______RGD, IDSTAGEN_UID, IDCLADOC_UID) VALUES (@CB, @SB, @CL), (@CP, @SP, @CL);" +
+                "INSERT INTO SYS_DMS_GSDC (ID_______RGD, IDCLADOC_UID, IDULTSTA_UID) VALUES (@D1, @CL, @CP), (@D2, @CL, @CB);" +
+                "INSERT INTO SYS_DMS_FADO (ID_______RGD, IDDOCUM__UID, IDFASCIC_UID, POSIZION_ING) VALUES (NEWID(), @D1, @F1, 1), (NEWID(), @D2, @F2, 1)",
+                "@R", aRoot, "@C", aCode, "@T1", Id(), "@T2", Id(), "@F1", Id(), "@F2", Id(), "@CL", aClass, "@SB", Id(), "@SP", Id(), "@CB", aDraft, "@CP", aPublished, "@D1", Id(), "@D2", Id());
+            ErrorMessage anError;
+            TITL.listOutput aHeadings;
+            Assert.True(new TITL().APIList(null, new TITL.listInputParams { onlyContainsDocuments = true }, out aHeadings, out anError), anError?.Message);
+            Assert.Equal(new[] { aCode + "1" }, aHeadings.headings.Select(h => h.code).Where(c => c.StartsWith(aCode)));
+            FASC.listOutput aFolders;
+            Assert.True(new FASC().APIList(null, new FASC.listInputParams { path = aRoot + "\\" + aCode + "2", onlyContainsDocuments = true }, out aFolders, out anError), anError?.Message);
+            Assert.Empty(aFolders.folders);
+            CLDC.listOutput aClasses;
+            Assert.True(new CLDC().APIList(null, new CLDC.listInputParams { heading = aRoot + "\\" + aCode + "2" }, out aClasses, out anError), anError?.Message);
+            Assert.Empty(aClasses.classes);
+        }
+
         [Fact]
         public void OgniTestoDiListaSiCaricaEGira()
         {

@@ -119,7 +119,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 
         /// <summary>
         /// Lists the active document classes that have at least one document filed in a folder
-        /// under the given heading and whose state is named 'PUBBLICATO'. Returns false with an
+        /// under the given heading and whose current state is named 'PUBBLICATO'. Returns false with an
         /// error message on ordinary failures; API exceptions are rethrown to the central handler.
         /// </summary>
         public bool APIList(APIRequestContext theAPIRequestContext, listInputParams theListInputParams, out listOutput theListOutput, out ErrorMessage theErrorMessage)
@@ -154,7 +154,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 documentClassesTableSource += " INNER JOIN";
                 documentClassesTableSource += " SYS_DMS_CLDC ON SYS_DMS_GSDC.IDCLADOC_UID = SYS_DMS_CLDC.ID_______RGD";
                 documentClassesTableSource += " INNER JOIN";
-                documentClassesTableSource += " SYS_DMS_STCL ON SYS_DMS_CLDC.ID_______RGD = SYS_DMS_STCL.IDCLADOC_UID";
+                documentClassesTableSource += " SYS_DMS_STCL ON SYS_DMS_GSDC.IDULTSTA_UID = SYS_DMS_STCL.ID_______RGD";
                 documentClassesTableSource += " INNER JOIN";
                 documentClassesTableSource += " SYS_DMS_STTO ON SYS_DMS_STCL.IDSTAGEN_UID  = SYS_DMS_STTO.ID_______RGD";
                 documentClassesTableSource += " WHERE";

@@ -205,7 +205,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 mySqlQuery = mySqlQuery + " FROM";
                 mySqlQuery = mySqlQuery + " SYS_DMS_FASC";
 
-                // These joins multiply rows, one per document and per stage. The GROUP BY added
+                // These joins multiply rows, one per document. The GROUP BY added
                 // further down collapses them back to one row per folder, and it lists exactly the
                 // four selected columns.
                 if (theListInputParams.onlyContainsDocuments)
@@ -217,7 +217,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                     mySqlQuery = mySqlQuery + " INNER JOIN";
                     mySqlQuery = mySqlQuery + " SYS_DMS_CLDC ON SYS_DMS_GSDC.IDCLADOC_UID = SYS_DMS_CLDC.ID_______RGD";
                     mySqlQuery = mySqlQuery + " INNER JOIN";
-                    mySqlQuery = mySqlQuery + " SYS_DMS_STCL ON SYS_DMS_CLDC.ID_______RGD = SYS_DMS_STCL.IDCLADOC_UID";
+                    mySqlQuery = mySqlQuery + " SYS_DMS_STCL ON SYS_DMS_GSDC.IDULTSTA_UID = SYS_DMS_STCL.ID_______RGD";
                     mySqlQuery = mySqlQuery + " INNER JOIN";
                     mySqlQuery = mySqlQuery + " SYS_DMS_STTO ON SYS_DMS_STCL.IDSTAGEN_UID  = SYS_DMS_STTO.ID_______RGD";
                 }
@@ -248,7 +248,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
                 {
                     mySqlQuery = mySqlQuery + " AND";
                     // Only folders holding at least one document whose class is active and whose
-                    // stage is named 'PUBBLICATO' are kept.
+                    // current stage is named 'PUBBLICATO' are kept.
                     mySqlQuery = mySqlQuery + " SYS_DMS_CLDC.ATTIVA___SNG = 1";
                     mySqlQuery = mySqlQuery + " AND";
                     mySqlQuery = mySqlQuery + " SYS_DMS_STTO.NOME_____TXG = 'PUBBLICATO'";

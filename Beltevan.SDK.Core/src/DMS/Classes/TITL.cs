@@ -166,7 +166,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 					
 					myQueryFilter += myQueryFilter == "" ? "" : " AND ";
 					// Folder-only filtering comes from the inner join alone. Documents also
-					// require an active class and a stage named 'PUBBLICATO'.
+					// require an active class and a current stage named 'PUBBLICATO'.
 					if (theListInputParams.onlyContainsDocuments)
 					{
                         myQueryFilter += " SYS_DMS_CLDC.ATTIVA___SNG = 1";								
@@ -202,7 +202,7 @@ namespace Beltevan.SDK.Core.Modules.DMS.Classes
 						mySqlQuery += " INNER JOIN";
 						mySqlQuery += " SYS_DMS_CLDC ON SYS_DMS_GSDC.IDCLADOC_UID = SYS_DMS_CLDC.ID_______RGD";
                         mySqlQuery += " INNER JOIN";
-                        mySqlQuery += " SYS_DMS_STCL ON SYS_DMS_CLDC.ID_______RGD = SYS_DMS_STCL.IDCLADOC_UID";
+                        mySqlQuery += " SYS_DMS_STCL ON SYS_DMS_GSDC.IDULTSTA_UID = SYS_DMS_STCL.ID_______RGD";
                         mySqlQuery += " INNER JOIN";
                         mySqlQuery += " SYS_DMS_STTO ON SYS_DMS_STCL.IDSTAGEN_UID  = SYS_DMS_STTO.ID_______RGD";
                     }

@@ -190,6 +190,28 @@ namespace Enterprise.Tests.Modules005
             });
         }
 
+        // Two bookings made in one transaction take consecutive numbers.
+        [Fact]
+        public void BookingsInOneTransaction_TakeConsecutiveNumbers()
+        {
+            string aPatient = Db.Insert("ERP_HIS_PAZN", "CODMAN___TXC", "P-1");
+            Db.AsAdmin(() =>
+            {
+                ErrorMessage anError;
+                var myBookings = new[] { aPatient, aPatient }.Select(p => new Beltevan.SDK.Core.Modules.HIS.Classes.PREN { IDPAZN_UID = p }).ToArray();
+                SqlTransaction aTransaction = SqlServerDriver.GetTransaction();
+                try
+                {
+                    foreach (var aBooking in myBookings) Assert.True(BoundEntity.CreateResult.Success == aBooking.Create(aTransaction, out anError), anError?.Message);
+                    Assert.Equal(myBookings[0].NUMERO_ING + 1, myBookings[1].NUMERO_ING);
+                }
+                finally
+                {
+                    SqlServerDriver.RollbackTransaction(aTransaction);
+                }
+            });
+        }
+
         // Values of a multi-value field of a document are placed 10 apart, after the last one.
         [Fact]
         public void ValuesOfAMultiValueField_TakeTheNextPositions()

@@ -357,9 +357,9 @@ namespace Beltevan.SDK.Core.Modules.HIS.Classes
             {
                 DataTable oResults = null;
 
-                // The query goes through SqlServerDriver.ReadCustomTable. It receives no
-                // theSqlTransaction argument.
-                if (!SqlServerDriver.ReadCustomTable(new GETULTIMONUMEROPRENOTAZIONE(), out oResults, out theErrorMessage))
+                // The query runs in the caller's transaction, so it sees the bookings already
+                // created there.
+                if (!SqlServerDriver.ReadCustomTable(new GETULTIMONUMEROPRENOTAZIONE(), theSqlTransaction, out oResults, out theErrorMessage))
                 {
                     throw new ErrorMessageException(theErrorMessage);
                 }

@@ -164,6 +164,22 @@ namespace Enterprise.Tests.WkfStatements
             });
         }
 
+        // A manager rule of type Q on Inviato to Bozza makes the user its own query finds (the one in charge of the record) the proceeding's manager.
+        [Fact]
+        public void ManagerRuleOfTypeQ_SetsTheUserItsQueryFinds()
+        {
+            WithRecordSent((aRecord, aThread) =>
+            {
+                ErrorMessage anError;
+                Db.Run("INSERT INTO SYS_WKF_MPTE (IDTENT___UID, IDPROC___UID, TIPOATTR_TXC, ATTIVA___SNG, QUERY____SQL) SELECT ID_______RGD, @3, 'Q', 1, @4 FROM SYS_WKF_TENT WHERE IDSENT___UID = @0 AND IDSTTOPR_UID = @1 AND IDSTTODS_UID = @2",
+                    ourWorkflow, ourSent, ourDraft, ourProcedure, "SELECT IDUSEINC_UID AS USERID FROM SYS_WKF_SREC WHERE IDRECO___UID = @ID AND IDUSEINC_UID IS NOT NULL");
+                Assert.True(aRecord.PerformWorkflow(ourDraft, null, null, null, out anError), anError?.Message);
+                List<string> myManagers;
+                Assert.True(aThread.GetProcedimentiManagers(null, out myManagers, out anError), anError?.Message);
+                Assert.Equal(new[] { ourInCharge }, myManagers.Select(o => o.ToUpper()));
+            });
+        }
+
         // A step update stored without a send date is sent by setting it: the update goes through on the step's thread.
         [Fact]
         public void StepUpdate_StoredWithoutSendDate_IsSent()

@@ -785,7 +785,7 @@ namespace Beltevan.SDK.Core.Modules.WKF.Classes
                                             DataTable myDataTableQRYPRCDM = new DataTable();
                                             List<SqlParameter> myQueryParameters2 = new List<SqlParameter>();
                                             myQueryParameters2.Add(new SqlParameter("@ID", this.IDRECO_UID));
-                                            if (!SqlServerDriver.ReadCustomTable(theTELP.QRYPRCDM_SQL, myQueryParameters2, theSqlTransaction, out myDataTableQRYPRCDM, out theErrorMessage))
+                                            if (!SqlServerDriver.ReadCustomTable(theMPTE.QUERY_SQL, myQueryParameters2, theSqlTransaction, out myDataTableQRYPRCDM, out theErrorMessage))
                                                 throw new ErrorMessageException(theErrorMessage);
                                             if (myDataTableQRYPRCDM.Rows.Count == 1)
                                             {

@@ -46,7 +46,7 @@ namespace SqlServerStandIn
             {
                 if (theNode is FunctionCall || theNode is ConvertCall || theNode is TryConvertCall || theNode is SqlDataTypeReference || theNode is QuerySpecification
                     || theNode is NamedTableReference || theNode is DeleteSpecification || theNode is InsertSpecification || theNode is IIfCall || theNode is Literal
-                    || theNode is UpdateSpecification || theNode is ParameterlessCall || theNode is WithCtesAndXmlNamespaces || theNode is SelectScalarExpression || (theNode is BooleanIsNullExpression anIsNull && anIsNull.Expression is VariableReference) || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
+                    || theNode is UpdateSpecification || theNode is ParameterlessCall || theNode is WithCtesAndXmlNamespaces || theNode is SelectScalarExpression || (theNode is BooleanIsNullExpression anIsNull && anIsNull.Expression is VariableReference) || (theNode is LikePredicate aLike && aLike.EscapeExpression == null) || (theNode is StatementWithCtesAndXmlNamespaces aStatement && aStatement.OptimizerHints.Count > 0))
                 {
                     if (!ourOwner.ourSpecials.TryGetValue(theNode.FirstTokenIndex, out var aList))
                         ourOwner.ourSpecials[theNode.FirstTokenIndex] = aList = new List<TSqlFragment>();
@@ -156,6 +156,9 @@ namespace SqlServerStandIn
                 case BooleanIsNullExpression anIsNull:
                     // @v IS NULL: PostgreSQL cannot type a parameter that is only tested for NULL
                     return "CAST(" + Emit(anIsNull.Expression) + " AS text) IS " + (anIsNull.IsNot ? "NOT " : "") + "NULL";
+                case LikePredicate aLike:
+                    // T-SQL's LIKE has no escape character unless one is named; PostgreSQL's takes the backslash
+                    return Inner(aLike) + " ESCAPE ''";
                 case IIfCall anIif:
                     return "CASE WHEN " + Emit(anIif.Predicate) + " THEN " + Emit(anIif.ThenExpression) + " ELSE " + Emit(anIif.ElseExpression) + " END";
                 case FunctionCall aCall: return Function(aCall);

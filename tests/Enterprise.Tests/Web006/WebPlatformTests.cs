@@ -106,6 +106,22 @@ namespace Enterprise.Tests.Web006
             };
         }
 
+        // a list whose button answers with the rows it was given
+        private class ButtonList : Beltevan.SDK.Web.Platform.MVC.Client.ControllerDataBase
+        {
+            protected override DatalistDefinition TELNEREXOnRetrieveDatalistDefinition(string theDataListName, string theParentRecordId)
+            {
+                var aButton = new DatalistButtonDefinition { TELNEREXButtonName = "ROWS" };
+                aButton.TELNEREXDatalistButtonClick += (BoundEntity e, string c, string[] theRows, out buttonResult theResult, out ErrorMessage theError) =>
+                {
+                    theResult = new buttonResult { successMessage = theRows == null ? null : string.Join(",", theRows) };
+                    theError = null;
+                    return true;
+                };
+                return new DatalistDefinition { TELNEREXDatalistButtons = { aButton } };
+            }
+        }
+
         [Fact]
         public void AComboDependingOnAnotherField_GetsThatFieldsValue()
         {
@@ -152,6 +168,21 @@ namespace Enterprise.Tests.Web006
                 Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
                 Assert.StartsWith("Salvataggio registrato con successo", (string)((object[])aResult.data)[1]);
                 Assert.Equal("Tecnico capo", Db.Read<FUNZ>(anId.ToString()).NOME_TXG);
+            }
+        }
+
+        [Fact]
+        public void AListButton_GetsTheSelectedRows()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aForm = new NameValueCollection { { "BELTEVAN_PARENT_RECORD_ID", "" }, { "BELTEVAN_DATALIST_NAME", "ROWS_datalist" }, { "BELTEVAN_BUTTON_NAME", "ROWS" },
+                    { "BELTEVAN_CUSTOM_DATA", "" }, { "BELTEVAN_SELECTED_KEYS", "[\"k1\",\"k2\"]" } };
+
+                var aResult = (ajaxResult)((JsonResult)aSite.Controller<ButtonList>(aForm).TELNEREXCustomDatalistButtonClick()).Data;
+
+                Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
+                Assert.Equal("k1,k2", ((buttonResult)aResult.data).successMessage);
             }
         }
     }

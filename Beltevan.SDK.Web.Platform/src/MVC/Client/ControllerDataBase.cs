@@ -227,7 +227,7 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
         {
             try
             {
-                string[] tSelectedKeys = null;
+                string[] tSelectedKeys = Request.Form["BELTEVAN_SELECTED_KEYS"] == null ? null : (string[])new JavaScriptSerializer().Deserialize(Request.Form["BELTEVAN_SELECTED_KEYS"], typeof(string[]));
                 String tParentRecordRid = Request.Form["BELTEVAN_PARENT_RECORD_ID"];
 
                 string tDataListName = Request.Form["BELTEVAN_DATALIST_NAME"];

@@ -106,6 +106,18 @@ namespace Enterprise.Tests.Web006
             };
         }
 
+        // a form telling which of its after-create and after-save events it raised
+        private class EventsForm : FunctionForm
+        {
+            public readonly List<string> Raised = new List<string>();
+
+            public EventsForm()
+            {
+                TELNEREXOnAfterCreate += theEntity => Raised.Add("create " + ((FUNZ)theEntity).NOME_TXG);
+                TELNEREXOnAfterSave += (ref BoundEntity theEntity, string theCustomData, List<KeyValuePair<string, string>> theCustomValues) => Raised.Add("save " + ((FUNZ)theEntity).NOME_TXG);
+            }
+        }
+
         // a list whose button answers with the rows it was given
         private class ButtonList : Beltevan.SDK.Web.Platform.MVC.Client.ControllerDataBase
         {
@@ -168,6 +180,22 @@ namespace Enterprise.Tests.Web006
                 Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
                 Assert.StartsWith("Salvataggio registrato con successo", (string)((object[])aResult.data)[1]);
                 Assert.Equal("Tecnico capo", Db.Read<FUNZ>(anId.ToString()).NOME_TXG);
+            }
+        }
+
+        [Fact]
+        public void ANewRecordSaved_RaisesAfterCreateAndAfterSave()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aForm = new NameValueCollection { { "BELTEVAN_RECORD_ID", "" }, { "BELTEVAN_PARENT_RECORD_ID", "" }, { "BELTEVAN_PARENT_FIELD", "" },
+                    { "BELTEVAN_CUSTOM_DATA", "" }, { "BELTEVAN_LASTMODIFICATION_DATE", "" }, { "BELTEVAN_FORM_VALUES", "[[\"NOME_____TXG\",\"Magazziniere\"]]" } };
+                EventsForm aController = aSite.Controller<EventsForm>(aForm);
+
+                var aResult = (ajaxResult)((JsonResult)aController.TELNEREXSaveForm()).Data;
+
+                Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
+                Assert.Equal(new[] { "create Magazziniere", "save Magazziniere" }, aController.Raised);
             }
         }
 

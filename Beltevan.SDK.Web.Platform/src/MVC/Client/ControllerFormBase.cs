@@ -498,7 +498,9 @@ namespace Beltevan.SDK.Web.Platform.MVC.Client
                             if (tFilePointer.Update(out tErrorMessage) != BoundEntity.UpdateResult.Success)
                                 throw new ErrorMessageException(tErrorMessage);
                         }
+                        TELNEREXRaiseOnAfterCreate(tBoundEntity);
                     }
+                    TELNEREXRaiseOnAfterSave(ref tBoundEntity, tCustomData, tCustomValues);
 
                     return Json(new ajaxResult(ajaxResult.resultLevels.success, "", new object[2] { tBoundEntity.ID_RGD, tSaveReply }), JsonRequestBehavior.AllowGet);
                 }

@@ -95,8 +95,8 @@ namespace Beltevan.SDK.Web.Platform
             {
                 if (ourCache == null)
                 {
-                    // The cache is assigned before filling; if a site list read fails the method
-                    // returns early, leaving a partly filled cache that is never rebuilt.
+                    // The cache is assigned before filling; if a site list read fails it is dropped
+                    // again, so the next request builds it anew.
                     ourCache = new Hashtable();
                     Beltevan.SDK.Core.Platform.ErrorMessage theErrorMessage = null;
                     foreach (string theEndPointName in Beltevan.SRV.Core.Endpoints.GetHostHeaders())
@@ -104,18 +104,20 @@ namespace Beltevan.SDK.Web.Platform
                         System.Collections.Generic.List<SITW> theSITWList = null;
                         if (!((SITW)Beltevan.SRV.Core.Endpoints.GetBoundEntity(theEndPointName, typeof(Beltevan.SDK.Core.Modules.CMS.Classes.SITW), null)).GetSitesList(out theSITWList, out theErrorMessage))
                         {
+                            ourCache = null;
                             return null;
                         }
                         foreach (SITW theSITW in theSITWList)
                         {
                             if (theSITW.HOSTHEAD_TXG != null)
                             {
-                                // A site may list several host headers separated by ';'.
-                                // Hashtable.Add throws on a duplicate, so the same host name
-                                // configured twice, in any letter case, fails the build.
+                                // A site may list several host headers separated by ';', spaces
+                                // around them and empty entries ignored. A host name configured
+                                // twice, in any letter case, stays with the first site that lists it.
                                 foreach (string theHostHeader in theSITW.HOSTHEAD_TXG.Split(';'))
                                 {
-                                    ourCache.Add(theHostHeader.ToLower(), new RequestMapper(theSITW, theEndPointName));
+                                    if (theHostHeader.Trim() != "" && !ourCache.Contains(theHostHeader.Trim().ToLower()))
+                                        ourCache.Add(theHostHeader.Trim().ToLower(), new RequestMapper(theSITW, theEndPointName));
                                 }
                             }
                         }

@@ -85,6 +85,47 @@ namespace Enterprise.Tests.Web006
         }
     }
 
+    /// <summary>The request hosts mapped to the sites of the site list (006 HostHeaderManager) on the test database.</summary>
+    [Collection("Database")]
+    public class HostHeaderTests
+    {
+        /// <summary>Runs in a host domain whose one site, hosts.test, is this domain on the database given.</summary>
+        public class Runner : MarshalByRefObject
+        {
+            public string[] SiteNames(string theConnectionString, params string[] theHosts)
+            {
+                SqlServerDriver.SetBaseConnectionString(theConnectionString);
+                ((System.Collections.SortedList)typeof(Endpoints).GetField("ourAppDomains", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["hosts.test"] = AppDomain.CurrentDomain;
+                return theHosts.Select(h => Beltevan.SDK.Web.Platform.HostHeaderManager.GetSiteName(new TestRequest { TheUrl = new Uri("http://" + h + "/") })).ToArray();
+            }
+        }
+
+        [Fact]
+        public void TheHostsOfTheSiteList_AreMappedOnceTheListIsRead()
+        {
+            // hosts with spaces and a trailing ';', and uno.test on both sites
+            string aFirst = Db.Insert("MDL_CMS_SITW", "NOME_____TXG", "Primo", "HOSTHEAD_TXG", "Uno.test; due.test;");
+            string aSecond = Db.Insert("MDL_CMS_SITW", "NOME_____TXG", "Secondo", "HOSTHEAD_TXG", "tre.test; uno.test;");
+            try
+            {
+                using (var aHost = new HostFolder())
+                {
+                    AppDomain aDomain = aHost.Domain("web.config", HostFolder.Config("<EndpointConfiguration HostHeader=\"hosts.test\" ConnectionString=\"x\" BeltevanUsername=\"u\" BeltevanPassword=\"p\" />"));
+                    var aRunner = HostFolder.Create<Runner>(aDomain);
+
+                    // the first request, while the database can't be reached, then one once it can
+                    Assert.Equal(new string[] { null }, aRunner.SiteNames("Data Source=127.0.0.1,1;Connect Timeout=2;User ID=u;Password=p", "due.test"));
+                    Assert.Equal(new[] { "primo", "secondo" }, aRunner.SiteNames(Schema005.SchemaDatabase.ConnectionString, "due.test", "tre.test"));
+                    AppDomain.Unload(aDomain);
+                }
+            }
+            finally
+            {
+                Db.Exec("DELETE FROM MDL_CMS_SITW WHERE ID_______RGD IN (@A, @B)", "@A", aFirst, "@B", aSecond);
+            }
+        }
+    }
+
     /// <summary>The client forms (006 MVC/Client) on the test database.</summary>
     [Collection("Database")]
     public class ClientFormTests

@@ -85,6 +85,47 @@ namespace Enterprise.Tests.Web006
         }
     }
 
+    /// <summary>The request hosts mapped to the sites of the site list (006 HostHeaderManager) on the test database.</summary>
+    [Collection("Database")]
+    public class HostHeaderTests
+    {
+        /// <summary>Runs in a host domain whose one site, hosts.test, is this domain on the database given.</summary>
+        public class Runner : MarshalByRefObject
+        {
+            public string[] SiteNames(string theConnectionString, params string[] theHosts)
+            {
+                SqlServerDriver.SetBaseConnectionString(theConnectionString);
+                ((System.Collections.SortedList)typeof(Endpoints).GetField("ourAppDomains", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["hosts.test"] = AppDomain.CurrentDomain;
+                return theHosts.Select(h => Beltevan.SDK.Web.Platform.HostHeaderManager.GetSiteName(new TestRequest { TheUrl = new Uri("http://" + h + "/") })).ToArray();
+            }
+        }
+
+        [Fact]
+        public void TheHostsOfTheSiteList_AreMappedOnceTheListIsRead()
+        {
+            // hosts with spaces and a trailing ';', and uno.test on both sites
+            string aFirst = Db.Insert("MDL_CMS_SITW", "NOME_____TXG", "Primo", "HOSTHEAD_TXG", "Uno.test; due.test;");
+            string aSecond = Db.Insert("MDL_CMS_SITW", "NOME_____TXG", "Secondo", "HOSTHEAD_TXG", "tre.test; uno.test;");
+            try
+            {
+                using (var aHost = new HostFolder())
+                {
+                    AppDomain aDomain = aHost.Domain("web.config", HostFolder.Config("<EndpointConfiguration HostHeader=\"hosts.test\" ConnectionString=\"x\" BeltevanUsername=\"u\" BeltevanPassword=\"p\" />"));
+                    var aRunner = HostFolder.Create<Runner>(aDomain);
+
+                    // the first request, while the database can't be reached, then one once it can
+                    Assert.Equal(new string[] { null }, aRunner.SiteNames("Data Source=127.0.0.1,1;Connect Timeout=2;User ID=u;Password=p", "due.test"));
+                    Assert.Equal(new[] { "primo", "secondo" }, aRunner.SiteNames(Schema005.SchemaDatabase.ConnectionString, "due.test", "tre.test"));
+                    AppDomain.Unload(aDomain);
+                }
+            }
+            finally
+            {
+                Db.Exec("DELETE FROM MDL_CMS_SITW WHERE ID_______RGD IN (@A, @B)", "@A", aFirst, "@B", aSecond);
+            }
+        }
+    }
+
     /// <summary>The client forms (006 MVC/Client) on the test database.</summary>
     [Collection("Database")]
     public class ClientFormTests
@@ -104,6 +145,34 @@ namespace Enterprise.Tests.Web006
                     return true;
                 }
             };
+        }
+
+        // a form telling which of its after-create and after-save events it raised
+        private class EventsForm : FunctionForm
+        {
+            public readonly List<string> Raised = new List<string>();
+
+            public EventsForm()
+            {
+                TELNEREXOnAfterCreate += theEntity => Raised.Add("create " + ((FUNZ)theEntity).NOME_TXG);
+                TELNEREXOnAfterSave += (ref BoundEntity theEntity, string theCustomData, List<KeyValuePair<string, string>> theCustomValues) => Raised.Add("save " + ((FUNZ)theEntity).NOME_TXG);
+            }
+        }
+
+        // a list whose button answers with the rows it was given
+        private class ButtonList : Beltevan.SDK.Web.Platform.MVC.Client.ControllerDataBase
+        {
+            protected override DatalistDefinition TELNEREXOnRetrieveDatalistDefinition(string theDataListName, string theParentRecordId)
+            {
+                var aButton = new DatalistButtonDefinition { TELNEREXButtonName = "ROWS" };
+                aButton.TELNEREXDatalistButtonClick += (BoundEntity e, string c, string[] theRows, out buttonResult theResult, out ErrorMessage theError) =>
+                {
+                    theResult = new buttonResult { successMessage = theRows == null ? null : string.Join(",", theRows) };
+                    theError = null;
+                    return true;
+                };
+                return new DatalistDefinition { TELNEREXDatalistButtons = { aButton } };
+            }
         }
 
         [Fact]
@@ -152,6 +221,37 @@ namespace Enterprise.Tests.Web006
                 Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
                 Assert.StartsWith("Salvataggio registrato con successo", (string)((object[])aResult.data)[1]);
                 Assert.Equal("Tecnico capo", Db.Read<FUNZ>(anId.ToString()).NOME_TXG);
+            }
+        }
+
+        [Fact]
+        public void ANewRecordSaved_RaisesAfterCreateAndAfterSave()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aForm = new NameValueCollection { { "BELTEVAN_RECORD_ID", "" }, { "BELTEVAN_PARENT_RECORD_ID", "" }, { "BELTEVAN_PARENT_FIELD", "" },
+                    { "BELTEVAN_CUSTOM_DATA", "" }, { "BELTEVAN_LASTMODIFICATION_DATE", "" }, { "BELTEVAN_FORM_VALUES", "[[\"NOME_____TXG\",\"Magazziniere\"]]" } };
+                EventsForm aController = aSite.Controller<EventsForm>(aForm);
+
+                var aResult = (ajaxResult)((JsonResult)aController.TELNEREXSaveForm()).Data;
+
+                Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
+                Assert.Equal(new[] { "create Magazziniere", "save Magazziniere" }, aController.Raised);
+            }
+        }
+
+        [Fact]
+        public void AListButton_GetsTheSelectedRows()
+        {
+            using (var aSite = new WebSite())
+            {
+                var aForm = new NameValueCollection { { "BELTEVAN_PARENT_RECORD_ID", "" }, { "BELTEVAN_DATALIST_NAME", "ROWS_datalist" }, { "BELTEVAN_BUTTON_NAME", "ROWS" },
+                    { "BELTEVAN_CUSTOM_DATA", "" }, { "BELTEVAN_SELECTED_KEYS", "[\"k1\",\"k2\"]" } };
+
+                var aResult = (ajaxResult)((JsonResult)aSite.Controller<ButtonList>(aForm).TELNEREXCustomDatalistButtonClick()).Data;
+
+                Assert.True(aResult.resultLevel == ajaxResult.resultLevels.success, aResult.message);
+                Assert.Equal("k1,k2", ((buttonResult)aResult.data).successMessage);
             }
         }
     }

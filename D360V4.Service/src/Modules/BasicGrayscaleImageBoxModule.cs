@@ -290,6 +290,16 @@ namespace D360V4.Service.Modules
             /* ImageBoxPosition (Type 1) */
             ImageBoxPosition = (UInt16)theDataset.GetDataElementValue(new DataElementTag(TAG_ImageBoxPosition));
 
+            /* BasicGrayscaleImageSequence (Type 1) */
+            DataElement _BasicGrayscaleImageSequenceElement = theDataset.GetDataElement(new DataElementTag(TAG_BasicGrayscaleImageSequence));
+            if (_BasicGrayscaleImageSequenceElement != null)
+            {
+                foreach (SequenceItem _SequenceItem in _BasicGrayscaleImageSequenceElement.ItemSequenceField)
+                {
+                    BasicGrayscaleImageSequence.Add(new ImageModule(_SequenceItem.Dataset));
+                }
+            }
+
             /* Polarity (Type 2) */
             Polarity = GetPolarity(theDataset.GetDataElement(new DataElementTag(TAG_Polarity)));
 
@@ -297,19 +307,20 @@ namespace D360V4.Service.Modules
             MagnificationType = GetMagnificationType(theDataset.GetDataElement(new DataElementTag(TAG_MagnificationType)));
 
             /* SmoothingType (Type 2C) */
-            SmoothingType = theDataset.GetDataElementValue(new DataElementTag(TAG_SmoothingType)).ToString();
+            SmoothingType = (String)theDataset.GetDataElementValue(new DataElementTag(TAG_SmoothingType));
 
             /* MinDensity (Type 3) */
-            MinDensity = (UInt16)theDataset.GetDataElementValue(new DataElementTag(TAG_MinDensity));
+            MinDensity = (Nullable<UInt16>)theDataset.GetDataElementValue(new DataElementTag(TAG_MinDensity));
 
             /* MaxDensity (Type 3) */
-            MaxDensity = (UInt16)theDataset.GetDataElementValue(new DataElementTag(TAG_MaxDensity));
+            MaxDensity = (Nullable<UInt16>)theDataset.GetDataElementValue(new DataElementTag(TAG_MaxDensity));
 
             /* ConfigurationInformation (Type 3) */
             ConfigurationInformation = (String)theDataset.GetDataElementValue(new DataElementTag(TAG_ConfigurationInformation));
 
-            /* RequestedImageSize (Type 3) */
-            RequestedImageSize = (Decimal)theDataset.GetDataElementValue(new DataElementTag(TAG_RequestedImageSize));
+            /* RequestedImageSize (Type 3), a decimal string (DS) */
+            String _RequestedImageSize = (String)theDataset.GetDataElementValue(new DataElementTag(TAG_RequestedImageSize));
+            RequestedImageSize = _RequestedImageSize != null ? Decimal.Parse(_RequestedImageSize, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture) : (Nullable<Decimal>)null;
 
             /* RequestedDecimateCropBehavior (Type 3C) */
             RequestedDecimateCropBehavior = GetRequestedDecimateCropBehavior(theDataset.GetDataElement(new DataElementTag(TAG_RequestedDecimateCropBehavior)));
@@ -493,8 +504,11 @@ namespace D360V4.Service.Modules
                 _Dataset.AddDataElement(new DataElement(new DataElementTag(TAG_ConfigurationInformation), ValueRepresentations.CS, Utility.GetBytesFromString(ConfigurationInformation)));
             }
 
-            // RequestedImageSize is read in but never written here, so it is lost when the record
-            // is written back out.
+            if (RequestedImageSize.HasValue)
+            {
+                _Dataset.AddDataElement(new DataElement(new DataElementTag(TAG_RequestedImageSize), ValueRepresentations.DS, Utility.GetBytesFromString(RequestedImageSize.Value.ToString(System.Globalization.CultureInfo.InvariantCulture))));
+            }
+
             if (RequestedDecimateCropBehavior.HasValue)
             {
                 _Dataset.AddDataElement(new DataElement(new DataElementTag(TAG_RequestedDecimateCropBehavior), ValueRepresentations.CS, Utility.GetBytesFromString(GetRequestedDecimateCropBehavior())));

@@ -106,6 +106,31 @@ namespace Enterprise.Tests.Dicom004
         }
 
         [Fact]
+        public void GrayscaleImageBoxReadFromADatasetWritesBackItsImagesAndRequestedSize()
+        {
+            // A 2x2 8-bit image: samples per pixel, rows, columns, bits allocated, stored, high bit, pixel representation.
+            string[] aTags = { "0028,0002", "0028,0010", "0028,0011", "0028,0100", "0028,0101", "0028,0102", "0028,0103" };
+            ushort[] aValues = { 1, 2, 2, 8, 8, 7, 0 };
+            Dataset anImage = new Dataset();
+            for (int i = 0; i < aTags.Length; i++)
+                anImage.AddDataElement(Element(aTags[i], new US(aValues[i])));
+            anImage.AddDataElement(Element("0028,0004", new CS("MONOCHROME2")));
+            anImage.AddDataElement(new DataElement(new DataElementTag("7FE0,0010"), ValueRepresentations.OB, new byte[] { 0, 64, 128, 255 }));
+            // An image box as a print SCU sets it: position, one image, polarity and a requested size; no smoothing or densities.
+            Dataset aBox = new Dataset();
+            aBox.AddDataElement(Element("2020,0010", new US(1)));
+            aBox.AddDataElement(new DataElement(new DataElementTag("2020,0110"), new List<SequenceItem> { new SequenceItem(anImage) }));
+            aBox.AddDataElement(Element("2020,0020", new CS("NORMAL")));
+            aBox.AddDataElement(Element("2020,0030", new DS("120.5")));
+
+            Dataset aWritten = new BasicGrayscaleImageBoxModule(aBox).ToDataset(DataElementEncodings.LittleEndian);
+            List<SequenceItem> anItems = aWritten.GetDataElementSQValue(new DataElementTag("2020,0110"));
+            Assert.Single(anItems);
+            Assert.Equal(new byte[] { 0, 64, 128, 255 }, anItems[0].Dataset.GetDataElement(new DataElementTag("7FE0,0010")).ValueField);
+            Assert.Equal("120.5", aWritten.GetDataElementDSValue(new DataElementTag("2020,0030")).ToString());
+        }
+
+        [Fact]
         public void DicomDirIsRefusedByTheLicenceAndItsWritersRoundTrip()
         {
             // The scan reads the whole tree before the licence is asked: an empty folder of the test's own.

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data.SqlClient;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Xml;
@@ -14,8 +15,8 @@ using Xunit;
 
 namespace Enterprise.Tests.Modules005
 {
-    /// <summary>Records (SEC RECO): export and import of an entity with a file field (MDL_COM_OFMO.IDFILE___FLG), and the
-    /// summary of a class privilege (CLPR).</summary>
+    /// <summary>Records (SEC RECO): export and import of an entity with a file field (MDL_COM_OFMO.IDFILE___FLG), a record
+    /// archived again into its volume, and the summary of a class privilege (CLPR).</summary>
     [Collection("Database")]
     public class SecRecordsTests
     {
@@ -104,6 +105,40 @@ namespace Enterprise.Tests.Modules005
                 Assert.True(anImported.CreateEntityFromXmlNode(null, System.IO.Path.GetTempPath(), aNode, ref aBytes, out anError), anError?.Message);
             });
             Assert.Equal(aNewRecord, Db.Read("SELECT IDENTITY_UID FROM SYS_DMS_FPTR WHERE ID_______RGD = @ID", "@ID", aNewPointer).Rows[0][0].ToString().ToUpper());
+        }
+
+        // A record archived again, whose attached file cannot be stored, keeps its earlier archived copy.
+        [Fact]
+        public void ArchivedAgain_WhenItsFileCannotBeStored_KeepsTheEarlierCopy()
+        {
+            string aFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "volume-" + Db.NewId())).FullName;
+            string aModel = "MSTMDL-PRJ-ERP-TST-" + Db.NewId().Substring(0, 8);
+            try
+            {
+                string aSet = Db.Insert("ERP_ARC_VSET", "NOME_____TXG", "Archivio");
+                Db.Insert("ERP_ARC_VTRG", "IDVSET___UID", aSet, "MODELNUM_TXG", aModel);
+                RECO aRecord = new RECO { ID_RGD = Db.NewId(), SCHDMODN_TXG = aModel, REGDATA_DTR = new DateTime(2024, 3, 5) };
+                // A stored file whose content is not available.
+                Guid aPointer = Db.DmsFile("contratto.pdf");
+                string aFile = Db.Read("SELECT IDFILE___UID FROM SYS_DMS_FPTR WHERE ID_______RGD = @ID", "@ID", aPointer).Rows[0][0].ToString();
+                Db.AsAdmin(() =>
+                {
+                    string aVolume;
+                    ErrorMessage anError;
+                    var aNearline = new VOLU { IDVSET_UID = aSet, ORDINALE_ING = 1, PERCORSO_TXG = aFolder, TIPO_TXC = "N", QUOTA_ING = 1000000, STATO_TXC = "O", ATTIVO_SNG = true };
+                    Assert.Equal(BoundEntity.CreateResult.Success, aNearline.Create(out anError));
+                    XmlDocument aDocument = new XmlDocument();
+                    aDocument.LoadXml("<Record>prima</Record>");
+                    Assert.True(VOLU.ArchiviaInVolume(null, aRecord, aDocument, null, out aVolume, out anError), anError?.Message);
+                    aDocument.LoadXml("<Record>seconda</Record>");
+                    Assert.False(VOLU.ArchiviaInVolume(null, aRecord, aDocument, new SortedList { { aPointer.ToString(), aFile } }, out aVolume, out anError));
+                });
+                Assert.Contains("<Record>prima</Record>", File.ReadAllText(Path.Combine(aFolder, "2024", "3", "5", aRecord.ID_RGD, "data.xml")));
+            }
+            finally
+            {
+                Directory.Delete(aFolder, true);
+            }
         }
     }
 }

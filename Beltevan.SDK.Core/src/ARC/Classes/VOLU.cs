@@ -463,6 +463,9 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
 
                 SqlTransaction mySqlTransaction = theSqlTransaction;
                 if (theSqlTransaction == null) mySqlTransaction = SqlServerDriver.GetTransaction();
+                // The record's folder, and its earlier copy while it is moved aside.
+                string pathRecord = null;
+                string pathRecordOld = null;
                 try
                 {
                     Int64 dimensioni = 0;
@@ -635,13 +638,16 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                     if (!Directory.Exists(path)) Directory.CreateDirectory(path);
 
                     //CARTELLA DELLA RECORDATION
-                    string pathRecord = Path.Combine(path, theRecord.ID_RGD.ToString().ToUpper());
+                    pathRecord = Path.Combine(path, theRecord.ID_RGD.ToString().ToUpper());
                     if (!Directory.Exists(pathRecord)) Directory.CreateDirectory(pathRecord);
                     else
                     {
-                        // Archiving the same record again wipes its whole earlier folder, attached
-                        // files included, so the folder only ever holds the latest copy.
-                        Directory.Delete(pathRecord, true);
+                        // Archiving the same record again replaces its whole earlier folder,
+                        // attached files included, so the folder only ever holds the latest copy.
+                        // The earlier folder is moved aside, deleted once this call has succeeded
+                        // and put back if it fails.
+                        Directory.Move(pathRecord, pathRecord + ".old");
+                        pathRecordOld = pathRecord + ".old";
                         Directory.CreateDirectory(pathRecord);
                     }
 
@@ -693,9 +699,15 @@ namespace Beltevan.SDK.Core.Modules.ARC.Classes
                 {
                     if (theSqlTransaction == null)
                         SqlServerDriver.RollbackTransaction(mySqlTransaction);
+                    if (pathRecordOld != null)
+                    {
+                        Directory.Delete(pathRecord, true);
+                        Directory.Move(pathRecordOld, pathRecord);
+                    }
                     // Rethrows the failure as it came; the outer catch turns it into the returned error.
                     throw;
                 }
+                if (pathRecordOld != null) Directory.Delete(pathRecordOld, true);
                 return true;
             }
             catch (Exception ex)

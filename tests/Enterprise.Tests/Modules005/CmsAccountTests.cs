@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
 using Beltevan.SDK.Core.Modules.CMS.Classes;
 using Beltevan.SDK.Core.Platform;
@@ -7,7 +10,8 @@ using Xunit;
 
 namespace Enterprise.Tests.Modules005
 {
-    /// <summary>CMS accounts of the app: the PIN set from the account's active device, on the stand-in.</summary>
+    /// <summary>CMS accounts of the app: the PIN set from the account's active device, and the document rules of the CMS
+    /// firewall, on the stand-in.</summary>
     [Collection("Database")]
     public class CmsAccountTests
     {
@@ -37,6 +41,28 @@ namespace Enterprise.Tests.Modules005
                 string aRoleCodes, aRoleIds;
                 Assert.True(new ACCN().TELNEREX_LogingByPIN(i[0], "135792", "device-1", "127.0.0.1", "test", null, out aResult, out anAccess, out aRoleCodes, out aRoleIds, out anError), anError?.Message);
                 Assert.Equal(ACCN.LoginByPINResultTypes.Authenticated, aResult);
+            });
+        }
+
+        // A document rule with a selection SQL passes the documents its SQL selects, and not the others.
+        [Fact]
+        public void DocumentRule_WithASelectionSql_AppliesOnlyToTheDocumentsItSelects()
+        {
+            string aSite = Db.NewId(), aLive = Db.NewId(), aDeleted = Db.NewId();
+            Db.Run("INSERT INTO SYS_SEC_RECO (ID_______RGD, DELETE___SNG) VALUES (@0, 0), (@1, 1)", aLive, aDeleted);
+            string aRule = Db.Insert("MDL_CMS_FDRU", "ABILITA__SNG", true, "ALLSITES_SNG", false, "ANONYMOU_SNG", true, "NOME_____TXG", "Documenti non cancellati",
+                "PASS_____SNG", true, "POSIZION_ING", 10L, "CMPOCODE_TXG", "*", "SQL______SQL", "SELECT ID_______RGD FROM SYS_SEC_RECO WHERE ID_______RGD = @ID AND DELETE___SNG = 0");
+            Db.Insert("MDL_CMS_FDSI", "IDFDRU___UID", aRule, "IDSITW___UID", aSite);
+            typeof(FDRU).GetField("ourFDRUCacheDate", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new DateTime(1900, 1, 1));
+            Db.AsAdmin(() =>
+            {
+                foreach (string aDocument in new[] { aLive, aDeleted })
+                {
+                    bool aPass, anAuthentication;
+                    ErrorMessage anError;
+                    Assert.True(new FDRU().TELNEREX_ApplyRulesToRequest(new List<string> { "contratti" }, new List<string> { "testo" }, aDocument, aSite, null, null, out aPass, out anAuthentication, out anError), anError?.Message);
+                    Assert.Equal(aDocument == aLive, aPass);
+                }
             });
         }
     }

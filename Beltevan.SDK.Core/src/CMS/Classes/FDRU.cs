@@ -212,6 +212,11 @@ namespace Beltevan.SDK.Core.Modules.CMS.Classes
 						continue; // la regola non corrisponde alla tipologia documentale del documento corrente
 					}
 
+					if (!EvaluateSql(aFDRU, theDocumentId))
+					{
+						continue; // la regola SQL non seleziona il documento corrente
+					}
+
 					// Set before EvaluateUser so an anonymous caller rejected by a login-only rule
 					// still learns that logging in could change the result.
 					if (!aFDRU.ANONYMOU_SNG && theAccountId == null)

@@ -118,7 +118,9 @@ namespace D360V4.Service.Imaging
           
                 if (this.ourSignedData == true)
                 {
-                    output = lUnsignedAndMaskedValue;
+                    // the masked value is sign-extended from its highest stored bit, then we add the offset, as for 16 bits
+                    int lSignedValue = (short)(lUnsignedAndMaskedValue << (16 - this.ourBitsStored)) >> (16 - this.ourBitsStored);
+                    output = (ushort)(lSignedValue - Int16.MinValue);
                 }
                 else
                 {

@@ -16,23 +16,29 @@ namespace Enterprise.Tests.Dicom004
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
         }
 
-        /// <summary>One row of MONOCHROME2 pixels, signed, 16 bits allocated and 12 stored, each written as its 16-bit two's complement.</summary>
-        private static Dataset SignedImage(params short[] thePixels)
+        /// <summary>One row of MONOCHROME2 pixels, each written in the bits allocated (8 or 16) as its two's complement.</summary>
+        private static Dataset Image(ushort theBitsAllocated, ushort theBitsStored, ushort thePixelRepresentation, params int[] thePixels)
         {
-            byte[] aPixelData = new byte[thePixels.Length * 2];
+            byte[] aPixelData = new byte[thePixels.Length * theBitsAllocated / 8];
             for (int i = 0; i < thePixels.Length; i++)
-                BitConverter.GetBytes(thePixels[i]).CopyTo(aPixelData, i * 2);
+                Array.Copy(BitConverter.GetBytes(thePixels[i]), 0, aPixelData, i * theBitsAllocated / 8, theBitsAllocated / 8);
             Dataset aDataset = new Dataset();
             aDataset.AddDataElement(Element("0028,0002", new US(1)));
             aDataset.AddDataElement(Element("0028,0004", new CS("MONOCHROME2")));
             aDataset.AddDataElement(Element("0028,0010", new US(1)));
             aDataset.AddDataElement(Element("0028,0011", new US((ushort)thePixels.Length)));
-            aDataset.AddDataElement(Element("0028,0100", new US(16)));
-            aDataset.AddDataElement(Element("0028,0101", new US(12)));
-            aDataset.AddDataElement(Element("0028,0102", new US(11)));
-            aDataset.AddDataElement(Element("0028,0103", new US(1)));
+            aDataset.AddDataElement(Element("0028,0100", new US(theBitsAllocated)));
+            aDataset.AddDataElement(Element("0028,0101", new US(theBitsStored)));
+            aDataset.AddDataElement(Element("0028,0102", new US((ushort)(theBitsStored - 1))));
+            aDataset.AddDataElement(Element("0028,0103", new US(thePixelRepresentation)));
             aDataset.AddDataElement(Element("7FE0,0010", new OW(aPixelData)));
             return aDataset;
+        }
+
+        /// <summary>Signed pixels, 16 bits allocated and 12 stored.</summary>
+        private static Dataset SignedImage(params int[] thePixels)
+        {
+            return Image(16, 12, 1, thePixels);
         }
 
         [Fact]
@@ -42,6 +48,10 @@ namespace Enterprise.Tests.Dicom004
             aPipeline.Stages.ForEach(s => s.Bypass = true);
             // Signed values come out offset by 32768.
             Assert.Equal(new ushort[] { 32767, 32868, 30720 }, aPipeline.Render().Data);
+
+            aPipeline = new GrayscalePipeline(Image(8, 8, 1, -1, 100, -128));
+            aPipeline.Stages.ForEach(s => s.Bypass = true);
+            Assert.Equal(new ushort[] { 32767, 32868, 32640 }, aPipeline.Render().Data);
         }
 
         [Fact]

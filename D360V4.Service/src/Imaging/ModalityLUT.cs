@@ -44,7 +44,7 @@ namespace D360V4.Service.Imaging
             {
                 ModalityLUTMacro.ModalityLUTSequenceItem aModalityLUTItem = ourModalityLUTModule.ModalityLUTMacro.ModalityLUTSequence[0];
                 ushort[] aLUTDescriptor = US.ToUShortArray(aModalityLUTItem.LUTDescriptor.Value);
-                ushort aNumberOfEntires = aLUTDescriptor[0] == 0 ? (ushort)ushort.MaxValue : aLUTDescriptor[0];
+                int aNumberOfEntires = aLUTDescriptor[0] == 0 ? ushort.MaxValue + 1 : aLUTDescriptor[0];
                 ushort aFirstInputValueMapped = aLUTDescriptor[1];
                 ushort aEntryBitStored = aLUTDescriptor[2];
                 ushort[] aLUTData = US.ToUShortArray(aModalityLUTItem.LUTData.Value);
@@ -156,7 +156,7 @@ namespace D360V4.Service.Imaging
 
         public class ModalityLUT
         {
-            private ushort ourNumberOfEntries;
+            private int ourNumberOfEntries;
 
             private ushort ourFirstInputValueMapped;
 
@@ -168,7 +168,7 @@ namespace D360V4.Service.Imaging
 
             private ModalityLUTMacro.ModalityLUTSequenceItem.ModalityLUTTypeValues ourModalityLUTType;
 
-            public ModalityLUT(ushort theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation, ModalityLUTMacro.ModalityLUTSequenceItem.ModalityLUTTypeValues theModalityLUTType)
+            public ModalityLUT(int theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation, ModalityLUTMacro.ModalityLUTSequenceItem.ModalityLUTTypeValues theModalityLUTType)
             {
                 ourNumberOfEntries = theNumberOfEntries;
                 ourFirstInputValueMapped = theFirstInputValueMapped;
@@ -178,7 +178,7 @@ namespace D360V4.Service.Imaging
                 ourModalityLUTType = theModalityLUTType;
             }
 
-            public ushort NumberOfEntries
+            public int NumberOfEntries
             {
                 get { return ourNumberOfEntries; }
             }

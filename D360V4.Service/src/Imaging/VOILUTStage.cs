@@ -143,7 +143,7 @@ namespace D360V4.Service.Imaging
             foreach (VOILUTMacro.VOILUTSequenceItem aVOILUT in ourVOILUTModule.VOILUTMacro.VOILUTSequence)
             {
                 ushort[] aLUTDescriptor = US.ToUShortArray(aVOILUT.LUTDescriptor.Value);
-                ushort aNumberOfEntires = aLUTDescriptor[0] == 0 ? (ushort)ushort.MaxValue : aLUTDescriptor[0];
+                int aNumberOfEntires = aLUTDescriptor[0] == 0 ? ushort.MaxValue + 1 : aLUTDescriptor[0];
                 ushort aFirstInputValueMapped = aLUTDescriptor[1];
                 ushort aEntryBitStored = aLUTDescriptor[2];
                 ushort[] aLUTData = US.ToUShortArray(aVOILUT.LUTData.Value);
@@ -420,7 +420,7 @@ namespace D360V4.Service.Imaging
             ourCurrentConversionLUT = new byte[aLUTSize];
 
             ushort aFirstMappedValue = ourCurrentVOILUT.FirstInputValueMapped;
-            ushort aLastMappedValue = (ushort)(ourCurrentVOILUT.FirstInputValueMapped + ourCurrentVOILUT.NumberOfEntries);
+            int aLastMappedValue = ourCurrentVOILUT.FirstInputValueMapped + ourCurrentVOILUT.NumberOfEntries;
             int aDataDynamic = CurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] - ourCurrentVOILUT.Data[0];
             double aReferenceRatio = 255.0 / aDataDynamic; //Grayscale dynamics are 0-255 so we need to match WindowWidth with this value to fit data in range.
 
@@ -506,7 +506,7 @@ namespace D360V4.Service.Imaging
 
         public class VOILUT
         {
-            private ushort ourNumberOfEntries;
+            private int ourNumberOfEntries;
 
             private ushort ourFirstInputValueMapped;
 
@@ -516,7 +516,7 @@ namespace D360V4.Service.Imaging
 
             private string ourExplanation;
 
-            public VOILUT(ushort theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation)
+            public VOILUT(int theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation)
             {
                 ourNumberOfEntries = theNumberOfEntries;
                 ourFirstInputValueMapped = theFirstInputValueMapped;
@@ -525,7 +525,7 @@ namespace D360V4.Service.Imaging
                 ourExplanation = theExplanation == null ? "" : theExplanation;
             }
 
-            public ushort NumberOfEntries
+            public int NumberOfEntries
             {
                 get { return ourNumberOfEntries; }
             }

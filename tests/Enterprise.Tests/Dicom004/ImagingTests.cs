@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using D360V4.Core.Data;
@@ -41,6 +42,26 @@ namespace Enterprise.Tests.Dicom004
             return Image(16, 12, 1, thePixels);
         }
 
+        /// <summary>Adds a modality (0028,3000) or VOI (0028,3010) LUT sequence of one item: descriptor (entries, first value mapped, bits per entry) and data.</summary>
+        private static Dataset WithLUT(Dataset theImage, string theSequenceTag, ushort[] theDescriptor, ushort[] theData)
+        {
+            Dataset anItem = new Dataset();
+            anItem.AddDataElement(Element("0028,3002", new US(US.FromUShortArray(theDescriptor))));
+            anItem.AddDataElement(Element("0028,3004", new LO("US")));
+            anItem.AddDataElement(Element("0028,3006", new US(US.FromUShortArray(theData))));
+            theImage.AddDataElement(new DataElement(new DataElementTag(theSequenceTag), new List<SequenceItem> { new SequenceItem(anItem) }));
+            return theImage;
+        }
+
+        /// <summary>The entries 0, 1, 2 ... divided by the given step.</summary>
+        private static ushort[] Ramp(int theEntries, int theStep)
+        {
+            ushort[] aRamp = new ushort[theEntries];
+            for (int i = 0; i < theEntries; i++)
+                aRamp[i] = (ushort)(i / theStep);
+            return aRamp;
+        }
+
         [Fact]
         public void SignedPixelsBelowSixteenStoredBitsKeepTheirSign()
         {
@@ -76,6 +97,15 @@ namespace Enterprise.Tests.Dicom004
         {
             Assert.Equal("SIGMOID", new VOILUTStage.FunctionConversion(200, 0, null, "SIGMOID").VOILUTFunction);
             Assert.Equal("LINEAR", new VOILUTStage.FunctionConversion(200, 0, null, null).VOILUTFunction);
+        }
+
+        [Fact]
+        public void LUTsWithZeroEntriesInTheirDescriptorHold65536()
+        {
+            Dataset anImage = Image(16, 16, 0, 0, 32768, 65535);
+            WithLUT(anImage, "0028,3000", new ushort[] { 0, 0, 16 }, Ramp(65536, 1));
+            WithLUT(anImage, "0028,3010", new ushort[] { 0, 0, 16 }, Ramp(65536, 1));
+            Assert.Equal(new ushort[] { 0, 127, 255 }, new GrayscalePipeline(anImage).Render().Data);
         }
     }
 }

@@ -421,22 +421,24 @@ namespace D360V4.Service.Imaging
 
             ushort aFirstMappedValue = ourCurrentVOILUT.FirstInputValueMapped;
             int aLastMappedValue = ourCurrentVOILUT.FirstInputValueMapped + ourCurrentVOILUT.NumberOfEntries;
-            int aDataDynamic = CurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] - ourCurrentVOILUT.Data[0];
+            int aDataMinimum = ourCurrentVOILUT.Data.Min();
+            int aDataDynamic = ourCurrentVOILUT.Data.Max() - aDataMinimum;
+            if (aDataDynamic < 1) { aDataDynamic = 1; } //To avoid zero division error.
             double aReferenceRatio = 255.0 / aDataDynamic; //Grayscale dynamics are 0-255 so we need to match WindowWidth with this value to fit data in range.
 
             for (int i = 0; i < aLUTSize; i++)
             {
                 if (i < aFirstMappedValue)
                 {
-                    ourCurrentConversionLUT[i] = (byte)(ourCurrentVOILUT.Data[0] * aReferenceRatio);
+                    ourCurrentConversionLUT[i] = (byte)((ourCurrentVOILUT.Data[0] - aDataMinimum) * aReferenceRatio);
                 }
                 else if (i >= aFirstMappedValue && i <= aLastMappedValue - 1)
                 {
-                    ourCurrentConversionLUT[i] = (byte)(ourCurrentVOILUT.Data[i-aFirstMappedValue] * aReferenceRatio);
+                    ourCurrentConversionLUT[i] = (byte)((ourCurrentVOILUT.Data[i-aFirstMappedValue] - aDataMinimum) * aReferenceRatio);
                 }
                 else
                 {
-                    ourCurrentConversionLUT[i] = (byte)(ourCurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] * aReferenceRatio);
+                    ourCurrentConversionLUT[i] = (byte)((ourCurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] - aDataMinimum) * aReferenceRatio);
                 }
             }
         }

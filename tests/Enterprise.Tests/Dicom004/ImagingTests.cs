@@ -107,5 +107,15 @@ namespace Enterprise.Tests.Dicom004
             WithLUT(anImage, "0028,3010", new ushort[] { 0, 0, 16 }, Ramp(65536, 1));
             Assert.Equal(new ushort[] { 0, 127, 255 }, new GrayscalePipeline(anImage).Render().Data);
         }
+
+        [Fact]
+        public void VOILUTIsStretchedFromItsLowestToItsHighestEntry()
+        {
+            Dataset anImage = WithLUT(Image(8, 8, 0, 0, 1, 2), "0028,3010", new ushort[] { 3, 0, 16 }, new ushort[] { 1000, 1051, 1255 });
+            Assert.Equal(new ushort[] { 0, 51, 255 }, new GrayscalePipeline(anImage).Render().Data);
+
+            anImage = WithLUT(Image(8, 8, 0, 0, 1, 2), "0028,3010", new ushort[] { 3, 0, 16 }, new ushort[] { 1000, 1255, 1000 });
+            Assert.Equal(new ushort[] { 0, 255, 0 }, new GrayscalePipeline(anImage).Render().Data);
+        }
     }
 }

@@ -416,7 +416,7 @@ namespace D360V4.Service.Imaging
 
         private void PrepareVOILUT()
         {
-            int aLUTSize = GetLUTSize(ourCurrentVOILUT.EntryBitStored);
+            int aLUTSize = GetLUTSize(ourSignedData ? (ushort)16 : ourBitsStored); //Indexed by pixel value, so sized by the pixel values' range, not by the entries' bits; signed pixel values come offset by 32768, so they span the whole 16-bit range.
             ourCurrentConversionLUT = new byte[aLUTSize];
 
             ushort aFirstMappedValue = ourCurrentVOILUT.FirstInputValueMapped;

@@ -117,5 +117,12 @@ namespace Enterprise.Tests.Dicom004
             anImage = WithLUT(Image(8, 8, 0, 0, 1, 2), "0028,3010", new ushort[] { 3, 0, 16 }, new ushort[] { 1000, 1255, 1000 });
             Assert.Equal(new ushort[] { 0, 255, 0 }, new GrayscalePipeline(anImage).Render().Data);
         }
+
+        [Fact]
+        public void VOILUTOfEightBitEntriesCoversTwelveBitPixels()
+        {
+            Dataset anImage = WithLUT(Image(16, 12, 0, 0, 2048, 4095), "0028,3010", new ushort[] { 4096, 0, 8 }, Ramp(4096, 16));
+            Assert.Equal(new ushort[] { 0, 128, 255 }, new GrayscalePipeline(anImage).Render().Data);
+        }
     }
 }

@@ -124,5 +124,13 @@ namespace Enterprise.Tests.Dicom004
             Dataset anImage = WithLUT(Image(16, 12, 0, 0, 2048, 4095), "0028,3010", new ushort[] { 4096, 0, 8 }, Ramp(4096, 16));
             Assert.Equal(new ushort[] { 0, 128, 255 }, new GrayscalePipeline(anImage).Render().Data);
         }
+
+        [Fact]
+        public void SignedImageIsMappedByItsVOILUT()
+        {
+            // The first value mapped, -1024, is in the descriptor as its 16-bit two's complement.
+            Dataset anImage = WithLUT(SignedImage(-1024, 0, 1023), "0028,3010", new ushort[] { 2048, unchecked((ushort)-1024), 16 }, Ramp(2048, 1));
+            Assert.Equal(new ushort[] { 0, 127, 255 }, new GrayscalePipeline(anImage).Render().Data);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using D360V4.Service.Modules;
 using D360V4.Core.Data.VR;
 using D360V4.Core.Data;
@@ -35,8 +36,8 @@ namespace D360V4.Service.Imaging
         {
             if (ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept != null)
             {
-                double aRescaleIntercept = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept.ToString());
-                double aRescaleSlope = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleSlope.ToString());
+                double aRescaleIntercept = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept.ToString(), CultureInfo.InvariantCulture);
+                double aRescaleSlope = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleSlope.ToString(), CultureInfo.InvariantCulture);
                 string aRescaleType = ourModalityLUTModule.ModalityLUTMacro.RescaleType.ToString();
                 ourModalityRescale = new ModalityRescale(aRescaleIntercept, aRescaleSlope, aRescaleType);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using D360V4.Service.Modules;
 using D360V4.Core.Data.VR;
@@ -127,8 +128,8 @@ namespace D360V4.Service.Imaging
 
                 for (int i = 0; i < aWindowCenters.Length; i++)
                 {
-                    double aWindowCenter = Convert.ToDouble(aWindowCenters[i]);
-                    double aWindowWidth = Convert.ToDouble(aWindowWidths[i]);
+                    double aWindowCenter = Convert.ToDouble(aWindowCenters[i], CultureInfo.InvariantCulture);
+                    double aWindowWidth = Convert.ToDouble(aWindowWidths[i], CultureInfo.InvariantCulture);
 
                     string aExplanation = "";
                     if (i <= aWindowCenterAndWidthExplanations.Length - 1) { aExplanation = aWindowCenterAndWidthExplanations[i]; }

@@ -100,6 +100,22 @@ namespace Enterprise.Tests.Dicom004
         }
 
         [Fact]
+        public void DecimalRescaleAndWindowAreReadWithTheirPoint()
+        {
+            Dataset anImage = Image(16, 12, 0, 0, 4, 10);
+            anImage.AddDataElement(Element("0028,1052", new DS("0")));
+            anImage.AddDataElement(Element("0028,1053", new DS("0.5")));
+            anImage.AddDataElement(Element("0028,1054", new LO("US")));
+            anImage.AddDataElement(Element("0028,1050", new DS("2.5")));
+            anImage.AddDataElement(Element("0028,1051", new DS("5.5")));
+            GrayscalePipeline aPipeline = new GrayscalePipeline(anImage);
+            aPipeline.Stages[1].Bypass = true;
+            Assert.Equal(new ushort[] { 0, 2, 5 }, aPipeline.Render().Data);
+            aPipeline.Stages[1].Bypass = false;
+            Assert.Equal(new ushort[] { 0, 102, 255 }, aPipeline.Render().Data);
+        }
+
+        [Fact]
         public void LUTsWithZeroEntriesInTheirDescriptorHold65536()
         {
             Dataset anImage = Image(16, 16, 0, 0, 32768, 65535);

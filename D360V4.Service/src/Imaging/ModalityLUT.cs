@@ -38,7 +38,7 @@ namespace D360V4.Service.Imaging
             {
                 double aRescaleIntercept = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept.ToString(), CultureInfo.InvariantCulture);
                 double aRescaleSlope = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleSlope.ToString(), CultureInfo.InvariantCulture);
-                string aRescaleType = ourModalityLUTModule.ModalityLUTMacro.RescaleType.ToString();
+                string aRescaleType = ourModalityLUTModule.ModalityLUTMacro.RescaleType != null ? ourModalityLUTModule.ModalityLUTMacro.RescaleType.ToString() : null;
                 ourModalityRescale = new ModalityRescale(aRescaleIntercept, aRescaleSlope, aRescaleType);
             }
             else if (ourModalityLUTModule.ModalityLUTMacro.ModalityLUTSequence.Count == 1)

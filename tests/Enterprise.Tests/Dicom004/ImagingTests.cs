@@ -116,6 +116,18 @@ namespace Enterprise.Tests.Dicom004
         }
 
         [Fact]
+        public void CTImageWithoutRescaleTypeIsRescaled()
+        {
+            // A CT image in Hounsfield units may leave out the rescale type.
+            Dataset anImage = Image(16, 12, 0, 1024, 1064);
+            anImage.AddDataElement(Element("0028,1052", new DS("-1024")));
+            anImage.AddDataElement(Element("0028,1053", new DS("1")));
+            GrayscalePipeline aPipeline = new GrayscalePipeline(anImage);
+            aPipeline.Stages[1].Bypass = true;
+            Assert.Equal(new ushort[] { 0, 40 }, aPipeline.Render().Data);
+        }
+
+        [Fact]
         public void LUTsWithZeroEntriesInTheirDescriptorHold65536()
         {
             Dataset anImage = Image(16, 16, 0, 0, 32768, 65535);

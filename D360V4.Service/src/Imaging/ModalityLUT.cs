@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using D360V4.Service.Modules;
 using D360V4.Core.Data.VR;
 using D360V4.Core.Data;
@@ -35,16 +36,16 @@ namespace D360V4.Service.Imaging
         {
             if (ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept != null)
             {
-                double aRescaleIntercept = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept.ToString());
-                double aRescaleSlope = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleSlope.ToString());
-                string aRescaleType = ourModalityLUTModule.ModalityLUTMacro.RescaleType.ToString();
+                double aRescaleIntercept = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleIntercept.ToString(), CultureInfo.InvariantCulture);
+                double aRescaleSlope = Convert.ToDouble(ourModalityLUTModule.ModalityLUTMacro.RescaleSlope.ToString(), CultureInfo.InvariantCulture);
+                string aRescaleType = ourModalityLUTModule.ModalityLUTMacro.RescaleType != null ? ourModalityLUTModule.ModalityLUTMacro.RescaleType.ToString() : null;
                 ourModalityRescale = new ModalityRescale(aRescaleIntercept, aRescaleSlope, aRescaleType);
             }
             else if (ourModalityLUTModule.ModalityLUTMacro.ModalityLUTSequence.Count == 1)
             {
                 ModalityLUTMacro.ModalityLUTSequenceItem aModalityLUTItem = ourModalityLUTModule.ModalityLUTMacro.ModalityLUTSequence[0];
                 ushort[] aLUTDescriptor = US.ToUShortArray(aModalityLUTItem.LUTDescriptor.Value);
-                ushort aNumberOfEntires = aLUTDescriptor[0] == 0 ? (ushort)ushort.MaxValue : aLUTDescriptor[0];
+                int aNumberOfEntires = aLUTDescriptor[0] == 0 ? ushort.MaxValue + 1 : aLUTDescriptor[0];
                 ushort aFirstInputValueMapped = aLUTDescriptor[1];
                 ushort aEntryBitStored = aLUTDescriptor[2];
                 ushort[] aLUTData = US.ToUShortArray(aModalityLUTItem.LUTData.Value);
@@ -156,7 +157,7 @@ namespace D360V4.Service.Imaging
 
         public class ModalityLUT
         {
-            private ushort ourNumberOfEntries;
+            private int ourNumberOfEntries;
 
             private ushort ourFirstInputValueMapped;
 
@@ -168,7 +169,7 @@ namespace D360V4.Service.Imaging
 
             private ModalityLUTMacro.ModalityLUTSequenceItem.ModalityLUTTypeValues ourModalityLUTType;
 
-            public ModalityLUT(ushort theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation, ModalityLUTMacro.ModalityLUTSequenceItem.ModalityLUTTypeValues theModalityLUTType)
+            public ModalityLUT(int theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation, ModalityLUTMacro.ModalityLUTSequenceItem.ModalityLUTTypeValues theModalityLUTType)
             {
                 ourNumberOfEntries = theNumberOfEntries;
                 ourFirstInputValueMapped = theFirstInputValueMapped;
@@ -178,7 +179,7 @@ namespace D360V4.Service.Imaging
                 ourModalityLUTType = theModalityLUTType;
             }
 
-            public ushort NumberOfEntries
+            public int NumberOfEntries
             {
                 get { return ourNumberOfEntries; }
             }

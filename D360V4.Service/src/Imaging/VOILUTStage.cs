@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using D360V4.Service.Modules;
 using D360V4.Core.Data.VR;
@@ -127,8 +128,8 @@ namespace D360V4.Service.Imaging
 
                 for (int i = 0; i < aWindowCenters.Length; i++)
                 {
-                    double aWindowCenter = Convert.ToDouble(aWindowCenters[i]);
-                    double aWindowWidth = Convert.ToDouble(aWindowWidths[i]);
+                    double aWindowCenter = Convert.ToDouble(aWindowCenters[i], CultureInfo.InvariantCulture);
+                    double aWindowWidth = Convert.ToDouble(aWindowWidths[i], CultureInfo.InvariantCulture);
 
                     string aExplanation = "";
                     if (i <= aWindowCenterAndWidthExplanations.Length - 1) { aExplanation = aWindowCenterAndWidthExplanations[i]; }
@@ -143,7 +144,7 @@ namespace D360V4.Service.Imaging
             foreach (VOILUTMacro.VOILUTSequenceItem aVOILUT in ourVOILUTModule.VOILUTMacro.VOILUTSequence)
             {
                 ushort[] aLUTDescriptor = US.ToUShortArray(aVOILUT.LUTDescriptor.Value);
-                ushort aNumberOfEntires = aLUTDescriptor[0] == 0 ? (ushort)ushort.MaxValue : aLUTDescriptor[0];
+                int aNumberOfEntires = aLUTDescriptor[0] == 0 ? ushort.MaxValue + 1 : aLUTDescriptor[0];
                 ushort aFirstInputValueMapped = aLUTDescriptor[1];
                 ushort aEntryBitStored = aLUTDescriptor[2];
                 ushort[] aLUTData = US.ToUShortArray(aVOILUT.LUTData.Value);
@@ -416,27 +417,29 @@ namespace D360V4.Service.Imaging
 
         private void PrepareVOILUT()
         {
-            int aLUTSize = GetLUTSize(ourCurrentVOILUT.EntryBitStored);
+            int aLUTSize = GetLUTSize(ourSignedData ? (ushort)16 : ourBitsStored); //Indexed by pixel value, so sized by the pixel values' range, not by the entries' bits; signed pixel values come offset by 32768, so they span the whole 16-bit range.
             ourCurrentConversionLUT = new byte[aLUTSize];
 
-            ushort aFirstMappedValue = ourCurrentVOILUT.FirstInputValueMapped;
-            ushort aLastMappedValue = (ushort)(ourCurrentVOILUT.FirstInputValueMapped + ourCurrentVOILUT.NumberOfEntries);
-            int aDataDynamic = CurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] - ourCurrentVOILUT.Data[0];
+            ushort aFirstMappedValue = (ushort)(ourCurrentVOILUT.FirstInputValueMapped - (ourSignedData ? -32768 : 0)); //Signed pixel values come offset by 32768; the first value mapped is given without it, as in the dataset.
+            int aLastMappedValue = aFirstMappedValue + ourCurrentVOILUT.NumberOfEntries;
+            int aDataMinimum = ourCurrentVOILUT.Data.Min();
+            int aDataDynamic = ourCurrentVOILUT.Data.Max() - aDataMinimum;
+            if (aDataDynamic < 1) { aDataDynamic = 1; } //To avoid zero division error.
             double aReferenceRatio = 255.0 / aDataDynamic; //Grayscale dynamics are 0-255 so we need to match WindowWidth with this value to fit data in range.
 
             for (int i = 0; i < aLUTSize; i++)
             {
                 if (i < aFirstMappedValue)
                 {
-                    ourCurrentConversionLUT[i] = (byte)(ourCurrentVOILUT.Data[0] * aReferenceRatio);
+                    ourCurrentConversionLUT[i] = (byte)((ourCurrentVOILUT.Data[0] - aDataMinimum) * aReferenceRatio);
                 }
                 else if (i >= aFirstMappedValue && i <= aLastMappedValue - 1)
                 {
-                    ourCurrentConversionLUT[i] = (byte)(ourCurrentVOILUT.Data[i-aFirstMappedValue] * aReferenceRatio);
+                    ourCurrentConversionLUT[i] = (byte)((ourCurrentVOILUT.Data[i-aFirstMappedValue] - aDataMinimum) * aReferenceRatio);
                 }
                 else
                 {
-                    ourCurrentConversionLUT[i] = (byte)(ourCurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] * aReferenceRatio);
+                    ourCurrentConversionLUT[i] = (byte)((ourCurrentVOILUT.Data[ourCurrentVOILUT.Data.Length - 1] - aDataMinimum) * aReferenceRatio);
                 }
             }
         }
@@ -506,7 +509,7 @@ namespace D360V4.Service.Imaging
 
         public class VOILUT
         {
-            private ushort ourNumberOfEntries;
+            private int ourNumberOfEntries;
 
             private ushort ourFirstInputValueMapped;
 
@@ -516,7 +519,7 @@ namespace D360V4.Service.Imaging
 
             private string ourExplanation;
 
-            public VOILUT(ushort theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation)
+            public VOILUT(int theNumberOfEntries, ushort theFirstInputValueMapped, ushort theEntryBitStored, ushort[] theData, string theExplanation)
             {
                 ourNumberOfEntries = theNumberOfEntries;
                 ourFirstInputValueMapped = theFirstInputValueMapped;
@@ -525,7 +528,7 @@ namespace D360V4.Service.Imaging
                 ourExplanation = theExplanation == null ? "" : theExplanation;
             }
 
-            public ushort NumberOfEntries
+            public int NumberOfEntries
             {
                 get { return ourNumberOfEntries; }
             }

@@ -116,8 +116,9 @@ namespace Beltevan.SDK.Web.Platform
                                 // twice, in any letter case, stays with the first site that lists it.
                                 foreach (string theHostHeader in theSITW.HOSTHEAD_TXG.Split(';'))
                                 {
-                                    if (theHostHeader.Trim() != "" && !ourCache.Contains(theHostHeader.Trim().ToLower()))
-                                        ourCache.Add(theHostHeader.Trim().ToLower(), new RequestMapper(theSITW, theEndPointName));
+                                    string theHost = theHostHeader.Trim().ToLower();
+                                    if (theHost != "" && !ourCache.Contains(theHost))
+                                        ourCache.Add(theHost, new RequestMapper(theSITW, theEndPointName));
                                 }
                             }
                         }

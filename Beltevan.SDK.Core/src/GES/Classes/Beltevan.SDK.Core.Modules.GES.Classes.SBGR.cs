@@ -89,7 +89,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 
                     this.RICAVI_IMP = _RICAVI_IMP;
 
-                    // The update counts as successful only when the result is UPDATED. Any other
+                    // The update counts as successful only when the result is Success. Any other
                     // result aborts the whole recomputation.
                     if (this.UpdateRaw(_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {

@@ -61,7 +61,7 @@ namespace Beltevan.SDK.Core.Modules.GES.Classes
 
                     this.RICAVI_IMP = _RICAVI_IMP;
 
-                    // Any result other than UPDATED aborts the recomputation and rolls back a
+                    // Any result other than Success aborts the recomputation and rolls back a
                     // transaction this method owns.
                     if (this.UpdateRaw(_SqlTransaction, out theErrorMessage) != BoundEntity.UpdateResult.Success)
                     {

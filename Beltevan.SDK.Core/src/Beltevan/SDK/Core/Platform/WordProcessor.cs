@@ -212,7 +212,7 @@ namespace Beltevan.SDK.Core.Platform
 		}
 
 		/// <summary>
-		/// Works like UpdateFields, but each value is a picture file path. An empty value clears
+		/// Works like UpdateFields, but each value is a picture file path. An empty or null value clears
 		/// the field and removes its picture without adding a new one.
 		/// </summary>
 		public void UpdateImages(string theDocumentPath,SortedList theDocumentImages)
@@ -272,11 +272,11 @@ namespace Beltevan.SDK.Core.Platform
 									oRange = oField.GetType().InvokeMember("Result",BindingFlags.GetProperty,null,oField,null);		
 									// An empty path leaves five spaces in the field. Otherwise the
 									// text is cleared so the picture becomes the only content.
-									args[0]= theDocumentImages.GetByIndex(i).ToString() == "" ? "     " : "";
+									args[0]= Convert.ToString(theDocumentImages.GetByIndex(i)) == "" ? "     " : "";
 									oField.GetType().InvokeMember("Text",BindingFlags.SetProperty,null,oRange,args);
 									oInlineShapes = oField.GetType().InvokeMember("InlineShapes",BindingFlags.GetProperty,null,oRange,null);
 									//replace image
-									object[] args3 = {theDocumentImages.GetByIndex(i).ToString(), false, true};	
+									object[] args3 = {Convert.ToString(theDocumentImages.GetByIndex(i)), false, true};	
 									oFieldsCount = oInlineShapes.GetType().InvokeMember("Count",BindingFlags.GetProperty,null,oInlineShapes,null);		
 									// An existing picture is deleted only when it is the only
 									// inline shape in the result range.
@@ -287,7 +287,7 @@ namespace Beltevan.SDK.Core.Platform
 										oRange2.GetType().InvokeMember("Delete",BindingFlags.InvokeMethod,null,oRange2,null);
 									}
 
-									if(theDocumentImages.GetByIndex(i).ToString()!="")
+									if(Convert.ToString(theDocumentImages.GetByIndex(i))!="")
 									{
 										oInlineShapes.GetType().InvokeMember("AddPicture",BindingFlags.InvokeMethod,null,oInlineShapes,args3);
 									}

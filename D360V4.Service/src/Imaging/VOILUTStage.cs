@@ -420,7 +420,7 @@ namespace D360V4.Service.Imaging
             int aLUTSize = GetLUTSize(ourSignedData ? (ushort)16 : ourBitsStored); //Indexed by pixel value, so sized by the pixel values' range, not by the entries' bits; signed pixel values come offset by 32768, so they span the whole 16-bit range.
             ourCurrentConversionLUT = new byte[aLUTSize];
 
-            ushort aFirstMappedValue = (ushort)(ourCurrentVOILUT.FirstInputValueMapped - (ourSignedData ? -32768 : 0)); //Signed pixel values come offset by 32768; the first value mapped is given without it, as in the dataset.
+            ushort aFirstMappedValue = (ushort)(ourCurrentVOILUT.FirstInputValueMapped + (ourSignedData ? 32768 : 0)); //Signed pixel values come offset by 32768; the first value mapped is given without it, as in the dataset.
             int aLastMappedValue = aFirstMappedValue + ourCurrentVOILUT.NumberOfEntries;
             int aDataMinimum = ourCurrentVOILUT.Data.Min();
             int aDataDynamic = ourCurrentVOILUT.Data.Max() - aDataMinimum;
